@@ -1,0 +1,23 @@
+using CharlieWin.character;
+using CharlieWin.magic;
+
+using Microsoft.Xna.Framework;
+
+
+namespace CharlieWin.magic.spells.charlie
+{
+	public class VoxPoison : Spell
+	{
+		public VoxPoison()
+		{
+			cost=40;
+			SetFields(CharlieText.magic_vox_poison,CharlieText.magic_vox_poison_desc,50,0,1);
+		}
+
+		public override void ContinuousMagic(Vector3 location,int face,int ID)
+		{
+			// This runs on every continuous tick, like VoxFire, with a different particle.
+			Game1.pMan.AddParticle(44,location,new Vector3((face==1? 500:-500)*Rand.GetRandomFloat(2,2.1f),Rand.GetRandomFloat(-10,10),Rand.GetRandomFloat(-100,-80)),1,0,0,ID);
+		}
+	}
+}

@@ -1,0 +1,30 @@
+using Microsoft.Xna.Framework;
+
+
+using CharlieWin.character;
+using CharlieWin.magic;
+
+
+namespace CharlieWin.magic.spells.common
+{
+	public class Heal : Spell
+	{
+		public Heal()
+		{
+			cost=45;
+			SetFields(CharlieText.magic_heal,CharlieText.magic_heal_desc,30,3,3);
+		}
+		//Continuing chanted
+		public override void ContinuousMagic(Vector3 location,int face,int ID)
+		{
+
+		}
+		//Spell Spurted
+		public override void OneShotMagic(Vector3 location,int face,int ID)
+		{
+			// The particle's strength scales with the caster's magic stat, and it is owned by the
+			// caster.
+			Game1.pMan.AddParticle(47,location,new Vector3((face==1? 500:-500)*Rand.GetRandomFloat(2,2.1f)*1,Rand.GetRandomFloat(-10,10),Rand.GetRandomFloat(-100,-80)),Game1.character[ID].stats.GetAwesomeMagic(),0,0,ID);
+		}
+	}
+}

@@ -1,0 +1,33 @@
+using Microsoft.Xna.Framework;
+
+
+using CharlieWin.character;
+using CharlieWin.magic;
+
+namespace CharlieWin.magic.spells.common
+{
+	public class SpawnZom : Spell
+	{
+		public SpawnZom()
+		{
+			cost=50;
+			// Uses the Trolly text strings but spawns a "spawnzombie" minion.
+			SetFields(CharlieText.magic_trolly,CharlieText.magic_trolly_desc,50,5,4);
+		}
+		public override void OneShotMagic(Vector3 location,int face,int ID)
+		{
+			for (int i=4;i<Game1.character.Length;i++)
+			{
+				if (!Game1.character[i].exists)
+				{
+					location=base.GetSpawnLoc(Game1.character[ID].loc,face);
+					Game1.character[i].Init(location,-1,"spawnzombie",Character.Team.GoodGuys);
+					Game1.character[i].state=(int)Character.State.Ground;
+					Game1.character[i].cAnim.SetAnimation("spawn",true);
+					Game1.character[i].MinionInit(ID,true);
+					return;
+				}
+			}
+		}
+	}
+}

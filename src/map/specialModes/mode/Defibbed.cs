@@ -1,0 +1,418 @@
+using CharlieWin.character;
+using CharlieWin.draw;
+using CharlieWin.netplay;
+using CharlieWin.sfx;
+using IniParser;
+using IniParser.Model;
+using MapEdit.map;
+using Microsoft.Xna.Framework;
+
+namespace CharlieWin.map.specialModes.mode
+{
+	/// <summary>
+	/// Revival scene. Slots 0 to 3 are players, i+4 is each player's paramedic, 8 to 11 are the
+	/// named bosses and 12 to 15 are zombies.
+	/// </summary>
+	public class Defibbed : SpecialMode
+	{
+		public const int CHAR_MORTIMER = 8;
+
+		public const int CHAR_TEPES = 9;
+
+		public const int CHAR_CIRCE = 10;
+
+		public const int CHAR_BAAL = 11;
+
+		internal override bool GetBlockAI()
+		{
+			return true;
+		}
+
+		public override void Init()
+		{
+			frame = 0f;
+			Game1.Clear();
+			var parser = new FileIniDataParser();
+			// The ini file must exist and contain a Gameplay PaxDemoMode entry that parses as a
+			// bool; otherwise this throws.
+			IniData data = parser.ReadFile("Revamp_Configuration.ini");
+			if (bool.Parse(data["Gameplay"]["PaxDemoMode"]))
+			{
+				Game1.map.Read("map/data/pdemo0.zax");
+			}
+			else
+			{
+				Game1.map.Read("map/data/street.zax");
+			}
+			if (Game1.worldMap.GetMapIsNode("hell"))
+			{
+				Game1.player.SetCompletedMap("hell");
+			}
+			if (Game1.worldMap.GetMapIsNode("street"))
+			{
+				Game1.player.SetCompletedMap("street");
+			}
+			Game1.player.LeftMapInit();
+			Game1.map.transMgr.Clear();
+			for (int i = 0; i < 4; i++)
+			{
+				if (Game1.character[i].exists)
+				{
+					switch (i)
+					{
+					case 0:
+						Game1.character[i].loc = new Vector3(545f, 800f, 0f);
+						break;
+					case 1:
+						Game1.character[i].loc = new Vector3(960f, 970f, 0f);
+						break;
+					case 2:
+						Game1.character[i].loc = new Vector3(1270f, 850f, 0f);
+						break;
+					case 3:
+						Game1.character[i].loc = new Vector3(1500f, 960f, 0f);
+						break;
+					}
+					Vector3 vector = Game1.character[i].loc;
+					Game1.character[i].face = Rand.GetRandomInt(0, 2);
+					// The paramedic offset is mirrored by facing; each defIdx has its own offset
+					// so the defib pose lines up.
+					float num = (Game1.character[i].face != 1) ? (-1f) : 1f;
+					switch (Game1.character[i].defIdx)
+					{
+					case 0:
+						vector.X -= 48.31f * num;
+						vector.Y -= 4.39f;
+						break;
+					case 1:
+						vector.X -= 79.06f * num;
+						vector.Y -= 4.39f;
+						break;
+					case 2:
+						vector.X -= 79.06f * num;
+						vector.Y -= 32.21f;
+						break;
+					case 3:
+						vector.X -= 128.84f * num;
+						vector.Y -= 125.55f;
+						break;
+					case 4:
+						vector.X -= 48.31f * num;
+						vector.Y -= 4.39f;
+						break;
+					}
+					Game1.character[i + 4].Init(vector, -1, "paramedic", Character.Team.GoodGuys);
+					// The player and the paramedic share a random start frame so the two
+					// animations stay in sync.
+					float num2 = Rand.GetRandomFloat(0f, 55f);
+					Game1.character[i].state = 0;
+					Game1.character[i + 4].state = 0;
+					Game1.character[i].cAnim.SetAnimation("defibbed", true);
+					Game1.character[i + 4].cAnim.SetAnimation("defib", true);
+					Game1.character[i].cAnim.frame = num2;
+					Game1.character[i + 4].cAnim.frame = num2;
+				}
+			}
+			Game1.character[8].Init(new Vector3(1845f, 850f, 0f), -1, "mortimer", Character.Team.BadGuys);
+			Game1.character[9].Init(new Vector3(2045f, 700f, 0f), -1, "tepes", Character.Team.BadGuys);
+			Game1.character[10].Init(new Vector3(2245f, 900f, 0f), -1, "circe", Character.Team.BadGuys);
+			Game1.character[11].Init(new Vector3(2445f, 1100f, 0f), -1, "baal", Character.Team.BadGuys);
+			Game1.character[8].cAnim.SetAnimation("murder");
+			Game1.character[12].Init(new Vector3(1645f, 750f, 0f), -1, "zombie", Character.Team.BadGuys);
+			Game1.character[13].Init(new Vector3(1765f, 1000f, 0f), -1, "zombie", Character.Team.BadGuys);
+			Game1.character[14].Init(new Vector3(2045f, 800f, 0f), -1, "zombie", Character.Team.BadGuys);
+			Game1.character[15].Init(new Vector3(2065f, 1150f, 0f), -1, "zombie", Character.Team.BadGuys);
+			for (int j = 12; j < 16; j++)
+			{
+				Game1.character[j].cAnim.key = Rand.GetRandomInt(0, 20);
+			}
+			Music.SetMusic(24);
+			base.Init();
+		}
+
+		private void SetParamedicLocs()
+		{
+			for (int i = 0; i < 4; i++)
+			{
+				Vector3 vector = Game1.character[i].loc;
+				float num = (Game1.character[i].face != 1) ? (-1f) : 1f;
+				switch (Game1.character[i].defIdx)
+				{
+				case 0:
+					vector.X -= 48.31f * num;
+					vector.Y -= 4.39f;
+					break;
+				case 1:
+					vector.X -= 79.06f * num;
+					vector.Y -= 4.39f;
+					break;
+				case 2:
+					vector.X -= 79.06f * num;
+					vector.Y -= 32.21f;
+					break;
+				case 3:
+					vector.X -= 128.84f * num;
+					// This Y differs from the one used in Init (140.55 here, 125.55 there), so
+					// defIdx 3 paramedics move after the first update.
+					vector.Y -= 140.55f;
+					break;
+				case 4:
+					vector.X -= 48.31f * num;
+					vector.Y -= 4.39f;
+					break;
+				}
+				Game1.character[i + 4].loc = vector;
+			}
+		}
+
+		public override bool IsAnimatedInvUse()
+		{
+			return false;
+		}
+
+		internal override bool GetBucketBlock()
+		{
+			return true;
+		}
+
+		public override bool CanShowInv(int ID)
+		{
+			return false;
+		}
+
+		internal override bool CanJoin()
+		{
+			return false;
+		}
+
+		internal override void SetGradients(MapFX mapFx)
+		{
+			float num = 0f;
+			float num2 = 0f;
+			float num3 = 0f;
+			float num4 = 0f;
+			// Four 0.3-second flashes, one per boss reveal; tint weights rise from 0 over each
+			// window while num falls, and effects apply only while num is above 0.1.
+			if (frame >= 6f && frame < 6.3f)
+			{
+				num = 6.3f - frame;
+				num2 = frame - 6f;
+			}
+			if (frame >= 6.3f && frame < 6.6f)
+			{
+				num = 6.6f - frame;
+				num4 = frame - 6.3f;
+			}
+			if (frame >= 6.6f && frame < 6.9f)
+			{
+				num = 6.9f - frame;
+				num3 = frame - 6.6f;
+			}
+			if (frame >= 6.9f && frame < 8f)
+			{
+				// The last window runs to 8, but num falls below 0.1 at 7.1, so the flash ends
+				// there.
+				num = 7.2f - frame;
+				num2 = frame - 6.9f;
+			}
+			if (num > 0.1f)
+			{
+				mapFx.sat -= num * 2f;
+				mapFx.gamma -= num;
+				mapFx.bR += num2 * 2f;
+				mapFx.bG += num3 * 2f;
+				mapFx.bB += num4 * 2f;
+			}
+		}
+
+		internal override void UpdateScroll()
+		{
+			if (frame > 3f)
+			{
+				destVec.X = Game1.character[8].loc.X;
+				destVec.Y = origVec.Y;
+				if (frame < 5f)
+				{
+					// Over frames 3 to 5 the camera eases toward Mortimer (slot 8), then returns
+					// over 12 to 14.
+					MapEdit.ScrollManager.scroll.X = origVec.X + (destVec.X - origVec.X) * Trig.GetCosProg((frame - 3f) / 2f);
+				}
+				else if (frame < 12f)
+				{
+					MapEdit.ScrollManager.scroll.X = destVec.X;
+					MapEdit.ScrollManager.scroll.Y = origVec.Y;
+					MapEdit.ScrollManager.zoom = origZoom;
+					if (frame > 6f && frame < 11f)
+					{
+						if (frame >= 6f && frame < 6.3f)
+						{
+							// Reveal order is Tepes, Baal, Circe, Mortimer; each cut shakes for
+							// its first 0.1 s, scaled by the time left.
+							MapEdit.ScrollManager.scroll = new Vector2(Game1.character[9].loc.X, Game1.character[9].loc.Y - 300f);
+							MapEdit.ScrollManager.zoom = -4f;
+							if (frame < 6.1f)
+							{
+								MapEdit.ScrollManager.scroll += Rand.GetRandomVec2(-1f, 1f, -1f, 1f) * (6.1f - frame) * 200f;
+							}
+						}
+						if (frame >= 6.3f && frame < 6.6f)
+						{
+							MapEdit.ScrollManager.scroll = new Vector2(Game1.character[11].loc.X, Game1.character[11].loc.Y - 300f);
+							MapEdit.ScrollManager.zoom = -4f;
+							if (frame < 6.4f)
+							{
+								MapEdit.ScrollManager.scroll += Rand.GetRandomVec2(-1f, 1f, -1f, 1f) * (6.4f - frame) * 200f;
+							}
+						}
+						if (frame >= 6.6f && frame < 6.9f)
+						{
+							MapEdit.ScrollManager.scroll = new Vector2(Game1.character[10].loc.X, Game1.character[10].loc.Y - 300f);
+							MapEdit.ScrollManager.zoom = -4f;
+							if (frame < 6.7f)
+							{
+								MapEdit.ScrollManager.scroll += Rand.GetRandomVec2(-1f, 1f, -1f, 1f) * (6.7f - frame) * 200f;
+							}
+						}
+						if (frame >= 6.9f && frame < 8f)
+						{
+							MapEdit.ScrollManager.scroll = new Vector2(Game1.character[8].loc.X, Game1.character[8].loc.Y - 300f);
+							MapEdit.ScrollManager.zoom = -4f;
+							if (frame < 7f)
+							{
+								MapEdit.ScrollManager.scroll += Rand.GetRandomVec2(-1f, 1f, -1f, 1f) * (7f - frame) * 200f;
+							}
+						}
+						if (frame >= 8f)
+						{
+							// From 8 to 11 the camera eases out of the Mortimer close-up back to
+							// the wide shot.
+							MapEdit.ScrollManager.zoom = -4f + (origZoom - -4f) * Trig.GetCosProg((frame - 8f) / 3f);
+							MapEdit.ScrollManager.scroll = new Vector2(Game1.character[8].loc.X, Game1.character[8].loc.Y - 300f) + (new Vector2(destVec.X, origVec.Y) - new Vector2(Game1.character[8].loc.X, Game1.character[8].loc.Y - 300f)) * Trig.GetCosProg((frame - 8f) / 3f);
+						}
+					}
+				}
+				else if (frame < 14f)
+				{
+					MapEdit.ScrollManager.scroll.X = origVec.X + (destVec.X - origVec.X) * Trig.GetCosProg((14f - frame) / 2f);
+				}
+				else
+				{
+					MapEdit.ScrollManager.scroll.X = origVec.X;
+				}
+			}
+			else
+			{
+				origVec.Y = MapEdit.ScrollManager.scroll.Y;
+				origZoom = MapEdit.ScrollManager.zoom;
+			}
+		}
+
+		internal override bool GetCinemaBars()
+		{
+			return true;
+		}
+
+		public override float GetMusicFilter()
+		{
+			if (frame < 5f)
+			{
+				return frame / 5f;
+			}
+			return 1f;
+		}
+
+		public override void Update()
+		{
+			float num = frame;
+			frame += Game1.frameTime;
+			if (frame < 3f)
+			{
+				origVec = MapEdit.ScrollManager.scroll;
+			}
+			if (num < 8.2f && frame >= 8.2f)
+			{
+				Game1.character[8].cAnim.SetAnimation("murdera");
+			}
+			// Clearing AI jobs every frame keeps the bosses and zombies idle and facing the same
+			// way for the whole scene.
+			for (int i = 8; i < 16; i++)
+			{
+				Game1.character[i].charAI.job = 0;
+				Game1.character[i].charAI.jobFrame = 1f;
+				Game1.character[i].face = 0;
+			}
+			// One sound per reveal cut, at the same four times the camera cuts.
+			if ((num <= 6f && frame > 6f) || (num <= 6.3f && frame > 6.3f) || (num <= 6.6f && frame > 6.6f) || (num <= 6.9f && frame > 6.9f))
+			{
+				Sound.PlaySnd(Sound.Category.FX, "freakfx");
+			}
+			// Only the host pins paramedics to their patients, and only until frame 9.
+			if (NetSession.IsHost() && frame < 9f)
+			{
+				SetParamedicLocs();
+			}
+			if (frame > 9f)
+			{
+				Game1.character[11].charKeys.keyRight = true;
+				if (frame > 9.25f)
+				{
+					Game1.character[11].charKeys.keyUp = true;
+				}
+			}
+			if (frame > 10f)
+			{
+				Game1.character[9].charKeys.keyRight = true;
+			}
+			if (frame > 10.5f)
+			{
+				Game1.character[10].charKeys.keyRight = true;
+			}
+			if (frame > 12f)
+			{
+				Game1.character[8].charKeys.keyRight = true;
+			}
+			if (num < 13f && frame >= 13f)
+			{
+				Music.SetMusic(3);
+			}
+			// After frame 16 the paramedics and bosses are set up for play; slots 8 to 11 are
+			// removed after Kill.
+			if (frame > 16f)
+			{
+				CharlieWin.player.squiddlus.PlayerEmail.SendEmail(34, 0);
+				for (int j = 0; j < 4; j++)
+				{
+					if (Game1.character[j].exists)
+					{
+						Game1.character[j].cAnim.SetAnimation("land", true);
+						Game1.character[j + 4].cAnim.SetAnimation("ping", true);
+					}
+				}
+				Kill();
+				for (int k = 8; k < 12; k++)
+				{
+					Game1.character[k].exists = false;
+				}
+			}
+			base.Update();
+		}
+
+		internal override void DrawFore()
+		{
+			if (frame < 0.5f)
+			{
+				// White flash over the first half-second; brightness falls from 2 to 0.
+				FXDraw.SetBurst(Rand.GetRandomVec2(0.49f, 0.51f, 0.49f, 0.51f), (0.5f - frame) * 2f);
+				SpriteTools.BeginAdditive();
+				float num = (0.5f - frame) * 4f;
+				SpriteTools.sprite.Draw(Game1.nullTex, new Rectangle(0, 0, (int)MapEdit.ScrollManager.screenSize.X, (int)MapEdit.ScrollManager.screenSize.Y), new Color(num, num, num, 1f));
+				SpriteTools.End();
+			}
+		}
+
+		internal override bool GetHideHUD()
+		{
+			return true;
+		}
+	}
+}

@@ -1,0 +1,167 @@
+using MapEdit.map;
+using Microsoft.Xna.Framework;
+
+namespace CharlieWin.map.specialModes.mode
+{
+	/// <summary>
+	/// Entrance: players fly in from depth over 10 s, and the mode ends at 12.
+	/// </summary>
+	public class EpicHellIn : SpecialMode
+	{
+		public override void Init()
+		{
+			frame = 0f;
+			mode = 0;
+			CharlieWin.sfx.Music.SetMusic(26);
+			base.Init();
+		}
+
+		internal override bool GetOpenCeiling()
+		{
+			return true;
+		}
+
+		public override int GetCharMove(int ID)
+		{
+			if (frame < 10f)
+			{
+				return 3;
+			}
+			return 0;
+		}
+
+		public override void Update()
+		{
+			if (frame > 4f && frame < 7f)
+			{
+				// Frames 4 to 7 run at half speed, so this span takes 6 real seconds.
+				frame += Game1.frameTime * 0.5f;
+			}
+			else
+			{
+				frame += Game1.frameTime;
+			}
+			if (frame < 10f)
+			{
+				for (int i = 0; i < 4; i++)
+				{
+					float num = 10f - frame;
+					if (num < 0f)
+					{
+						num = 0f;
+					}
+					if (Game1.character[i].exists)
+					{
+						// Depth Z drops from 2000 at frame 0 to 600 at frame 10, plus a per-slot
+						// stagger; slot 0 starts 300 deeper than slot 3.
+						Game1.character[i].loc = new Vector3(640f, 900f, 600f + num * 140f);
+						int num2 = i;
+						Game1.character[i].loc.Y += num2 * 50;
+						Game1.character[i].loc.X += -40 + num2 * 20;
+						Game1.character[i].loc.Z += (3 - num2) * 100;
+						Game1.character[i].cAnim.SetAnimation("fly");
+						Game1.character[i].face = 1;
+						Game1.character[i].state = 1;
+						Game1.character[i].traj = default(Vector3);
+					}
+				}
+			}
+			else
+			{
+				// Called on every frame from 10 to 12.
+				CharlieWin.sfx.Music.SetMusic(35);
+			}
+			if (frame > 12f)
+			{
+				Kill();
+			}
+			base.Update();
+		}
+
+		internal override bool GetGrindDraw()
+		{
+			return true;
+		}
+
+		internal override void DrawFore()
+		{
+			base.DrawFore();
+		}
+
+		internal override bool GetHideHUD()
+		{
+			return true;
+		}
+
+		internal override bool GetHideCharMarkers()
+		{
+			return true;
+		}
+
+		public override bool CanShowInv(int ID)
+		{
+			return false;
+		}
+
+		public override float GetMusicFilter()
+		{
+			// Filter falls from 1 to a floor of 0.1 by frame 2.7, then climbs back to 1 over
+			// frames 10 to 11.
+			float num = (3f - frame) / 3f;
+			if (num < 0.1f)
+			{
+				num = 0.1f;
+			}
+			if (frame > 10f)
+			{
+				num += frame - 10f;
+				if (num > 1f)
+				{
+					num = 1f;
+				}
+			}
+			return num;
+		}
+
+		internal override void SetGradients(MapFX mapFx)
+		{
+			if (frame < 10f)
+			{
+				mapFx.gamma -= (10f - frame) / 4f;
+			}
+			if (frame > 2f && frame < 10f)
+			{
+				float num = 0f;
+				// Triangle ramp: rises over frames 2 to 5 and falls to 0 at 10.
+				num = ((!(frame < 5f)) ? ((10f - frame) / 5f) : ((frame - 2f) / 3f));
+				mapFx.bR += num;
+				mapFx.bG += num * 0.5f;
+			}
+			if (frame > 1f && frame < 10f)
+			{
+				float num2 = 0f;
+				num2 = ((!(frame < 4f)) ? ((10f - frame) / 6f) : ((frame - 1f) / 3f));
+				mapFx.tR += num2 * 2f;
+			}
+			if (frame > 8f && frame < 12f)
+			{
+				// A glow that peaks at frame 10 as the players arrive, fading out by 12.
+				float num3 = (frame - 8f) / 2f;
+				if (frame >= 10f)
+				{
+					num3 = (12f - frame) / 2f;
+				}
+				mapFx.tR += num3;
+				mapFx.tG += num3 * 0.5f;
+				mapFx.bR += num3;
+				mapFx.bG += num3 * 0.5f;
+				mapFx.brite += num3 * 0.2f;
+			}
+			if (frame < 10f)
+			{
+				CharlieWin.draw.FXDraw.SetBurst(new Vector2(0.5f, 0.5f) + Rand.GetRandomVec2(-0.1f, 0.1f, -0.1f, 0.1f), (10f - frame) * 0.05f);
+			}
+			base.SetGradients(mapFx);
+		}
+	}
+}

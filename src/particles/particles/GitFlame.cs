@@ -1,0 +1,63 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+
+namespace CharlieWin.particles.particles {
+	/// <summary>
+	/// Fire bolt that sheds flame and smoke and bursts into ten flames on a hit.
+	/// </summary>
+	public class GitFlame : BaseParticle {
+		public override void Init(Particle p, Vector3 loc, Vector3 traj, float size,
+			float rotation, int flags, int owner) {
+			p.loc = loc;
+			p.traj = traj;
+			p.size = size;
+			p.rotation = Rand.GetRandomFloat(0.0f, 6.28f);
+			p.flags = Rand.GetRandomInt(52, 56);
+			p.owner = owner;
+			p.frame = 0.8f;
+			p.draw = 1;
+			base.Init(p, loc, traj, size, rotation, flags, owner);
+		}
+		public override void Update(Particle p) {
+			float oldFrame = p.frame;
+			p.rotation += Game1.frameTime;
+			base.Update(p);
+			// Dies below ground level zero without checking hits that step.
+			if (p.loc.Z < 0)
+				p.exists = false;
+			// Burst flames use owner -1, so they do not carry the bolt's owner on to further hits.
+			if (HitManager.CheckHit(p)) {
+				for (int i = 0; i < 10; i++)
+					Game1.pMan.AddParticle(1, p.loc,
+						Rand.GetRandomVec3(-800f, 800f, -800f, 800f, -800f, 800f),
+						Rand.GetRandomFloat(0.25f, 0.5f), 0.0f, 0, -1);
+				p.exists = false;
+			} else if ((int)(oldFrame * 30) != (int)(p.frame * 30)) {
+				if (Rand.CoinToss(0.85f))
+					Game1.pMan.AddParticle(1, p.loc,
+						Rand.GetRandomVec3(-50, 50, -50, 50, 0, 100),
+						Rand.GetRandomFloat(0.25f, 1.0f), 0.0f, 0, -1);
+				else Game1.pMan.AddParticle(9,
+					p.loc - p.traj * 0.1f + Rand.GetRandomVec3(-10, 10, -10, 10, 10, 30),
+					Rand.GetRandomVec3(-50, 50, -50, 50, 0, 200),
+					Rand.GetRandomFloat(0.5f, 1.0f), 0.0f, 0, -1);
+			}
+		}
+		public override void Draw(Particle p, float brite) {
+			// Glow brightness is random each draw, which makes it flicker.
+			float thisBrite = Rand.GetRandomFloat(0.25f, 0.5f);
+			Game1.map.glowMgr.Add(0, MapEdit.ScrollManager.GetScreenLoc(new Vector3(
+				p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc)), 1f),
+				0.1f * thisBrite, 0.07f * thisBrite, 0f * thisBrite,
+				0.4f * p.size, -1f);
+			Game1.map.glowMgr.Add(1, MapEdit.ScrollManager.GetScreenLoc(p.loc, 1f),
+				0.1f * thisBrite, 0.07f * thisBrite, 0f * thisBrite,
+				0.6f * p.size, -1f);
+		}
+	}
+}

@@ -1,0 +1,62 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using SheetEdit;
+using CharlieWin.debug;
+using CharlieWin.light;
+using CharlieWin.demon;
+using CharlieWin.sfx;
+using CharlieWin.character;
+
+namespace CharlieWin.particles.particles {
+	/// <summary>
+	/// Same as HitSelfCloud but applies buff 14 for 10 and credits the owner as the last hitter.
+	/// </summary>
+	public class IceFreezeCloud : BaseParticle {
+		public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner) {
+			p.loc=loc;
+			// Offset in Y by 800. Update adds it back to find the area it affects.
+			p.loc.Y-=800;
+			p.traj=traj;
+			p.size=size;
+			p.owner=owner;
+			p.frame=5;
+			p.draw=1;
+			
+			base.Init(p, loc, traj, size, rotation, flags, owner);
+		}
+		
+		public override void Update(Particle p) {
+			float lastTime = p.frame;
+			base.Update(p);
+			
+			Vector3 loc=p.loc+new Vector3(0,800,0);
+			
+			float cloudPos=5-p.frame;
+			
+			if (p.frame>1){
+				if((int)(lastTime*5) != (int)(p.frame*5)){
+					Game1.pMan.AddParticle(131,loc+Rand.GetRandomVec3(-100,100,cloudPos*-50,cloudPos*50,300,400), Rand.GetRandomVec3(-50,50,-20,20,-100,0), Rand.GetRandomFloat(2f,3f),0,14, 0);
+				}
+			}
+			// Affects characters only on 0.1 s boundaries, about ten times a second.
+			if (p.frame >= 5 || (int)(lastTime*10) == (int)(p.frame*10)){
+				return;
+			} else {
+				
+			
+				for (int i=0; i<Game1.character.Length;i++){
+					if (i != p.owner){
+						Vector3 sub=Game1.character[i].loc-loc;
+						if (sub.X>-120 && sub.X<120 && sub.Y>-100-cloudPos*5 && sub.Y<100+cloudPos*5){
+							Game1.character[i].lastHitBy=p.owner;
+							Game1.character[i].buffs.SetBuff(14, 10);
+						}
+					}
+				}
+			}
+		}
+		
+		public override void Draw(Particle p, float brite) {
+		}
+	}
+}
