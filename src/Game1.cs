@@ -134,10 +134,10 @@ namespace CharlieWin
 
         public static MapFX mapFx;
         public static LeaderBoard leader;
-        public static Settings settings;
+        public static CharlieWin.settings.Settings settings;
         public static Loader loader;
         public Attract attract;
-        public static EndGame endGame;
+        public static CharlieWin.endgame.EndGame endGame;
         public static PlayerCamRender camPhoneRender;
 
         public static WeaponCatalog weapons;
@@ -259,7 +259,7 @@ namespace CharlieWin
             leader = new LeaderBoard();
 
             signedInGamerMgr = new SignedInGamerMgr();
-            endGame = new EndGame(Services);
+            endGame = new CharlieWin.endgame.EndGame(Services);
             weapons = new WeaponCatalog();
             weapons.Read("weapons/master.zwx");
 
@@ -269,7 +269,7 @@ namespace CharlieWin
 
             gamerPlayerMap = new GamerPlayerMapMgr();
 
-            settings = new Settings();
+            settings = new CharlieWin.settings.Settings();
 
             melvelinPort.InitVideo(this, graphics);
 

@@ -1,5 +1,4 @@
 using CharlieWin;
-using CharlieWin.stateObj;
 using CharlieWin.menu.levels;
 using CharlieWin.netplay;
 

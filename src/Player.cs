@@ -1,7 +1,6 @@
 using CharlieXBLA.xdktools;
 using CharlieWin.achievements;
 using CharlieWin.character;
-using CharlieWin.character.chartype;
 using CharlieWin.debug;
 using CharlieWin.food;
 using CharlieWin.menu.levels;
@@ -18,10 +17,7 @@ using IniParser.Model;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Net;
-using MonsterEdit.character;
-using MonsterEdit.character.attributes;
 using SheetEdit;
-using SpriteTools;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using MapEdit;
 using CharlieWin.draw;
-using CharlieWin.SpriteTools;
 using CharlieWin.text;
 using SDL2;
 using Microsoft.Xna.Framework;

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using CharlieWin.character.fore;
 using Microsoft.Xna.Framework.Graphics;
 using MapEdit;
-using MapEdit.tile;
 
 namespace CharlieWin.attact
 {

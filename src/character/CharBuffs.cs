@@ -1,6 +1,4 @@
 using Microsoft.Xna.Framework;
-using CharlieWin.character.step;
-using CharlieWin.control;
 using Microsoft.Xna.Framework.Net;
 using CharlieWin.netplay;
 using CharlieWin.sfx;

@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using CharlieWin.text;
 using CharlieWin.menu;
-using CharlieWin.input;
 
 namespace CharlieWin.character
 {

@@ -2,19 +2,14 @@ using Microsoft.Xna.Framework;
 
 
 using CharlieWin;
-using CharlieWin.character.boss;
 using CharlieWin.chars;
 using CharlieWin.chars.script;
-using CharlieWin.cont;
 using CharlieWin.draw;
-using CharlieWin.hud;
 using CharlieWin.map;
 using CharlieWin.map.bucket;
 using CharlieWin.map.specialModes.mode;
-using CharlieWin.net;
 using CharlieWin.netplay;
 using CharlieWin.sfx;
-using CharlieWin.sprit;
 
 using MapEdit;
 

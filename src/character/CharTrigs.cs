@@ -7,9 +7,7 @@ using CharlieWin.map;
 using CharlieWin.map.bucket;
 using CharlieWin.sfx;
 using MapEdit;
-using CharlieWin.inputmgr;
 using CharlieWin.netplay;
-using CharlieWin.hud;
 using CharlieWin.particles;
 using CharlieWin.map.specialModes.mode;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using CharlieWin.perks;
 using ClothesEdit.clothes;
 
 namespace CharlieWin.clothes

@@ -1,9 +1,7 @@
-using CharlieWin.charEdit;
 using CharlieWin.chars;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using SheetEdit.TextureSheet;
-using SpriteTools;
 using System.Collections.Generic;
 using ClothesEdit.clothes;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using CharlieWin.map.pickup;
 using CharlieWin.netplay;
 
 namespace CharlieWin.debug

@@ -17,7 +17,6 @@ using CharlieWin.map;
 using CharlieWin.map.bucket;
 using CharlieWin.character;
 using CharlieWin.draw;
-using CharlieWin.item;
 using CharlieWin.text;
 using CharlieWin.sfx;
 using CharlieWin.netplay;

@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework;
 using CharlieWin.character;
 using CharlieWin.map.specialModes.mode;
 using CharlieWin.draw;
-using CharlieWin.map.pickup.weapon;
-using CharlieWin.map.transition;
 
 namespace CharlieWin.director
 {

@@ -1,5 +1,3 @@
-using CharlieWin.gameRender;
-using IxdaRo.gameRender.bloom;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework;

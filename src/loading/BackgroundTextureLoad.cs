@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ebony;
 using System.Threading;
 using Microsoft.Xna.Framework;
 using CharlieWin.loading.loadgroup;

@@ -1,17 +1,13 @@
 using System;
-using CharlieMurder.Text;
 using CharlieWin;
-using CharlieWin.controller;
 using CharlieWin.draw;
 using CharlieWin.loading;
 using CharlieWin.loading.loadgroup;
 using CharlieWin.loot;
 using CharlieWin.map;
 using CharlieWin.monster;
-using CharlieWin.save;
 using CharlieWin.sfx;
 using CharlieWin.text;
-using CharlieWin.util;
 using CharlieXBLA.xdktools;
 using IniParser;
 using MapEdit;

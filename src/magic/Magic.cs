@@ -3,10 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using CharlieWin.character;
 using CharlieWin.sfx;
-using CharlieWin.overlay;
-using CharlieWin.physics;
-using CharlieWin.overlay.cutscene;
-using CharlieWin.gamestate;
 using CharlieWin.magic.spells;
 using CharlieWin.magic.spells.charlie;
 using CharlieWin.magic.spells.common;
@@ -14,7 +10,6 @@ using CharlieWin.magic.spells.tommy;
 using CharlieWin.magic.spells.rex;
 using CharlieWin.magic.spells.kelly;
 using CharlieWin.magic.spells.lester;
-using CharlieWin.weapon.dart;
 
 namespace CharlieWin.magic
 {

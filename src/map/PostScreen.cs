@@ -1,13 +1,10 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using CharlieWin.control.gamePad;
-using CharlieWin.managers;
 using System;
 using System.Linq;
 using System.Text;
 using CharlieWin.sfx;
-using CharlieWin.control;
 using MapEdit;
 using CharlieWin.text;
 

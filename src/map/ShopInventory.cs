@@ -1,5 +1,4 @@
 using ClothesEdit.clothes;
-using CharlieWin.actors;
 using MapEdit.map;
 using System.Collections.Generic;
 

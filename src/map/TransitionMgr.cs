@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using MapEdit;
 using MapEdit.map;
 using CharlieWin.character;
-using CharlieWin.map.groups;
 using CharlieWin.menu;
 using CharlieWin.menu.levels;
 using CharlieWin.xdktools;
@@ -14,7 +13,6 @@ using CharlieWin.loading;
 using CharlieWin.netplay;
 using IniParser;
 using IniParser.Model;
-using CharlieWin.map.special;
 
 namespace CharlieWin.map
 {

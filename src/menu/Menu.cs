@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using CharlieWin.xdktools;
 using CharlieWin.loading;
-using CharlieColeus;
 using CharlieWin.sfx;
 using CharlieWin.netplay;
 using CharlieXBLA.xdktools;

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Collections.Generic;
 
-using CharlieWin.links;
 
 using MonsterEdit.monsters;
 using SheetEdit.TextureSheet;

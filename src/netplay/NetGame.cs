@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
 using CharlieWin.character;
-using CharlieWin.weapon;
 
 using CharlieWin.map;
 using CharlieWin.map.specialModes;

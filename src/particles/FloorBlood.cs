@@ -1,6 +1,3 @@
-using CharlieWin.gui;
-using CharlieWin.sound;
-using CharlieWin.utils;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using SheetEdit;

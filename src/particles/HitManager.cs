@@ -4,15 +4,9 @@ using CharlieWin.particles.particles.hit;
 using CharlieWin.netplay;
 using CharlieWin.xdktools;
 using CharlieWin.xdktools.achievements.achieves;
-using CharlieWin.ClothesEdit.clothes;
-using CharlieWin.WeaponEdit.weapons;
 using CharlieWin.smashable;
-using CharlieWin.CamPhoneEdit;
-using CharlieWin.CharDefEdit.charDef;
 using CharlieWin.character;
 using CharlieWin.map;
-using CharlieWin.collisionmap;
-using CharlieWin.camera;
 
 using Microsoft.Xna.Framework;
 

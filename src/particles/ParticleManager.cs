@@ -3,15 +3,12 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using CWShared;
 using CharlieWin.character;
-using CharlieWin.character.body;
 using CharlieWin.sfx;
 using CharlieWin.particles.bodyparts;
 
 
 #if NETFX_CORE
-using Windows.Storage;
 #else
 #endif
 

@@ -1,8 +1,6 @@
 using CharlieWin.character;
 using IniParser;
 using IniParser.Model;
-using ClothesEdit.player;
-using CharlieWin.macros;
 
 namespace CharlieWin.player
 {

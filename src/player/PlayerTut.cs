@@ -1,11 +1,8 @@
 using CharlieWin.character;
 using CharlieWin.debug;
 using CharlieWin.food;
-using CharlieWin.food.game;
 using CharlieWin.map;
-using CharlieWin.ui.left.email;
 using FoodEdit.food;
-using FoodEdit.sheet;
 using MapEdit;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using CharlieWin.actor;
 using CharlieWin;
 
 namespace WeaponEdit.weapons

@@ -1,5 +1,4 @@
 using CharlieWin.chars;
-using CharlieWin.equipment;
 
 namespace CharlieWin.chars.script
 {

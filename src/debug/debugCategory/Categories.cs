@@ -14,7 +14,6 @@ using Microsoft.Xna.Framework.Net;
 using CharlieWin;
 using CharlieWin.map;
 using CharlieWin.draw;
-using CharlieWin.item;
 using CharlieWin.text;
 
 namespace CharlieWin.debug.debugCategory

@@ -1,12 +1,8 @@
 using Microsoft.Xna.Framework;
-using CharlieWin.weapons;
 using Microsoft.Xna.Framework.Graphics;
 using System.Collections.Generic;
-using CharlieWin.menus;
-using CharlieWin.scenes;
 using xCharEdit.Character;
 using CharlieWin.chars;
-using CharlieWin.actorStuff.blockObj;
 
 namespace CharlieWin.debug.debugCategory
 {

@@ -3,15 +3,10 @@ using Microsoft.Xna.Framework;
 using CharlieWin.character;
 using CharlieWin.sfx;
 using CharlieWin.player.squiddlus;
-using CharlieWin.overlay;
-using CharlieWin.physics;
-using CharlieWin.overlay.cutscene;
-using CharlieWin.gamestate;
 using CharlieWin.magic.spells.tommy;
 using CharlieWin.magic.spells.charlie;
 using CharlieWin.magic.spells.rex;
 using CharlieWin.magic.spells.kelly;
-using CharlieWin.weapon.dart;
 
 namespace CharlieWin.magic.spells
 {

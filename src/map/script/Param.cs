@@ -1,4 +1,3 @@
-using CharlieWin.map.gui;
 using Microsoft.Xna.Framework;
 
 namespace CharlieWin.map.script

@@ -1,13 +1,11 @@
 using CharlieWin;
 using CharlieWin.netplay;
-using CharlieWin.netplay.packetInterface;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using MapEdit;
 using Microsoft.Xna.Framework.Net;
 
-using SpriteTools;
 using CharlieWin.map.bucket;
 
 using CharlieWin.character;

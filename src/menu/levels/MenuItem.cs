@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using CharlieWin.media;
 using Microsoft.Xna.Framework;
 using Microsoft;
 using Microsoft.Xna.Framework.Graphics;

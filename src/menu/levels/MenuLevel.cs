@@ -2,15 +2,12 @@ using System;
 using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using CharlieWin.main.menu;
-using CharlieWin.graphics;
 using CharlieWin.text;
 using Microsoft.Xna.Framework.Input;
 using CharlieWin.character;
 using CharlieWin.xdktools;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Net;
-using CharlieWin.input;
 using CharlieWin.sfx;
 
 namespace CharlieWin.menu.levels

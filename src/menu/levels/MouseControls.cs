@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using System.Collections.Generic;
-using CharlieWin.input;
 using CharlieWin.xdktools;
 using CharlieWin.sfx;
 using Microsoft.Xna.Framework.Input;

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text;
-using CharlieWin.input;
 using CharlieWin.xdktools;
 
 namespace CharlieWin.menu.levels

@@ -1,11 +1,9 @@
 using System.Linq;
 using System.Text;
 using Microsoft.Xna.Framework;
-using CharlieWin.input;
 using CharlieWin.text;
 using CharlieWin.xdktools;
 using CharlieWin.netplay;
-using CharlieWin.ending1;
 
 namespace CharlieWin.menu.levels
 {

@@ -5,8 +5,6 @@ using CharlieWin.character;
 using IniParser;
 using IniParser.Model;
 using CharlieXBLA.xdktools;
-using XDK.JSON;
-using CharlieWin.setups;
 using CharlieWin.xdktools;
 using CharlieWin.netplay;
 

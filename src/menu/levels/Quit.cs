@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text;
-using CharlieXBLA.stats;
 using CharlieWin.xdktools;
 
 namespace CharlieWin.menu.levels

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using System.Text;
-using CharlieWin.maps;
 using CharlieWin.xdktools;
 using CharlieWin.sfx;
 using CharlieWin.netplay;

@@ -8,7 +8,6 @@ using CharlieWin.text;
 using MapEdit;
 using Microsoft.Xna.Framework.GamerServices;
 using System.Text;
-using melvelin;
 
 namespace CharlieWin.menu.msgs
 {

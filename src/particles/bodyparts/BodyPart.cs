@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
 using MapEdit;
-using SpriteTools;
 using SheetEdit;
 using CharlieWin.character;
 using CharlieWin.netplay;

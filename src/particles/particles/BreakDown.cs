@@ -1,6 +1,5 @@
 using MapEdit;
 using CharlieWin.character;
-using Sprite;
 
 namespace CharlieWin.particles.particles
 {

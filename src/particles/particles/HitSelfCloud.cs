@@ -2,8 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using SheetEdit;
 using CharlieWin.debug;
-using CharlieWin.light;
-using CharlieWin.demon;
 using CharlieWin.sfx;
 using CharlieWin.character;
 

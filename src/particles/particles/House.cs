@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using SheetEdit;
 using MapEdit;
 using CharlieWin.debug;
-using CharlieWin.light;
 using CharlieWin.sfx;
 using CharlieWin.character;
 

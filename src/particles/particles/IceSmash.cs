@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using SheetEdit;
 using MapEdit;
 using CharlieWin.debug;
-using CharlieWin.light;
-using CharlieWin.demon;
 using CharlieWin.sfx;
 
 namespace CharlieWin.particles.particles {

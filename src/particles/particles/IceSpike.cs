@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using SheetEdit;
 using MapEdit;
 using CharlieWin.character;
-using CharlieWin.demon;
 using CharlieWin.sfx;
 
 namespace CharlieWin.particles.particles {

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using SheetEdit;
 using MapEdit;
 using CharlieWin.debug;
-using CharlieWin.light;
 
 namespace CharlieWin.particles.particles {
 	/// <summary>

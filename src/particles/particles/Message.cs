@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using SheetEdit;
 using CharlieWin.debug;
-using CharlieWin.light;
 
 namespace CharlieWin.particles.particles {
 	/// <summary>

@@ -4,7 +4,6 @@ using CharlieWin.particles;
 using CharlieWin.sfx;
 using MapEdit;
 using Microsoft.Xna.Framework;
-using MonoFiles.Utility;
 
 namespace CharlieWin.particles.particles;
 

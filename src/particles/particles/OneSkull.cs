@@ -1,4 +1,3 @@
-using CharlieWin.gfx;
 using MapEdit;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

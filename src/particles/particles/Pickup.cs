@@ -1,5 +1,4 @@
 using CharlieWin.character;
-using CharlieWin.gfx;
 using CharlieWin.sfx;
 using MapEdit;
 using Microsoft.Xna.Framework;

@@ -1,5 +1,3 @@
-using CharlieWin.character.ai;
-using CharlieWin.gfx;
 using MapEdit;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

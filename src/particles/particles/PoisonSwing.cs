@@ -2,8 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using SpriteTools;
-using InputHelper;
 
 namespace CharlieWin.particles.particles
 {

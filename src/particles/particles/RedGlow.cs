@@ -1,8 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using SpriteTools;
-using InputHelper;
 
 namespace CharlieWin.particles.particles
 {

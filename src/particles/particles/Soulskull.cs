@@ -1,5 +1,3 @@
-using CharlieWin.MapEdit;
-using CharlieWin.post;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

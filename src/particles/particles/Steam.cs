@@ -1,4 +1,3 @@
-using CharlieWin.MapEdit;
 using CharlieWin.sfx;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,4 +1,3 @@
-using CharlieWin.MapEdit;
 using Microsoft.Xna.Framework;
 
 namespace CharlieWin.particles.particles

@@ -12,16 +12,10 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Media;
-using HeroArena;
 using CharlieWin.character;
-using CharlieWin.collision;
 using CharlieWin.text;
 using CharlieWin.particles;
 using CharlieWin.sfx;
-using CharlieWin.anim;
-using CharlieWin.enemy;
-using CharlieWin.sprites;
-using CharlieWin.npc;
 using CharlieWin.debug;
 
 namespace CharlieWin.player.squiddlus

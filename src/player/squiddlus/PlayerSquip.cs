@@ -6,7 +6,6 @@ using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using CharlieWin.text;
-using HeroArena;
 
 namespace CharlieWin.player.squiddlus
 {

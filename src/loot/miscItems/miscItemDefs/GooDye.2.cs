@@ -1,11 +1,8 @@
 using System;
 using CharlieWin.character;
 using CharlieWin.player;
-using Ebony;
 using Microsoft.Xna.Framework;
-using CharlieWin.sound;
 using ClothesEdit.clothes;
-using CharlieWin.steam;
 namespace CharlieWin.loot.miscItems.miscItemDefs
 
 {

@@ -1,8 +1,6 @@
 using System;
 using CharlieWin.character;
-using Ebony;
 using Microsoft.Xna.Framework;
-using CharlieWin.player.food.food;
 namespace CharlieWin.loot.miscItems.miscItemDefs
 
 {

@@ -1,6 +1,5 @@
 using System;
 using CharlieWin.character;
-using Ebony;
 using Microsoft.Xna.Framework;
 namespace CharlieWin.loot.miscItems.miscItemDefs
 

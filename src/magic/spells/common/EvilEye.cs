@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using CharlieWin.camera;
 using CharlieWin.character;
 using CharlieWin.sfx;
 using CharlieWin.magic;

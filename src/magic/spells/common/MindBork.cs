@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 
-using CharlieWin.camera;
 using CharlieWin.character;
 using CharlieWin.magic;
 

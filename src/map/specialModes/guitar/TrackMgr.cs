@@ -6,10 +6,7 @@ using CharlieWin.map.sequence;
 using MapEdit.map;
 using System;
 using CharlieWin.sfx;
-using CharlieWin.menu.comp;
 using CharlieWin.text;
-using CharlieWin.gameWorld;
-using CharlieWin.map.gui;
 
 namespace CharlieWin.map.specialModes.guitar
 {

@@ -1,7 +1,6 @@
 using System;
 
 using Microsoft.Xna.Framework;
-using CharlieWin.netplay.packetInterface;
 using Microsoft.Xna.Framework.Net;
 using MonsterEdit.monsters;
 using CharlieWin.character;

@@ -1,6 +1,5 @@
 using System;
 
-using CharlieWin.effects.particleDir;
 
 using Microsoft.Xna.Framework;
 

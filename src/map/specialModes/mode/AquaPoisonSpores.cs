@@ -1,6 +1,5 @@
 using CharlieWin.debug;
 using CharlieWin.sfx;
-using CharlieWin.stats;
 
 using Microsoft.Xna.Framework;
 

@@ -1,8 +1,5 @@
 using System;
 
-using CharlieWin.draw.hud;
-using CharlieWin.effects.lights.screen;
-using CharlieWin.stats;
 
 using Microsoft.Xna.Framework;
 

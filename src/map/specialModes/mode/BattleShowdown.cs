@@ -7,25 +7,13 @@ using Microsoft.Xna.Framework.Net;
 
 using CharlieWin;
 using CharlieWin.map;
-using CharlieWin.map.scripting.mapscript;
-using CharlieWin.character.charAI;
-using CharlieWin.character.state.attack.weapon;
-using CharlieWin.character.state;
 using CharlieWin.character;
-using CharlieWin.character.animation;
-using CharlieWin.mainProg;
-using CharlieWin.mainProg.mainMenu;
-using CharlieWin.mainProg.voice;
 using CharlieWin.loot;
-using CharlieWin.save;
 using CharlieWin.sfx;
 using CharlieWin.draw;
 using CharlieWin.debug;
-using CharlieWin.shop;
-using CharlieWin.stage;
 using MapEdit;
 using MapEdit.map;
-using MapEdit.item;
 namespace CharlieWin.map.specialModes.mode
 {
 	/// <summary>

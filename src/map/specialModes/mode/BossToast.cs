@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using CharlieWin.character;
 using CharlieWin.netplay;
-using CharlieWin.map.slamTool;
 using CharlieWin.sfx;
 using MapEdit.map;
 using CharlieWin.map.specialModes;

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using CharlieWin.character;
 using CharlieWin.netplay;
-using CharlieWin.map.slamTool;
 using CharlieWin.sfx;
 using MapEdit;
 using MapEdit.map;

@@ -1,5 +1,4 @@
 using CharlieWin.character;
-using CharlieWin.character.stat;
 
 using CharlieWin.draw;
 

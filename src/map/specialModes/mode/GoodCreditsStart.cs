@@ -1,8 +1,6 @@
 using CharlieWin;
 using CharlieWin.character;
-using CharlieWin.character.stat.items;
 using CharlieWin.map.bucket;
-using CharlieWin.map.MapEdit;
 using CharlieWin.particles;
 using CharlieWin.sfx;
 using CharlieWin.xdktools.achievements;

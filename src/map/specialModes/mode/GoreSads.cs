@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using CharlieWin.character;
-using CharlieWin.character.ai;
 using CharlieWin.sfx;
 
 

@@ -7,15 +7,10 @@ using MapEdit.map;
 using CharlieWin.character;
 using CharlieWin.netplay;
 using CharlieWin.draw;
-using CharlieWin.input;
 using CharlieWin.sfx;
-using CharlieWin.arg;
-using CharlieWin.save;
-using CharlieWin.map.spawnMch;
 
 using CharlieWin.map.bucket;
 using CharlieWin.debug;
-using CharlieWin.misc;
 
 namespace CharlieWin.map.specialModes.mode {
     public class Home : SpecialMode {

@@ -5,13 +5,8 @@ using MapEdit.map;
 using CharlieWin.particles;
 using CharlieWin.character;
 using CharlieWin.netplay;
-using CharlieWin.particles.advanced;
 using CharlieWin.draw;
-using CharlieWin.input;
 using CharlieWin.sfx;
-using CharlieWin.arg;
-using CharlieWin.save;
-using CharlieWin.map.spawnMch;
 
 using CharlieWin.map.bucket;
 using CharlieWin.debug;

@@ -8,7 +8,6 @@ using System;
 using System.Text;
 using CharlieWin.sfx;
 using CharlieWin.netplay;
-using CharlieWin.map.scrollManager;
 
 namespace CharlieWin.map.specialModes.mode
 {

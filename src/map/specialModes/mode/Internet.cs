@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using CharlieWin.map.scrollManager;
 
 namespace CharlieWin.map.specialModes.mode
 {

@@ -6,8 +6,6 @@ using CharlieWin.character;
 using CharlieWin.draw;
 using CharlieWin.map.bucket;
 using CharlieWin.menu;
-using CharlieWin.objects;
-using CharlieWin.objects.particle;
 using CharlieWin.sfx;
 using MapEdit;
 using MapEdit.map;

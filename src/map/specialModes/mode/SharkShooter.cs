@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Net;
 using CharlieWin.character;
 using CharlieWin.netplay;
 using CharlieWin.sfx;
-using CharlieWin.sheets;
 using CharlieWin.map.bucket;
 
 namespace CharlieWin.map.specialModes.mode

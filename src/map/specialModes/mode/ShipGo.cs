@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using MonsterEdit.monsters;
-using CharlieWin.input;
 using MapEdit;
 
 #endregion

@@ -10,17 +10,12 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Media;
 
-using CharlieWin.input;
 using CharlieWin.particle;
-using CharlieWin.weather;
-using CharlieWin.smash;
 using CharlieWin.character;
-using CharlieWin.check;
 using CharlieWin.draw;
 using CharlieWin.sfx;
 using MonsterEdit.monsters;
 using CharlieWin.menu;
-using CharlieWin.network.packet.packetType;
 
 using MapEdit;
 using Vector2 = Microsoft.Xna.Framework.Vector2;

@@ -1,13 +1,10 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using flibitPort;
 using CharlieWin.map.sequence;
 using CharlieWin.character;
-using CharlieWin.character.charAnim;
 using CharlieWin.sfx;
 using MapEdit;
-using MapEdit.map.scriptVar;
 using MapEdit.map.sequence;
 using MapEdit.map;
 

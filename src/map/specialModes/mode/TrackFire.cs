@@ -7,7 +7,6 @@ namespace CharlieWin.map.specialModes.mode
     using CharlieWin.map.specialModes.guitar;
     using CharlieWin.sfx;
     using CharlieWin.text;
-    using CharlieWin.ui.combat;
     using MapEdit.map;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Net;

@@ -9,8 +9,6 @@ using MapEdit;
 using CharlieWin.sfx;
 
 using CharlieWin.draw;
-using CharlieWin.input;
-using CharlieWin.item;
 using CharlieWin.map;
 using CharlieWin.text;
 using CharlieWin.character;

@@ -2,7 +2,6 @@ using CharlieWin.sfx;
 using CharlieWin.netplay;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Net;
-using SpriteTools;
 using CharlieWin;
 using CharlieWin.character;
 using CharlieWin.draw;
@@ -11,7 +10,6 @@ using CharlieWin.text;
 using MapEdit;
 using System;
 using System.Text;
-using CharlieWin.map.pickup;
 
 namespace CharlieWin.map.specialModes.mode
 {

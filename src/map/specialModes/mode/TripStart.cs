@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Input;
-using FNA;
-using CharlieWin.menu.save;
 using MapEdit.map;
 using MapEdit;
 using CharlieWin.character;

@@ -10,15 +10,12 @@ using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
-using charlie.object2d;
 using CharlieWin.character;
 using MapEdit;
 using CharlieWin;
 using CharlieWin.text;
-using CharlieWin.hud.common;
 using CharlieWin.sfx;
 using CharlieWin.netplay;
-using CharlieWin.resource_mgmt;
 using CharlieWin.ai;
 
 namespace CharlieWin.map.specialModes.mode

@@ -7,12 +7,10 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-using charlie.object2d;
 using CharlieWin.character;
 using MapEdit;
 using CharlieWin;
 using CharlieWin.text;
-using CharlieWin.hud.common;
 using CharlieWin.sfx;
 using CharlieWin.netplay;
 using Microsoft.Xna.Framework.Net;

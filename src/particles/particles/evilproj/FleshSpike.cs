@@ -1,5 +1,4 @@
 using System;
-using CharlieWin.gameClient;
 using CharlieWin.sfx;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,4 +1,3 @@
-using CharlieWin.enemy;
 using CharlieWin.sfx;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

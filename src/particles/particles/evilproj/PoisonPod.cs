@@ -1,5 +1,4 @@
 using System;
-using CharlieWin.enemy;
 using CharlieWin.sfx;
 using Microsoft.Xna.Framework;
 

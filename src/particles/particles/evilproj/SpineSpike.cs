@@ -2,11 +2,8 @@ using System;
 using Microsoft.Xna.Framework;
 using CharlieWin.draw;
 using Microsoft.Xna.Framework.Graphics;
-using SpriteTools;
 using MapEdit;
 using Microsoft.Xna.Framework.Input;
-using CharlieWin.mod;
-using CharlieWin.save;
 
 namespace CharlieWin.particles.particles.evilproj
 {

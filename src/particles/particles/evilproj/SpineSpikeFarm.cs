@@ -1,11 +1,8 @@
 using Microsoft.Xna.Framework;
 using CharlieWin.draw;
 using Microsoft.Xna.Framework.Graphics;
-using SpriteTools;
 using MapEdit;
 using Microsoft.Xna.Framework.Input;
-using CharlieWin.mod;
-using CharlieWin.save;
 
 namespace CharlieWin.particles.particles.evilproj
 {

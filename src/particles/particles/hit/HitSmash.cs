@@ -1,8 +1,5 @@
 using Microsoft.Xna.Framework;
-using CharlieWin.attract;
-using CharlieWin.blendtable;
 using CharlieWin.character;
-using CharlieWin.menus;
 using CharlieWin.particles;
 using CharlieWin.sfx;
 using CharlieWin.smashable;
