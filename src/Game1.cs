@@ -620,14 +620,14 @@ namespace CharlieWin
                             {
                                 // During gameplay, the invite pauses the game and opens menu
                                 // screen 13 with 0 as the screen to return to.
-                                if (GameStateManager.gameState == GameStateManager.StateGAME)
+                                if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING)
                                 {
                                     menu.messageMgr.Kill();
                                     GameStateManager.Pause(-1, false);
                                     ((EndGameJoinInvited)menu.level[13]).prevLev = 0;
                                     menu.curLev = 13;
                                 }
-                                else if (!GameStateManager.pause && !NetSession.remotePause && (GameStateManager.gameState != GameStateManager.StateMENU))
+                                else if (!GameStateManager.pause && !NetSession.remotePause && (GameStateManager.gameState != GameStateManager.GAMESTATE_MENU))
                                 {
 
                                 }
@@ -638,7 +638,7 @@ namespace CharlieWin
                                     // so repeated retries don't restart it.
                                     if (menu.transMode != 2 || (menu.transSpecialGoal != 9))
                                     {
-                                        if (GameStateManager.gameState == GameStateManager.StateMENU)
+                                        if (GameStateManager.gameState == GameStateManager.GAMESTATE_MENU)
                                         {
                                             switch (menu.curLev)
                                             {
@@ -710,7 +710,7 @@ namespace CharlieWin
 
                     switch (GameStateManager.gameState)
                     {
-                        case GameStateManager.StateMENU:
+                        case GameStateManager.GAMESTATE_MENU:
                             BloomDraw.Update();
 
                             sceneMgr.Update();
@@ -731,13 +731,13 @@ namespace CharlieWin
                                     break;
                             }
                             break;
-                        case GameStateManager.StateGAME:
+                        case GameStateManager.GAMESTATE_PLAYING:
                             UpdateGame(gameTime);
 
                             // Only the host or an offline game decides a party wipe. The owner
                             // becomes the last local player found in state 3. A host also sends
                             // the world-map transition to clients.
-                            if (!NetSession.IsClient() && GameStateManager.gameState != GameStateManager.StateENDGAME && gamerPlayerMap.GetDeadStates())
+                            if (!NetSession.IsClient() && GameStateManager.gameState != GameStateManager.GAMESTATE_ENDGAME && gamerPlayerMap.GetDeadStates())
                             {
                                 for (int i = 0; i < 4; ++i)
                                 {
@@ -762,7 +762,7 @@ namespace CharlieWin
                                 menu.Update();
                             }
                             break;
-                        case GameStateManager.StateATTRACT:
+                        case GameStateManager.GAMESTATE_ATTRACT:
                             attract.Update();
                             // The attract demo reuses the full gameplay update.
                             if (attract.screen == Attract.Screen.Demo)
@@ -770,7 +770,7 @@ namespace CharlieWin
                                 UpdateGame(gameTime);
                             }
                             break;
-                        case GameStateManager.StateENDGAME:
+                        case GameStateManager.GAMESTATE_ENDGAME:
                             endGame.Update();
                             break;
                     }
@@ -1259,7 +1259,7 @@ namespace CharlieWin
                 SpriteTools.End();
             }
 
-            if (GameStateManager.gameState == GameStateManager.StateATTRACT)
+            if (GameStateManager.gameState == GameStateManager.GAMESTATE_ATTRACT)
             {
                 attract.Draw();
             }
@@ -1362,11 +1362,11 @@ namespace CharlieWin
                 drawMgr.CreateList();
                 switch (GameStateManager.gameState)
                 {
-                    case GameStateManager.StateMENU:
+                    case GameStateManager.GAMESTATE_MENU:
                         DrawMenu();
                         debug.console.Draw();
                         break;
-                    case GameStateManager.StateGAME:
+                    case GameStateManager.GAMESTATE_PLAYING:
                         if (bossToast.IsActive() && bossToast.isPrepared)
                         {
                             if (bossToast.FrameOut())
@@ -1399,7 +1399,7 @@ namespace CharlieWin
                         }
                         debug.console.Draw();
                         break;
-                    case GameStateManager.StateATTRACT:
+                    case GameStateManager.GAMESTATE_ATTRACT:
                         if (attract.screen == Attract.Screen.Demo)
                         {
                             DrawGame();
@@ -1411,7 +1411,7 @@ namespace CharlieWin
                             DrawHud();
                         }
                         break;
-                    case GameStateManager.StateENDGAME:
+                    case GameStateManager.GAMESTATE_ENDGAME:
                         GraphicsDevice.Clear(Color.Black);
                         endGame.Draw(GraphicsDevice, mainTarg);
                         DrawHud();
@@ -1539,7 +1539,7 @@ namespace CharlieWin
             float num = 1f;
             if (!map.specialModeMgr.GetHideCharMarkers())
             {
-                if (GameStateManager.gameState != GameStateManager.StateENDGAME)
+                if (GameStateManager.gameState != GameStateManager.GAMESTATE_ENDGAME)
                 {
                     if (!(map.postScreen.GetObliteratedVal() > 0f))
                     {
@@ -1548,7 +1548,7 @@ namespace CharlieWin
                 }
             }
 
-            if (!(GameStateManager.gameState == GameStateManager.StateENDGAME))
+            if (!(GameStateManager.gameState == GameStateManager.GAMESTATE_ENDGAME))
             {
                 map.transMgr.grindDraw.Draw();
             }
@@ -1590,7 +1590,7 @@ namespace CharlieWin
                 {
                     num = 0f;
                 }
-                if (GameStateManager.gameState == GameStateManager.StateATTRACT || GameStateManager.gameState == GameStateManager.StateENDGAME)
+                if (GameStateManager.gameState == GameStateManager.GAMESTATE_ATTRACT || GameStateManager.gameState == GameStateManager.GAMESTATE_ENDGAME)
                 {
                     num = 1f;
                 }

@@ -12,6 +12,8 @@ namespace CharlieWin
         public const int GAMESTATE_PLAYING = 2;
         public const int GAMESTATE_ENDGAME = 3;
 
+        public const int MAX_PLAYERS = 4;
+
         public static int gameState = GAMESTATE_MENU;
         public static bool pause = false;
         public const int PLAYTHROUGH_NORMAL = 0;

@@ -554,7 +554,7 @@ namespace CharlieWin
 							}
 							else if (GameStateManager.unpauseFrame <= 0f)
 							{
-								GameStateManager.Pause(ID);
+								GameStateManager.Pause(ID, false);
 							}
 							break;
 						default:
@@ -566,7 +566,7 @@ namespace CharlieWin
 				// The system guide overlay forces a pause that belongs to no player (-1).
 				if (!GuideStuff.GuideNotVisible() && GameStateManager.gameState == 2 && !GameStateManager.pause)
 				{
-					GameStateManager.Pause(-1, force: true);
+					GameStateManager.Pause(-1, true);
 				}
 				// On disconnect the game pauses for this player, and a reconnect message is queued
 				// only if no message is already showing, so it is not stacked each frame.
@@ -574,11 +574,11 @@ namespace CharlieWin
 				{
 					if (!GameStateManager.pause)
 					{
-						GameStateManager.Pause(ID);
+						GameStateManager.Pause(ID, false);
 					}
 					if (!Game1.menu.messageMgr.GetActive())
 					{
-						Game1.menu.messageMgr.AddMsg(CharlieText.controller_disconnected, CharlieText.reconnect_controller);
+						Game1.menu.messageMgr.AddMsg(CharlieText.controller_disconnected, new string[] { CharlieText.reconnect_controller });
 					}
 				}
 			}
@@ -874,9 +874,9 @@ namespace CharlieWin
 					}
 					if (DebugMgr.showThrottleStuff)
 					{
-						Text.DrawScore(NetSession.netGame.GetRoundTrip(cID), vector + new Vector2(0f, 120f));
-						Text.DrawScore(NetSession.netGame.GetDataSpeed(cID), vector + new Vector2(50f, 120f), Color.Lime);
-						Text.DrawScore(NetSession.netGame.GetLatestByteCount(cID), vector + new Vector2(0f, 140f));
+						Text.DrawScore(NetSession.netGame.GetRoundTrip(cID), vector + new Vector2(0f, 120f), Color.White, 0.5f, Text.ALIGN_LEFT);
+						Text.DrawScore(NetSession.netGame.GetDataSpeed(cID), vector + new Vector2(50f, 120f), Color.Lime, 0.5f, Text.ALIGN_LEFT);
+						Text.DrawScore(NetSession.netGame.GetLatestByteCount(cID), vector + new Vector2(0f, 140f), Color.White, 0.5f, Text.ALIGN_LEFT);
 					}
 				}
 				// Below 12.5% health the bar flashes every other step of uberFrame*20; below 25%
@@ -1023,7 +1023,7 @@ namespace CharlieWin
 			}
 		}
 
-		public void DrawIcon(Vector2 loc, Character c, float scale, bool level, bool starOnly = false)
+		public void DrawIcon(Vector2 loc, Character c, float scale, bool level = false, bool starOnly = false)
 		{
 			SheetEdit.TextureSheet.XTexture spritesTexture = Game1.drawMgr.GetSpritesTexture();
 			int num = 157;
@@ -1061,7 +1061,7 @@ namespace CharlieWin
 			SpriteTools.sprite.Draw(spritesTexture.GetTexture(), loc, spritesTexture.cell[num].srcRect, new Color(num2, num3, num4, 1f), starOnly ? 0f : (-0.5f), spritesTexture.cell[num].origin - new Vector2(spritesTexture.cell[num].srcRect.X, spritesTexture.cell[num].srcRect.Y), scale * 0.8f, SpriteEffects.None, 1f);
 			if (!starOnly)
 			{
-				c.draw.Draw(1f, mirrored: false, loc + new Vector2(10f, 36f) * scale, iconAnim, 0, 0f, 0, 1f, 0.8f * scale);
+				c.draw.Draw(1f, false, loc + new Vector2(10f, 36f) * scale, iconAnim, 0, 0f, 0, 1f, 0.8f * scale, false);
 			}
 			if (level)
 			{
@@ -1306,7 +1306,7 @@ namespace CharlieWin
 			// non-neutral, activated and aggroed enemy is around.
 			for (int i = 4; i < Game1.character.Length; i++)
 			{
-				if (Game1.character[i].exists && Game1.character[i].hp > 0f && Game1.character[i].team != Character.TEAM.NEUTRAL && Game1.character[i].activated && Game1.character[i].aggrod && Game1.character[i].defeatedEscapingMode != 2 && Game1.character[i].creature != 6)
+				if (Game1.character[i].exists && Game1.character[i].hp > 0f && Game1.character[i].team != Character.Team.Renegade && Game1.character[i].activated && Game1.character[i].aggrod && Game1.character[i].defeatedEscapingMode != 2 && Game1.character[i].creature != 6)
 				{
 					SetCantBringUpInv();
 					return false;

@@ -218,7 +218,7 @@ public static class melvelinPort
 		ApplyVideoMode = ApplyVideo;
 
 		// Mouse.ClickedEXT event for buttons that otherwise register windows events
-		Mouse.ClickedEXT += OnClicked;
+		MouseEXT.ClickedEXT += OnClicked;
 
         MapEdit.ScrollManager.Init(graphics.GraphicsDevice, new Vector2(graphics.PreferredBackBufferWidth, graphics.PreferredBackBufferHeight));
 	}
@@ -1346,7 +1346,7 @@ public static class melvelinPort
 						CharlieWin.Game1.attribsTex,
 						position,
 						new Rectangle(128 * mBindings[(int) action], 1664, 128, 128),
-						new Color(255, 255, 255, color.A),
+						new Color(255, 255, 255, (int)color.A),
 						rotation,
 						origin,
 						scale,
@@ -1382,7 +1382,7 @@ public static class melvelinPort
 					ps4Attribs[(int) gpBindings[(int) action]] :
 					buttonAttribs[(int) gpBindings[(int) action]]
 				),
-				new Color(255, 255, 255, color.A),
+				new Color(255, 255, 255, (int)color.A),
 				rotation,
 				origin,
 				scale,

@@ -1,3 +1,4 @@
+global using IxdaRo;
 using Microsoft.Xna.Framework;
 
 namespace IxdaRo
@@ -7,6 +8,17 @@ namespace IxdaRo
     /// </summary>
     public class Trig
     {
+        public const float PI = (float)System.Math.PI;
+        public const float twoPI = PI * 2f;
+
+        /// <summary>
+        /// Cosine ease: 0 at prog 0, 1 at prog 1, slow at both ends.
+        /// </summary>
+        public static float GetCosProg(float prog)
+        {
+            return (1f - (float)System.Math.Cos(prog * PI)) / 2f;
+        }
+
         /// <summary>
         /// Get distance from 2 Vector2s
         /// </summary>

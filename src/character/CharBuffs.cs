@@ -366,7 +366,7 @@ namespace CharlieWin.character
                 Clear();
 
             // Being thrown by a shock thrower shows the lightning effect even without the debuff.
-            if (c.charUpdate.shockThrownBy > -1 && c.state == CharStep.HIT)
+            if (c.charUpdate.shockThrownBy > -1 && c.state == Character.STATE_AIR)
                 lightning = true;
 
             // During an execution every effect is cleared, and this happens before the loop so
@@ -406,7 +406,7 @@ namespace CharlieWin.character
                         if ((int)(buff[i].time * 2) != (int)(prevTime * 2))
                         {
                             eyeDrop = true;
-                            if (c.hp > 1 && c.state == CharStep.NORMAL)
+                            if (c.hp > 1 && c.state == Character.STATE_GROUND)
                                 c.cAnim.SetAnimation("hit");
                             Sound.PlaySnd(Sound.Category.FX, "poison");
                             if (c.hp > 1)
@@ -424,9 +424,9 @@ namespace CharlieWin.character
                         // Once per second, a free, living, ungrabbed fighter is flung randomly as
                         // if thrown. The thrower is recorded as lastHitBy, so a resulting death is
                         // credited to that fighter.
-                        if ((int)buff[i].time != (int)prevTime && c.state == CharStep.NORMAL && c.hp > 0 && c.grabbedBy < 0)
+                        if ((int)buff[i].time != (int)prevTime && c.state == Character.STATE_GROUND && c.hp > 0 && c.grabbedBy < 0)
                         {
-                            c.state = CharStep.HIT;
+                            c.state = Character.STATE_AIR;
                             c.traj.Z = 1000;
                             c.traj.X = Rand.GetRandomFloat(-1000, 1000);
                             c.traj.Y = Rand.GetRandomFloat(-200, 200);
@@ -551,7 +551,7 @@ namespace CharlieWin.character
                                     c.hp = 2;
                                     if (c.cAnim.canSkinless)
                                     {
-                                        if (c.state == CharStep.NORMAL)
+                                        if (c.state == Character.STATE_GROUND)
                                         {
                                             c.draw.bones = 1;
                                             if (c.cAnim.animName != "skinless")
@@ -572,7 +572,7 @@ namespace CharlieWin.character
                                     {
                                         // Giants have no skinless animation, so they just play the
                                         // normal die animation.
-                                        if (c.giant && c.state == CharStep.NORMAL && c.cAnim.animName != "die")
+                                        if (c.giant && c.state == Character.STATE_GROUND && c.cAnim.animName != "die")
                                         {
                                             c.cAnim.SetAnimation("die");
                                             c.hp = -1;
@@ -623,7 +623,7 @@ namespace CharlieWin.character
                                     c.hp = 2;
                                     if (c.cAnim.canSkinless)
                                     {
-                                        if (c.state == CharStep.NORMAL)
+                                        if (c.state == Character.STATE_GROUND)
                                         {
                                             c.draw.bones = 1;
                                             if (c.cAnim.animName != "skinless")
@@ -639,7 +639,7 @@ namespace CharlieWin.character
                                     }
                                     else
                                     {
-                                        if (c.giant && c.state == CharStep.NORMAL && c.cAnim.animName != "die")
+                                        if (c.giant && c.state == Character.STATE_GROUND && c.cAnim.animName != "die")
                                         {
                                             c.cAnim.SetAnimation("die");
                                             c.hp = -1;
@@ -690,13 +690,13 @@ namespace CharlieWin.character
                                     if (!c.cAnim.canZapped)
                                     {
                                         buff[i].time = 0;
-                                        if (c.giant && c.state == CharStep.NORMAL && c.cAnim.animName != "die")
+                                        if (c.giant && c.state == Character.STATE_GROUND && c.cAnim.animName != "die")
                                         {
                                             c.cAnim.SetAnimation("die");
                                             c.hp = -1;
                                         }
                                     }
-                                    else if (c.state == CharStep.NORMAL)
+                                    else if (c.state == Character.STATE_GROUND)
                                     {
                                         c.draw.bones = 1;
                                         if (c.cAnim.animName != "zapped")
@@ -751,7 +751,7 @@ namespace CharlieWin.character
                                     c.hp = 2;
                                     if (c.cAnim.canSkinless)
                                     {
-                                        if (c.state == CharStep.NORMAL)
+                                        if (c.state == Character.STATE_GROUND)
                                         {
                                             // Acid melts the fighter with bones 0, unlike fire,
                                             // which uses 1.
@@ -769,7 +769,7 @@ namespace CharlieWin.character
                                     }
                                     else
                                     {
-                                        if (c.giant && c.state == CharStep.NORMAL && c.cAnim.animName != "die")
+                                        if (c.giant && c.state == Character.STATE_GROUND && c.cAnim.animName != "die")
                                         {
                                             c.cAnim.SetAnimation("die");
                                             c.hp = -1;
@@ -866,7 +866,7 @@ namespace CharlieWin.character
                                     // animation actually starts.
                                     if (c.cAnim.canGuts)
                                     {
-                                        if (c.state == CharStep.NORMAL)
+                                        if (c.state == Character.STATE_GROUND)
                                         {
                                             c.draw.bones = 0;
                                             if (c.cAnim.animName != "guts")
@@ -881,7 +881,7 @@ namespace CharlieWin.character
                                     }
                                     else
                                     {
-                                        if (c.giant && c.state == CharStep.NORMAL && c.cAnim.animName != "die")
+                                        if (c.giant && c.state == Character.STATE_GROUND && c.cAnim.animName != "die")
                                         {
                                             c.cAnim.SetAnimation("die");
                                             c.hp = -1;
@@ -901,7 +901,7 @@ namespace CharlieWin.character
                             cursed = true;
                         // When the curse has under a second left, the cursed fighter dies with the
                         // guts animation.
-                        if (buff[i].time < 1 && c.cAnim.canGuts && c.hp > 1 && c.state == CharStep.NORMAL)
+                        if (buff[i].time < 1 && c.cAnim.canGuts && c.hp > 1 && c.state == Character.STATE_GROUND)
                         {
                             c.draw.bones = 0;
                             if (c.cAnim.animName != "guts")
@@ -952,7 +952,7 @@ namespace CharlieWin.character
                                 c.Damage(5, c.grabbedBy, 100);
                                 c.cAnim.SetAnimation("jhit");
                                 c.traj.Z = 100;
-                                c.state = CharStep.HIT;
+                                c.state = Character.STATE_AIR;
                             }
                             // Each tick power drops by 20%, then by 0.1 more, so the bleed fades.
                             // Starting at 5, it goes 3.9, then 3.02, and so on, until power
@@ -1052,7 +1052,7 @@ namespace CharlieWin.character
         /// </summary>
         private void CheckResetBuff(int i)
         {
-            if (!c.boss && !c.miniboss && !c.elite && c.team != Team.BOMBS)
+            if (!c.boss && !c.miniboss && !c.elite && c.team != Character.Team.Renegade)
             {
                 if (c.hp < c.GetMaxHP() / 5f)
                 {

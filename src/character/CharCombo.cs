@@ -18,7 +18,7 @@ namespace CharlieWin.character
         internal void AddHit(Character c)
         {
             // Hits made during a team-up boost do not count toward the combo.
-            if (c.charTeamup != null && c.charTeamup.state == TeamUp.BOOST)
+            if (c.charTeamup != null && c.charTeamup.state == CharTeamup.STATE_ACTIVE)
                 return;
 
             if (comboFrame <= 0)
@@ -89,7 +89,7 @@ namespace CharlieWin.character
                         c2 = 999;
                     // The text fades from white to red over 0.2 seconds and vanishes in the last
                     // third of a second.
-                    Text.DrawText(Menu.comboStr[c2], loc, new Color(1, 1 - (2 - comboDeadFrame) * 5, 1 - (2 - comboDeadFrame) * 5, comboDeadFrame * 3), s, Text.Align.CENTER);
+                    Text.DrawText(Menu.comboStr[c2], loc, new Color(1, 1 - (2 - comboDeadFrame) * 5, 1 - (2 - comboDeadFrame) * 5, comboDeadFrame * 3), s, Text.ALIGN_CENTER);
                 }
             }
             else if (comboFrame > 0)
@@ -105,7 +105,7 @@ namespace CharlieWin.character
                     {
                         loc += Rand.GetRandomVec2(-1, 1, -1, 1) * (2 - comboFrame) * 50;
                     }
-                    Text.DrawText(Menu.comboStr[c2], loc, new Color(1, 1, 1, comboFrame * 10), s, Text.Align.CENTER);
+                    Text.DrawText(Menu.comboStr[c2], loc, new Color(1, 1, 1, comboFrame * 10), s, Text.ALIGN_CENTER);
                 }
             }
         }

@@ -275,7 +275,7 @@ namespace CharlieWin.character
                     // shows Magic, 0.1-0.2 shows NormalAttack, and so on.
                     int magicCue = ((int)(c.charUpdate.counterFrame * 10) % 2) * 128;
 
-                    melvelinPort.DrawButtonAttrib(magicCue == 0 ? melvelinPort.InputAction.Magic : melvelinPort.InputAction.NormalAttack, pos, new Color(1, 1, 1, 1), 0, new Vector2(64, 64), counterA, SpriteEffects.None, 1);
+                    melvelinPort.DrawButtonAttrib(magicCue == 0 ? melvelinPort.InputAction.AnarChi : melvelinPort.InputAction.NormalAttack, pos, new Color(1, 1, 1, 1), 0, new Vector2(64, 64), counterA, SpriteEffects.None, 1);
                 }
                 else
                 {

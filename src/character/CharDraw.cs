@@ -573,11 +573,11 @@ namespace CharlieWin.character{
                     Vector3 dif = new Vector3(drawFrameLoc.X - drawLoc.X, drawFrameLoc.Y - drawLoc.Y, -80) / ScrollManager.cannedDepth[0];
                     if (frame.part[z].idx - 1000 == 89)
                     {
-                        map.specialModes.mode.Birdemic.DrawRopeActual(c.loc + dif, 32f / 60f + (c.loc.Z - Game1.Map().GetGround(c.loc)) * 0.0015f);
+                        map.specialModes.mode.Birdemic.DrawRopeActual(c.loc + dif, 32f / 60f + (c.loc.Z - Game1.Map().GetGround(c.loc)) * 0.0015f, ((map.specialModes.mode.Birdemic)Game1.map.specialModeMgr.catalog.mode[13]).scrollLimLocY);
                     }
                     else
                     {
-                        map.specialModes.mode.Birdemic.DrawRopeActual(c.loc + dif, 1f);
+                        map.specialModes.mode.Birdemic.DrawRopeActual(c.loc + dif, 1f, ((map.specialModes.mode.Birdemic)Game1.map.specialModeMgr.catalog.mode[13]).scrollLimLocY);
                     }
 
                     tex = null;
@@ -1960,7 +1960,7 @@ namespace CharlieWin.character{
                     
                     Game1.drawMgr.GetSpritesTexture().Draw(drawLoc, 14, new Vector2(1, 1), 0, 1, 1, 1, 1);//underpinning
                     melvelinPort.DrawButtonAttrib((c.charUpdate.throwOffButton == 2) ? 
-                        melvelinPort.InputAction.HeavyAttack : (c.charUpdate.throwOffButton == 1 ? melvelinPort.InputAction.NormalAttack: melvelinPort.InputAction.Jump), drawLoc,
+                        melvelinPort.InputAction.HeavyAttack : (c.charUpdate.throwOffButton == 1 ? melvelinPort.InputAction.NormalAttack: melvelinPort.InputAction.JumpAccept), drawLoc,
                         new Color(1, 1, 1, 1), 0, new Vector2(64, 64), Rand.GetRandomFloat(0.5f, 0.8f), SpriteEffects.None, 1);
                     break;
                 case 2:

@@ -98,7 +98,7 @@ namespace CharlieWin.character {
                     }
                 }
             }
-            // This slot is armed with the value 1 by COMMAND_SETCHARGETH rather than a frame
+            // This slot is armed with the value 1 by COMMAND_CHECK_CHARGE_X rather than a frame
             // number. Here it only acts as a flag, and the move fires once the Y hold is let go.
             if(gotos[GOTOKEY_CHARGEX] > -1 && ! c.charKeys.keyHoldY) {
                 // overDrive is saved before the animation switch and written back after it, so the
@@ -169,19 +169,19 @@ namespace CharlieWin.character {
 
                     b = true; // there is a command
                     switch(s.command) {
-                        case ScriptCommand.COMMAND_QUAKEME:
+                        case ScriptCommandParser.COMMAND_QUAKE:
                             // iParam is in tenths, so an iParam of 5 gives a quake of 0.5.
                             QuakeManager.SetQuake((float)s.iParam / 10f);
                             break;
-                        case ScriptCommand.COMMAND_SUPERJUMP:
+                        case ScriptCommandParser.COMMAND_JOYJUMP:
                             c.JoyJump();
                             break;
 
-                        case ScriptCommand.COMMAND_DISCHARGE:
+                        case ScriptCommandParser.COMMAND_DISCHARGE:
                             c.charUpdate.Discharge();
                             c.charUpdate.overDrive = 0f;
                             break;
-                        case ScriptCommand.COMMAND_CHARGEUPPER:
+                        case ScriptCommandParser.COMMAND_CHARGE_SMACK:
                             // Needs a recorded victim and a full overDrive of at least 1. The
                             // victim must also be more than 200 units higher, otherwise nothing
                             // happens.
@@ -208,23 +208,23 @@ namespace CharlieWin.character {
                             // each recorded victim gets only one attempt.
                             c.charUpdate.chargeUpperVictim = -1;
                             break;
-                        case ScriptCommand.COMMAND_CATCH:
+                        case ScriptCommandParser.COMMAND_GRABFREE:
                             // Breaks a hold on this fighter. The grabber gets a hit reaction if it
                             // was on the ground and a fly reaction otherwise, and both links are
                             // cleared.
                             if(c.grabbedBy > -1) {
                                 Game1.character[c.grabbedBy].grabbing = -1;
-                                if(Game1.character[c.grabbedBy].state == Character.STATE_NORMAL) {
+                                if(Game1.character[c.grabbedBy].state == Character.STATE_GROUND) {
                                     Game1.character[c.grabbedBy].cAnim.SetAnimation("hit");
                                 } else {
                                     Game1.character[c.grabbedBy].cAnim.SetAnimation("fly");
                                 }
                                 c.grabbedBy = -1;
-                                Sound.PlaySpre((int)Sound.Spre.VOICE_WHAT13);
+                                Sound.PlaySpre(Sound.SPRE_BLOCK);
                                 Sound.PlaySnd(Sound.Category.FX, "throw");
                             }
                             break;
-                        case ScriptCommand.COMMAND_GRABSCYTHE:
+                        case ScriptCommandParser.COMMAND_GRAB_SCYTHE:
                             ((ChurchKiller)Game1.map.specialModeMgr.catalog.mode[40]).GrabScythe();
                             break;
                         case 101:
@@ -237,20 +237,20 @@ namespace CharlieWin.character {
                             }
                             c.cAnim.SetAnimation("idle", true);
                             break;
-                        case ScriptCommand.COMMAND_STRIKESCYTHE:
+                        case ScriptCommandParser.COMMAND_STRIKE_SCYTHE:
                             ((ChurchKiller)Game1.map.specialModeMgr.catalog.mode[40]).StrikeScythe();
                             break;
-                        case ScriptCommand.COMMAND_STOP_RELEASE:
+                        case ScriptCommandParser.COMMAND_CLEAR_REL:
                             gotos[GOTOKEY_RELEASE] = -1;
                             break;
-                        case ScriptCommand.COMMAND_SUPERNOVA:
+                        case ScriptCommandParser.COMMAND_ELECTROSHIELD:
                             c.buffs.SetBuff(18, 10);
                             Sound.PlaySnd(Sound.Category.FX, "zbomb");
                             break;
-                        case ScriptCommand.COMMAND_GIANTIZE:
+                        case ScriptCommandParser.COMMAND_GIANT:
                             c.giant = true;
                             break;
-                        case ScriptCommand.COMMAND_UNCHARM:
+                        case ScriptCommandParser.COMMAND_MINIONATE:
                             // Picks one living hero among slots 0 to 3, with hp of at least zero
                             // counting as alive. faActive starts at 1, so the first living hero is
                             // kept with chance 1/2 at its own step and each later one takes over
@@ -290,7 +290,7 @@ namespace CharlieWin.character {
                                 Game1.character[iFirstActive].charAI.jobFrame = -1f;
                             }
                             break;
-                        case ScriptCommand.COMMAND_SUMMONGODZILLA:
+                        case ScriptCommandParser.COMMAND_GOTHREE:
                             // The definition is loaded before the fighter switches to it, so the
                             // idle animation below has data to use.
                             if(!Game1.charDef[84].loaded) {
@@ -318,7 +318,7 @@ namespace CharlieWin.character {
                             Bucket.MakeMonster("threehandi", c.loc + new Vector3(0f, -100, 0f), "");
                             Bucket.MakeMonster("threehando", c.loc + new Vector3(0f, -100, 0f), "");
                             break;
-                        case ScriptCommand.COMMAND_BUFFMAX:
+                        case ScriptCommandParser.COMMAND_WOUND_GRABBER:
                             // The buff goes to whoever is grabbing this fighter, and its strength
                             // scales with this fighter's awesome attack times 10. Creature 7
                             // grants buff 10 and everything else grants buff 4.
@@ -331,16 +331,16 @@ namespace CharlieWin.character {
                             }
 
                             break;
-                        case ScriptCommand.COMMAND_BUFFMED:
+                        case ScriptCommandParser.COMMAND_POISON_GRABBER:
                             if(c.grabbedBy > -1) {
                                 Game1.character[c.grabbedBy].buffs.SetBuff(2, (float)c.stats.GetAwesomeAttack() * 10f);
                             }
                             break;
-                        case ScriptCommand.COMMAND_KNOCKUP:
-                            // Only slots from MAX_HEROES upward are checked, and ethereal fighters
+                        case ScriptCommandParser.COMMAND_KNOCKUP:
+                            // Only slots from PLAYER_MAX upward are checked, and ethereal fighters
                             // are skipped. The inner break means only the first fighter found in
                             // the box is knocked up.
-                            for(int j = Character.MAX_HEROES; j < Game1.character.Length; j++) {
+                            for(int j = Character.PLAYER_MAX; j < Game1.character.Length; j++) {
                                 if(Game1.character[j].exists && ! Game1.character[j].ethereal) {
                                     Vector3 vDiff = Game1.character[j].loc - c.loc;
 
@@ -359,48 +359,48 @@ namespace CharlieWin.character {
                                 }
                             }
                             break;
-                        case ScriptCommand.COMMAND_ANIM:
+                        case ScriptCommandParser.COMMAND_SETANIM:
                             c.cAnim.SetAnimation(s.sParam);
                             break;
 
                         // Unlike the conditional cancels below, this uses iParam as given. Those
                         // pass iParam - 1, so the same frame number means different targets
                         // between the two groups.
-                        case ScriptCommand.COMMAND_GOTOCANCEL:
+                        case ScriptCommandParser.COMMAND_GOTOFRAME:
                             c.cAnim.Gotoframe(s.iParam);
                             doBreak = true;
                             break;
 
-                        case ScriptCommand.COMMAND_GOTOCANCELETHEREAL:
+                        case ScriptCommandParser.COMMAND_EGOTOFRAME:
                             c.cAnim.Gotoframe(s.iParam);
                             c.ethereal = true;
                             doBreak = true;
                             break;
 
-                        case ScriptCommand.COMMAND_TURN:
+                        case ScriptCommandParser.COMMAND_ABOUTFACE:
                             c.face = 1 - c.face;
                             break;
 
-                        case ScriptCommand.COMMAND_SPAWNPARA:
+                        case ScriptCommandParser.COMMAND_HAS_PARASITE:
                             c.hasParasite = true;
                             break;
 
-                        case ScriptCommand.COMMAND_SPAWNSPASM:
+                        case ScriptCommandParser.COMMAND_SET_TRUCKASITE:
                             c.Init(c.loc, -1, "truckasite", Character.Team.BadGuys);
                             c.hp = c.GetMaxHP() * 0.8f;
                             c.flags = "truckasite";
                             break;
-                        case ScriptCommand.COMMAND_SPAWNLARVA:
+                        case ScriptCommandParser.COMMAND_SET_LARVA:
                             c.Init(c.loc, -1, "larva", Character.Team.BadGuys);
                             break;
 
-                        case ScriptCommand.COMMAND_WEAPMODETWO:
+                        case ScriptCommandParser.COMMAND_W2_MODE:
                             c.weapMode = 0;
                             break;
-                        case ScriptCommand.COMMAND_WEAPMODEONE:
+                        case ScriptCommandParser.COMMAND_W1_MODE:
                             c.weapMode = 1;
                             break;
-                        case ScriptCommand.COMMAND_WEAPTAKE:
+                        case ScriptCommandParser.COMMAND_EATWEAPON:
                             // Weapon numbers 2048 to 2175 refer to body parts 0 to 127, and that
                             // part is removed from the world when taken.
                             if(c.weapon >= 2048 && c.weapon < 2176) {
@@ -415,34 +415,34 @@ namespace CharlieWin.character {
                             }
                             break;
 
-                        case ScriptCommand.COMMAND_NOLITTLEGRAB:
+                        case ScriptCommandParser.COMMAND_NO_LITTLE_GRAB:
                             c.noLittleGrab = true;
                             break;
-                        case ScriptCommand.COMMAND_BIGBLOCKER:
+                        case ScriptCommandParser.COMMAND_BIG_BLOCKER:
                             c.bigBlocker = true;
                             break;
-                        case ScriptCommand.COMMAND_BLOCKER:
+                        case ScriptCommandParser.COMMAND_BLOCKER:
                             c.blocker = true;
                             break;
-                        case ScriptCommand.COMMAND_BROOM:
+                        case ScriptCommandParser.COMMAND_CAN_BROOM:
                             c.canBroom = true;
                             break;
-                        case ScriptCommand.COMMAND_SPECUNBLOCK:
-                            Sound.PlaySpre((int)Sound.Spre.VAG_NOCHUKS);
+                        case ScriptCommandParser.COMMAND_SPRE_PADDLE:
+                            Sound.PlaySpre(Sound.SPRE_PADDLE);
                             break;
-                        case ScriptCommand.COMMAND_NOCHUK:
-                            Sound.PlaySpre((int)Sound.Spre.VAG_NOCHUK);
+                        case ScriptCommandParser.COMMAND_SPRE_DEFIB:
+                            Sound.PlaySpre(Sound.SPRE_DEFIB);
                             break;
-                        case ScriptCommand.COMMAND_MAKEBOAT:
+                        case ScriptCommandParser.COMMAND_SET_BOAT:
                             c.isBoat = true;
                             break;
-                        case ScriptCommand.COMMAND_MAKEBUS:
+                        case ScriptCommandParser.COMMAND_SET_BUS:
                             c.isBus = true;
                             break;
-                        case ScriptCommand.COMMAND_GRABTHROW:
+                        case ScriptCommandParser.COMMAND_GRAB_THROW:
                             c.charUpdate.GrabThrow();
                             break;
-                        case ScriptCommand.COMMAND_DEFIBBERANDGOTOCANCEL:
+                        case ScriptCommandParser.COMMAND_RIGHTFIBWAIT:
                             c.charDefib.drawGoalCue = (c.face == Character.FACE_LEFT) ? 1 : 2;
                             // The cue is cleared only when the fib key pointing away from the
                             // facing is held. Otherwise the key is stepped back and the frame set
@@ -451,7 +451,7 @@ namespace CharlieWin.character {
                             if((c.face == Character.FACE_LEFT && c.charKeys.keyRightFib) ||
                                     (c.face == Character.FACE_RIGHT && c.charKeys.keyLeftFib)) {
                                 c.charDefib.drawGoalCue = 0;
-                                Sound.PlaySpre((int)Sound.Spre.VAG_NOCHUKS);
+                                Sound.PlaySpre(Sound.SPRE_PADDLE);
                             } else {
                                 c.cAnim.key--;
                                 c.cAnim.frame = 0.9f;
@@ -459,14 +459,14 @@ namespace CharlieWin.character {
                             doBreak = true;
                             break;
 
-                        case ScriptCommand.COMMAND_DEFIBLERLEFT:
+                        case ScriptCommandParser.COMMAND_LEFTFIBWAIT:
                             c.charDefib.drawGoalCue = c.face == Character.FACE_RIGHT ? 1 : 2;
                             // Mirror of the command above, except the fib key pointing the same
                             // way as the facing completes the step.
                             if((c.face == Character.FACE_LEFT && c.charKeys.keyLeftFib) ||
                                     (c.face == Character.FACE_RIGHT && c.charKeys.keyRightFib)) {
                                 c.charDefib.drawGoalCue = 0;
-                                Sound.PlaySpre((int)Sound.Spre.VAG_NOCHUKS);
+                                Sound.PlaySpre(Sound.SPRE_PADDLE);
                             } else {
                                 c.cAnim.key--;
                                 c.cAnim.frame = 0.9f;
@@ -474,7 +474,7 @@ namespace CharlieWin.character {
                             doBreak = true;
                             break;
 
-                        case ScriptCommand.COMMAND_DEFIBLERHITPOINT:
+                        case ScriptCommandParser.COMMAND_DEFIBWAIT:
                             c.charDefib.drawGoalCue = 3;
                             // Repeats this keyframe until the defib key is held. Pressing it
                             // clears the cue and performs the defib.
@@ -484,44 +484,44 @@ namespace CharlieWin.character {
                             } else {
                                 c.charDefib.drawGoalCue = 0;
                                 c.charDefib.Defib();
-                                Sound.PlaySpre((int)Sound.Spre.VAG_NOCHUK);
+                                Sound.PlaySpre(Sound.SPRE_DEFIB);
                             }
                             doBreak = true;
                             break;
                         // A single frame number arms all three strong variants together. The next
                         // command arms all three attack variants the same way.
-                        case ScriptCommand.COMMAND_KEYS34:
+                        case ScriptCommandParser.COMMAND_SETSTRONGGOTO:
                             gotos[GOTOKEY_STRONG] = s.iParam;
                             gotos[GOTOKEY_STRONGLOWER] = s.iParam;
                             gotos[GOTOKEY_STRONGUPPER] = s.iParam;
                             break;
-                        case ScriptCommand.COMMAND_KEYSATTACK:
+                        case ScriptCommandParser.COMMAND_SETATKGOTO:
                             gotos[GOTOKEY_ATTACK] = s.iParam;
                             gotos[GOTOKEY_LOWER] = s.iParam;
                             gotos[GOTOKEY_UPPER] = s.iParam;
                             break;
 
-                        case ScriptCommand.COMMAND_KEYRELEASE:
+                        case ScriptCommandParser.COMMAND_SET_REL_GOTO:
                             gotos[GOTOKEY_RELEASE] = s.iParam;
                             break;
-                        case ScriptCommand.COMMAND_KEYGRAB:
+                        case ScriptCommandParser.COMMAND_SET_GRAB_GOTO:
                             gotos[GOTOKEY_GRAB] = s.iParam;
                             break;
 
-                        case ScriptCommand.COMMAND_KEYATTACKLOWER:
+                        case ScriptCommandParser.COMMAND_SETLOWERGOTO:
                             gotos[GOTOKEY_LOWER] = s.iParam;
                             break;
-                        case ScriptCommand.COMMAND_KEYATTACKUPPER:
+                        case ScriptCommandParser.COMMAND_SETUPPERGOTO:
                             gotos[GOTOKEY_UPPER] = s.iParam;
                             break;
-                        case ScriptCommand.COMMAND_GOTOCANCELLOWBODY:
+                        case ScriptCommandParser.COMMAND_IFFALLGOTO:
                             // Fires only while falling, that is when traj.Z is below zero.
                             if(c.traj.Z < 0) {
                                 c.cAnim.Gotoframe(s.iParam - 1);
                                 doBreak = true;
                             }
                             break;
-                        case ScriptCommand.COMMAND_GOTOCANCELQUARTER:
+                        case ScriptCommandParser.COMMAND_IF_HP25_GOTO:
                             // The HP cancels compare against 25%, 50% and 75% of max HP using a
                             // strict less-than, so a fighter at exactly half does not take the
                             // half cancel.
@@ -530,20 +530,20 @@ namespace CharlieWin.character {
                                 doBreak = true;
                             }
                             break;
-                        case ScriptCommand.COMMAND_GOTOCANCELHALF:
+                        case ScriptCommandParser.COMMAND_IF_HP50_GOTO:
                             if(c.hp < c.GetMaxHP() * 0.5f) {
                                 c.cAnim.Gotoframe(s.iParam - 1);
                                 doBreak = true;
                             }
                             break;
-                        case ScriptCommand.COMMAND_GOTOCANCELTHREEQUARTER:
+                        case ScriptCommandParser.COMMAND_IF_HP75_GOTO:
                             if(c.hp < c.GetMaxHP() * 0.75f) {
                                 c.cAnim.Gotoframe(s.iParam - 1);
                                 doBreak = true;
                             }
                             break;
 
-                        case ScriptCommand.COMMAND_GOTOCANCELCHANCE:
+                        case ScriptCommandParser.COMMAND_IFR25GOTO:
                             // The chance cancels jump with probability 0.25 here, then 0.5 and
                             // 0.75 in the later two. Only this one subtracts 1 from the frame.
                             if(Rand.CoinToss(0.25f)) {
@@ -551,7 +551,7 @@ namespace CharlieWin.character {
                                 doBreak = true;
                             }
                             break;
-                        case ScriptCommand.COMMAND_LITTLEMAN:
+                        case ScriptCommandParser.COMMAND_SPAWN_GRAB:
                             // The summon costs 5% of max HP but never takes HP below 20%, and it
                             // costs nothing if HP is already at or under 20%. With a max of 100,
                             // 22 drops to 17 and is clamped to 20.
@@ -573,7 +573,7 @@ namespace CharlieWin.character {
                                 Game1.character[iMonIdx].loc = c.loc + new Vector3(0f, -5f, 3000f);
                             }
                             break;
-                        case ScriptCommand.COMMAND_GOTOCANCELFULLCHARGE:
+                        case ScriptCommandParser.COMMAND_IF_CHARGE_GOTO:
                             Player p = null;
 
                             // Only IDs below 4 can be players. The full-charge cancel also needs
@@ -587,20 +587,20 @@ namespace CharlieWin.character {
                                 doBreak = true;
                             }
                             break;
-                        case ScriptCommand.COMMAND_GOTOCANCELCHANCETWO:
+                        case ScriptCommandParser.COMMAND_IFR50GOTO:
                             if(Rand.CoinToss(0.5f)) {
                                 c.cAnim.Gotoframe(s.iParam);
                                 doBreak = true;
                             }
                             break;
 
-                        case ScriptCommand.COMMAND_GOTOCANCELCHANCETHREE:
+                        case ScriptCommandParser.COMMAND_IFR75GOTO:
                             if(Rand.CoinToss(0.75f)) {
                                 c.cAnim.Gotoframe(s.iParam);
                                 doBreak = true;
                             }
                             break;
-                        case ScriptCommand.COMMAND_GOTOCANCELBEATDEFIBBE:
+                        case ScriptCommandParser.COMMAND_IFDEFIBBINGGOTO:
                             // Below three defib beats it jumps and steps the key back, so this
                             // command runs again. On the third beat it finishes instead.
                             if(c.charDefib.defibCount < 3) {
@@ -611,10 +611,10 @@ namespace CharlieWin.character {
                                 c.charDefib.AllDone();
                             }
                             break;
-                        case ScriptCommand.COMMAND_OFFSET:
+                        case ScriptCommandParser.COMMAND_TOFFSET:
                             c.toffset = s.iParam;
                             break;
-                        case ScriptCommand.COMMAND_GOTOCANCELSTILLALIVE:
+                        case ScriptCommandParser.COMMAND_IFDYINGGOTO:
                             // Despite the name, this jumps only when hp is below zero.
                             if(c.hp < 0) {
                                 c.cAnim.Gotoframe(s.iParam);
@@ -622,9 +622,9 @@ namespace CharlieWin.character {
                                 doBreak = true;
                             }
                             break;
-                        case ScriptCommand.COMMAND_XSPEED:
+                        case ScriptCommandParser.COMMAND_SLIDE:
                             // A positive iParam moves the fighter forward along its facing.
-                            // XSPEEDR below uses the opposite sign, so it moves the fighter
+                            // BACKUP below uses the opposite sign, so it moves the fighter
                             // backward.
                             if(c.face == Character.FACE_RIGHT) {
                                 c.traj.X = (float)s.iParam;
@@ -632,50 +632,50 @@ namespace CharlieWin.character {
                                 c.traj.X = -(float)s.iParam;
                             }
                             break;
-                        case ScriptCommand.COMMAND_XSPEEDR:
+                        case ScriptCommandParser.COMMAND_BACKUP:
                             if(c.face == Character.FACE_LEFT) {
                                 c.traj.X = (float)s.iParam;
                             } else {
                                 c.traj.X = -(float)s.iParam;
                             }
                             break;
-                        case ScriptCommand.COMMAND_ZSPEED:
+                        case ScriptCommandParser.COMMAND_SETJUMP:
                             // Launching upward puts the fighter in the air and clears the thrown
                             // flag, so this counts as its own jump.
                             c.traj.Z = (float)s.iParam;
                             c.state = Character.STATE_AIR;
                             c.charUpdate.thrown = false;
                             break;
-                        case ScriptCommand.COMMAND_NEGZSPEED:
+                        case ScriptCommandParser.Command_SetFall:
                             // Pushes the fighter down only while it is already airborne, and has
                             // no effect on the ground.
                             if(c.state == Character.STATE_AIR) {
                                 c.traj.Z = -(float)s.iParam;
                             }
                             break;
-                        case ScriptCommand.COMMAND_WIDTH:
+                        case ScriptCommandParser.COMMAND_WIDTH:
                             c.width = (float)s.iParam;
                             break;
-                        case ScriptCommand.COMMAND_HEIGHT:
+                        case ScriptCommandParser.COMMAND_HEIGHT:
                             c.height = (float)s.iParam;
                             break;
-                        case ScriptCommand.COMMAND_GODZILLA:
+                        case ScriptCommandParser.COMMAND_GODZILLA:
                             c.godzilla = true;
                             c.godzillaInFrame = 10;
                             c.godzillaDieFrame = 0;
                             break;
-                        case ScriptCommand.COMMAND_CARWIDTH:
+                        case ScriptCommandParser.COMMAND_CARWIDTH:
                             c.carWidth = (float)s.iParam;
                             break;
-                        case ScriptCommand.COMMAND_CARHEIGHT:
+                        case ScriptCommandParser.COMMAND_CARHEIGHT:
                             c.carHeight = (float)s.iParam;
                             break;
-                        case ScriptCommand.COMMAND_SPAWNZOMBIES:
+                        case ScriptCommandParser.COMMAND_SPAWNZOM:
                             int y = 0;
 
                             // No spawn happens when 8 or more non-hero fighters already exist. The
                             // same cap applies to the other two spawn commands.
-                            for(int j = Character.MAX_HEROES; j < Game1.character.Length; j++) {
+                            for(int j = Character.PLAYER_MAX; j < Game1.character.Length; j++) {
                                 if(Game1.character[j].exists) {
                                     y++;
                                 }
@@ -701,10 +701,10 @@ namespace CharlieWin.character {
                                 }
                             }
                             break;
-                        case ScriptCommand.COMMAND_SPAWNZEGGS:
+                        case ScriptCommandParser.COMMAND_SPAWN_EGG:
                             int a = 0;
 
-                            for(int j = Character.MAX_HEROES; j < Game1.character.Length; j++) {
+                            for(int j = Character.PLAYER_MAX; j < Game1.character.Length; j++) {
                                 if(Game1.character[j].exists) {
                                     a++;
                                 }
@@ -725,16 +725,16 @@ namespace CharlieWin.character {
                                 }
                             }
                             break;
-                        case ScriptCommand.COMMAND_SPIRIT:
+                        case ScriptCommandParser.COMMAND_VOLCANO:
                             Game1.pMan.AddParticle(106, c.loc, new Vector3(), 0f, 0f, 0, c.ID);
                             break;
-                        case ScriptCommand.COMMAND_RAISE:
+                        case ScriptCommandParser.COMMAND_MORTINUKE:
                             Game1.pMan.AddParticle(113, c.loc, new Vector3(), 0f, 0f, 0, c.ID);
                             break;
-                        case ScriptCommand.COMMAND_SPAWNIMPS:
+                        case ScriptCommandParser.COMMAND_SPAWNDEM:
                             int b2 = 0;
 
-                            for(int j = Character.MAX_HEROES; j < Game1.character.Length; j++) {
+                            for(int j = Character.PLAYER_MAX; j < Game1.character.Length; j++) {
                                 if(Game1.character[j].exists) {
                                     b2++;
                                 }
@@ -755,33 +755,33 @@ namespace CharlieWin.character {
                                 }
                             }
                             break;
-                        case ScriptCommand.COMMAND_VOXOUCH:
+                        case ScriptCommandParser.COMMAND_VOX_JAB:
                             c.charVox.Jab();
                             break;
-                        case ScriptCommand.COMMAND_VOXPUNCH:
+                        case ScriptCommandParser.COMMAND_VOX_FIERCE:
                             c.charVox.Fierce();
                             break;
-                        case ScriptCommand.COMMAND_VOXPAIN:
+                        case ScriptCommandParser.COMMAND_VOX_HIT:
                             if(c.hp > 0f) {
                                 c.charVox.Hit();
                             }
                             break;
-                        case ScriptCommand.COMMAND_VOXYELL:
+                        case ScriptCommandParser.COMMAND_VOX_SCREAM:
                             c.charVox.Scream();
                             break;
-                        case ScriptCommand.COMMAND_VOXHEY:
-                            CharlieWin.sfx.Sound.PlaySpre((int)CharlieWin.sfx.Sound.Spre.VOICE_HEY_1);
+                        case ScriptCommandParser.COMMAND_CHOPPER:
+                            CharlieWin.sfx.Sound.PlaySpre(CharlieWin.sfx.Sound.SPRE_CHOPPER);
                             break;
-                        case ScriptCommand.COMMAND_VOXGROWL:
+                        case ScriptCommandParser.COMMAND_VOX_GROWL:
                             c.charVox.Growl();
                             break;
-                        case ScriptCommand.COMMAND_VOXLAUGH:
+                        case ScriptCommandParser.COMMAND_VOX_LAUGH:
                             c.charVox.Laugh();
                             break;
-                        case ScriptCommand.COMMAND_VOXDIE:
+                        case ScriptCommandParser.COMMAND_VOX_DIE:
                             c.charVox.Die();
                             break;
-                        case ScriptCommand.COMMAND_CARCRASH:
+                        case ScriptCommandParser.COMMAND_CAR_SMASH_YOU:
                             Sound.PlaySnd(Sound.Category.FX, "carcrash");
                             Sound.PlaySnd(Sound.Category.FX, "glass");
                             // Four debris particles are thrown from 100 ahead and 200 up.
@@ -803,7 +803,7 @@ namespace CharlieWin.character {
                                 Game1.character[iDude].hp = -1;
                             }
                             break;
-                        case ScriptCommand.COMMAND_UNMURDER:
+                        case ScriptCommandParser.COMMAND_CAR_SMASH_ME:
                             // Uses the first free smashable, sets it up at this fighter's spot and
                             // breaks it at once. The fighter is removed even if no free slot is
                             // found.
@@ -816,7 +816,7 @@ namespace CharlieWin.character {
                             }
                             c.exists = false;
                             break;
-                        case ScriptCommand.COMMAND_MORTUNHUNT:
+                        case ScriptCommandParser.COMMAND_MORTI_GHOST:
                             // Has no effect while special mode 72 is running.
                             if(Game1.map.specialModeMgr.mode != 72) {
                                 c.monsterDef = "mortighost";
@@ -827,7 +827,7 @@ namespace CharlieWin.character {
                                 c.creature = 5;
                             }
                             break;
-                        case ScriptCommand.COMMAND_GLEEJUMP:
+                        case ScriptCommandParser.COMMAND_MIDJUMP:
                             if(c.loc.X > ScrollManager.scroll.X) {
                                 c.traj.X = -500f;
                             } else {
@@ -843,52 +843,52 @@ namespace CharlieWin.character {
                             c.state = Character.STATE_AIR;
                             c.charUpdate.thrown = false;
                             break;
-                        case ScriptCommand.COMMAND_LOWHEALJIHAD:
+                        case ScriptCommandParser.COMMAND_SETDYING:
                             if(c.hp < 0f) {
                                 c.dyingFrame = 1f;
                             }
                             break;
-                        case ScriptCommand.COMMAND_RUN:
+                        case ScriptCommandParser.COMMAND_RUNSPEED:
                             c.runSpeed = (float)s.iParam;
                             break;
-                        case ScriptCommand.COMMAND_ETHEREALYES:
+                        case ScriptCommandParser.COMMAND_ETHEREAL:
                             c.ethereal = true;
                             break;
-                        case ScriptCommand.COMMAND_ETHEREALNO:
+                        case ScriptCommandParser.COMMAND_SOLID:
                             c.ethereal = false;
                             break;
-                        case ScriptCommand.COMMAND_TURNGHOST:
+                        case ScriptCommandParser.COMMAND_GHOST:
                             c.ghost = true;
                             break;
-                        case ScriptCommand.COMMAND_TURNDOLL:
+                        case ScriptCommandParser.COMMAND_DOLL:
                             c.doll = true;
                             break;
 
-                        case ScriptCommand.COMMAND_TURNPODDED:
+                        case ScriptCommandParser.COMMAND_CANPODS:
                             c.canPods = true;
                             c.charTrigs.podFrame = 10f;
                             c.charTrigs.podBit = -1;
                             break;
 
-                        case ScriptCommand.COMMAND_KILL:
-                            // KILL and BLAMEO only ever raise dyingFrame, to 1 and 2, and never
+                        case ScriptCommandParser.COMMAND_KILLME:
+                            // KILLME and KILL_ME_NOW only ever raise dyingFrame, to 1 and 2, and never
                             // lower a death already further along.
                             if(c.dyingFrame < 1f) {
                                 c.dyingFrame = 1f;
                             }
                             break;
-                        case ScriptCommand.COMMAND_BLAMEO:
+                        case ScriptCommandParser.Command_KILL_ME_NOW:
                             if(c.dyingFrame < 2f) {
                                 c.dyingFrame = 2f;
                             }
                             break;
-                        case ScriptCommand.COMMAND_WARPDAWG:
+                        case ScriptCommandParser.COMMAND_WARP:
                             c.charUpdate.Warp();
                             break;
-                        case ScriptCommand.COMMAND_HOVER:
+                        case ScriptCommandParser.COMMAND_HOVER:
                             c.charUpdate.hover = (float)s.iParam;
                             break;
-                        case ScriptCommand.COMMAND_CHECKHP:
+                        case ScriptCommandParser.COMMAND_DEATHCHECK:
                             // A fighter at or below zero HP starts dying once, and a doll also
                             // notifies the camera.
                             if(c.hp <= 0f && c.dyingFrame < 1) {
@@ -923,7 +923,7 @@ namespace CharlieWin.character {
                             }
                             break;
 
-                        case ScriptCommand.COMMAND_GROUNDCHECKSLIDE:
+                        case ScriptCommandParser.COMMAND_GROUND_SLIDE:
                             // With a weapon, a slide is only tried when neither the strong throw
                             // flag nor the weapon's thrown state is set.
                             if(c.weapon > -1) {
@@ -936,14 +936,14 @@ namespace CharlieWin.character {
                             }
                             break;
 
-                        case ScriptCommand.COMMAND_SETCHARGETH:
+                        case ScriptCommandParser.COMMAND_CHECK_CHARGE_X:
                             gotos[GOTOKEY_CHARGEX] = 1;
                             break;
 
-                        case ScriptCommand.COMMAND_FACERIGHTNO:
+                        case ScriptCommandParser.COMMAND_FACE_RIGHT:
                             c.face = Character.FACE_RIGHT;
                             break;
-                        case ScriptCommand.COMMAND_GRABTH:
+                        case ScriptCommandParser.COMMAND_HEART_RIP:
                             Player player = null;
 
                             // Only IDs below 4 can be players, and only a player with unlock 27
@@ -972,33 +972,33 @@ namespace CharlieWin.character {
                             c.foodFullImg = 39;
                             c.foodEmptyImg = 10;
                             break;
-                        case ScriptCommand.COMMAND_BUFFEMP:
+                        case ScriptCommandParser.COMMAND_BUFF_ATTACK:
                             // Buffs every existing non-hero on this fighter's team, including this
                             // fighter when it is outside the hero range.
-                            for(int j = Character.MAX_HEROES; j < Game1.character.Length; j++) {
+                            for(int j = Character.PLAYER_MAX; j < Game1.character.Length; j++) {
                                 if(Game1.character[j].exists
                                         && Game1.character[j].team == c.team) {
                                     Game1.character[j].buffs.SetBuff(7, 5);
                                 }
                             }
                             break;
-                        case ScriptCommand.COMMAND_BUFFGOL:
-                            for(int j = Character.MAX_HEROES; j < Game1.character.Length; j++) {
+                        case ScriptCommandParser.COMMAND_BUFF_DEFENSE:
+                            for(int j = Character.PLAYER_MAX; j < Game1.character.Length; j++) {
                                 if(Game1.character[j].exists
                                         && Game1.character[j].team == c.team) {
                                     Game1.character[j].buffs.SetBuff(6, 5);
                                 }
                             }
                             break;
-                        case ScriptCommand.COMMAND_BUFFOVERHEAD:
-                            for(int j = Character.MAX_HEROES; j < Game1.character.Length; j++) {
+                        case ScriptCommandParser.COMMAND_BUFF_SPEED:
+                            for(int j = Character.PLAYER_MAX; j < Game1.character.Length; j++) {
                                 if(Game1.character[j].exists
                                         && Game1.character[j].team == c.team) {
                                     Game1.character[j].buffs.SetBuff(8, 5);
                                 }
                             }
                             break;
-                        case ScriptCommand.COMMAND_SOUL:
+                        case ScriptCommandParser.COMMAND_HEAL_ALLIES:
                             // Sideways speed is 1000 to 1050 along the facing, with a small random
                             // Y spread and a downward Z between -100 and -80.
                             Game1.pMan.AddParticle(92,
@@ -1007,20 +1007,20 @@ namespace CharlieWin.character {
                                                                Rand.GetRandomFloat(-10f, 10f),
                                                                Rand.GetRandomFloat(-100f, -80f)), c.stats.GetAwesomeMagic() * 0.5f, 0f, 0, -1);
                             break;
-                        case ScriptCommand.COMMAND_ATTACKER:
+                        case ScriptCommandParser.COMMAND_BOSS:
                             c.throttleInducer = true;
                             // No boss toast is shown when the mode turns toasts off. In mode 10
                             // the toast is shown only once, guarded by the activated flag, and it
                             // is marked activated even when the monster def is missing.
                             if(! Game1.map.specialModeMgr.GetNoToasts()) {
                                 if(Game1.map.specialModeMgr.mode == 10) {
-                                    if(!((BossToast)Game1.map.specialModeMgr.catalog.mode[10]).activated) {
+                                    if(!((CharlieWin.map.specialModes.mode.BossToast)Game1.map.specialModeMgr.catalog.mode[10]).activated) {
                                         MonsterEdit.monsters.MonsterDef mdef = Game1.monsterMgr.GetMonsterDef(c.monsterDef);
 
                                         if(mdef != null) {
                                             Game1.bossToast.Init(mdef);
                                         }
-                                        ((BossToast)Game1.map.specialModeMgr.catalog.mode[10]).activated = true;
+                                        ((CharlieWin.map.specialModes.mode.BossToast)Game1.map.specialModeMgr.catalog.mode[10]).activated = true;
                                     }
                                 } else {
                                     MonsterEdit.monsters.MonsterDef mdef = Game1.monsterMgr.GetMonsterDef(c.monsterDef);
@@ -1031,19 +1031,19 @@ namespace CharlieWin.character {
                                 }
                             }
                             break;
-                        case ScriptCommand.COMMAND_SFX:
+                        case ScriptCommandParser.Command_Play:
                             CharlieWin.sfx.Sound.PlaySnd(CharlieWin.sfx.Sound.Category.FX, s.sParam);
                             break;
-                        case ScriptCommand.COMMAND_WEAPONIZEKKK:
+                        case ScriptCommandParser.COMMAND_GIVEWEAPON:
                             c.SetWeapon(Game1.weapons.GetWeapon(s.sParam), -1, -1, -1);
                             break;
-                        case ScriptCommand.COMMAND_REPLACETH:
+                        case ScriptCommandParser.COMMAND_GIVEWEAP2:
                             // The current weapon, with its health and ammo, moves to the second
                             // slot before the named weapon replaces it.
                             c.SetWeaponTwo(c.weapon, c.weaphealth, c.weapammo, -1);
                             c.SetWeapon(Game1.weapons.GetWeapon(s.sParam), -1, -1, -1);
                             break;
-                        case ScriptCommand.COMMAND_EXECBUFF:
+                        case ScriptCommandParser.COMMAND_DARK_FIRE_TARG:
                             // The buff goes to the fighter being executed, and to the held fighter
                             // only if that link still points back here.
                             if(c.executing > -1) {
@@ -1057,10 +1057,10 @@ namespace CharlieWin.character {
                                 }
                             }
                             break;
-                        case ScriptCommand.COMMAND_DEFAULTREACH:
+                        case ScriptCommandParser.COMMAND_DEFREACH:
                             c.defaultReach = (float)s.iParam;
                             break;
-                        case ScriptCommand.COMMAND_BIGGLES:
+                        case ScriptCommandParser.COMMAND_BIGGIE:
                             c.biggie = true;
                             break;
                     }

@@ -126,7 +126,7 @@ namespace CharlieWin.character
 							// GetOffset receives the grabber's face, so its mirror rule is tied to
 							// the grabber's facing.
 							Game1.character[c.grabbing].loc = newLoc-GetOffset(c,scale,face);
-							Game1.character[c.grabbing].state = (int)Character.State.Air;
+							Game1.character[c.grabbing].state = Character.STATE_AIR;
 							Game1.character[c.grabbing].traj = new Vector3(0, 0, 0);
 							break;
 						case 93:
@@ -134,7 +134,7 @@ namespace CharlieWin.character
 							foundValidTrig = true;
 							Game1.character[c.grabbing].face = flipped?1:0;
 							Game1.character[c.grabbing].loc = newLoc-GetOffset(c,scale,face);
-							Game1.character[c.grabbing].state = (int)Character.State.Air;
+							Game1.character[c.grabbing].state = Character.STATE_AIR;
 							Game1.character[c.grabbing].traj = new Vector3(0, 0, 0);
 							break;
 						case 99:
@@ -142,7 +142,7 @@ namespace CharlieWin.character
 							foundValidTrig = true;
 							Game1.character[c.grabbing].face = flipped?1:0;
 							Game1.character[c.grabbing].loc = newLoc-GetOffset(c,scale,face);
-							Game1.character[c.grabbing].state = (int)Character.State.Air;
+							Game1.character[c.grabbing].state = Character.STATE_AIR;
 							Game1.character[c.grabbing].traj = new Vector3(0, 0, 0);
 							break;
 						case 100:
@@ -154,7 +154,7 @@ namespace CharlieWin.character
 							Game1.character[c.grabbing].face = 1-Game1.character[c.grabbing].face;
 							face = 1-face;
 							Game1.character[c.grabbing].loc = newLoc-GetOffset(c,scale,face);
-							Game1.character[c.grabbing].state = (int)Character.State.Air;
+							Game1.character[c.grabbing].state = Character.STATE_AIR;
 							Game1.character[c.grabbing].traj = new Vector3(0, 0, 0);
 							break;
 						case 104:
@@ -167,7 +167,7 @@ namespace CharlieWin.character
 							foundValidTrig = true;
 							Game1.character[c.grabbing].face = flipped?1:0;
 							Game1.character[c.grabbing].loc = newLoc-GetOffset(c,scale,face);
-							Game1.character[c.grabbing].state = (int)Character.State.Air;
+							Game1.character[c.grabbing].state = Character.STATE_AIR;
 							Game1.character[c.grabbing].traj = new Vector3(0, 0, 0);
 							break;
 						case 9:
@@ -175,7 +175,7 @@ namespace CharlieWin.character
 							foundValidTrig = true;
 							Game1.character[c.grabbing].face = flipped?1:0;
 							Game1.character[c.grabbing].loc = newLoc-GetOffset(c,scale,face);
-							Game1.character[c.grabbing].state = (int)Character.State.Air;
+							Game1.character[c.grabbing].state = Character.STATE_AIR;
 							Game1.character[c.grabbing].traj = new Vector3(0, 0, 0);
 							break;
 						case 10:
@@ -183,7 +183,7 @@ namespace CharlieWin.character
 							foundValidTrig = true;
 							Game1.character[c.grabbing].face = flipped?1:0;
 							Game1.character[c.grabbing].loc = newLoc-GetOffset(c,scale,face);
-							Game1.character[c.grabbing].state = (int)Character.State.Air;
+							Game1.character[c.grabbing].state = Character.STATE_AIR;
 							Game1.character[c.grabbing].traj = new Vector3(0, 0, 0);
 							break;
 						case 60:
@@ -194,7 +194,7 @@ namespace CharlieWin.character
 							foundValidTrig = true;
 							Game1.character[c.grabbing].face = flipped?1:0;
 							Game1.character[c.grabbing].loc = newLoc-GetOffset(c,scale,face);
-							Game1.character[c.grabbing].state = (int)Character.State.Air;
+							Game1.character[c.grabbing].state = Character.STATE_AIR;
 							Game1.character[c.grabbing].traj = new Vector3(0, 0, 0);
 							// The ride-type holds turn the grabbed character to the opposite of
 							// the flipped facing. This happens after it has been placed.
@@ -205,7 +205,7 @@ namespace CharlieWin.character
 							foundValidTrig = true;
 							Game1.character[c.grabbing].face = flipped?1:0;
 							Game1.character[c.grabbing].loc = newLoc-GetOffset(c,scale,face);
-							Game1.character[c.grabbing].state = (int)Character.State.Air;
+							Game1.character[c.grabbing].state = Character.STATE_AIR;
 							Game1.character[c.grabbing].traj = new Vector3(0, 0, 0);
 							Game1.character[c.grabbing].face = 1-Game1.character[c.grabbing].face;
 							break;
@@ -214,7 +214,7 @@ namespace CharlieWin.character
 							foundValidTrig = true;
 							Game1.character[c.grabbing].face = flipped?1:0;
 							Game1.character[c.grabbing].loc = newLoc-GetOffset(c,scale,face);
-							Game1.character[c.grabbing].state = (int)Character.State.Air;
+							Game1.character[c.grabbing].state = Character.STATE_AIR;
 							Game1.character[c.grabbing].traj = new Vector3(0, 0, 0);
 							Game1.character[c.grabbing].face = 1-Game1.character[c.grabbing].face;
 							break;
@@ -226,7 +226,7 @@ namespace CharlieWin.character
 							foundValidTrig = true;
 							Game1.character[c.grabbing].face = flipped?1:0;
 							Game1.character[c.grabbing].loc = newLoc-GetOffset(c,scale,face);
-							Game1.character[c.grabbing].state = (int)Character.State.Air;
+							Game1.character[c.grabbing].state = Character.STATE_AIR;
 							Game1.character[c.grabbing].traj = new Vector3(0, 0, 0);
 							Game1.character[c.grabbing].face = 1-Game1.character[c.grabbing].face;
 							break;
@@ -239,7 +239,7 @@ namespace CharlieWin.character
 				// Release: the grabbed character drops into Air state with no momentum, except
 				// from a fall pose, which gets a downward push of -3000 Z.
 				Game1.character[c.grabbing].grabbedBy = -1;
-				Game1.character[c.grabbing].state = (int)Character.State.Air;
+				Game1.character[c.grabbing].state = Character.STATE_AIR;
 				Game1.character[c.grabbing].traj = new Vector3(0, 0, 0);
 				switch (Game1.character[c.grabbing].cAnim.animName)
 				{
@@ -642,7 +642,7 @@ namespace CharlieWin.character
 								bulletMass = false;
 							} else 
 							{
-								if (c.state==(int)Character.State.Air || (c.state==(int)Character.State.Ground && Game1.weapons.IsBox(wieldedWeapon)) || 
+								if (c.state==Character.STATE_AIR || (c.state==Character.STATE_GROUND && Game1.weapons.IsBox(wieldedWeapon)) || 
 									(Game1.weapons.IsThrown(wieldedWeapon) || Game1.weapons.IsEmptyGun(c, wieldedWeapon))
 								|| strongthrow)
 								{
@@ -809,12 +809,12 @@ namespace CharlieWin.character
 							grabber.traj.Z = 600;
 							grabber.traj.X = (grabber.face==1?-1:1)*900;
 							grabber.traj.Y = 0;
-							grabber.state = (int)Character.State.Air;
+							grabber.state = Character.STATE_AIR;
 							grabber.Damage(c.stats.GetBluntAttack()*10, c, grabber.loc.Z+50);
 						}
 						c.grabbedBy = -1;
 						c.loc.Z = Game1.Map().GetGround(c.loc);
-						c.state = (int)Character.State.Ground;
+						c.state = Character.STATE_GROUND;
 						QuakeManager.SetQuake(0.2f);
 						Sound.PlaySnd(Sound.Category.FX, "hit");
 						Sound.PlaySnd(Sound.Category.FX, "crunch");
@@ -1037,7 +1037,7 @@ namespace CharlieWin.character
 								Game1.character[ swarmer ].traj.X = trajRot.X*10 + Rand.GetRandomFloat(-100, 100);
 								Game1.character[  swarmer ].loc.Y -= 10;
 								Game1.character[ swarmer ].loc.Z = newLoc.Z;
-								Game1.character[ swarmer ].state = (int) Character.State.Air;
+								Game1.character[ swarmer ].state = Character.STATE_AIR;
 								Game1.character[ swarmer ].cAnim.SetAnimation("fly",true);
 							}
 						}

@@ -1192,7 +1192,7 @@ namespace CharlieWin.character
 
                         // A splash is made on the one frame the character crosses Z -100 going
                         // down.
-                        if (map.waterpits && c.state == CharState.Flying)
+                        if (map.waterpits && c.state == Character.STATE_AIR)
                         {
                             if (c.loc.Z < -100 && lastloc.Z >= -100)
                             {
@@ -4549,7 +4549,7 @@ namespace CharlieWin.character
             }
             else
             {
-                if (c.state == CharState.Standing)
+                if (c.state == Character.STATE_GROUND)
                 {
                     if (c.charmed)
                     {
@@ -4616,7 +4616,7 @@ namespace CharlieWin.character
                     if (Game1.character[i].exists && Game1.character[i].loc.X < c.loc.X + 400 &&
                         Game1.character[i].loc.Y > c.loc.Y - 200 &&
                         Game1.character[i].loc.Y < c.loc.Y + 200 &&
-                        Game1.character[i].state == CharState.Standing &&
+                        Game1.character[i].state == Character.STATE_GROUND &&
                         Game1.character[i].cAnim.animName == "cartidle")
                     {
                         Sound.PlaySnd(Sound.Category.FX, "cartland");
@@ -4813,7 +4813,7 @@ namespace CharlieWin.character
             {
                 // Floor-is-lava lets airborne non-players pass walls while above Z 100.
                 bool floorIsLava = Game1.map.specialModeMgr.GetFloorIsLava();
-                if (c.state == CharState.Standing || c.loc.Z < 100 || c.team == Character.Team.GoodGuys)
+                if (c.state == Character.STATE_GROUND || c.loc.Z < 100 || c.team == Character.Team.GoodGuys)
                 {
                     floorIsLava = false;
                 }
@@ -4883,13 +4883,13 @@ namespace CharlieWin.character
                     if (c.loc.X > loc.X - size.X / 2 && c.loc.X < loc.X + size.X / 2 &&
                         c.loc.Y > loc.Y - size.Y / 2 && c.loc.Y < loc.Y + size.Y / 2)
                     {
-                        if (def.liftable == 4 && c.state == CharState.Flying)
+                        if (def.liftable == 4 && c.state == Character.STATE_AIR)
                         {
                             Game1.sMan.smashable[i].HitHazard(c);
                         }
                         else if (carLand)
                         {
-                            if (c.state != CharState.Standing) continue;
+                            if (c.state != Character.STATE_GROUND) continue;
                             QuakeManager.SetQuake(0.6f);
                             //Car land hit
                             if (c.ID < 4) Sound.PlaySnd(Sound.Category.FX, "cartland");
@@ -5014,13 +5014,13 @@ namespace CharlieWin.character
                     if (c.loc.X > loc.X - Game1.sMan.smashable[i].size.X / 2 && c.loc.X < loc.X + Game1.sMan.smashable[i].size.X / 2 &&
                         c.loc.Y > loc.Y - Game1.sMan.smashable[i].size.Y / 2 && c.loc.Y < loc.Y + Game1.sMan.smashable[i].size.Y / 2)
                     {
-                        if (def.liftable == 4 && c.state == CharState.Flying)
+                        if (def.liftable == 4 && c.state == Character.STATE_AIR)
                         {
                             Game1.sMan.smashable[i].HitHazard(c);
                         }
                         else if (carLand)
                         {
-                            if (c.state != CharState.Standing) continue;
+                            if (c.state != Character.STATE_GROUND) continue;
                             //Car land hit
                             QuakeManager.SetQuake(0.6f);
                             cAnim.SetAnimation("carthit");
@@ -5150,7 +5150,7 @@ namespace CharlieWin.character
             }
 
             CharAnim cAnim = c.cAnim;
-            c.state = CharState.Standing;
+            c.state = Character.STATE_GROUND;
             thrown = false;
             c.cAnim.canGrab = true;
             c.loc.Z = ground;
@@ -5323,7 +5323,7 @@ namespace CharlieWin.character
                         }
                         else
                         {
-                            c.state = CharState.Standing;
+                            c.state = Character.STATE_GROUND;
                             c.traj.X /= 2.0f;
                             cAnim.SetAnimation("hitland");
                             HitManager.TryDropTargWeapon(c);
@@ -5369,7 +5369,7 @@ namespace CharlieWin.character
             if (s > -1)
             {
                 Game1.pMan.particle[s].owner = c.ID;
-                HitManager.MakeExplodeHurt(c, Game1.pMan.particle[s], false);
+                HitManager.MakeExplodeHurt(c, Game1.pMan.particle[s], false, false);
                 Game1.pMan.particle[s].exists = false;
             }
         }
@@ -5858,7 +5858,7 @@ namespace CharlieWin.character
                 if (Game1.character[c.grabbing].grabbedBy == c.ID)
                 {
                     Character grab = Game1.character[c.grabbing];
-                    grab.state = CharState.Flying;
+                    grab.state = Character.STATE_AIR;
                     grab.traj.X = (c.face == 1 ? 1 : -1) * 1500;
                     grab.traj.Z = 500;
                     grab.cAnim.SetAnimation("jmid", true);
@@ -6035,7 +6035,7 @@ namespace CharlieWin.character
                 c.hp = -1;
             }
 
-            if (c.state == CharState.Flying)
+            if (c.state == Character.STATE_AIR)
             {
                 if (c.cAnim.canFSplode)
                 {

@@ -175,8 +175,8 @@ namespace CharlieWin.character
                 keyDefibwindow -= Game1.frameTime;
             }
 
-            Vector2 rawMove = flibitPort.GetInputStick(ID, flibitPort.InputAction.Move);
-            Vector2 rawLook = flibitPort.GetInputStick(ID, flibitPort.InputAction.Look);
+            Vector2 rawMove = melvelinPort.GetInputStick(ID, melvelinPort.InputAction.Move);
+            Vector2 rawLook = melvelinPort.GetInputStick(ID, melvelinPort.InputAction.Look);
 
             // Y is flipped so that up on the stick is negative Y on screen.
             keyMove = rawMove * new Vector2(1, -1);
@@ -202,8 +202,8 @@ namespace CharlieWin.character
             if (rawMove.Y > 0.3f && pls.Y <= 0.3f)
                 keyTapUp = true;
 
-            float lt = flibitPort.GetInputAnalog(ID, flibitPort.InputAction.Block);
-            float rt = flibitPort.GetInputAnalog(ID, flibitPort.InputAction.AnarChi);
+            float lt = melvelinPort.GetInputAnalog(ID, melvelinPort.InputAction.Block);
+            float rt = melvelinPort.GetInputAnalog(ID, melvelinPort.InputAction.AnarChi);
 
             keyZoom = (lt > rt) ? lt : rt;
 
@@ -283,53 +283,53 @@ namespace CharlieWin.character
             {
                 // The phone, camera, email and level-up clicks are read only while block is not
                 // held, but the digital d-pad flags below are read either way.
-                if (flibitPort.GetInputClicked(ID, flibitPort.InputAction.NotTwitter))
+                if (melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.NotTwitter))
                 {
                     keyPhone = true;
                 }
-                if (flibitPort.GetInputClicked(ID, flibitPort.InputAction.Camera))
+                if (melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.Camera))
                 {
                     keyCamPhone = true;
                 }
-                if (flibitPort.GetInputClicked(ID, flibitPort.InputAction.Email))
+                if (melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.Email))
                 {
                     keyEmail = true;
                 }
-                if (flibitPort.GetInputClicked(ID, flibitPort.InputAction.Releveler))
+                if (melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.Releveler))
                 {
                     keyLevup = true;
                 }
             }
-            if (flibitPort.GetInputDigital(ID, flibitPort.InputAction.Releveler))
+            if (melvelinPort.GetInputDigital(ID, melvelinPort.InputAction.Releveler))
             {
                 keyDPadLeft = true;
             }
-            if (flibitPort.GetInputDigital(ID, flibitPort.InputAction.Email))
+            if (melvelinPort.GetInputDigital(ID, melvelinPort.InputAction.Email))
             {
                 keyDPadRight = true;
             }
-            if (flibitPort.GetInputDigital(ID, flibitPort.InputAction.NotTwitter))
+            if (melvelinPort.GetInputDigital(ID, melvelinPort.InputAction.NotTwitter))
             {
                 keyDPadUp = true;
             }
-            if (flibitPort.GetInputDigital(ID, flibitPort.InputAction.Camera))
+            if (melvelinPort.GetInputDigital(ID, melvelinPort.InputAction.Camera))
             {
                 keyDPadDown = true;
             }
-            if (flibitPort.GetInputClicked(ID, flibitPort.InputAction.NormalAttack))
+            if (melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.NormalAttack))
             {
                 keyAttack = true;
             }
-            if (flibitPort.GetInputDigital(ID, flibitPort.InputAction.NormalAttack))
+            if (melvelinPort.GetInputDigital(ID, melvelinPort.InputAction.NormalAttack))
             {
                 keyHoldX = true;
             }
-            if (flibitPort.GetInputDigital(ID, flibitPort.InputAction.JumpAccept))
+            if (melvelinPort.GetInputDigital(ID, melvelinPort.InputAction.JumpAccept))
             {
                 keyHoldA = true;
             }
 
-            bool heavy = flibitPort.GetInputDigital(ID, flibitPort.InputAction.HeavyAttack);
+            bool heavy = melvelinPort.GetInputDigital(ID, melvelinPort.InputAction.HeavyAttack);
             if (heavy)
             {
                 keyHoldY = true;
@@ -347,32 +347,32 @@ namespace CharlieWin.character
                 chargeVal = 0;
             }
 
-            if (flibitPort.GetInputClicked(ID, flibitPort.InputAction.JumpAccept))
+            if (melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.JumpAccept))
             {
                 keyJump = true;
             }
-            if (flibitPort.GetInputClicked(ID, flibitPort.InputAction.Inventory))
+            if (melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.Inventory))
             {
                 if (debug.DebugMgr.stepEnabled) debug.DebugMgr.stepping = !debug.DebugMgr.stepping;
                 else keyInv = true;
             }
-            if (flibitPort.GetInputClicked(ID, flibitPort.InputAction.UseHealthItem))
+            if (melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.UseHealthItem))
             {
                 keyHealth = true;
             }
-            if (flibitPort.GetInputClicked(ID, flibitPort.InputAction.UseCooldownItem))
+            if (melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.UseCooldownItem))
             {
                 keyMP = true;
             }
-            if (flibitPort.GetInputClicked(ID, flibitPort.InputAction.HeavyAttack))
+            if (melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.HeavyAttack))
             {
                 keyStrong = true;
             }
-            if (flibitPort.GetInputClicked(ID, flibitPort.InputAction.GrabCancel))
+            if (melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.GrabCancel))
             {
                 keyGrab = true;
             }
-            if (flibitPort.GetInputClicked(ID, flibitPort.InputAction.DefibRight))
+            if (melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.DefibRight))
             {
                 // The emote is picked by the direction of the look stick at the moment of the
                 // click; with the stick centred, nothing fires.
@@ -421,14 +421,14 @@ namespace CharlieWin.character
             IniParser.FileIniDataParser fileIniData = new IniParser.FileIniDataParser();
             IniParser.Model.IniData data = fileIniData.ReadFile("Revamp_Configuration.ini");
 
-            if (bool.Parse(data["Gameplay"]["PaxDemoMode"]) && keyBlock && flibitPort.GetInputClicked(ID, flibitPort.InputAction.DefibLeft))
+            if (bool.Parse(data["Gameplay"]["PaxDemoMode"]) && keyBlock && melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.DefibLeft))
             {
                 keyDebug = true;
             }
 
             // Left then right, or right then left, within 0.1 s gives a defib; pressing the same
             // side twice only restarts the window.
-            if (flibitPort.GetInputClicked(ID, flibitPort.InputAction.DefibLeft))
+            if (melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.DefibLeft))
             {
                 if (keyDefibwindow > 0 && !keyDefibLeft)
                 {
@@ -440,7 +440,7 @@ namespace CharlieWin.character
                     keyDefibLeft = true;
                 }
             }
-            if (flibitPort.GetInputClicked(ID, flibitPort.InputAction.DefibRight))
+            if (melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.DefibRight))
             {
                 if (keyDefibwindow > 0 && keyDefibLeft)
                 {

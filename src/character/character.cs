@@ -48,6 +48,9 @@ namespace CharlieWin.character
 
 		public const int STATE_GROUND=0;
 		public const int STATE_AIR=1;
+		public const int PLAYER_MAX=4;//hero slots 0-3, the rest are monsters
+		public const float HIT_SLOW=.2f;//hitstop on a landed hit
+		public const int TRIGGER_PART_REF=1000;//frame part idx from here up is a trigger
 
 		public int ID;
 		public float hp;

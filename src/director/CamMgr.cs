@@ -258,7 +258,7 @@ namespace CharlieWin.director
 					
 					if(!monsters)
 					{
-						if(Game1.character[k].team != Team.Hero)
+						if(Game1.character[k].team != Character.Team.GoodGuys)
 						{
 							monsters = true;
 						}
@@ -292,7 +292,7 @@ namespace CharlieWin.director
 							if(Game1.character[k].loc.Y > charMax.Y)
 								charMax.Y = Game1.character[k].loc.Y;
 							
-							if(Game1.character[k].creature == CreatureType.Sharky)
+							if(Game1.character[k].creature == MonsterEdit.monsters.MonsterDef.CREATURE_THREE)
 							{
 								goalScroll.Y -= 300;
 							}
@@ -571,7 +571,7 @@ namespace CharlieWin.director
 						for(int k=0;k<Game1.character.Length;k++)
 						{
 							if(Game1.character[k].exists)
-								if(Game1.character[k].state == State.Knockback)
+								if(Game1.character[k].state == Character.STATE_AIR)
 									switch(Game1.character[k].cAnim.animName)
 									{
 										case "jhit":

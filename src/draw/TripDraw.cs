@@ -44,19 +44,19 @@ namespace CharlieWin.draw
             tripBeta += Game1.frameTime * 0.6f;
             // A single subtraction keeps the phase within one turn only while frameTime stays
             // below 2π per update.
-            if (tripAlpha > Constants.PI2)
-                tripAlpha -= Constants.PI2;
-            if (tripBeta > Constants.PI2)
-                tripBeta -= Constants.PI2;
+            if (tripAlpha > Trig.twoPI)
+                tripAlpha -= Trig.twoPI;
+            if (tripBeta > Trig.twoPI)
+                tripBeta -= Trig.twoPI;
 
             tripVisModeFrame -= Game1.frameTime;
 
             tripSpin += tripSpinSpeed * Game1.frameTime;
 
-            if (tripSpin > Constants.PI2)
-                tripSpin -= Constants.PI2;
+            if (tripSpin > Trig.twoPI)
+                tripSpin -= Trig.twoPI;
             if (tripSpin < 0)
-                tripSpin += Constants.PI2;
+                tripSpin += Trig.twoPI;
 
             // Speed moves toward the goal by frameTime each update, so it can overshoot and jitter
             // by up to one step around it.
@@ -102,8 +102,8 @@ namespace CharlieWin.draw
             // Three cosines a third of a turn apart give cycling red, green and blue values in 0
             // to 1.
             float alpha = ((float)Math.Cos(tripBeta)) * 0.5f + 0.5f;
-            float beta = ((float)Math.Cos(tripBeta + Constants.PI2 / 3)) * 0.5f + 0.5f;
-            float delta = ((float)Math.Cos(tripBeta + Constants.PI2 / 3 * 2)) * 0.5f + 0.5f;
+            float beta = ((float)Math.Cos(tripBeta + Trig.twoPI / 3)) * 0.5f + 0.5f;
+            float delta = ((float)Math.Cos(tripBeta + Trig.twoPI / 3 * 2)) * 0.5f + 0.5f;
             float forgetAlpha = 1f;
 
             float mul;
@@ -134,7 +134,7 @@ namespace CharlieWin.draw
 
             // Sine of the mode time over half a turn grows then shrinks the shapes, reaching zero
             // at each mode change.
-            float scale = (float)Math.Sin(tripVisModeFrame * Constants.PI );
+            float scale = (float)Math.Sin(tripVisModeFrame * Trig.PI );
             switch (tripVisDraw)
             {
                 case 0:
@@ -143,12 +143,12 @@ namespace CharlieWin.draw
                     break;
                 case 1:
                     for( int a=0; a<6; a++ )
-                        Game1.drawMgr.GetSpritesTexture().Draw( MapEdit.ScrollManager.screenSize/2f + tripVec, a + 2, new Vector2(1f+(float)Math.Sin(a+tripBeta*4f), 5f + (float)Math.Cos(a+tripBeta*4f)) * scale, (float)a/6f * Constants.PI2 + tripBeta, alpha*mul, beta*mul, delta*mul, forgetAlpha );
+                        Game1.drawMgr.GetSpritesTexture().Draw( MapEdit.ScrollManager.screenSize/2f + tripVec, a + 2, new Vector2(1f+(float)Math.Sin(a+tripBeta*4f), 5f + (float)Math.Cos(a+tripBeta*4f)) * scale, (float)a/6f * Trig.twoPI + tripBeta, alpha*mul, beta*mul, delta*mul, forgetAlpha );
                     break;
                 case 2:
                     for( int a=0; a<8; a++ )
                     {
-                        float randRot = (float)a / 8f * Constants.PI2 + tripAlpha;
+                        float randRot = (float)a / 8f * Trig.twoPI + tripAlpha;
                         Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.screenSize / 2f + new Vector2((float)Math.Cos(randRot), (float)Math.Sin(randRot))*((float)Math.Cos(tripBeta)*50f+150f) + tripVec, a + 2, new Vector2(1f, 1f), 0f, alpha*mul, beta*mul, delta*mul, forgetAlpha);
                     }
                     break;
@@ -163,8 +163,8 @@ namespace CharlieWin.draw
             if (fore)
             {
                 float alpha = ((float)Math.Cos(tripBeta)) * 0.5f + 0.5f;
-                float beta = ((float)Math.Cos(tripBeta + Constants.PI2 / 3)) * 0.5f + 0.5f;
-                float delta = ((float)Math.Cos(tripBeta + Constants.PI2 / 3 * 2)) * 0.5f + 0.5f;
+                float beta = ((float)Math.Cos(tripBeta + Trig.twoPI / 3)) * 0.5f + 0.5f;
+                float delta = ((float)Math.Cos(tripBeta + Trig.twoPI / 3 * 2)) * 0.5f + 0.5f;
                 float aa = 0.5f;
                 Color color = new Color(alpha * aa, beta * aa, delta * aa, 1f);
                 // Shows whichever target DrawTrip wrote last, since tripMode chooses the
@@ -173,11 +173,11 @@ namespace CharlieWin.draw
                 {
                     // Source skips a 50 pixel margin and rotating by π with a horizontal flip
                     // shows the feedback upside down.
-                    SpriteTools.sprite.Draw(targ1, MapEdit.ScrollManager.screenSize / 2f, new Rectangle(50, 50, (int)MapEdit.ScrollManager.screenSize.X - 50, (int)MapEdit.ScrollManager.screenSize.Y - 50), color, Constants.PI, new Vector2((MapEdit.ScrollManager.screenSize.X - 50f) / 2f, (MapEdit.ScrollManager.screenSize.Y - 50f) / 2f), new Vector2(1.1f, 1.2f), SpriteEffects.FlipHorizontally, 1f);
+                    SpriteTools.sprite.Draw(targ1, MapEdit.ScrollManager.screenSize / 2f, new Rectangle(50, 50, (int)MapEdit.ScrollManager.screenSize.X - 50, (int)MapEdit.ScrollManager.screenSize.Y - 50), color, Trig.PI, new Vector2((MapEdit.ScrollManager.screenSize.X - 50f) / 2f, (MapEdit.ScrollManager.screenSize.Y - 50f) / 2f), new Vector2(1.1f, 1.2f), SpriteEffects.FlipHorizontally, 1f);
                 }
                 else
                 {
-                    SpriteTools.sprite.Draw(targ2, MapEdit.ScrollManager.screenSize / 2f, new Rectangle(50, 50, (int)MapEdit.ScrollManager.screenSize.X - 50, (int)MapEdit.ScrollManager.screenSize.Y - 50), color, Constants.PI, new Vector2((MapEdit.ScrollManager.screenSize.X - 50f) / 2f, (MapEdit.ScrollManager.screenSize.Y - 50f) / 2f), new Vector2(1.1f, 1.2f), SpriteEffects.FlipHorizontally, 1f);
+                    SpriteTools.sprite.Draw(targ2, MapEdit.ScrollManager.screenSize / 2f, new Rectangle(50, 50, (int)MapEdit.ScrollManager.screenSize.X - 50, (int)MapEdit.ScrollManager.screenSize.Y - 50), color, Trig.PI, new Vector2((MapEdit.ScrollManager.screenSize.X - 50f) / 2f, (MapEdit.ScrollManager.screenSize.Y - 50f) / 2f), new Vector2(1.1f, 1.2f), SpriteEffects.FlipHorizontally, 1f);
                 }
             }
             else

@@ -83,7 +83,7 @@ namespace CharlieWin.loot {
         /// Draws relic sprite number item at loc, tinted white with the given alpha, using the
         /// sheet's per-sprite origin.
         /// </summary>
-        public static void DrawRelic(Vector2 loc, float scale, int item, float alpha)
+        public static void DrawRelic(Vector2 loc, float scale, int item, float alpha = 1f)
         {
             SheetEdit.TextureSheet.XTexture sheet = Game1.textures[ITEMS];
             Texture2D texture = sheet.GetTexture();

@@ -123,7 +123,7 @@ namespace CharlieWin.magic
                 // Only idle, living, unflagged characters other than the caster qualify, so anyone
                 // mid-attack, juggled or dying is passed over.
                 if (ID == i || Game1.character[i].flags != null || Game1.character[i].dyingFrame > 0 ||
-                    Game1.character[i].state != (int)Character.State.IDLE || Game1.character[i].hp < 0) continue;
+                    Game1.character[i].state != Character.STATE_GROUND || Game1.character[i].hp < 0) continue;
                 Vector2 dist2 = new Vector2(Game1.character[i].loc.X - location.X, Game1.character[i].loc.Y - location.Y);
                 // Vertical distance weighs ten times the horizontal, so targets on the caster's
                 // own row win. Example: dx 50 and dy 10 give 50 + 100 = 150.

@@ -344,7 +344,7 @@ namespace CharlieWin.map
 				else if(map[curMap].layer[1].seg[i].texture == "chars")
 				{
 					XTexture xTex=Game1.textures[map[curMap].layer[1].seg[i].texture];
-					Cell cell	= xTex.cell[map[curMap].layer[1].seg[i].idx];
+					XSprite cell	= xTex.cell[map[curMap].layer[1].seg[i].idx];
 					
 					if(xTex.type==3)
 					{
@@ -587,7 +587,7 @@ namespace CharlieWin.map
 					continue;
 
 				XTexture xTex=Game1.textures[map[curMap].layer[0].seg[i].texture];
-				Cell cell	= xTex.cell[map[curMap].layer[0].seg[i].idx];
+				XSprite cell	= xTex.cell[map[curMap].layer[0].seg[i].idx];
 
 				if(xTex.type==3)
 				{
@@ -734,7 +734,7 @@ namespace CharlieWin.map
 			bool aliveSlowMonster=false;
 			for(int i=4;i<Game1.character.Length;i++)
 			{
-				if(Game1.character[i].exists && Game1.character[i].team!=Character.Team.Null)
+				if(Game1.character[i].exists && Game1.character[i].team!=Character.Team.Renegade)
 				{
 					aliveSlowMonster=true;
 					break;

@@ -285,7 +285,7 @@ namespace CharlieWin.map
                     new Vector3((left ? -1 : 1) * Rand.GetRandomFloat(100, 500), 0, 0), 2, 0, c.creature, c.ID);
                 Game1.pMan.AddParticle(4, new Vector3(hitLoc.X, c.loc.Y + 5, hitLoc.Z),
                     new Vector3((left ? -1 : 1) * Rand.GetRandomFloat(100, 500), 0, 0), 2, 0, c.creature, c.ID);
-                c.Debuff(Debuff.Type.Bleed, 100, c.lastHitBy);
+                c.Debuff(ClothesEdit.clothes.ClothesAttribs.AttribSpecial.WOUNDING, 100, c.lastHitBy, 1f);
                 // Blood lands 20 units out from the wall at the ground-projected point Y - Z.
                 Game1.pMan.AddFloorBlood(new Vector2(hitLoc.X + (left ? 20 : -20), hitLoc.Y - hitLoc.Z), c.creature, 2);
                 Sound.PlaySnd(Sound.Category.FX, "crunch");
@@ -384,7 +384,7 @@ namespace CharlieWin.map
                     new Vector3((left ? -1 : 1) * Rand.GetRandomFloat(100, 500), 0, 0), 2, 0, 0, c.ID);
                 Game1.pMan.AddParticle(4, new Vector3(hitLoc.X, c.loc.Y + 5, hitLoc.Z),
                     new Vector3((left ? -1 : 1) * Rand.GetRandomFloat(100, 500), 0, 0), 2, 0, 0, c.ID);
-                c.Debuff(Debuff.Type.Bleed, 100, c.lastHitBy);
+                c.Debuff(ClothesEdit.clothes.ClothesAttribs.AttribSpecial.WOUNDING, 100, c.lastHitBy, 1f);
                 Sound.PlaySnd(Sound.Category.FX, "crunch");
                 Sound.PlaySnd(Sound.Category.FX, "crush");
                 Sound.PlaySnd(Sound.Category.FX, "hit");
@@ -472,9 +472,9 @@ namespace CharlieWin.map
                     new Vector3((left ? -1 : 1) * Rand.GetRandomFloat(100, 500), 0, 0), 2, 0, c.creature, c.ID);
                 Game1.pMan.AddParticle(4, new Vector3(hitLoc.X, c.loc.Y + 5, hitLoc.Z),
                     new Vector3((left ? -1 : 1) * Rand.GetRandomFloat(100, 500), 0, 0), 2, 0, c.creature, c.ID);
-                c.Debuff(Debuff.Type.Bleed, 100, c.lastHitBy);
+                c.Debuff(ClothesEdit.clothes.ClothesAttribs.AttribSpecial.WOUNDING, 100, c.lastHitBy, 1f);
                 // A zap adds Stun on top of Bleed, and its blood lands 50 out rather than 20.
-                c.Debuff(Debuff.Type.Stun, 100, c.lastHitBy);
+                c.Debuff(ClothesEdit.clothes.ClothesAttribs.AttribSpecial.CRIPPLE, 100, c.lastHitBy, 1f);
                 Game1.pMan.AddFloorBlood(new Vector2(hitLoc.X + (left ? 50 : -50), hitLoc.Y - hitLoc.Z), c.creature, 2);
                 Sound.PlaySnd(Sound.Category.FX, "crunch");
                 Sound.PlaySnd(Sound.Category.FX, "crush");

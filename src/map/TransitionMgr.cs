@@ -1021,11 +1021,11 @@ namespace CharlieWin.map
                 {
                     if (weaps[c] > -1)
                     {
-                        Game1.character[c].SetWeapon(weaps[c]);
+                        Game1.character[c].SetWeapon(weaps[c], -1, -1, -1);
                     }
                     if (Game1.character[c].GetCanAkimbo() && weaps[4 + c] > -1)
                     {
-                        Game1.character[c].SetWeaponTwo(weaps[4 + c]);
+                        Game1.character[c].SetWeaponTwo(weaps[4 + c], -1, -1, -1);
                     }
                 }
             }

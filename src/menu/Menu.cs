@@ -40,6 +40,15 @@ namespace CharlieWin.menu
         public const int LEVEL_ONLINE_QUIT = 21;
         public const int LEVEL_DITCH_WORLD_MAP = 22;
         public const int LEVEL_CONTROLS_MOUSE = 23;
+        public const int LEVEL_CONFIG = 25;
+        public const int LEVEL_CHEATS = 26;
+        public const int LEVEL_TEXTURE_MENU = 27;
+        public const int LEVEL_CHEATS_PAUSE = 28;
+        public const int LEVEL_CONFIG_PAUSE = 29;
+        public const int LEVEL_UNLOCKS_PAUSE = 30;
+
+        // No level of this build is the time-trial-over screen, so no curLev ever matches it.
+        public const int TIME_TRIAL_OVER_ID = -1;
 
         public const int TRANS_NONE = 0;
         public const int TRANS_ALL_IN = 1;
@@ -213,7 +222,7 @@ namespace CharlieWin.menu
 
             // Music is only chosen here while the game is in the menu state, so pause menus over
             // gameplay leave the game's track alone.
-            if (GameStateManager.gameState == GameStateManager.STATE_MENU) {
+            if (GameStateManager.gameState == GameStateManager.GAMESTATE_MENU) {
                 if (curLev == LEVEL_CHAR_SELECT || curLev == LEVEL_END_LOBBY) {
                     CharlieWin.sfx.Music.SetMusic(1);
                 } else if (curLev == LEVEL_WORLD_MAP) {
@@ -260,7 +269,7 @@ namespace CharlieWin.menu
                                     // sessions and player state are torn down before joining so
                                     // the new session starts clean.
                                     if (AllLoaded()) {
-                                        PresenceMgr.SetMode(PresenceMgr.PRESENCE_SIGN_IN);
+                                        PresenceMgr.SetMode(PresenceMgr.MAINMENU);
                                         if (NetSession.IsActive()) {
                                             NetSession.Dispose();
                                         }
@@ -271,11 +280,11 @@ namespace CharlieWin.menu
                                         Game1.player.Reset();
                                         Game1.gamerPlayerMap.Reset();
                                         transMode = TRANS_ALL_IN;
-                                        GameStateManager.gameState = GameStateManager.STATE_MENU;
+                                        GameStateManager.gameState = GameStateManager.GAMESTATE_MENU;
                                         transFrame = 0;
                                         curLev = LEVEL_CHAR_SELECT;
                                         NetSession.JoinInvite(Game1.inviteAcceptedEventArgs);
-                                        PresenceMgr.SetMode(PresenceMgr.PRESENCE_MENU_MULTIPLAYER_SEARCH);
+                                        PresenceMgr.SetMode(PresenceMgr.LOBBY);
                                         CheckSignedInToLive();
                                     } else {
                                         // Holds the screen fully black and tries again next frame.
@@ -283,11 +292,11 @@ namespace CharlieWin.menu
                                     }
                                 } else {
                                     Game1.player.WritePlayers();
-                                    PresenceMgr.SetMode(PresenceMgr.PRESENCE_SIGN_IN);
+                                    PresenceMgr.SetMode(PresenceMgr.MAINMENU);
                                     curLev = LEVEL_MAIN;
 
                                     transMode = TRANS_ALL_IN;
-                                    GameStateManager.gameState = GameStateManager.STATE_MENU;
+                                    GameStateManager.gameState = GameStateManager.GAMESTATE_MENU;
                                     transFrame = 0;
                                 }
 
@@ -341,7 +350,7 @@ namespace CharlieWin.menu
                                             break;
                                     }
 
-                                    PresenceMgr.SetMode(PresenceMgr.PRESENCE_MENU_MULTIPLAYER_SEARCH);
+                                    PresenceMgr.SetMode(PresenceMgr.LOBBY);
                                     curLev = LEVEL_CHAR_SELECT;
                                     transMode = TRANS_ALL_IN;
                                     transFrame = 0;
@@ -354,7 +363,7 @@ namespace CharlieWin.menu
                                 }
                                 break;
                             case TRANS_GOAL_MAIN:
-                                PresenceMgr.SetMode(PresenceMgr.PRESENCE_SIGN_IN);
+                                PresenceMgr.SetMode(PresenceMgr.MAINMENU);
                                 curLev = LEVEL_MAIN;
                                 transMode = TRANS_ALL_IN;
                                 transFrame = 0;
@@ -362,7 +371,7 @@ namespace CharlieWin.menu
                             case TRANS_GOAL_WORLD_MAP:
                                 Game1.ClearTeamups();
                                 Game1.player.WritePlayers();
-                                GameStateManager.gameState = GameStateManager.STATE_MENU;
+                                GameStateManager.gameState = GameStateManager.GAMESTATE_MENU;
                                 curLev = LEVEL_WORLD_MAP;
                                 transMode = TRANS_ALL_IN;
                                 transFrame = 0;
@@ -376,7 +385,7 @@ namespace CharlieWin.menu
                                 if (WorldLoaded()) {
                                     Game1.map.transMgr.Clear();
                                     Game1.map.transMgr.WorldTransIn();
-                                    GameStateManager.gameState = GameStateManager.STATE_GAME;
+                                    GameStateManager.gameState = GameStateManager.GAMESTATE_PLAYING;
                                     GameStateManager.pause = false;
                                 } else {
                                     transFrame = 1;
@@ -506,7 +515,7 @@ namespace CharlieWin.menu
         {
             SpriteTools.BeginAlpha();
 
-            if ((GameStateManager.pause || NetSession.remotePause) && GameStateManager.gameState != GameStateManager.STATE_MENU) {
+            if ((GameStateManager.pause || NetSession.remotePause) && GameStateManager.gameState != GameStateManager.GAMESTATE_MENU) {
                 // A client waiting on its own pause gets a light dim; a remote pause or a local
                 // pause gets a near-black cover.
                 if (NetSession.IsClient() == true && NetSession.remotePause == false) {

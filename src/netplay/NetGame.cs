@@ -13,6 +13,7 @@ using CharlieWin.map;
 using CharlieWin.map.specialModes;
 using CharlieWin.loot;
 using CharlieWin.loading;
+using CharlieWin.menu;
 
 namespace CharlieWin.netplay
 {
@@ -170,7 +171,7 @@ namespace CharlieWin.netplay
         {
             for (int i = 0; i < netPlayer.Length; i++)
             {
-                netPlayer[i].state = Player.STATE_STANDBY;
+                netPlayer[i].state = Player.PLAYERSTATE_NONE;
             }
             bandwidthTracker = new BandwidthTracker[4];
             for (int i = 0; i < bandwidthTracker.Length; i++)
@@ -183,7 +184,7 @@ namespace CharlieWin.netplay
         {
             for(int i = 0; i < netPlayer.Length; i++)
             {
-                if (netPlayer[i].state == Player.STATE_STANDBY)
+                if (netPlayer[i].state == Player.PLAYERSTATE_NONE)
                 {
                     return i;
                 }
@@ -459,7 +460,7 @@ namespace CharlieWin.netplay
             }
 
 
-            if (GameStateManager.gameState == (int)GameStateManager.GAMESTATE.playGame)
+            if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING)
             {
                 if (GameStateManager.pause || NetSession.remotePause)
                 {
@@ -544,7 +545,7 @@ namespace CharlieWin.netplay
                                 int prevBandIdx = netp.bandIdx;
                                 netp.NetRead(reader);
                                 bool needsReinit = false;
-                                if (netp.state != prevState && netp.state != Player.STATE_STANDBY)
+                                if (netp.state != prevState && netp.state != Player.PLAYERSTATE_NONE)
                                 {
                                     if ((netp.state == 2 || netp.state == 5) && (prevState == 2 || prevState == 5))
                                     {
@@ -559,7 +560,7 @@ namespace CharlieWin.netplay
                                     }
                                     else if ((prevState == 5 && netp.state == 3) || (netp.state == 5 && prevState == 3))
                                     {
-                                        if (netp.state == 3 && GameStateManager.gameState == (int)GameStateManager.GAMESTATE.startScreen)
+                                        if (netp.state == 3 && GameStateManager.gameState == GameStateManager.GAMESTATE_MENU)
                                         {
                                             netp.state = 5;
                                         }
@@ -580,7 +581,7 @@ namespace CharlieWin.netplay
                                 }
                                 break;
                             case DATA_OBLITERATED:
-                                Game1.map.postScreen.Init(PostScreenMgr.FLASH_TYPE_OBLIT_FADE_SNAP);
+                                Game1.map.postScreen.Init(PostScreen.MODE_OBLITERATED);
                                 break;
                             case DATA_WEAPONS:
                                 Game1.pMan.ReadWeaponData(reader);
@@ -686,11 +687,11 @@ namespace CharlieWin.netplay
 
                                 int oldSquiddle = netp.squiddlus.level;
                                 netp.squiddlus.level = NetPacker.ReadSmallInt(reader);
-                                if (netp.squiddlus.level > oldSquiddle && GameStateManager.gameState == (int)GameStateManager.GAMESTATE.playGame)
+                                if (netp.squiddlus.level > oldSquiddle && GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING)
                                 {
-                                    Game1.pMan.AddParticle(Particle.DEF_LEVEL_UP_EXCLAMATION, new Vector3(), new Vector3(), oldSquiddle - 1, 0f, 3, charIn.ID);
+                                    Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.DEFERRED, new Vector3(), new Vector3(), oldSquiddle - 1, 0f, 3, charIn.ID);
                                 }
-                                if (GameStateManager.gameState == (int)GameStateManager.GAMESTATE.startScreen)
+                                if (GameStateManager.gameState == GameStateManager.GAMESTATE_MENU)
                                 {
                                     Game1.player.SetCharSelectChar(charIn.ID);
                                 }
@@ -728,7 +729,7 @@ namespace CharlieWin.netplay
                                 //smash something
                                 if (Game1.map.specialModeMgr.GetHome() > -1)
                                 {
-                                    ((CharlieWin.map.specialModes.mode.Home)Game1.map.specialModeMgr.catalog.mode[(int)SpecialMode.MODE.home]).SaveScene();
+                                    ((CharlieWin.map.specialModes.mode.Home)Game1.map.specialModeMgr.catalog.mode[84]).SaveScene();
                                 }
                                 break;
                             case DATA_MAP_CHANGE:
@@ -808,9 +809,9 @@ namespace CharlieWin.netplay
                             case DATA_WORLD_MAP_INIT:
                                 int owner = NetPacker.ReadByte(reader);
                                 Game1.menu.owner = owner;
-                                GameStateManager.gameState = (int)GameStateManager.GAMESTATE.startScreen;
+                                GameStateManager.gameState = GameStateManager.GAMESTATE_MENU;
                                 Game1.menu.curLev = Menu.LEVEL_WORLD_MAP;
-                                Game1.menu.transMode = Menu.TRANS_LEVEL;
+                                Game1.menu.transMode = Menu.TRANS_ALL_IN;
                                 Game1.menu.transFrame = 0;
                                 Game1.worldMap.Init();
                                 Game1.player.DeathReset();
@@ -828,7 +829,7 @@ namespace CharlieWin.netplay
                                 }
                                 if (NetSession.IsClient())
                                 {
-                                    Game1.menu.DoGoalTrans(Menu.LEVEL_WORLD_MAP);
+                                    Game1.menu.DoGoalTrans(Menu.TRANS_GOAL_WORLD_MAP);
                                     Game1.menu.owner = trIdx;
                                 }
                                 else
@@ -849,7 +850,7 @@ namespace CharlieWin.netplay
 
                                 Game1.map.transMgr.Clear();
                                 Game1.map.transMgr.nextMap = alternateMapName;
-                                Game1.menu.DoGoalTrans(Menu.LEVEL_WORLD_MAP_SELECT_MAP);
+                                Game1.menu.DoGoalTrans(Menu.TRANS_GOAL_WORLD_MAP_JUMP);
                                 break;
                             case DATA_GAME_WORLD_CHAR:
                                 Game1.worldMap.NetReadChar(reader);
@@ -857,8 +858,8 @@ namespace CharlieWin.netplay
                             case DATA_CLIENT_TEAMUP:
                                 int client = NetPacker.ReadByte(reader);
                                 if (IsCharIdx(client) &&
-                                    charIn.charTeamup.state == CharTeamup.STATE_STANDBY &&
-                                    Game1.character[client].state == CharTeamup.STATE_STANDBY)
+                                    charIn.charTeamup.state == CharTeamup.STATE_OFF &&
+                                    Game1.character[client].state == CharTeamup.STATE_OFF)
                                 {
                                     CharTeamup.needsSendHostInit = true;
                                     CharTeamup.needsSendHostOther = charIn.ID;
@@ -1012,7 +1013,7 @@ namespace CharlieWin.netplay
                                 }
 
 
-                                if (GameStateManager.gameState == (int)GameStateManager.GAMESTATE.startScreen)
+                                if (GameStateManager.gameState == GameStateManager.GAMESTATE_MENU)
                                 {
 
                                     if (Game1.menu.curLev == Menu.LEVEL_WORLD_MAP)
@@ -1186,7 +1187,7 @@ namespace CharlieWin.netplay
                                         }
                                     }
                                 }
-                                else if (!clientDataSent && Game1.map.specialModeMgr.mode != SpecialModeMgr.MODE_NONE && remoteIsHost)
+                                else if (!clientDataSent && Game1.map.specialModeMgr.mode != -1 && remoteIsHost)
                                 {
                                     Game1.map.specialModeMgr.ClientNetSend(writer);
                                 }
@@ -1480,19 +1481,19 @@ namespace CharlieWin.netplay
         {
             if (remotePause)
             {
-                if (!GameStateManager.pause && (Game1.menu.transMode != Menu.TRANS_LEVEL || Game1.menu.curLev != Menu.LEVEL_WORLD_MAP) && GameStateManager.gameState != GameStateManager.STARTSCREEN)
+                if (!GameStateManager.pause && (Game1.menu.transMode != Menu.TRANS_ALL_IN || Game1.menu.curLev != Menu.LEVEL_WORLD_MAP) && GameStateManager.gameState != GameStateManager.GAMESTATE_MENU)
                 {
                     if (!NetSession.remotePause)
                     {
-                        Game1.menu.transMode = Menu.TRANS_LEVEL;
-                        Game1.menu.curLev = Menu.LEVEL_SPECIAL_MODE_PAUSE;
+                        Game1.menu.transMode = Menu.TRANS_ALL_IN;
+                        Game1.menu.curLev = Menu.LEVEL_REMOTE_PAUSE;
                         Game1.map.specialModeMgr.Pause();
                         Game1.menu.owner = -1; //everyone has control
                     }
                     int level = Game1.menu.curLev;
-                    if (level != Menu.LEVEL_SPECIAL_MODE_PAUSE && level != Menu.LEVEL_SWITCH_CONTROLS)
+                    if (level != Menu.LEVEL_REMOTE_PAUSE && level != Menu.LEVEL_ONLINE_QUIT)
                     {
-                        Game1.menu.DoLevelTrans(Menu.LEVEL_SPECIAL_MODE_PAUSE);
+                        Game1.menu.DoLevelTrans(Menu.LEVEL_REMOTE_PAUSE);
                     }
                 }
             }
@@ -1500,9 +1501,9 @@ namespace CharlieWin.netplay
             {
                 NetSession.remotePause = false;
                 Game1.map.specialModeMgr.Unpause();
-                if (GameStateManager.pause && Game1.menu.curLev == Menu.LEVEL_SPECIAL_MODE_PAUSE)
+                if (GameStateManager.pause && Game1.menu.curLev == Menu.LEVEL_REMOTE_PAUSE)
                 {
-                    Game1.menu.DoLevelTrans(Menu.LEVEL_PAUSE_MENU);
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_PAUSE);
                 }
 
             }
@@ -1560,7 +1561,7 @@ namespace CharlieWin.netplay
         private void WriteState(PacketWriter writer)
         {
             NetBool list = boolPool[0];
-            list.val[0] = NetSession.IsHost() && GameStateManager.pause && GameStateManager.gameState == GameStateManager.INGAME;
+            list.val[0] = NetSession.IsHost() && GameStateManager.pause && GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING;
             list.val[1] = Game1.settings.friendlyFire;
             list.Write(writer);
         }

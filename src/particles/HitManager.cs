@@ -7,6 +7,8 @@ using CharlieWin.xdktools.achievements.achieves;
 using CharlieWin.smashable;
 using CharlieWin.character;
 using CharlieWin.map;
+using ClothesEdit.clothes;
+using WeaponEdit.weapons;
 
 using Microsoft.Xna.Framework;
 
@@ -275,7 +277,7 @@ namespace CharlieWin.particles
 					// A stompable target that is already down, or dead while airborne, is skipped
 					// so it is not hit again.
 					if ( Game1.character[ i ].downFrame > 0 ||
-					 ( Game1.character[ i ].hp <= 0 && Game1.character[ i ].state == Character.Airborne.JUMPING) ) {
+					 ( Game1.character[ i ].hp <= 0 && Game1.character[ i ].state == Character.STATE_AIR) ) {
 						continue;				
 					}
 				}
@@ -332,20 +334,20 @@ namespace CharlieWin.particles
 						if ( plyr != null ) {
 							switch ( owner.defIdx ) {
 							case 1: //secret
-								if ( plyr.levUp.unlock [(int) LevelUpManager.Unlock.SECRET4 ] == true ) {
+								if ( plyr.levUp.unlock [24] == true ) {
 									mult = 1.3f;
-								} else if ( plyr.levUp.unlock [(int) LevelUpManager.Unlock.SECRET3 ] == true ) {
+								} else if ( plyr.levUp.unlock [23] == true ) {
 									mult = 1.2f;
-								} else if ( plyr.levUp.unlock [(int) LevelUpManager.Unlock.SECRET1 ] == true ) {
+								} else if ( plyr.levUp.unlock [11] == true ) {
 									mult = 1.1f;
 								}																
 								break;
 							case 4:	//adam
-								if ( plyr.levUp.unlock [(int) LevelUpManager.Unlock.ADAMMALE6 ] == true ) {
+								if ( plyr.levUp.unlock [26] == true ) {
 									mult = 1.3f;
-								} else if ( plyr.levUp.unlock [(int) LevelUpManager.Unlock.ADAMMALE5 ] == true ) {
+								} else if ( plyr.levUp.unlock [25] == true ) {
 									mult = 1.2f;
-								} else if ( plyr.levUp.unlock [(int) LevelUpManager.Unlock.ADAMMALE3 ] == true ) {
+								} else if ( plyr.levUp.unlock [16] == true ) {
 									mult = 1.1f;
 								}																
 								break;							
@@ -421,10 +423,10 @@ namespace CharlieWin.particles
 				// passive block with a new random AI block timer. This happens before the pain
 				// checks below.
 				if ( targ.ID >= Character.PLAYER_MAX ) {
-					if ( ( targ.blockMode == Character.Blockmode.AGGRESSIVE_BLOCK || targ.blockMode == Character.Blockmode.PASSIVE_BLOCK )
+					if ( ( targ.blockMode == Character.BLOCK_BLOCK || targ.blockMode == Character.BLOCK_INCOMING )
 						&& targ.weapon < 0 && targ.hp > 0) {
 							targ.blocking = true;
-							targ.blockMode = Character.Blockmode.PASSIVE_BLOCK; 
+							targ.blockMode = Character.BLOCK_INCOMING; 
 							targ.aiBlockFrame = Rand.GetRandomFloat( 0, 1 );
 					}
 					// pain marks attacks that cannot be blocked. Non-player targets have a long
@@ -611,20 +613,20 @@ namespace CharlieWin.particles
 										switch ( targ.defIdx )
 										{
 										case 4: // adam
-											if (player.levUp.unlock[(int) LevelUpManager.Unlock.SECRET4 ] == true ) {
+											if (player.levUp.unlock[24] == true ) {
 												mulcut = 0.3f;
-											} else if (player.levUp.unlock[(int) LevelUpManager.Unlock.SECRET3 ] == true ) {
+											} else if (player.levUp.unlock[23] == true ) {
 												mulcut = 0.4f;
-											} else if (player.levUp.unlock[(int) LevelUpManager.Unlock.SECRET1 ] == true ) {
+											} else if (player.levUp.unlock[11] == true ) {
 												mulcut = 0.5f;
 											}											
 											break;
 										case 3: //doorman
-											if (player.levUp.unlock[(int) LevelUpManager.Unlock.ADAMMALE6 ] == true ) {
+											if (player.levUp.unlock[26] == true ) {
 												mulcut = 0.3f;
-											} else if (player.levUp.unlock[(int) LevelUpManager.Unlock.ADAMMALE5 ] == true ) {
+											} else if (player.levUp.unlock[25] == true ) {
 												mulcut = 0.4f;
-											} else if (player.levUp.unlock[(int) LevelUpManager.Unlock.ADAMMALE3 ] == true ) {
+											} else if (player.levUp.unlock[16] == true ) {
 												mulcut = 0.5f;
 											}												
 											break;
@@ -665,7 +667,7 @@ namespace CharlieWin.particles
 							if ( grabbable == true && ( targ.grabbedBy == -1 || overGrab == true ) ) {
 								// The grabber must be in the same air state as the target, or on
 								// the ground. Overgrab bypasses this condition.
-								if ( targ.state == owner.state || owner.state == Character.Airborne.GROUNDED || overGrab == true ) {													
+								if ( targ.state == owner.state || owner.state == Character.STATE_GROUND || overGrab == true ) {													
 									if ( overGrab == true ) {
 										Game1.character[ targ.grabbedBy ].cAnim.SetAnimation ( "land" );
 										Game1.character[ targ.grabbedBy ].grabbing = -1;
@@ -679,8 +681,8 @@ namespace CharlieWin.particles
 									if ( owner.ID < Character.PLAYER_MAX && owner.stats.relics.GetPoisonGrab () ) {
 										targ.Debuff ( 3, 5, owner.ID, owner.stats.GetAwesomeAttack () );
 									}
-									if ( owner.state == Character.Airborne.JUMPING ) {
-										if ( targ.state == Character.Airborne.JUMPING ) {
+									if ( owner.state == Character.STATE_AIR ) {
+										if ( targ.state == Character.STATE_AIR ) {
 											owner.cAnim.SetAnimation ( "jgrabhit" );
 										} else {
 											owner.cAnim.SetAnimation ( "jgrab" );										
@@ -696,7 +698,7 @@ namespace CharlieWin.particles
 									TryDropTargWeapon ( targ );
 										
 									if ( p.flags == 47 ) {
-										if ( targ.state == Character.Airborne.JUMPING ) {
+										if ( targ.state == Character.STATE_AIR ) {
 											owner.cAnim.SetAnimation ( "jgrabhit" );
 											owner.charUpdate.airJuggleFrame = 0;
 										} else {
@@ -742,7 +744,7 @@ namespace CharlieWin.particles
 						if ( owner.grabbing >= 0 ) {
 							// can't grab right now
 						} else if ( targ.cAnim.canBitten == true && targ.grabbedBy == -1 && targ.grabbing == -1 && targ.bittenCooldown <= 0 && !Game1.map.specialModeMgr.IsHighway () ) {
-							if ( targ.state == Character.Airborne.GROUNDED ) {
+							if ( targ.state == Character.STATE_GROUND ) {
 							targ.grabbing = owner.ID;
 							owner.grabbedBy = targ.ID;
 							owner.cAnim.SetAnimation ( "biteride" );
@@ -769,7 +771,7 @@ namespace CharlieWin.particles
 						if ( owner.grabbing >= 0 ) {
 							// can't grab right now
 						} else if ( targ.ID < Character.PLAYER_MAX && targ.grabbedBy == -1 && targ.grabbing == -1 && !Game1.map.specialModeMgr.IsHighway () ) {
-							if ( targ.state == Character.Airborne.GROUNDED ) {
+							if ( targ.state == Character.STATE_GROUND ) {
 							targ.grabbing = owner.ID;
 							owner.grabbedBy = targ.ID;
 							if ( owner.weapon > -1 ) {
@@ -810,11 +812,11 @@ namespace CharlieWin.particles
 							if ( targ.hp > 0 && targ.controlIdx > -1 ) {
 								targ.charVox.Hit ();
 							}
-							if ( targ.state == Character.Airborne.GROUNDED ) {
+							if ( targ.state == Character.STATE_GROUND ) {
 								targ.cAnim.SetAnimation ( "hit", true );
 							}
 						} 
-						if ( targ.state == Character.Airborne.JUMPING && targ.godzilla == false ) {
+						if ( targ.state == Character.STATE_AIR && targ.godzilla == false ) {
 							if ( targ.hp > 0 ) {
 								targ.charVox.Hit ();
 							}
@@ -1243,7 +1245,7 @@ namespace CharlieWin.particles
 									// Shock attacks and finishers knock big-mode targets out of
 									// big mode.
 									if ( ( p.flags == 46 || p.flags == 22 || p.flags == 105 ) && 
-											targ.bigMode == Character.IsBig.YES ) {
+											targ.bigMode == Character.BIG_TOUGH ) {
 										targ.bigMode = 0;
 									}
 
@@ -1279,7 +1281,7 @@ namespace CharlieWin.particles
 										if ( owner.ID < Character.PLAYER_MAX && Rand.CoinToss ( owner.stats.relics.GetWeaponSturdiness () ) == true ) {
 											dmg2 = false;
 										}
-										if ( owner.GetCanAkimbo () == true && owner.weapMode == Weaponmode.AKIMBO && owner.weapon2 > -1 ) {
+										if ( owner.GetCanAkimbo () == true && owner.weapMode == 0 && owner.weapon2 > -1 ) {
 											owner.weaphealth2 --;
 											if ( dmg2 == true ) {
 												owner.weaphealth2 -= 2;
@@ -1384,7 +1386,7 @@ namespace CharlieWin.particles
 											// overdrive, 2500 instead of 800. An airborne monster
 											// victim is recorded for a follow-up uppercut.
 											KnockIntoAir ( targ, p, tX * 3, owner.charUpdate.overDrive < 1 ? 800 : 2500 );	
-											if ( targ.state == Character.Airborne.JUMPING && targ.ID >= Character.PLAYER_MAX ) {
+											if ( targ.state == Character.STATE_AIR && targ.ID >= Character.PLAYER_MAX ) {
 												owner.charUpdate.chargeUpperVictim = targ.ID;
 											}
 											bType = HitManager.BLOOD_MED;
@@ -1411,7 +1413,7 @@ namespace CharlieWin.particles
 									// plays jfall for that. A grounded owner also puts the target
 									// one unit below ground.
 									KnockIntoAir ( targ, p, tX / 4, -2500 );
-									if ( owner.state == Character.Airborne.GROUNDED ) {
+									if ( owner.state == Character.STATE_GROUND ) {
 										targ.loc.Z = Game1.Map().GetGround ( targ.loc ) - 1;
 									}	
 									
@@ -1489,7 +1491,7 @@ namespace CharlieWin.particles
 										if ( owner.ID < Character.PLAYER_MAX && Rand.CoinToss ( owner.stats.relics.GetWeaponSturdiness () ) == true ) {
 											dmg2 = false;
 										}
-										if ( owner.GetCanAkimbo () == true && owner.weapMode == Weaponmode.AKIMBO && owner.weapon2 > -1 ) {
+										if ( owner.GetCanAkimbo () == true && owner.weapMode == 0 && owner.weapon2 > -1 ) {
 
 											owner.weaphealth2 --;
 											if ( dmg2 == true ) {
@@ -1560,7 +1562,7 @@ namespace CharlieWin.particles
 												// When the main hand holds a type-7 weapon, a
 												// grounded target's horizontal speed is clamped to
 												// ±800 after the ×4 boost.
-												if ( targ.state == Character.Airborne.GROUNDED ) {
+												if ( targ.state == Character.STATE_GROUND ) {
 													if ( targ.traj.X < -800 ) {
 														targ.traj.X = -800;
 													}
@@ -1605,7 +1607,7 @@ namespace CharlieWin.particles
 									// their midpoint for an air juggle. The target is nudged 100
 									// and the owner 50 along the owner's facing, in opposite
 									// directions.
-									if ( targ.state == Character.Airborne.JUMPING && owner.state == Character.Airborne.JUMPING) {
+									if ( targ.state == Character.STATE_AIR && owner.state == Character.STATE_AIR) {
 										targ.charUpdate.SetAirJuggle ( ( targ.loc + owner.loc ) / 2 );
 										owner.charUpdate.SetAirJuggle ( ( targ.loc + owner.loc ) / 2 );
 										targ.charUpdate.airJuggleVec.X += 100 * ( owner.face == 1 ? 1 : -1 );
@@ -1767,7 +1769,7 @@ namespace CharlieWin.particles
 							// Debuff. Indices of 2048 and above get no debuff.
 							if ( p.type == 2 && p.flags == 6 ) {
 								if ( Game1.character [ p.owner ].GetCanAkimbo () == true 
-									&& Game1.character [ p.owner ].weapMode == Weaponmode.AKIMBO && Game1.character [ p.owner ].weapon2 > -1 ) {
+									&& Game1.character [ p.owner ].weapMode == 0 && Game1.character [ p.owner ].weapon2 > -1 ) {
 									if ( owner.weapon2 > -1 && owner.weapon2 < 2048) {
 										targ.Debuff ( Game1.weapons.catalog [ owner.weapon2 ].GetAttackType (), Game1.weapons.catalog [ owner.weapon2 ].attackSpecialVal, owner.ID, pd );
 									} else if ( owner.weapon2 < 2048) {
@@ -1869,7 +1871,7 @@ namespace CharlieWin.particles
 						// car, broom, death voice and hp = -100 only on the killing hit.
 						if ( targ.hp < 0 ) {
 							if ( targ.godzilla == false && targ.minion == false && targ.charmed == false && targ.buffs.drunkBuff == false && targ.buffs.giant <= 0 ) {
-								if ( targ.bigToughTime > 0 && targ.bigMode == Character.IsBig.YES && targ.ethereal == false ) {
+								if ( targ.bigToughTime > 0 && targ.bigMode == Character.BIG_TOUGH && targ.ethereal == false ) {
 									KnockIntoAir ( targ, p, tX* 6, 600 );	
 								}
 							}
@@ -1890,7 +1892,7 @@ namespace CharlieWin.particles
 									break;
 								default:
 									targ.cAnim.SetAnimation ( "fsploded", true );
-									targ.state = Character.Airborne.JUMPING;
+									targ.state = Character.STATE_AIR;
 									targ.loc.Z += 5;
 									targ.traj.Z = Rand.GetRandomFloat ( 600, 1200 );
 									if ( targ.traj.X > 0 ) {
@@ -2020,7 +2022,7 @@ namespace CharlieWin.particles
 			// the owner is grounded and still not holding anyone.
 			if ( missedGrab == true && owner != null ) {
 				if ( owner.grabbing < 0 ) {
-					if ( owner.state == Character.Airborne.GROUNDED ) {
+					if ( owner.state == Character.STATE_GROUND ) {
 						owner.cAnim.SetAnimation ( "blockabs", true );
 						sfx.Sound.PlaySpre ( 22 );
 						owner.traj.X = ( owner.face == 1 ? -1 : 1 ) * 300;
@@ -2312,14 +2314,14 @@ namespace CharlieWin.particles
 					targ.cAnim.SetAnimation ( "explode" );				
 				}
 			} else if ( targ.giant == true ) {
-				if ( targ.hp <= 0 && targ.state == Character.Airborne.GROUNDED ) {
+				if ( targ.hp <= 0 && targ.state == Character.STATE_GROUND ) {
 					targ.cAnim.SetAnimation ( "die" );
 					targ.charVox.Die ();				
 				} else {
 					if ( targ.hp > 0 ) {
 						targ.charVox.Hit ();
 					}
-					if ( targ.state == Character.Airborne.JUMPING ) {
+					if ( targ.state == Character.STATE_AIR ) {
 						targ.cAnim.SetAnimation ( "jhit", true );
 					} else {
 						targ.cAnim.SetAnimation ( "hit", true );					
@@ -2335,7 +2337,7 @@ namespace CharlieWin.particles
 					bossy = false;					
 				}
 				// A frozen grounded target below 1/5 hp shatters instead of flying.
-				if ( targ.state == Character.Airborne.GROUNDED && targ.buffs.iceBuff &&
+				if ( targ.state == Character.STATE_GROUND && targ.buffs.iceBuff &&
 					targ.cAnim.canSplode == true && targ.hp < targ.GetMaxHP () / 5 ) { 
 					targ.cAnim.SetAnimation ( "sploded", true );
 					targ.lastHitBy = p.owner;
@@ -2347,7 +2349,7 @@ namespace CharlieWin.particles
 					targ.cAnim.key ++;
 					targ.draw.bones = 0;
 					sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "glass" );										
-				} else if ( bossy == true && targ.hp > targ.GetMaxHP () / 4 && targ.state == Character.Airborne.GROUNDED && Rand.CoinToss ( 0.8f ) ) { 
+				} else if ( bossy == true && targ.hp > targ.GetMaxHP () / 4 && targ.state == Character.STATE_GROUND && Rand.CoinToss ( 0.8f ) ) { 
 					if ( targ.hp > 0 ) {
 						targ.charVox.Hit ();
 					}
@@ -2358,7 +2360,7 @@ namespace CharlieWin.particles
 					if ( x < 0 ) {
 						targ.traj.X = -800;
 					}					
-					targ.bigMode = Character.IsBig.YES;
+					targ.bigMode = Character.BIG_TOUGH;
 					targ.bigToughTime = Rand.GetRandomFloat ( 0, 4 );
 				} else {
 					if ( targ.hp > 0 ) {
@@ -2374,7 +2376,7 @@ namespace CharlieWin.particles
 					} else {
 						targ.cAnim.SetAnimation ( "jmid", true );							
 					}					
-					targ.state = Character.Airborne.JUMPING;
+					targ.state = Character.STATE_AIR;
 					if ( bossy == true && z > 400 ) {
 						z = 400;
 					}
@@ -2527,7 +2529,7 @@ namespace CharlieWin.particles
 		private static bool TryZapExe ( Character targ )
 		{
 			if ( targ.hp < 0 && 
-				Rand.CoinToss ( 0.75f ) && targ.cAnim.canZapped && targ.state == Character.Airborne.GROUNDED )
+				Rand.CoinToss ( 0.75f ) && targ.cAnim.canZapped && targ.state == Character.STATE_GROUND )
 			{
 				targ.draw.bones = 1;
 				targ.cAnim.SetAnimation ( "zapped", true );
@@ -2937,7 +2939,7 @@ namespace CharlieWin.particles
 				return false;			
 			}
 			int type = Game1.weapons.catalog [ owner.weapon ].flags;
-			if ( type == 6 && targ.cAnim.canBludge && targ.state == Character.Airborne.GROUNDED && targ.hp < targ.GetMaxHP () / 2 ) {
+			if ( type == 6 && targ.cAnim.canBludge && targ.state == Character.STATE_GROUND && targ.hp < targ.GetMaxHP () / 2 ) {
 				targ.cAnim.SetAnimation ( "bludged", true );
 				sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "brainsplode" );								
 				if ( targ.lastHitBy > -1 && targ.lastHitBy < Character.PLAYER_MAX ) {
@@ -3009,21 +3011,21 @@ namespace CharlieWin.particles
 				if ( plyr != null ) {
 					switch ( owner.defIdx ) {
 					case 2:
-						if ( plyr.levUp.unlock [(int) LevelUpManager.Unlock.SECRET1 ] == true )
+						if ( plyr.levUp.unlock [24] == true )
 						{
 							if ( Rand.CoinToss ( 0.3f ) == true ) {
 								if ( targ.hp < targ.mhp / 5 ) {
 									return Splode ( targ, owner.ID );
 								}
 							}
-						} else if ( plyr.levUp.unlock [(int) LevelUpManager.Unlock.SECRET1 ] == true )
+						} else if ( plyr.levUp.unlock [23] == true )
 						{
 							if ( Rand.CoinToss ( 0.2f ) == true ) {
 								if ( targ.hp < targ.mhp / 5 ) {
 									return Splode ( targ, owner.ID );						
 								}
 							}
-						} else if ( plyr.levUp.unlock [(int) LevelUpManager.Unlock.SECRET1 ] == true ) {
+						} else if ( plyr.levUp.unlock [11] == true ) {
 							if ( Rand.CoinToss ( 0.1f ) == true ) {
 								if ( targ.hp < targ.mhp / 5 ) {
 									return Splode ( targ, owner.ID );						

@@ -49,7 +49,7 @@ namespace CharlieWin.particles {
             int str = -1;
             float minDist = 0;
             for (int i = 0; i < particle.Length; i++) {
-                if (particle[i].exists && particle[i].type == ParticleType.WEAPON && particle[i].flags == weapon) {
+                if (particle[i].exists && particle[i].type == ParticleCatalog.WEAPON && particle[i].flags == weapon) {
                     float d = (particle[i].loc - c.loc).LengthSquared();
                     if (str == -1) {
                         str = i;
@@ -88,7 +88,7 @@ namespace CharlieWin.particles {
         }
 
 
-        public int AddParticle(int type, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner) {            
+        public int AddParticle(int type, Vector3 loc, Vector3 traj, float size = 1f, float rotation = 0f, int flags = 0, int owner = -1) {            
             
             for (int i = 0; i < particle.Length; i++) {
                 if (!particle[i].exists) {
@@ -137,7 +137,7 @@ namespace CharlieWin.particles {
 
             /* test particles weapons */
             for (int i = 0; i < particle.Length; i++) {
-                if (particle[i].exists && particle[i].type == ParticleType.WEAPON) {
+                if (particle[i].exists && particle[i].type == ParticleCatalog.WEAPON) {
                     if (particle[i].loc.Z < 200 + Game1.map.Map().GetGround(particle[i].loc)) {
                         Vector2 a = new Vector2(loc.X, loc.Y);
                         Vector2 c = new Vector2(particle[i].loc.X, particle[i].loc.Y);
@@ -172,7 +172,7 @@ namespace CharlieWin.particles {
             int count = NetPacker.ReadByte(reader);
 
             for (int i = 0; i < particle.Length; i++) {
-                if (particle[i].exists && particle[i].type == ParticleType.WEAPON) {
+                if (particle[i].exists && particle[i].type == ParticleCatalog.WEAPON) {
                     particle[i].exists = false;
                 }
             }
@@ -189,7 +189,7 @@ namespace CharlieWin.particles {
                 int hp = NetPacker.ReadSByte(reader);
                 int blood = NetPacker.ReadSByte(reader);
                 if (!IsCatalogWeapon(flags)) continue;
-                int pIdx = AddParticle(ParticleType.WEAPON, loc, traj, size, 0, flags, owner);
+                int pIdx = AddParticle(ParticleCatalog.WEAPON, loc, traj, size, 0, flags, owner);
 
                 if (pIdx > -1) {
                     particle[pIdx].exists = true;
@@ -208,12 +208,12 @@ namespace CharlieWin.particles {
         }
 
         public void WriteWeaponData(PacketWriter writer) {
-            NetPacker.WriteByte(writer, (int)Tok.WEAPON_DATA);
+            NetPacker.WriteByte(writer, (int)NetGame.DATA_WEAPONS);
 
 
             int count = 0;
             for (int i = 0; i < particle.Length; i++) {
-                if (particle[i].exists && particle[i].type == ParticleType.WEAPON) {
+                if (particle[i].exists && particle[i].type == ParticleCatalog.WEAPON) {
                     count++;
                 }
             }
@@ -226,7 +226,7 @@ namespace CharlieWin.particles {
             NetPacker.WriteByte(writer, count);
 
             for (int i = 0; i < particle.Length; i++) {
-                if (particle[i].exists && particle[i].type == ParticleType.WEAPON) {
+                if (particle[i].exists && particle[i].type == ParticleCatalog.WEAPON) {
                     NetPacker.WriteSmallInt(writer, particle[i].flags);
                     NetPacker.WriteVec3(writer, particle[i].loc);
                     NetPacker.WriteVec3(writer, particle[i].traj);
@@ -244,7 +244,7 @@ namespace CharlieWin.particles {
         }
 
         public void WriteBodyPartData(PacketWriter writer) {
-            NetPacker.WriteByte(writer, (int)Tok.BODY_PART_DATA);
+            NetPacker.WriteByte(writer, (int)NetGame.DATA_BODY_PARTS);
             int count = 0;
             for (int i = 0; i < bodyPartMgr.bodyPart.Length; i++) {
                 if (bodyPartMgr.bodyPart[i].exists) count++;
@@ -282,7 +282,7 @@ namespace CharlieWin.particles {
             for (int i = 0; i < 32; i++) {
                 
                 Vector3 nLoc = Rand.GetRandomVec3(topLeft.X - 200,botRight.X+200, topLeft.Y, botRight.Y + 500, 0, 300);
-                AddParticle(ParticleType.HEART_GLOW, origLoc, (nLoc-origLoc)*3, Rand.GetRandomFloat(0.5f, 2), 0, 0, -1);
+                AddParticle(ParticleCatalog.HEART_GLOW, origLoc, (nLoc-origLoc)*3, Rand.GetRandomFloat(0.5f, 2), 0, 0, -1);
             }
 
         }
@@ -299,7 +299,7 @@ namespace CharlieWin.particles {
                 loc.Z = 100;
                 loc.Y += 100;
                 for (int i = 0; i < 30; i++) {
-                    AddParticle(ParticleType.TINY_MIST, loc + new Vector3(2.41f, 1, 0) * Rand.GetRandomFloat(-80, 0), Rand.GetRandomVec3(-500, 0, -50, 100, 0, 800), Rand.GetRandomFloat(0.1f, 1), 0, 0, 0);
+                    AddParticle(ParticleCatalog.SPLASH, loc + new Vector3(2.41f, 1, 0) * Rand.GetRandomFloat(-80, 0), Rand.GetRandomVec3(-500, 0, -50, 100, 0, 800), Rand.GetRandomFloat(0.1f, 1), 0, 0, 0);
                 }
                 return;
             }
@@ -313,7 +313,7 @@ namespace CharlieWin.particles {
                 mult.Y = (float)Math.Sin(angle)*0.5f;
                 
                 if (mult.Y > -0.1f || !noBack) {
-                    AddParticle(ParticleType.SMOKE_RING, loc + mult * sWidth, mult * 250, Rand.GetRandomFloat(0.5f, 1), 0, 0, 0);
+                    AddParticle(ParticleCatalog.SMOKE, loc + mult * sWidth, mult * 250, Rand.GetRandomFloat(0.5f, 1), 0, 0, 0);
                 }
             }
         }
@@ -331,7 +331,7 @@ namespace CharlieWin.particles {
 
             for (int i = 0; i < particle.Length; i++) {
                 if (particle[i].exists) {
-                    if (particle[i].type == ParticleType.WEAPON) {
+                    if (particle[i].type == ParticleCatalog.WEAPON) {
                         if (particle[i].flags > -1) {
                             int idx = 46;
                             SheetEdit.TextureSheet.XTexture texture = Game1.drawMgr.GetSpritesTexture();
@@ -414,13 +414,13 @@ namespace CharlieWin.particles {
 
             float mult = (power / 100) * 0.5f + 0.5f;
             for (int i = 0; i < spray; i++) {
-                Game1.pMan.AddParticle(ParticleType.MIST_CLOUD, new Vector3(loc.X, loc.Y, 0), Rand.GetRandomVec3(-50, 50, -20, 20, 50, 150) * mult, Rand.GetRandomFloat(3.8f, 4.2f)*mult, 0, 0, -1);
+                Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, new Vector3(loc.X, loc.Y, 0), Rand.GetRandomVec3(-50, 50, -20, 20, 50, 150) * mult, Rand.GetRandomFloat(3.8f, 4.2f)*mult, 0, 0, -1);
             }
             for (int i = 0; i < mist; i++) {
-                Game1.pMan.AddParticle(ParticleType.TINY_MIST, loc + Rand.GetRandomVec3(-100, 100, -50, 50, 5, 5) * mult, Rand.GetRandomVec3(-20, 20, -20, 20, 400, 700) * mult, Rand.GetRandomFloat(0.8f, 1.2f) * mult, 0, 0, -1);
+                Game1.pMan.AddParticle(ParticleCatalog.SPLASH, loc + Rand.GetRandomVec3(-100, 100, -50, 50, 5, 5) * mult, Rand.GetRandomVec3(-20, 20, -20, 20, 400, 700) * mult, Rand.GetRandomFloat(0.8f, 1.2f) * mult, 0, 0, -1);
             }
             for (int i = 0; i < mist; i++) {
-                Game1.pMan.AddParticle(ParticleType.TINY_MIST, loc + Rand.GetRandomVec3(-50, 50, -50, 50, 5, 5) * mult, Rand.GetRandomVec3(-20, 20, -20, 20, 400, 1100) * mult, Rand.GetRandomFloat(0.8f, 1.2f) * mult, 0, 0, -1);
+                Game1.pMan.AddParticle(ParticleCatalog.SPLASH, loc + Rand.GetRandomVec3(-50, 50, -50, 50, 5, 5) * mult, Rand.GetRandomVec3(-20, 20, -20, 20, 400, 1100) * mult, Rand.GetRandomFloat(0.8f, 1.2f) * mult, 0, 0, -1);
             }
         }
 
@@ -429,10 +429,10 @@ namespace CharlieWin.particles {
             QuakeManager.SetQuake(0.2f);
             CharlieWin.draw.FXDraw.SetBurst(MapEdit.ScrollManager.GetScreenLoc(v, 0) / MapEdit.ScrollManager.screenSize, 0.25f);
             for (int i = 0; i < 10; i++) {
-                Game1.pMan.AddParticle(ParticleType.ACID_CLOUD, v + Rand.GetRandomVec3(-180, 180, -10, 10, 10f, 150) * 10, Rand.GetRandomVec3(1500) - new Vector3(Game1.map.specialModeMgr.HighwaySpeed(), 0, 0), Rand.GetRandomFloat(0.3f, 2), 0, Rand.GetRandomInt(5, 10), -1);
+                Game1.pMan.AddParticle(ParticleCatalog.ACID_CLOUD, v + Rand.GetRandomVec3(-180, 180, -10, 10, 10f, 150) * 10, Rand.GetRandomVec3(1500) - new Vector3(Game1.map.specialModeMgr.HighwaySpeed(), 0, 0), Rand.GetRandomFloat(0.3f, 2), 0, Rand.GetRandomInt(5, 10), -1);
             }
             for (int i = 0; i < 4; i++) {
-                Game1.pMan.AddParticle(ParticleType.FLAME_CLOUD, v + Rand.GetRandomVec3(-180, 180, -10, 10, 10f, 150), Rand.GetRandomVec3(-500, 500, -500, 500, 500, 1500) - new Vector3(Game1.map.specialModeMgr.HighwaySpeed(), 0, 0), Rand.GetRandomFloat(4, 6), 0, Rand.GetRandomInt(3, 5), -1);
+                Game1.pMan.AddParticle(ParticleCatalog.FIREBALL, v + Rand.GetRandomVec3(-180, 180, -10, 10, 10f, 150), Rand.GetRandomVec3(-500, 500, -500, 500, 500, 1500) - new Vector3(Game1.map.specialModeMgr.HighwaySpeed(), 0, 0), Rand.GetRandomFloat(4, 6), 0, Rand.GetRandomInt(3, 5), -1);
             }
         }
 
@@ -441,13 +441,13 @@ namespace CharlieWin.particles {
             QuakeManager.SetQuake(0.2f);
             CharlieWin.draw.FXDraw.SetBurst(MapEdit.ScrollManager.GetScreenLoc(v, 0) / MapEdit.ScrollManager.screenSize, 0.25f,true);
             for (int i = 0; i < 10; i++) {
-                Game1.pMan.AddParticle(ParticleType.SMOKE_CLOUD, v + Rand.GetRandomVec3(-180, 180, -10, 10, 10f, 150), Rand.GetRandomVec3(1500) - new Vector3(Game1.map.specialModeMgr.HighwaySpeed(), 0, 0), Rand.GetRandomFloat(0.3f, 2), 0, Rand.GetRandomInt(3, 5), -1);
+                Game1.pMan.AddParticle(ParticleCatalog.FIRE, v + Rand.GetRandomVec3(-180, 180, -10, 10, 10f, 150), Rand.GetRandomVec3(1500) - new Vector3(Game1.map.specialModeMgr.HighwaySpeed(), 0, 0), Rand.GetRandomFloat(0.3f, 2), 0, Rand.GetRandomInt(3, 5), -1);
             }
             for (int i = 0; i < 5; i++) {
-                Game1.pMan.AddParticle(ParticleType.MIST_CLOUD, v + Rand.GetRandomVec3(-180, 180, -10, 10, 10f, 150), Rand.GetRandomVec3(300)-new Vector3(Game1.map.specialModeMgr.HighwaySpeed(),0,0), Rand.GetRandomFloat(4, 6), 0, Rand.GetRandomInt(3, 5), -1);
+                Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, v + Rand.GetRandomVec3(-180, 180, -10, 10, 10f, 150), Rand.GetRandomVec3(300)-new Vector3(Game1.map.specialModeMgr.HighwaySpeed(),0,0), Rand.GetRandomFloat(4, 6), 0, Rand.GetRandomInt(3, 5), -1);
             }
             for (int i = 0; i < 4; i++) {
-                Game1.pMan.AddParticle(ParticleType.FLAME_CLOUD, v + Rand.GetRandomVec3(-180, 180, -10, 10, 10f, 150), Rand.GetRandomVec3(-500, 500, -500, 500, 500, 1500) - new Vector3(Game1.map.specialModeMgr.HighwaySpeed(), 0, 0), Rand.GetRandomFloat(4, 6), 0, Rand.GetRandomInt(3, 5), -1);
+                Game1.pMan.AddParticle(ParticleCatalog.FIREBALL, v + Rand.GetRandomVec3(-180, 180, -10, 10, 10f, 150), Rand.GetRandomVec3(-500, 500, -500, 500, 500, 1500) - new Vector3(Game1.map.specialModeMgr.HighwaySpeed(), 0, 0), Rand.GetRandomFloat(4, 6), 0, Rand.GetRandomInt(3, 5), -1);
             }
 
         }

@@ -85,8 +85,8 @@ namespace CharlieWin.player
         }
 
         /// <summary>
-        /// Only players in the results or inventory state count as holding a character pick.
-        /// Players in other states never conflict.
+        /// Only players who have picked their character, in character select or in play, count as
+        /// holding it. Players in other states never conflict.
         /// </summary>
         public bool GetSelectedCharConflict(Character me, Player p)
         {
@@ -100,8 +100,8 @@ namespace CharlieWin.player
                 {
                     switch (p2.state)
                     {
-                        case Player.STATE_RESULTS:
-                        case Player.STATE_INVENTORY:
+                        case Player.PLAYERSTATE_SELECTEDCHARACTER:
+                        case Player.PLAYERSTATE_PLAYING:
                             if (p2.charIdx == p.charIdx)
                             {
                                 return true;
@@ -255,7 +255,7 @@ namespace CharlieWin.player
                     Character c = Game1.character[charIdx];
                     Player p = GetPlayer(c);
                     if (p != null)
-                        p.state = Player.STATE_NONE;
+                        p.state = Player.PLAYERSTATE_NONE;
                     else
                     {
                         Game1.debug.AddConsole("Warning: Couldn't remove player.");
@@ -297,7 +297,7 @@ namespace CharlieWin.player
         /// </summary>
         internal void NetWrite(PacketWriter writer)
         {
-            NetPacker.WriteByte(writer, NetPacketEncode.GAMER_PLAYER_SESSION_DATA);
+            NetPacker.WriteByte(writer, NetGame.DATA_GAMER_PLAYER_MAP);
             for (int charIdx = 0; charIdx < charID.Length; charIdx++)
             {
                 NetPacker.WriteBoolean(writer, charID[charIdx].active);
@@ -313,7 +313,7 @@ namespace CharlieWin.player
                     }
                     else
                     {
-                        NetPacker.WriteByte(writer, Player.STATE_NONE);
+                        NetPacker.WriteByte(writer, Player.PLAYERSTATE_NONE);
                         NetPacker.WriteByte(writer, 0);
                         NetPacker.WriteByte(writer, 0);
                     }

@@ -587,7 +587,7 @@ namespace CharlieWin.player
 			int num = (int)price;
 			float num2 = (!(price > 100f * this.p.cash)) ? 1f : 0.15f;
 			Text.DrawPrice(num, loc + vector + new Vector2(-4f, -20f), new Color(1f, num2, num2, 1f),
-				new Vector2?((price < 100f) ? new Vector2(0.75f, 0.75f) : new Vector2(0.6f, 0.75f)));
+				((price < 100f) ? new Vector2(0.75f, 0.75f) : new Vector2(0.6f, 0.75f)));
 			for (int i = 0; i < 2; i++)
 			{
 				float num3 = (float)((i == 0) ? 0 : 1);

@@ -295,7 +295,7 @@ namespace CharlieWin.player
 			defID = me.defIdx + me.band * 5;
 			spell = Magic.charSpellCatalog[defID].spell[ink];
 			
-			string			descString = Text.GetStringSpace( spell.name, 0.6f );
+			float			descString = Text.GetStringSpace( spell.name, 0.6f );
 
 			//back
 			slotX = 40;
@@ -321,7 +321,7 @@ namespace CharlieWin.player
 			//cost
 			if ( !priceDraw )
 			{
-				Text.DrawStat( (int)Stats.stat.xp, (int)spell.cost, loc + new Vector2( slotX, 90 ), 0.35f, 1.0f );
+				Text.DrawStat( InvFunc.ATTRIB_MP, (int)spell.cost, loc + new Vector2( slotX, 90 ), 0.35f, 1.0f );
 			}
 
 			//name and desc

@@ -358,7 +358,7 @@ namespace CharlieWin.player
 				}
                 if (anarchiMeter > 0)
                 {
-                    flibitPort.DrawButtonAttrib(flibitPort.InputAction.AnarChi, cVec, new Color(1, 1, 1, anarchiMeter),
+                    melvelinPort.DrawButtonAttrib(melvelinPort.InputAction.AnarChi, cVec, new Color(1, 1, 1, anarchiMeter),
                                                 0f, new Vector2(64f, 64f), 0.65f, SpriteEffects.None, 1f);
                 }
 			}
@@ -429,7 +429,7 @@ namespace CharlieWin.player
 				Vector2 pos = new Vector2();
 				float psize = dRTFrame * 60;
 
-                flibitPort.InputAction joypadButton = flibitPort.InputAction.JumpAccept;
+                melvelinPort.InputAction joypadButton = melvelinPort.InputAction.JumpAccept;
 
 				switch (i)
 				{
@@ -440,7 +440,7 @@ namespace CharlieWin.player
 						psize *= 0.8f;
 						pos.Y += psize;
 
-                        joypadButton = flibitPort.InputAction.JumpAccept;
+                        joypadButton = melvelinPort.InputAction.JumpAccept;
 
 						break;
 					case 3:
@@ -449,7 +449,7 @@ namespace CharlieWin.player
 
 						pos.X += psize;
 
-                        joypadButton = flibitPort.InputAction.GrabCancel;
+                        joypadButton = melvelinPort.InputAction.GrabCancel;
 
 						break;
 					case 0:
@@ -458,7 +458,7 @@ namespace CharlieWin.player
 
 						pos.X -= psize;
 
-                        joypadButton = flibitPort.InputAction.NormalAttack;
+                        joypadButton = melvelinPort.InputAction.NormalAttack;
 
 						break;
 					case 1:
@@ -468,7 +468,7 @@ namespace CharlieWin.player
 						psize *= 0.8f;
 						pos.Y -= psize;
 
-                        joypadButton = flibitPort.InputAction.HeavyAttack;
+                        joypadButton = melvelinPort.InputAction.HeavyAttack;
 						break;
 				}
 
@@ -502,7 +502,7 @@ namespace CharlieWin.player
 
 					SpriteTools.sprite.Draw(Game1.attribsTex, cVec + pos,
 						new Rectangle(768 + (i % 2) * 128, 384 + (i / 2) * 128 + pr, 128, 128 - pr),
-						new Color(c2.R, c2.G, c2.B, 100),
+						new Color((int)c2.R, c2.G, c2.B, 100),
 						0f, new Vector2(64f, 64f - pr), dRTFrame * 0.6f, SpriteEffects.None, 1f);
 
 					Rectangle a2 = PlayerInk.GetRect(me, i);
@@ -511,7 +511,7 @@ namespace CharlieWin.player
 					a2.Height -= pr;
 
 					SpriteTools.sprite.Draw(Game1.attribsTex, cVec + pos,
-						a2, new Color(c1.R, c1.G, c1.B, 100),
+						a2, new Color((int)c1.R, c1.G, c1.B, 100),
 						0f, new Vector2(64f, 64f - pr), dRTFrame * 0.45f, SpriteEffects.None, 1f);
 
 					SpriteTools.sprite.Draw(Game1.attribsTex, cVec + pos + new Vector2(0, ((percent - 0.5f) * dRTFrame) * 75),
@@ -551,9 +551,9 @@ namespace CharlieWin.player
 							a2, c1,
 							0f, new Vector2(64f, 64f), dRTFrame * 0.45f, SpriteEffects.None, 1f);
 
-                        if (flibitPort.RenderingKeyboard() && !p.inv.editSpellMode)
+                        if (melvelinPort.RenderingKeyboard() && !p.inv.editSpellMode)
                         {
-                            flibitPort.DrawButtonAttrib(joypadButton, cVec + pos + new Vector2(0, 32), Color.White,
+                            melvelinPort.DrawButtonAttrib(joypadButton, cVec + pos + new Vector2(0, 32), Color.White,
                                                         0f, new Vector2(64f, 64f), dRTFrame * 0.45f, SpriteEffects.None, 1f);
                         }
 					}
@@ -561,18 +561,18 @@ namespace CharlieWin.player
 
 				if (invActive && p.inv.editSpellMode)
 				{
-                    flibitPort.InputAction a1 = flibitPort.InputAction.JumpAccept;
+                    melvelinPort.InputAction a1 = melvelinPort.InputAction.JumpAccept;
 					float sizePlus = 0.5f;
 					switch (i)
 					{
 						case 0:
-                            a1 = flibitPort.InputAction.NormalAttack;
+                            a1 = melvelinPort.InputAction.NormalAttack;
 							break;
 						case 1:
-                            a1 = flibitPort.InputAction.HeavyAttack;
+                            a1 = melvelinPort.InputAction.HeavyAttack;
 							break;
 						case 3:
-                            a1 = flibitPort.InputAction.GrabCancel;
+                            a1 = melvelinPort.InputAction.GrabCancel;
 							sizePlus *= 0.8f;
 							break;
 					}
@@ -591,7 +591,7 @@ namespace CharlieWin.player
 						sizePlus += (0.2f - spin);
 					}
 
-                    flibitPort.DrawButtonAttrib(a1, cVec + pos,
+                    melvelinPort.DrawButtonAttrib(a1, cVec + pos,
                                                 Color.White, 0f, new Vector2(64f, 64f), sizePlus, SpriteEffects.None, 1f);
 				}
 			}
@@ -600,13 +600,13 @@ namespace CharlieWin.player
 			{
                 if (!p.inv.editSpellMode)
                 {
-                    flibitPort.DrawButtonAttrib(flibitPort.InputAction.JumpAccept, cVec,
+                    melvelinPort.DrawButtonAttrib(melvelinPort.InputAction.JumpAccept, cVec,
                                                 new Color(1f, 1f, 1f, 1f), 0f, new Vector2(64f, 64f), 0.5f, SpriteEffects.None, 1f);
                 }
 			}
 			else
 			{
-                flibitPort.DrawButtonAttrib(flibitPort.InputAction.AnarChi, cVec,
+                melvelinPort.DrawButtonAttrib(melvelinPort.InputAction.AnarChi, cVec,
                                             new Color(1, 1, 1, dRTFrame), 0f, new Vector2(64f, 64f), dRTFrame * 0.55f, SpriteEffects.None, 1f);
 			}
 		}

@@ -45,7 +45,7 @@ namespace CharlieWin.player
 		{
 			// Bit order (inventory, squiddlus, camPhone, email, levUp) must match NetReadStatus,
 			// as must the optional inventory then squiddlus payloads that follow.
-			writer.Write((byte)OperationType.PlayerInvStatus);
+			writer.Write(NetGame.DATA_PLAYER_STATUS);
 
 			NetSession.netGame.charBool.val[0] = p.inv.active;
 			NetSession.netGame.charBool.val[1] = p.squiddlus.active;

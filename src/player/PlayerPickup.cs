@@ -452,7 +452,7 @@ namespace CharlieWin.player
 						{
 							ClothesAttribs attribs = l.clothes.attribs;
 
-							bool isFirst = me.stats.GetFirstStatUp(l.clothes);
+							int isFirst = me.stats.GetFirstStatUp(l.clothes);
 							bool isBestInClass = me.stats.GetGoodEnough(l.clothes);
 							InvFunc.DrawClothes(szc - new Vector2(0, 30) / 2, attribs, lines, isFirst, false, isBestInClass, sza.X);
 						}

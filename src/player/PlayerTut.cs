@@ -110,7 +110,7 @@ namespace CharlieWin.player
             //an enemy is alive
             for (int i = 4; i < Game1.character.Length; i++)
             {
-                if (Game1.character[i].exists && Game1.character[i].team != CharTeam.Good && Game1.character[i].hp > 0)
+                if (Game1.character[i].exists && Game1.character[i].team != Character.Team.GoodGuys && Game1.character[i].hp > 0)
                 {
                     clearFrame = 0;
                     break;
@@ -491,7 +491,7 @@ namespace CharlieWin.player
             bool result = false;
             // The prompt applies only to a player lying downed in the "hitland" animation, and
             // never in ring mode.
-            if (!Game1.map.specialModeMgr.IsRingMode() && me.hp <= 0 && me.state == CharState.Normal && me.cAnim.animName == "hitland")
+            if (!Game1.map.specialModeMgr.IsRingMode() && me.hp <= 0 && me.state == Character.STATE_GROUND && me.cAnim.animName == "hitland")
             {
                 // On the highway, result stays false, so the prompt never shows there. Elsewhere,
                 // any other player slot in use is enough.

@@ -154,7 +154,7 @@ namespace CharlieWin.smashable
             // second; the cell within a sheet is the index modulo 0x40, so image 70 is cell 6 on
             // sheet two.
             int smashIdx = catalog.smash[def].image;
-            TextureSheet.XTexture texture = smashIdx < 0x40 ? Game1.drawMgr.GetSmashablesTexture() : Game1.drawMgr.GetSmashables2Texture();
+            SheetEdit.TextureSheet.XTexture texture = smashIdx < 0x40 ? Game1.drawMgr.GetSmashablesTexture() : Game1.drawMgr.GetSmashables2Texture();
             Rectangle rect = texture.cell[smashIdx % 0x40].srcRect;
             Vector2 origin = texture.cell[smashIdx % 0x40].origin;
             // Scales by the longer side so the icon fits a size-by-size box: a 64x32 cell drawn at

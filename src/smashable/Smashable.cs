@@ -329,7 +329,7 @@ namespace CharlieWin.smashable
                         //figure out who threw it
                         for (int i = 4; i < Game1.character.Length; i++)
                         {
-                            if (Game1.character[i].exists && Game1.character[i].boss && Game1.character[i].team != Character.Team.PLAYER)
+                            if (Game1.character[i].exists && Game1.character[i].boss && Game1.character[i].team != Character.Team.GoodGuys)
                             {
                                 thrown = i;
                             }//if boss exists

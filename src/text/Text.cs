@@ -124,9 +124,9 @@ namespace CharlieWin.text
 			case CHAR_START:
 			case CHAR_LS:
 			case CHAR_RS:
-				// The cell for a button glyph comes from flibitPort, so the icon can change with
+				// The cell for a button glyph comes from melvelinPort, so the icon can change with
 				// the controller layout.
-				idx = flibitPort.GetButtonIdx(c);
+				idx = melvelinPort.GetButtonIdx(c);
 				break;
 				
 			case CHAR_STRENGTH:
@@ -709,7 +709,7 @@ namespace CharlieWin.text
 		/// Draws a string starting at loc, with loc.Y at the vertical middle of the glyphs. The
 		/// origin is (0, 32) in a 64-pixel cell. Size is scaled by 0.8 for every string.
 		/// </summary>
-		public static void DrawText(StringBuilder s, Vector2 loc, Color color, float size, int align)
+		public static void DrawText(StringBuilder s, Vector2 loc, Color color, float size, int align = ALIGN_LEFT)
 		{
 			size *= 0.8f;
 			
@@ -741,22 +741,22 @@ namespace CharlieWin.text
 			// The check on '[' avoids sixteen Replace passes on strings that hold no token.
 			if (resultString.Contains('['))
 			{
-				result.Replace("[a]", flibitPort.GetButtonIcon(flibitPort.InputAction.JumpAccept) );
-				result.Replace("[b]", flibitPort.GetButtonIcon(flibitPort.InputAction.GrabCancel) );
-				result.Replace("[x]", flibitPort.GetButtonIcon(flibitPort.InputAction.NormalAttack) );
-				result.Replace("[y]", flibitPort.GetButtonIcon(flibitPort.InputAction.HeavyAttack) );
-				result.Replace("[lt]", flibitPort.GetButtonIcon(flibitPort.InputAction.Block) );
-				result.Replace("[rt]", flibitPort.GetButtonIcon(flibitPort.InputAction.AnarChi) );
-				result.Replace("[lb]", flibitPort.GetButtonIcon(flibitPort.InputAction.UseCooldownItem) );
-				result.Replace("[rb]", flibitPort.GetButtonIcon(flibitPort.InputAction.UseHealthItem) );
-				result.Replace("[dl]", flibitPort.GetButtonIcon(flibitPort.InputAction.Releveler) );
-				result.Replace("[dr]", flibitPort.GetButtonIcon(flibitPort.InputAction.Email) );
-				result.Replace("[du]", flibitPort.GetButtonIcon(flibitPort.InputAction.NotTwitter) );
-				result.Replace("[dd]", flibitPort.GetButtonIcon(flibitPort.InputAction.Camera) );
-				result.Replace("[k]", flibitPort.GetButtonIcon(flibitPort.InputAction.Inventory) );
-				result.Replace("[s]", flibitPort.GetButtonIcon(flibitPort.InputAction.PauseConfirm) );
-				result.Replace("[ls]", flibitPort.GetButtonIcon(flibitPort.InputAction.DefibLeft) );
-				result.Replace("[rs]", flibitPort.GetButtonIcon(flibitPort.InputAction.DefibRight) );
+				result.Replace("[a]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.JumpAccept) );
+				result.Replace("[b]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.GrabCancel) );
+				result.Replace("[x]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.NormalAttack) );
+				result.Replace("[y]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.HeavyAttack) );
+				result.Replace("[lt]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.Block) );
+				result.Replace("[rt]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.AnarChi) );
+				result.Replace("[lb]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.UseCooldownItem) );
+				result.Replace("[rb]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.UseHealthItem) );
+				result.Replace("[dl]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.Releveler) );
+				result.Replace("[dr]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.Email) );
+				result.Replace("[du]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.NotTwitter) );
+				result.Replace("[dd]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.Camera) );
+				result.Replace("[k]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.Inventory) );
+				result.Replace("[s]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.PauseConfirm) );
+				result.Replace("[ls]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.DefibLeft) );
+				result.Replace("[rs]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.DefibRight) );
 			}
 			
 			for (int loop = 0; loop < result.Length; ++loop)
@@ -938,22 +938,22 @@ namespace CharlieWin.text
 			StringBuilder result = new StringBuilder(resultString);
 			if (resultString.Contains('['))
 			{
-				result.Replace("[a]", flibitPort.GetButtonIcon(flibitPort.InputAction.JumpAccept) );
-				result.Replace("[b]", flibitPort.GetButtonIcon(flibitPort.InputAction.GrabCancel) );
-				result.Replace("[x]", flibitPort.GetButtonIcon(flibitPort.InputAction.NormalAttack) );
-				result.Replace("[y]", flibitPort.GetButtonIcon(flibitPort.InputAction.HeavyAttack) );
-				result.Replace("[lt]", flibitPort.GetButtonIcon(flibitPort.InputAction.Block) );
-				result.Replace("[rt]", flibitPort.GetButtonIcon(flibitPort.InputAction.AnarChi) );
-				result.Replace("[lb]", flibitPort.GetButtonIcon(flibitPort.InputAction.UseCooldownItem) );
-				result.Replace("[rb]", flibitPort.GetButtonIcon(flibitPort.InputAction.UseHealthItem) );
-				result.Replace("[dl]", flibitPort.GetButtonIcon(flibitPort.InputAction.Releveler) );
-				result.Replace("[dr]", flibitPort.GetButtonIcon(flibitPort.InputAction.Email) );
-				result.Replace("[du]", flibitPort.GetButtonIcon(flibitPort.InputAction.NotTwitter) );
-				result.Replace("[dd]", flibitPort.GetButtonIcon(flibitPort.InputAction.Camera) );
-				result.Replace("[k]", flibitPort.GetButtonIcon(flibitPort.InputAction.Inventory) );
-				result.Replace("[s]", flibitPort.GetButtonIcon(flibitPort.InputAction.PauseConfirm) );
-				result.Replace("[ls]", flibitPort.GetButtonIcon(flibitPort.InputAction.DefibLeft) );
-				result.Replace("[rs]", flibitPort.GetButtonIcon(flibitPort.InputAction.DefibRight) );
+				result.Replace("[a]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.JumpAccept) );
+				result.Replace("[b]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.GrabCancel) );
+				result.Replace("[x]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.NormalAttack) );
+				result.Replace("[y]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.HeavyAttack) );
+				result.Replace("[lt]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.Block) );
+				result.Replace("[rt]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.AnarChi) );
+				result.Replace("[lb]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.UseCooldownItem) );
+				result.Replace("[rb]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.UseHealthItem) );
+				result.Replace("[dl]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.Releveler) );
+				result.Replace("[dr]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.Email) );
+				result.Replace("[du]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.NotTwitter) );
+				result.Replace("[dd]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.Camera) );
+				result.Replace("[k]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.Inventory) );
+				result.Replace("[s]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.PauseConfirm) );
+				result.Replace("[ls]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.DefibLeft) );
+				result.Replace("[rs]", melvelinPort.GetButtonIcon(melvelinPort.InputAction.DefibRight) );
 			}
 			
 			for (int loop = 0; loop < result.Length; ++loop)

@@ -38,7 +38,7 @@ namespace CharlieWin.world
 					
 					// Any alive player whose flags hold the won-game marker for the first
 					// playthrough selects the internet map.
-					if (player != null && player.state == Player.PLAYER_ALIVE
+					if (player != null && player.state == Player.PLAYERSTATE_PLAYING
 						&& player.flags.Contains(GameStateManager.playthroughStr[0] + "***wongame***"))
 					{
 						net = true;
@@ -90,7 +90,7 @@ namespace CharlieWin.world
 				Game1.map.transMgr.Clear();
 			}
 			
-			GameStateManager.gameState = GameStateManager.GAMESTATE_GAME;
+			GameStateManager.gameState = GameStateManager.GAMESTATE_PLAYING;
 			GameStateManager.pause = false;
 			
 			// The host starts the session's new game only after the game state is switched to

@@ -147,7 +147,7 @@ namespace CharlieWin.worldmap
                         if (wmn.map == null)
                         {
                             // If several neighbors qualify, the last one in the list wins.
-                            for (int i = 0; i < wmn.neighbors.Length; i++)
+                            for (int i = 0; i < wmn.neighbors.Count; i++)
                             {
                                 if (wmn.neighbors[i] != prevNode)
                                 {
@@ -170,7 +170,7 @@ namespace CharlieWin.worldmap
 
                     loc = layer.seg[node].loc;
 
-                    for (int i = 0; i < cur.visitableNeighbors.Length; i++)
+                    for (int i = 0; i < cur.visitableNeighbors.Count; i++)
                     {
                         int neighborIdx = cur.visitableNeighbors[i];
                         WorldMapNode neighbor = (WorldMapNode)layer.seg[neighborIdx];
@@ -185,7 +185,7 @@ namespace CharlieWin.worldmap
                             destNode = neighborIdx;
                             state = STATE_WALKING;
                             character.cAnim.SetAnimation(ANIM_RUN);
-                            character.face = Lib.FACE_RIGHT;
+                            character.face = Character.FACE_RIGHT;
                             nodeProg = 0;
                         }
                         if ((-diff.X > diff.Y && diff.Y >= 0 || -diff.X > -diff.Y && diff.Y <= 0)
@@ -194,7 +194,7 @@ namespace CharlieWin.worldmap
                             destNode = neighborIdx;
                             state = STATE_WALKING;
                             character.cAnim.SetAnimation(ANIM_RUN);
-                            character.face = Lib.FACE_LEFT;
+                            character.face = Character.FACE_LEFT;
                             nodeProg = 0;
                         }
                         if ((diff.Y > diff.X && diff.X >= 0 || diff.Y > -diff.X && diff.X <= 0)
@@ -203,7 +203,7 @@ namespace CharlieWin.worldmap
                             destNode = neighborIdx;
                             state = STATE_WALKING;
                             character.cAnim.SetAnimation(ANIM_RUN);
-                            character.face = diff.X < 0 ? Lib.FACE_LEFT : Lib.FACE_RIGHT;
+                            character.face = diff.X < 0 ? Character.FACE_LEFT : Character.FACE_RIGHT;
                             nodeProg = 0;
                         }
                         if ((-diff.Y > diff.X && diff.X >= 0 || -diff.Y > -diff.X && diff.X <= 0)
@@ -212,7 +212,7 @@ namespace CharlieWin.worldmap
                             destNode = neighborIdx;
                             state = STATE_WALKING;
                             character.cAnim.SetAnimation(ANIM_RUN);
-                            character.face = diff.X < 0 ? Lib.FACE_LEFT : Lib.FACE_RIGHT;
+                            character.face = diff.X < 0 ? Character.FACE_LEFT : Character.FACE_RIGHT;
                             nodeProg = 0;
                         }
                     }
@@ -248,7 +248,7 @@ namespace CharlieWin.worldmap
                         character.cAnim.SetAnimation(ANIM_RUN);
                     }
 
-                    character.face = idleTendency.X > 0 ? Lib.FACE_LEFT : Lib.FACE_RIGHT;
+                    character.face = idleTendency.X > 0 ? Character.FACE_LEFT : Character.FACE_RIGHT;
                 }
                 else
                 {

@@ -311,7 +311,7 @@ namespace ClothesEdit.clothes
 
             switch (type)
             {
-                case ClothesPart.ARMOR:
+                case Clothes.TYPE_CLOTHES:
                     // Armor's upper bound grows by 10% at each of levels 10, 20, 30 and 40. At
                     // level 40 or above that is a factor of about 1.4641.
                     if (level >= 10)
@@ -447,7 +447,7 @@ namespace ClothesEdit.clothes
 
                     break;
 
-                case ClothesPart.HAT:
+                case Clothes.TYPE_HAT:
                     awesome = (int)(CharlieWin.Rand.GetRandomFloat(f, f2) * 7) + rarity;
                     defense = (int)(CharlieWin.Rand.GetRandomFloat(f, f2) * 2);
                     if (rarity > RARITY_NONE)
@@ -475,7 +475,7 @@ namespace ClothesEdit.clothes
                     CharlieWin.Rand.CoinToss(0.35f);
                     break;
 
-                case ClothesPart.SHOULDERS:
+                case Clothes.TYPE_GLOVES:
                     defense = (int)(CharlieWin.Rand.GetRandomFloat(f, f2) * 7) + rarity;
                     if (rarity > RARITY_NONE)
                     {
@@ -526,7 +526,7 @@ namespace ClothesEdit.clothes
                     CharlieWin.Rand.CoinToss(0.35f);
                     break;
 
-                case ClothesPart.ANKLE_RIGHT:
+                case Clothes.TYPE_SHOES:
                     // Ankle items get only speed, with no rarity bonus and no specials.
                     speed = 7 * level;
                     break;
@@ -551,7 +551,7 @@ namespace ClothesEdit.clothes
                 // stays NONE.
                 switch (type)
                 {
-                    case ClothesPart.HAT:
+                    case Clothes.TYPE_HAT:
                         if (CharlieWin.Rand.CoinToss(0.5f))
                         {
                             attribSpecial[idx].type = AttribSpecial.REQ_ANARCHI;
@@ -562,7 +562,7 @@ namespace ClothesEdit.clothes
                         }
                         break;
 
-                    case ClothesPart.ARMOR:
+                    case Clothes.TYPE_CLOTHES:
                         if (CharlieWin.Rand.CoinToss(0.5f))
                         {
                             attribSpecial[idx].type = AttribSpecial.REQ_STRENGTH;
@@ -573,7 +573,7 @@ namespace ClothesEdit.clothes
                         }
                         break;
 
-                    case ClothesPart.SHOULDERS:
+                    case Clothes.TYPE_GLOVES:
                         if (CharlieWin.Rand.CoinToss(0.5f))
                         {
                             attribSpecial[idx].type = AttribSpecial.REQ_DEFENSE;

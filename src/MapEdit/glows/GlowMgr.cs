@@ -29,6 +29,14 @@ namespace MapEdit.glows
          list[type].AddGlow( loc, r, g, b, size, angle );
       }
 
+      /// <summary>
+      /// An unrotated radial glow.
+      /// </summary>
+      internal void Add( int type, Vector2 loc, float r, float g, float b, float size )
+      {
+         list[type].AddGlow( loc, r, g, b, size, -1.0f );
+      }
+
       internal void Draw(SheetEdit.TextureSheet.XTexture xt, Texture2D tex, int idx)
       {
          list[idx].Draw( xt, tex );

@@ -129,6 +129,11 @@ namespace MonsterEdit.monsters {
         int texVar = 0;
 
         public string[] toastLine = new string[] { "", "" };
+        /// <summary>
+        /// FX cue played as the boss toast starts. master.zmx has no field for it, so it stays null
+        /// (no sound) unless set in code.
+        /// </summary>
+        public string entrance;
 
         public MonsterDef() {
             name = "New";

@@ -42,7 +42,7 @@ namespace SceneEdit.scene {
                 Keyframe next = lay.GetKey(Game1.sceneMgr.nextLev);
                 Keyframe cur = lay.GetKey(Game1.sceneMgr.currentLev);
                 Vector3 loc = cur.loc;
-                Vector3 scale = cur.scale;
+                Vector2 scale = cur.scale;
                 float angle = cur.angle;
                 // Blends the current level's key toward the next level's key by sceneMgr.prog.
                 // Scale is read but never applied.

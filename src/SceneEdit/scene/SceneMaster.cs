@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Keyframe = SceneEdit.scene.Keyframe;
 using Layer = SceneEdit.scene.Layer;
 using Scene = SceneEdit.scene.Scene;
-using Tween = SceneEdit.scene.Tween;
 
 namespace SceneEdit.scene {
     internal class SceneMaster {
@@ -31,7 +30,7 @@ namespace SceneEdit.scene {
                 scene.r = key3.r;
                 scene.g = key3.g;
                 scene.b = key3.b;
-                Tween tween = key3.tween;
+                bool tween = key3.tween;
                 // Blending toward the next list entry assumes keyframes are stored in time order.
                 // On the last key the tint is held.
                 if(key < lay.keyframe.Count - 1) {

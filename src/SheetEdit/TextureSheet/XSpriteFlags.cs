@@ -20,6 +20,46 @@ namespace SheetEdit.TextureSheet
         public int flags;
         public int char_ref;
         public Vector3 cVec;
+
+        /// <summary>
+        /// World map flags. The base flags push later segs back as the layer bumps do (14, 15,
+        /// 16), the animations share the Worldmap codes of XSpriteFlags (34 to 45), and the
+        /// collision and hazard markers follow on after MAP_FLAGS_CANDLE so they meet no level
+        /// flag.
+        /// </summary>
+        public const int FLAG_BACK_BASE_BUSH = XSpriteFlags.MAP_FLAGS_LAYERBUMP;
+        public const int FLAG_BACK_BASE = XSpriteFlags.MAP_FLAGS_4XLAYERBUMP;
+        public const int FLAG_BACK_BASE_FULL = XSpriteFlags.MAP_FLAGS_8XLAYERBUMP;
+        public const int FLAG_WAVE_BACK = XSpriteFlags.MAP_FLAGS_WORLDMAP_GROUND;
+        public const int FLAG_BOUNCE_UP_DOWN = XSpriteFlags.MAP_FLAGS_WORLDMAP_SCENE;
+        public const int FLAG_BOUNCE = XSpriteFlags.MAP_FLAGS_WORLDMAP_SCENE_BOUNCY;
+        public const int FLAG_SHAKE = XSpriteFlags.MAP_FLAGS_WORLDMAP_SCENE_SWAY;
+        public const int FLAG_SPIN = XSpriteFlags.MAP_FLAGS_WORLDMAP_SCENE_LIGHT;
+        public const int FLAG_SPIN_SLIGHT = XSpriteFlags.MAP_FLAGS_WORLDMAP_SCENE_PLIGHT;
+        public const int FLAG_SPRINKLES = XSpriteFlags.MAP_FLAGS_WORLDMAP_SCENE_FIRE;
+        public const int FLAG_FADE = XSpriteFlags.MAP_FLAGS_WORLDMAP_DARKNESS;
+        public const int FLAG_TWINKLE = XSpriteFlags.MAP_FLAGS_WORLDMAP_WATER;
+        public const int FLAG_SLIDE = XSpriteFlags.MAP_FLAGS_WORLDMAP_WATER2;
+        public const int FLAG_TWINKLE_SLOW = XSpriteFlags.MAP_FLAGS_WORLDMAP_SHIP;
+        public const int FLAG_PASS_THROUGH = 86;
+        public const int FLAG_PASS_THROUGH_DOWN = 87;
+        public const int FLAG_PASS_THROUGH_LEFT = 88;
+        public const int FLAG_PASS_THROUGH_RIGHT = 89;
+        public const int FLAG_PASS_THROUGH_UP_DOWN = 90;
+        public const int FLAG_DANGEROUS = 91;
+        public const int FLAG_DANGEROUS_GAP = 92;
+        public const int FLAG_SPIKES_LARGE = 93;
+        public const int FLAG_SPIKES_MEDIUM = 94;
+        public const int FLAG_SPIKES_SMALL = 95;
+        public const int FLAG_SPIKES_CROSS = 96;
+        public const int FLAG_BLOCKING_ONEWAY = 97;
+        public const int FLAG_BLOCKING_ONEWAY_CRATE = 98;
+        public const int FLAG_SLOPE_45DEG = 99;
+        public const int FLAG_SLOPE_10_SHORT = 100;
+        public const int FLAG_SLOPE_10_LONG = 101;
+        public const int FLAG_SLOPE_30DEG = 102;
+        public const int FLAG_BACK_ZELDA = 103;
+        public const int FLAG_BACK_ZELDA_SMALL = 104;
     }
 
     /// <summary>

@@ -81,7 +81,7 @@ namespace WeaponEdit.weapons
         }
 
         /// <summary>
-        /// Maps the weapon's attack kind to the actor's attack constant; penetrating and unknown
+        /// Maps the weapon's attack kind to the clothes special-attribute code; penetrating and unknown
         /// kinds fall back to normal.
         /// </summary>
         internal int GetAttackType()
@@ -90,48 +90,48 @@ namespace WeaponEdit.weapons
             {
                 case Weapon.ATTACK_FIRE:
                     {
-                        return Actor.ATK_FIRE;
+                        return ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_FIRE;
                     }
                 case Weapon.ATTACK_ICE:
                     {
-                        return Actor.ATK_ICE;
+                        return ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_ICE;
                     }
                 case Weapon.ATTACK_THUNDER:
                     {
-                        return Actor.ATK_THUNDER;
+                        return ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_THUNDER;
                     }
                 case Weapon.ATTACK_POISON:
                     {
-                        return Actor.ATK_POISON;
+                        return ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_POISON;
                     }
                 case Weapon.ATTACK_ACID:
                     {
-                        return Actor.ATK_ACID;
+                        return ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_ACID;
                     }
                 case Weapon.ATTACK_HEALTH_SAP:
                     {
-                        return Actor.ATK_SAP;
+                        return ClothesEdit.clothes.ClothesAttribs.AttribSpecial.HEALTH_SAP;
                     }
                 case Weapon.ATTACK_KNOCKBACK:
                     {
-                        return Actor.ATK_KNOCKBACK;
+                        return ClothesEdit.clothes.ClothesAttribs.AttribSpecial.KNOCKBACK;
                     }
                 case Weapon.ATTACK_WOUNDING:
                     {
-                        return Actor.ATK_WOUNDING;
+                        return ClothesEdit.clothes.ClothesAttribs.AttribSpecial.WOUNDING;
                     }
                 case Weapon.ATTACK_CRIPPLE:
                     {
-                        return Actor.ATK_CRIPPLE;
+                        return ClothesEdit.clothes.ClothesAttribs.AttribSpecial.CRIPPLE;
                     }
 
                 case Weapon.ATTACK_CRITS:
                     {
-                        return Actor.ATK_CRITS;
+                        return ClothesEdit.clothes.ClothesAttribs.AttribSpecial.CRITS;
                     }
                 default:
                     {
-                        return Actor.ATK_NORMAL;
+                        return ClothesEdit.clothes.ClothesAttribs.AttribSpecial.NONE;
                     }
             }
         }
@@ -146,31 +146,31 @@ namespace WeaponEdit.weapons
             {
                 case Weapon.ATTACK_FIRE:
                     {
-                        return TextDb.MSG_ATTACK_FIRE;
+                        return CharlieWin.particles.particles.HitMsg.FIRE;
                     }
                 case Weapon.ATTACK_ICE:
                     {
-                        return TextDb.MSG_ATTACK_CRACK;
+                        return CharlieWin.particles.particles.HitMsg.ICE;
                     }
                 case Weapon.ATTACK_THUNDER:
                     {
-                        return TextDb.MSG_ATTACK_THUNDER;
+                        return CharlieWin.particles.particles.HitMsg.LIGHTNING;
                     }
                 case Weapon.ATTACK_POISON:
                     {
-                        return TextDb.MSG_ATTACK_POISON;
+                        return CharlieWin.particles.particles.HitMsg.POISON;
                     }
                 case Weapon.ATTACK_ACID:
                     {
-                        return TextDb.MSG_ATTACK_ACID;
+                        return CharlieWin.particles.particles.HitMsg.ACID;
                     }
                 case Weapon.ATTACK_WOUNDING:
                     {
-                        return TextDb.MSG_ATTACK_REND;
+                        return CharlieWin.particles.particles.HitMsg.WOUND;
                     }
                 default:
                     {
-                        return TextDb.MSG_ATTACK_NORMAL;
+                        return CharlieWin.particles.particles.HitMsg.NORMAL;
                     }
             }
         }

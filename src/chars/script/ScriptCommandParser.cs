@@ -147,6 +147,7 @@ namespace CharlieWin.chars.script
         public const int COMMAND_MINIONATE = 123;
         public const int COMMAND_SET_BUS = 124;
         public const int COMMAND_SPAWN_EGG = 125;
+        public const int COMMAND_KNOCKUP = 126;
 
         /// <summary>
         /// Indexed by the command constants. Slots with no definition stay null and ParseString
@@ -159,7 +160,7 @@ namespace CharlieWin.chars.script
         /// </summary>
         public static void Init()
         {
-            // The size is 128 and the highest constant is 125, so slots 126 and 127 are free. Any
+            // The size is 128 and the highest constant is 126, so slot 127 is free. Any
             // new constant must stay below 128, or the assignment for it throws
             // IndexOutOfRangeException.
             command = new ScriptCommandDef[128];
@@ -168,6 +169,7 @@ namespace CharlieWin.chars.script
             command[COMMAND_GOTHREE] = new ScriptCommandDef("gothree", ScriptCommandDef.ParamType.None);
             command[COMMAND_MINIONATE] = new ScriptCommandDef("minionate", ScriptCommandDef.ParamType.None);
             command[COMMAND_GIANT] = new ScriptCommandDef("giant", ScriptCommandDef.ParamType.None);
+            command[COMMAND_KNOCKUP] = new ScriptCommandDef("knockup", ScriptCommandDef.ParamType.None);
             command[COMMAND_SPAWN_GRAB] = new ScriptCommandDef("spawngrab", ScriptCommandDef.ParamType.String);
             command[COMMAND_IF_CHARGE_GOTO] = new ScriptCommandDef("ifchargegoto", ScriptCommandDef.ParamType.Int);
             command[COMMAND_DISCHARGE] = new ScriptCommandDef("discharge", ScriptCommandDef.ParamType.None);
@@ -204,7 +206,7 @@ namespace CharlieWin.chars.script
             command[COMMAND_VOX_SCREAM] = new ScriptCommandDef("voxscream", ScriptCommandDef.ParamType.None);
             command[COMMAND_VOX_GROWL] = new ScriptCommandDef("voxgrowl", ScriptCommandDef.ParamType.None);
             command[COMMAND_VOX_LAUGH] = new ScriptCommandDef("voxlaugh", ScriptCommandDef.ParamType.None);
-            command[COMMAND_GRABFREE] = new ScriptCommandDef("grabfree", ScriptCommandDef.ParamType.None);
+                        command[COMMAND_GRABFREE] = new ScriptCommandDef("grabfree", ScriptCommandDef.ParamType.None);
             command[COMMAND_GIVEWEAPON] = new ScriptCommandDef("giveweapon", ScriptCommandDef.ParamType.String);
             command[COMMAND_GIVEWEAP2] = new ScriptCommandDef("giveweap2", ScriptCommandDef.ParamType.String);
             command[COMMAND_DARK_FIRE_TARG] = new ScriptCommandDef("darkfiretarg", ScriptCommandDef.ParamType.None);

@@ -109,7 +109,7 @@ namespace CharlieWin.loading.loadgroup
             SetGroupFromMap(map, false, false);
         }
 
-        public void SetGroupFromMap(string map,bool white,bool menudriven)
+        public void SetGroupFromMap(string map,bool white,bool menudriven = false)
         {
             // The first group containing the map wins, so a map listed in several groups takes
             // only the earliest.

@@ -57,7 +57,7 @@ namespace CharlieWin.loot.miscItems {
             Game1.textures["miscitems"].Draw(loc, idx, new Vector2(1f, 1f) * scale * 1.5f, 0f, 1f, 1f, 1f, 1f);
         }
 
-        public virtual void DrawItem(Vector2 loc, float scale, MiscItem miscItem)
+        public virtual void DrawItem(Vector2 loc, float scale, MiscItem miscItem = null)
         {
         }
 

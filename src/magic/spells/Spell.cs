@@ -272,15 +272,15 @@ namespace CharlieWin.magic.spells.lester
                 {
                     // Turns the victim to face the caster.
                     c.face = 1 - face;
-                    if (c.state == (int)Character.State.IDLE) c.cAnim.SetAnimation("hit", true);
+                    if (c.state == Character.STATE_GROUND) c.cAnim.SetAnimation("hit", true);
                     else c.cAnim.SetAnimation("jhit", true);
                     c.lastHitBy = ID;
-                    c.buffs.SetBuff(Buff.BuffType.SPELLSTUN, 15);
+                    c.buffs.SetBuff(CharBuffs.DEBUFF_EYE_FROZEN, 15);
                     // SetBuff is applied five times in a row, so any stacking it does happens five
                     // times.
                     for (int b = 0; b < 5; b++)
                     {
-                        c.buffs.SetBuff(Buff.BuffType.PHYSICAL, Game1.character[ID].stats.GetAwesomeAttack());
+                        c.buffs.SetBuff(CharBuffs.DEBUFF_WOUND, Game1.character[ID].stats.GetAwesomeAttack());
                     }
                     hit = true;
                 }
@@ -475,7 +475,7 @@ namespace CharlieWin.magic.spells.common
                 Game1.character[best].charmed = true;
                 Game1.character[best].cAnim.SetAnimation("jhit", true);
                 Game1.character[best].traj = new Vector3(0,0,800);
-                Game1.character[best].state = (int)Character.State.JUGGLE;
+                Game1.character[best].state = Character.STATE_AIR;
                 Game1.character[best].charUpdate.airJuggleFrame = 2;
                 Game1.character[best].charUpdate.airJuggleVec = l;
                 Game1.character[best].MinionInit(ID);

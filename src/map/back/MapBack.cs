@@ -29,8 +29,9 @@ namespace CharlieWin.map.back
 			this.Content = Content;
 		}
 
-		public void Draw(SpriteBatch sprite, int idx, float brite)
+		public void Draw(int idx, float brite = 1f)
 		{
+			SpriteBatch sprite = SpriteTools.sprite;
 			if (catalog[idx] == null)
 			{
 				catalog[idx] = Content.Load<Texture2D>("gfx/mapback/mapback" + idx);

@@ -144,7 +144,7 @@ namespace CharlieWin.map.bucket
 				{
 					continue;
 				}
-				if (Game1.character[i].hp >= 0f && Game1.character[i].creature != 13 && Game1.character[i].creature != 14 && (Game1.character[i].team != Character.Team.Good || Game1.character[i].charmed))
+				if (Game1.character[i].hp >= 0f && Game1.character[i].creature != 13 && Game1.character[i].creature != 14 && (Game1.character[i].team != Character.Team.GoodGuys || Game1.character[i].charmed))
 				{
 					if (Game1.character[i].doll)
 					{

@@ -63,7 +63,7 @@ namespace CharlieWin.map.entities
 
         public void NetWrite(PacketWriter writer)
         {
-            NetPacker.WriteByte(writer, (byte)MessageType.ACTOR_LINK);
+            NetPacker.WriteByte(writer, NetGame.DATA_ACTOR_LINK);
 
             NetPacker.WriteByte(writer, linkCount);
 
@@ -210,7 +210,7 @@ namespace CharlieWin.map.entities
                                 // Arc particles target standing, living, non-ethereal characters
                                 // without the lightning buff, inside the same box used for ground
                                 // sparks (X within 1000, Y from -400 to 500).
-                                if (c.exists && !c.ethereal && c.hp >= 0 && !c.buffs.lightning &&  c.state == CharacterState.STANDING && dist.X > -1000 && dist.X < 1000 && dist.Y > -400 && dist.Y < 500 && dist.Z < 10)
+                                if (c.exists && !c.ethereal && c.hp >= 0 && !c.buffs.lightning &&  c.state == Character.STATE_GROUND && dist.X > -1000 && dist.X < 1000 && dist.Y > -400 && dist.Y < 500 && dist.Z < 10)
                                     Game1.pMan.AddParticle(
                                     50,
                                     c.loc + new Vector3(0, 0, 50),

@@ -313,7 +313,7 @@ namespace CharlieWin.map.entities
                         count++;
                 }
 
-                 writer.Write((byte)MessageType.PLATFORM);
+                 writer.Write(NetGame.DATA_PLATFORMS);
                  NetPacker.WriteByte(writer, count);
 
                 for (int i = 0; i < platform.Length; i++)

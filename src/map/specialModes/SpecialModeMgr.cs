@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework.Graphics;
 using MapEdit;
 using Microsoft.Xna.Framework.Net;
 
+using static CharlieWin.SpriteTools;
 using CharlieWin.map.bucket;
 
 using CharlieWin.character;

@@ -61,17 +61,17 @@ namespace CharlieWin.menu.levels
                     break;
 
                 case 1:
-                    Game1.menu.DoLevelTrans(Menu.CHEATS);
-                    ((levels.Cheats)Game1.menu.level[Menu.CHEATS]).Init();
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_CHEATS);
+                    ((levels.Cheats)Game1.menu.level[Menu.LEVEL_CHEATS]).Init();
                     break;
 
                 case 2:
-                    Game1.menu.DoLevelTrans(Menu.TEXTURES);
-                    ((levels.TextureMenu)Game1.menu.level[Menu.TEXTURES]).Init();
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_TEXTURE_MENU);
+                    ((levels.TextureMenu)Game1.menu.level[Menu.LEVEL_TEXTURE_MENU]).Init();
                     break;
 
                 case 3:
-                    Game1.menu.DoLevelTrans(Menu.SETTINGS);
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_MAIN);
                     break;
             }
 
@@ -79,12 +79,12 @@ namespace CharlieWin.menu.levels
         }
 
         /// <summary>
-        /// Cancel and the Back item both return to SETTINGS. Cancel also calls store.Write(0) on
+        /// Cancel and the Back item both return to the main menu. Cancel also calls store.Write(0) on
         /// the main player.
         /// </summary>
         public override void Cancel(int o)
         {
-            Game1.menu.DoLevelTrans(Menu.SETTINGS);
+            Game1.menu.DoLevelTrans(Menu.LEVEL_MAIN);
             Game1.player.GetMainPlayer().store.Write(0);
             base.Cancel(o);
         }

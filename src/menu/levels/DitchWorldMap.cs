@@ -64,7 +64,7 @@ namespace CharlieWin.menu.levels
                 // Cancel both go back to level 6.
                 case YES:
                     CharlieWin.netplay.NetSession.Dispose();
-                    Game1.menu.DoGoalTrans(Menu.TITLE);
+                    Game1.menu.DoGoalTrans(Menu.TRANS_GOAL_ENDGAME);
                     break;
                 case NO:
                     Game1.menu.DoLevelTrans(6);

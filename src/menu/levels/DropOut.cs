@@ -52,7 +52,7 @@ namespace CharlieWin.menu.levels
                     Game1.menu.DoGoalTrans(3);
                     break;
                 case NO:
-                    Game1.menu.DoLevelTrans(Menu.CONTINUE);
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_PAUSE);
                     break;
             }
             base.Select(o);
@@ -60,7 +60,7 @@ namespace CharlieWin.menu.levels
 
         public override void Cancel(int o)
         {
-            Game1.menu.DoLevelTrans(Menu.CONTINUE);
+            Game1.menu.DoLevelTrans(Menu.LEVEL_PAUSE);
             base.Cancel(o);
         }
     }

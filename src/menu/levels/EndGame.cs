@@ -48,21 +48,21 @@ namespace CharlieWin.menu.levels
                 // YES disposes the network session and then goes to the title screen.
                 case YES:
                     CharlieWin.netplay.NetSession.Dispose();
-                    Game1.menu.DoGoalTrans(Menu.TITLE);
+                    Game1.menu.DoGoalTrans(Menu.TRANS_GOAL_ENDGAME);
                     break;
                 case NO:
-                    Game1.menu.DoLevelTrans(Menu.CONTINUE);
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_PAUSE);
                     break;
             }
             base.Select(o);
         }
 
         /// <summary>
-        /// Cancel does the same as NO and goes back to the CONTINUE level.
+        /// Cancel does the same as NO and goes back to the pause level.
         /// </summary>
         public override void Cancel(int o)
         {
-            Game1.menu.DoLevelTrans(Menu.CONTINUE);
+            Game1.menu.DoLevelTrans(Menu.LEVEL_PAUSE);
             base.Cancel(o);
         }
     }

@@ -51,7 +51,7 @@ namespace CharlieWin.menu.levels
             {
                 // Both answers clear handlingInvite. Cancel does not clear it.
                 case YES:
-                    Game1.menu.DoGoalTrans(Menu.CONLOBBY);
+                    Game1.menu.DoGoalTrans(Menu.TRANS_GOAL_ENDGAME_JOIN_INVITED);
                     Game1.handlingInvite = 0;
                     break;
                 case NO:

@@ -41,7 +41,7 @@ namespace CharlieWin.menu.levels
         /// </summary>
         public override void SelectedDraw(float alpha)
         {
-            Game1.menu.level[Menu.ONLINELOBBY].Draw();
+            Game1.menu.level[Menu.LEVEL_CHAR_SELECT].Draw();
 
             SpriteTools.sprite.Draw(Game1.nullTex,
                 new Rectangle(0, 0, (int)MapEdit.ScrollManager.screenSize.X, (int)MapEdit.ScrollManager.screenSize.Y),
@@ -57,10 +57,10 @@ namespace CharlieWin.menu.levels
                 // Cancel return to the lobby.
                 case YES:
                     CharlieWin.netplay.NetSession.Dispose();
-                    Game1.menu.DoGoalTrans(Menu.TITLE);
+                    Game1.menu.DoGoalTrans(Menu.TRANS_GOAL_ENDGAME);
                     break;
                 case NO:
-                    Game1.menu.DoLevelTrans(Menu.ONLINELOBBY);
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_CHAR_SELECT);
                     break;
             }
             base.Select(o);
@@ -68,7 +68,7 @@ namespace CharlieWin.menu.levels
 
         public override void Cancel(int o)
         {
-            Game1.menu.DoLevelTrans(Menu.ONLINELOBBY);
+            Game1.menu.DoLevelTrans(Menu.LEVEL_CHAR_SELECT);
             base.Cancel(o);
         }
     }

@@ -36,26 +36,26 @@ namespace CharlieWin.menu.levels {
                         int gamerID = Game1.gamerPlayerMap.GetPlayerGamer(Game1.player.GetLocalPlayer(o)).ID;
                         Game1.map.transMgr.SetNeedsSendWorldMapTrans(gamerID);
                     }
-                    // Clients go to MAP_A while hosts and local games go to MAP_C, and only the
-                    // latter record the choosing gamer as menu owner.
+                    // Every machine goes to the world map; only hosts and local games record the
+                    // choosing gamer as menu owner.
                     if (CharlieWin.netplay.NetSession.IsClient()) {
-                        Game1.menu.DoGoalTrans(MenuManager.MAP_A);
+                        Game1.menu.DoGoalTrans(Menu.TRANS_GOAL_WORLD_MAP);
                     } else {
-                        Game1.menu.DoGoalTrans(MenuManager.MAP_C);
+                        Game1.menu.DoGoalTrans(Menu.TRANS_GOAL_WORLD_MAP);
                         Game1.menu.owner = Game1.gamerPlayerMap.GetPlayerGamer(Game1.player.GetLocalPlayer(o)).ID;
                     }
                         
                     break;
  
                 case NO:
-                    Game1.menu.DoLevelTrans(MenuManager.MAINPAUSE);
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_PAUSE);
                     break;
             }
             base.Select(o);
         }
  
         public override void Cancel(Int32 o) {
-            Game1.menu.DoLevelTrans(MenuManager.MAINPAUSE);
+            Game1.menu.DoLevelTrans(Menu.LEVEL_PAUSE);
             base.Cancel(o);
         }
     }

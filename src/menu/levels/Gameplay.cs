@@ -74,14 +74,14 @@ namespace CharlieWin.menu.levels {
                 // value is already saved during Update.
                 case 0:
                 case 1:
-                    Game1.menu.DoLevelTrans(MenuManager.REVAMPCONFIG);
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_CONFIG);
 				break;
 			}
 			base.Select(o);
 		}
  
         public override void Cancel(Int32 o) {
-            Game1.menu.DoLevelTrans(MenuManager.REVAMPCONFIG);
+            Game1.menu.DoLevelTrans(Menu.LEVEL_CONFIG);
             Game1.player.GetMainPlayer().store.Write(0);
             base.Cancel(o);
         }

@@ -55,37 +55,37 @@ namespace CharlieWin.menu.levels {
  
 			switch (sel) {
                 case HOW_TO_PLAY:
-                    Game1.menu.DoLevelTrans(MenuManager.HOWTOPLAY);
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_HOW_TO_PLAY);
 					break;
  
 				case CONTROLS:
-                    Game1.menu.DoLevelTrans(MenuManager.CONTROLS);
-					((Controls)Game1.menu.level[(Int32)MenuManager.CONTROLS]).Init();
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_CONTROLS);
+					((Controls)Game1.menu.level[(Int32)Menu.LEVEL_CONTROLS]).Init();
 					break;
  
 				case CONTROLS_MOUSE:
-                    Game1.menu.DoLevelTrans(MenuManager.CONTROLSMOUSE);
-					((MouseControls)Game1.menu.level[(Int32)MenuManager.CONTROLSMOUSE]).Init();
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_CONTROLS_MOUSE);
+					((MouseControls)Game1.menu.level[(Int32)Menu.LEVEL_CONTROLS_MOUSE]).Init();
 					break;
  
 				case SETTINGS:
-                    Game1.menu.DoLevelTrans(MenuManager.SETTINGS);
-					((Settings)Game1.menu.level[(Int32)MenuManager.SETTINGS]).Init();
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_SETTINGS);
+					((Settings)Game1.menu.level[(Int32)Menu.LEVEL_SETTINGS]).Init();
 					break;
  
 				// Unlike the other entries, Credits is initialised before the transition starts.
 				case CREDITS:
-					((Credits)Game1.menu.level[(Int32)MenuManager.CREDITS]).Init();
-                    Game1.menu.DoLevelTrans(MenuManager.CREDITS);
+					((Credits)Game1.menu.level[(Int32)Menu.LEVEL_CREDITS]).Init();
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_CREDITS);
 					break;
  
-				// Back and Cancel both return to the pause menu when the game state is MENU,
+				// Back and Cancel both return to the pause menu while a game is being played,
 				// otherwise to the main menu, and then write 0 to the main player's store.
 				case BACK:
-                    if (GameStateManager.gameState == GameStateManager.MENU) {
-                        Game1.menu.DoLevelTrans(MenuManager.MAINPAUSE);
+                    if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING) {
+                        Game1.menu.DoLevelTrans(Menu.LEVEL_PAUSE);
 					} else {
-                        Game1.menu.DoLevelTrans(MenuManager.MAIN);
+                        Game1.menu.DoLevelTrans(Menu.LEVEL_MAIN);
 					}
 					Game1.player.GetMainPlayer().store.Write(0);
 					break;
@@ -94,10 +94,10 @@ namespace CharlieWin.menu.levels {
 		}
  
 		public override void Cancel(Int32 o) {
-            if (GameStateManager.gameState == GameStateManager.MENU) {
-                Game1.menu.DoLevelTrans(MenuManager.MAINPAUSE);
+            if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING) {
+                Game1.menu.DoLevelTrans(Menu.LEVEL_PAUSE);
 			} else {
-                Game1.menu.DoLevelTrans(MenuManager.MAIN);
+                Game1.menu.DoLevelTrans(Menu.LEVEL_MAIN);
 			}
 			Game1.player.GetMainPlayer().store.Write(0);
 			base.Cancel(o);

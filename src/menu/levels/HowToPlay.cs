@@ -59,7 +59,7 @@ namespace CharlieWin.menu.levels {
                 Text.DrawText(
                     message[n],
                     new Vector2(ScrollManager.screenSize.X/2.0f,200.0f + n*34.0f),
-                    new Color(1.0f,1.0f,1.0f,alpha),0.8f,Text.CENTERED);
+                    new Color(1.0f,1.0f,1.0f,alpha),0.8f,Text.ALIGN_CENTER);
             }
 			
             base.SelectedDraw(alpha);
@@ -74,7 +74,7 @@ namespace CharlieWin.menu.levels {
         }
  
         public override void Cancel(Int32 o) {
-            Game1.menu.DoLevelTrans(MenuManager.HELP);
+            Game1.menu.DoLevelTrans(Menu.LEVEL_HELP_AND_OPTIONS);
             base.Cancel(o);
         }
     }

@@ -99,9 +99,9 @@ namespace CharlieWin.menu.levels {
 			switch(sel) {
 				case XBOX_LIVE_GAME:
 					if(GuideStuff.GetTrial()) {
-						// In trial mode the locked online entry leads to the demo level; otherwise
+						// In trial mode the locked online entry leads to the upsell screen; otherwise
 						// a sign-in message is shown.
-						Game1.menu.DoLevelTrans(MenuManager.PAXDEMO);
+						Game1.menu.DoLevelTrans(Menu.LEVEL_UPSELL);
 					} else {
 						Game1.menu.messageMgr.AddMsg(CharlieText.sorry,
 							new String[] {
@@ -117,7 +117,7 @@ namespace CharlieWin.menu.levels {
 		public override void Select(Int32 o) {
 			switch (selected) {
 				case LOCAL_GAME:
-					Game1.menu.DoGoalTrans(MenuManager.LOCAL);
+					Game1.menu.DoGoalTrans(Menu.TRANS_GOAL_CHAR_SELECT);
 				break;
  
 				case XBOX_LIVE_GAME:
@@ -133,7 +133,7 @@ namespace CharlieWin.menu.levels {
 									CharlieText.must_be_signed_in_feature_3,
 								});
 					} else if(gamer.Privileges.AllowOnlineSessions) {
-						Game1.menu.DoLevelTrans(MenuManager.XBOXLIVE);
+						Game1.menu.DoLevelTrans(Menu.LEVEL_MULTIPLAYER);
 					} else if(!gamer.IsSignedInToLive) {
 						Game1.menu.messageMgr.AddMsg(CharlieText.sorry,
 							new String[] {
@@ -155,15 +155,15 @@ namespace CharlieWin.menu.levels {
 					break;
  
 				case LEADERBOARDS:
-					Game1.menu.DoLevelTrans(MenuManager.LEADERBOARD);
+					Game1.menu.DoLevelTrans(Menu.LEVEL_LEADERBOARD);
 					// Reset the filter before the first read so the board opens on filter 0.
 					Game1.leader.filter = 0;
 					Game1.leader.Read(0,o);
 				break;
  
 				case HELP_AND_OPTIONS:
-					Game1.menu.DoLevelTrans(MenuManager.HELP);
-                    ((HelpAndOptions)Game1.menu.level[(Int32)MenuManager.HELP]).Init();
+					Game1.menu.DoLevelTrans(Menu.LEVEL_HELP_AND_OPTIONS);
+                    ((HelpAndOptions)Game1.menu.level[(Int32)Menu.LEVEL_HELP_AND_OPTIONS]).Init();
 				break;
  
 				case DLC_OR_QUIT:
@@ -180,12 +180,12 @@ namespace CharlieWin.menu.levels {
 									});
 						}
 					} else {
-						Game1.menu.DoLevelTrans(MenuManager.QUIT);
+						Game1.menu.DoLevelTrans(Menu.LEVEL_QUIT);
 					}
 				break;
                 
 				case 6:
-                    Game1.menu.DoLevelTrans(MenuManager.REVAMPCONFIG);
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_CONFIG);
 				break;
 			}
 			base.Select(o);
@@ -194,7 +194,7 @@ namespace CharlieWin.menu.levels {
 		public override void Cancel(Int32 o) {
 			// Leaving the main menu clears the main player index, so the next entry has to pick a
 			// player again.
-			Game1.menu.DoLevelTrans(MenuManager.NONE);
+			Game1.menu.DoLevelTrans(Menu.LEVEL_PRESSSTART);
 			Game1.mainPlayerIndex = -1;
 			base.Cancel(o);
 		}

@@ -25,7 +25,7 @@ namespace CharlieWin.menu.levels {
 			lockStr = new StringBuilder(((char)129)+str);
 		}
  
-		public MenuItem(Int32 idx,String[] str) {
+		public MenuItem(Int32 idx,params String[] str) {
 			this.idx = idx;
 			this.str = new StringBuilder[str.Length];
 			for(Int32 n=0;n<str.Length;n++) {

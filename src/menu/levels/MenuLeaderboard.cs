@@ -30,12 +30,12 @@ namespace CharlieWin.menu.levels {
 		}
  
 		public override void Cancel(Int32 o) {
-            // Return to the pause menu in the MENU game state, otherwise to the main menu.
-            if (GameStateManager.gameState == GameStateManager.MENU)
+            // Return to the pause menu while a game is being played, otherwise to the main menu.
+            if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING)
             {
-				Game1.menu.DoLevelTrans(MenuManager.MAINPAUSE);
+				Game1.menu.DoLevelTrans(Menu.LEVEL_PAUSE);
 			} else {
-				Game1.menu.DoLevelTrans(MenuManager.MAIN);
+				Game1.menu.DoLevelTrans(Menu.LEVEL_MAIN);
 			}
 			base.Cancel(o);
 		}

@@ -94,7 +94,7 @@ namespace CharlieWin.menu.levels
             }
 
 
-            if ( Game1.menu.curLev == ID && Game1.menu.transMode == Menu.TRANS_MODE_SIMPLE )
+            if ( Game1.menu.curLev == ID && Game1.menu.transMode == Menu.TRANS_NONE )
             {
                 // useID is the player whose input drives this screen; -1 accepts input from any
                 // player.
@@ -104,7 +104,7 @@ namespace CharlieWin.menu.levels
                 {
                     useID = -1;
                 }
-                else if ( GameStateManager.gameState == GameStateManager.GAMESTATE_MENU && Game1.menu.curLev == Menu.ONLINE_LOBBY_ID )
+                else if ( GameStateManager.gameState == GameStateManager.GAMESTATE_MENU && Game1.menu.curLev == Menu.LEVEL_WORLD_MAP )
                 {
                     if ( Game1.menu.owner != -1 )
                     {
@@ -206,7 +206,7 @@ namespace CharlieWin.menu.levels
                     }
                     else
                     {
-                        if ( Game1.menu.curLev == Menu.CHAR_SELECT_ID && CharlieWin.netplay.NetSession.IsActive() )
+                        if ( Game1.menu.curLev == Menu.LEVEL_CHAR_SELECT && CharlieWin.netplay.NetSession.IsActive() )
                         {
                             ((CharSelect)(object)this).UpdateViewGamercardUI();
                         }
@@ -261,7 +261,7 @@ namespace CharlieWin.menu.levels
                     }
                 }
 
-                if ( Game1.menu.curLev == Menu.ONLINE_LOBBY_ID && CharlieWin.netplay.NetSession.IsClient() )
+                if ( Game1.menu.curLev == Menu.LEVEL_WORLD_MAP && CharlieWin.netplay.NetSession.IsClient() )
                 {
                     // A client in the online lobby can press unlock to open level 22, which then
                     // belongs to the pressing player.
@@ -273,7 +273,7 @@ namespace CharlieWin.menu.levels
                     }
                 }
 
-                if ( Game1.menu.curLev == Menu.CHAR_SELECT_ID && ( CharlieWin.netplay.NetSession.IsHost() || CharlieWin.netplay.NetSession.IsClient() ) )
+                if ( Game1.menu.curLev == Menu.LEVEL_CHAR_SELECT && ( CharlieWin.netplay.NetSession.IsHost() || CharlieWin.netplay.NetSession.IsClient() ) )
                 {
                     int pIdx = Game1.menu.keys.GetUnlock( -1 );
                     if ( pIdx > -1 )
@@ -380,7 +380,7 @@ namespace CharlieWin.menu.levels
                     {
                         bool doSelect = false;
 
-                        if ( Game1.menu.curLev == Menu.ONLINE_LOBBY_ID )
+                        if ( Game1.menu.curLev == Menu.LEVEL_WORLD_MAP )
                         {
                             Player player = Game1.player.GetLocalPlayer( pID );
                             CharlieWin.character.Character chara = Game1.gamerPlayerMap.GetLocalPlayerGamer( player );
@@ -458,19 +458,19 @@ namespace CharlieWin.menu.levels
             {
                 switch ( Game1.menu.transMode )
                 {
-                    case Menu.TRANS_MODE_SIMPLE:
+                    case Menu.TRANS_NONE:
                         {
                             alpha = 1f;
                         }
                         break;
-                    case Menu.TRANS_MODE_FADE_IN:
-                    case Menu.TRANS_MODE_CROSS_IN_TEXTURE:
+                    case Menu.TRANS_ALL_OUT:
+                    case Menu.TRANS_OUT:
                         {
                             alpha = 1f - Game1.menu.transFrame;
                         }
                         break;
-                    case Menu.TRANS_MODE_FADE_OUT:
-                    case Menu.TRANS_MODE_CROSS_OUT_TEXTURE:
+                    case Menu.TRANS_ALL_IN:
+                    case Menu.TRANS_IN:
                         {
                             alpha = Game1.menu.transFrame;
                         }

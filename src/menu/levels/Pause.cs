@@ -115,16 +115,16 @@ namespace CharlieWin.menu.levels
             switch (selected)
             {
                 case RESUME_GAME:
-                    Game1.menu.DoGoalTrans(MenuLevelManager.PLAY);
+                    Game1.menu.DoGoalTrans(Menu.TRANS_GOAL_RESUME);
                     break;
                 
                 case EXIT_TO_WORLD_MAP:
-                    Game1.menu.DoLevelTrans(MenuLevelManager.EXIT_TO_WORLD_MAP_CONFIRM);
-                    ((ExitToWorldMap)Game1.menu.level[MenuLevelManager.EXIT_TO_WORLD_MAP_CONFIRM]).selected = ExitToWorldMap.NO;
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_EXIT_TO_WORLD_MAP);
+                    ((ExitToWorldMap)Game1.menu.level[Menu.LEVEL_EXIT_TO_WORLD_MAP]).selected = ExitToWorldMap.NO;
                     break;
 
                 case DROP_OUT:
-                    Game1.menu.DoLevelTrans(MenuLevelManager.CONFIGURATION);
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_CONFIG_PAUSE);
                     break;
 
                 case 3: // drop out
@@ -140,8 +140,8 @@ namespace CharlieWin.menu.levels
                     break;
                 
                 case 6: // exit game
-                    Game1.menu.DoLevelTrans(MenuLevelManager.END_GAME_CONFIRM);
-                    ((EndGame)Game1.menu.level[MenuLevelManager.END_GAME_CONFIRM]).selected = EndGame.NO;
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_END_GAME);
+                    ((EndGame)Game1.menu.level[Menu.LEVEL_END_GAME]).selected = EndGame.NO;
                     break;
             }
             base.Select(o);
@@ -158,7 +158,7 @@ namespace CharlieWin.menu.levels
         public override void Cancel(int o)
         {
             // Back resumes play, matching the Resume prompt drawn for B.
-            Game1.menu.DoGoalTrans(MenuLevelManager.PLAY);
+            Game1.menu.DoGoalTrans(Menu.TRANS_GOAL_RESUME);
             base.Cancel(o);
         }
     }
@@ -257,7 +257,7 @@ namespace CharlieWin.menu.levels
             switch (selected)
             {
                 case 2:
-                    Game1.menu.DoLevelTrans(MenuLevelManager.CONFIGURATION);
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_CONFIG_PAUSE);
                     break;
             }
             base.Select(o);
@@ -265,7 +265,7 @@ namespace CharlieWin.menu.levels
 
         public override void Cancel(int o)
         {
-            Game1.menu.DoLevelTrans(MenuLevelManager.CONFIGURATION);
+            Game1.menu.DoLevelTrans(Menu.LEVEL_CONFIG_PAUSE);
             Game1.player.GetMainPlayer().store.Write(0);
             base.Cancel(o);
         }
@@ -310,12 +310,12 @@ namespace CharlieWin.menu.levels
             switch (selected)
             {
                 case 0:
-                    Game1.menu.DoLevelTrans(MenuLevelManager.CHEATS);
-                    ((CheatsPause)Game1.menu.level[MenuLevelManager.CHEATS]).Init();
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_CHEATS_PAUSE);
+                    ((CheatsPause)Game1.menu.level[Menu.LEVEL_CHEATS_PAUSE]).Init();
                     break;
                 case 1:
-                    Game1.menu.DoLevelTrans(MenuLevelManager.UNLOCKS);
-                    ((UnlocksPause)Game1.menu.level[MenuLevelManager.UNLOCKS]).Init();
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_UNLOCKS_PAUSE);
+                    ((UnlocksPause)Game1.menu.level[Menu.LEVEL_UNLOCKS_PAUSE]).Init();
                     break;
                 case 2:
                     Game1.menu.DoLevelTrans(0);
@@ -386,7 +386,7 @@ namespace CharlieWin.menu.levels
 					player.squiddlus.AddFollower(chara, true, 100000);
 					break;
 				case 2:
-					Game1.menu.DoLevelTrans(MenuLevelManager.CONFIGURATION);
+					Game1.menu.DoLevelTrans(Menu.LEVEL_CONFIG_PAUSE);
 					break;
 			}
 			base.Select(o);
@@ -394,7 +394,7 @@ namespace CharlieWin.menu.levels
 
 		public override void Cancel(int o)
 		{
-			Game1.menu.DoLevelTrans(MenuLevelManager.CONFIGURATION);
+			Game1.menu.DoLevelTrans(Menu.LEVEL_CONFIG_PAUSE);
 			Game1.player.GetMainPlayer().store.Write(0);
 			base.Cancel(o);
 		}
@@ -431,7 +431,7 @@ namespace CharlieWin.menu.levels
                     if (GuideStuff.GetSignedInGamerAtIndex(o) != null)
                     {              
                         Game1.mainPlayerIndex = o;
-                        Game1.menu.DoLevelTrans(MenuLevelManager.TITLE);
+                        Game1.menu.DoLevelTrans(Menu.LEVEL_MAIN);
                         PresenceMgr.SetMode(1);
 
                         Game1.player.GetMainPlayer().store.Reset();

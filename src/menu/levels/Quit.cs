@@ -32,16 +32,16 @@ namespace CharlieWin.menu.levels
                     // on that level before switching to it.
                     if (GuideStuff.GetTrial())
                     {
-                        ((Upsell)Game1.menu.level[MenuLevelManager.UPSELL]).quitOut = true;
-                        Game1.menu.DoLevelTrans(MenuLevelManager.UPSELL);
+                        ((Upsell)Game1.menu.level[Menu.LEVEL_UPSELL]).quitOut = true;
+                        Game1.menu.DoLevelTrans(Menu.LEVEL_UPSELL);
                     }
                     else
-                        Game1.menu.DoGoalTrans(MenuLevelManager.MSG_QUIT);
+                        Game1.menu.DoGoalTrans(Menu.TRANS_GOAL_QUIT);
 
                     break;
                 case NO:
                     // Both NO and cancel return to the title screen.
-                    Game1.menu.DoLevelTrans(MenuLevelManager.TITLE);
+                    Game1.menu.DoLevelTrans(Menu.LEVEL_MAIN);
                     break;
             }
             base.Select(o);
@@ -49,7 +49,7 @@ namespace CharlieWin.menu.levels
 
         public override void Cancel(int o)
         {
-            Game1.menu.DoLevelTrans(MenuLevelManager.TITLE);
+            Game1.menu.DoLevelTrans(Menu.LEVEL_MAIN);
             base.Cancel(o);
         }
     }

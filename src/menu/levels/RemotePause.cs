@@ -33,8 +33,8 @@ namespace CharlieWin.menu.levels
         {
             if(selected == EXIT_GAME)
             {
-                Game1.menu.DoLevelTrans(MenuLevelManager.END_ONLINE_GAME_CONFIRM);
-                ((OnlineQuit)Game1.menu.level[MenuLevelManager.END_ONLINE_GAME_CONFIRM]).selected = OnlineQuit.NO;
+                Game1.menu.DoLevelTrans(Menu.LEVEL_ONLINE_QUIT);
+                ((OnlineQuit)Game1.menu.level[Menu.LEVEL_ONLINE_QUIT]).selected = OnlineQuit.NO;
             }
             base.Select(o);
         }

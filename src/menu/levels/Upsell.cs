@@ -165,7 +165,7 @@ namespace CharlieWin.menu.levels
             if (!GuideStuff.GetTrial())
             {
                 quitOut = false;
-                if (GameStateManager.gameState == GameStateManager.GameState.InGame)
+                if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING)
                     Game1.menu.DoGoalTrans(3);
                 else
                     Game1.menu.DoLevelTrans(4);
@@ -229,7 +229,7 @@ namespace CharlieWin.menu.levels
 
         public override void Cancel(int o)
         {
-            if (GameStateManager.gameState == GameStateManager.GameState.InGame)
+            if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING)
             {
                 // transOut and quitOut, set by whoever opened this screen, choose where Cancel
                 // leads, both in game and from the menus.

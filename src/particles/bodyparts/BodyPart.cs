@@ -286,7 +286,7 @@ namespace CharlieWin.particles.bodyparts {
 						// Starts at 4, skipping the first four character slots; only non-player
 						// characters within 10 units of height are targeted.
 						for(int i=4;i<Game1.character.Length;i++) {
-							if(Game1.character[i].exists && Game1.character[i].team!=Character.Teams.PLAYER) {
+							if(Game1.character[i].exists && Game1.character[i].team!=Character.Team.GoodGuys) {
 								if(Game1.character[i].loc.Z<loc.Z+10 && Game1.character[i].loc.Z>loc.Z-10 && Game1.character[i].hp>0) {
 									float dist=(Game1.character[i].loc-loc).LengthSquared();
 									if(target==-1) {

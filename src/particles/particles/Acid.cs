@@ -11,7 +11,7 @@ namespace CharlieWin.particles.particles {
             p.flags = Rand.GetRandomInt(121, 124);
             p.owner = owner;
             p.frame = 0.4f;
-            p.draw = (int)DrawType.Normal;
+            p.draw = (int)Particle.DRAW.NONE;
             p.rotation = Rand.GetRandomFloat(0, 1);
             base.Init(p, loc, traj, size, rotation, flags, owner);
         }
@@ -29,7 +29,7 @@ namespace CharlieWin.particles.particles {
                 p.frame = -1;
 
                 if (!Game1.map.specialModeMgr.GetNoGroundBlood()) {
-                    Game1.pMan.AddParticle(ParticleType.ACID_FLOOR, new Vector3(p.loc.X, p.loc.Y- 10, flrHeight - 10), new Vector3(0, 0, 0), p.size, 0, 0, 0);
+                    Game1.pMan.AddParticle(ParticleCatalog.ACID_FLOOR, new Vector3(p.loc.X, p.loc.Y- 10, flrHeight - 10), new Vector3(0, 0, 0), p.size, 0, 0, 0);
                 }
             }
         }

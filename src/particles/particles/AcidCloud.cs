@@ -14,7 +14,7 @@ namespace CharlieWin.particles.particles {
             p.rotation = Rand.GetRandomFloat(-0.15f, 0.15f);
             p.owner = owner;
             p.frame = 2f;
-            p.draw = (int)DrawType.Additive;
+            p.draw = (int)Particle.DRAW.SPRITE;
             p.flags = Rand.GetRandomInt(27, 31);
 
             base.Init(p, loc, traj, size, rotation, flags, owner);

@@ -11,7 +11,7 @@ namespace CharlieWin.particles.particles {
             p.flags = Rand.GetRandomInt(124, 127);
             p.owner = owner;
             p.frame = 0.4f;
-            p.draw = (int)DrawType.Normal;
+            p.draw = (int)Particle.DRAW.NONE;
             p.rotation = Rand.GetRandomFloat(0, 1);
             base.Init(p, loc, traj, size, rotation, flags, owner);
         }

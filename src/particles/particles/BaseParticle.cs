@@ -62,7 +62,7 @@ namespace CharlieWin.particles.particles
 
 		public virtual void DrawFromTexture(Vector3 loc, int idx, Vector2 scale, float rotation, float r, float g, float b, float a, SpriteEffects se)
 		{
-			TextureSheet.XSprite cell = Game1.drawMgr.GetSpritesTexture().cell[idx];
+			SheetEdit.TextureSheet.XSprite cell = Game1.drawMgr.GetSpritesTexture().cell[idx];
 			// A NaN angle would corrupt the sprite transform, so it falls back to zero.
 			if(float.IsNaN(rotation)) rotation = 0f;
 

@@ -42,7 +42,7 @@ namespace CharlieWin.particles.particles
 			{
 				p.exists = false;
 				for (int a = 0; a < 10; a++)
-					Game1.pMan.AddParticle((int)Game1.PType.P_BloodMist, p.loc, Rand.GetRandomVec3(50f),
+					Game1.pMan.AddParticle(ParticleCatalog.ACID_SWING, p.loc, Rand.GetRandomVec3(50f),
 					                       1f, 0f, 0, -1);
 			}
 			// True whenever frame crosses a 1/50 second boundary, so trails spawn at a steady rate
@@ -51,13 +51,13 @@ namespace CharlieWin.particles.particles
 			{
 				if (Rand.CoinToss(0.5f))
 				{
-					Game1.pMan.AddParticle((int)Game1.PType.P_Mud, p.loc, Rand.GetRandomVec3(-50f, 50f, -50f, 50f, -1000f, -500f),
+					Game1.pMan.AddParticle(ParticleCatalog.ACID, p.loc, Rand.GetRandomVec3(-50f, 50f, -50f, 50f, -1000f, -500f),
 					                       Rand.GetRandomFloat(1, 2), 0f, 0, -1);
 				}
 				else
 				{
 					// Mist keeps half the spit's velocity so the trail drifts with it.
-					Game1.pMan.AddParticle((int)Game1.PType.P_BloodMist, p.loc + Rand.GetRandomVec3(-10f, 10f, -10f, 10f, 10f, 30f),
+					Game1.pMan.AddParticle(ParticleCatalog.ACID_SWING, p.loc + Rand.GetRandomVec3(-10f, 10f, -10f, 10f, 10f, 30f),
 					                       Vector3.Multiply(p.traj, 0.5f), Rand.GetRandomFloat(0.5f, 1f), Trig.GetAngle(new Vector2(p.traj.X, p.traj.Y - p.traj.Z), new Vector2(0, 0)), 0, -1);
 				}
 			}

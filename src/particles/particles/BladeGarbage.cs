@@ -49,7 +49,7 @@ namespace CharlieWin.particles.particles
 			{
 				if(p.frame > 0.5f && (int)(lastTime*50) != (int)(p.frame*50)) {
 					if(Rand.CoinToss(0.3f))
-						Game1.pMan.AddParticle((int)Game1.PType.P_Sparkle, ( p.loc + Rand.GetRandomVec3(50) ),
+						Game1.pMan.AddParticle(ParticleCatalog.SPARKLE, ( p.loc + Rand.GetRandomVec3(50) ),
 					                       new Vector3(0, 0, 30), Rand.GetRandomFloat(0.25f, 0.95f), 0f, 0, -1);
 				}
 

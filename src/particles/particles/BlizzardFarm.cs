@@ -36,7 +36,7 @@ namespace CharlieWin.particles.particles
 			if(p.frame > 0.1f && (int)(lastTime*60) != (int)(p.frame*60))
 				for(int a = 0; a < 2; a++)
 			{
-				Game1.pMan.AddParticle((int)Game1.PType.P_Tornado, myLoc + Rand.GetRandomVec3(-300, 300,-200,200, 600,600),
+				Game1.pMan.AddParticle(ParticleCatalog.ICE_SMASH, myLoc + Rand.GetRandomVec3(-300, 300,-200,200, 600,600),
 				                       Rand.GetRandomVec3(-50, 50,-20,20, -200,0), Rand.GetRandomFloat(4, 6), 0f, 0, 0);
 			}
 
@@ -46,7 +46,7 @@ namespace CharlieWin.particles.particles
 			if((int)(lastTime*60) != (int)(p.frame*60))
 				for(int a = 0; a < 4; a++)
 			{
-				Game1.pMan.AddParticle((int)Game1.PType.P_Tornado, myLoc + Rand.GetRandomVec3(-350, 350,-250,250, 500,600),
+				Game1.pMan.AddParticle(ParticleCatalog.ICE_SMASH, myLoc + Rand.GetRandomVec3(-350, 350,-250,250, 500,600),
 				                       Rand.GetRandomVec3(-20, 80,-20,20, -2000,-900), Rand.GetRandomFloat(0.1f, 0.2f), 0f, 0, 0);
 			}
 
@@ -65,7 +65,7 @@ namespace CharlieWin.particles.particles
 							Vector3 diff = Game1.character[b].loc - myLoc;
 							// Box of 800 by 600 around the centre.
 							if(diff.X > -400 && diff.X < 400 && diff.Y > -300 && diff.Y < 300) {
-								Game1.character[b].Debuff((int)Aimer.AMMO.TORNADO, 5, p.owner, 1);
+								Game1.character[b].Debuff((int)ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_ICE, 5, p.owner, 1);
 
 							}
 						}
@@ -74,7 +74,7 @@ namespace CharlieWin.particles.particles
 					for(int b = 0; b < Game1.character.Length; b++){
 						Vector3 diff = Game1.character[b].loc - myLoc;
 						if(diff.X > -400 && diff.X < 400 && diff.Y > -300 && diff.Y < 300) {
-							Game1.character[b].Debuff((int)Aimer.AMMO.TORNADO, 5, p.owner, 1);
+							Game1.character[b].Debuff((int)ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_ICE, 5, p.owner, 1);
 
 						}
 					}

@@ -11,7 +11,7 @@ namespace CharlieWin.particles.particles
 	{
 		public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
 		{
-			if(flags == (int)Aimer.AMMO.WATER) return;
+			if(flags == (int)MonsterEdit.monsters.MonsterDef.CREATURE_POTATO) return;
 
 			p.loc = loc;
 			p.traj = traj;
@@ -20,12 +20,12 @@ namespace CharlieWin.particles.particles
 			p.flags = Rand.GetRandomInt(9, 14);
 			p.ammo = flags;
 
-			if(Game1.settings.bloodType == 1) p.ammo = (int)Aimer.AMMO.JELLYBLOOD;
+			if(Game1.settings.bloodType == 1) p.ammo = (int)MonsterEdit.monsters.MonsterDef.CREATURE_INSECT;
 
 			p.owner = owner;
 			p.frame = Rand.GetRandomFloat(0.2f, 0.6f);
 			p.draw = 3;
-			if(p.ammo == (int)Aimer.AMMO.BLACK) p.draw = 1;
+			if(p.ammo == (int)MonsterEdit.monsters.MonsterDef.CREATURE_MECH) p.draw = 1;
 			// When the spray is within 800 of the scroll in X, one in ten also splats on screen.
 			if(p.loc.X > ScrollManager.scroll.X - 800 && p.loc.X < ScrollManager.scroll.X + 800 && Rand.CoinToss(0.1f))
 				Game1.pMan.AddCamSplat(0, p.ammo);
@@ -62,7 +62,7 @@ namespace CharlieWin.particles.particles
 			if(Game1.pMan.totalParticles > 100) p.frame -= adTime;
 			if(Game1.pMan.totalParticles > 200) p.frame -= adTime;
 			if(lastTime > 0.3f && p.frame <= 0.3f && Rand.CoinToss(0.2f))
-				Game1.pMan.AddParticle((int)Game1.PType.P_FloorSplat, (p.loc),
+				Game1.pMan.AddParticle(ParticleCatalog.BLOOD_MIST, (p.loc),
 					Vector3.Zero, 1, 0f, p.ammo, p.owner);
 
 			if(p.frame <= 0f) p.exists = false;
@@ -86,17 +86,17 @@ namespace CharlieWin.particles.particles
 			float g = 1f;
 			float b = 1f;
 			switch(p.ammo){
-			case (int)Aimer.AMMO.JELLYBLOOD:
+			case (int)MonsterEdit.monsters.MonsterDef.CREATURE_INSECT:
 				r = 1;
 				b = 1;
 				g = 0.5f;
 				break;
-			case (int)Aimer.AMMO.GREEN:
+			case (int)MonsterEdit.monsters.MonsterDef.CREATURE_DEMON:
 				r = 1;
 				g = 1;
 				b = 1;
 				break;
-			case (int)Aimer.AMMO.BLACK:
+			case (int)MonsterEdit.monsters.MonsterDef.CREATURE_MECH:
 				r = 1f;
 				g = 1f;
 				b = 0.1f;

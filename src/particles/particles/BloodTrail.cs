@@ -1,4 +1,5 @@
 using MapEdit;
+using Microsoft.Xna.Framework;
 
 namespace CharlieWin.particles.particles
 {
@@ -20,7 +21,7 @@ namespace CharlieWin.particles.particles
 			// spots inherit it.
 			p.ammo = flags;
 
-			if (Game1.settings.bloodType==1) p.ammo=(int)CharlieMurder.pFloorBlood.bloodType.red;
+			if (Game1.settings.bloodType==1) p.ammo=(int)MonsterEdit.monsters.MonsterDef.CREATURE_INSECT;
 
 			p.owner=owner;
 			p.frame=Rand.GetRandomFloat(0.5f, 3f);

@@ -11,7 +11,7 @@ namespace CharlieWin.particles.particles
 		{
 			// Yellow blood is ignored entirely, so the particle is left uninitialised by this
 			// class.
-			if (flags!=(int)CharlieMurder.pBrainBlood.bloodType.yellow)
+			if (flags!=(int)MonsterEdit.monsters.MonsterDef.CREATURE_POTATO)
 			{
 				p.loc=loc;
 				p.traj=traj;
@@ -20,14 +20,14 @@ namespace CharlieWin.particles.particles
 				p.flags = Rand.GetRandomInt(2,9);
 				p.ammo = flags;
 
-				if (Game1.settings.bloodType==1) p.ammo=(int)CharlieMurder.pFloorBlood.bloodType.red;
+				if (Game1.settings.bloodType==1) p.ammo=(int)MonsterEdit.monsters.MonsterDef.CREATURE_INSECT;
 
 				p.owner=owner;
 				p.frame=Rand.GetRandomFloat(0.3f, 0.5f);
 				p.draw=3;
 
 				// Electronic blood uses draw layer 1 instead of 3.
-				if (p.ammo==(int)CharlieMurder.pBrainBlood.bloodType.electronic) p.draw=1;
+				if (p.ammo==(int)MonsterEdit.monsters.MonsterDef.CREATURE_MECH) p.draw=1;
 
 				// The on-screen angle of the trajectory is measured from where the world origin
 				// projects, so the sprite points along its screen motion.
@@ -100,19 +100,19 @@ namespace CharlieWin.particles.particles
 
 			switch(p.ammo)
 			{
-				case (int)CharlieMurder.pBrainBlood.bloodType.red:
+				case (int)MonsterEdit.monsters.MonsterDef.CREATURE_INSECT:
 					red=1.0f;
 					blue=1.0f;
 					green=0.2f;
 					break;
 					
-				case (int)CharlieMurder.pBrainBlood.bloodType.white:
+				case (int)MonsterEdit.monsters.MonsterDef.CREATURE_DEMON:
 					red=1.0f;
 					green=1.0f;
 					blue=1.0f;
 					break;
 
-				case (int)CharlieMurder.pBrainBlood.bloodType.electronic:
+				case (int)MonsterEdit.monsters.MonsterDef.CREATURE_MECH:
 					red=1.0f;
 					green=1.0f;
 					blue=0.1f;

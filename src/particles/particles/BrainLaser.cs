@@ -42,7 +42,7 @@ namespace CharlieWin.particles.particles
                 float matte = p.frame * 5f;
                 if (matte > 0.3f) matte = 0.3f;
 
-                Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.GetScreenLoc(p.loc, 0), (int)CharlieMurder.ParticleSprites.laserStream + 1, new Microsoft.Xna.Framework.Vector2(p.size, Rand.GetRandomFloat(0.1f, 1.25f)) * ScrollManager.cannedDepth[0], p.rotation, 1f, 0.1f, 0.1f, matte);
+                Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.GetScreenLoc(p.loc, 0), (int)ParticleSprites.laserStream + 1, new Microsoft.Xna.Framework.Vector2(p.size, Rand.GetRandomFloat(0.1f, 1.25f)) * ScrollManager.cannedDepth[0], p.rotation, 1f, 0.1f, 0.1f, matte);
             }
         }
 

@@ -90,7 +90,7 @@ namespace CharlieWin.particles.particles
                 {
                     Character player = Game1.character[c];
 
-                    if (!player.exists || player.team != character.Character.Team.human) continue;
+                    if (!player.exists || player.team != character.Character.Team.GoodGuys) continue;
 
                     Microsoft.Xna.Framework.Vector2 diff = new Microsoft.Xna.Framework.Vector2(player.loc.X - p.loc.X, player.loc.Y - p.loc.Y);
                     // Players within 90 units on both axes are skipped, so the icon stops chasing

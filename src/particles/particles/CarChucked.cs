@@ -1,4 +1,5 @@
 using MapEdit;
+using Microsoft.Xna.Framework;
 
 namespace CharlieWin.particles.particles
 {

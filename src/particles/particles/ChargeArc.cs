@@ -49,31 +49,31 @@ namespace CharlieWin.particles.particles
 			// Unknown colour values keep plain white.
 			switch (p.flags)
 			{
-				case (int)CharlieMurder.ChargeColor.green:
+				case (int)ChargeColor.green:
 					red=0.2f;
 					green=1.0f;
 					blue=0.2f;
 					break;
 
-				case (int)CharlieMurder.ChargeColor.red:
+				case (int)ChargeColor.red:
 					red=1.0f;
 					green=0.2f;
 					blue=0.3f;
 					break;
 
-				case (int)CharlieMurder.ChargeColor.yellow:
+				case (int)ChargeColor.yellow:
 					red=1.0f;
 					green=1.0f;
 					blue=0.0f;
 					break;
 
-				case (int)CharlieMurder.ChargeColor.orange:
+				case (int)ChargeColor.orange:
 					red=1.0f;
 					green=0.5f;
 					blue=0.0f;
 					break;
 
-				case (int)CharlieMurder.ChargeColor.white:
+				case (int)ChargeColor.white:
 					red=1.0f;
 					green=0.9f;
 					blue=0.9f;
@@ -81,7 +81,7 @@ namespace CharlieWin.particles.particles
 			}
 
 			// Alpha is life times 5, so it fades from about 0.6 to 0.
-			Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.GetScreenLoc(p.loc, 0), (int)CharlieMurder.ParticleSprites.beam, ScrollManager.cannedDepth[0]*size*new Microsoft.Xna.Framework.Vector2(1f, 1f)*p.size, p.rotation, red, green, blue, p.frame*5f);
+			Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.GetScreenLoc(p.loc, 0), (int)ParticleSprites.beam, ScrollManager.cannedDepth[0]*size*new Microsoft.Xna.Framework.Vector2(1f, 1f)*p.size, p.rotation, red, green, blue, p.frame*5f);
 
 
 		}

@@ -42,7 +42,7 @@ namespace CharlieWin.particles.particles
 			matte*=1f;
 
 
-			SheetEdit.TextureSheet.XSprite spark= Game1.drawMgr.GetSpritesTexture().cell[(int)CharlieMurder.ParticleSprites.SparkGlow];
+			SheetEdit.TextureSheet.XSprite spark= Game1.drawMgr.GetSpritesTexture().cell[(int)ParticleSprites.SparkGlow];
 
 			float red=1.0f;
 			float green=1.0f;
@@ -51,31 +51,31 @@ namespace CharlieWin.particles.particles
 			// Same colour table as ChargeArc; unknown values stay white.
 			switch (p.flags)
 			{
-				case (int)CharlieMurder.ChargeColor.green:
+				case (int)ChargeColor.green:
 					red=0.2f;
 					green=1.0f;
 					blue=0.2f;
 					break;
 
-				case (int)CharlieMurder.ChargeColor.red:
+				case (int)ChargeColor.red:
 					red=1.0f;
 					green=0.2f;
 					blue=0.3f;
 					break;
 
-				case (int)CharlieMurder.ChargeColor.yellow:
+				case (int)ChargeColor.yellow:
 					red=1.0f;
 					green=1.0f;
 					blue=0.0f;
 					break;
 
-				case (int)CharlieMurder.ChargeColor.orange:
+				case (int)ChargeColor.orange:
 					red=1.0f;
 					green=0.5f;
 					blue=0.0f;
 					break;
 
-			    case (int)CharlieMurder.ChargeColor.white:
+			    case (int)ChargeColor.white:
 				    red = 1.0f;
 				    green = 0.9f;
 				    blue = 0.9f;

@@ -1,5 +1,6 @@
 using System;
 using MapEdit;
+using Microsoft.Xna.Framework;
 
 namespace CharlieWin.particles.particles
 {
@@ -40,7 +41,7 @@ namespace CharlieWin.particles.particles
             // One smoke puff is dropped per 1/60s of life crossed.
             if (!((int)(oldFrame * 60) == (int)(p.frame * 60)))
             {
-                Game1.pMan.AddParticle((int)Particles.Type.SmokeTrail, p.loc, new Microsoft.Xna.Framework.Vector3(), 1f, p.rotation, 0, p.owner);
+                Game1.pMan.AddParticle(ParticleCatalog.SMOKE, p.loc, new Microsoft.Xna.Framework.Vector3(), 1f, p.rotation, 0, p.owner);
             }
 
             // A floor bounce halves and reverses Z speed, damps X, and cuts the remaining life to
@@ -53,8 +54,8 @@ namespace CharlieWin.particles.particles
             }
 
             // A negative flags means no weapon, so the catalog is not indexed.
-            if (p.flags>-1 && Game1.weapons.catalog[p.flags].attackType == Weapons.Catalog.AttackType.seamless && Game1.map.specialModeMgr.IsAgua())
-                Game1.pMan.AddParticle((int)Particles.Type.WaterSpot, p.loc, (Microsoft.Xna.Framework.Vector3)Rand.GetRandomVec3(-10, 10, 0,0,0, 200), 2f, 0, 0, p.owner);
+            if (p.flags>-1 && Game1.weapons.catalog[p.flags].attackType == WeaponEdit.weapons.Weapon.ATTACK_PENETRATING && Game1.map.specialModeMgr.IsAgua())
+                Game1.pMan.AddParticle(ParticleCatalog.SPLASH, p.loc, (Microsoft.Xna.Framework.Vector3)Rand.GetRandomVec3(-10, 10, 0,0,0, 200), 2f, 0, 0, p.owner);
 
             if (p.owner > -1)
             {
@@ -92,7 +93,7 @@ namespace CharlieWin.particles.particles
             // The bolt blinks every frame tick for its last half second.
             if (p.frame < 0.5f && ((int)(p.frame * 60)) % 2 == 0) return;//Flash out
 
-            Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.GetScreenLoc(p.loc, 0), (int)CharlieMurder.ParticleSprites.arrow, new Microsoft.Xna.Framework.Vector2(1.0f, 0.2f) * ScrollManager.cannedDepth[0] * 0.8f, p.rotation, brite, brite, brite, 1.0f);
+            Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.GetScreenLoc(p.loc, 0), (int)ParticleSprites.arrow, new Microsoft.Xna.Framework.Vector2(1.0f, 0.2f) * ScrollManager.cannedDepth[0] * 0.8f, p.rotation, brite, brite, brite, 1.0f);
         }
 
     }

@@ -1,6 +1,6 @@
 using System;
 using MapEdit;
-using Game1= CharlieWin.CharlieMurder;
+using Game1= CharlieWin.Game1;
 using CharlieWin.character;
 
 namespace CharlieWin.particles.particles
@@ -38,7 +38,7 @@ namespace CharlieWin.particles.particles
 			// During the first 1.5s it sits ahead of the owner's facing, moving from 200 to 500
 			// units out; afterwards it holds still at its previous spot.
 			if (p.frame>2.5f) p.loc=Game1.character[p.owner].loc + 
-				new Microsoft.Xna.Framework.Vector3( Game1.character[p.owner].face==(int)character.Movement.Face.right ? 
+				new Microsoft.Xna.Framework.Vector3( Game1.character[p.owner].face==Character.FACE_RIGHT ? 
 				1.0f : -1.0f, 0, 0) *(5.0f - p.frame)*200;
 			else
 				p.loc=oldLoc;
@@ -46,7 +46,7 @@ namespace CharlieWin.particles.particles
 
 			// One cycle particle is spawned per 1/60s of life within a 1100 by 500 box around the
 			// centre.
-			if (! ((int)(oldFrame*60)==(int)(p.frame*60)) ) Game1.pMan.AddParticle((int)CharlieMurder.Particles.cycle, p.loc+Rand.GetRandomVec3(-550,550, -250, 250,0,0),
+			if (! ((int)(oldFrame*60)==(int)(p.frame*60)) ) Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, p.loc+Rand.GetRandomVec3(-550,550, -250, 250,0,0),
 				new Microsoft.Xna.Framework.Vector3(), Rand.GetRandomFloat(0, 2), 0, 0, p.owner );
 
 			int puffThrowThreshold=0;
@@ -57,11 +57,11 @@ namespace CharlieWin.particles.particles
 				// Only particles within 1500 units in X are considered, each with a 50% chance per
 				// frame; particles thrust by another owner are left alone unless grounded.
 				if (Game1.pMan.particle[c].exists && Game1.pMan.particle[c].loc.X>p.loc.X-1500 && Game1.pMan.particle[c].loc.X<p.loc.X+1500 &&
-					(Game1.pMan.particle[c].type==(int)CharlieMurder.Particles.smokePuff || Game1.pMan.particle[c].type==9) && //Blood?
+					(Game1.pMan.particle[c].type==ParticleCatalog.WEAPON || Game1.pMan.particle[c].type==9) && //Blood?
 					(Game1.pMan.particle[c].owner==p.owner || Game1.pMan.particle[c].owner==-1 || Game1.pMan.particle[c].grounded) && //Not someone's thrust blood.
 					Rand.CoinToss(0.5f))
 				{
-					if (Game1.pMan.particle[c].type==(int)CharlieMurder.Particles.smokePuff)
+					if (Game1.pMan.particle[c].type==ParticleCatalog.WEAPON)
 						puffThrowThreshold++;
 
 					// Fewer than ten smoke puffs are pulled per frame; type 9 particles are always

@@ -8,15 +8,15 @@ namespace  CharlieWin.particles.particles
     /// Kick trail: three sprites side by side along X, fading in and out over 0.25s. A slowed owner
     /// drags it out to a tenth of the speed.
     /// </summary>
-    public class DKick : CharlieWin.particle.BaseParticle
+    public class DKick : BaseParticle
     {
-        public override void Init(CharlieWin.particle.Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
+        public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
         {
             p.loc = loc;
             p.traj = traj;
             p.size = size;
             // Faces the sprite along the on-screen direction of traj.
-            p.rotation = MapEdit.Char.Trig.GetAngle(MapEdit.ScrollManager.GetScreenLoc(traj, 1), MapEdit.ScrollManager.GetScreenLoc(Vector3.Zero, 1));
+            p.rotation = Trig.GetAngle(MapEdit.ScrollManager.GetScreenLoc(traj, 1), MapEdit.ScrollManager.GetScreenLoc(Vector3.Zero, 1));
 
             // flags 0 or 1 sets the spin direction, +0.5 or -0.5. The start angle is offset
             // against that spin.
@@ -31,7 +31,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Update(CharlieWin.particle.Particle p)
+        public override void Update(Particle p)
         {
 
             float dist = Game1.frameTime;
@@ -62,7 +62,7 @@ namespace  CharlieWin.particles.particles
                 p.exists = false;
         }
 
-        public override void Draw(CharlieWin.particle.Particle p, float brite)
+        public override void Draw(Particle p, float brite)
         {
             float s = 1;
             // Fades in over the first 0.01s, e.g. frame 0.245 gives 0.5, and fades out linearly

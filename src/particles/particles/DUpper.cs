@@ -7,14 +7,14 @@ namespace  CharlieWin.particles.particles
     /// <summary>
     /// Uppercut trail, the same as DKick except the three sprites are stacked along Z instead of X.
     /// </summary>
-    public class DUpper : CharlieWin.particle.BaseParticle
+    public class DUpper : BaseParticle
     {
-        public override void Init(CharlieWin.particle.Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
+        public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
         {
             p.loc = loc;
             p.traj = traj;
             p.size = size;
-            p.rotation = MapEdit.Char.Trig.GetAngle(MapEdit.ScrollManager.GetScreenLoc(traj, 1), MapEdit.ScrollManager.GetScreenLoc(Vector3.Zero, 1));
+            p.rotation = Trig.GetAngle(MapEdit.ScrollManager.GetScreenLoc(traj, 1), MapEdit.ScrollManager.GetScreenLoc(Vector3.Zero, 1));
 
             // flags 0 or 1 sets the spin direction, +0.5 or -0.5. The start angle is offset
             // against that spin.
@@ -29,7 +29,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Update(CharlieWin.particle.Particle p)
+        public override void Update(Particle p)
         {
 
             float dist = Game1.frameTime;
@@ -59,7 +59,7 @@ namespace  CharlieWin.particles.particles
                 p.exists = false;
         }
 
-        public override void Draw(CharlieWin.particle.Particle p, float brite)
+        public override void Draw(Particle p, float brite)
         {
             float s = 1;
             // Fades in over the first 0.01s and fades out linearly under 0.1.

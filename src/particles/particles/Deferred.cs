@@ -9,7 +9,7 @@ namespace  CharlieWin.particles.particles
     /// Holds a reward and applies it to its owner once a short delay has run out. Then it spawns a
     /// pickup particle over the owner's head.
     /// </summary>
-    public class Deferred : CharlieWin.particle.BaseParticle
+    public class Deferred : BaseParticle
     {
         public const int HP = 0;
         public const int MP = 1;
@@ -22,7 +22,7 @@ namespace  CharlieWin.particles.particles
         /// flags picks the reward type and size is its amount. The delay is 0.7s, or 0.9s for MP,
         /// or a random 0 to 5s for followers so batches stagger.
         /// </summary>
-        public override void Init(CharlieWin.particle.Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
+        public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
         {
             p.loc = loc;
             // The traj argument is ignored here; the particle only ever waits.
@@ -42,7 +42,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Update(CharlieWin.particle.Particle p)
+        public override void Update(Particle p)
         {
             p.frame -= Game1.frameTime;
             if (p.frame > 0)

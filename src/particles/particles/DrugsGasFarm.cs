@@ -7,9 +7,9 @@ namespace  CharlieWin.particles.particles
     /// Invisible gas source. Puffs rise around a point 800 above the stored loc, and characters in
     /// range get the MAGIC_MORH buff.
     /// </summary>
-    public class DrugsGasFarm : CharlieWin.particle.BaseParticle
+    public class DrugsGasFarm : BaseParticle
     {
-        public override void Init(CharlieWin.particle.Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
+        public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
         {
             p.loc = loc;
             // Stored 800 lower; Update adds the 800 back to get the real centre.
@@ -24,7 +24,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Update(CharlieWin.particle.Particle p)
+        public override void Update(Particle p)
         {
             float time = p.frame;
             base.Update(p);
@@ -51,13 +51,13 @@ namespace  CharlieWin.particles.particles
                         {
                             Vector3 diff = Game1.character[i].loc - bloc;
                             if ((diff.X > -120) && (diff.X < 120) && (diff.Y > -100 - distance * 5) && (diff.Y < 100 + distance * 5))
-                                Game1.character[i].buffs.SetBuff((int)CharlieWin.character.Character.BUFFS.MAGIC_MORH, 5);
+                                Game1.character[i].buffs.SetBuff(CharlieWin.character.CharBuffs.DEBUFF_DRUGS, 5);
                         }
                 }
         }
 
 
-        public override void Draw(CharlieWin.particle.Particle p, float brite)
+        public override void Draw(Particle p, float brite)
         {
         }
     }

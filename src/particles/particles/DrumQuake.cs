@@ -6,9 +6,9 @@ namespace  CharlieWin.particles.particles
     /// <summary>
     /// Invisible emitter that sends quake bits out along Y for size seconds.
     /// </summary>
-    public class DrumQuake : CharlieWin.particle.BaseParticle
+    public class DrumQuake : BaseParticle
     {
-        public override void Init(CharlieWin.particle.Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
+        public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
         {
             p.loc = loc;
             p.traj = traj;
@@ -21,7 +21,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Update(CharlieWin.particle.Particle p)
+        public override void Update(Particle p)
         {
             // Ages five sub-steps per frame, so bits spawn at up to 60 per second of the
             // particle's own time.
@@ -49,7 +49,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Draw(CharlieWin.particle.Particle p, float brite)
+        public override void Draw(Particle p, float brite)
         {
 
         }

@@ -6,9 +6,9 @@ namespace  CharlieWin.particles.particles
     /// <summary>
     /// One quake fragment: a tall blue streak plus a flat sprite, lasting 0.5s.
     /// </summary>
-    public class DrumQuakeBit : CharlieWin.particle.BaseParticle
+    public class DrumQuakeBit : BaseParticle
     {
-        public override void Init(CharlieWin.particle.Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
+        public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
         {
             p.loc = loc;
             p.traj = traj;
@@ -23,7 +23,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Update(CharlieWin.particle.Particle p)
+        public override void Update(Particle p)
         {
             // It moves only in its first 0.05s, then stays put.
             if (p.frame < 0.45f)
@@ -35,7 +35,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Draw(CharlieWin.particle.Particle p, float brite)
+        public override void Draw(Particle p, float brite)
         {
             float s = p.frame;
             float s2 = 1;

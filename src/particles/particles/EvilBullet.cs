@@ -7,9 +7,9 @@ namespace  CharlieWin.particles.particles
     /// Projectile that lives 5s and dies on its first hit. It flips to face the direction of
     /// travel.
     /// </summary>
-    public class EvilBullet : CharlieWin.particle.BaseParticle
+    public class EvilBullet : BaseParticle
     {
-        public override void Init(CharlieWin.particle.Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
+        public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
         {
             p.loc = loc;
             p.traj = traj;
@@ -24,7 +24,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Update(CharlieWin.particle.Particle p)
+        public override void Update(Particle p)
         {
 
             p.rotation += Game1.frameTime;
@@ -36,7 +36,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Draw(CharlieWin.particle.Particle p, float brite)
+        public override void Draw(Particle p, float brite)
         {
             // A fresh random frame on every draw makes it flicker; the flags set in Init go unused
             // when drawing.

@@ -6,9 +6,9 @@ namespace  CharlieWin.particles.particles
     /// <summary>
     /// Eye sprite from attribsTex that fades in and out over its 1s life.
     /// </summary>
-    public class Eye : CharlieWin.particle.BaseParticle
+    public class Eye : BaseParticle
     {
-        public override void Init(CharlieWin.particle.Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
+        public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
         {
             p.loc = loc;
             p.traj = traj;
@@ -22,13 +22,13 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Update(CharlieWin.particle.Particle p)
+        public override void Update(Particle p)
         {
             base.Update(p);
         }
 
 
-        public override void Draw(CharlieWin.particle.Particle p, float brite)
+        public override void Draw(Particle p, float brite)
         {
             float s = p.frame;
             // Alpha peaks at 0.5 in mid-life: frame 0.8 gives 0.2, and frame 0.5 gives 0.5.

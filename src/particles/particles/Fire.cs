@@ -6,9 +6,9 @@ namespace  CharlieWin.particles.particles
     /// <summary>
     /// Short flame puff lasting 0.3s with a random spin and sprite.
     /// </summary>
-    public class Fire : CharlieWin.particle.BaseParticle
+    public class Fire : BaseParticle
     {
-        public override void Init(CharlieWin.particle.Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
+        public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
         {
             p.loc = loc;
             p.traj = traj;
@@ -23,7 +23,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Update(CharlieWin.particle.Particle p)
+        public override void Update(Particle p)
         {
 
             // When more than 100 particles are alive, it ages at double speed to thin out the
@@ -36,7 +36,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Draw(CharlieWin.particle.Particle p, float brite)
+        public override void Draw(Particle p, float brite)
         {
             // Alpha of frame×3 starts near 0.9 and falls to 0.
             Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc, 0), p.flags, new Vector2(1,1) * p.size * MapEdit.ScrollManager.cannedDepth[0], p.rotation, 1, 1, 1, p.frame * 3);

@@ -6,9 +6,9 @@ namespace  CharlieWin.particles.particles
     /// <summary>
     /// Fire burst puff lasting 0.4 to 0.5s that grows as it fades.
     /// </summary>
-    public class FireSmash : CharlieWin.particle.BaseParticle
+    public class FireSmash : BaseParticle
     {
-        public override void Init(CharlieWin.particle.Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
+        public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
         {
             p.loc = loc;
             p.traj = traj;
@@ -23,7 +23,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Update(CharlieWin.particle.Particle p)
+        public override void Update(Particle p)
         {
             float dist = Game1.frameTime;
             dist = Particle.AdjustFrameTime(dist, p);
@@ -49,7 +49,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Draw(CharlieWin.particle.Particle p, float brite)
+        public override void Draw(Particle p, float brite)
         {
             Vector2 loc = MapEdit.ScrollManager.GetScreenLoc(p.loc, 0);
 

@@ -6,9 +6,9 @@ namespace  CharlieWin.particles.particles
     /// <summary>
     /// Wide, brief swing flame lasting 0.15s with a random spin rate.
     /// </summary>
-    public class FireSwing : CharlieWin.particle.BaseParticle
+    public class FireSwing : BaseParticle
     {
-        public override void Init(CharlieWin.particle.Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
+        public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
         {
             p.loc = loc;
             p.traj = traj;
@@ -25,7 +25,7 @@ namespace  CharlieWin.particles.particles
             base.Init(p, loc, traj, size, rotation, flags, owner);
         }
 
-        public override void Update(CharlieWin.particle.Particle p)
+        public override void Update(Particle p)
         {
             float dist = Game1.frameTime;
             dist = Particle.AdjustFrameTime(dist, p);
@@ -47,7 +47,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Draw(CharlieWin.particle.Particle p, float brite)
+        public override void Draw(Particle p, float brite)
         {
             Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc, 0), p.flags, new Vector2(5, 2) * p.size *
                 (1 - p.frame) * MapEdit.ScrollManager.cannedDepth[0], p.rotation, 1, 1, 1, p.frame * 3);

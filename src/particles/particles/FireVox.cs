@@ -8,14 +8,14 @@ namespace  CharlieWin.particles.particles
     /// Fire streak that hits once and then keeps flying harmlessly. It sheds about 30 sparks a
     /// second.
     /// </summary>
-    public class FireVox : CharlieWin.particle.BaseParticle
+    public class FireVox : BaseParticle
     {
-        public override void Init(CharlieWin.particle.Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
+        public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
         {
             p.loc = loc;
             p.traj = traj;
             p.size = size;
-            p.rotation = MapEdit.Char.Trig.GetAngle(MapEdit.ScrollManager.GetScreenLoc(traj, 1), MapEdit.ScrollManager.GetScreenLoc(Vector3.Zero, 1));
+            p.rotation = Trig.GetAngle(MapEdit.ScrollManager.GetScreenLoc(traj, 1), MapEdit.ScrollManager.GetScreenLoc(Vector3.Zero, 1));
             p.flags = Rand.GetRandomInt(69, 73);
             p.owner = owner;
             p.draw = 1;
@@ -25,7 +25,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Update(CharlieWin.particle.Particle p)
+        public override void Update(Particle p)
         {
 
             float dist = Game1.frameTime;
@@ -54,7 +54,7 @@ namespace  CharlieWin.particles.particles
                 p.exists = false;
         }
 
-        public override void Draw(CharlieWin.particle.Particle p, float brite)
+        public override void Draw(Particle p, float brite)
         {
             float s = 1;
 

@@ -7,9 +7,9 @@ namespace  CharlieWin.particles.particles
     /// Falling fire source with no sprite of its own. It leaves about 50 trail puffs a second,
     /// split evenly between types 1 and 9.
     /// </summary>
-    public class Fireball : CharlieWin.particle.BaseParticle
+    public class Fireball : BaseParticle
     {
-        public override void Init(CharlieWin.particle.Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
+        public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
         {
             p.loc = loc;
             p.traj = traj;
@@ -27,7 +27,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Update(CharlieWin.particle.Particle p)
+        public override void Update(Particle p)
         {
 
             float time = p.frame;
@@ -56,7 +56,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Draw(CharlieWin.particle.Particle p, float brite)
+        public override void Draw(Particle p, float brite)
         {
         }
 

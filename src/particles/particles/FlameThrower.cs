@@ -7,9 +7,9 @@ namespace  CharlieWin.particles.particles
     /// Flamethrower jet. It drives straight for 0.25s, then slows, spins and drifts up until it
     /// expires at 0.5s.
     /// </summary>
-    public class FlameThrower : CharlieWin.particle.BaseParticle
+    public class FlameThrower : BaseParticle
     {
-        public override void Init(CharlieWin.particle.Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
+        public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
         {
             p.loc = loc;
             p.traj = traj;
@@ -28,7 +28,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Update(CharlieWin.particle.Particle p)
+        public override void Update(Particle p)
         {
             if (p.frame < 0.25f)
             {
@@ -87,7 +87,7 @@ namespace  CharlieWin.particles.particles
         }
 
 
-        public override void Draw(CharlieWin.particle.Particle p, float brite)
+        public override void Draw(Particle p, float brite)
         {
             float s = 0;
 

@@ -67,7 +67,7 @@ namespace CharlieWin.particles.particles {
 		public override void Draw(Particle p, float brite) {
 			float angle = 0;
 			
-			TextureSheet.XSprite sprite = Game1.textures["sasquatch"].cell[10];
+			SheetEdit.TextureSheet.XSprite sprite = Game1.textures["sasquatch"].cell[10];
 			angle = (p.frame)*5;
 			
 			Vector3 loc=p.loc;

@@ -65,8 +65,8 @@ namespace CharlieWin.particles.particles {
 		
 		public override void Draw(Particle p, float brite) {
 			
-			TextureSheet.XTexture tex = Game1.drawMgr.GetSpritesTexture();
-			TextureSheet.XSprite sprite = tex.cell[p.flags];
+			SheetEdit.TextureSheet.XTexture tex = Game1.drawMgr.GetSpritesTexture();
+			SheetEdit.TextureSheet.XSprite sprite = tex.cell[p.flags];
 			
 			float heightScale = 1;
 			

@@ -173,7 +173,7 @@ public class Money : BaseParticle
       for (int i = 0; i < 4; ++i)
       {
         Character character = Game1.character[i];
-        if (character.exists && character.team == Character.Team.Hero)
+        if (character.exists && character.team == Character.Team.GoodGuys)
         {
           Vector2 offset = new Vector2(character.loc.X - p.loc.X, character.loc.Y - p.loc.Y);
           // Pickup box is 90 units each way on X and Y; height is ignored.

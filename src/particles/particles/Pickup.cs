@@ -35,7 +35,7 @@ public class Pickup : BaseParticle
     {
       for (int index = 0; index < 4; ++index)
       {
-        if (Game1.character[index].exists && Game1.character[index].team == Character.Team.Hero)
+        if (Game1.character[index].exists && Game1.character[index].team == Character.Team.GoodGuys)
         {
           Vector2 offset = new Vector2(Game1.character[index].loc.X - p.loc.X, Game1.character[index].loc.Y - p.loc.Y);
           // Collection box is 50 units on X and Y, tighter than money's 90.

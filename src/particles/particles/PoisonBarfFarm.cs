@@ -50,7 +50,7 @@ public class PoisonBarfFarm : BaseParticle
         Vector3 offset = Game1.character[index].loc - center;
         // Box is 120 on X and 100 + 5*spread on Y; height is ignored.
         if ((double) offset.X > -120.0 && (double) offset.X < 120.0 && (double) offset.Y > -100.0 - (double) spread * 5.0 && (double) offset.Y < 100.0 + (double) spread * 5.0)
-          Game1.character[index].Debuff(AIBase.BuffType.Poison, 5, p.owner);
+          Game1.character[index].Debuff(ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_POISON, 5, p.owner, 1f);
       }
     }
   }

@@ -15,7 +15,7 @@ namespace CharlieWin.particles.particles
 			p.rotation = Rand.GetRandomFloat(-0.5f, 0.5f);
 			p.owner = owner;
 			p.frame = Rand.GetRandomFloat(0.4f, 0.6f);
-			p.draw = DrawLevel.Sprites;
+			p.draw = (int)Particle.DRAW.NONE;
 			p.flags = Rand.GetRandomInt(27, 31);
 			base.Init(p, loc, traj, size, rotation, flags, owner);
 		}

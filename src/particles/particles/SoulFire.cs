@@ -16,7 +16,7 @@ namespace CharlieWin.particles.particles
 			p.flags = Rand.GetRandomInt(52, 56);
 			p.owner = owner;
 			p.frame = 0.3f;
-			p.draw = DrawLevel.WallAbove;
+			p.draw = (int)Particle.DRAW.SPRITE;
 			base.Init(p, loc, traj, size, rotation, flags, owner);
 		}
 

@@ -16,7 +16,7 @@ namespace CharlieWin.particles.particles
 			p.rotation = Rand.GetRandomFloat(0f, 6.28f);
 			p.owner = owner;
 			p.frame = 5f;
-			p.draw = DrawLevel.WallAbove;
+			p.draw = (int)Particle.DRAW.SPRITE;
 			Game1.camMgr.fxBrite[2].Set();
 			base.Init(p, loc, traj, size, rotation, flags, owner);
 		}

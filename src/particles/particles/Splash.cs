@@ -18,7 +18,7 @@ namespace CharlieWin.particles.particles
 			p.frame = Rand.GetRandomFloat(1f, 2f);
 			p.grounded = false;
 			p.rDir = Rand.GetRandomFloat(-3f, 3f);
-			p.draw = DrawLevel.Particles;
+			p.draw = (int)Particle.DRAW.SPRITE;
 			base.Init(p, loc, traj, size, rotation, flags, owner);
 		}
 

@@ -20,7 +20,7 @@ namespace CharlieWin.particles.particles
 			p.rotation = Trig.GetAngle(default(Vector2), new Vector2(p.traj.X, p.traj.Y - p.traj.Z));
 			p.owner = owner;
 			p.frame = 3f;
-			p.draw = DrawLevel.Particles;
+			p.draw = (int)Particle.DRAW.SPRITE;
 			p.flags = Rand.GetRandomInt(27, 31);
 			p.rDir = Rand.GetRandomFloat(-1f, 1f);
 			Vector2 screenLoc = ScrollManager.GetScreenLoc(p.loc);

@@ -15,7 +15,7 @@ namespace CharlieWin.particles.particles
 			p.size = size;
 			p.owner = owner;
 			p.frame = 1f;
-			p.draw = DrawLevel.Particles;
+			p.draw = (int)Particle.DRAW.SPRITE;
 			base.Init(p, loc, traj, size, rotation, flags, owner);
 		}
 

@@ -43,7 +43,7 @@ namespace CharlieWin.particles.particles
 			// puff every 0.1 of life. This holds no matter how many updates land inside that
 			// tenth.
 			if (p.frame > 1 && (int)(frameOld * 10) != (int)(p.frame * 10))
-				Game1.pMan.AddParticle((int)Particle.TYPE.RAIN,
+				Game1.pMan.AddParticle(ParticleCatalog.ACID_CLOUD,
 					thisLoc + Rand.GetRandomVec3(-300, 300, -200, 200, 600, 600), 
 					Rand.GetRandomVec3(-50, 50, -20, 20, -100, 0), 
 					Rand.GetRandomFloat(2, 3), 0, 0, 0);
@@ -58,7 +58,7 @@ namespace CharlieWin.particles.particles
 			// time and not the update rate.
 			if ((int)(frameOld * 60) != (int)(p.frame * 60))
 				for (int i = 0; i < 4; i++)
-					Game1.pMan.AddParticle((int)Particle.TYPE.RAINFALL,
+					Game1.pMan.AddParticle(ParticleCatalog.ACID,
 						thisLoc + Rand.GetRandomVec3(-350, 350, -250, 250, 500, 600),
 						Rand.GetRandomVec3(-20, 80, -20, 20, -2000, -900), 1, 0, 0, 0);
 
@@ -195,7 +195,7 @@ namespace CharlieWin.particles.particles
 						Game1.character[p.owner].slow = 0;
 					
 					for (int i = 0; i < 12; i++)
-						Game1.pMan.AddParticle((int)Particle.TYPE.ACIDRAINSPRITE, p.loc, 
+						Game1.pMan.AddParticle(ParticleCatalog.ACID, p.loc, 
 							Rand.GetRandomVec3(-800, 800, -800, 800, -800, 800), Rand.GetRandomFloat(0.25f, 0.5f), 0, 0, p.owner);
 
 					p.exists = false;
@@ -217,13 +217,13 @@ namespace CharlieWin.particles.particles
 
 					// Trajectory Y minus Z gives the on-screen direction, because height draws
 					// upward.
-					Game1.pMan.AddParticle((int)Particle.TYPE.ANGLEACIDZAP,
+					Game1.pMan.AddParticle(ParticleCatalog.ANGLE_ACID_ZAP,
 						p.loc + Rand.GetRandomVec3(100, 50, 50), Rand.GetRandomVec3(-50, 50, -50, 50, 0, 100) + p.traj * 0.2f,
 						Rand.GetRandomFloat(0.25f, 1) * scales * 0.5f,
 						Trig.GetAngle(new Vector2(p.traj.X, p.traj.Y - p.traj.Z), new Vector2()), 0, p.owner);
 				}
 				else
-					Game1.pMan.AddParticle((int)Particle.TYPE.ACIDZAP,
+					Game1.pMan.AddParticle(ParticleCatalog.ACID_ZAP,
 						p.loc - p.traj * 0.1f + Rand.GetRandomVec3(-10, 10, -10, 10, 10, 30), Rand.GetRandomVec3(-150, 150, -50, 50, 0, 300),
 						Rand.GetRandomFloat(0.5f, 1), 0, 0, p.owner);
 			}
@@ -281,7 +281,7 @@ namespace CharlieWin.particles.particles
 			// and is carried along at the saw's X speed.
 			if ((int)(frameOld * 60) != (int)(p.frame * 60))
 			{
-				Game1.pMan.AddParticle((int)Particle.TYPE.ACIDSMOKE, p.loc + Rand.GetRandomVec3(-100, 100, 0, 10, 0, 0),
+				Game1.pMan.AddParticle(ParticleCatalog.ACID_MINI_CLOUD, p.loc + Rand.GetRandomVec3(-100, 100, 0, 10, 0, 0),
 					new Vector3(), 1, 0, 0, p.owner);
 
 				float angle = Rand.GetRandomFloat(0, 3.1415926535f);
@@ -301,7 +301,7 @@ namespace CharlieWin.particles.particles
 
 				sizeFix *= 150;
 				
-				Game1.pMan.AddParticle((int)Particle.TYPE.ACIDSWING, p.loc +
+				Game1.pMan.AddParticle(ParticleCatalog.ACID_SWING, p.loc +
 					new Vector3((float)Math.Cos(angle), 0.05f, (float)Math.Sin(angle)) * sizeFix,
 					new Vector3((float)Math.Cos(angle + angle2), 0, (float)Math.Sin(angle + angle2)) * 300 + new Vector3(p.traj.X, 0, 0),
 					1, 3.1415926535f / 2 - angle, 0, p.owner);
@@ -381,17 +381,17 @@ namespace CharlieWin.particles.particles
 				p.exists = false;
 
 				for (int i = 0; i < 10; i++)
-					Game1.pMan.AddParticle((int)Particle.TYPE.ACIDSWING, p.loc, Rand.GetRandomVec3(50), 1, 0, 0, -1);
+					Game1.pMan.AddParticle(ParticleCatalog.ACID_SWING, p.loc, Rand.GetRandomVec3(50), 1, 0, 0, -1);
 			}
 
 			if ((int)(aniFrame * 50) == (int)(p.frame * 50))
 				return;
 
 			if (Rand.CoinToss(0.5f))
-				Game1.pMan.AddParticle((int)Particle.TYPE.RAINFALL, p.loc, Rand.GetRandomVec3(-50, 50, -50, 50, -1000, -500), 
+				Game1.pMan.AddParticle(ParticleCatalog.ACID, p.loc, Rand.GetRandomVec3(-50, 50, -50, 50, -1000, -500), 
 					Rand.GetRandomFloat(1, 2), 0, 0, -1);
 			else
-				Game1.pMan.AddParticle((int)Particle.TYPE.ACIDSWING, p.loc + Rand.GetRandomVec3(-10, 10, -10, 10, 10, 30), p.traj * 0.5f,
+				Game1.pMan.AddParticle(ParticleCatalog.ACID_SWING, p.loc + Rand.GetRandomVec3(-10, 10, -10, 10, 10, 30), p.traj * 0.5f,
 					Rand.GetRandomFloat(0.5f, 1), Trig.GetAngle(new Vector2(p.traj.X, p.traj.Y - p.traj.Z), new Vector2()), 0, -1);
         }
 
@@ -427,7 +427,7 @@ namespace CharlieWin.particles.particles
 				Sound.PlaySpre(3);
 
 			if (p.frame > 1 && (int)(frameOld * 10) != (int)(p.frame * 10))
-				Game1.pMan.AddParticle((int)Particle.TYPE.RAIN,
+				Game1.pMan.AddParticle(ParticleCatalog.ACID_CLOUD,
 					thisLoc + Rand.GetRandomVec3(-300, 300, -200, 200, 600, 600), 
 					Rand.GetRandomVec3(-50, 50, -20, 20, -100, 0), 
 					Rand.GetRandomFloat(2, 3), 0, 0, 0);
@@ -438,7 +438,7 @@ namespace CharlieWin.particles.particles
 			
 			if ((int)(frameOld * 60) != (int)(p.frame * 60))
 				for (int i = 0; i < 4; i++)
-					Game1.pMan.AddParticle((int)Particle.TYPE.RAINFALL,
+					Game1.pMan.AddParticle(ParticleCatalog.ACID,
 						thisLoc + Rand.GetRandomVec3(-350, 350, -250, 250, 500, 600),
 						Rand.GetRandomVec3(-20, 80, -20, 20, -2000, -900), 1, 0, 0, 0);
 			
@@ -448,7 +448,7 @@ namespace CharlieWin.particles.particles
 				if (Rand.CoinToss(0.5f))
 				{
 					bolted = true;
-					Game1.pMan.AddParticle((int)Particle.TYPE.ACIDSTORMBOLT,
+					Game1.pMan.AddParticle(ParticleCatalog.ACID_RAIN_ZAP,
 						thisLoc + Rand.GetRandomVec3(-400, 400, -300, 300, 700, 800),
 						Rand.GetRandomVec3(-10, 10, 0, 0, -1000, -1000), 1, 0, 0, p.owner);
 				}
@@ -470,7 +470,7 @@ namespace CharlieWin.particles.particles
 							if ((int)(frameOld * 2) != (int)(p.frame * 2))
 							{
 								bolted = true;
-								Game1.pMan.AddParticle((int)Particle.TYPE.ACIDSTORMBOLT,
+								Game1.pMan.AddParticle(ParticleCatalog.ACID_RAIN_ZAP,
 									Game1.character[i].loc + new Vector3(0, 0, 800),
 									Rand.GetRandomVec3(-10, 10, 0, 0, -1000, -1000), 1, 0, 0, p.owner);
 							}

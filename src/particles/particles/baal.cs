@@ -101,7 +101,7 @@ namespace CharlieWin.particles.particles
 			if (p.frame > 0.25f && HitManager.CheckHit(p))
 			{
 				p.exists = false;
-				Game1.pMan.AddParticle((int)Particle.TYPE.BAALFLAMESMALL, p.loc, p.traj * 0.1f, 0.5f, 0, 0, p.owner);
+				Game1.pMan.AddParticle(ParticleCatalog.FIRE, p.loc, p.traj * 0.1f, 0.5f, 0, 0, p.owner);
 			}
 			
 			base.Update(p);

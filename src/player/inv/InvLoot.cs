@@ -110,7 +110,7 @@ namespace CharlieWin.player.inv
         /// time. Relics are switched on or off within the player's active limit.
         /// </summary>
         internal void Use(CharlieWin.character.Character me,
-            CharlieWin.player.Player p)
+            Player p)
         {
             if (this.clothes != null)
             {
@@ -351,7 +351,7 @@ namespace CharlieWin.player.inv
         /// qualifies. UseMP applies the same rule to mp.
         /// </summary>
         internal bool UseHealth(CharlieWin.character.Character me,
-            CharlieWin.player.Player p)
+            Player p)
         {
             if (this.food != null)
             {
@@ -369,7 +369,7 @@ namespace CharlieWin.player.inv
             return false;
         }
         internal bool UseMP(CharlieWin.character.Character me,
-            CharlieWin.player.Player p)
+            Player p)
         {
             if (this.food != null)
             {

@@ -78,7 +78,7 @@ namespace CharlieWin.player.inv
                 new Vector2(64, 64), tAlpha * 0.45f, SpriteEffects.None, 1f);
         }
 
-        internal void SetSlot(int slot, Character me, CharlieWin.player.Player p)
+        internal void SetSlot(int slot, Character me, Player p)
         {
             // This first clears every quick slot that holds this spell, so a spell sits in at most
             // one slot after being assigned. If the entry is empty (-1), slots already holding -1

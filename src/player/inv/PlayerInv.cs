@@ -928,7 +928,7 @@ namespace CharlieWin.player.inv {
             if(this.alpha <= 0) {
                 return;
             }
-            Vector2 loc = ScrollManager.GetScreenLoc(me.loc, ManagedMap.Layers.FINAL);
+            Vector2 loc = ScrollManager.GetScreenLoc(me.loc, 0);
             // Sell mode keeps the panel below y = 370; otherwise it is clamped to stay near the
             // screen.
             if(this.invMode == INV_MODE_SELL) {
@@ -1527,7 +1527,7 @@ namespace CharlieWin.player.inv {
             Vector2 p = new Vector2(scale, scale) * new Vector2(1.25f, 1.25f);
             Vector2 loc2 = loc + default(Vector2) + new Vector2(0, -100);
             melvelinPort.DrawButtonAttrib(
-                up ? melvelinPort.InputAction.MorePackUp : melvelinPort.InputAction.MorePackDown,
+                up ? melvelinPort.InputAction.UseHealthItem : melvelinPort.InputAction.UseCooldownItem,
                 loc2,
                 new Color(1, 1, 1, 1),
                 0,
@@ -1991,7 +1991,7 @@ namespace CharlieWin.player.inv {
                     this.invLoot[i].count = 1;
                     if(loot.food != null) {
                         this.invLoot[i].food = new FoodEdit.food.Food(loot.food);
-                        this.p.score_looted += this.invLoot[i].food.price;
+                        this.p.score_looted += (long)this.invLoot[i].food.price;
                         this.p.UpdateHealthItem();
                         this.latestAddRow = ROW_EDIBLES;
                         this.latestAddIdx = i;
@@ -1999,7 +1999,7 @@ namespace CharlieWin.player.inv {
                     } else if(loot.clothes != null) {
                         this.invLoot[i].clothes = new Clothes(loot.clothes);
                         this.AddEmail(loot.clothes);
-                        this.p.score_looted += this.invLoot[i].clothes.attribs.price;
+                        this.p.score_looted += (long)this.invLoot[i].clothes.attribs.price;
                         this.latestAddRow = ROW_SHIRTS;
                         switch(loot.clothes.type) {
                             case 0:

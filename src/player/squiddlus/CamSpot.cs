@@ -1,6 +1,6 @@
 #region Using Statements
 using ClothesEdit.clothes;
-using CharlieWin.particle;
+using CharlieWin.particles;
 using CharlieWin.smashable;
 using Microsoft.Xna.Framework;
 using System.Collections.Generic;

@@ -231,7 +231,7 @@ namespace CharlieWin.player.squiddlus
             {
                 if (Game1.character[n].exists)
                 {
-                    CharlieWin.player.Player player =
+                    Player player =
                         Game1.gamerPlayerMap.GetPlayer(Game1.character[n]);
                     if (player != null && player.squiddlus.alpha > 0)
                     {
@@ -254,7 +254,7 @@ namespace CharlieWin.player.squiddlus
                 CharlieWin.character.Character ch = Game1.character[n];
                 if (ch.exists)
                 {
-                    CharlieWin.player.Player p =
+                    Player p =
                         Game1.gamerPlayerMap.GetPlayer(ch);
                     if (p != null && p.squiddlus.alpha > 0)
                     {

@@ -12,7 +12,7 @@ namespace CharlieWin.xdktools.achievements
 			for (int i = 0; i < GameStateManager.MAX_PLAYERS; i++)
 			{
                 Player player = Game1.player.GetLocalPlayer(i);
-				if (player != null && player.state == Player.PLAYER_ALIVE && player.remote == false)
+				if (player != null && player.state == Player.PLAYERSTATE_PLAYING && player.remote == false)
 					player.achievements.achievement[achievement].Unlock(false);
 			}
 		}

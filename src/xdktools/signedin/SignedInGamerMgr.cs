@@ -1,5 +1,6 @@
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Net;
+using CharlieWin.menu;
 
 namespace CharlieWin.xdktools.signedin
 {
@@ -29,11 +30,11 @@ namespace CharlieWin.xdktools.signedin
 		}
 		
 		/// <summary>
-		/// Sign-outs are ignored while the quit-game menu is showing.
+		/// Sign-outs are ignored while the press-start screen is showing.
 		/// </summary>
 		public void ProcessSignOut(SignedInGamer signedOut)
 		{
-			if (Game1.menu.curLev != Menu.LEVEL_QUIT_GAME_MENU)
+			if (Game1.menu.curLev != Menu.LEVEL_PRESSSTART)
 				gamerData[(int) signedOut.PlayerIndex].SetSignedOut(signedOut);
 		}
 		
@@ -81,7 +82,7 @@ namespace CharlieWin.xdktools.signedin
 			for (int i = 0; i < GameStateManager.MAX_PLAYERS; i++)
 			{
 				Player player = Game1.player.GetLocalPlayer(i);
-				if (player.state != Player.PLAYER_NONE)
+				if (player.state != Player.PLAYERSTATE_NONE)
 				{
 					// Player active in world
 					UpdateGamerData(i);
@@ -92,7 +93,7 @@ namespace CharlieWin.xdktools.signedin
 					{
 						UpdateGamerData(i);
 					}
-					else if (Game1.menu.curLev == Menu.LEVEL_NETWORK && CharlieWin.netplay.NetSession.IsActive()
+					else if (Game1.menu.curLev == Menu.LEVEL_CHAR_SELECT && CharlieWin.netplay.NetSession.IsActive()
 						&& CharlieWin.netplay.NetSession.IsPlayerActive(player))
 					{
 						UpdateGamerData(i);
@@ -120,7 +121,7 @@ namespace CharlieWin.xdktools.signedin
 		
 		/// <summary>
 		/// Called on a sign-in change: any pending invite is consumed, the net session is closed
-		/// and the game returns to the quit menu with a message.
+		/// and the game returns to the press-start screen with a message.
 		/// </summary>
 		public void CatchChange()
 		{	
@@ -143,7 +144,7 @@ namespace CharlieWin.xdktools.signedin
 			CharlieWin.netplay.NetSession.Dispose();
 			
 			GameStateManager.gameState = GameStateManager.GAMESTATE_MENU;
-			Game1.menu.ForceLevelTrans(Menu.LEVEL_QUIT_GAME_MENU);
+			Game1.menu.ForceLevelTrans(Menu.LEVEL_PRESSSTART);
 			
 			Game1.menu.messageMgr.AddMsg(CharlieText.signinchange1, new string[]
 			{

@@ -5,7 +5,7 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
     using Microsoft.Xna.Framework;
 
     /// <summary>
-    /// Goo dye, drawn from sprite 20.
+    /// Goo dye, drawn from sprite 19.
     /// </summary>
     public class GooDye : MiscItemDef
     {
@@ -19,15 +19,16 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
 
         public override void DrawItem(Vector2 loc, float scale, MiscItem miscItem)
         {
-            Draw(loc, scale, 20);
+            Draw(loc, scale, 19);
         }
 
         /// <summary>
-        /// Applies RGB (0.555, 0.311, 0.708) and rewears the garment. It always returns 1.
+        /// Applies a random colour, each channel from 0 to 1, and rewears the garment. It always
+        /// returns 1.
         /// </summary>
         public override int Combine(Character me, Player p, MiscItem item, Clothes clothes, int clothesIdx)
         {
-            clothes.ApplyDye(0.555f, 0.311f, 0.708f, p);
+            clothes.ApplyDye(Rand.GetRandomFloat(0.0f, 1.0f), Rand.GetRandomFloat(0.0f, 1.0f), Rand.GetRandomFloat(0.0f, 1.0f), p);
             InvFunc.RewearClothes(me, clothes, clothesIdx);
             return 1;
         }

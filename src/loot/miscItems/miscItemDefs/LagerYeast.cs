@@ -20,7 +20,7 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
 
         public override void DrawItem(Vector2 loc, float scale, MiscItem miscItem)
         {
-            Draw(loc, scale, 7);
+            Draw(loc, scale, 9);
         }
 
         /// <summary>

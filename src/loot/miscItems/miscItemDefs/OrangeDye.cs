@@ -5,7 +5,7 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
     using Microsoft.Xna.Framework;
 
     /// <summary>
-    /// Orange dye, drawn from sprite 13.
+    /// Orange dye, drawn from sprite 12.
     /// </summary>
     public class OrangeDye : MiscItemDef
     {
@@ -19,16 +19,16 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
 
         public override void DrawItem(Vector2 loc, float scale, MiscItem miscItem)
         {
-            Draw(loc, scale, 13);
+            Draw(loc, scale, 12);
         }
 
         /// <summary>
-        /// Applies RGB (0.88, 0.46, 0.29) and rewears the garment so it redraws. It always returns
+        /// Applies RGB (1, 0.7, 0.1) and rewears the garment so it redraws. It always returns
         /// 1.
         /// </summary>
         public override int Combine(Character me, Player p, MiscItem item, Clothes clothes, int clothesIdx)
         {
-            clothes.ApplyDye(0.88f, 0.46f, 0.29f, p);
+            clothes.ApplyDye(1f, 0.7f, 0.1f, p);
             InvFunc.RewearClothes(me, clothes, clothesIdx);
             return 1;
         }

@@ -23,12 +23,12 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
         }
 
         /// <summary>
-        /// Applies RGB (0.84, 0.39, 0.65) and rewears the garment so it redraws. It always returns
+        /// Applies RGB (0.7, 0.1, 1) and rewears the garment so it redraws. It always returns
         /// 1.
         /// </summary>
         public override int Combine(Character me, Player p, MiscItem item, Clothes clothes, int clothesIdx)
         {
-            clothes.ApplyDye(0.84f, 0.39f, 0.65f, p);
+            clothes.ApplyDye(0.7f, 0.1f, 1f, p);
             InvFunc.RewearClothes(me, clothes, clothesIdx);
             return 1;
         }

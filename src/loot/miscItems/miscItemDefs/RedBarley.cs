@@ -5,7 +5,7 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
     using Microsoft.Xna.Framework;
 
     /// <summary>
-    /// Brewing grain, drawn from sprite 2.
+    /// Brewing grain, drawn from sprite 5.
     /// </summary>
     public class RedBarley : MiscItemDef
     {
@@ -20,11 +20,11 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
 
         public override void DrawItem(Vector2 loc, float scale, MiscItem miscItem)
         {
-            Draw(loc, scale, 2);
+            Draw(loc, scale, 5);
         }
 
         /// <summary>
-        /// Red barley with aged malt (1) gives bitter wort (8), and with white malt (5) it gives
+        /// Red barley with aged malt (1) gives red wort (3), and with white malt (5) it gives
         /// sweet wort (9).
         /// </summary>
         public override int Combine(Character me, Player p, MiscItem item, MiscItem other)
@@ -32,7 +32,7 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
             if (other.def == 1)
             {
                 Loot add = new Loot();
-                add.miscItem = new MiscItem(8, 0);
+                add.miscItem = new MiscItem(3, 0);
                 return CreateLoot(add, me, p);
             }
             if (other.def == 5)

@@ -5,7 +5,7 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
     using Microsoft.Xna.Framework;
 
     /// <summary>
-    /// Red wort, drawn from sprite 4.
+    /// Red wort, drawn from sprite 2.
     /// </summary>
     public class RedWort : MiscItemDef
     {
@@ -20,25 +20,24 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
 
         public override void DrawItem(Vector2 loc, float scale, MiscItem miscItem)
         {
-            Draw(loc, scale, 4);
+            Draw(loc, scale, 2);
         }
 
         /// <summary>
-        /// Red wort checks for def 2 and 6, which are gold and red barley rather than yeast. On a
-        /// match it gives beer 0 or 4.
+        /// With ale yeast (4) it gives red ale (4), and with lager yeast (7) it gives red lager (0).
         /// </summary>
         public override int Combine(Character me, Player p, MiscItem item, MiscItem other)
         {
-            if (other.def == 2)
+            if (other.def == 4)
             {
                 Loot add = new Loot();
-                add.food = Game1.food.GetBeerCraft(0);
+                add.food = Game1.food.GetBeerCraft(4);
                 return CreateLoot(add, me, p);
             }
-            if (other.def == 6)
+            if (other.def == 7)
             {
                 Loot loot2 = new Loot();
-                loot2.food = Game1.food.GetBeerCraft(4);
+                loot2.food = Game1.food.GetBeerCraft(0);
                 return CreateLoot(loot2, me, p);
             }
             return 0;

@@ -5,7 +5,7 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
     using Microsoft.Xna.Framework;
 
     /// <summary>
-    /// Rich wort, drawn from sprite 12.
+    /// Rich wort, drawn from sprite 8.
     /// </summary>
     public class RichWort : MiscItemDef
     {
@@ -20,16 +20,15 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
 
         public override void DrawItem(Vector2 loc, float scale, MiscItem miscItem)
         {
-            Draw(loc, scale, 12);
+            Draw(loc, scale, 8);
         }
 
         /// <summary>
-        /// With ale yeast (3)… Red wort (3) here yields rich ale (7), and lager yeast (7) yields
-        /// rich lager (3).
+        /// With ale yeast (4) it gives rich ale (7), and with lager yeast (7) it gives rich lager (3).
         /// </summary>
         public override int Combine(Character me, Player p, MiscItem item, MiscItem other)
         {
-            if (other.def == 3)
+            if (other.def == 4)
             {
                 Loot add = new Loot();
                 add.food = Game1.food.GetBeerCraft(7);

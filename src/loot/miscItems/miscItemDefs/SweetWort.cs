@@ -25,22 +25,22 @@ namespace CharlieWin.loot.miscItems.miscItemDefs
         }
 
         /// <summary>
-        /// The same partner ids 4 and 7 as the other worts produce pilsner or red wheat here.
+        /// The same partner ids 4 and 7 as the other worts produce sweet ale or sweet lager here.
         /// </summary>
         public override int Combine(Character me, Player p, MiscItem item, MiscItem other)
         {
             if (other.def == 4)
             {
                 Loot loot = new Loot();
-                loot.food = Game1.food.GetBeerCraft((int)BeerType.CZECH_PILSNER);
+                loot.food = Game1.food.GetBeerCraft(MiscItemCatalog.BEER_SWEET_ALE);
                 return CreateLoot(loot, me, p);
                 
             }
             if (other.def == 7)
             {
                 Loot loot = new Loot();
-                // Def 7 gives red wheat, which matches LagerYeast with def 9.
-                loot.food = Game1.food.GetBeerCraft((int)BeerType.RED_WHEAT);
+                // Def 7 gives sweet lager, which matches LagerYeast with def 9.
+                loot.food = Game1.food.GetBeerCraft(MiscItemCatalog.BEER_SWEET_LAGER);
                 return CreateLoot(loot, me, p);
 
             }

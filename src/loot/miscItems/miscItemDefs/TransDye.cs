@@ -5,7 +5,7 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
     using Microsoft.Xna.Framework;
 
     /// <summary>
-    /// Trans dye, drawn from sprite 0x13.
+    /// Trans dye, drawn from sprite 18.
     /// </summary>
     public class TransDye : MiscItemDef
     {
@@ -19,17 +19,20 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
 
         public override void DrawItem(Vector2 loc, float scale, MiscItem miscItem)
         {
-            Draw(loc, scale, 0x13);
+            Draw(loc, scale, 18);
         }
 
         /// <summary>
-        /// Applies RGB (0.356, 0.807, 0.98) and rewears the garment. It always returns 1.
+        /// Applies no colour: it swaps the stats with the worn item through TrySwap, and returns 0
+        /// when the swap fails.
         /// </summary>
         public override int Combine(Character me, Player p, MiscItem item, Clothes clothes, int clothesIdx)
         {
-            clothes.ApplyDye(0.356f, 0.807f, 0.98f, p);
-            InvFunc.RewearClothes(me, clothes, clothesIdx);
-            return 1;
+            if (InvFunc.TrySwap(me, p, clothes, clothesIdx))
+            {
+                return 1;
+            }
+            return 0;
         }
     }
 }

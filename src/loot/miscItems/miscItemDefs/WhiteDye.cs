@@ -5,7 +5,7 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
     using Microsoft.Xna.Framework;
 
     /// <summary>
-    /// White dye, drawn from sprite 11.
+    /// White dye, drawn from sprite 10.
     /// </summary>
     public class WhiteDye : MiscItemDef
     {
@@ -19,7 +19,7 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
 
         public override void DrawItem(Vector2 loc, float scale, MiscItem miscItem)
         {
-            Draw(loc, scale, 11);
+            Draw(loc, scale, 10);
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
     using Microsoft.Xna.Framework;
 
     /// <summary>
-    /// Brewing malt, drawn from sprite 5.
+    /// Brewing malt, drawn from sprite 4.
     /// </summary>
     public class WhiteMalt : MiscItemDef
     {
@@ -20,16 +20,16 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
 
         public override void DrawItem(Vector2 loc, float scale, MiscItem miscItem)
         {
-            Draw(loc, scale, 5);
+            Draw(loc, scale, 4);
         }
 
         /// <summary>
-        /// White malt with aged malt (1) gives rich wort (10), and with red barley (6) it gives
+        /// White malt with gold barley (2) gives rich wort (10), and with red barley (6) it gives
         /// sweet wort (9).
         /// </summary>
         public override int Combine(Character me, Player p, MiscItem item, MiscItem other)
         {
-            if (other.def == 1)
+            if (other.def == 2)
             {
                 Loot add = new Loot();
                 add.miscItem = new MiscItem(10, 0);

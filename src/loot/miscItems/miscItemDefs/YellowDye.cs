@@ -5,7 +5,7 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
     using Microsoft.Xna.Framework;
 
     /// <summary>
-    /// Yellow dye, drawn from sprite 14.
+    /// Yellow dye, drawn from sprite 13.
     /// </summary>
     public class YellowDye : MiscItemDef
     {
@@ -19,15 +19,15 @@ namespace CharlieWin.loot.miscItems.miscItemDefs {
 
         public override void DrawItem(Vector2 loc, float scale, MiscItem miscItem)
         {
-            Draw(loc, scale, 14);
+            Draw(loc, scale, 13);
         }
 
         /// <summary>
-        /// Applies RGB (1, 0.82, 0.35) and rewears the garment so it redraws. It always returns 1.
+        /// Applies RGB (1, 1, 0.1) and rewears the garment so it redraws. It always returns 1.
         /// </summary>
         public override int Combine(Character me, Player p, MiscItem item, Clothes clothes, int clothesIdx)
         {
-            clothes.ApplyDye(1f, 0.82f, 0.35f, p);
+            clothes.ApplyDye(1f, 1f, 0.1f, p);
             InvFunc.RewearClothes(me, clothes, clothesIdx);
             return 1;
         }

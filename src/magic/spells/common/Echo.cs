@@ -18,7 +18,7 @@ namespace CharlieWin.magic.spells.common
 		{
 			// This buffs only the caster, with a value of 15; GroupEcho gives the same buff to
 			// every player.
-			Game1.character[ID].buffs.SetBuff((int)Character.BuffType.bEcho,15);
+			Game1.character[ID].buffs.SetBuff(CharBuffs.BUFF_DOUBLE,15);
 		}
 	}
 }

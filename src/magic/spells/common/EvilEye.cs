@@ -26,19 +26,19 @@ namespace CharlieWin.magic.spells.common
 				// Turn the target to face the caster; face is 0 or 1, so 1-face gives the opposite
 				// side.
 				c.face=1-face;
-				if (c.state==(int)Character.State.Ground)
+				if (c.state==Character.STATE_GROUND)
 					c.cAnim.SetAnimation("hit",true);
 				else
 					c.cAnim.SetAnimation("jhit",true);
 				c.lastHitBy=ID;
 				// IDs below 4 are player slots, so players get a shorter counter buff (5) than
 				// others (15).
-				c.buffs.SetBuff((int)Character.BuffType.bCountered,c.ID<4?5:15);
+				c.buffs.SetBuff(CharBuffs.DEBUFF_EYE_FROZEN,c.ID<4?5:15);
 
 				// The buff is set five times with the caster's attack value, so any stacking in
 				// SetBuff is applied five times.
 				for (int f=0;f<5;f++)
-					c.buffs.SetBuff((int)Character.BuffType.bIllusionary_Force,Game1.character[ID].stats.GetAwesomeAttack());
+					c.buffs.SetBuff(CharBuffs.DEBUFF_WOUND,Game1.character[ID].stats.GetAwesomeAttack());
 
 				Sound.PlaySnd(Sound.Category.FX,"counter");
 				Game1.pMan.AddParticle(102,c.loc+(new Vector3(Rand.GetRandomFloat(-400,400),0,500)),new Vector3(0,0,0),1,0,0,ID);

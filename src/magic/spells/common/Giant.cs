@@ -22,7 +22,7 @@ namespace CharlieWin.magic.spells.common
 		public override void OneShotMagic(Vector3 location,int face,int ID)
 		{
 			// This one-shot spell buffs only the caster; ContinuousMagic does nothing.
-			Game1.character[ID].buffs.SetBuff((int)Character.BuffType.bAwesome,20);
+			Game1.character[ID].buffs.SetBuff(CharBuffs.BUFF_GIANT,20);
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace CharlieWin.magic.spells.common
 					// Spawn next to the caster, not at the given location.
 					location=base.GetSpawnLoc(Game1.character[ID].loc,face);
 					Game1.character[i].Init(location,-1,"goliath",Character.Team.GoodGuys);
-					Game1.character[i].state=(int)Character.State.Ground;
+					Game1.character[i].state=Character.STATE_GROUND;
 					Game1.character[i].cAnim.SetAnimation("firespawn",true);
 					// Sets the caster as owner; called after Init so it isn't reset.
 					Game1.character[i].MinionInit(ID,true);

@@ -19,7 +19,7 @@ namespace CharlieWin.magic.spells.common
 			// In ring mode only the caster is buffed; otherwise every player who exists is.
 			for (int i=0;i<4;i++)
 				if (Game1.character[i].exists && (!Game1.map.specialModeMgr.IsRingMode() || ID==i))
-					Game1.character[i].buffs.SetBuff((int)Character.BuffType.bEcho,15);
+					Game1.character[i].buffs.SetBuff(CharBuffs.BUFF_DOUBLE,15);
 		}
 	}
 }

@@ -21,13 +21,13 @@ namespace CharlieWin.magic.spells.common
 			{
 				Character c=Game1.character[target];
 				c.face=1-face;
-				if (c.state==(int)Character.State.Ground)
+				if (c.state==Character.STATE_GROUND)
 					c.cAnim.SetAnimation("hit",true);
 				else
 					c.cAnim.SetAnimation("jhit",true);
 				c.lastHitBy=ID;
 				// Players get a shorter buff (8) than non-players (30).
-				c.buffs.SetBuff((int)Character.BuffType.bIronMaiden,c.ID<4?8:30);
+				c.buffs.SetBuff(CharBuffs.DEBUFF_CRIPPLE,c.ID<4?8:30);
 				CharlieWin.sfx.Sound.PlaySnd(CharlieWin.sfx.Sound.Category.FX,"counter");
 				ironed=true;
 			}

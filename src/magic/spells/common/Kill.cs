@@ -30,19 +30,19 @@ namespace CharlieWin.magic.spells.common
 				else
 				{
 					c.cAnim.SetAnimation("jhit",true);
-					c.state=(int)Character.State.Air;
+					c.state=Character.STATE_AIR;
 					// One unit above the ground so the air state doesn't land at once.
 					c.loc.Z=Game1.Map().GetGround(c.loc)+1;
 					c.traj.Z=1000;
 					c.traj.X=0;
 					c.traj.Y=0;
 				}
-				c.buffs.SetBuff((int)Character.BuffType.bKilled,5);
+				c.buffs.SetBuff(CharBuffs.DEBUFF_CURSED,5);
 				// Players get stacked bKilled buffs instead of dying; non-players have hp set to
 				// -5.
 				if(c.ID<4)
 					for (int i=0;i<5;i++)
-						c.buffs.SetBuff((int)Character.BuffType.bKilled,5);
+						c.buffs.SetBuff(CharBuffs.DEBUFF_CURSED,5);
 				else
 					c.hp=-5;
 				// Both the target and the caster are slowed to 0.2.

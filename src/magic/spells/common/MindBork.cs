@@ -21,15 +21,15 @@ namespace CharlieWin.magic.spells.common
 			{
 				Character c=Game1.character[target];
 				c.face=1-face;
-				if (c.state==(int)Character.State.Ground)
+				if (c.state==Character.STATE_GROUND)
 					c.cAnim.SetAnimation("hit",true);
 				else
 					c.cAnim.SetAnimation("jhit",true);
 				c.lastHitBy=ID;
-				c.buffs.SetBuff((int)Character.BuffType.bMindBorked,25);
+				c.buffs.SetBuff(CharBuffs.DEBUFF_HIT_SELF,25);
 				// Four debuffs, each scaled by the caster's attack stat.
 				for (int f=0;f<4;f++)
-					c.Debuff((int)Character.BuffType.bDebuff,5,ID,Game1.character[ID].stats.GetAwesomeAttack());
+					c.Debuff(ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_POISON,5,ID,Game1.character[ID].stats.GetAwesomeAttack());
 				CharlieWin.sfx.Sound.PlaySnd(CharlieWin.sfx.Sound.Category.FX,"counter");
 				got=true;
 			}

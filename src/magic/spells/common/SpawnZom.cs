@@ -22,7 +22,7 @@ namespace CharlieWin.magic.spells.common
 				{
 					location=base.GetSpawnLoc(Game1.character[ID].loc,face);
 					Game1.character[i].Init(location,-1,"spawnzombie",Character.Team.GoodGuys);
-					Game1.character[i].state=(int)Character.State.Ground;
+					Game1.character[i].state=Character.STATE_GROUND;
 					Game1.character[i].cAnim.SetAnimation("spawn",true);
 					Game1.character[i].MinionInit(ID,true);
 					return;

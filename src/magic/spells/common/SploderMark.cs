@@ -28,12 +28,12 @@ namespace CharlieWin.magic.spells.common
 				Character c=Game1.character[target];
 				c.face=1-face;
 				c.cAnim.SetAnimation("jhit",true);
-				c.state=(int)Character.State.Air;
+				c.state=Character.STATE_AIR;
 				c.loc.Z=Game1.Map().GetGround(c.loc)+1;
 				c.traj.Z=1000;
 				c.traj.X=0;
 				c.traj.Y=0;
-				c.buffs.SetBuff((int)Character.BuffType.bSplodermarked,5);
+				c.buffs.SetBuff(CharBuffs.BUFF_SPLODING,5);
 				c.slow=0.2f;
 				Game1.character[ID].slow=0.2f;
 			}

@@ -414,8 +414,8 @@ namespace CharlieWin.map.specialModes.guitar
                 perc = (int)(hitCount * 100f / (hitCount + missedCount));
 
             float offset = -140;
-            Text.DrawScore(perc, orig + new Vector2(offset, 0), new Color(1, 1, 1, 1), 0.5f);
-            Text.DrawText(new StringBuilder("%"), orig + new Vector2(offset+7, 0), new Color(1,1,1,1), 0.5f);
+            Text.DrawScore(perc, orig + new Vector2(offset, 0), new Color(1, 1, 1, 1), 0.5f, Text.ALIGN_RIGHT);
+            Text.DrawText(new StringBuilder("%"), orig + new Vector2(offset+7, 0), new Color(1,1,1,1), 0.5f, Text.ALIGN_LEFT);
 
             //Gems
             for (int i = 0; i < guitarSprite.Length; i++)

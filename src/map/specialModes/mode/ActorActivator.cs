@@ -1,6 +1,7 @@
 using System;
 
 using Microsoft.Xna.Framework;
+using CharlieWin.netplay;
 using Microsoft.Xna.Framework.Net;
 using MonsterEdit.monsters;
 using CharlieWin.character;

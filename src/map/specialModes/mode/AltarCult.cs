@@ -149,9 +149,9 @@ namespace CharlieWin.map.specialModes.mode
             {
                 // From 0 to 5 the camera eases from the saved view to the target; GetCosProg is
                 // given a progress value from 0 to 1.
-                MapEdit.ScrollManager.scroll.X=origVec.X+(destVec.X-origVec.X)*CharlieWin.map.Trig.GetCosProg(frame/5);
-                MapEdit.ScrollManager.scroll.Y=origVec.Y+(destVec.Y-origVec.Y)*CharlieWin.map.Trig.GetCosProg(frame/5);
-                MapEdit.ScrollManager.zoom=origZoom+(destZoom-origZoom)*CharlieWin.map.Trig.GetCosProg(frame/5);
+                MapEdit.ScrollManager.scroll.X=origVec.X+(destVec.X-origVec.X)*Trig.GetCosProg(frame/5);
+                MapEdit.ScrollManager.scroll.Y=origVec.Y+(destVec.Y-origVec.Y)*Trig.GetCosProg(frame/5);
+                MapEdit.ScrollManager.zoom=origZoom+(destZoom-origZoom)*Trig.GetCosProg(frame/5);
             }
             else if(frame<10)
             {
@@ -163,9 +163,9 @@ namespace CharlieWin.map.specialModes.mode
             {
                 // From 10 to 20 the progress runs back from 1 to 0, so the camera returns to the
                 // saved view.
-                MapEdit.ScrollManager.scroll.X=origVec.X+(destVec.X-origVec.X)*CharlieWin.map.Trig.GetCosProg((20-frame)/10);
-                MapEdit.ScrollManager.scroll.Y=origVec.Y+(destVec.Y-origVec.Y)*CharlieWin.map.Trig.GetCosProg((20-frame)/10);
-                MapEdit.ScrollManager.zoom=origZoom+(destZoom-origZoom)*CharlieWin.map.Trig.GetCosProg((20-frame)/10);
+                MapEdit.ScrollManager.scroll.X=origVec.X+(destVec.X-origVec.X)*Trig.GetCosProg((20-frame)/10);
+                MapEdit.ScrollManager.scroll.Y=origVec.Y+(destVec.Y-origVec.Y)*Trig.GetCosProg((20-frame)/10);
+                MapEdit.ScrollManager.zoom=origZoom+(destZoom-origZoom)*Trig.GetCosProg((20-frame)/10);
                 // A sine bump lowers the zoom by up to 5 at frame 15 during the return.
                 MapEdit.ScrollManager.zoom-=(float)Math.Sin((frame-10)/10*Math.PI)*5;
             }

@@ -244,7 +244,7 @@ namespace CharlieWin.map.specialModes.mode
 					Game1.character[i].state = 0;
 					Game1.character[i].cAnim.SetAnimation("run");
 					Game1.character[i + 4].Init(new Vector3(500 + i / 2 * 600 + i % 2 * 100, 700 + i % 2 * 300 + i / 2 * 100, 0f) + new Vector3(300f, -10f, 0f), -1, Game1.character[i].monsterDef, CharlieWin.character.Character.Team.GoodGuys);
-					Game1.character[i + 4].cAnim.SetAnimation("xbow", loop: true);
+					Game1.character[i + 4].cAnim.SetAnimation("xbow", true);
 					Game1.character[i + 4].face = 1;
 				}
 			}
@@ -422,10 +422,10 @@ namespace CharlieWin.map.specialModes.mode
 			{
 				if (Game1.character[i].exists)
 				{
-					Game1.character[i].cAnim.SetAnimation("fly", loop: true);
+					Game1.character[i].cAnim.SetAnimation("fly", true);
 					Game1.character[i].traj = new Vector3(0f, -100f, 1800f);
 					Game1.character[i].state = 1;
-					Game1.character[i].SetWeapon(Game1.weapons.GetWeapon("xbow"));
+					Game1.character[i].SetWeapon(Game1.weapons.GetWeapon("xbow"), -1, -1, -1);
 				}
 			}
 		}
@@ -634,7 +634,7 @@ namespace CharlieWin.map.specialModes.mode
 						if (inReady[i] <= 0f && !Game1.character[i + 4].exists)
 						{
 							Game1.character[i + 4].Init(new Vector3(500 + i / 2 * 600 + i % 2 * 100, 700 + i % 2 * 300 + i / 2 * 100, 0f) + new Vector3(300f, -10f, 0f), -1, Game1.character[i].monsterDef, CharlieWin.character.Character.Team.GoodGuys);
-							Game1.character[i + 4].cAnim.SetAnimation("xbow", loop: true);
+							Game1.character[i + 4].cAnim.SetAnimation("xbow", true);
 							Game1.character[i + 4].face = 1;
 						}
 					}
@@ -659,8 +659,8 @@ namespace CharlieWin.map.specialModes.mode
 							Game1.character[i].loc = Game1.character[i + 4].loc;
 							Game1.character[i].face = 1;
 							Game1.character[i + 4].exists = false;
-							Game1.character[i].SetWeapon(Game1.weapons.GetWeapon("xbow"));
-							Game1.character[i].cAnim.SetAnimation("pickups", loop: true);
+							Game1.character[i].SetWeapon(Game1.weapons.GetWeapon("xbow"), -1, -1, -1);
+							Game1.character[i].cAnim.SetAnimation("pickups", true);
 							inReady[i] = 0.5f;
 							// Moving back left is blocked once any player picks up a crossbow.
 							Game1.map.transMgr.canTransLeft = false;
@@ -692,12 +692,12 @@ namespace CharlieWin.map.specialModes.mode
 						if (!Game1.character[i + 4].exists || Game1.character[i + 4].defIdx != Game1.character[i].defIdx)
 						{
 							Game1.character[i + 4].Init(new Vector3(500 + i * 100, 700 + i * 90, 0f) + new Vector3(300f, -10f, 0f), -1, Game1.character[i].monsterDef, CharlieWin.character.Character.Team.GoodGuys);
-							Game1.character[i + 4].cAnim.SetAnimation("xbow", loop: true);
+							Game1.character[i + 4].cAnim.SetAnimation("xbow", true);
 							Game1.character[i + 4].face = 1;
 						}
 						if (Game1.character[i + 4].exists)
 						{
-							Game1.character[i + 4].cAnim.SetAnimation("xbow", loop: true);
+							Game1.character[i + 4].cAnim.SetAnimation("xbow", true);
 						}
 						Game1.character[i].loc = Game1.character[i + 4].loc - new Vector3(offset, -10f, 0f);
 					}
@@ -711,7 +711,7 @@ namespace CharlieWin.map.specialModes.mode
 					Game1.character[i + 4].exists = false;
 					if (Game1.character[i].exists)
 					{
-						Game1.character[i].cAnim.SetAnimation("xbowin", loop: true);
+						Game1.character[i].cAnim.SetAnimation("xbowin", true);
 					}
 				}
 				mode = 2;
@@ -776,7 +776,7 @@ namespace CharlieWin.map.specialModes.mode
 				Game1.character[i + 4].exists = false;
 				if (Game1.character[i].exists)
 				{
-					Game1.character[i].cAnim.SetAnimation("xbowin", loop: true);
+					Game1.character[i].cAnim.SetAnimation("xbowin", true);
 					Game1.character[i].weapon = -1;
 				}
 			}

@@ -43,7 +43,7 @@ namespace CharlieWin.map.specialModes.mode
                 }
             }
 
-            Music.SetMusic((int)Music.Song.Mortimer);
+            Music.SetMusic(Music.TRACK_EPIC);
 
             for (int n = 0; n < Game1.actorMgr.actor.Length; n++)
             {
@@ -92,7 +92,7 @@ namespace CharlieWin.map.specialModes.mode
         }
         public override int GetCharMove(int ID)
         {
-            return Player.WALKMODE;
+            return CHAR_MOVE_LOCK;
         }
 
         internal override void UpdateScroll()
@@ -278,7 +278,7 @@ namespace CharlieWin.map.specialModes.mode
                                 // no movement of their own.
                                 Game1.character[n].loc.X = seg.loc.X + (float)Math.Cos(n) * 200 + 60;
                                 Game1.character[n].loc.Y = seg.loc.Y + (float)Math.Sin(n) * 50;
-                                Game1.character[n].face = Player.RIGHT;
+                                Game1.character[n].face = Character.FACE_RIGHT;
                             }
                         }
                     }

@@ -29,9 +29,9 @@ namespace CharlieWin.map.specialModes.mode
         {
             if (mode == 2)
             {
-                return Player.WALKMODE;
+                return CHAR_MOVE_LOCK;
             }
-            return Player.INTRO;
+            return CHAR_MOVE_NONE;
         }
 
         internal override bool GetNoBarriers()

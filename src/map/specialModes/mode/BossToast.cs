@@ -68,10 +68,10 @@ namespace CharlieWin.map.specialModes.mode
         {
             if (clubMode == true)
             {
-                Game1.map.specialModeMgr.catalog.mode[(int)Catalog.SpecialType.CakeMode].mode = 2;
-                Game1.map.specialModeMgr.catalog.mode[(int)Catalog.SpecialType.CakeMode].frame = 20;
-                Game1.map.specialModeMgr.catalog.mode[(int)Catalog.SpecialType.CakeMode].Update();
-                Game1.map.specialModeMgr.catalog.mode[(int)Catalog.SpecialType.CakeMode].SetGradients(mapFx);
+                Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_CLUB].mode = 2;
+                Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_CLUB].frame = 20;
+                Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_CLUB].Update();
+                Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_CLUB].SetGradients(mapFx);
             }
 
             base.SetGradients(mapFx);
@@ -205,10 +205,10 @@ namespace CharlieWin.map.specialModes.mode
         {
             if (frame < 9)
             {
-                return Player.WALKMODE;
+                return CHAR_MOVE_LOCK;
             }
 
-            return Player.INTRO;
+            return CHAR_MOVE_NONE;
         }
 
         public override void Update()
@@ -234,7 +234,7 @@ namespace CharlieWin.map.specialModes.mode
 
                     if (Game1.character[idx[n]].charAI != null)
                     {
-                        Game1.character[idx[n]].charAI.job = AI.TARGET_ENEMY;
+                        Game1.character[idx[n]].charAI.job = CharlieWin.ai.AI.JOB_WALK_ATTACK;
                         Game1.character[idx[n]].charAI.jobFrame = 1;
                     }
 
@@ -246,7 +246,7 @@ namespace CharlieWin.map.specialModes.mode
                         float goalX = bossStart.X - frame * 180 + n * 300;
                         Game1.character[idx[n]].charKeys.keyLeft = true;
                         Game1.character[idx[n]].cAnim.SetAnimation("run");
-                        Game1.character[idx[n]].face = Character.Face.Left;
+                        Game1.character[idx[n]].face = Character.FACE_LEFT;
                         if (Game1.character[idx[n]].loc.X > goalX)
                         {
                             Game1.character[idx[n]].loc.X = goalX;
@@ -278,15 +278,15 @@ namespace CharlieWin.map.specialModes.mode
                     {
                         if (clubMode == true)
                         {
-                            Game1.map.specialModeMgr.mode = (int)Catalog.SpecialType.CakeMode;
+                            Game1.map.specialModeMgr.mode = SpecialModeCatalog.MODE_CLUB;
                         }
                         else if (aguaMode == true)
                         {
-                            Game1.map.specialModeMgr.mode = (int)Catalog.SpecialType.AguaMode;
+                            Game1.map.specialModeMgr.mode = SpecialModeCatalog.MODE_AGUA;
                         }
                         else if (Game1.character[idx[n]].monsterDef == "tepes2" || Game1.character[idx[n]].monsterDef == "circe2")
                         {
-                            Game1.map.specialModeMgr.Init((int)Catalog.SpecialType.RoomActivate);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_TEPES_CIRCE_HURT_SADS);
                         }
                         else
                         {
@@ -303,11 +303,11 @@ namespace CharlieWin.map.specialModes.mode
         {
             if (clubMode == true)
             {
-                return Game1.map.specialModeMgr.catalog.mode[(int)Catalog.SpecialType.CakeMode].GetLayerBrite(l);
+                return Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_CLUB].GetLayerBrite(l);
             }
             else if (aguaMode == true)
             {
-                return Game1.map.specialModeMgr.catalog.mode[(int)Catalog.SpecialType.AguaMode].GetLayerBrite(l);
+                return Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_AGUA].GetLayerBrite(l);
             }
 
             return base.GetLayerBrite(l);

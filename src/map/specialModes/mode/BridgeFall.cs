@@ -72,7 +72,7 @@ namespace CharlieWin.map.specialModes.mode
                         if (Game1.character[n].loc.X > 4300)
                         {
                             // This sound plays every frame while any player is past 4300.
-                            Sound.PlaySpre((int)Catalog.SpreType.DungeonBeam);
+                            Sound.PlaySpre(Sound.SPRE_CREAK);
                         }
                     }
                 }
@@ -114,7 +114,7 @@ namespace CharlieWin.map.specialModes.mode
                     {
                         Game1.character[n].traj = new Vector3(0, 0, 500);
                         Game1.character[n].cAnim.SetAnimation("jhit", true);
-                        Game1.character[n].state = Character.STATE_INPAIN;
+                        Game1.character[n].state = Character.STATE_AIR;
                     }
                 }
             }
@@ -132,7 +132,7 @@ namespace CharlieWin.map.specialModes.mode
             {
                 if (frame > 16) // End
                 {
-                    Game1.map.specialModeMgr.Init((int)MapEdit.MapSpecial.Type.BridgeFallDown);
+                    Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SAWED);
                 }
             }
 
@@ -162,21 +162,21 @@ namespace CharlieWin.map.specialModes.mode
             {
                 if (Game1.character[ID].loc.Y < goalVec.Y - 10)
                 {
-                    return Player.UP;
+                    return CHAR_MOVE_UP;
                 }
                 else if (Game1.character[ID].loc.Y > goalVec.Y + 10)
                 {
-                    return Player.DOWN;
+                    return CHAR_MOVE_DOWN;
                 }
             }
             if (Game1.character[ID].loc.X < goalVec.X)
             {
-                return Player.RIGHT;
+                return CHAR_MOVE_RIGHT;
             }
 
             // Players who have reached goalVec.X stop and turn left.
-            Game1.character[ID].face = Character.Face.Left;
-            return Player.WALKMODE;
+            Game1.character[ID].face = Character.FACE_LEFT;
+            return CHAR_MOVE_LOCK;
         }
 
         internal override bool CanJoin()

@@ -136,7 +136,7 @@ public class BurgerDie : SpecialMode{
 						// before the return. Slow motion applies until 28.5.
 						this.frame = 28;
 						for (int i = 0; i < 32; i++){
-							Game1.pMan.AddCamSplat(CharlieWin.particle.ParticleManager.Texture.BLOOD, burger.creature);
+							Game1.pMan.AddCamSplat(CharlieWin.particles.CamSplat.TYPE_BLOOD, burger.creature);
 						}
 						this.blackVec = ScrollManager.GetScreenLoc(burger.loc + new Vector3(0, 0, 170), 0);
 						Sound.PlaySnd(Sound.Category.FX, "chunk");

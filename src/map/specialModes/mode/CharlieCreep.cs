@@ -394,7 +394,7 @@ namespace CharlieWin.map.specialModes.mode
 
                     if (frame > 2)
                     {
-                        CharlieWin.sfx.Music.SetMusic((int)Music.Songs.BeatBAttack);
+                        CharlieWin.sfx.Music.SetMusic(Music.TRACK_BEATS);
 
                         Game1.map.transMgr.canTransLeft = true;
                         Kill();

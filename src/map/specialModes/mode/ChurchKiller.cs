@@ -533,7 +533,7 @@ namespace CharlieWin.map.specialModes.mode
 			// The attack prompt shows only after ten seconds, and not on network clients.
 			if ( mode == 2 && frame > 10 && !netplay.NetSession.IsClient() )
 			{
-				flibitPort.DrawButtonAttrib(flibitPort.InputAction.NormalAttack, new Vector2(MapEdit.ScrollManager.screenSize.X/2,MapEdit.ScrollManager.screenSize.Y-100), Color.White, 0.0f, new Vector2(64,64), 0.7f,0, 1);
+				melvelinPort.DrawButtonAttrib(melvelinPort.InputAction.NormalAttack, new Vector2(MapEdit.ScrollManager.screenSize.X/2,MapEdit.ScrollManager.screenSize.Y-100), Color.White, 0.0f, new Vector2(64,64), 0.7f,0, 1);
 			}
 			
 			if ( mode == 0 )
@@ -559,7 +559,7 @@ namespace CharlieWin.map.specialModes.mode
 					{
 						col = new Color(1,1,1,(8-frame)*10);
 					}
-					CharlieWin.text.Text.DrawText(text[0],MapEdit.ScrollManager.screenSize/2 + new Vector2(0,200),col);
+					CharlieWin.text.Text.DrawText(text[0],MapEdit.ScrollManager.screenSize/2 + new Vector2(0,200),col,1f,1);
 				}
 				
 				if ( frame > 2 && frame < 8 )
@@ -574,7 +574,7 @@ namespace CharlieWin.map.specialModes.mode
 					{
 						col = new Color(1,1,1,(8-frame)*10);
 					}
-					CharlieWin.text.Text.DrawText(text[1],MapEdit.ScrollManager.screenSize/2 + new Vector2(0,240),col);
+					CharlieWin.text.Text.DrawText(text[1],MapEdit.ScrollManager.screenSize/2 + new Vector2(0,240),col,1f,1);
 				}
 				}
 				
@@ -628,7 +628,7 @@ namespace CharlieWin.map.specialModes.mode
 						and = 1 * (25-frame);
 					}
 					
-					CharlieWin.text.Text.DrawText(text[0],MapEdit.ScrollManager.screenSize/2 + new Vector2(0,-80),new Color(0,0,0,and));
+					CharlieWin.text.Text.DrawText(text[0],MapEdit.ScrollManager.screenSize/2 + new Vector2(0,-80),new Color(0,0,0,and),1f,1);
 				}
 				
 				if ( frame > 16 )
@@ -643,7 +643,7 @@ namespace CharlieWin.map.specialModes.mode
 						and = 1 * (25-frame);
 					}
 					
-					CharlieWin.text.Text.DrawText(text[1],MapEdit.ScrollManager.screenSize/2 + new Vector2(0,100) + new Vector2(0,-80),new Color(0,0,0,and));
+					CharlieWin.text.Text.DrawText(text[1],MapEdit.ScrollManager.screenSize/2 + new Vector2(0,100) + new Vector2(0,-80),new Color(0,0,0,and),1f,1);
 				}
 				
 				if ( frame > 16.5f )
@@ -658,7 +658,7 @@ namespace CharlieWin.map.specialModes.mode
 						and = 1 * (25-frame);
 					}
 					
-					CharlieWin.text.Text.DrawText(text[2],MapEdit.ScrollManager.screenSize/2 + new Vector2(0,140) + new Vector2(0,-80),new Color(0,0,0,and));
+					CharlieWin.text.Text.DrawText(text[2],MapEdit.ScrollManager.screenSize/2 + new Vector2(0,140) + new Vector2(0,-80),new Color(0,0,0,and),1f,1);
 				}
 				
 				if ( frame > 23 )
@@ -682,7 +682,7 @@ namespace CharlieWin.map.specialModes.mode
 						and = 1 * (25-frame);
 					}
 					
-					CharlieWin.text.Text.DrawText(text[2],MapEdit.ScrollManager.screenSize/2,new Color(0,0,0,and));
+					CharlieWin.text.Text.DrawText(text[2],MapEdit.ScrollManager.screenSize/2,new Color(0,0,0,and),1f,1);
 				}
 			    }
                    

@@ -84,7 +84,7 @@ namespace CharlieWin.map.specialModes.mode
 					float f = stuffFrame - 5 - ss*2;
 					if ( f > 0 )
 					{
-						text.Text.DrawText(stuff[ss],MapEdit.ScrollManager.screenSize/2 + new Vector2(0,-100) + new Vector2(0,ss*60),new Color(1,1,1,f*5));
+						text.Text.DrawText(stuff[ss],MapEdit.ScrollManager.screenSize/2 + new Vector2(0,-100) + new Vector2(0,ss*60),new Color(1,1,1,f*5),1f,1);
 					}
 					
 				}

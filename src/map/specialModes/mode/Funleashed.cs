@@ -106,7 +106,7 @@ namespace CharlieWin.map.specialModes.mode
             // EMPTY uses frame as a 0..1 loop timer, so it starts above 1 and wraps to 0 on the
             // first Update.
             frame = 3;
-            mode = EMPTY;
+            mode = MODE_PRE;
 
             for (int i = 0; i < 4; i++)
             {
@@ -125,13 +125,13 @@ namespace CharlieWin.map.specialModes.mode
                     Game1.character[i + 4].Init(new Vector3(400 + i * 100 + (i >= 2 ? -320 : 0), 700 + i * 90, 0) + new Vector3(300, -10, 0), -1,
                         BABY + Game1.character[i].monsterDef, Character.Team.GoodGuys);
                     Game1.character[i + 4].cAnim.SetAnimation(SIT[i], true);
-                    Game1.character[i + 4].face = Character.RIGHT;
+                    Game1.character[i + 4].face = Character.FACE_RIGHT;
                 }
             }
             // The dozer is placed even when no players exist, so the phases that read DOZER_IDX
             // always find it initialised.
             Game1.character[DOZER_IDX].Init(new Vector3(350, 600, 0), -1, "bulldozer", Character.Team.GoodGuys);
-            Game1.character[DOZER_IDX].face = Character.RIGHT;
+            Game1.character[DOZER_IDX].face = Character.FACE_RIGHT;
             Game1.character[DOZER_IDX].cAnim.SetAnimation("idle", true);
 
             // The base call comes last so it sees the mode and characters prepared above.
@@ -229,7 +229,7 @@ namespace CharlieWin.map.specialModes.mode
                 for (int i = 0; i < Game1.pMan.particle.Length; i++)
                 {
                     if (Game1.pMan.particle[i].exists
-                        && Game1.pMan.particle[i].type == EffectType.CASH)
+                        && Game1.pMan.particle[i].type == CharlieWin.particles.ParticleCatalog.WEAPON)
                     {
                         Game1.pMan.particle[i].exists = false;
                     }
@@ -244,7 +244,7 @@ namespace CharlieWin.map.specialModes.mode
                     Vector2 loc = NetPacker.ReadVec2(reader);
                     int flag = NetPacker.ReadByte(reader);
 
-                    Game1.pMan.AddParticle(EffectType.CASH, new Vector3(loc.X, loc.Y, 0), Vector3.Zero, 0f, 0f, flag, -1);
+                    Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.WEAPON, new Vector3(loc.X, loc.Y, 0), Vector3.Zero, 0f, 0f, flag, -1);
                 }
             }
 
@@ -271,7 +271,7 @@ namespace CharlieWin.map.specialModes.mode
             // grabbed yet.
             switch (mode)
             {
-                case EMPTY:
+                case MODE_PRE:
                     for (int i = 0; i < 4; i++)
                     {
                         if (Game1.character[i + 4].exists
@@ -290,7 +290,7 @@ namespace CharlieWin.map.specialModes.mode
         public override void Outit()
         {
             frame = 3;
-            mode = OUTIT;
+            mode = MODE_OUT;
 
             base.Outit();
         }
@@ -298,7 +298,7 @@ namespace CharlieWin.map.specialModes.mode
         {
             switch (mode)
             {
-                case DOING:
+                case MODE_NORMAL:
                     // The ceiling opens only while babies are airborne or being reeled in, so
                     // their high arcs aren't clipped.
                     return throwPhase == THROW_PHASE_THROW || throwPhase == THROW_PHASE_REEL_IN;
@@ -311,7 +311,7 @@ namespace CharlieWin.map.specialModes.mode
         {
             switch (mode)
             {
-                case DOING:
+                case MODE_NORMAL:
                     {
                         switch (throwPhase)
                         {
@@ -373,7 +373,7 @@ namespace CharlieWin.map.specialModes.mode
                         }
                     }
                     break;
-                case OUTIT:
+                case MODE_OUT:
                     {
                         // OUTIT eases from the dozer view back to the pre-cutscene camera. The
                         // values were swapped at the end of DOZER_KILL, and this runs for 2
@@ -393,9 +393,9 @@ namespace CharlieWin.map.specialModes.mode
             switch (mode)
             {
                 case REWIND:
-                case OUTIT:
-                    return InputFilter.FREE;
-                case DOING:
+                case MODE_OUT:
+                    return CHAR_MOVE_NONE;
+                case MODE_NORMAL:
                     {
                         // REEL_IN and DONE are left out and fall through to FIRM. This locks
                         // movement during the reel, because Update pins players' X then.
@@ -408,17 +408,17 @@ namespace CharlieWin.map.specialModes.mode
                             case THROW_PHASE_HASKEY:
                             case THROW_PHASE_JUMP_DOZER:
                             case THROW_PHASE_DOZER_KILL:
-                                return InputFilter.FOCUSED;
+                                return CHAR_MOVE_LOCK;
                         }
                     }
                     break;
             }
 
-            return InputFilter.FIRM;
+            return CHAR_MOVE_NONE;
         }
         public override bool GetNoSprintOrJump()
         {
-            if (mode == EMPTY)
+            if (mode == MODE_PRE)
             {
                 return false;
             }
@@ -430,12 +430,12 @@ namespace CharlieWin.map.specialModes.mode
         {
             switch (mode)
             {
-                case EMPTY:
+                case MODE_PRE:
                     return false;
                 case REWIND:
-                case OUTIT:
+                case MODE_OUT:
                     return true;
-                case DOING:
+                case MODE_NORMAL:
                     return true;
             }
 
@@ -453,12 +453,12 @@ namespace CharlieWin.map.specialModes.mode
         {
             switch (mode)
             {
-                case EMPTY:
+                case MODE_PRE:
                     return false;
                 case REWIND:
-                case OUTIT:
+                case MODE_OUT:
                     return true;
-                case DOING:
+                case MODE_NORMAL:
                     {
                         switch (throwPhase)
                         {
@@ -479,7 +479,7 @@ namespace CharlieWin.map.specialModes.mode
         }
         public override bool CanShowInv(int ID)
         {
-            if (mode == EMPTY
+            if (mode == MODE_PRE
                 && inReady[ID] <= 0)
             {
                 return true;
@@ -515,10 +515,10 @@ namespace CharlieWin.map.specialModes.mode
         public override void Update()
         {
             // The dozer is forced to face right every frame in every mode.
-            Game1.character[DOZER_IDX].face = Character.RIGHT;
+            Game1.character[DOZER_IDX].face = Character.FACE_RIGHT;
             switch (mode)
             {
-                case EMPTY:
+                case MODE_PRE:
                     {
                         FixDeadChars();
                         frame += Game1.frameTime;
@@ -568,7 +568,7 @@ namespace CharlieWin.map.specialModes.mode
                                     Game1.character[i + 4].Init(new Vector3(400 + i * 100 + (i >= 2 ? -320 : 0), 700 + i * 90, 0) + new Vector3(300, -10, 0), -1,
                                         BABY + Game1.character[i].monsterDef, Character.Team.GoodGuys);
                                     Game1.character[i + 4].cAnim.SetAnimation(SIT[i], true);
-                                    Game1.character[i + 4].face = Character.RIGHT;
+                                    Game1.character[i + 4].face = Character.FACE_RIGHT;
                                 }
                             }
                         }
@@ -600,11 +600,11 @@ namespace CharlieWin.map.specialModes.mode
                                 if (gap.X > -100 && gap.X < 100
                                     && gap.Y < 50 && gap.Y > -50
                                     && Game1.character[i].charKeys.keyAttack
-                                    && Game1.character[i].charTeamup.state == CharTeamup.NO_TEAMUP
-                                    && Game1.character[i].state == Character.NORMAL)
+                                    && Game1.character[i].charTeamup.state == CharTeamup.STATE_OFF
+                                    && Game1.character[i].state == Character.STATE_GROUND)
                                 {
                                     Game1.character[i].loc = Game1.character[i + 4].loc;
-                                    Game1.character[i].face = Character.RIGHT;
+                                    Game1.character[i].face = Character.FACE_RIGHT;
                                     Game1.character[i + 4].cAnim.SetAnimation(GRABBED, true);
                                     Game1.character[i + 4].grabbedBy = i;
                                     Game1.character[i + 4].grabbable = true;
@@ -635,9 +635,9 @@ namespace CharlieWin.map.specialModes.mode
                             // players, since allReady starts true.
                             Game1.map.mapScript.SetFlag("active");
                             CharlieWin.sfx.Music.SetMusic("beats");
-                            mode = DOING;
+                            mode = MODE_NORMAL;
                             throwPhase = THROW_PHASE_NONE;
-                            frame = 1; mode = DOING;
+                            frame = 1; mode = MODE_NORMAL;
                         }
                     }
                     break;
@@ -660,7 +660,7 @@ namespace CharlieWin.map.specialModes.mode
                                 Game1.character[i + 4].Init(new Vector3(400 + i * 100, 700 + i * 90, 0) + new Vector3(300, -10, 0), -1,
                                     BABY + Game1.character[i].monsterDef, Character.Team.GoodGuys);
                                 Game1.character[i + 4].cAnim.SetAnimation(SIT[i], true);
-                                Game1.character[i + 4].face = Character.RIGHT;
+                                Game1.character[i + 4].face = Character.FACE_RIGHT;
                             }
 
                             if (Game1.character[i + 4].exists)
@@ -675,14 +675,14 @@ namespace CharlieWin.map.specialModes.mode
                     if (frame <= 0)
                     {
                         throwPhase = THROW_PHASE_WINDUP;
-                        frame = 1; mode = DOING;
+                        frame = 1; mode = MODE_NORMAL;
                         throwCount++;
 
                         for (int i = 0; i < 4; i++)
                         {
                             if (Game1.character[i].exists)
                             {
-                                Game1.character[i].face = Character.RIGHT;
+                                Game1.character[i].face = Character.FACE_RIGHT;
 
                                 Game1.character[i + 4].cAnim.SetAnimation(GRABBED, true);
                                 Game1.character[i + 4].grabbedBy = i;
@@ -701,7 +701,7 @@ namespace CharlieWin.map.specialModes.mode
                         }
                     }
                     break;
-                case DOING:
+                case MODE_NORMAL:
                     switch (throwPhase)
                     {
                         case THROW_PHASE_NONE:
@@ -716,7 +716,7 @@ namespace CharlieWin.map.specialModes.mode
                                     {
                                         if (Game1.character[i].exists)
                                         {
-                                            Game1.character[i].face = Character.RIGHT;
+                                            Game1.character[i].face = Character.FACE_RIGHT;
 
                                             Game1.character[i + 4].cAnim.SetAnimation(GRABBED, true);
                                             Game1.character[i + 4].grabbedBy = i;
@@ -765,13 +765,13 @@ namespace CharlieWin.map.specialModes.mode
                                     {
                                         Game1.character[i].grabbing = -1;
                                         Game1.character[i + 4].grabbedBy = -1;
-                                        Game1.character[i + 4].state = Character.JHIT;
+                                        Game1.character[i + 4].state = Character.STATE_AIR;
                                         // The throw speed is 1100 on X with a random lift of
                                         // 600-700. The THROW phase tests traj.X < 1100 to spot a
                                         // baby that hasn't been launched.
                                         Game1.character[i + 4].traj = new Vector3(1100, 0, Rand.GetRandomFloat(600, 700));
                                         Game1.character[i + 4].cAnim.SetAnimation("fly", true);
-                                        Game1.character[i + 4].face = Character.RIGHT;
+                                        Game1.character[i + 4].face = Character.FACE_RIGHT;
 
                                         Game1.character[i].cAnim.SetAnimation(LEASH_THROW_END, true);
 
@@ -814,10 +814,10 @@ namespace CharlieWin.map.specialModes.mode
                                     {
                                         Game1.character[i].grabbing = -1;
                                         Game1.character[i + 4].grabbedBy = -1;
-                                        Game1.character[i + 4].state = Character.JHIT;
+                                        Game1.character[i + 4].state = Character.STATE_AIR;
                                         Game1.character[i + 4].traj = new Vector3(1100, 0, Rand.GetRandomFloat(600, 700));
                                         Game1.character[i + 4].cAnim.SetAnimation("fly", true);
-                                        Game1.character[i + 4].face = Character.RIGHT;
+                                        Game1.character[i + 4].face = Character.FACE_RIGHT;
 
                                         Game1.character[i].cAnim.SetAnimation(LEASH_THROW_END, true);
                                     }
@@ -827,7 +827,7 @@ namespace CharlieWin.map.specialModes.mode
                             {
                                 if (Game1.character[i + 4].exists)
                                 {
-                                    if (Game1.character[i + 4].state == Character.JHIT)
+                                    if (Game1.character[i + 4].state == Character.STATE_AIR)
                                     {
                                         isStillFlying = true;
                                         landFrame[i] = 0;
@@ -903,7 +903,7 @@ namespace CharlieWin.map.specialModes.mode
                                     for (int j = 0; j < Game1.pMan.particle.Length; j++)
                                     {
                                         if (Game1.pMan.particle[j].exists
-                                            && Game1.pMan.particle[j].type == EffectType.CASH)
+                                            && Game1.pMan.particle[j].type == CharlieWin.particles.ParticleCatalog.WEAPON)
                                         {
                                             Vector3 gap = Game1.pMan.particle[j].loc - Game1.character[i + 4].loc;
                                             // The mouth box is asymmetric. It reaches 70 ahead and
@@ -923,7 +923,7 @@ namespace CharlieWin.map.specialModes.mode
 
                                                 }
                                                 Game1.pMan.particle[j].exists = false;
-                                                Game1.pMan.AddParticle(EffectType.SPECIAL_FLASH,
+                                                Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.MONEYMSG,
                                                     Game1.character[i + 4].loc + new Vector3(70, 20, 120),
                                                     Vector3.Zero, 5, 0, 0, i);
                                                 if(Game1.gamerPlayerMap.GetPlayer(Game1.character[i]) != null)
@@ -1081,7 +1081,7 @@ namespace CharlieWin.map.specialModes.mode
                             
                             if (frame < 0)
                             {
-                                Game1.character[jumpDude].face = Character.RIGHT;
+                                Game1.character[jumpDude].face = Character.FACE_RIGHT;
                                 Game1.character[jumpDude].cAnim.SetAnimation("jumpw");
                             }
                             else
@@ -1091,8 +1091,8 @@ namespace CharlieWin.map.specialModes.mode
                                     (Game1.character[DOZER_IDX].loc + new Vector3(0, 0, 500) - jumpVec) * (frame));
                                 Game1.character[jumpDude].loc.Z += (float)
                                     Math.Sin((frame) * 3.1415927f) * 500;
-                                Game1.character[jumpDude].state = Character.JHIT;
-                                Game1.character[jumpDude].face = Character.RIGHT;
+                                Game1.character[jumpDude].state = Character.STATE_AIR;
+                                Game1.character[jumpDude].face = Character.FACE_RIGHT;
 
                                 if (frame > 1)
                                 {
@@ -1120,13 +1120,13 @@ namespace CharlieWin.map.specialModes.mode
                             destZoom = -8;
                             if (frame > 2)
                             {
-                                CharlieWin.sfx.Sound.PlaySpre(sfx.SoundVoice.GRUMPY_DIRT_5);
+                                CharlieWin.sfx.Sound.PlaySpre(sfx.Sound.SPRE_DOZER_DRIVE);
                             }
                             for (int i = 0; i < 4; i++)
                             {
                                 if (eaten[i] == 1)
                                 {
-                                    Game1.character[i + 4].face = Character.RIGHT;
+                                    Game1.character[i + 4].face = Character.FACE_RIGHT;
                                     Game1.character[i + 4].loc.Y = Game1.character[DOZER_IDX].loc.Y - 2;
                                     
                                 }
@@ -1174,7 +1174,7 @@ namespace CharlieWin.map.specialModes.mode
                                 origZoom = destZoom;
                                 destVec = tVec;
                                 destZoom = tZoom;
-                                mode = OUTIT;
+                                mode = MODE_OUT;
                                 frame = 0;
                                 for (int i = 0; i < 4; i++)
                                 {
@@ -1187,7 +1187,7 @@ namespace CharlieWin.map.specialModes.mode
                             break;
                     }
                     break;
-                case OUTIT:
+                case MODE_OUT:
                     // The dozer keeps driving and smashing for the 2-second camera return.
                     Game1.character[DOZER_IDX].loc.X += Game1.frameTime * 200;
                     Game1.character[DOZER_IDX].driveFrame += Game1.frameTime * 0.4f;
@@ -1228,7 +1228,7 @@ namespace CharlieWin.map.specialModes.mode
         /// </summary>
         internal bool KillDozering()
         {
-            if(mode == DOING
+            if(mode == MODE_NORMAL
                 && throwPhase == THROW_PHASE_DOZER_KILL)
             {
                 return frame > 2;
@@ -1251,13 +1251,13 @@ namespace CharlieWin.map.specialModes.mode
                 }
                 for (int i = 0; i < 32; i++)
                 {
-                    Game1.pMan.AddParticle(EffectType.CASH, Rand.GetRandomVec3(2000, 6000, 600, 1150, 0, 0), Vector3.Zero, 0, 0,
+                    Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.WEAPON, Rand.GetRandomVec3(2000, 6000, 600, 1150, 0, 0), Vector3.Zero, 0, 0,
                         Game1.weapons.GetWeapon("trash" + Rand.GetRandomInt(1, 4).ToString()), -1);
                 }
 
                 if (throwCount > 2)
                 {
-                    Game1.pMan.AddParticle(EffectType.CASH, Rand.GetRandomVec3(2000, 4000, 600, 1150, 0, 0), Vector3.Zero, 0, 0,
+                    Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.WEAPON, Rand.GetRandomVec3(2000, 4000, 600, 1150, 0, 0), Vector3.Zero, 0, 0,
                         Game1.weapons.GetWeapon("trashkey"), -1);
                 }
             }
@@ -1275,7 +1275,7 @@ namespace CharlieWin.map.specialModes.mode
         /// </summary>
         internal void DrawLeash(Character c)
         {
-            if (mode != DOING
+            if (mode != MODE_NORMAL
                 || (throwPhase != THROW_PHASE_THROW
                 && throwPhase != THROW_PHASE_REEL_IN))
             {
@@ -1307,7 +1307,7 @@ namespace CharlieWin.map.specialModes.mode
 
             // In flight, the leash rises in a line toward the baby's height. A baby below ground
             // has its Z raised to 0 so the leash never dips underground.
-            if (c.state == Character.JHIT)
+            if (c.state == Character.STATE_AIR)
             {
                 if (c.loc.Z < 0)
                 {
@@ -1412,7 +1412,7 @@ namespace CharlieWin.map.specialModes.mode
 
         internal bool GetReelin()
         {
-            if (mode == DOING)
+            if (mode == MODE_NORMAL)
             {
                 return throwPhase == THROW_PHASE_REEL_IN;
             }

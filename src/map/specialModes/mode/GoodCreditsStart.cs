@@ -4,6 +4,7 @@ using CharlieWin.map.bucket;
 using CharlieWin.particles;
 using CharlieWin.sfx;
 using CharlieWin.xdktools.achievements;
+using MapEdit;
 
 namespace CharlieWin.map.specialModes.mode
 {
@@ -107,7 +108,7 @@ namespace CharlieWin.map.specialModes.mode
 
 			base.DrawFore();
 		}
-		internal override void SetGradients(CharlieWin.map.MapEdit.map.MapFX mapFx)
+		internal override void SetGradients(MapEdit.map.MapFX mapFx)
 		{
 			float colorMix = frame/10f;
 			if (colorMix > 1f)

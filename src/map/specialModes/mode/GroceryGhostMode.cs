@@ -184,7 +184,7 @@ namespace CharlieWin.map.specialModes.mode
 
 
 		
-		internal override void SetGradients(CharlieWin.map.MapEdit.map.MapFX mapFx)
+		internal override void SetGradients(MapEdit.map.MapFX mapFx)
 		{
 
 		

@@ -114,7 +114,7 @@ namespace CharlieWin.map.specialModes.mode
 			base.Update();
 		}
 
-		internal override void SetGradients(CharlieWin.map.MapEdit.map.MapFX mapFx)
+		internal override void SetGradients(MapEdit.map.MapFX mapFx)
 		{
 			// Mode 1 mirrors frame as 10-frame, so every effect plays backward.
 			float colorMix = frame;

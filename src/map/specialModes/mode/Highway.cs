@@ -224,15 +224,15 @@ namespace CharlieWin.map.specialModes.mode {
                         // a random gap between spawns.
                         frame -= Rand.GetRandomFloat(3, 5);
                         if (Rand.CoinToss(0.5f)) {
-                            Game1.sMan.AddSmashable(new Vector3(2500, 550, 0), Rand.GetRandomInt(2,5));
+                            Game1.sMan.AddSmashable(new Vector3(2500, 550, 0), Rand.GetRandomInt(2,5), -1);
                         } else {
-                            Game1.sMan.AddSmashable(new Vector3(2500, 1150, 0), Rand.GetRandomInt(3, 5));
+                            Game1.sMan.AddSmashable(new Vector3(2500, 1150, 0), Rand.GetRandomInt(3, 5), -1);
                         }
                         if (Rand.CoinToss(0.5f)) {
                             for (int i = 0; i < 8; i++) {
                                 // Half of the spawn waves add 8 extra items scattered across x
                                 // 2500-3500 and y 550-1150.
-                                Game1.sMan.AddSmashable(Rand.GetRandomVec3(2500, 3500, 550, 1150, 0, 0), Rand.GetRandomInt(28, 30));
+                                Game1.sMan.AddSmashable(Rand.GetRandomVec3(2500, 3500, 550, 1150, 0, 0), Rand.GetRandomInt(28, 30), -1);
                             }
                         }
                     }

@@ -55,7 +55,7 @@ namespace CharlieWin.map.specialModes.mode {
                         if (NetSession.IsClient()) {
                             Game1.sMan.AddNetSmashable(loc, def);
                         }
-                        Game1.sMan.AddSmashable(loc, def);
+                        Game1.sMan.AddSmashable(loc, def, -1);
                     }
                     // Only the first home flag is used.
                     break;

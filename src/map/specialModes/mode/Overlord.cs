@@ -210,7 +210,7 @@ namespace CharlieWin.map.specialModes.mode
                         // the frame rate.
                         if ((int)(oldFrame * 4) != (int)(frame * 4))
                         {
-                            Game1.pMan.AddParticle((int)PType.EvilFire, Rand.GetRandomVec3(destVec.X - 1000, destVec.X + 1000, 800, 1200, 2000, 2000),
+                            Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.FIREBALL, Rand.GetRandomVec3(destVec.X - 1000, destVec.X + 1000, 800, 1200, 2000, 2000),
                                              Rand.GetRandomVec3(-500, 500, 0, 0, 400, -500), 1f, 0f, 0, 0);
                         }
                     }

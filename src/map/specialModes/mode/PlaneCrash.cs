@@ -243,16 +243,16 @@ namespace CharlieWin.map.specialModes.mode
 
 
             loc = new Vector3(2650, 550, 0) + Rand.GetRandomVec3(0, 50, 0, 50, 0, 0);
-            Game1.pMan.AddParticle((int)PType.Flame, loc, Rand.GetRandomVec3(0, 300, -50, 50, 0, 800), Rand.GetRandomFloat(0.5f, 1f), 0, 0, -1);
+            Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.FIRE, loc, Rand.GetRandomVec3(0, 300, -50, 50, 0, 800), Rand.GetRandomFloat(0.5f, 1f), 0, 0, -1);
 
             loc = new Vector3(3067, 623, 0) + Rand.GetRandomVec3(0, 200, 0, 50, 0, 0);
-            Game1.pMan.AddParticle((int)PType.Flame, loc, Rand.GetRandomVec3(0, 300, -50, 50, 0, 800), Rand.GetRandomFloat(0.5f, 2f), 0, 0, -1);
+            Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.FIRE, loc, Rand.GetRandomVec3(0, 300, -50, 50, 0, 800), Rand.GetRandomFloat(0.5f, 2f), 0, 0, -1);
 
             loc = new Vector3(3167, 500, 0) + Rand.GetRandomVec3(-200, 10, 0, 50, 0, 0);
-            Game1.pMan.AddParticle((int)PType.Smoke, loc, Rand.GetRandomVec3(0, 300, -50, 50, 0, 800), Rand.GetRandomFloat(0.5f, 3f), 0, 0, -1);
+            Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.SMOKE, loc, Rand.GetRandomVec3(0, 300, -50, 50, 0, 800), Rand.GetRandomFloat(0.5f, 3f), 0, 0, -1);
 
             loc = new Vector3(3457, 544, 0);
-            Game1.pMan.AddParticle((int)PType.Flame, loc, Rand.GetRandomVec3(0, 300, -50, 50, 0, 800), Rand.GetRandomFloat(0.5f, 1f), 0, 0, -1);
+            Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.FIRE, loc, Rand.GetRandomVec3(0, 300, -50, 50, 0, 800), Rand.GetRandomFloat(0.5f, 1f), 0, 0, -1);
 
             Sound.PlaySpre(4);
 
@@ -300,7 +300,7 @@ namespace CharlieWin.map.specialModes.mode
                         if (Game1.character[n].exists)
                         {
                             Game1.character[n].cAnim.SetAnimation("fly");
-                            Game1.character[n].SetWeapon(Game1.weapons.GetWeapon("broom"));
+                            Game1.character[n].SetWeapon(Game1.weapons.GetWeapon("broom"), -1, -1, -1);
                         }
                     }
                 }
@@ -312,7 +312,7 @@ namespace CharlieWin.map.specialModes.mode
                 {
                     Vector2 TL = ScrollManager.GetRealLoc(new Vector2(0, 0), 1);
                     Vector2 BL = ScrollManager.GetRealLoc(ScrollManager.screenSize, 1);
-                    Game1.pMan.AddParticle((int)PType.Mist, Rand.GetRandomVec3(TL.X, BL.X, BL.Y, BL.Y, 1000, 1000),
+                    Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.SHIPSPRAY, Rand.GetRandomVec3(TL.X, BL.X, BL.Y, BL.Y, 1000, 1000),
                                              Rand.GetRandomVec3(-500, 500, 0, 0, 0, 2000), 1f, 0f, -1, -1);
                 }
 
@@ -339,25 +339,25 @@ namespace CharlieWin.map.specialModes.mode
                 {
                     Game1.character[CHAR_MORTIMER].cAnim.SetAnimation("hurtrun");
                     Game1.character[CHAR_MORTIMER].traj.X = 300;
-                    Game1.character[CHAR_MORTIMER].face = (int)Character.Face.RIGHT;
+                    Game1.character[CHAR_MORTIMER].face = (int)Character.FACE_RIGHT;
                 }
                 if (frame > 15)
                 {
                     Game1.character[CHAR_CIRCE].cAnim.SetAnimation("hurtrun");
                     Game1.character[CHAR_CIRCE].traj.X = 300;
-                    Game1.character[CHAR_CIRCE].face = (int)Character.Face.RIGHT;
+                    Game1.character[CHAR_CIRCE].face = (int)Character.FACE_RIGHT;
                 }
                 if (frame > 15.33f)
                 {
                     Game1.character[CHAR_TEPES].cAnim.SetAnimation("hurtrun");
                     Game1.character[CHAR_TEPES].traj.X = 300;
-                    Game1.character[CHAR_TEPES].face = (int)Character.Face.RIGHT;
+                    Game1.character[CHAR_TEPES].face = (int)Character.FACE_RIGHT;
                 }
                 if (frame > 15.75f)
                 {
                     Game1.character[CHAR_BAAL].cAnim.SetAnimation("hurtrun");
                     Game1.character[CHAR_BAAL].traj.X = 300;
-                    Game1.character[CHAR_BAAL].face = (int)Character.Face.RIGHT;
+                    Game1.character[CHAR_BAAL].face = (int)Character.FACE_RIGHT;
                 }
 
 

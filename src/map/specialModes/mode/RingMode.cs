@@ -193,7 +193,7 @@ namespace CharlieWin.map.specialModes.mode
                                     break;
                             }
 
-                            int index = Game1.pMan.AddParticle((int)PType.GiftBox, arenaCenter + Rand.GetRandomVec3(-600, 600, -250, 250, 2000, 2000), new Vector3(), 0f, 0f, wep, -1);
+                            int index = Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.WEAPON, arenaCenter + Rand.GetRandomVec3(-600, 600, -250, 250, 2000, 2000), new Vector3(), 0f, 0f, wep, -1);
                             // AddParticle can return -1 when no particle slot is free; in that
                             // case the gift carries no stats.
                             if (index > -1)
@@ -242,7 +242,7 @@ namespace CharlieWin.map.specialModes.mode
                             Game1.character[n].hp = startHP[n];
 
                         if (Game1.map.transMgr.trans == 0)
-                            Game1.map.transMgr.DoBlackTrans(outMap, true);
+                            Game1.map.transMgr.DoBlackTrans(outMap, true, 0);
                     }
 
                     break;

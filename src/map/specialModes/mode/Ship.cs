@@ -208,7 +208,7 @@ public class Ship : SpecialMode
 							if (Game1.character[i].exists)
 							{
 								Game1.character[i].loc.Z = 0;
-								Game1.character[i].state = Character.NORMAL;
+								Game1.character[i].state = Character.STATE_GROUND;
 								Game1.character[i].cAnim.SetAnimation("hitland", true);
 								Game1.pMan.MakeSmokeRing(Game1.character[i].loc, 100);
 								Game1.pMan.AddParticle(10, Game1.character[i].loc + new Vector3(0, 0, 50),

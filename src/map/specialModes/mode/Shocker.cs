@@ -165,7 +165,7 @@ public class Shocker : SpecialMode
 									Game1.character[id].cAnim.SetAnimation("switch", true);
 								}
 								Game1.character[id].face = 1 - Game1.actorMgr.actor[i].face;
-								Game1.character[id].state = CharlieWin.character.Character.NORMAL;
+								Game1.character[id].state = CharlieWin.character.Character.STATE_GROUND;
 								Game1.character[id].texVar = saveVar;
 								MonsterEdit.monsters.MonsterDef def =
 										Game1.monsterMgr.GetMonsterDef(
@@ -234,9 +234,9 @@ public class Shocker : SpecialMode
 		// Players are frozen until the conversions start at frame 3.
 		if (frame < 3)
 		{
-			return Character.FREEZE;
+			return CHAR_MOVE_LOCK;
 		}
-		return Character.NORMAL;
+		return CHAR_MOVE_NONE;
 	}
 
 	#endregion Character Methods

@@ -10,7 +10,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Media;
 
-using CharlieWin.particle;
+using CharlieWin.particles;
 using CharlieWin.character;
 using CharlieWin.draw;
 using CharlieWin.sfx;
@@ -150,7 +150,7 @@ public class ShoppingCarts : SpecialMode
 
 	internal override Vector2 GetXActionVec(Character c)
 	{
-		if (Game1.map.transMgr.trans != Transition.CLEAR)
+		if (Game1.map.transMgr.trans != TransitionMgr.TRANS_NONE)
 		{
 			return base.GetXActionVec(c);
 		}
@@ -172,7 +172,7 @@ public class ShoppingCarts : SpecialMode
 
 	public override void DrawMarkers()
 	{
-		if (Game1.map.transMgr.trans != Transition.CLEAR ||
+		if (Game1.map.transMgr.trans != TransitionMgr.TRANS_NONE ||
 				debug.DebugMgr.vidRecordMode ||
 				debug.DebugCam.hideHud)
 		{
@@ -218,14 +218,14 @@ public class ShoppingCarts : SpecialMode
 		Sound.PlaySnd(Sound.Category.FX, "bomb");
 		for (int i = 0; i < 32; i++)
 		{
-			Game1.pMan.AddParticle(Particle.TYPE_GENERAL_BOMB, 
+			Game1.pMan.AddParticle(ParticleCatalog.FIRE, 
 					new Vector3(500, 1000, 550), 
 					Rand.GetRandomVec3(5000), 
 					Rand.GetRandomFloat(1, 5), 0, 0, 0);
 		}
 		for (int i = 0; i < 5; i++)
 		{
-			Game1.pMan.AddParticle(Particle.TYPE_STREAK, 
+			Game1.pMan.AddParticle(ParticleCatalog.FIREBALL, 
 					new Vector3(500, 1000, 550), 
 					Rand.GetRandomVec3(0, 5000, -1000, 1000, 2000, 5000), 
 					1, 0, 0, 0);
@@ -244,7 +244,7 @@ public class ShoppingCarts : SpecialMode
 		{
 			Game1.character[id].face = 1;
 			Game1.character[id].cAnim.SetAnimation("flung", true);
-			Game1.character[id].state = Character.JUMP;
+			Game1.character[id].state = Character.STATE_AIR;
 			Game1.character[id].traj = new Vector3(800, 0, 5000);
 		}
 		base.Outit();
@@ -254,9 +254,9 @@ public class ShoppingCarts : SpecialMode
 	{
 		if (mode == 0 || mode == 1)
 		{
-			return Character.ALWAYSMOVE;
+			return CHAR_MOVE_RIGHT;
 		}
-		return Character.NORMAL;
+		return CHAR_MOVE_NONE;
 	}
 
 	internal override bool GetClientCanSmash()
@@ -355,9 +355,9 @@ public class ShoppingCarts : SpecialMode
 						Game1.character[i].exists = false;
 					}
 				}
-				else if (Game1.character[i].state == Character.NORMAL)
+				else if (Game1.character[i].state == Character.STATE_GROUND)
 				{
-					Sound.PlaySpre(Sound.SPRE_CART_BOOM);
+					Sound.PlaySpre(Sound.SPRE_CART);
 				}
 			}
 			float closestX = 50000;
@@ -369,7 +369,7 @@ public class ShoppingCarts : SpecialMode
 				MapEdit.map.Seg seg3 = Game1.Map().layer[1].seg[j];
 				if (seg3 != null &&
 						Game1.textures[seg3.texture].cell[seg3.idx].flags ==
-						CellData.CELL_WALKABLE_RED)
+						SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_CARTWIN)
 				{
 					closestX = seg3.loc.X;
 					walkPatchID = j;
@@ -382,14 +382,14 @@ public class ShoppingCarts : SpecialMode
 				MapEdit.map.Seg seg3 = Game1.Map().layer[1].seg[j];
 				if (seg3 != null &&
 						Game1.textures[seg3.texture].cell[seg3.idx].flags ==
-						CellData.CELL_CAR_RAMP_BASE)
+						SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_RAMP)
 				{
 					// This is a ramp!
 					for (int i = 0; i < 4; i++)
 					{
 						Character c = Game1.character[i];
 						if (!c.exists ||
-								c.state != Character.NORMAL)
+								c.state != Character.STATE_GROUND)
 						{
 							continue;
 						}
@@ -406,7 +406,7 @@ public class ShoppingCarts : SpecialMode
 							// Jumpy!
 							c.cAnim.SetAnimation("cartjump");
 							Sound.PlaySnd(Sound.Category.FX, "cartjump");
-							c.state = Character.JUMP;
+							c.state = Character.STATE_AIR;
 							c.traj.Z = 2000;
 							// Ramps near the finish (under 1500) throw higher.
 							if (closestX < 1500)
@@ -475,7 +475,7 @@ public class ShoppingCarts : SpecialMode
 					// Only segments from a CAR_END marker up to the next CAR_START wrap around.
 					// Ramp bases never wrap.
 					if (!endFlag && Game1.textures[seg.texture].
-							cell[seg.idx].flags == CellData.CELL_CAR_END)
+							cell[seg.idx].flags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_SCROLLING)
 					{
 						endFlag = true;
 					}
@@ -484,13 +484,13 @@ public class ShoppingCarts : SpecialMode
 						continue;
 					}
 					if (Game1.textures[seg.texture].cell[seg.idx].flags
-							== CellData.CELL_CAR_START)
+							== SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_NOSCROLLING)
 					{
 						endFlag = false;
 					}
 					if (seg.loc.X < -1000 &&
 							!(Game1.textures[seg.texture].cell[seg.idx].flags
-							== CellData.CELL_CAR_RAMP_BASE))
+							== SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_RAMP))
 					{
 						if (i == 0)
 						{
@@ -540,7 +540,7 @@ public class ShoppingCarts : SpecialMode
 						}
 					}
 				}
-				if (Game1.map.transMgr.trans != Transition.CLEAR)
+				if (Game1.map.transMgr.trans != TransitionMgr.TRANS_NONE)
 				{
 					break;
 				}
@@ -561,8 +561,8 @@ public class ShoppingCarts : SpecialMode
 						if (diff.X > -100 && diff.X < 100 &&
 								diff.Y < 50 && diff.Y > -50 &&
 								Game1.character[i].charKeys.keyAttack &&
-								Game1.character[i].charTeamup.state == Teamup.NONE &&
-								Game1.character[i].state == Character.NORMAL)
+								Game1.character[i].charTeamup.state == CharTeamup.STATE_OFF &&
+								Game1.character[i].state == Character.STATE_GROUND)
 						{
 							Game1.character[i].loc = Game1.character[i + 4].loc;
 							Game1.character[i].face = 1;
@@ -649,7 +649,7 @@ public class ShoppingCarts : SpecialMode
 				frame -= Game1.frameTime;
 				if (frame <= 0)
 				{
-					SetMode(SpecialMode.SUCCESS);
+					SetMode(SpecialModeCatalog.MODE_TRUCKCRASH);
 				}
 				break;
 		}

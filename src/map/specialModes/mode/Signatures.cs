@@ -2,6 +2,7 @@ using System;
 using CharlieWin.draw;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Net;
+using CharlieWin.netplay;
 
 namespace CharlieWin.map.specialModes.mode {
     /// <summary>

@@ -2,6 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Net;
+using static melvelinPort;
 using CharlieWin.map;
 using CharlieWin.map.sequence;
 using CharlieWin.character;
@@ -154,14 +155,14 @@ namespace CharlieWin.map.specialModes.mode {
         }
         public override void Outit() {
             frame = 3;
-            mode = OUT;
+            mode = MODE_OUT;
             base.Outit();
         }
 
         public override bool IsAnimatedInvUse() { return false; }
         public override bool CanShowInv(int ID) { return false; }
         internal override Vector2 GetXActionVec(Character c) {
-            if (Game1.map.transMgr.trans != MapGame.UNTRANSING) {
+            if (Game1.map.transMgr.trans != TransitionMgr.TRANS_NONE) {
                 return base.GetXActionVec(c);
             } else {
                 // inReady <= 0 means player c.ID has not boarded yet; the 200x100 box matches the
@@ -176,7 +177,7 @@ namespace CharlieWin.map.specialModes.mode {
             return base.GetXActionVec(c);
         }
         public override void DrawMarkers() {
-            if (Game1.map.transMgr.trans == MapGame.UNTRANSING && !DebugMgr.vidRecordMode && !DebugCam.hideHud) {
+            if (Game1.map.transMgr.trans == TransitionMgr.TRANS_NONE && !DebugMgr.vidRecordMode && !DebugCam.hideHud) {
                 if (mode == BOARDING) {
                     for (int i = 0; i < 4; i++) {
                         if (Game1.character[i + 4].exists && Game1.character[i].exists && inReady[i] <= 0)
@@ -192,7 +193,7 @@ namespace CharlieWin.map.specialModes.mode {
         /// only while someone still walks to node 0.
         /// </summary>
         public override int GetCharMove(int ID) {
-            if (mode == BOARDING) return Game1.NO_MOVE;
+            if (mode == BOARDING) return CHAR_MOVE_NONE;
             bool allDead = true;
             for (int i = 0; i < 4; i++) {
                 if (Game1.character[i].exists) {
@@ -200,13 +201,13 @@ namespace CharlieWin.map.specialModes.mode {
                         allDead = false; 
                 }
             }
-            if (allDead) return Game1.NO_MOVE;
+            if (allDead) return CHAR_MOVE_NONE;
 
-            if (mode == IN || mode == FULL) return Game1.ONLY_X_AND_JUMP_MOVE;
-            return Game1.NO_MOVE;
+            if (mode == MODE_IN || mode == MODE_NORMAL) return CHAR_MOVE_SKATE;
+            return CHAR_MOVE_NONE;
         }
         internal override bool GetOpenCeiling() {
-            return mode == FULL;
+            return mode == MODE_NORMAL;
         }
         internal override void DrawFore() {
             if (mode == BOARDING) {
@@ -244,7 +245,7 @@ namespace CharlieWin.map.specialModes.mode {
                                 ia = InputAction.HeavyAttack;
                                 break;
                         }
-                        flibitPort.DrawButtonAttrib(ia, p, Color.White, Rand.GetRandomFloat(-0.1f, 0.1f), new Vector2(64, 64), Rand.GetRandomFloat(0.8f, 0.81f), SpriteEffects.None, 1f);
+                        melvelinPort.DrawButtonAttrib(ia, p, Color.White, Rand.GetRandomFloat(-0.1f, 0.1f), new Vector2(64, 64), Rand.GetRandomFloat(0.8f, 0.81f), SpriteEffects.None, 1f);
                         // jumpState 1 means the right button was pressed and 2 means a wrong one;
                         // 0 draws no mark.
                         switch (rider[i].jumpState) {
@@ -263,8 +264,8 @@ namespace CharlieWin.map.specialModes.mode {
         }
         internal override bool GetNoBarriers() {
             switch (mode) {
-                case IN:
-                case FULL:
+                case MODE_IN:
+                case MODE_NORMAL:
                     return true;
             }
             return false;
@@ -291,7 +292,7 @@ namespace CharlieWin.map.specialModes.mode {
                             }
                         }
                         // No boarding is taken while a transition runs.
-                        if (Game1.map.transMgr.trans != MapGame.UNTRANSING) break;
+                        if (Game1.map.transMgr.trans != TransitionMgr.TRANS_NONE) break;
                         for (int i = 0; i < 4; i++) {
                             if (!Game1.character[i].exists) continue;
                             Game1.character[i + 4].ethereal = true;
@@ -327,7 +328,7 @@ namespace CharlieWin.map.specialModes.mode {
 
                         Game1.map.mapScript.SetFlag("active");
                         Music.SetMusic("beats");
-                        mode = FULL;
+                        mode = MODE_NORMAL;
                         for (int i = 0; i < 4; i++) {
                             Game1.character[i + 4].exists = false;
                             if (Game1.character[i].exists)
@@ -335,8 +336,8 @@ namespace CharlieWin.map.specialModes.mode {
                         }
                         break;
                     }
-                case IN:
-                case FULL: {
+                case MODE_IN:
+                case MODE_NORMAL: {
                         bool alldone = true;
                         for (int i = 0; i < 4; i++) {
                             Character c = Game1.character[i];
@@ -363,8 +364,8 @@ namespace CharlieWin.map.specialModes.mode {
                                 if (c.loc.X > dest.X - 8 && c.loc.X < dest.X + 8 &&
                                     c.loc.Y > dest.Y - 8 && c.loc.Y < dest.Y + 8) {
                                     rider[i] = new SkateRider();
-                                    if (mode == IN)
-                                        mode = FULL;
+                                    if (mode == MODE_IN)
+                                        mode = MODE_NORMAL;
                                 }
                                 continue;
                             }
@@ -538,7 +539,7 @@ namespace CharlieWin.map.specialModes.mode {
                             c.face = rider[i].face;
                             if (rider[i].type == JUMP || rider[i].type == PIPE_FLIP ||
                                 rider[i].type == PIPE_FLIP_D || rider[i].type == PIPE_VERT) {
-                                Game1.pMan.AddParticle(ParticleMgr.BLUR, c.loc + Rand.GetRandomVec3(-100, 100, -50, 50, 0, 150), new Vector3(), Rand.GetRandomFloat(0.15f, 1f), 0, 0, 0);
+                                Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.WOOSH, c.loc + Rand.GetRandomVec3(-100, 100, -50, 50, 0, 150), new Vector3(), Rand.GetRandomFloat(0.15f, 1f), 0, 0, 0);
                             }
                             switch (rider[i].type) {
                                 case NORMAL:
@@ -563,7 +564,7 @@ namespace CharlieWin.map.specialModes.mode {
                                         c.cAnim.frame = (rider[i].prog * 2) - c.cAnim.key;
                                         c.cAnim.frame *= 10;
                                     }
-                                    Game1.pMan.AddParticle(ParticleMgr.BLUR, c.loc, new Vector3(), Rand.GetRandomFloat(0.15f, 1f), 0, 0, 0);
+                                    Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.WOOSH, c.loc, new Vector3(), Rand.GetRandomFloat(0.15f, 1f), 0, 0, 0);
                                     break;
                                 case PIPE_FLIP:
                                     if (rider[i].lastState == 2) {
@@ -601,7 +602,7 @@ namespace CharlieWin.map.specialModes.mode {
                                         c.cAnim.frame = (rider[i].prog * 2) - c.cAnim.key;
                                         c.cAnim.frame *= 10;
                                     }
-                                    Game1.pMan.AddParticle(ParticleMgr.BLUR, c.loc, new Vector3(), Rand.GetRandomFloat(0.15f, 1f), 0, 0, 0);
+                                    Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.WOOSH, c.loc, new Vector3(), Rand.GetRandomFloat(0.15f, 1f), 0, 0, 0);
                                     break;
                             }
                             // Riders are spread by Y from -7.5 to +7.5 so they don't overlap;

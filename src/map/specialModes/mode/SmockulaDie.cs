@@ -33,7 +33,7 @@ namespace CharlieWin.map.specialModes.mode {
             Game1.character[MORTIMER].state = 0;
             Game1.character[MORTIMER].loc.Z = Game1.Map().GetGround(Game1.character[MORTIMER].loc);
 
-            mode = IN;
+            mode = MODE_IN;
             frame = 0;
             fastForwarded = false;
             Game1.map.transMgr.canTransLeft = true;
@@ -47,7 +47,7 @@ namespace CharlieWin.map.specialModes.mode {
         /// </summary>
         public override void FastForward() {
             fastForwarded = true;
-            this.mode = FULL;
+            this.mode = MODE_NORMAL;
             Game1.character[MORTIMER].loc = new Vector3(2035, 780, 0);
             Game1.character[MORTIMER].face = 0;
 
@@ -61,7 +61,7 @@ namespace CharlieWin.map.specialModes.mode {
             float lastFrame = frame;
             frame += Game1.frameTime;
             Vector2 src = new Vector2(Game1.character[MORTIMER].loc.X, Game1.character[MORTIMER].loc.Y - 180);
-            if ((mode == IN && frame > 6) || mode == FULL) Sound.PlaySpre(4);
+            if ((mode == MODE_IN && frame > 6) || mode == MODE_NORMAL) Sound.PlaySpre(4);
             Game1.character[MORTIMER].ethereal = true;
             Game1.character[MORTIMER].cAnim.SetAnimation("gurg");
             Game1.character[MORTIMER].loc.Z = Game1.Map().GetGround(Game1.character[MORTIMER].loc);
@@ -70,12 +70,12 @@ namespace CharlieWin.map.specialModes.mode {
             destVec.X = 4400;
             destVec.Y = 800 ;
 
-            if ((mode == IN && frame > 6) || mode == FULL) Music.SetMusic(Music.ID.hellGate);
+            if ((mode == MODE_IN && frame > 6) || mode == MODE_NORMAL) Music.SetMusic(Music.TRACK_CHOIR);
             for (int i = 0; i < 25; i++) {
                 // The particle line grows from frame 6 to 10: at frame 8, fac is 0.5, so segments
                 // 0-12 of 25 show.
                 float fac = (frame - 6) / 4;
-                if (mode == FULL) fac = 1;
+                if (mode == MODE_NORMAL) fac = 1;
                 float prog = (float)i / 25f;
                 if (prog < fac) {
                     Vector2 lineVec = src + (destVec - src) * prog;
@@ -86,12 +86,12 @@ namespace CharlieWin.map.specialModes.mode {
                     if (i == 24) lineVec.X -= 90;
                     // Spawns at most once per 1/60 second, however fast the frames come.
                     if ((int)(lastFrame * 60) != (int)(frame * 60))
-                        Game1.pMan.AddParticle(ParticleMgr.CURSE_YOU, new Vector3(lineVec.X, lineVec.Y, Game1.Map().GetGround(new Vector3(lineVec.X, lineVec.Y, 0))), Rand.GetRandomVec3(-10, 10, -10, 10, 10, 800), 1, 0, 0, -1);
-                    Game1.map.glowMgr.Add(GlowMgr.WHITE, ScrollManager.GetScreenLoc(new Vector3(lineVec.X, lineVec.Y, Game1.Map().GetGround(new Vector3(lineVec.X, lineVec.Y, 0))), 0), .5f, .25f, .2f, .5f, -1);
+                        Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.CURSED, new Vector3(lineVec.X, lineVec.Y, Game1.Map().GetGround(new Vector3(lineVec.X, lineVec.Y, 0))), Rand.GetRandomVec3(-10, 10, -10, 10, 10, 800), 1, 0, 0, -1);
+                    Game1.map.glowMgr.Add(MapEdit.glows.GlowMgr.GLOW_FLOOR, ScrollManager.GetScreenLoc(new Vector3(lineVec.X, lineVec.Y, Game1.Map().GetGround(new Vector3(lineVec.X, lineVec.Y, 0))), 0), .5f, .25f, .2f, .5f, -1);
                 }
             }
             float thisFac = (frame - 6) / 4;
-            if (mode == FULL) thisFac = 1;
+            if (mode == MODE_NORMAL) thisFac = 1;
             if (thisFac >= 1) {
                 for (int i = 0; i < 25; i++) {
                     float prog = (float)i / 25f;
@@ -100,20 +100,20 @@ namespace CharlieWin.map.specialModes.mode {
                     // Only the part of the circle with sin above -0.5 is kept, making the flame
                     // arch at the gate.
                     if (parVec.Y > -.5f)
-                        Game1.pMan.AddParticle(ParticleMgr.CURSE_YOU, new Vector3(destVec.X + parVec.X * -100, destVec.Y + parVec.X * -80, (parVec.Y + 0.5f) * 300), Rand.GetRandomVec3(-10, 10, -10, 10, 10, 1800), 1, 0, 0, -1);
+                        Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.CURSED, new Vector3(destVec.X + parVec.X * -100, destVec.Y + parVec.X * -80, (parVec.Y + 0.5f) * 300), Rand.GetRandomVec3(-10, 10, -10, 10, 10, 1800), 1, 0, 0, -1);
                 }
             }
 
-            if (!fastForwarded && mode == IN && lastFrame < 10 && frame >= 10) {
+            if (!fastForwarded && mode == MODE_IN && lastFrame < 10 && frame >= 10) {
                 Sound.PlaySnd(Sound.Category.FX, "fire");
                 Sound.PlaySnd(Sound.Category.FX, "flame");
             }
             switch (mode) {
-                case IN:
+                case MODE_IN:
                     // frame is reset on entering FULL, so later frame-based effects restart from
                     // 0.
                     if (frame >= 18) {
-                        mode = FULL;
+                        mode = MODE_NORMAL;
                         frame = 0;
                         Game1.map.mapScript.SetFlag("hellgate");
                     }
@@ -125,13 +125,13 @@ namespace CharlieWin.map.specialModes.mode {
 
         internal override void SetGradients(MapFX mapFx) {
             float fac = 0;
-            if (mode == IN) {
+            if (mode == MODE_IN) {
                 if (frame < .15f)
                     mapFx.brite += (.15f - frame) * 30;
                 // Tint ramps in from frame 5 to 7 (0.5 per second), clamped to 1 below.
                 if (frame > 5) fac = (frame - 5) * .5f;
             }
-            if (mode == FULL) {
+            if (mode == MODE_NORMAL) {
                 fac = 1;
                 if (fastForwarded)
                     fac = frame;
@@ -161,11 +161,11 @@ namespace CharlieWin.map.specialModes.mode {
             base.SetGradients(mapFx);
         }
         public override int GetCharMove(int ID) {
-            if (mode == FULL) return Game1.NO_MOVE;
-            return Game1.ONLY_X_MOVE;
+            if (mode == MODE_NORMAL) return CHAR_MOVE_NONE;
+            return CHAR_MOVE_LOCK;
         }
         internal override void UpdateScroll() {
-            if (mode == IN) {
+            if (mode == MODE_IN) {
                 Vector2 src = new Vector2(Game1.character[MORTIMER].loc.X, Game1.character[MORTIMER].loc.Y - 180);
                 float srcZoom = -6;
                 float destZoom = -9;
@@ -200,7 +200,7 @@ namespace CharlieWin.map.specialModes.mode {
             base.UpdateScroll();
         }
         internal override bool GetCinemaBars() {
-            if (mode == IN) return true;
+            if (mode == MODE_IN) return true;
             return false;
         }
     }

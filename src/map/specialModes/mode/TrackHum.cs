@@ -2,6 +2,7 @@ using CharlieWin.sfx;
 using CharlieWin.netplay;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Net;
+using static CharlieWin.SpriteTools;
 using CharlieWin;
 using CharlieWin.character;
 using CharlieWin.draw;

@@ -15,7 +15,7 @@ namespace CharlieWin.particles.particles.evilproj
 			p.loc = loc;
 			p.traj = traj;
 			// Random value used only as a phase offset so pods sharing a frame wobble out of step.
-			p.size = characterFramework.Rand.GetRandomFloat(0f, 10f);
+			p.size = Rand.GetRandomFloat(0f, 10f);
 			p.rotation = 0f;
 			p.owner = owner;
 			p.frame = 10f;
@@ -34,11 +34,11 @@ namespace CharlieWin.particles.particles.evilproj
 			{
 				for (int i = 0; i < 10; i++)
 				{
-					Vector3 randomVec = characterFramework.Rand.GetRandomVec3(500f);
+					Vector3 randomVec = Rand.GetRandomVec3(500f);
 					// Shard angle is taken from the screen-space direction, where height (Z)
 					// raises the sprite, so Y minus Z.
-					float angle = characterFramework.Trig.GetAngle(default(Vector2), new Vector2(randomVec.X, randomVec.Y - randomVec.Z));
-					gameClient.Game1.pMan.AddParticle(37, p.loc, randomVec, 5f, angle, 0, p.owner);
+					float angle = Trig.GetAngle(default(Vector2), new Vector2(randomVec.X, randomVec.Y - randomVec.Z));
+					Game1.pMan.AddParticle(37, p.loc, randomVec, 5f, angle, 0, p.owner);
 				}
 				p.exists = false;
 				CharlieWin.sfx.Sound.PlaySnd(Sound.Category.FX, "chunk");
@@ -62,16 +62,16 @@ namespace CharlieWin.particles.particles.evilproj
 				vector.Y += (10f - p.frame) * 5f;
 				vector.X *= (10f - p.frame) * 5f;
 			}
-			gameClient.Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, gameClient.Game1.Map().GetGround(p.loc))), 14, vector * new Vector2(1.3f, 0.6f) * MapEdit.ScrollManager.cannedDepth[0], num, 0f, 0f, 0f, 0.25f);
-			gameClient.Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 162, vector * 1.3f * MapEdit.ScrollManager.cannedDepth[0], num, 0.1f, brite, 1f, 1f);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc))), 14, vector * new Vector2(1.3f, 0.6f) * MapEdit.ScrollManager.cannedDepth[0], num, 0f, 0f, 0f, 0.25f);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 162, vector * 1.3f * MapEdit.ScrollManager.cannedDepth[0], num, 0.1f, brite, 1f, 1f);
 			// Sprite is mirrored to face its direction of travel.
 			if ((double)p.traj.X > 0.0)
 			{
-				gameClient.Game1.drawMgr.GetSpritesTexture().DrawFlipped(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 158, vector * 0.6f * MapEdit.ScrollManager.cannedDepth[0], num, brite, brite, brite, 1f);
+				Game1.drawMgr.GetSpritesTexture().DrawFlipped(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 158, vector * 0.6f * MapEdit.ScrollManager.cannedDepth[0], num, brite, brite, brite, 1f);
 			}
 			else
 			{
-				gameClient.Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 158, vector * 0.6f * MapEdit.ScrollManager.cannedDepth[0], num, brite, brite, brite, 1f);
+				Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 158, vector * 0.6f * MapEdit.ScrollManager.cannedDepth[0], num, brite, brite, brite, 1f);
 			}
 			base.Draw(p, brite);
 		}

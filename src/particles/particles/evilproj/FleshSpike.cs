@@ -16,9 +16,9 @@ namespace CharlieWin.particles.particles.evilproj
 			// Raised 100 so it clears the ground; Draw subtracts the same 100.
 			p.loc += new Vector3(0f, 0f, 100f);
 			p.traj = default(Vector3);
-			p.size = characterFramework.Rand.GetRandomFloat(1f, 2f);
+			p.size = Rand.GetRandomFloat(1f, 2f);
 			// GetRandomInt returns 0 to 2 here and 0 to 3 below, so the upper bound is exclusive.
-			switch (characterFramework.Rand.GetRandomInt(0, 3))
+			switch (Rand.GetRandomInt(0, 3))
 			{
 			case 0:
 				p.flags = 166;
@@ -30,7 +30,7 @@ namespace CharlieWin.particles.particles.evilproj
 				p.flags = 169;
 				break;
 			}
-			switch (characterFramework.Rand.GetRandomInt(0, 4))
+			switch (Rand.GetRandomInt(0, 4))
 			{
 			case 0:
 				CharlieWin.sfx.Sound.PlaySnd(Sound.Category.FX, "chunk");
@@ -45,8 +45,8 @@ namespace CharlieWin.particles.particles.evilproj
 				CharlieWin.sfx.Sound.PlaySnd(Sound.Category.FX, "splat");
 				break;
 			}
-			p.rotation = characterFramework.Rand.GetRandomFloat(-0.2f, 0.2f) + (float)Math.PI / 2f;
-			p.frame = characterFramework.Rand.GetRandomFloat(2f, 2.5f);
+			p.rotation = Rand.GetRandomFloat(-0.2f, 0.2f) + (float)Math.PI / 2f;
+			p.frame = Rand.GetRandomFloat(2f, 2.5f);
 			p.owner = owner;
 			base.Init(p, loc, traj, size, rotation, flags, owner);
 		}
@@ -85,11 +85,11 @@ namespace CharlieWin.particles.particles.evilproj
 				{
 					// Shakes just after the strike and just before retraction, fading as each
 					// window closes.
-					num2 += characterFramework.Rand.GetRandomFloat(-1f, 1f) * (p.frame - 1.9f) * 2f;
+					num2 += Rand.GetRandomFloat(-1f, 1f) * (p.frame - 1.9f) * 2f;
 				}
 				if (p.frame >= 0.1f && p.frame < 0.2f)
 				{
-					num2 += characterFramework.Rand.GetRandomFloat(-1f, 1f) * (0.2f - p.frame) * 2f;
+					num2 += Rand.GetRandomFloat(-1f, 1f) * (0.2f - p.frame) * 2f;
 				}
 				DrawFromTexture(p.loc + new Vector3(0f, 0f, -100f), 137, new Vector2(1f, 1f) * num * ((p.flags == 166) ? new Vector2(2f, 1f) : new Vector2(1f, 1f)) * p.size * 0.5f, 0f, 0.5f, 0f, 0f, 1f);
 				DrawFromTexture(p.loc + new Vector3(0f, 0f, -100f), p.flags, new Vector2(num, 1f) * p.size, p.rotation + num2 + (flag ? ((float)Math.PI) : 0f), 1f, 1f, 1f, 1f, flag ? SpriteEffects.FlipHorizontally : SpriteEffects.None);

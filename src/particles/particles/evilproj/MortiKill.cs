@@ -16,11 +16,11 @@ namespace CharlieWin.particles.particles.evilproj
 			p.traj = traj;
 			p.size = size;
 			p.owner = owner;
-			p.frame = characterFramework.Rand.GetRandomFloat(3f, 5f);
+			p.frame = Rand.GetRandomFloat(3f, 5f);
 			// Random X drift that also sets the sprite mirroring in Draw.
 			p.draw = 3;
 			p.flags = flags;
-			p.traj.X = characterFramework.Rand.GetRandomFloat(-1f, 1f);
+			p.traj.X = Rand.GetRandomFloat(-1f, 1f);
 			base.Init(p, loc, traj, size, rotation, flags, owner);
 		}
 		public override void Update(Particle p)
@@ -28,16 +28,16 @@ namespace CharlieWin.particles.particles.evilproj
 			// Stops tracking for the last 0.75 so the target can dodge before the blast.
 			if ((double)p.frame > 0.75)
 			{
-				p.loc = gameClient.Game1.character[p.flags].loc;
+				p.loc = Game1.character[p.flags].loc;
 			}
-			p.loc += p.traj * gameClient.Game1.frameTime;
-			p.frame -= gameClient.Game1.frameTime;
+			p.loc += p.traj * Game1.frameTime;
+			p.frame -= Game1.frameTime;
 			if ((double)p.frame <= 0.0)
 			{
 				CharlieWin.sfx.Sound.PlaySnd(Sound.Category.FX, "flame");
 				for (int i = 0; i < 10; i++)
 				{
-					gameClient.Game1.pMan.AddParticle(73, p.loc + new Vector3(0f, 0f, 350f), characterFramework.Rand.GetRandomVec3(-150f, 150f, -150f, 150f, -350f, 150f), characterFramework.Rand.GetRandomFloat(1f, 2f), 0f, 0, p.owner);
+					Game1.pMan.AddParticle(73, p.loc + new Vector3(0f, 0f, 350f), Rand.GetRandomVec3(-150f, 150f, -150f, 150f, -350f, 150f), Rand.GetRandomFloat(1f, 2f), 0f, 0, p.owner);
 				}
 				// Raised 40 before the hit test so the blast lands slightly above the tracked
 				// spot.
@@ -58,8 +58,8 @@ namespace CharlieWin.particles.particles.evilproj
 				// Shake grows to 30 units in the final unit of life.
 				if ((double)p.frame < 1.0)
 				{
-					vector.X += characterFramework.Rand.GetRandomFloat(-1f, 1f) * (1f - p.frame) * 30f;
-					vector.Y += characterFramework.Rand.GetRandomFloat(-1f, 1f) * (1f - p.frame) * 30f;
+					vector.X += Rand.GetRandomFloat(-1f, 1f) * (1f - p.frame) * 30f;
+					vector.Y += Rand.GetRandomFloat(-1f, 1f) * (1f - p.frame) * 30f;
 				}
 				int flags = 92;
 				// Cycles sprites 92, 93, 94, 93 every tenth of frame.
@@ -78,7 +78,7 @@ namespace CharlieWin.particles.particles.evilproj
 				}
 				DrawFromTexture(vector, flags, new Vector2(1f, 1f) * 0.75f, 0f, 1f, 1f, 1f, num, ((double)p.traj.X > 0.0) ? SpriteEffects.FlipHorizontally : SpriteEffects.None);
 				DrawFromTexture(vector, flags, new Vector2(1f, 1f) * 1.5f, 0f, 0f, 1f, 1f, num, ((double)p.traj.X > 0.0) ? SpriteEffects.FlipHorizontally : SpriteEffects.None);
-				gameClient.Game1.map.glowMgr.Add(0, MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, gameClient.Game1.Map().GetGround(p.loc)), 1f), 0.2f, 0.07f, 0.2f, 0.4f);
+				Game1.map.glowMgr.Add(0, MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc)), 1f), 0.2f, 0.07f, 0.2f, 0.4f);
 				base.Draw(p, brite);
 			}
 		}

@@ -17,7 +17,7 @@ namespace CharlieWin.particles.particles.evilproj
 		}
 		public override void Update(Particle p)
 		{
-			p.loc = gameClient.Game1.character[p.flags].loc;
+			p.loc = Game1.character[p.flags].loc;
 			p.loc.Z += 200f;
 			float frame = p.frame;
 			base.Update(p);
@@ -26,9 +26,9 @@ namespace CharlieWin.particles.particles.evilproj
 			{
 				for (int i = 0; i < 4; i++)
 				{
-					if (gameClient.Game1.character[i].exists)
+					if (Game1.character[i].exists)
 					{
-						gameClient.Game1.pMan.AddParticle(114, p.loc, default(Vector3), 1f, 1f, i, p.owner);
+						Game1.pMan.AddParticle(114, p.loc, default(Vector3), 1f, 1f, i, p.owner);
 					}
 				}
 			}

@@ -16,7 +16,7 @@ namespace CharlieWin.particles.particles.evilproj
 			p.size = size;
 			p.rotation = 0f;
 			// If no character exists this random value stays as the index Update uses.
-			p.flags = characterFramework.Rand.GetRandomInt(52, 56);
+			p.flags = Rand.GetRandomInt(52, 56);
 			p.owner = owner;
 			p.frame = 10f;
 			p.draw = 0;
@@ -25,10 +25,10 @@ namespace CharlieWin.particles.particles.evilproj
 			int num = 0;
 			for (int i = 0; i < 4; i++)
 			{
-				if (gameClient.Game1.character[i].exists)
+				if (Game1.character[i].exists)
 				{
 					num++;
-					if (characterFramework.Rand.CoinToss(1f / (float)num))
+					if (Rand.CoinToss(1f / (float)num))
 					{
 						p.flags = i;
 					}
@@ -39,25 +39,25 @@ namespace CharlieWin.particles.particles.evilproj
 		}
 		public override void Update(Particle p)
 		{
-			Vector3 vector = gameClient.Game1.character[p.flags].loc - p.loc;
+			Vector3 vector = Game1.character[p.flags].loc - p.loc;
 			// Wanted velocity is 100 times the offset, steered toward at 300 per second on each
 			// axis.
 			vector *= 100f;
 			if ((double)vector.X > (double)p.traj.X)
 			{
-				p.traj.X += gameClient.Game1.frameTime * 300f;
+				p.traj.X += Game1.frameTime * 300f;
 			}
 			if ((double)vector.X < (double)p.traj.X)
 			{
-				p.traj.X -= gameClient.Game1.frameTime * 300f;
+				p.traj.X -= Game1.frameTime * 300f;
 			}
 			if ((double)vector.Y > (double)p.traj.Y)
 			{
-				p.traj.Y += gameClient.Game1.frameTime * 300f;
+				p.traj.Y += Game1.frameTime * 300f;
 			}
 			if ((double)vector.Y < (double)p.traj.Y)
 			{
-				p.traj.Y -= gameClient.Game1.frameTime * 300f;
+				p.traj.Y -= Game1.frameTime * 300f;
 			}
 			// Speed is capped at 400 on X and 300 on Y; Z is not steered.
 			if ((double)p.traj.X < -400.0)
@@ -85,9 +85,9 @@ namespace CharlieWin.particles.particles.evilproj
 			{
 				for (int i = 0; i < 10; i++)
 				{
-					Vector3 randomVec = characterFramework.Rand.GetRandomVec3(500f);
-					float angle = characterFramework.Trig.GetAngle(default(Vector2), new Vector2(randomVec.X, randomVec.Y - randomVec.Z));
-					gameClient.Game1.pMan.AddParticle(37, p.loc, randomVec, 5f, angle, 0, p.owner);
+					Vector3 randomVec = Rand.GetRandomVec3(500f);
+					float angle = Trig.GetAngle(default(Vector2), new Vector2(randomVec.X, randomVec.Y - randomVec.Z));
+					Game1.pMan.AddParticle(37, p.loc, randomVec, 5f, angle, 0, p.owner);
 				}
 				p.exists = false;
 				CharlieWin.sfx.Sound.PlaySnd(Sound.Category.FX, "chunk");
@@ -104,15 +104,15 @@ namespace CharlieWin.particles.particles.evilproj
 				vector.Y += (10f - p.frame) * 5f;
 				vector.X *= (10f - p.frame) * 5f;
 			}
-			gameClient.Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, gameClient.Game1.Map().GetGround(p.loc))), 14, vector * new Vector2(1.3f, 0.6f) * MapEdit.ScrollManager.cannedDepth[0], num, 0f, 0f, 0f, 0.25f);
-			gameClient.Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 162, vector * 1.3f * MapEdit.ScrollManager.cannedDepth[0], num, 0.1f, brite, 1f, 1f);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc))), 14, vector * new Vector2(1.3f, 0.6f) * MapEdit.ScrollManager.cannedDepth[0], num, 0f, 0f, 0f, 0.25f);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 162, vector * 1.3f * MapEdit.ScrollManager.cannedDepth[0], num, 0.1f, brite, 1f, 1f);
 			if ((double)p.traj.X > 0.0)
 			{
-				gameClient.Game1.drawMgr.GetSpritesTexture().DrawFlipped(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 158, vector * 0.6f * MapEdit.ScrollManager.cannedDepth[0], num, brite, brite, brite, 1f);
+				Game1.drawMgr.GetSpritesTexture().DrawFlipped(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 158, vector * 0.6f * MapEdit.ScrollManager.cannedDepth[0], num, brite, brite, brite, 1f);
 			}
 			else
 			{
-				gameClient.Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 158, vector * 0.6f * MapEdit.ScrollManager.cannedDepth[0], num, brite, brite, brite, 1f);
+				Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 158, vector * 0.6f * MapEdit.ScrollManager.cannedDepth[0], num, brite, brite, brite, 1f);
 			}
 			base.Draw(p, brite);
 		}

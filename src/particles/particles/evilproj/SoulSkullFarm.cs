@@ -19,12 +19,12 @@ namespace CharlieWin.particles.particles.evilproj
 		public override void Update(Particle p)
 		{
 			float frame = p.frame;
-			p.frame -= gameClient.Game1.frameTime;
+			p.frame -= Game1.frameTime;
 			// Spawns when frame crosses a third, about three skulls a second, all sharing this
 			// wave's trajectory.
 			if ((int)(p.frame * 3f) != (int)(frame * 3f))
 			{
-				gameClient.Game1.pMan.AddParticle(140, p.loc + characterFramework.Rand.GetRandomVec3(-100f, 300f, -360f, 360f, 0f, 0f), p.traj, 0f, 0f, 0, p.owner);
+				Game1.pMan.AddParticle(140, p.loc + Rand.GetRandomVec3(-100f, 300f, -360f, 360f, 0f, 0f), p.traj, 0f, 0f, 0, p.owner);
 			}
 			// Quake is reset every update, so shaking ends once the wave is gone.
 			QuakeManager.SetQuake(0.2f);

@@ -20,12 +20,12 @@ namespace CharlieWin.particles.particles.glows
 			p.owner = owner;
 			p.frame = 0.5f;
 			p.draw = 1;
-			p.rDir = characterFramework.Rand.GetRandomFloat(-1f, 1f);
+			p.rDir = Rand.GetRandomFloat(-1f, 1f);
 			base.Init(p, loc, traj, size, rotation, flags, owner);
 		}
 		public override void Update(Particle p)
 		{
-			p.rotation += p.rDir * gameClient.Game1.frameTime;
+			p.rotation += p.rDir * Game1.frameTime;
 			base.Update(p);
 		}
 		public override void Draw(Particle p, float brite)
@@ -33,7 +33,7 @@ namespace CharlieWin.particles.particles.glows
 			float num = 1f;
 			// Triangle fade: frame 0.4 gives (0.5-0.4)*4 = 0.4, frame 0.1 gives 0.4.
 			num = ((!((double)p.frame < 0.25)) ? ((0.5f - p.frame) * 4f) : (p.frame * 4f));
-			gameClient.Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc, 0), p.flags, new Vector2(1f, 1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation, 0.1f, 0.2f, 1f, num);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc, 0), p.flags, new Vector2(1f, 1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation, 0.1f, 0.2f, 1f, num);
 		}
 	}
 }

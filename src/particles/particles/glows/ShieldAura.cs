@@ -33,10 +33,10 @@ namespace CharlieWin.particles.particles.glows
 			{
 				// In ring mode only the owner gets the buff; otherwise every existing character
 				// does.
-				if (gameClient.Game1.character[i].exists && (!gameClient.Game1.map.specialModeMgr.IsRingMode() || p.owner == i))
+				if (Game1.character[i].exists && (!Game1.map.specialModeMgr.IsRingMode() || p.owner == i))
 				{
-					gameClient.Game1.character[i].buffs.SetBuff(6, 30f);
-					gameClient.Game1.pMan.AddParticle(46, gameClient.Game1.character[i].loc + characterFramework.Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), characterFramework.Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), characterFramework.Rand.GetRandomFloat(0.4f, 0.5f), 0f, 0, i);
+					Game1.character[i].buffs.SetBuff(6, 30f);
+					Game1.pMan.AddParticle(46, Game1.character[i].loc + Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), Rand.GetRandomFloat(0.4f, 0.5f), 0f, 0, i);
 				}
 			}
 		}

@@ -16,7 +16,7 @@ namespace CharlieWin.particles.particles.glows
 			p.loc = loc;
 			p.traj = traj;
 			p.size = 2f;
-			p.rotation = characterFramework.Rand.GetRandomFloat(0f, 6.28f);
+			p.rotation = Rand.GetRandomFloat(0f, 6.28f);
 			p.flags = flags;
 			p.owner = owner;
 			p.frame = 30f;
@@ -26,7 +26,7 @@ namespace CharlieWin.particles.particles.glows
 		public override void Update(Particle p)
 		{
 			// Position is pinned each update and traj cleared so base movement never shifts it.
-			p.loc.Z = gameClient.Game1.Map().GetGround(p.loc) + 400f;
+			p.loc.Z = Game1.Map().GetGround(p.loc) + 400f;
 			p.traj = default(Vector3);
 			base.Update(p);
 			// Once frame runs below 10 it is pushed up by 4*pi, so the relic stays alive until
@@ -43,11 +43,11 @@ namespace CharlieWin.particles.particles.glows
 			}
 			for (int i = 0; i < 4; i++)
 			{
-				if (!gameClient.Game1.character[i].exists)
+				if (!Game1.character[i].exists)
 				{
 					continue;
 				}
-				Vector3 vector = gameClient.Game1.character[i].loc - p.loc;
+				Vector3 vector = Game1.character[i].loc - p.loc;
 				// Touch box is 160 wide on X and Y, and reaches 200 below and 100 above the relic
 				// on Z.
 				if (!((double)vector.X < 80.0) || !((double)vector.X > -80.0) || !((double)vector.Y < 80.0) || !((double)vector.Y > -80.0) || !((double)vector.Z > -200.0) || !((double)vector.Z < 100.0))
@@ -58,9 +58,9 @@ namespace CharlieWin.particles.particles.glows
 				// loot kind.
 				if (!NetSession.IsClient())
 				{
-					for (int j = 0; j < gameClient.Game1.player.heroCount; j++)
+					for (int j = 0; j < Game1.player.heroCount; j++)
 					{
-						gameClient.Game1.lootMgr.AddLoot(p.loc, characterFramework.Rand.GetRandomVec3(-50f, 50f, -50f, 50f, 0f, 50f), p.flags);
+						Game1.lootMgr.AddLoot(p.loc, Rand.GetRandomVec3(-50f, 50f, -50f, 50f, 0f, 50f), p.flags);
 					}
 				}
 				p.frame = 1f;
@@ -82,12 +82,12 @@ namespace CharlieWin.particles.particles.glows
 			Vector2 screenLoc = ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, (float)Math.Cos(p.frame) * 20f));
 			for (int i = 0; i < 16; i++)
 			{
-				gameClient.Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 14, new Vector2(3f, 0.1f) * ScrollManager.cannedDepth[0] * p.size * new Vector2((float)Math.Cos(p.frame * 4f + (float)i) * 0.5f + 1.25f, 1f), p.rotation + p.frame * 0.5f + (float)i / 16f * (float)Math.PI, 0.4f, 0.5f, 1f, num * 0.4f);
+				Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 14, new Vector2(3f, 0.1f) * ScrollManager.cannedDepth[0] * p.size * new Vector2((float)Math.Cos(p.frame * 4f + (float)i) * 0.5f + 1.25f, 1f), p.rotation + p.frame * 0.5f + (float)i / 16f * (float)Math.PI, 0.4f, 0.5f, 1f, num * 0.4f);
 			}
-			gameClient.Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 14, new Vector2(1f, 1f) * ScrollManager.cannedDepth[0] * p.size * 2f, p.rotation + p.frame * 2f, 1f, 0.5f, 0.4f, num * 0.7f);
-			CharlieWin.gameClient.Game1.map.glowMgr.Add(1, screenLoc, 0.1f * num, 0.2f * num, 0.1f * num, 1f);
-			CharlieWin.gameClient.Game1.map.glowMgr.Add(0, ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, CharlieWin.gameClient.Game1.Map().GetGround(p.loc))), 0.3f * num, 0.3f * num, 0.3f * num, 0.4f);
-			CharlieWin.gameClient.Game1.lensFlareDraw.AddLensFlare(screenLoc, 1f * num, 1f * num, 1f * num, 1f);
+			Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 14, new Vector2(1f, 1f) * ScrollManager.cannedDepth[0] * p.size * 2f, p.rotation + p.frame * 2f, 1f, 0.5f, 0.4f, num * 0.7f);
+			Game1.map.glowMgr.Add(1, screenLoc, 0.1f * num, 0.2f * num, 0.1f * num, 1f);
+			Game1.map.glowMgr.Add(0, ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc))), 0.3f * num, 0.3f * num, 0.3f * num, 0.4f);
+			Game1.lensFlareDraw.AddLensFlare(screenLoc, 1f * num, 1f * num, 1f * num, 1f);
 			// Relic is drawn with alpha blending, then the additive batch is restored for later
 			// particles.
 			SpriteTools.End();

@@ -12,10 +12,10 @@ namespace CharlieWin.particles.particles.glows
 			p.loc = loc;
 			p.traj = traj;
 			p.size = size;
-			p.rotation = characterFramework.Rand.GetRandomFloat(0f, 6.28f);
+			p.rotation = Rand.GetRandomFloat(0f, 6.28f);
 			// The flags argument is discarded and replaced with a random value that Draw never
 			// reads.
-			p.flags = characterFramework.Rand.GetRandomInt(52, 56);
+			p.flags = Rand.GetRandomInt(52, 56);
 			p.owner = owner;
 			p.frame = 0.5f;
 			// Uses draw layer 0, unlike the other glows here which use 1.
@@ -30,7 +30,7 @@ namespace CharlieWin.particles.particles.glows
 		{
 			float num = 1f;
 			num = ((!((double)p.frame < 0.25)) ? ((0.5f - p.frame) * 4f) : (p.frame * 4f));
-			gameClient.Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(0.1f, 0.1f) * MapEdit.ScrollManager.cannedDepth[0], 0f, 1f, 1f, 1f, num);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(0.1f, 0.1f) * MapEdit.ScrollManager.cannedDepth[0], 0f, 1f, 1f, 1f, num);
 		}
 	}
 }

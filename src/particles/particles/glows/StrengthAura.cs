@@ -31,9 +31,9 @@ namespace CharlieWin.particles.particles.glows
 			for (int i = 0; i < 4; i++)
 			{
 				// Ring mode limits the buff to the owner.
-				if (gameClient.Game1.character[i].exists && (!gameClient.Game1.map.specialModeMgr.IsRingMode() || p.owner == i))
+				if (Game1.character[i].exists && (!Game1.map.specialModeMgr.IsRingMode() || p.owner == i))
 				{
-					gameClient.Game1.character[i].buffs.SetBuff(7, 30f);
+					Game1.character[i].buffs.SetBuff(7, 30f);
 				}
 			}
 		}

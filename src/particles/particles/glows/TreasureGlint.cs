@@ -15,7 +15,7 @@ namespace CharlieWin.particles.particles.glows
 			p.loc = loc;
 			p.traj = traj;
 			p.size = size;
-			p.rotation = characterFramework.Rand.GetRandomFloat(0f, 6.28f);
+			p.rotation = Rand.GetRandomFloat(0f, 6.28f);
 			p.owner = owner;
 			p.frame = 0.5f;
 			p.draw = 1;
@@ -51,9 +51,9 @@ namespace CharlieWin.particles.particles.glows
 				num3 = 0.1f;
 			}
 			// A horizontal bar, a vertical bar and a faint full square, all sharing one rotation.
-			gameClient.Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(1f, 0.1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation + p.frame * 2f, num2, num3, num4, num);
-			gameClient.Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(0.1f, 1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation + p.frame * 2f, num2, num3, num4, num);
-			gameClient.Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(1f, 1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation + p.frame * 2f, 1f, 1f, 1f, num * 0.2f);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(1f, 0.1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation + p.frame * 2f, num2, num3, num4, num);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(0.1f, 1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation + p.frame * 2f, num2, num3, num4, num);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(1f, 1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation + p.frame * 2f, 1f, 1f, 1f, num * 0.2f);
 			// Only large glints, size 5 or more, add glows to the map.
 			if (!((double)p.size >= 5.0))
 			{
@@ -61,9 +61,9 @@ namespace CharlieWin.particles.particles.glows
 			}
 			// Glow strength follows remaining frame: frame 0.5 gives 1, falling to 0.
 			num = p.frame * 2f;
-			CharlieWin.gameClient.Game1.map.glowMgr.Add(1, MapEdit.ScrollManager.GetScreenLoc(p.loc), 0.3f * num, 0.3f * num, 0.06f * num, 1f);
+			Game1.map.glowMgr.Add(1, MapEdit.ScrollManager.GetScreenLoc(p.loc), 0.3f * num, 0.3f * num, 0.06f * num, 1f);
 			// Second glow sits 1600 above the ground and is rotated a quarter turn.
-			CharlieWin.gameClient.Game1.map.glowMgr.Add(1, MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, CharlieWin.gameClient.Game1.Map().GetGround(p.loc) + 1600f)), 1f * num, 0.5f * num, 0.1f * num, 1f, (float)Math.PI / 2f);
+			Game1.map.glowMgr.Add(1, MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc) + 1600f)), 1f * num, 0.5f * num, 0.1f * num, 1f, (float)Math.PI / 2f);
 		}
 	}
 }

@@ -51,9 +51,9 @@ namespace CharlieWin.particles.particles.pickups
 			            for( int j = 0; j < 10; j++ )
 			            {
                 
-                            Game1.pMan.AddParticle( (int)Particles.FixedType.BurstStar,
+                            Game1.pMan.AddParticle( ParticleCatalog.TREASURE_GLINT,
                                 p.loc + new Vector3( 0, 0, 100 ) + Rand.GetRandomVec3( -50, 50, 0, 50, 0, 50 ),
-                                Rand.GetRandomVec3( -100, 100, 0, 100, 0, 100 ), Rand.GetRandomFloat( 1, 2 ), 0, (int)Particles.ParticleType.Overlay, I );
+                                Rand.GetRandomVec3( -100, 100, 0, 100, 0, 100 ), Rand.GetRandomFloat( 1, 2 ), 0, 3, I );
                 
                         }
 
@@ -71,7 +71,7 @@ namespace CharlieWin.particles.particles.pickups
                                 && !Game1.character[ k ].isBoat && Game1.character[ k ].team != character.Character.Team.GoodGuys && !Game1.character[ k ].minion )
                             {
 								
-                                Game1.character[ k ].buffs.SetBuff( ( int )character.Character.Buff.SmartCirno, Rand.GetRandomFloat( 8, 10  ) );
+                                Game1.character[ k ].buffs.SetBuff( character.CharBuffs.DEBUFF_CURSED, Rand.GetRandomFloat( 8, 10  ) );
                             }
 
 						return;
@@ -137,10 +137,10 @@ namespace CharlieWin.particles.particles.pickups
             
             if( br > 0 )
             { 
-                DrawFromTexture( p.loc + addLoc, ( int )Textures.Sprites.Explode2, scale * 1.5f, 
+                DrawFromTexture( p.loc + addLoc, ( int )ParticleSprites.Explode2, scale * 1.5f, 
                     0, 1, 0, 1, br, flipx ? SpriteEffects.None : SpriteEffects.FlipHorizontally );
                 
-                DrawFromTexture( p.loc + addLoc, ( int )Textures.Sprites.CircleShadow, scale * 0.6f, 
+                DrawFromTexture( p.loc + addLoc, ( int )ParticleSprites.CircleShadow, scale * 0.6f, 
                     0, 0, 0, 0, br, flipx ? SpriteEffects.None : SpriteEffects.FlipHorizontally );
                 
                 DrawFromTexture( p.loc + addLoc + ( t == 158 ? Rand.GetRandomVec3( -1, 1, -1, 1, -1, 1 ) * 2 : new Vector3() ), t, scale * 0.6f, 
@@ -153,13 +153,13 @@ namespace CharlieWin.particles.particles.pickups
             if( pfr > 1 )
                 pfr = 1;
                 
-            Game1.map.glowMgr.Add( ( int )GlowManager.GlowList.Front, 
+            Game1.map.glowMgr.Add( MapEdit.glows.GlowMgr.GLOW_NORMAL, 
                 scLoc, 
                 0.2f * pfr, 
                 0.01f * pfr, 
                 0.2f * pfr, 1, -1 );
 
-            Game1.map.glowMgr.Add( ( int )GlowManager.GlowList.Additive, 
+            Game1.map.glowMgr.Add( MapEdit.glows.GlowMgr.GLOW_FLOOR, 
                 ScrollManager.GetScreenLoc( new Vector3( p.loc.X, p.loc.Y, Game1.Map().GetGround( p.loc ) ), 0 ), 
                 0.2f * pfr, 
                 0.01f * pfr, 

@@ -50,12 +50,12 @@ namespace CharlieWin.particles.particles.specials
 
                 for( int I = 0; I < 4; I++ )
                 {
-                    Game1.pMan.AddParticle( (int)Particles.FixedType.Coin,
+                    Game1.pMan.AddParticle( ParticleCatalog.MONEY,
                         p.loc + Rand.GetRandomVec3( -800, 800, -400, 400, 1000, 1500 ),
                         Rand.GetRandomVec3( -500, 500, -100, 100, 0, -5000 ),
                         1, 0, 0, p.owner );
 
-                    Game1.pMan.AddParticle( (int)Particles.FixedType.Shockwave,
+                    Game1.pMan.AddParticle( ParticleCatalog.QUAKE,
                         p.loc + Rand.GetRandomVec3( -800, 800, -300, 300, 500, 500 ),
                         new Vector3(), 1, 1, 0, p.owner );
                 }
@@ -75,14 +75,14 @@ namespace CharlieWin.particles.particles.specials
             // otherwise.
             if( Rand.CoinToss( 0.85f ) )
             {
-                Game1.pMan.AddParticle( ( int )Particles.FixedType.Smoke, p.loc + Rand.GetRandomVec3( -50, 50, -25, 25, -25, 25 ),
+                Game1.pMan.AddParticle( ParticleCatalog.SMOKE, p.loc + Rand.GetRandomVec3( -50, 50, -25, 25, -25, 25 ),
                     Rand.GetRandomVec3( -50, 50, -50, 50, 0, 100 ),
                     Rand.GetRandomFloat( 2, 3 ), 0, 0, -1 );
                 return;
                 
             }
             
-            Game1.pMan.AddParticle( ( int )Particles.FixedType.Sparkle,
+            Game1.pMan.AddParticle( ParticleCatalog.SPARKLE,
                 p.loc - p.traj * 0.1f + Rand.GetRandomVec3( -10, 10, -10, 10, 10, 30 ),
                 Rand.GetRandomVec3( -50, 50, -50, 50, 0, 200 ),
                 Rand.GetRandomFloat( 0.5f, 1 ), 0, 0, -1 );
@@ -112,14 +112,14 @@ namespace CharlieWin.particles.particles.specials
             
             // One glow sits on the ground below the comet and one at the comet itself, both
             // flickering with a random brightness.
-            Game1.map.glowMgr.Add( ( int )GlowManager.GlowList.Additive, 
+            Game1.map.glowMgr.Add( MapEdit.glows.GlowMgr.GLOW_FLOOR, 
                 ScrollManager.GetScreenLoc( new Vector3( p.loc.X, p.loc.Y, Game1.Map().GetGround( p.loc ) ), 1 ), 
                 0.05f * br, 
                 0.07f * br, 
                 0.10f * br, 
                 0.40f * p.size, -1 );
             
-            Game1.map.glowMgr.Add( ( int )GlowManager.GlowList.Front, 
+            Game1.map.glowMgr.Add( MapEdit.glows.GlowMgr.GLOW_NORMAL, 
                 ScrollManager.GetScreenLoc( p.loc, 1 ), 
                 0.05f * br, 
                 0.07f * br, 

@@ -57,14 +57,14 @@ namespace CharlieWin.particles.particles.specials
                     
                 // A throwaway fire particle lands the hit through the normal hit check and is
                 // removed right after.
-                int num = Game1.pMan.AddParticle( (int)Particles.FixedType.Fire, Game1.character[I].loc + new Vector3( 0, 0, 50 ), new Vector3( Rand.CoinToss( 0.5f ) ? 100 : -100, 0, 0), 1, 0, 0, p.owner );
+                int num = Game1.pMan.AddParticle( ParticleCatalog.GITFLAME, Game1.character[I].loc + new Vector3( 0, 0, 50 ), new Vector3( Rand.CoinToss( 0.5f ) ? 100 : -100, 0, 0), 1, 0, 0, p.owner );
 	            if( num > -1 )
 	            {
 		            HitManager.CheckHit( Game1.pMan.particle[ num ] );
 		            Game1.pMan.particle[ num ].exists = false;
 	            }
 	            
-	            Game1.character[I].Debuff( ( int )character.Character.Buff.OnFire, 10, p.owner, Game1.character[ p.owner ].stats.GetAwesomeAttack() * 20 );
+	            Game1.character[I].Debuff( ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_FIRE, 10, p.owner, Game1.character[ p.owner ].stats.GetAwesomeAttack() * 20 );
 
 				// Setting frame to 1 ends the rune after this pass, though every foe in this same
 				// loop is still hit.

@@ -58,7 +58,7 @@ namespace CharlieWin.particles.particles.specials
                     
             }
             
-            int part = Game1.pMan.AddParticle( ( int )Particles.FixedType.Weapon, p.loc,
+            int part = Game1.pMan.AddParticle( ParticleCatalog.WEAPON, p.loc,
                  Rand.GetRandomVec3( -200, 200, -200, 200, 400, 1400 ), 0, 0, num, p.owner );
             
             // A negative index means no particle slot was free, so there is nothing to copy hp and
@@ -82,8 +82,8 @@ namespace CharlieWin.particles.particles.specials
             if( p.frame < 1 )
                 br = p.frame;
             
-            DrawFromTexture( p.loc, ( int )Textures.Sprites.MagicBag, new Vector2( 1, 1 ) * br * 2 * ( 1 + ( float )Math.Cos( p.frame * 3 ) * 0.1f ), 0f, 1f, 1f, 1f, p.frame * 3 );
-            DrawFromTexture( p.loc + new Vector3( 0, 0, -p.rotation * 40 ), ( int )Textures.Sprites.Coin, new Vector2( 1, 1 ) * br * new Vector2( 1 + p.rotation * 0.5f, 1 - p.rotation * 0.5f ), ( float )Math.Cos( p.frame * 2 ) * 0.1f, 1f, 1f, 1f, 1f );
+            DrawFromTexture( p.loc, ( int )ParticleSprites.MagicBag, new Vector2( 1, 1 ) * br * 2 * ( 1 + ( float )Math.Cos( p.frame * 3 ) * 0.1f ), 0f, 1f, 1f, 1f, p.frame * 3 );
+            DrawFromTexture( p.loc + new Vector3( 0, 0, -p.rotation * 40 ), ( int )ParticleSprites.Coin, new Vector2( 1, 1 ) * br * new Vector2( 1 + p.rotation * 0.5f, 1 - p.rotation * 0.5f ), ( float )Math.Cos( p.frame * 2 ) * 0.1f, 1f, 1f, 1f, 1f );
 			
 			base.Draw( p, brite );
         }

@@ -47,7 +47,7 @@ namespace CharlieWin.particles.particles.specials
                 Game1.camMgr.fxBrite[ 4 ].Set();
 
                 for( int I = 0; I < 4; I++ )
-                    Game1.pMan.AddParticle( (int)Particles.FixedType.Coin,
+                    Game1.pMan.AddParticle( ParticleCatalog.MONEY,
                         p.loc + Rand.GetRandomVec3( -800, 800, -400, 400, 1000, 1500 ),
                         Rand.GetRandomVec3( -500, 500, -100, 100, 0, -5000 ),
                         1, 0, 0, p.owner );
@@ -67,14 +67,14 @@ namespace CharlieWin.particles.particles.specials
             // -traj otherwise.
             if( Rand.CoinToss( 0.85f ) )
             {
-                Game1.pMan.AddParticle( ( int )Particles.FixedType.FlameExplode, p.loc,
+                Game1.pMan.AddParticle( ParticleCatalog.FIRE, p.loc,
                     Rand.GetRandomVec3( -50, 50, -50, 50, 0, 100 ),
                     Rand.GetRandomFloat( 1, 1.5f ), 0, 0, -1 );
                 return;
                 
             }
             
-            Game1.pMan.AddParticle( ( int )Particles.FixedType.Sparkle,
+            Game1.pMan.AddParticle( ParticleCatalog.SPARKLE,
                 p.loc - p.traj * 0.1f + Rand.GetRandomVec3( -10, 10, -10, 10, 10, 30 ),
                 Rand.GetRandomVec3( -50, 50, -50, 50, 0, 200 ),
                 Rand.GetRandomFloat( 0.5f, 1 ), 0, 0, -1 );
@@ -103,14 +103,14 @@ namespace CharlieWin.particles.particles.specials
             br = Rand.GetRandomFloat( 0.25f, 0.5f );
             
             // The glow has no blue part, unlike the comet glow.
-            Game1.map.glowMgr.Add( ( int )GlowManager.GlowList.Additive, 
+            Game1.map.glowMgr.Add( MapEdit.glows.GlowMgr.GLOW_FLOOR, 
                 ScrollManager.GetScreenLoc( new Vector3( p.loc.X, p.loc.Y, Game1.Map().GetGround( p.loc ) ), 1 ), 
                 0.1f * br, 
                 0.07f * br, 
                 0.0f * br, 
                 0.40f * p.size, -1 );
             
-            Game1.map.glowMgr.Add( ( int )GlowManager.GlowList.Front, 
+            Game1.map.glowMgr.Add( MapEdit.glows.GlowMgr.GLOW_NORMAL, 
                 ScrollManager.GetScreenLoc( p.loc, 1 ), 
                 0.1f * br, 
                 0.07f * br, 

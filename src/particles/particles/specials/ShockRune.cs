@@ -56,14 +56,14 @@ namespace CharlieWin.particles.particles.specials
                     
                 // A throwaway shock particle lands the hit through the normal hit check and is
                 // removed right after.
-                int num = Game1.pMan.AddParticle( (int)Particles.FixedType.Shock, Game1.character[I].loc + new Vector3( 0, 0, 50 ), new Vector3( Rand.CoinToss( 0.5f ) ? 100 : -100, 0, 0), 1, 0, 0, p.owner );
+                int num = Game1.pMan.AddParticle( ParticleCatalog.GITZAP, Game1.character[I].loc + new Vector3( 0, 0, 50 ), new Vector3( Rand.CoinToss( 0.5f ) ? 100 : -100, 0, 0), 1, 0, 0, p.owner );
 	            if( num > -1 )
 	            {
 		            HitManager.CheckHit( Game1.pMan.particle[ num ] );
 		            Game1.pMan.particle[ num ].exists = false;
 	            }
 
-	            Game1.character[I].Debuff( ( int )character.Character.Buff.Shocked, 10, p.owner, Game1.character[ p.owner ].stats.GetAwesomeAttack() * 20 );
+	            Game1.character[I].Debuff( ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_THUNDER, 10, p.owner, Game1.character[ p.owner ].stats.GetAwesomeAttack() * 20 );
 
 				// Setting frame to 1 ends the rune after this pass, though every foe in this same
 				// loop is still hit.
@@ -86,7 +86,7 @@ namespace CharlieWin.particles.particles.specials
                 if( br > 0.5f )
                     br = 1 - br;
 
-                int tx = Rand.GetRandomInt( ( int )Textures.Sprites.ShockBit0, ( int )Textures.Sprites.ShockBit3 + 1 );
+                int tx = Rand.GetRandomInt( ( int )ParticleSprites.ShockBit0, ( int )ParticleSprites.ShockBit3 + 1 );
                 
                 Vector3 rp = p.loc;
 
@@ -120,7 +120,7 @@ namespace CharlieWin.particles.particles.specials
                 if( ( I + sp ) % 4 != 0 )
                     continue;
 
-                DrawFromTexture( rp, Rand.GetRandomInt( ( int )Textures.Sprites.Spark0, ( int )Textures.Sprites.Spark2 + 1 ),
+                DrawFromTexture( rp, Rand.GetRandomInt( ( int )ParticleSprites.Spark0, ( int )ParticleSprites.Spark2 + 1 ),
                     new Vector2( sc, sc ) * 0.5f , 
                     -( float )Math.PI * 0.5f + pos * -0.005f, 
                     br * 0.5f * 2, br * 0.5f * 2, br * 2, 1 );
@@ -135,14 +135,14 @@ namespace CharlieWin.particles.particles.specials
                 
             f2 *= 0.2f;
             
-            Game1.map.glowMgr.Add( ( int )GlowManager.GlowList.Additive, 
+            Game1.map.glowMgr.Add( MapEdit.glows.GlowMgr.GLOW_FLOOR, 
                 ScrollManager.GetScreenLoc( new Vector3( p.loc.X, p.loc.Y, Game1.Map().GetGround( p.loc ) ), 1 ), 
                 0.3f * f2, 
                 0.5f * f2, 
                 1f * f2, 
                 0.60f, -1 );
             
-            Game1.map.glowMgr.Add( ( int )GlowManager.GlowList.Front, 
+            Game1.map.glowMgr.Add( MapEdit.glows.GlowMgr.GLOW_NORMAL, 
                 ScrollManager.GetScreenLoc( p.loc, 1 ), 
                 0.3f * f2, 
                 0.5f * f2, 
