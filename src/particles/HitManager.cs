@@ -1281,7 +1281,7 @@ namespace CharlieWin.particles
 										if ( owner.ID < Character.PLAYER_MAX && Rand.CoinToss ( owner.stats.relics.GetWeaponSturdiness () ) == true ) {
 											dmg2 = false;
 										}
-										if ( owner.GetCanAkimbo () == true && owner.weapMode == 0 && owner.weapon2 > -1 ) {
+										if ( owner.GetCanAkimbo () == true && owner.weapMode == Weaponmode.AKIMBO && owner.weapon2 > -1 ) {
 											owner.weaphealth2 --;
 											if ( dmg2 == true ) {
 												owner.weaphealth2 -= 2;
@@ -1491,7 +1491,7 @@ namespace CharlieWin.particles
 										if ( owner.ID < Character.PLAYER_MAX && Rand.CoinToss ( owner.stats.relics.GetWeaponSturdiness () ) == true ) {
 											dmg2 = false;
 										}
-										if ( owner.GetCanAkimbo () == true && owner.weapMode == 0 && owner.weapon2 > -1 ) {
+										if ( owner.GetCanAkimbo () == true && owner.weapMode == Weaponmode.AKIMBO && owner.weapon2 > -1 ) {
 
 											owner.weaphealth2 --;
 											if ( dmg2 == true ) {
@@ -1769,7 +1769,7 @@ namespace CharlieWin.particles
 							// Debuff. Indices of 2048 and above get no debuff.
 							if ( p.type == 2 && p.flags == 6 ) {
 								if ( Game1.character [ p.owner ].GetCanAkimbo () == true 
-									&& Game1.character [ p.owner ].weapMode == 0 && Game1.character [ p.owner ].weapon2 > -1 ) {
+									&& Game1.character [ p.owner ].weapMode == Weaponmode.AKIMBO && Game1.character [ p.owner ].weapon2 > -1 ) {
 									if ( owner.weapon2 > -1 && owner.weapon2 < 2048) {
 										targ.Debuff ( Game1.weapons.catalog [ owner.weapon2 ].GetAttackType (), Game1.weapons.catalog [ owner.weapon2 ].attackSpecialVal, owner.ID, pd );
 									} else if ( owner.weapon2 < 2048) {

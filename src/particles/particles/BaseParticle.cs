@@ -35,7 +35,7 @@ namespace CharlieWin.particles.particles
 		{
 		}
 
-		public virtual void DrawFromTexture(Vector3 loc, int idx, Vector2 scale, float rotation, float r, float g, float b, float a)
+		public virtual void DrawFromTexture(Vector3 loc, int idx, Vector2 scale, float rotation, float r, float g, float b, float a = 1f)
 		{
 			DrawFromTexture(loc, idx, scale, rotation, r, g, b, a, SpriteEffects.None);
 		}
@@ -60,7 +60,7 @@ namespace CharlieWin.particles.particles
 			return false;
 		}
 
-		public virtual void DrawFromTexture(Vector3 loc, int idx, Vector2 scale, float rotation, float r, float g, float b, float a, SpriteEffects se)
+		public virtual void DrawFromTexture(Vector3 loc, int idx, Vector2 scale, float rotation, float r, float g, float b, float a, SpriteEffects effects)
 		{
 			SheetEdit.TextureSheet.XSprite cell = Game1.drawMgr.GetSpritesTexture().cell[idx];
 			// A NaN angle would corrupt the sprite transform, so it falls back to zero.
@@ -70,10 +70,10 @@ namespace CharlieWin.particles.particles
 			// relative to the cell.
 			Vector2 origin = cell.origin - new Vector2(cell.srcRect.X, cell.srcRect.Y);
 			// Mirrors the origin so a flipped sprite pivots on the same visual point.
-			if(se == SpriteEffects.FlipHorizontally) origin.X = cell.srcRect.Width - origin.X;
+			if(effects == SpriteEffects.FlipHorizontally) origin.X = cell.srcRect.Width - origin.X;
 
 			SpriteTools.sprite.Draw(Game1.drawMgr.GetSpritesTexture().GetTexture(), ScrollManager.GetScreenLoc(loc), cell.srcRect,
-			                        new Color(r, g, b, a), rotation, origin, scale * ScrollManager.cannedDepth[0], se, 1f);
+			                        new Color(r, g, b, a), rotation, origin, scale * ScrollManager.cannedDepth[0], effects, 1f);
 		}
 	}
 }

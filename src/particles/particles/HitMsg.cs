@@ -240,7 +240,7 @@ namespace CharlieWin.particles.particles {
 				textFlags=3;
 				format=2f;
 				int lev=(int)p.size;
-				Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.GetScreenLoc(loc, 0), 14, new Vector2(3,2), 0, 1,1,1, c);
+				Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.GetScreenLoc(loc, 0), 14, new Vector2(3,2), 0, 1,1,1, fade);
 				// The level index wraps around levStr, so a level past the table never throws.
 				Text.DrawText(PlayerSquiddlus.levStr[lev%PlayerSquiddlus.levStr.Length], ScrollManager.GetScreenLoc(loc, 0)+new Vector2(0,50), c, ScrollManager.cannedDepth[0]*0.85f*format ,1);
 				break;

@@ -40,7 +40,7 @@ namespace CharlieWin.particles.particles {
 					// and stats are read.
 					if( Game1.character[i].exists &&
 						Game1.character[i].team != Game1.character[p.owner].team &&
-						Game1.character[i].state == CharacterTraits.State.NORMAL ) {
+						Game1.character[i].state == Character.STATE_GROUND ) {
 						Vector3 diff = Game1.character[i].loc - p.loc;
 						
 						if( diff.X > -40 && diff.X < 40 && 

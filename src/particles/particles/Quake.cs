@@ -38,9 +38,9 @@ namespace CharlieWin.particles.particles
             {
                 for (int i = 0; i < Game1.character.Length; ++i)
                 {
-                    // Skips dead characters and teammates. In ring mode teammates can be hit, but
+                    // Skips airborne characters and teammates. In ring mode teammates can be hit, but
                     // the owner still cannot.
-                    if (Game1.character[i].team == Game1.character[p.owner].team && (!Game1.map.specialModeMgr.IsRingMode() || i == p.owner) || Game1.character[i].state != PlayerState.ALIVE)
+                    if (Game1.character[i].team == Game1.character[p.owner].team && (!Game1.map.specialModeMgr.IsRingMode() || i == p.owner) || Game1.character[i].state != character.Character.STATE_GROUND)
                         continue;
 
                     Vector3 relLoc = Game1.character[i].loc - fx;

@@ -1,3 +1,4 @@
+using MapEdit;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -1,3 +1,4 @@
+using MapEdit;
 using CharlieWin.sfx;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

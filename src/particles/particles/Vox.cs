@@ -1,3 +1,4 @@
+using MapEdit;
 using Microsoft.Xna.Framework;
 
 namespace CharlieWin.particles.particles

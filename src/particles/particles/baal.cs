@@ -10,7 +10,7 @@ namespace CharlieWin.particles.particles
 	{
         override public void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
         {
-			Game1.camMgr.fxBrite[(int)CameraManager.FX.RED].Set();
+			Game1.camMgr.fxBrite[director.CamMgr.FIRE].Set();
 			QuakeManager.SetQuake(0.5f);
 
 			p.loc = loc;
@@ -22,7 +22,7 @@ namespace CharlieWin.particles.particles
 			p.frame = 0.5f;
 			p.draw = (int)Particle.DRAW.SPRITE;
 
-			Game1.camMgr.fxBrite[(int)CameraManager.FX.RED].Set();
+			Game1.camMgr.fxBrite[director.CamMgr.FIRE].Set();
 			
             base.Init(p, loc, traj, size, rotation, flags, owner);
         }
@@ -77,7 +77,7 @@ namespace CharlieWin.particles.particles
 			p.frame = 0.5f;
 			p.draw = (int)Particle.DRAW.SPRITE;
 
-			Game1.camMgr.fxBrite[(int)CameraManager.FX.RED].Set();
+			Game1.camMgr.fxBrite[director.CamMgr.FIRE].Set();
 
             base.Init(p, loc, traj, size, rotation, flags, owner);
         }

@@ -53,7 +53,7 @@ namespace CharlieWin.magic.spells.common
 			if (killed)
 			{
 				QuakeManager.SetQuake(0.5f);
-				Game1.camMgr.fxBrite[(int)Camera.Cam.player1].Set();
+				Game1.camMgr.fxBrite[director.CamMgr.DARK_FIRE].Set();
 				// A hit gives 15 large, fast particles; a miss gives 11 small, slow ones.
 				for (int j=0;j<15;j++)
 					Game1.pMan.AddParticle(73,location,new Vector3((face==1? 500:-500)*Rand.GetRandomFloat(0,8),Rand.GetRandomFloat(-100,100),Rand.GetRandomFloat(-100,100)),Rand.GetRandomFloat(1,3),0,0,ID);

@@ -25,7 +25,7 @@ namespace CharlieWin.particles.particles.evilproj
 		}
 		public override void Update(Particle p)
 		{
-			if (CharlieWin.enemy.HitManager.CheckHit(p))
+			if (HitManager.CheckHit(p))
 			{
 				// Setting frame negative forces the burst below on this same update.
 				p.frame = -1f;

@@ -58,7 +58,7 @@ namespace CharlieWin.particles.particles.evilproj
 			// at most once.
 			if ((double)frame > 2.0 && (double)p.frame <= 2.0)
 			{
-                enemy.HitManager.CheckHit(p);
+                HitManager.CheckHit(p);
 			}
 			if (frame > 0.1f && p.frame <= 0.1f)
 			{

@@ -76,7 +76,7 @@ namespace CharlieWin.particles.particles.evilproj
 			{
 				p.traj.Y = 300f;
 			}
-			if (CharlieWin.enemy.HitManager.CheckHit(p))
+			if (HitManager.CheckHit(p))
 			{
 				// Negative frame forces the burst in this update.
 				p.frame = -1f;

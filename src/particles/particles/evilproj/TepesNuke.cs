@@ -123,7 +123,7 @@ namespace CharlieWin.particles.particles.evilproj
                         if(Game1.sMan.smashable[a].def == 5 || Game1.sMan.smashable[a].def == 53)
                         {
                             if(Rand.CoinToss(0.25f)){
-                                Game1.sMan.smashable[a].Destroy(-1);
+                                Game1.sMan.smashable[a].Destroy(-1, false);
                             }
                         }
                     }
