@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 
 namespace CharlieWin
 {
@@ -8,8 +10,13 @@ namespace CharlieWin
     public static class Program
     {
         [STAThread]
-        static void Main()
+        static void Main(string[] args)
         {
+            if (args.Length == 2 && args[0] == "--crash")
+            {
+                melvelinPort.Crash(false, args[1]);
+                return;
+            }
             try
             {
                 using (Game1 game = new Game1())
@@ -19,7 +26,16 @@ namespace CharlieWin
             }
             catch (Exception e)
             {
-                melvelinPort.Crash(false, e.ToString());
+                // MonoGame cannot run a second Game in a process that has already run one, so the
+                // crash screen runs in a process of its own: this program, started again.
+                ProcessStartInfo start = new ProcessStartInfo(Environment.ProcessPath);
+                if (Path.GetFileNameWithoutExtension(Environment.ProcessPath) == "dotnet")
+                {
+                    start.ArgumentList.Add(typeof(Program).Assembly.Location);
+                }
+                start.ArgumentList.Add("--crash");
+                start.ArgumentList.Add(e.ToString());
+                Process.Start(start).WaitForExit();
             }
         }
     }

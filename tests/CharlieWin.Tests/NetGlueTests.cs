@@ -1,0 +1,82 @@
+using CharlieWin.netplay;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Net;
+using Xunit;
+
+namespace CharlieWin.Tests
+{
+    // NetPacker packs the values of every game packet; a packet goes out as the writer's bytes
+    // (SendData takes them) and comes in as a reader filled with them (ReceiveData).
+    public class NetGlueTests
+    {
+        static PacketReader Deliver(PacketWriter writer)
+        {
+            PacketReader reader = new PacketReader();
+            reader.Fill(writer.Take());
+            return reader;
+        }
+
+        [Fact]
+        public void WholeNumbersAndFlagsKeepTheirRangeEdgesInTheirBytes()
+        {
+            PacketWriter writer = new PacketWriter();
+            NetPacker.WriteByte(writer, 0);
+            NetPacker.WriteByte(writer, 255);
+            NetPacker.WriteSByte(writer, -128);
+            NetPacker.WriteSByte(writer, 127);
+            NetPacker.WriteSByte(writer, -1);
+            NetPacker.WriteSmallInt(writer, short.MinValue);
+            NetPacker.WriteSmallInt(writer, short.MaxValue);
+            NetPacker.WriteBoolean(writer, true);
+            NetPacker.WriteBoolean(writer, false);
+            // One byte each for Byte, SByte and Boolean, two for SmallInt.
+            Assert.Equal(5 + 4 + 2, writer.Length);
+
+            PacketReader reader = Deliver(writer);
+            Assert.Equal(0, NetPacker.ReadByte(reader));
+            Assert.Equal(255, NetPacker.ReadByte(reader));
+            Assert.Equal(-128, NetPacker.ReadSByte(reader));
+            Assert.Equal(127, NetPacker.ReadSByte(reader));
+            Assert.Equal(-1, NetPacker.ReadSByte(reader));
+            Assert.Equal(short.MinValue, NetPacker.ReadSmallInt(reader));
+            Assert.Equal(short.MaxValue, NetPacker.ReadSmallInt(reader));
+            Assert.True(NetPacker.ReadBoolean(reader));
+            Assert.False(NetPacker.ReadBoolean(reader));
+            Assert.Equal(reader.Length, reader.BaseStream.Position);
+        }
+
+        [Fact]
+        public void FractionsAndVectorsKeepTheirRangeEdgesInTheirBytes()
+        {
+            PacketWriter writer = new PacketWriter();
+            NetPacker.WriteSmallFloat(writer, 65504f);
+            NetPacker.WriteSmallFloat(writer, -65504f);
+            NetPacker.WriteSmallFloat(writer, 0.25f);
+            NetPacker.WriteTinyFloat(writer, 0f);
+            NetPacker.WriteTinyFloat(writer, 1f / 64f);
+            NetPacker.WriteTinyFloat(writer, 0.3f);
+            NetPacker.WriteTinyFloat(writer, 255f / 64f);
+            NetPacker.WriteTinyFloat(writer, 10f);
+            NetPacker.WriteTinyFloat(writer, -1f);
+            NetPacker.WriteVec2(writer, new Vector2(float.MaxValue, -0.001f));
+            NetPacker.WriteVec3(writer, new Vector3(-123456.78f, float.MinValue, 1e-20f));
+            // Two bytes a SmallFloat, one a TinyFloat, vectors in full.
+            Assert.Equal(3 * 2 + 6 + 8 + 12, writer.Length);
+
+            PacketReader reader = Deliver(writer);
+            Assert.Equal(65504f, NetPacker.ReadSmallFloat(reader));
+            Assert.Equal(-65504f, NetPacker.ReadSmallFloat(reader));
+            Assert.Equal(0.25f, NetPacker.ReadSmallFloat(reader));
+            Assert.Equal(0f, NetPacker.ReadTinyFloat(reader));
+            Assert.Equal(1f / 64f, NetPacker.ReadTinyFloat(reader));
+            Assert.Equal(19f / 64f, NetPacker.ReadTinyFloat(reader));
+            Assert.Equal(255f / 64f, NetPacker.ReadTinyFloat(reader));
+            // Out of range clamps to the ends rather than wrapping round.
+            Assert.Equal(255f / 64f, NetPacker.ReadTinyFloat(reader));
+            Assert.Equal(0f, NetPacker.ReadTinyFloat(reader));
+            Assert.Equal(new Vector2(float.MaxValue, -0.001f), NetPacker.ReadVec2(reader));
+            Assert.Equal(new Vector3(-123456.78f, float.MinValue, 1e-20f), NetPacker.ReadVec3(reader));
+            Assert.Equal(reader.Length, reader.BaseStream.Position);
+        }
+    }
+}
