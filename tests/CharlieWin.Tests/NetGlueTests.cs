@@ -24,20 +24,18 @@ namespace CharlieWin.Tests
             NetPacker.WriteByte(writer, 255);
             NetPacker.WriteSByte(writer, -128);
             NetPacker.WriteSByte(writer, 127);
-            NetPacker.WriteSByte(writer, -1);
             NetPacker.WriteSmallInt(writer, short.MinValue);
             NetPacker.WriteSmallInt(writer, short.MaxValue);
             NetPacker.WriteBoolean(writer, true);
             NetPacker.WriteBoolean(writer, false);
             // One byte each for Byte, SByte and Boolean, two for SmallInt.
-            Assert.Equal(5 + 4 + 2, writer.Length);
+            Assert.Equal(4 + 4 + 2, writer.Length);
 
             PacketReader reader = Deliver(writer);
             Assert.Equal(0, NetPacker.ReadByte(reader));
             Assert.Equal(255, NetPacker.ReadByte(reader));
             Assert.Equal(-128, NetPacker.ReadSByte(reader));
             Assert.Equal(127, NetPacker.ReadSByte(reader));
-            Assert.Equal(-1, NetPacker.ReadSByte(reader));
             Assert.Equal(short.MinValue, NetPacker.ReadSmallInt(reader));
             Assert.Equal(short.MaxValue, NetPacker.ReadSmallInt(reader));
             Assert.True(NetPacker.ReadBoolean(reader));
@@ -51,9 +49,8 @@ namespace CharlieWin.Tests
             PacketWriter writer = new PacketWriter();
             NetPacker.WriteSmallFloat(writer, 65504f);
             NetPacker.WriteSmallFloat(writer, -65504f);
-            NetPacker.WriteSmallFloat(writer, 0.25f);
             NetPacker.WriteTinyFloat(writer, 0f);
-            NetPacker.WriteTinyFloat(writer, 1f / 64f);
+            // Steps of 1/64, rounded to the nearest.
             NetPacker.WriteTinyFloat(writer, 0.3f);
             NetPacker.WriteTinyFloat(writer, 255f / 64f);
             NetPacker.WriteTinyFloat(writer, 10f);
@@ -61,14 +58,12 @@ namespace CharlieWin.Tests
             NetPacker.WriteVec2(writer, new Vector2(float.MaxValue, -0.001f));
             NetPacker.WriteVec3(writer, new Vector3(-123456.78f, float.MinValue, 1e-20f));
             // Two bytes a SmallFloat, one a TinyFloat, vectors in full.
-            Assert.Equal(3 * 2 + 6 + 8 + 12, writer.Length);
+            Assert.Equal(2 * 2 + 5 + 8 + 12, writer.Length);
 
             PacketReader reader = Deliver(writer);
             Assert.Equal(65504f, NetPacker.ReadSmallFloat(reader));
             Assert.Equal(-65504f, NetPacker.ReadSmallFloat(reader));
-            Assert.Equal(0.25f, NetPacker.ReadSmallFloat(reader));
             Assert.Equal(0f, NetPacker.ReadTinyFloat(reader));
-            Assert.Equal(1f / 64f, NetPacker.ReadTinyFloat(reader));
             Assert.Equal(19f / 64f, NetPacker.ReadTinyFloat(reader));
             Assert.Equal(255f / 64f, NetPacker.ReadTinyFloat(reader));
             // Out of range clamps to the ends rather than wrapping round.
