@@ -76,9 +76,9 @@ namespace CharlieWin.sfx
         public static void Init()
         {
             musicSnd = new SoundBank(Sound.engine, @"Content/sfx/music.xsb");
-            // The last two arguments make this a streaming wave bank (offset 0, packet size 4), so
-            // music plays from disk rather than loading whole.
-            musicWav = new WaveBank(Sound.engine, @"Content/sfx/music.xwb", 0, 4);
+            // Loaded whole: MonoGame's DesktopGL can neither play from nor dispose a streaming wave
+            // bank (the offset 0, packet size 4 form).
+            musicWav = new WaveBank(Sound.engine, @"Content/sfx/music.xwb");
             library = new Track[TOTAL_TRACKS];
             library[TRACK_CROWD] = new Track("crowd");
             library[TRACK_METAL] = new Track("metal");

@@ -30,6 +30,8 @@ static class ContentGen
         ("gfx/worldback", 256, 256, 0x285A3C), // drawn at its own size (GameWorldMap.cs)
         ("gfx/credits_good", 64, 64, 0x323232), // EndGame.cs
         ("gfx/credits_bad", 64, 64, 0x323232),
+        ("gfx/scene/sky", 64, 64, 0x1E2846),   // SceneMgr: menu background pictures (scene/data/city.zcx)
+        ("gfx/scene/city", 64, 64, 0x3C3C46),
     }
     .Concat(Enumerable.Range(1, 7).Select(i => ($"gfx/upsell/upsell{i}", 64, 64, 0x3C3C5AU)))    // Upsell.cs: TOTAL_IMAGES 7, i+1
     .Concat(Enumerable.Range(0, 7).Select(i => ($"gfx/mapback/mapback{i}", 64, 64, 0x46506EU))) // MapBack.cs: TOTAL 7
@@ -38,7 +40,25 @@ static class ContentGen
     // Sprite sheets named by gfx/master.zcm, white: one line each, (content name, width, height).
     static readonly (string Name, int W, int H)[] Sheets =
     {
-        // ("gfx/charlie", 256, 256),
+        ("gfx/sprites", 64, 64), ("gfx/charlie", 64, 64), ("gfx/lester", 64, 64), ("gfx/tommy", 64, 64), ("gfx/rex", 64, 64), ("gfx/kelly", 64, 64),
+        ("gfx/goobones", 64, 64), ("gfx/blackbones", 64, 64), ("gfx/items", 64, 64), ("gfx/miscitems", 64, 64), ("gfx/food", 64, 64),
+        ("gfx/smashbits", 64, 64), ("gfx/squiddlus", 64, 64), ("gfx/moat", 64, 64),
+        ("gfx/rcharlie", 64, 64), ("gfx/rlester", 64, 64), ("gfx/rtommy", 64, 64), ("gfx/rrex", 64, 64), ("gfx/rkelly", 64, 64),
+        ("gfx/dcharlie", 64, 64), ("gfx/dlester", 64, 64), ("gfx/dtommy", 64, 64), ("gfx/drex", 64, 64), ("gfx/dkelly", 64, 64),
+        ("gfx/mcharlie", 64, 64), ("gfx/mlester", 64, 64), ("gfx/mtommy", 64, 64), ("gfx/mrex", 64, 64), ("gfx/mkelly", 64, 64),
+        ("gfx/weapons", 64, 64), ("gfx/weapongore", 64, 64), ("gfx/smashables", 64, 64), ("gfx/smashables2", 64, 64),
+        ("gfx/clouds", 256, 128), ("gfx/cmlogo", 256, 128), ("gfx/worldmap", 256, 256), ("gfx/toast", 128, 128),
+        ("gfx/clothes_whiteshirt", 64, 64), ("gfx/clothes_jacket", 64, 64), ("gfx/hat_beanie", 64, 64), ("gfx/gloves_biker", 64, 64), ("gfx/shoes_sneakers", 64, 64),
+        ("gfx/hat_charliehair", 64, 64), ("gfx/hat_lesterhair", 64, 64), ("gfx/hat_kellyhair", 64, 64),
+        ("gfx/hat_rcharliehair", 64, 64), ("gfx/hat_rlesterhair", 64, 64), ("gfx/hat_rkellyhair", 64, 64),
+        ("gfx/hat_dcharliehair", 64, 64), ("gfx/hat_dlesterhair", 64, 64), ("gfx/hat_dkellyhair", 64, 64),
+        ("gfx/hat_mcharliehair", 64, 64), ("gfx/hat_mlesterhair", 64, 64), ("gfx/hat_mkellyhair", 64, 64),
+        ("gfx/tattoo_belly", 64, 64), ("gfx/tattoo_bellyflip", 64, 64), ("gfx/tattoo_back", 64, 64), ("gfx/tattoo_chest", 64, 64),
+        ("gfx/tattoo_upperarm", 64, 64), ("gfx/tattoo_elbow", 64, 64), ("gfx/tattoo_wrist", 64, 64), ("gfx/tattoo_fist", 64, 64),
+        ("gfx/zombie", 64, 64), ("gfx/zombie2", 64, 64), ("gfx/ninja", 64, 64), ("gfx/fatty", 64, 64), ("gfx/potato", 64, 64),
+        ("gfx/tepes", 64, 64), ("gfx/circe", 64, 64), ("gfx/inker", 64, 64), ("gfx/bartender", 64, 64), ("gfx/paramedic", 64, 64),
+        ("gfx/racks", 64, 64), ("gfx/punktroll", 64, 64), ("gfx/imp", 64, 64), ("gfx/goliath", 64, 64), ("gfx/sasquatch", 64, 64),
+        ("gfx/mapfloor", 256, 128), ("gfx/mapprops", 128, 128),
     };
 
     // Effects: content name, float parameters the code sets (Parameters["x"].SetValue(float)).

@@ -1,0 +1,40 @@
+using System.IO;
+
+namespace DataGen
+{
+    public static partial class Catalogs
+    {
+        // name | maps | textures (sheets) | defs (CharDefList keys), lists space-separated. The
+        // first group holding a map wins (LoadGroupCatalog.SetGroupFromMap); every sheet named
+        // must exist in gfx/master.zcm and every def in CharDefList, or the loader thread throws.
+        static readonly string[] LoadGroupTable =
+        {
+            "Hell|hell pdemohell|mapfloor mapprops imp goliath punktroll potato|imp ogre trolly potato",
+            "Street|street internet|mapfloor mapprops zombie zombie2 ninja fatty potato|zombie ninja fatty potato",
+            "Bar|bar|mapfloor mapprops racks inker bartender|racks inker bartender",
+        };
+
+        /// <summary>
+        /// LoadGroupCatalog has a reader only (LoadGroup.Read): Int32 group count, then per group
+        /// its name and three counted string lists, maps, textures, defs.
+        /// </summary>
+        static void WriteLoadGroups()
+        {
+            using (BinaryWriter w = Program.Create("loading/loadgroup/master.zgx"))
+            {
+                w.Write(LoadGroupTable.Length);
+                foreach (string row in LoadGroupTable)
+                {
+                    string[] f = row.Split('|');
+                    w.Write(f[0]);
+                    for (int i = 1; i < 4; i++)
+                    {
+                        string[] list = f[i].Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
+                        w.Write(list.Length);
+                        foreach (string s in list) w.Write(s);
+                    }
+                }
+            }
+        }
+    }
+}
