@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using MapEdit.map;
 using WorldMapEdit.map;
@@ -22,7 +23,7 @@ namespace DataGen
         // Things (layer-1 segs): "w <weapon> x y" a weapon lying there, "s <smashable> x y",
         // "a <monster> x y anim [food]" a "chars" actor playing that CharDef animation (racks:
         // 23 world-map door, 14 shop counter, 98 mash, 100 ferment, clothes_/hat_ racks).
-        static readonly string[] Levels =
+        static readonly string[] Levels = new[]
         {
             "hell|3|4|w bat 900 800;w pipe 1800 1000;s crate 1300 700;s barrel 2600 900|" +
                 "music choir;midcheck;makebucket 3 10;addbucket imp;addbucket ogre;bucketwait;midend;setclear;xit 0;endlevel street",
@@ -30,9 +31,14 @@ namespace DataGen
                 "music metal;makebucket 3 6;addbucket zombie;addbucket ninja;bucketwait;xhold 3840;" +
                 "makebucket 4 8;addbucket zombie;addbucket ninja;addbucket fatty;bucketwait;setclear;xit 0;endlevel bar",
             "bar|2|6|a racks 300 700 23;a racks 800 650 14;a racks 1100 650 1;a racks 1300 650 2;" +
-                "a bartender 1600 700 0 Burger;a inker 1900 700 0;a racks 900 1050 98;a racks 1300 1050 100;s crate 2300 1000|" +
-                "setclear",
-        };
+                "a bartender 1600 700 0 Burger;a inker 1900 700 0;a racks 900 1050 98;a racks 1300 1050 100;" +
+                "a racks 1800 1050 37;s crate 2300 1000|setclear;altlevel ring;xit 0;endlevel homehall",
+            // The ring (PvP, two heroes or more) is entered by the bar's travel door (anim 37).
+            "ring|2|6||ringmode;setringhall bar",
+            // One door (anim 37) per player, in 1280-wide segments 1..4, to that player's home.
+            "homehall|6|6|a racks 640 600 23;a racks 1920 560 37;a racks 3200 560 37;a racks 4480 560 37;a racks 5760 560 37|" +
+                "homehall;setclear;altlevelseg 1 home1;altlevelseg 2 home2;altlevelseg 3 home3;altlevelseg 4 home4",
+        }.Concat(Enumerable.Range(1, 4).Select(i => "home" + i + "|2|6|a racks 640 600 37;a racks 1800 600 23|home " + i + ";altlevel homehall")).ToArray();
 
         // World-map nodes: map | title (a GameWorldMap strcatalog key) | x y | neighbour slots.
         static readonly string[] Nodes =
@@ -86,7 +92,7 @@ namespace DataGen
             for (float x = 0; x < width; x += Map.CELL_WIDTH)
                 Add(map, 1, Box("mapfloor", 0, x, FloorRow * 128, Map.CELL_WIDTH, 1280 - FloorRow * 128));
 
-            foreach (string thing in f[3].Split(';'))
+            foreach (string thing in f[3].Split(';', StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] t = thing.Split(' ');
                 Seg s = new Seg { loc = new Vector2(float.Parse(t[2]), float.Parse(t[3])), scaling = Vector2.One };

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+namespace CharlieWin.Tests
+{
+    // The whole program, started as Program.Main starts it, on a thread of its own, under the X
+    // display the tests run on (xvfb-run in CI). MonoGame runs one Game per process, so the tests
+    // that drive it share this one. Input goes through the X server with xdotool, as a player's
+    // would.
+    public sealed class RunningGame : IDisposable
+    {
+        public Game1 Game;
+        readonly Thread thread;
+        readonly ConcurrentQueue<Action> onGameThread = new ConcurrentQueue<Action>();
+        Exception failure;
+
+        public RunningGame()
+        {
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            ManualResetEventSlim started = new ManualResetEventSlim();
+            thread = new Thread(() =>
+            {
+                try
+                {
+                    Game = new Game1();
+                    Game.Components.Add(new Pump(this));
+                    started.Set();
+                    Game.Run();
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                    started.Set();
+                }
+            });
+            thread.Start();
+            started.Wait();
+            WaitFor(() => Game1.loader != null && Game1.loader.isDone, 120);
+        }
+
+        // Runs an action between frames, on the game's thread, and waits for it.
+        public void Do(Action action)
+        {
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            onGameThread.Enqueue(() => { try { action(); } finally { done.Set(); } });
+            Assert.True(done.Wait(TimeSpan.FromSeconds(30)), "the game thread did not run the action");
+        }
+
+        public void WaitFor(Func<bool> condition, double seconds)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (failure != null) throw new Exception("the game stopped", failure);
+                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out waiting for the game");
+                Thread.Sleep(50);
+            }
+        }
+
+        public void Wait(double seconds) => Thread.Sleep(TimeSpan.FromSeconds(seconds));
+
+        // Presses and releases keys on the game's window, holding each for a few frames.
+        public void Press(params string[] keys)
+        {
+            foreach (string key in keys)
+            {
+                Xdotool("search --sync --onlyvisible --name . windowfocus --sync keydown " + key);
+                Thread.Sleep(200);
+                Xdotool("keyup " + key);
+                Thread.Sleep(300);
+            }
+        }
+
+        static void Xdotool(string args)
+        {
+            Process process = Process.Start(new ProcessStartInfo("xdotool", args) { RedirectStandardError = true });
+            process.WaitForExit();
+        }
+
+        public void Dispose()
+        {
+            Do(() => Game.Exit());
+            thread.Join(TimeSpan.FromSeconds(30));
+        }
+
+        class Pump : GameComponent
+        {
+            readonly RunningGame owner;
+            public Pump(RunningGame owner) : base(owner.Game) { this.owner = owner; }
+            public override void Update(GameTime gameTime)
+            {
+                while (owner.onGameThread.TryDequeue(out Action action)) action();
+            }
+        }
+    }
+
+    [CollectionDefinition(NAME)]
+    public class RunningGameCollection : ICollectionFixture<RunningGame>
+    {
+        public const string NAME = "running game";
+    }
+}
