@@ -37,7 +37,8 @@ static class ContentGen
     .Concat(Enumerable.Range(0, 7).Select(i => ($"gfx/mapback/mapback{i}", 64, 64, 0x46506EU))) // MapBack.cs: TOTAL 7
     .ToList();
 
-    // Sprite sheets named by gfx/master.zcm, white: one line each, (content name, width, height).
+    // Sprite sheets named by gfx/master.zcm, one line each, (content name, width, height): white,
+    // but for the map art, grey so that the white characters stand out on it.
     static readonly (string Name, int W, int H)[] Sheets =
     {
         ("gfx/sprites", 64, 64), ("gfx/charlie", 64, 64), ("gfx/lester", 64, 64), ("gfx/tommy", 64, 64), ("gfx/rex", 64, 64), ("gfx/kelly", 64, 64),
@@ -147,7 +148,7 @@ static class ContentGen
             files++;
         }
 
-        foreach (var t in Textures.Concat(Sheets.Select(s => (s.Name, s.W, s.H, Rgb: White))))
+        foreach (var t in Textures.Concat(Sheets.Select(s => (s.Name, s.W, s.H, Rgb: s.Name.StartsWith("gfx/map") ? 0x606878u : White))))
             Save(t.Name + ".xnb", Xnb(new[] { Texture2DReader }, w => { w.Write7BitEncodedInt(1); Texture(w, t.W, t.H, t.Rgb); }));
         Save("fonts/Arial.xnb", Font());
         Save("SpriteFont1_JPN.xnb", Font()); // Loader.cs, Japanese UI culture only; unknown glyphs draw as '?'
