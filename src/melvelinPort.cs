@@ -213,6 +213,7 @@ public static class melvelinPort
 		// Inverted as for the fields: 0 means vsync on and fullscreen.
 		graphics.SynchronizeWithVerticalRetrace = CurrentVSync == 0;
 		graphics.IsFullScreen = CurrentWindowMode == 0;
+		game.Window.IsBorderlessEXT = (CurrentWindowMode == 2);
 
 
 		ApplyVideoMode = ApplyVideo;
@@ -1549,6 +1550,14 @@ public static class melvelinPort
 			2,
 			0,
 			1,
+			-1,
+			-1,
+			-1,
+			-1,
+			-1,
+			-1,
+			-1,
+			-1,
 			-1,
 			-1,
 			-1,

@@ -9,11 +9,14 @@ using System.Threading.Tasks;
 namespace Microsoft.Xna.Framework.GamerServices
 {
     /// <summary>
-    /// Stands for XNA's gamer services pump; sign-in here needs no pumping.
+    /// Stands for XNA's gamer services pump; sign-in here needs no pumping, but an accepted invite
+    /// is raised from here.
     /// </summary>
     public class GamerServicesComponent : GameComponent
     {
         public GamerServicesComponent(Game game) : base(game) { }
+
+        public override void Update(GameTime gameTime) => Microsoft.Xna.Framework.Net.NetworkSession.CheckInvite();
     }
 
     /// <summary>
@@ -40,6 +43,14 @@ namespace Microsoft.Xna.Framework.GamerServices
                 signedIn.Insert(index, gamer);
                 SignedInGamer.OnSignedIn(gamer);
             }
+        }
+
+        // Signs a profile out, as a player could in the Guide, and raises SignedOut. The game
+        // never signs anyone out; the tests do.
+        internal static void SignOut(SignedInGamer gamer)
+        {
+            if (signedIn.Remove(gamer))
+                SignedInGamer.OnSignedOut(gamer);
         }
     }
 
@@ -89,6 +100,8 @@ namespace Microsoft.Xna.Framework.GamerServices
         public FriendCollection GetFriends() => new FriendCollection();
 
         internal static void OnSignedIn(SignedInGamer gamer) => SignedIn?.Invoke(gamer, new SignedInEventArgs(gamer));
+
+        internal static void OnSignedOut(SignedInGamer gamer) => SignedOut?.Invoke(gamer, new SignedOutEventArgs(gamer));
     }
 
     public class SignedInEventArgs : EventArgs

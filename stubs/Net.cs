@@ -3,6 +3,7 @@
 // 31870) at CHARLIE_NET_HOST (default 127.0.0.1); Find probes those ports; a joined client and the
 // host exchange framed messages, the host passing on what clients send each other. Incoming
 // messages are acted on, and events raised, in NetworkSession.Update on the game thread.
+// Creating the file CHARLIE_NET_INVITE names accepts an invite to the first session found.
 // A Local session has only the signed-in gamers of this machine and no sockets.
 using System;
 using System.Collections.Generic;
@@ -160,11 +161,15 @@ namespace Microsoft.Xna.Framework.Net
     public class NetworkSessionEndedEventArgs : EventArgs { }
 
     /// <summary>
-    /// Declared for NetworkSession.InviteAccepted, which nothing here raises: there are no invites.
+    /// An invite accepted by a local gamer (see NetworkSession.CheckInvite).
     /// </summary>
     public class InviteAcceptedEventArgs : EventArgs
     {
-        internal InviteAcceptedEventArgs() { }
+        internal InviteAcceptedEventArgs(SignedInGamer gamer, bool isCurrentSession)
+        {
+            Gamer = gamer;
+            IsCurrentSession = isCurrentSession;
+        }
 
         public SignedInGamer Gamer { get; }
         public bool IsCurrentSession { get; }
@@ -298,8 +303,20 @@ namespace Microsoft.Xna.Framework.Net
 
         public static NetworkSession EndJoin(IAsyncResult result) => AsyncCall.End<NetworkSession>(result);
 
-        // With no invites, the invited session is the first one reachable at the configured
-        // address; it is joined through its private slots as well as its public ones.
+        // There is no Guide to accept an invite in: once the file that CHARLIE_NET_INVITE names
+        // appears, it is deleted and the first signed-in gamer accepts an invite to another
+        // session. Polled each frame by GamerServicesComponent, once the game listens.
+        internal static void CheckInvite()
+        {
+            string path = Environment.GetEnvironmentVariable("CHARLIE_NET_INVITE");
+            if (InviteAccepted == null || path == null || Gamer.SignedInGamers.Count == 0 || !File.Exists(path))
+                return;
+            File.Delete(path);
+            InviteAccepted(null, new InviteAcceptedEventArgs(Gamer.SignedInGamers[0], false));
+        }
+
+        // The invited session is the first one reachable at the configured address; it is joined
+        // through its private slots as well as its public ones.
         public static NetworkSession JoinInvited(int maxLocalGamers) => JoinFirst(Gamer.SignedInGamers.Take(maxLocalGamers).ToList());
 
         public static IAsyncResult BeginJoinInvited(IEnumerable<SignedInGamer> localGamers, AsyncCallback callback, object asyncState)

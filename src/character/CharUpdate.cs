@@ -880,7 +880,7 @@ namespace CharlieWin.character
 
             c.continuousFrame -= frameTime;
 
-            // Triggers fire on a fixed cadence: every 0.05 seconds, or every 0.1 seconds when more
+            // Continuous triggers fire on a fixed cadence: every 0.05 s, or every 0.1 s when more
             // than 200 particles exist. This limits particle spawning under load.
             if (c.continuousFrame <= 0)
             {
@@ -897,7 +897,7 @@ namespace CharlieWin.character
 
                 try
                 {
-                    charTrigs.UpdateTrigs(c.loc, c.size, c.face, Game1.charDef[c.defIdx].GetAnimation(cAnim.anim).keyFrame[cAnim.key].frameRef, c, c.ID);
+                    charTrigs.UpdateTrigs(c.loc, c.size, c.face, Game1.charDef[c.defIdx].GetAnimation(cAnim.anim).keyFrame[cAnim.key].frameRef, c, c.ID, true, false);
                 }
                 catch
                 {

@@ -322,8 +322,8 @@ namespace CharlieWin.leaderboards
 								}
 								else
 								{
-									UpdateEntries();
 									state = LeaderState.Idle;
+									UpdateEntries();
 								}
 							}
 						}

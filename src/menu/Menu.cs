@@ -297,6 +297,7 @@ namespace CharlieWin.menu
 
                                     transMode = TRANS_ALL_IN;
                                     GameStateManager.gameState = GameStateManager.GAMESTATE_MENU;
+                                    GameStateManager.pause = false;
                                     transFrame = 0;
                                 }
 

@@ -47,8 +47,11 @@ namespace CharlieWin.Tests
         public void Do(Action action)
         {
             ManualResetEventSlim done = new ManualResetEventSlim();
-            onGameThread.Enqueue(() => { try { action(); } finally { done.Set(); } });
+            Exception thrown = null;
+            onGameThread.Enqueue(() => { try { action(); } catch (Exception e) { thrown = e; } finally { done.Set(); } });
             Assert.True(done.Wait(TimeSpan.FromSeconds(30)), "the game thread did not run the action");
+            // The game swallows what its frame throws, so the action's failure is handed back here.
+            if (thrown != null) throw new Exception("the action failed on the game thread", thrown);
         }
 
         public void WaitFor(Func<bool> condition, double seconds)
@@ -63,6 +66,35 @@ namespace CharlieWin.Tests
         }
 
         public void Wait(double seconds) => Thread.Sleep(TimeSpan.FromSeconds(seconds));
+
+        // Brings the game back to how it starts, at Press Start with nobody signed in, from
+        // wherever another test left it: out to the main menu, then every profile signed out.
+        public void ToPressStart()
+        {
+            Do(() =>
+            {
+                CharlieWin.netplay.NetSession.Dispose();
+                GameStateManager.pause = false;
+                Game1.menu.messageMgr.Kill();
+                if (GameStateManager.gameState != GameStateManager.GAMESTATE_MENU)
+                {
+                    GameStateManager.gameState = GameStateManager.GAMESTATE_MENU;
+                    Game1.menu.ForceGoalTrans(CharlieWin.menu.Menu.TRANS_GOAL_MAIN);
+                }
+            });
+            WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_MENU
+                && Game1.menu.transMode == CharlieWin.menu.Menu.TRANS_NONE, 30);
+            Do(() =>
+            {
+                foreach (var gamer in System.Linq.Enumerable.ToList(Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers))
+                    Microsoft.Xna.Framework.GamerServices.Gamer.SignOut(gamer);
+                if (Game1.menu.curLev != CharlieWin.menu.Menu.LEVEL_PRESSSTART)
+                    Game1.menu.ForceLevelTrans(CharlieWin.menu.Menu.LEVEL_PRESSSTART);
+            });
+            WaitFor(() => Game1.menu.curLev == CharlieWin.menu.Menu.LEVEL_PRESSSTART
+                && Game1.menu.transMode == CharlieWin.menu.Menu.TRANS_NONE, 30);
+            Do(() => Game1.menu.messageMgr.Kill());
+        }
 
         // Presses and releases keys on the game's window, holding each for a few frames.
         public void Press(params string[] keys)

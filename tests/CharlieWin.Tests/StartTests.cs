@@ -14,7 +14,7 @@ namespace CharlieWin.Tests
         [Fact]
         public void GameLoadsAndStartWithSignInOpensTheMainMenu()
         {
-            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_PRESSSTART, 10);
+            game.ToPressStart();
             Assert.Equal(GameStateManager.GAMESTATE_MENU, GameStateManager.gameState);
             Assert.Empty(Gamer.SignedInGamers);
             game.Wait(3);

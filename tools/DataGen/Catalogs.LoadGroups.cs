@@ -12,6 +12,10 @@ namespace DataGen
             "Hell|hell pdemohell|mapfloor mapprops imp goliath punktroll potato|imp ogre trolly potato",
             "Street|street internet|mapfloor mapprops zombie zombie2 ninja fatty potato|zombie ninja fatty potato",
             "Bar|bar|mapfloor mapprops racks inker bartender|racks inker bartender",
+            // The songs: entering one of these maps changes group, so the transition is a black out
+            // (TransitionMgr starts TrackHum/TrackGuest on it).
+            "Apartment|trackhum apartment|mapfloor mapprops|",
+            "Guest|trackguest guest castleshops|mapfloor mapprops|",
         };
 
         /// <summary>

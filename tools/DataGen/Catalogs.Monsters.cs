@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using MonsterEdit.monsters;
 
 namespace DataGen
@@ -10,7 +11,7 @@ namespace DataGen
         // | vox cue family ("" = none) | boss toast label. Stats are level-1 bases
         // (MonsterDef.UpdateLevdStats scales them by the map level); heroes take only speed, size
         // and pickups from here. ai: AICatalog.AIDEF_*; flags: MonsterDef.FLAG_*.
-        static readonly string[] MonsterTable =
+        static readonly string[] MonsterTable = new[]
         {
             "charlie|charlie|charlie|100 0 300 0 0|0 0 0 100 0||111111111||",
             "lester|lester|lester|100 0 300 0 0|0 0 0 100 0||111111111||",
@@ -35,7 +36,7 @@ namespace DataGen
             "inker|inker|inker|100 0 0 0 0|0 0 0 100 0||000000000||",
             "bartender|bartender|bartender|100 0 0 0 0|0 0 0 100 0||000000000||",
             "paramedic|paramedic|paramedic|100 0 300 0 0|0 9 0 100 0||000000000||",
-        };
+        }.Concat(J5Maps.Cast).ToArray();
 
         static void WriteMonsters()
         {

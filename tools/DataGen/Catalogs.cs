@@ -106,8 +106,9 @@ namespace DataGen
             }
         }
 
-        // name | level | image | eatenImage | type (0 drink, 1 food) | hp | mp. Images index the
-        // "food" sheet; 40 and 41 are the medkit images FoodCatalog.GetMedkit looks for.
+        // name | level | image | eatenImage | type (0 drink, 1 food) | hp | mp [| flags]. Images index
+        // the "food" sheet; 40 and 41 are the medkit images FoodCatalog.GetMedkit looks for. The
+        // eight brews (flags 1, booze) are the beers the ferment station makes, in BEER_ order.
         static readonly string[] FoodTable =
         {
             "Sammich|1|0|1|1|40|0",
@@ -118,6 +119,10 @@ namespace DataGen
             "Medkit|2|40|42|1|200|0",
             "Space Needle Roast|1|10|11|0|0|30",
             "Latte Mocha Espresso|2|12|13|0|0|60",
+            "Winged Red Lager|2|14|15|0|60|0|1", "Unhinged Pilsner|2|14|15|0|60|0|1",
+            "Sunken Dunkel|2|14|15|0|60|0|1", "Brainy Doppelbock|2|14|15|0|60|0|1",
+            "Stone Red Ale|2|14|15|0|60|0|1", "Mermer Witbier|2|14|15|0|60|0|1",
+            "Dark Throne Stout|2|14|15|0|60|0|1", "Phantom Pale Ale|2|14|15|0|60|0|1",
         };
 
         static void WriteFood()
@@ -134,6 +139,7 @@ namespace DataGen
                 food.type = int.Parse(f[4]);
                 food.hp = int.Parse(f[5]);
                 food.mp = int.Parse(f[6]);
+                if (f.Length > 7) food.flags = int.Parse(f[7]);
                 food.price = food.MakePrice(4) - 0.01f;
                 cat.food.Add(food);
             }
@@ -180,6 +186,14 @@ namespace DataGen
             "cart|0|15|80|0|50|0|6|0",
             "stand|0|10|80|1|20|0|0|0",
             "gstand|0|10|80|1|20|0|0|0",
+            // The code also names entries by number up to 58 (RingMode 37/38, a thrown body part's
+            // hit 40, a thrown prop's hit 58): plain melee entries fill them.
+            "weapon35|0|10|60|0|10|0|0|0", "weapon36|0|10|60|0|10|0|0|0", "weapon37|0|10|60|0|10|0|0|0", "weapon38|0|10|60|0|10|0|0|0",
+            "weapon39|0|10|60|0|10|0|0|0", "limb|0|10|60|0|10|1|0|0", "weapon41|0|10|60|0|10|0|0|0", "weapon42|0|10|60|0|10|0|0|0",
+            "weapon43|0|10|60|0|10|0|0|0", "weapon44|0|10|60|0|10|0|0|0", "weapon45|0|10|60|0|10|0|0|0", "weapon46|0|10|60|0|10|0|0|0",
+            "weapon47|0|10|60|0|10|0|0|0", "weapon48|0|10|60|0|10|0|0|0", "weapon49|0|10|60|0|10|0|0|0", "weapon50|0|10|60|0|10|0|0|0",
+            "weapon51|0|10|60|0|10|0|0|0", "weapon52|0|10|60|0|10|0|0|0", "weapon53|0|10|60|0|10|0|0|0", "weapon54|0|10|60|0|10|0|0|0",
+            "weapon55|0|10|60|0|10|0|0|0", "weapon56|0|10|60|0|10|0|0|0", "weapon57|0|10|60|0|10|0|0|0", "prop|0|10|60|0|10|1|0|0",
         };
 
         static void WriteWeapons()

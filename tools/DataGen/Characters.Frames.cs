@@ -50,6 +50,9 @@ namespace DataGen
                     part.rotation = v[2];
                 }
                 parts.Add(part);
+                // The held weapon (weapon slot 0, part 64) goes in the front hand.
+                if (only.Count == 0 && part.idx == 2)
+                    parts.Add(new Part { idx = 64, location = part.location, rotation = part.rotation });
             }
             foreach (string m in moves.Where(m => m[0] == 'T'))
             {

@@ -15,7 +15,8 @@ namespace DataGen
     /// <summary>
     /// Writes the level maps (map/data/*.zax, through Map.Write) and the world map
     /// (worldmap/data/world.zwm, through WorldMap.Write). A new game falls into hell; walking off
-    /// its right edge leads to street, and street's to the bar, whose door opens the world map.
+    /// its right edge leads to street, and street's to the bar (shop, tattoos, mash and ferment),
+    /// whose door opens the world map; the bar also leads to the ring and to the home hall.
     /// </summary>
     public static class Maps
     {
@@ -32,12 +33,13 @@ namespace DataGen
                 "makebucket 4 8;addbucket zombie;addbucket ninja;addbucket fatty;bucketwait;setclear;xit 0;endlevel bar",
             "bar|2|6|a racks 300 700 23;a racks 800 650 14;a racks 1100 650 1;a racks 1300 650 2;" +
                 "a bartender 1600 700 0 Burger;a inker 1900 700 0;a racks 900 1050 98;a racks 1300 1050 100;" +
-                "a racks 1800 1050 37;s crate 2300 1000|setclear;altlevel ring;xit 0;endlevel homehall",
+                "a racks 1800 1050 37;s crate 2300 1000|camcash 1000 900;setclear;altlevel ring;xit 0;endlevel homehall",
             // The ring (PvP, two heroes or more) is entered by the bar's travel door (anim 37).
             "ring|2|6||ringmode;setringhall bar",
-            // One door (anim 37) per player, in 1280-wide segments 1..4, to that player's home.
-            "homehall|6|6|a racks 640 600 23;a racks 1920 560 37;a racks 3200 560 37;a racks 4480 560 37;a racks 5760 560 37|" +
-                "homehall;setclear;altlevelseg 1 home1;altlevelseg 2 home2;altlevelseg 3 home3;altlevelseg 4 home4",
+            // One door (anim 37) per player, in 1280-wide segments 1..4, to that player's home; in
+            // homehall mode no other door works (PlayerSell.cs:146), so the way out is walking left.
+            "homehall|6|6|a racks 1920 560 37;a racks 3200 560 37;a racks 4480 560 37;a racks 5760 560 37|" +
+                "homehall;setclear;leftexit bar;altlevelseg 1 home1;altlevelseg 2 home2;altlevelseg 3 home3;altlevelseg 4 home4",
         }.Concat(Enumerable.Range(1, 4).Select(i => "home" + i + "|2|6|a racks 640 600 37;a racks 1800 600 23|home " + i + ";altlevel homehall")).ToArray();
 
         // World-map nodes: map | title (a GameWorldMap strcatalog key) | x y | neighbour slots.
@@ -71,7 +73,7 @@ namespace DataGen
             WriteWorld();
         }
 
-        static void WriteLevel(string[] f)
+        internal static void WriteLevel(string[] f)
         {
             Map map = new Map();
             map.xSize = int.Parse(f[1]);
@@ -161,7 +163,7 @@ namespace DataGen
         }
 
         // The game's writers open with OpenOrCreate, which keeps the old tail of a longer file.
-        static string Target(string path)
+        internal static string Target(string path)
         {
             string full = Path.Combine(Program.Root, path);
             Directory.CreateDirectory(Path.GetDirectoryName(full));

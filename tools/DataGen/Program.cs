@@ -26,6 +26,7 @@ namespace DataGen
             Catalogs.Write();
             Characters.Write();
             Maps.Write();
+            J5Maps.Write();
         }
     }
 }

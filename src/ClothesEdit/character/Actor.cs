@@ -92,7 +92,7 @@ namespace ClothesEdit.character
         }
 
         /// <summary>
-        /// cFrame counts in 1/30 s units, like key durations; the anim loops.
+        /// cFrame counts in 1/30 s units, like key durations; the anim loops unless a key sets another.
         /// </summary>
         public void Update(GameTime gameTime)
         {
@@ -106,6 +106,14 @@ namespace ClothesEdit.character
                 cFrame -= curAnim.keyFrame[key].duration;
                 if (++key >= curAnim.keyFrame.Length)
                     key = 0;
+                // A key's setanim ends the animation here as it does for fighters (the inker's
+                // "ink" returns to idle, which CharInk waits for).
+                foreach (CharlieWin.chars.script.ScriptCommand s in curAnim.keyFrame[key].scriptCommand)
+                    if (s != null && s.command == CharlieWin.chars.script.ScriptCommandParser.COMMAND_SETANIM)
+                    {
+                        SetAnim(s.sParam, Game1.clothes);
+                        return;
+                    }
             }
         }
 

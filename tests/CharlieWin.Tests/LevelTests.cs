@@ -1,0 +1,105 @@
+using System.Linq;
+using CharlieWin.character;
+using CharlieWin.map.specialModes;
+using CharlieWin.menu;
+using CharlieWin.menu.levels;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+namespace CharlieWin.Tests
+{
+    // A level plays (jobs 4, 9, 14): Main > Local game > character select opens hell, its wave
+    // comes, and the hero's attack key takes hit points from an enemy until it dies.
+    [Collection(RunningGameCollection.NAME)]
+    public class LevelTests
+    {
+        readonly RunningGame game;
+        public LevelTests(RunningGame game) { this.game = game; }
+
+        [Fact]
+        public void LocalGameOpensHellAndTheHerosAttacksKillAnEnemy()
+        {
+            NewGame();
+            Assert.Equal("hell", Game1.map.GetMapName());
+            Character hero = Game1.character[0];
+
+            // The imp/ogre wave comes after the fall into hell.
+            Character foe = null;
+            game.WaitFor(() => (foe = Foes().OrderBy(c => c.mhp).FirstOrDefault()) != null, 60);
+            float startHP = foe.hp;
+            for (int i = 0; i < 60 && foe.exists && foe.hp > 0; i++)
+            {
+                game.Do(() =>
+                {
+                    foe.loc = hero.loc + new Vector3(hero.face == Character.FACE_RIGHT ? 90 : -90, 0, 0);
+                    foe.traj = Vector3.Zero;
+                });
+                game.Press("u");
+            }
+            Assert.True(foe.hp <= 0, "the enemy kept " + foe.hp + " of " + startHP + " hp");
+            Assert.Equal(hero.ID, foe.lastHitBy);
+
+            ToMain();
+        }
+
+        // Job 16 and 21: the whole party beaten on the street ends in the world map, where the
+        // accept key opens the marked node's level.
+        [Fact]
+        public void APartyWipeEndsInTheWorldMapWhoseNodeOpensItsLevel()
+        {
+            NewGame();
+            // Hell holds the heroes' hit points; the street's wave does not.
+            game.WaitFor(() => Game1.map.specialModeMgr.mode != SpecialModeCatalog.MODE_HELLIN, 30);
+            game.Do(() => Game1.map.transMgr.DoBlackTrans("street", true, 2));
+            game.WaitFor(() => Game1.map.GetMapName() == "street" && Game1.map.transMgr.trans == 0 && Foes().Length > 0, 30);
+            game.Do(() => Game1.character[0].hp = 1);
+            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_WORLD_MAP && GameStateManager.gameState == GameStateManager.GAMESTATE_MENU
+                && Game1.menu.transMode == Menu.TRANS_NONE, 90);
+
+            game.Wait(1);
+            game.Press("space");
+            game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING, 30);
+            Assert.Equal(Game1.worldMap.latestMap, Game1.map.GetMapName());
+
+            ToMain();
+        }
+
+        // Main > Local game > character select: one keyboard player joins and readies up.
+        void NewGame()
+        {
+            ToMain();
+            game.Do(() => Game1.menu.level[Menu.LEVEL_MAIN].selected = Main.LOCAL_GAME);
+            game.Press("Return");
+            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_CHAR_SELECT && Game1.menu.transMode == Menu.TRANS_NONE, 30);
+            game.Wait(1);
+            game.Press("space");
+            game.WaitFor(() => Game1.character[0].exists, 10);
+            // A first game: with street and hell both done, hell would open the world map instead.
+            game.Do(() => Game1.gamerPlayerMap.GetPlayer(Game1.character[0]).completedMaps.Clear());
+            game.Press("space");
+            game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING, 30);
+        }
+
+        static Character[] Foes() => Game1.character.Skip(Character.PLAYER_MAX)
+            .Where(c => c.exists && c.hp > 0 && c.team == Character.Team.BadGuys).ToArray();
+
+        // The main menu, from wherever the game is: play ends through the pause menu's Exit game
+        // goal, other screens go back through the menu's own transitions, Press Start signs in.
+        void ToMain()
+        {
+            game.Do(() => Game1.menu.messageMgr.Kill());
+            if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING)
+                game.Do(() => { GameStateManager.Pause(0, false); Game1.menu.ForceGoalTrans(Menu.TRANS_GOAL_ENDGAME); });
+            else if (Game1.menu.curLev != Menu.LEVEL_PRESSSTART && Game1.menu.curLev != Menu.LEVEL_MAIN)
+                game.Do(() => Game1.menu.ForceLevelTrans(Menu.LEVEL_MAIN));
+            game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_MENU && Game1.menu.transMode == Menu.TRANS_NONE
+                && (Game1.menu.curLev == Menu.LEVEL_PRESSSTART || Game1.menu.curLev == Menu.LEVEL_MAIN), 30);
+            for (int i = 0; i < 4 && Game1.menu.curLev == Menu.LEVEL_PRESSSTART; i++)
+            {
+                game.Wait(1);
+                game.Press("Return");
+            }
+            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_MAIN && Game1.menu.transMode == Menu.TRANS_NONE, 10);
+        }
+    }
+}

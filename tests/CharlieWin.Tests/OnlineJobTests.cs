@@ -1,0 +1,447 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using CharlieWin.achievements;
+using CharlieWin.leaderboards;
+using CharlieWin.menu;
+using CharlieWin.menu.levels;
+using CharlieWin.netplay;
+using CharlieWin.xdktools.achievements.achieves;
+using CharlieXBLA.xdktools;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Net;
+using Xunit;
+
+namespace CharlieWin.Tests
+{
+    // Online play, leaderboards, achievements and presence (jobs 39-46), through the running game.
+    // The "other copy" of the game is a session of the loopback stand-in made here, on the test
+    // thread, with the same profile; it is pumped while the tests wait.
+    [Collection(RunningGameCollection.NAME)]
+    public class OnlineJobTests : IDisposable
+    {
+        readonly RunningGame game;
+
+        public OnlineJobTests(RunningGame game)
+        {
+            this.game = game;
+            // Ports of their own, so copies of the game running beside the tests are not found.
+            Environment.SetEnvironmentVariable("CHARLIE_NET_PORT", "32570");
+            ToMain();
+        }
+
+        // Leaves the game as it starts, at Press Start with nobody signed in, the way Main's Back
+        // goes there.
+        public void Dispose()
+        {
+            ToMain();
+            game.Do(() =>
+            {
+                Game1.menu.level[Menu.LEVEL_MAIN].Cancel(0);
+                foreach (SignedInGamer gamer in Gamer.SignedInGamers.ToList())
+                    Gamer.SignOut(gamer);
+            });
+            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_PRESSSTART && Game1.menu.transMode == Menu.TRANS_NONE, 10);
+        }
+
+        // Back to the main menu, signed in, with no session, message, invite or pause left over.
+        void ToMain()
+        {
+            game.Do(() =>
+            {
+                NetSession.Dispose();
+                NetSession.remotePause = false;
+                Game1.handlingInvite = 0;
+                Guide.IsTrialMode = true;
+                if (Gamer.SignedInGamers.Count == 0)
+                    Guide.ShowSignIn(1, false);
+                Game1.mainPlayerIndex = 0;
+                GameStateManager.pause = false;
+                Game1.menu.messageMgr.Kill();
+                if (Game1.menu.curLev != Menu.LEVEL_MAIN || GameStateManager.gameState != GameStateManager.GAMESTATE_MENU)
+                {
+                    GameStateManager.gameState = GameStateManager.GAMESTATE_MENU;
+                    Game1.menu.ForceGoalTrans(Menu.TRANS_GOAL_MAIN);
+                }
+            });
+            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_MAIN && Game1.menu.transMode == Menu.TRANS_NONE
+                && GameStateManager.gameState == GameStateManager.GAMESTATE_MENU, 30);
+            game.Do(() => Game1.menu.messageMgr.Kill());
+        }
+
+        static SignedInGamer Me => Gamer.SignedInGamers[0];
+
+        // The properties the game gives its sessions: version 17, public (1) or private (0).
+        static NetworkSessionProperties Props(bool publicGame)
+        {
+            NetworkSessionProperties props = new NetworkSessionProperties();
+            props[0] = 17;
+            props[1] = publicGame ? 1 : 0;
+            return props;
+        }
+
+        static NetworkSession OtherCopyHosts(bool publicGame)
+        {
+            return NetworkSession.EndCreate(NetworkSession.BeginCreate(NetworkSessionType.PlayerMatch,
+                new[] { Me }, 4, publicGame ? 0 : 3, Props(publicGame), null, null));
+        }
+
+        static NetworkSession OtherCopyJoins()
+        {
+            using (AvailableNetworkSessionCollection found = NetworkSession.EndFind(
+                NetworkSession.BeginFind(NetworkSessionType.PlayerMatch, new[] { Me }, Props(true), null, null)))
+            {
+                Assert.Single(found);
+                return NetworkSession.EndJoin(NetworkSession.BeginJoin(found[0], null, null));
+            }
+        }
+
+        // One packet as NetGame writes it: the state flags (pause, friendly fire), blocks, end.
+        static void Send(NetworkSession from, params byte[] blocks)
+        {
+            PacketWriter writer = new PacketWriter();
+            writer.Write(blocks);
+            writer.Write(NetGame.DATA_END);
+            LocalNetworkGamer me = from.LocalGamers[0];
+            foreach (NetworkGamer remote in from.RemoteGamers)
+                me.SendData(writer, SendDataOptions.Reliable, remote);
+        }
+
+        static string HudMessage()
+        {
+            IList list = (IList)typeof(NetSession).GetField("netHUDMessages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return list == null || list.Count == 0 ? null : list[list.Count - 1].GetType().GetField("msg").GetValue(list[list.Count - 1]).ToString();
+        }
+
+        void Select(int level, int item)
+        {
+            game.Do(() =>
+            {
+                Game1.menu.level[level].selected = item;
+                Game1.menu.level[level].Select(0);
+            });
+        }
+
+        // Job 39.
+        [Fact]
+        public void QuickMatchJoinsTheSessionItFindsElseHostsOne()
+        {
+            NetworkSession other = OtherCopyHosts(true);
+            try
+            {
+                Select(Menu.LEVEL_MULTIPLAYER, Multiplayer.QUICK_MATCH);
+                game.WaitFor(() => { other.Update(); return NetSession.IsClient(); }, 30);
+                game.WaitFor(() => { other.Update(); return other.AllGamers.Count == 2 && NetSession.session.AllGamers.Count == 2; }, 10);
+                Assert.Equal(Menu.LEVEL_CHAR_SELECT, Game1.menu.curLev);
+                Assert.Contains(NetSession.session.RemoteGamers, g => g.IsHost);
+            }
+            finally
+            {
+                other.Dispose();
+            }
+            // The host ends the session: the game leaves it and says so.
+            game.WaitFor(() => NetSession.state == NetSession.STATE_NONE && Game1.menu.messageMgr.GetActive(), 10);
+
+            ToMain();
+            Select(Menu.LEVEL_MULTIPLAYER, Multiplayer.QUICK_MATCH);
+            game.WaitFor(() => NetSession.IsHost(), 30);
+            Assert.Equal(0, NetSession.session.PrivateGamerSlots);
+        }
+
+        // Job 40, and the other side of job 43: a private game is invisible to a quick match but
+        // takes an invited gamer; the host shows the gamer leaving.
+        [Fact]
+        public void CustomMatchHostsAPrivateGameThatOnlyAnInviteReaches()
+        {
+            Select(Menu.LEVEL_MULTIPLAYER_CUSTOM, MultiplayerCustom.CREATE_PRIVATE_MATCH);
+            game.WaitFor(() => NetSession.IsHost(), 30);
+            Assert.Equal(Menu.LEVEL_CHAR_SELECT, Game1.menu.curLev);
+            Assert.Equal(3, NetSession.session.PrivateGamerSlots);
+
+            using (AvailableNetworkSessionCollection found = NetworkSession.EndFind(
+                NetworkSession.BeginFind(NetworkSessionType.PlayerMatch, new[] { Me }, Props(true), null, null)))
+                Assert.Empty(found);
+
+            NetworkSession invited = NetworkSession.EndJoinInvited(NetworkSession.BeginJoinInvited(new[] { Me }, null, null));
+            game.WaitFor(() => { invited.Update(); return NetSession.session.AllGamers.Count == 2; }, 10);
+            game.WaitFor(() => Game1.gamerPlayerMap.charID.Count(c => c.active) == 2, 10);
+
+            invited.Dispose();
+            game.WaitFor(() => NetSession.session.AllGamers.Count == 1, 10);
+            Assert.Equal(CharlieText.gamer_left.Replace("[gamer]", Me.Gamertag), HudMessage());
+            Assert.Equal(1, Game1.gamerPlayerMap.charID.Count(c => c.active));
+        }
+
+        // Job 41: both sides see each other; once both are ready the count-in starts the game for
+        // both.
+        [Fact]
+        public void LobbyShowsBothGamersAndTheCountInStartsTheGameForBoth()
+        {
+            Select(Menu.LEVEL_MULTIPLAYER_CUSTOM, MultiplayerCustom.CREATE_PUBLIC_MATCH);
+            game.WaitFor(() => NetSession.IsHost() && Game1.menu.transMode == Menu.TRANS_NONE, 30);
+            NetworkSession client = OtherCopyJoins();
+            try
+            {
+                game.WaitFor(() => { client.Update(); return Game1.gamerPlayerMap.charID.Count(c => c.active && !c.local) == 1; }, 10);
+                Assert.Equal(Me.Gamertag, Game1.gamerPlayerMap.charID.First(c => c.active && !c.local).gamerTag.ToString());
+                Assert.Contains(client.RemoteGamers, g => g.IsHost && g.Gamertag == Me.Gamertag);
+
+                // The host's player joins in and picks; the client says it has picked (state 5).
+                game.Press("space");
+                game.WaitFor(() => Game1.player.GetLocalPlayer(0).state == Player.PLAYERSTATE_SELECT_CHARACTER, 10);
+                game.Press("space");
+                game.WaitFor(() => Game1.player.GetLocalPlayer(0).state == Player.PLAYERSTATE_SELECTEDCHARACTER, 10);
+                Send(client, 0, NetGame.DATA_PLAYER_UPDATE, Player.PLAYERSTATE_SELECTEDCHARACTER, 1, 0);
+
+                game.WaitFor(() => { client.Update(); return client.SessionState == NetworkSessionState.Playing; }, 10);
+                game.WaitFor(() => { client.Update(); return GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING; }, 20);
+                Assert.True(NetSession.sessionCountinFrame >= 3);
+            }
+            finally
+            {
+                client.Dispose();
+            }
+        }
+
+        // Job 42, as the client: the host's new game starts the game here, its pause shows the
+        // remote pause, and its leaving ends the game.
+        [Fact]
+        public void ClientFollowsTheHostsNewGamePauseAndEnd()
+        {
+            NetworkSession host = OtherCopyHosts(true);
+            try
+            {
+                Select(Menu.LEVEL_MULTIPLAYER, Multiplayer.QUICK_MATCH);
+                game.WaitFor(() => { host.Update(); return NetSession.IsClient() && host.AllGamers.Count == 2; }, 30);
+
+                host.StartGame();
+                Send(host, 0, NetGame.DATA_NEW_GAME, 0);
+                // The host has loaded the level too.
+                game.WaitFor(() =>
+                {
+                    host.Update();
+                    Send(host, 0, NetGame.DATA_DONE_LOADING);
+                    return GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING;
+                }, 40);
+
+                Send(host, 1);
+                game.WaitFor(() => NetSession.remotePause && Game1.menu.curLev == Menu.LEVEL_REMOTE_PAUSE, 10);
+                Send(host, 0);
+                game.WaitFor(() => !NetSession.remotePause, 10);
+            }
+            finally
+            {
+                host.Dispose();
+            }
+            game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_MENU && Game1.menu.curLev == Menu.LEVEL_MAIN
+                && NetSession.state == NetSession.STATE_NONE, 20);
+        }
+
+        // Job 43: the stand-in's invite file; the accepted invite joins the inviting session.
+        [Fact]
+        public void AcceptedInviteJoinsTheInvitingSession()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "charlie-invite-" + Environment.ProcessId);
+            Environment.SetEnvironmentVariable("CHARLIE_NET_INVITE", file);
+            NetworkSession host = OtherCopyHosts(false);
+            try
+            {
+                File.WriteAllText(file, "");
+                game.WaitFor(() => { host.Update(); return NetSession.IsClient() && host.AllGamers.Count == 2; }, 30);
+                Assert.False(File.Exists(file));
+                game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_CHAR_SELECT, 10);
+                Assert.Equal(0, Game1.handlingInvite);
+            }
+            finally
+            {
+                host.Dispose();
+                Environment.SetEnvironmentVariable("CHARLIE_NET_INVITE", null);
+                File.Delete(file);
+            }
+        }
+
+        // Job 44: the boards read, filter and page; a trial posts nothing, a paid game posts.
+        [Fact]
+        public void LeaderboardsReadFilterPageAndPostOnlyWhenPaid()
+        {
+            LeaderBoard leader = Game1.leader;
+            Func<bool> settled = () => leader.state != LeaderBoard.LeaderState.Reading && leader.state != LeaderBoard.LeaderState.ReadingFriends
+                && leader.state != LeaderBoard.LeaderState.PagingDown && leader.state != LeaderBoard.LeaderState.PagingUp;
+            // Boards hold what earlier tests' paid games posted on map entry.
+            lock (LeaderboardWriter.boards)
+                LeaderboardWriter.boards.Clear();
+            try
+            {
+                Select(Menu.LEVEL_MAIN, Main.LEADERBOARDS);
+                game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_LEADERBOARD && settled(), 10);
+                Assert.Equal(LeaderBoard.LeaderState.NoFriends, leader.state);
+
+                long[] none = new long[4];
+                game.Do(() =>
+                {
+                    Game1.gamerPlayerMap.charID[0].Set(0, true);
+                    leader.Write(0, new long[] { 500, 0, 0, 0 }, none, none, none, none);
+                });
+                Assert.NotEqual(LeaderBoard.LeaderState.Writing, leader.state);
+
+                game.Do(() =>
+                {
+                    Guide.IsTrialMode = false;
+                    leader.Write(0, new long[] { 500, 0, 0, 0 }, new long[] { 7, 0, 0, 0 }, none, none, none);
+                });
+                game.WaitFor(() => leader.state == LeaderBoard.LeaderState.WriteComplete, 10);
+
+                // Fifteen more gamers on the damage board, so it takes two pages.
+                for (int i = 0; i < 15; i++)
+                    new LeaderboardWriter(new FriendGamer { Gamertag = "Rival" + i }).GetLeaderboard(LeaderboardIdentity.Create(LeaderboardKey.BestScoreLifeTime, 0)).Rating = 1000 - i;
+
+                Select(Menu.LEVEL_MAIN, Main.LEADERBOARDS);
+                game.WaitFor(() => settled() && leader.state == LeaderBoard.LeaderState.Idle, 10);
+                Assert.Equal(1, leader.entryCount);
+
+                game.Do(() => leader.LeftFilter());
+                game.WaitFor(settled, 10);
+                Assert.Equal(LeaderBoard.FILTER_ALL, leader.filter);
+                Assert.Equal(16, leader.totalEntries);
+                Assert.Equal(10, leader.entryCount);
+                Assert.Equal(1, leader.topRank);
+                game.Do(() => leader.PageDown());
+                game.WaitFor(settled, 10);
+                Assert.Equal(11, leader.topRank);
+                Assert.Equal(6, leader.entryCount);
+
+                game.Do(() => leader.LeftFilter());
+                game.WaitFor(settled, 10);
+                Assert.Equal(LeaderBoard.FILTER_ME, leader.filter);
+                Assert.Equal(Game1.menu.level[Menu.LEVEL_LEADERBOARD].selected, leader.entryCount - 1);
+
+                // The hocking board has only this player's post.
+                game.Do(() => leader.Right());
+                game.WaitFor(settled, 10);
+                Assert.Equal(LeaderBoard.LeaderState.Idle, leader.state);
+                Assert.Equal(1, leader.totalEntries);
+                game.Do(() => leader.Accept(0, 0));
+                Assert.False(Game1.menu.messageMgr.GetActive());
+            }
+            finally
+            {
+                lock (LeaderboardWriter.boards)
+                    LeaderboardWriter.boards.Clear();
+                game.Do(() => Game1.gamerPlayerMap.Reset());
+            }
+        }
+
+        // Job 45: play unlocks an achievement only when paid (a trial asks to unlock the game and
+        // awards it once paid), the save keeps it, and the menus open the list.
+        [Fact]
+        public void AchievementsUnlockOnlyWhenPaidAndStayInTheSave()
+        {
+            Player p = Game1.player.GetLocalPlayer(0);
+            AchievementDef beer = p.achievements.achievement[15];
+            game.Do(() =>
+            {
+                beer.unlocked = false;
+                beer.Unlock(false);
+                p.achievements.Update();
+            });
+            Assert.False(beer.unlocked);
+            Assert.True(Game1.menu.messageMgr.GetActive());
+
+            game.Do(() =>
+            {
+                Game1.menu.messageMgr.Kill();
+                Guide.IsTrialMode = false;
+                p.achievements.PushRetry();
+            });
+            Assert.True(beer.unlocked);
+
+            MemoryStream save = new MemoryStream();
+            game.Do(() => p.Write(new BinaryWriter(save), true));
+            save.Position = 0;
+            Player loaded = null;
+            game.Do(() =>
+            {
+                loaded = new Player(0);
+                loaded.Read(new BinaryReader(save));
+            });
+            Assert.True(loaded.achievements.achievement[15].unlocked);
+            Assert.False(loaded.achievements.achievement[16].unlocked);
+
+            Select(Menu.LEVEL_MAIN, Main.ACHIEVEMENTS);
+            Assert.Equal(Menu.LEVEL_MAIN, Game1.menu.curLev);
+            game.Do(() => beer.unlocked = false);
+        }
+
+        // Job 46: presence follows the menus and the lobby; a sign-out in the lobby ends the
+        // session and goes back to Press Start.
+        [Fact]
+        public void PresenceFollowsTheGameAndASignOutEndsTheSession()
+        {
+            game.Do(() => Game1.menu.DoGoalTrans(Menu.TRANS_GOAL_MAIN));
+            game.WaitFor(() => Game1.menu.transMode == Menu.TRANS_NONE, 10);
+            Assert.Equal("Main Menu", Me.Presence.PresenceModeString);
+            Select(Menu.LEVEL_MULTIPLAYER_CUSTOM, MultiplayerCustom.CREATE_PUBLIC_MATCH);
+            game.WaitFor(() => NetSession.IsHost() && Game1.menu.transMode == Menu.TRANS_NONE, 30);
+            Assert.Equal("In Lobby (Online)", Me.Presence.PresenceModeString);
+
+            game.Wait(0.5);
+            game.Do(() => Gamer.SignOut(Me));
+            game.WaitFor(() => NetSession.state == NetSession.STATE_NONE && Game1.menu.curLev == Menu.LEVEL_PRESSSTART, 10);
+            Assert.True(Game1.menu.messageMgr.GetActive());
+        }
+    }
+
+    // The rules the achievements rest on.
+    [Collection(RunningGameCollection.NAME)]
+    public class AchievementRuleTests
+    {
+        public AchievementRuleTests(RunningGame game) { }
+
+        [Fact]
+        public void ProgressAchievementsWaitForTheirGoalAndTheSaveKeepsTheProgress()
+        {
+            Guide.IsTrialMode = false;
+            try
+            {
+                PlayerAchievements a = new PlayerAchievements(null);
+                AkimboMachetes akimbo = (AkimboMachetes)a.achievement[4];
+                akimbo.killCount = 5;
+                akimbo.Unlock(false);
+                Assert.False(akimbo.unlocked);
+                Teamup teamup = (Teamup)a.achievement[10];
+                teamup.Host();
+                Assert.False(teamup.unlocked);
+                teamup.Join();
+                Assert.True(teamup.unlocked);
+                BurnElectrocuteMeltPoison kinds = (BurnElectrocuteMeltPoison)a.achievement[11];
+                kinds.Burn(); kinds.Zap(); kinds.Melt(); kinds.Poison(); kinds.Explode();
+                Assert.False(kinds.unlocked);
+                ((CaptureSouls)a.achievement[7]).soulCount = 7;
+
+                MemoryStream save = new MemoryStream();
+                a.Write(new BinaryWriter(save));
+                save.Position = 0;
+                PlayerAchievements b = new PlayerAchievements(null);
+                b.Read(new BinaryReader(save));
+                Assert.Equal(save.Length, save.Position);
+                Assert.Equal(5, ((AkimboMachetes)b.achievement[4]).killCount);
+                Assert.True(b.achievement[10].unlocked);
+                ((BurnElectrocuteMeltPoison)b.achievement[11]).Shatter();
+                Assert.True(b.achievement[11].unlocked);
+                b.achievement[7].Unlock(false);
+                Assert.True(b.achievement[7].unlocked);
+
+                // A remote player's copy never unlocks here.
+                b.SetAsRemote();
+                b.achievement[0].Unlock(true);
+                Assert.False(b.achievement[0].unlocked);
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+            }
+        }
+    }
+}

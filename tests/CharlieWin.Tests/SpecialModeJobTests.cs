@@ -1,0 +1,297 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using CharlieWin.character;
+using CharlieWin.map.specialModes;
+using CharlieWin.map.specialModes.guitar;
+using CharlieWin.map.specialModes.mode;
+using GuitarEdit.guitar;
+using CharlieWin.menu;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+namespace CharlieWin.Tests
+{
+    // Special modes (jobs 17-19, 48 and section G), through the running program: a level is
+    // reached from the menus, then each mode is started by its map-script command from the
+    // set-piece maps (a tagged block per mode) and run frame by frame.
+    [Collection(RunningGameCollection.NAME)]
+    public class SpecialModeJobTests
+    {
+        readonly RunningGame game;
+        public SpecialModeJobTests(RunningGame game) { this.game = game; }
+
+        static readonly MethodInfo updateGame = typeof(Game1).GetMethod("UpdateGame", BindingFlags.NonPublic | BindingFlags.Instance);
+        static readonly MethodInfo draw = typeof(Game1).GetMethod("Draw", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        // Modes no map-script command starts: another mode (or a transition, a door, the end of a
+        // trial) starts them with specialModeMgr.Init, so they are started that way here.
+        static readonly int[] StartedByCode = { 1, 2, 4, 5, 9, 22, 27, 53, 69, 73, 74, 80 };
+
+        // Modes that do not run yet: Sceniverse adds smashable def 75, past the smashable catalog.
+        static readonly int[] NotYet = { 80 };
+
+        // Brings the game to a level with one hero, through Press Start, Main and character select.
+        void InLevel()
+        {
+            if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING && Game1.character[0].exists)
+            {
+                // The window needs the focus, or a frame pauses the game (pause on lost focus).
+                game.Press("shift");
+                game.Do(() => { if (GameStateManager.pause) GameStateManager.Unpause(); });
+                return;
+            }
+            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_PRESSSTART || Game1.menu.curLev == Menu.LEVEL_MAIN, 20);
+            for (int i = 0; i < 4 && Game1.menu.curLev == Menu.LEVEL_PRESSSTART; i++)
+            {
+                game.Wait(1);
+                game.Press("Return");
+            }
+            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_MAIN, 10);
+            game.Wait(1);
+            game.Do(() => Game1.menu.level[Menu.LEVEL_MAIN].Select(0));
+            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_CHAR_SELECT, 60);
+            game.Wait(1);
+            game.Press("space");
+            game.Wait(1);
+            game.Press("space");
+            game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING, 30);
+        }
+
+        [Fact]
+        public void EveryModeStartsFromItsMapScriptAndRuns()
+        {
+            InLevel();
+            List<string> faults = new List<string>();
+            SpecialModeMgr mgr = null;
+            game.Do(() => mgr = Game1.map.specialModeMgr);
+            for (int n = 0; n < mgr.catalog.mode.Length; n++)
+            {
+                int m = n;
+                if (Array.IndexOf(NotYet, m) >= 0)
+                    continue;
+                string fault = null;
+                game.Do(() => fault = Run(m, () =>
+                {
+                    Game1.frameTime = Game1.realTime = 1f / 30f;
+                    // A fresh level each time, entered as EndGame enters one.
+                    mgr.mode = -1;
+                    GameStateManager.gameState = GameStateManager.GAMESTATE_PLAYING;
+                    Game1.Clear();
+                    Game1.map.Read("map/data/" + (m < 45 ? "setpieces1" : "setpieces2") + ".zax");
+                    Game1.map.transMgr.Clear();
+                    Game1.player.MapInit(false);
+                    if (Array.IndexOf(StartedByCode, m) >= 0)
+                        mgr.Init(m);
+                    else
+                    {
+                        Game1.map.mapScript.Gototag("m" + m);
+                        Game1.map.mapScript.reading = true;
+                        Game1.map.mapScript.Update();
+                    }
+                }));
+                // trackhum and trackguest are entered through a black-out transition to their map,
+                // which loads its group between frames.
+                if (fault == null && (m == 26 || m == 30))
+                {
+                    try { game.WaitFor(() => mgr.mode == m, 30); }
+                    catch (Exception) { game.Do(() => fault = "mode " + m + " not entered: trans " + Game1.map.transMgr.trans + " frame " + Game1.map.transMgr.transFrame + " next " + Game1.map.transMgr.nextMap + " mode " + mgr.mode + " state " + GameStateManager.gameState + " pause " + GameStateManager.pause + " map " + Game1.map.GetMapName()); }
+                }
+                if (fault == null)
+                    game.Do(() => fault = Run(m, () =>
+                    {
+                        Assert.Equal(m, mgr.mode);
+                        for (int f = 0; f < 60; f++)
+                            Frame();
+                        draw.Invoke(game.Game, new object[] { new GameTime() });
+                    }));
+                if (fault != null)
+                    faults.Add(fault);
+            }
+            game.Do(() => { mgr.mode = -1; GameStateManager.gameState = GameStateManager.GAMESTATE_PLAYING; });
+            Assert.True(faults.Count == 0, faults.Count + " modes failed:\n" + string.Join("\n", faults));
+        }
+
+        static string Run(int m, Action action)
+        {
+            try
+            {
+                action();
+                return null;
+            }
+            catch (Exception e)
+            {
+                Exception inner = e is TargetInvocationException ? e.InnerException : e;
+                return "mode " + m + " " + Game1.map.specialModeMgr.catalog.mode[m].GetType().Name + ": " + inner.GetType().Name + " " + inner.Message + "\n" + inner.StackTrace;
+            }
+        }
+
+        // Song rules (job 18): a press on a gem's beat hits it, a press with no gem near misses,
+        // gems let pass count as missed, and the difficulty steps down one level a frame while
+        // the hit rate is low, thinning the gems ahead.
+        [Fact]
+        public void RhythmTrackCountsHitsAndMissesAndAdaptsTheDifficulty()
+        {
+            InLevel();
+            game.Do(() =>
+            {
+                TrackMgr track = Game1.map.specialModeMgr.trackMgr;
+                track.Init(GuitarMgr.SONG_HUM);
+                GuitarMgr song = track.guitarMgr;
+                CharTrack lane = track.charTrack[0];
+                CharKeys keys = Game1.character[0].charKeys;
+                int row = CharTrack.RowFromChar(Game1.character[0]);
+                Node first = song.eventRows[row][0];
+                try
+                {
+                    keys.Clear();
+                    song.currentTime = first.beats * 30f / song.bpm;
+                    Press(keys, first.eventType);
+                    lane.Update(song);
+                    Assert.Equal(1, lane.hitCount);
+                    Assert.Equal(CharTrack.NODE_STATUS_HIT, lane.nodeStatus[0]);
+                    Assert.True(lane.successAudio);
+
+                    keys.Clear();
+                    song.currentTime = (first.beats + 2) * 30f / song.bpm;
+                    Press(keys, first.eventType);
+                    lane.Update(song);
+                    Assert.Equal(1, lane.missedCount);
+                    Assert.False(lane.successAudio);
+
+                    keys.Clear();
+                    song.currentTime = (first.beats + 40) * 30f / song.bpm;
+                    lane.Update(song);
+                    Assert.Equal(10, lane.missedCount);
+                    Assert.Equal(CharTrack.DIFFICULTY_NORMAL, lane.difficulty);
+                    lane.Update(song);
+                    Assert.Equal(CharTrack.DIFFICULTY_EASY, lane.difficulty);
+                    lane.Update(song);
+                    Assert.Equal(CharTrack.DIFFICULTY_VERY_EASY, lane.difficulty);
+                    for (int i = 0; i < song.eventRows[row].Count; i++)
+                        if (song.eventRows[row][i].beats > first.beats + 50)
+                            Assert.Equal(song.eventRows[row][i].beats % 8 != 0, lane.nodeStatus[i] == CharTrack.NODE_STATUS_DISABLED);
+                }
+                finally
+                {
+                    keys.Clear();
+                    lane.Reset();
+                    track.active = track.preparing = false;
+                }
+            });
+        }
+
+        static void Press(CharKeys keys, Node.Event e)
+        {
+            keys.keyJump = e == Node.Event.A;
+            keys.keyAttack = e == Node.Event.X;
+            keys.keyStrong = e == Node.Event.Y;
+            keys.keyGrab = e == Node.Event.B;
+        }
+
+        // Ring PvP (job 19): the ring map's script starts the match; the intro fills every
+        // fighter's HP, the last one standing wins, the winner screen shows, and afterwards the HP
+        // each had on entry is given back and the party is sent to the ring's hall.
+        [Fact]
+        public void RingFightEndsWithAWinnerAndRestoresHitPoints()
+        {
+            InLevel();
+            SpecialModeMgr mgr = null;
+            game.Do(() =>
+            {
+                mgr = Game1.map.specialModeMgr;
+                Game1.frameTime = Game1.realTime = 1f / 30f;
+                mgr.mode = -1;
+                Game1.Clear();
+                Game1.player.MapInit(false);
+                Game1.character[1].Init(Game1.character[0].loc + new Vector3(300, 0, 0), -1, "lester", Character.Team.GoodGuys);
+                Game1.character[0].hp = 40;
+                Game1.character[1].hp = 30;
+                Game1.map.Read("map/data/ring.zax");
+                Game1.map.transMgr.Clear();
+                Assert.Equal(SpecialModeCatalog.MODE_RING_MODE, mgr.mode);
+                RingMode ring = (RingMode)mgr.catalog.mode[SpecialModeCatalog.MODE_RING_MODE];
+                Assert.Equal("bar", ring.outMap);
+
+                for (int f = 0; f < 150; f++)
+                    Frame();
+                Assert.Equal(2, ring.mode);
+                Assert.Equal(Game1.character[0].GetMaxHP(), Game1.character[0].hp);
+
+                // Both standing: no winner yet.
+                Frame();
+                Assert.Equal(2, ring.mode);
+                Game1.character[1].hp = -1;
+                Frame();
+                Assert.Equal(1, ring.mode);
+                Assert.True(Game1.map.postScreen.active);
+
+                for (int f = 0; f < 330 && Game1.map.transMgr.trans == 0; f++)
+                    Frame();
+                Assert.Equal(40, Game1.character[0].hp);
+                Assert.Equal(30, Game1.character[1].hp);
+                Assert.Equal("bar", Game1.map.transMgr.nextMap);
+                Assert.NotEqual(0, Game1.map.transMgr.trans);
+            });
+            // The black out lands in the bar.
+            game.WaitFor(() => Game1.map.GetMapName() == "bar" && mgr.mode != SpecialModeCatalog.MODE_RING_MODE, 20);
+            game.Do(() => Game1.character[1].exists = false);
+        }
+
+        // Ending (job 48): the good ending's script command marks the game won, hands over to the
+        // credits after 12 s, and when the 220 s slideshow is over the party lands in the internet
+        // map with its arrival mode.
+        [Fact]
+        public void GoodEndingMarksTheWinRunsTheCreditsAndLandsInTheInternet()
+        {
+            InLevel();
+            game.Do(() =>
+            {
+                SpecialModeMgr mgr = Game1.map.specialModeMgr;
+                Player player = Game1.gamerPlayerMap.GetPlayer(Game1.character[0]);
+                bool beat = Game1.settings.beatGame;
+                try
+                {
+                    Game1.frameTime = Game1.realTime = 1f / 30f;
+                    mgr.mode = -1;
+                    Game1.Clear();
+                    Game1.map.Read("map/data/setpieces2.zax");
+                    Game1.map.transMgr.Clear();
+                    Game1.player.MapInit(false);
+                    Game1.map.mapScript.Gototag("m78");
+                    Game1.map.mapScript.reading = true;
+                    Game1.map.mapScript.Update();
+                    Assert.Equal(SpecialModeCatalog.MODE_GOOD_CREDITS_START, mgr.mode);
+                    Assert.Contains(player.flags, f => f.EndsWith("***wongame***"));
+
+                    for (int f = 0; f < 370 && GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING; f++)
+                        Frame();
+                    Assert.Equal(GameStateManager.GAMESTATE_ENDGAME, GameStateManager.gameState);
+                    Assert.True(Game1.settings.beatGame);
+
+                    Game1.frameTime = 1f;
+                    for (int f = 0; f < 230 && GameStateManager.gameState == GameStateManager.GAMESTATE_ENDGAME; f++)
+                        Game1.endGame.Update();
+                    Game1.frameTime = 1f / 30f;
+                    Assert.Equal(GameStateManager.GAMESTATE_PLAYING, GameStateManager.gameState);
+                    Assert.Equal("internet", Game1.map.GetMapName());
+                    Assert.Equal(SpecialModeCatalog.MODE_INTERNET_IN, mgr.mode);
+                    for (int f = 0; f < 30; f++)
+                        Frame();
+                }
+                finally
+                {
+                    // Leave the profile unwon for the other tests' new games.
+                    Game1.frameTime = 1f / 30f;
+                    player.flags.RemoveAll(f => f.EndsWith("***wongame***"));
+                    Game1.settings.beatGame = beat;
+                }
+            });
+        }
+
+        void Frame()
+        {
+            updateGame.Invoke(game.Game, new object[] { new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 30.0)) });
+        }
+    }
+}

@@ -1,0 +1,110 @@
+using System.Linq;
+using GuitarEdit.guitar;
+
+namespace DataGen
+{
+    /// <summary>
+    /// Maps for the special modes (issue J5). Two set-piece maps hold, after an end line, one
+    /// tagged block per map-script command that starts a mode ("#m26" then the command, then end),
+    /// so a script can jump to the tag of the mode it wants; the other maps are the ones the
+    /// modes read or travel to by name, plain floors, with internet (the post-game map) among them.
+    /// </summary>
+    public static class J5Maps
+    {
+        // mode number | the script line that starts it.
+        static readonly string[] Starts =
+        {
+            "0|getincars", "3|ascend", "6|getinbrooms", "7|getincarts", "8|startskatedef;skate 700 900 1 normal 0;skate 1600 900 1 jump 1;skate 2600 900 1 normal 0;skate 3600 900 1 normal 0;endskatedef", "10|boss imp",
+            "11|funleashed", "12|castlecrash", "13|birdemic", "14|activator 1200", "15|moat", "16|surf",
+            "17|ship", "18|shipgo", "19|mortimode", "20|cabinmode", "21|mashupmode", "23|trapdoor",
+            "24|carnado", "25|sharkshooter", "26|endlevel trackhum", "28|singerslam", "29|bridgefall",
+            "30|endlevel trackguest", "31|groceryfrontmode", "32|motherchomp", "33|boatstart",
+            "34|boatride", "35|boatin", "36|grocerylights", "37|cartkillers", "38|carcrash1",
+            "39|runningmen", "40|churchkiller", "41|witchcircle", "42|ghostkill", "43|burgermake",
+            "44|burgerdie",
+            "45|ringmode", "46|circemode", "47|club", "48|runningriot", "49|woodstock", "50|tripstart",
+            "51|shamereveal", "52|livedevilentrance", "54|hockeythug", "55|hellodolls", "56|middolls",
+            "57|groceryghost", "58|grocerysacrifice", "59|tepescircehurtsads", "60|mallentrance",
+            "61|phantomboss", "62|evilstreet", "63|hotelsmash", "64|signatures", "65|agua",
+            "66|wretchmode", "67|moatcrash", "68|swatdrop zombie 1280 800", "70|onemode",
+            "71|fleshdanger", "72|battleshowdown", "75|epichellin", "76|badcredits", "77|playthrough 1",
+            "78|goodcredits", "79|chainsong", "81|planecrash", "82|battlewalk", "83|homehall",
+            "84|home 1", "85|aquapoisonspheres", "86|shocker", "87|boatbeat", "88|goresads",
+            "89|altarcult", "90|charliecreep",
+        };
+
+        // Maps the modes read or travel to by name.
+        static readonly string[] Named =
+        {
+            "apartment", "guest", "castleshops", "fireclub", "cartland", "sawed", "scene", "highway2",
+            "woodshame1", "woodruins", "church2", "groceryfront0", "moat", "moat1", "castleboat2",
+            "castleboat3", "opera", "street2", "beach", "mallout", "vamp6", "pdemochurch",
+        };
+
+        // The casts the modes spawn by name (Character.Init skips a name the catalog lacks), in
+        // the monster table's form; their CharDef is their own key where CharDefList has one, else
+        // the nearest, and they wear the heroes' sheets, which are always loaded.
+        // name | charDef | texture | ai (AICatalog.AIDEF_*)
+        static readonly string[] CastTable =
+        {
+            "aptcharlie|aptcharlie|charlie|3", "aptkelly|aptkelly|kelly|3", "aptlester|aptlester|lester|3",
+            "aptpaul|aptpaul|tommy|3", "aptrex|aptrex|rex|3", "apttommy|apttommy|tommy|3",
+            "rockcharlie|rockcharlie|charlie|3", "rockkelly|rockkelly|kelly|3", "rocklester|rocklester|lester|3",
+            "rockrex|rockrex|rex|3", "rocktommy|rocktommy|tommy|3",
+            "baal|baal|charlie|3", "babe|babe|kelly|7", "beastie|brute|rex|1", "boatman|boatman|rex|14",
+            "bulldozer|bulldozer|rex|3", "burger|burger|tommy|3", "chainsaw|chainsaw|rex|1",
+            "cultie|cultie|lester|1", "darkphantom|phantom|lester|3", "dave|dave|tommy|3", "doll|doll|kelly|1",
+            "duder|duder|tommy|3", "elitehockey|hockey|rex|6", "faceguy|zombie|lester|1", "ghost|ghost|lester|21",
+            "gore|brute|rex|3", "goretower|totem|rex|3", "hippie|zombie|tommy|1", "idol|babe|kelly|7",
+            "monstervan|monstervan|rex|3", "mortimer|mortimer|lester|3", "mummer|zombie|tommy|1", "one|one|rex|3",
+            "phantom|phantom|lester|3", "runningclerk|zombie|tommy|20", "runningman|zombie|tommy|20",
+            "sawface|sawface|rex|1", "singerist|singerist|kelly|3", "smockula|smockula|lester|3",
+            "totem|totem|rex|3", "truckerp|trucker|rex|3", "burningman|zombie|charlie|19", "circe2|circe|kelly|8",
+            "mortighost|mortimer|lester|3", "props|props|charlie|3", "nurseshark|shark|rex|1",
+            "runningbro|zombie|tommy|20", "spirit|spirit|lester|21", "tentacle|tentacle|rex|3",
+            "tepes2|tepes|charlie|5", "truck|truck|rex|11", "wretch|wretch|lester|1",
+        };
+
+        public static string[] Cast => CastTable.Select(r => r.Split('|'))
+            .Select(f => f[0] + "|" + f[1] + "|" + f[2] + "|100 10 250 5 5|0 " + f[3] + " 0 100 0||000000000||").ToArray();
+
+        public static void Write()
+        {
+            Maps.WriteLevel(SetPieces("setpieces1", Starts.Where(s => int.Parse(s.Split('|')[0]) < 45)));
+            Maps.WriteLevel(SetPieces("setpieces2", Starts.Where(s => int.Parse(s.Split('|')[0]) >= 45)));
+            foreach (string name in Named)
+                Maps.WriteLevel(new[] { name, "4", "6", "", "setclear" });
+            // After the ending (EndGame starts InternetIn on it), and on a new game once won.
+            Maps.WriteLevel(new[] { "internet", "4", "6", "", "setclear" });
+            for (int song = GuitarMgr.SONG_HUM; song <= GuitarMgr.SONG_GUEST; song++)
+                WriteSong(song);
+        }
+
+        // A song chart (map/specialModes/guitar/data/<song>.zgx, through GuitarMgr.Write): 120 bpm
+        // (4 chart beats a second) for 48 s; each instrument row has a gem every 4 beats cycling
+        // A, X, Y, B, the light row a change every 16 beats and the pose row a pose every 32.
+        static void WriteSong(int song)
+        {
+            GuitarMgr g = new GuitarMgr { songName = song, bpm = 120, beats = 192 };
+            Node.Event[] gems = { Node.Event.A, Node.Event.X, Node.Event.Y, Node.Event.B };
+            for (int row = GuitarMgr.EVENT_GEM_DRUMS; row <= GuitarMgr.EVENT_GEM_TAMBO; row++)
+                for (int b = 16; b < g.beats - 8; b += 4)
+                    g.InsertEvent(row, new Node(b, gems[(b / 4 + row) % 4]));
+            for (int b = 0; b < g.beats; b += 16)
+                g.InsertEvent(GuitarMgr.EVENT_EVENTS, new Node(b, Node.Event.WhiteLights + (b / 16) % 3));
+            for (int b = 32; b < g.beats; b += 32)
+                g.InsertEvent(GuitarMgr.EVENT_POSES, new Node(b, Node.Event.Pose1 + (b / 32 - 1) % 8));
+            g.path = Maps.Target("map/specialModes/guitar/data/" + g.soloCatalog[song] + ".zgx");
+            g.Write();
+        }
+
+        static string[] SetPieces(string name, System.Collections.Generic.IEnumerable<string> starts)
+        {
+            // A jump to a tag looks from the line after the current one, and the script rests on the
+            // line after its end, so one spare tag stands there.
+            string script = "end;#" + name + ";" + string.Join(";", starts.Select(s => "#m" + s.Replace("|", ";") + ";end"));
+            // The map actors some modes find by monster name (TrapDoor, Mortimode, OneMode, WretchMode).
+            return new[] { name, "4", "6", "a mortighost 900 700 0;a props 1300 700 0;a mortimer 1700 700 0;a one 2100 700 0;a wretch 2500 700 0", script };
+        }
+    }
+}
