@@ -28,9 +28,6 @@ namespace CharlieWin.Tests
         // trial) starts them with specialModeMgr.Init, so they are started that way here.
         static readonly int[] StartedByCode = { 1, 2, 4, 5, 9, 22, 27, 53, 69, 73, 74, 80 };
 
-        // Modes that do not run yet: Sceniverse adds smashable def 75, past the smashable catalog.
-        static readonly int[] NotYet = { 80 };
-
         // Brings the game to a level with one hero, through Press Start, Main and character select.
         void InLevel()
         {
@@ -68,8 +65,6 @@ namespace CharlieWin.Tests
             for (int n = 0; n < mgr.catalog.mode.Length; n++)
             {
                 int m = n;
-                if (Array.IndexOf(NotYet, m) >= 0)
-                    continue;
                 string fault = null;
                 game.Do(() => fault = Run(m, () =>
                 {

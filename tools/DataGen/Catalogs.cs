@@ -176,6 +176,11 @@ namespace DataGen
             "ak47|8|10|40|0|10|0|0|30",
             "flamethrower|9|6|40|0|10|0|1|50",
             "rifle|11|40|40|0|10|0|0|5",
+            // RingMode drops 25-28 by number, with their ammo.
+            "grapple|0|10|120|0|10|0|6|5",
+            "boomerang|1|12|40|0|10|1|0|5",
+            "comet|3|20|40|0|10|0|1|5",
+            "chain|0|14|100|0|15|0|8|5",
             "xbow|12|25|40|0|10|0|0|8",
             "speargun|12|25|40|0|10|0|0|4",
             "key|0|2|30|0|50|0|0|0",
@@ -186,9 +191,8 @@ namespace DataGen
             "cart|0|15|80|0|50|0|6|0",
             "stand|0|10|80|1|20|0|0|0",
             "gstand|0|10|80|1|20|0|0|0",
-            // The code also names entries by number up to 58 (RingMode 37/38, a thrown body part's
-            // hit 40, a thrown prop's hit 58): plain melee entries fill them.
-            "weapon35|0|10|60|0|10|0|0|0", "weapon36|0|10|60|0|10|0|0|0", "weapon37|0|10|60|0|10|0|0|0", "weapon38|0|10|60|0|10|0|0|0",
+            // The code also names entries by number up to 58 (a thrown body part's hit 40, a
+            // thrown prop's hit 58): plain melee entries fill them.
             "weapon39|0|10|60|0|10|0|0|0", "limb|0|10|60|0|10|1|0|0", "weapon41|0|10|60|0|10|0|0|0", "weapon42|0|10|60|0|10|0|0|0",
             "weapon43|0|10|60|0|10|0|0|0", "weapon44|0|10|60|0|10|0|0|0", "weapon45|0|10|60|0|10|0|0|0", "weapon46|0|10|60|0|10|0|0|0",
             "weapon47|0|10|60|0|10|0|0|0", "weapon48|0|10|60|0|10|0|0|0", "weapon49|0|10|60|0|10|0|0|0", "weapon50|0|10|60|0|10|0|0|0",
@@ -233,14 +237,20 @@ namespace DataGen
             "loot crate|5|2|40|90,50,80|0:0:6 16:0:1",
         };
 
+        // The modes and maps also place props by number up to 75 (Moat 25, Highway 2-5 and
+        // 28-30, the barrels topped up to a minimum 51, the Signatures statue 70, the Sceniverse
+        // orb 75); plain crates drawn from image cell n fill them.
+        static string SmashRow(int n) => n < SmashTable.Length ? SmashTable[n] : "prop " + n + "|" + n + "|0|30|80,40,80|0:0:6";
+        const int SmashTotal = 76;
+
         static void WriteSmashables()
         {
             using (BinaryWriter w = Program.Create("smashable/master.zsx"))
             {
-                w.Write(SmashTable.Length);
-                foreach (string row in SmashTable)
+                w.Write(SmashTotal);
+                for (int n = 0; n < SmashTotal; n++)
                 {
-                    string[] f = row.Split('|');
+                    string[] f = SmashRow(n).Split('|');
                     string[] size = f[4].Split(',');
                     string[] spawns = f[5].Split(' ');
                     SmashDef s = new SmashDef();
