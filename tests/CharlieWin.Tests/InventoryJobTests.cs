@@ -5,8 +5,6 @@ using CharlieWin.character;
 using CharlieWin.loot;
 using CharlieWin.loot.miscItems;
 using CharlieWin.magic;
-using CharlieWin.menu;
-using CharlieWin.menu.levels;
 using CharlieWin.player;
 using CharlieWin.player.inv;
 using ClothesEdit.character;
@@ -306,19 +304,7 @@ namespace CharlieWin.Tests
         // In a local game's bar with no message, pause or open inventory left over.
         void InBar()
         {
-            if (GameStateManager.gameState != GameStateManager.GAMESTATE_PLAYING)
-            {
-                ToMain();
-                game.Do(() => Game1.menu.level[Menu.LEVEL_MAIN].selected = Main.LOCAL_GAME);
-                game.Press("Return");
-                game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_CHAR_SELECT && Game1.menu.transMode == Menu.TRANS_NONE, 30);
-                game.Wait(1);
-                game.Press("space");
-                game.WaitFor(() => Game1.character[0].exists, 10);
-                game.Press("space");
-                game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING, 30);
-            }
-            game.Do(() => { Game1.menu.messageMgr.Kill(); if (GameStateManager.pause) GameStateManager.Unpause(); });
+            game.ToLocalGame();
             OpenMap("bar", false);
             game.Do(() => { P.inv.active = false; P.inv.invMode = PlayerInv.INV_MODE_NORMAL; P.inv.combineSrc = -1; });
         }
@@ -328,24 +314,6 @@ namespace CharlieWin.Tests
             if (!again && Game1.map.GetMapName() == map) return;
             game.Do(() => Game1.map.transMgr.DoBlackTrans(map));
             game.WaitFor(() => Game1.map.transMgr.trans == 0 && Game1.map.GetMapName() == map, 30);
-        }
-
-        // The main menu, from wherever the game is (as LevelTests does).
-        void ToMain()
-        {
-            game.Do(() => Game1.menu.messageMgr.Kill());
-            if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING)
-                game.Do(() => { GameStateManager.Pause(0, false); Game1.menu.ForceGoalTrans(Menu.TRANS_GOAL_ENDGAME); });
-            else if (Game1.menu.curLev != Menu.LEVEL_PRESSSTART && Game1.menu.curLev != Menu.LEVEL_MAIN)
-                game.Do(() => Game1.menu.ForceLevelTrans(Menu.LEVEL_MAIN));
-            game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_MENU && Game1.menu.transMode == Menu.TRANS_NONE
-                && (Game1.menu.curLev == Menu.LEVEL_PRESSSTART || Game1.menu.curLev == Menu.LEVEL_MAIN), 30);
-            for (int i = 0; i < 4 && Game1.menu.curLev == Menu.LEVEL_PRESSSTART; i++)
-            {
-                game.Wait(1);
-                game.Press("Return");
-            }
-            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_MAIN && Game1.menu.transMode == Menu.TRANS_NONE, 10);
         }
     }
 }

@@ -2,7 +2,6 @@ using System.Linq;
 using CharlieWin.character;
 using CharlieWin.map.specialModes;
 using CharlieWin.menu;
-using CharlieWin.menu.levels;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -19,7 +18,8 @@ namespace CharlieWin.Tests
         [Fact]
         public void LocalGameOpensHellAndTheHerosAttacksKillAnEnemy()
         {
-            NewGame();
+            game.ToMainMenu();
+            game.ToLocalGame();
             Assert.Equal("hell", Game1.map.GetMapName());
             Character hero = Game1.character[0];
 
@@ -39,7 +39,7 @@ namespace CharlieWin.Tests
             Assert.True(foe.hp <= 0, "the enemy kept " + foe.hp + " of " + startHP + " hp");
             Assert.Equal(hero.ID, foe.lastHitBy);
 
-            ToMain();
+            game.ToMainMenu();
         }
 
         // Job 16 and 21: the whole party beaten on the street ends in the world map, where the
@@ -47,7 +47,8 @@ namespace CharlieWin.Tests
         [Fact]
         public void APartyWipeEndsInTheWorldMapWhoseNodeOpensItsLevel()
         {
-            NewGame();
+            game.ToMainMenu();
+            game.ToLocalGame();
             // Hell holds the heroes' hit points; the street's wave does not.
             game.WaitFor(() => Game1.map.specialModeMgr.mode != SpecialModeCatalog.MODE_HELLIN, 30);
             game.Do(() => Game1.map.transMgr.DoBlackTrans("street", true, 2));
@@ -61,45 +62,10 @@ namespace CharlieWin.Tests
             game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING, 30);
             Assert.Equal(Game1.worldMap.latestMap, Game1.map.GetMapName());
 
-            ToMain();
-        }
-
-        // Main > Local game > character select: one keyboard player joins and readies up.
-        void NewGame()
-        {
-            ToMain();
-            game.Do(() => Game1.menu.level[Menu.LEVEL_MAIN].selected = Main.LOCAL_GAME);
-            game.Press("Return");
-            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_CHAR_SELECT && Game1.menu.transMode == Menu.TRANS_NONE, 30);
-            game.Wait(1);
-            game.Press("space");
-            game.WaitFor(() => Game1.character[0].exists, 10);
-            // A first game: with street and hell both done, hell would open the world map instead.
-            game.Do(() => Game1.gamerPlayerMap.GetPlayer(Game1.character[0]).completedMaps.Clear());
-            game.Press("space");
-            game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING, 30);
+            game.ToMainMenu();
         }
 
         static Character[] Foes() => Game1.character.Skip(Character.PLAYER_MAX)
             .Where(c => c.exists && c.hp > 0 && c.team == Character.Team.BadGuys).ToArray();
-
-        // The main menu, from wherever the game is: play ends through the pause menu's Exit game
-        // goal, other screens go back through the menu's own transitions, Press Start signs in.
-        void ToMain()
-        {
-            game.Do(() => Game1.menu.messageMgr.Kill());
-            if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING)
-                game.Do(() => { GameStateManager.Pause(0, false); Game1.menu.ForceGoalTrans(Menu.TRANS_GOAL_ENDGAME); });
-            else if (Game1.menu.curLev != Menu.LEVEL_PRESSSTART && Game1.menu.curLev != Menu.LEVEL_MAIN)
-                game.Do(() => Game1.menu.ForceLevelTrans(Menu.LEVEL_MAIN));
-            game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_MENU && Game1.menu.transMode == Menu.TRANS_NONE
-                && (Game1.menu.curLev == Menu.LEVEL_PRESSSTART || Game1.menu.curLev == Menu.LEVEL_MAIN), 30);
-            for (int i = 0; i < 4 && Game1.menu.curLev == Menu.LEVEL_PRESSSTART; i++)
-            {
-                game.Wait(1);
-                game.Press("Return");
-            }
-            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_MAIN && Game1.menu.transMode == Menu.TRANS_NONE, 10);
-        }
     }
 }

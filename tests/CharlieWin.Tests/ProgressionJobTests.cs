@@ -355,22 +355,9 @@ namespace CharlieWin.Tests
         // In a local game with no message, pause, post screen or phone app left over.
         void InPlay()
         {
-            if (GameStateManager.gameState != GameStateManager.GAMESTATE_PLAYING)
-            {
-                ToMain();
-                game.Do(() => Game1.menu.level[Menu.LEVEL_MAIN].selected = Main.LOCAL_GAME);
-                game.Press("Return");
-                Until(() => Game1.menu.curLev == Menu.LEVEL_CHAR_SELECT && Game1.menu.transMode == Menu.TRANS_NONE, 30);
-                game.Wait(1);
-                game.Press("space");
-                Until(() => Game1.character[0].exists, 10);
-                game.Press("space");
-                Until(() => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING, 30);
-            }
+            game.ToLocalGame();
             game.Do(() =>
             {
-                Game1.menu.messageMgr.Kill();
-                if (GameStateManager.pause) GameStateManager.Unpause();
                 Game1.map.postScreen.active = false;
                 P.inv.active = P.squiddlus.active = P.levUp.active = P.email.active = P.camPhone.active = false;
                 Hero.hp = Hero.GetMaxHP();
@@ -405,24 +392,6 @@ namespace CharlieWin.Tests
             if (!again && Game1.map.GetMapName() == map) return;
             game.Do(() => Game1.map.transMgr.DoBlackTrans(map));
             Until(() => Game1.map.transMgr.trans == 0 && Game1.map.GetMapName() == map, 30);
-        }
-
-        // The main menu, from wherever the game is.
-        void ToMain()
-        {
-            game.Do(() => Game1.menu.messageMgr.Kill());
-            if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING)
-                game.Do(() => { GameStateManager.Pause(0, false); Game1.menu.ForceGoalTrans(Menu.TRANS_GOAL_ENDGAME); });
-            else if (Game1.menu.curLev != Menu.LEVEL_PRESSSTART && Game1.menu.curLev != Menu.LEVEL_MAIN)
-                game.Do(() => Game1.menu.ForceLevelTrans(Menu.LEVEL_MAIN));
-            Until(() => GameStateManager.gameState == GameStateManager.GAMESTATE_MENU && Game1.menu.transMode == Menu.TRANS_NONE
-                && (Game1.menu.curLev == Menu.LEVEL_PRESSSTART || Game1.menu.curLev == Menu.LEVEL_MAIN), 30);
-            for (int i = 0; i < 4 && Game1.menu.curLev == Menu.LEVEL_PRESSSTART; i++)
-            {
-                game.Wait(1);
-                game.Press("Return");
-            }
-            Until(() => Game1.menu.curLev == Menu.LEVEL_MAIN && Game1.menu.transMode == Menu.TRANS_NONE, 10);
         }
     }
 }

@@ -3,6 +3,8 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using CharlieWin.menu;
+using CharlieWin.menu.levels;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -79,21 +81,63 @@ namespace CharlieWin.Tests
                 if (GameStateManager.gameState != GameStateManager.GAMESTATE_MENU)
                 {
                     GameStateManager.gameState = GameStateManager.GAMESTATE_MENU;
-                    Game1.menu.ForceGoalTrans(CharlieWin.menu.Menu.TRANS_GOAL_MAIN);
+                    Game1.menu.ForceGoalTrans(Menu.TRANS_GOAL_MAIN);
                 }
             });
             WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_MENU
-                && Game1.menu.transMode == CharlieWin.menu.Menu.TRANS_NONE, 30);
+                && Game1.menu.transMode == Menu.TRANS_NONE, 30);
             Do(() =>
             {
                 foreach (var gamer in System.Linq.Enumerable.ToList(Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers))
                     Microsoft.Xna.Framework.GamerServices.Gamer.SignOut(gamer);
-                if (Game1.menu.curLev != CharlieWin.menu.Menu.LEVEL_PRESSSTART)
-                    Game1.menu.ForceLevelTrans(CharlieWin.menu.Menu.LEVEL_PRESSSTART);
+                if (Game1.menu.curLev != Menu.LEVEL_PRESSSTART)
+                    Game1.menu.ForceLevelTrans(Menu.LEVEL_PRESSSTART);
             });
-            WaitFor(() => Game1.menu.curLev == CharlieWin.menu.Menu.LEVEL_PRESSSTART
-                && Game1.menu.transMode == CharlieWin.menu.Menu.TRANS_NONE, 30);
+            WaitFor(() => Game1.menu.curLev == Menu.LEVEL_PRESSSTART
+                && Game1.menu.transMode == Menu.TRANS_NONE, 30);
             Do(() => Game1.menu.messageMgr.Kill());
+        }
+
+        // The main menu, signed in, from wherever another test left the game: play ends through the
+        // pause menu's Exit game goal, other screens go back through the menu's own transitions,
+        // Press Start is pressed through.
+        public void ToMainMenu()
+        {
+            Do(() => Game1.menu.messageMgr.Kill());
+            if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING)
+                Do(() => { GameStateManager.Pause(0, false); Game1.menu.ForceGoalTrans(Menu.TRANS_GOAL_ENDGAME); });
+            else if (Game1.menu.curLev != Menu.LEVEL_PRESSSTART && Game1.menu.curLev != Menu.LEVEL_MAIN)
+                Do(() => Game1.menu.ForceLevelTrans(Menu.LEVEL_MAIN));
+            WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_MENU && Game1.menu.transMode == Menu.TRANS_NONE
+                && (Game1.menu.curLev == Menu.LEVEL_PRESSSTART || Game1.menu.curLev == Menu.LEVEL_MAIN), 30);
+            for (int i = 0; i < 4 && Game1.menu.curLev == Menu.LEVEL_PRESSSTART; i++)
+            {
+                Wait(1);
+                Press("Return");
+            }
+            WaitFor(() => Game1.menu.curLev == Menu.LEVEL_MAIN && Game1.menu.transMode == Menu.TRANS_NONE, 10);
+        }
+
+        // A local game in play with the keyboard player's hero, unpaused and taking Start, with no
+        // message up. A game already in play is kept; else Main > Local game > character select
+        // starts one as a first game, in hell (with the first levels done, hell opens the world map).
+        public void ToLocalGame()
+        {
+            if (GameStateManager.gameState != GameStateManager.GAMESTATE_PLAYING || !Game1.character[0].exists)
+            {
+                ToMainMenu();
+                Do(() => Game1.menu.level[Menu.LEVEL_MAIN].selected = Main.LOCAL_GAME);
+                Press("Return");
+                WaitFor(() => Game1.menu.curLev == Menu.LEVEL_CHAR_SELECT && Game1.menu.transMode == Menu.TRANS_NONE, 60);
+                Wait(1);
+                Press("space");
+                WaitFor(() => Game1.character[0].exists, 10);
+                Do(() => Game1.gamerPlayerMap.GetPlayer(Game1.character[0]).completedMaps.Clear());
+                Press("space");
+                WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING, 30);
+            }
+            Do(() => { Game1.menu.messageMgr.Kill(); if (GameStateManager.pause) GameStateManager.Unpause(); });
+            WaitFor(() => GameStateManager.unpauseFrame <= 0, 5);
         }
 
         // Presses and releases keys on the game's window, holding each for a few frames.

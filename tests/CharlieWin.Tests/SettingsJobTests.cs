@@ -41,51 +41,6 @@ namespace CharlieWin.Tests
         // Read on the game's thread, which writes the file every frame while a Revamp screen shows.
         string Ini { get { string text = null; Run(() => text = File.ReadAllText("Revamp_Configuration.ini")); return text; } }
 
-        // The main menu, from wherever the game is: play ends through the Exit game goal, other
-        // screens go back through the menu's own transitions, Press Start is pressed through.
-        void ToMain()
-        {
-            Run(() => Game1.menu.messageMgr.Kill());
-            // In play the menu runs only while paused.
-            if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING)
-                Run(() => { GameStateManager.Pause(0, false); Game1.menu.ForceGoalTrans(Menu.TRANS_GOAL_ENDGAME); });
-            else if (Game1.menu.curLev != Menu.LEVEL_PRESSSTART && Game1.menu.curLev != Menu.LEVEL_MAIN)
-                Run(() => Game1.menu.ForceLevelTrans(Menu.LEVEL_MAIN));
-            game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_MENU && Game1.menu.transMode == Menu.TRANS_NONE
-                && (Game1.menu.curLev == Menu.LEVEL_PRESSSTART || Game1.menu.curLev == Menu.LEVEL_MAIN), 20);
-            for (int i = 0; i < 4 && Game1.menu.curLev == Menu.LEVEL_PRESSSTART; i++)
-            {
-                game.Wait(1);
-                game.Press("Return");
-            }
-            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_MAIN && Game1.menu.transMode == Menu.TRANS_NONE, 10);
-        }
-
-        // A level with one hero, unpaused: Main > Local game > character select.
-        void InLevel()
-        {
-            if (GameStateManager.gameState != GameStateManager.GAMESTATE_PLAYING || !Game1.character[0].exists)
-            {
-                ToMain();
-                // A new player's game: the saves of earlier tests may have finished the first
-                // levels, and then a new game opens on the world map.
-                File.Delete(SaveFile("game.sav"));
-                Choose(Menu.LEVEL_MAIN, Main.LOCAL_GAME);
-                game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_CHAR_SELECT && Game1.menu.transMode == Menu.TRANS_NONE, 60);
-                game.Wait(1);
-                game.Press("space");
-                game.Wait(1);
-                game.Press("space");
-                game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING, 30);
-            }
-            Run(() => Game1.menu.messageMgr.Kill());
-            if (GameStateManager.pause)
-                Run(() => Game1.menu.ForceGoalTrans(Menu.TRANS_GOAL_RESUME));
-            game.WaitFor(() => !GameStateManager.pause, 10);
-            // Start is ignored for a second after an unpause.
-            game.Wait(1.2);
-        }
-
         // Moves the highlight of the current screen to a row and accepts it with Space; a row that
         // leads to another screen is pressed again if the press was missed.
         void Choose(int level, int row, bool stays = false)
@@ -147,7 +102,7 @@ namespace CharlieWin.Tests
         [Fact]
         public void PauseMenuOpensResumesAndPausesOnLostFocus()
         {
-            InLevel();
+            game.ToLocalGame();
             game.Press("Return");
             On(Menu.LEVEL_PAUSE);
             Assert.True(GameStateManager.pause);
@@ -197,7 +152,7 @@ namespace CharlieWin.Tests
         [Fact]
         public void HelpPagesOpenAndCreditsScrollFasterAndBackwards()
         {
-            ToMain();
+            game.ToMainMenu();
             Choose(Menu.LEVEL_MAIN, Main.HELP_AND_OPTIONS);
             Choose(Menu.LEVEL_HELP_AND_OPTIONS, HelpAndOptions.HOW_TO_PLAY);
             On(Menu.LEVEL_HOW_TO_PLAY);
@@ -232,7 +187,7 @@ namespace CharlieWin.Tests
             string saved = File.ReadAllText(ConfigFile("config.ini"));
             try
             {
-                ToMain();
+                game.ToMainMenu();
                 Choose(Menu.LEVEL_MAIN, Main.HELP_AND_OPTIONS);
                 Choose(Menu.LEVEL_HELP_AND_OPTIONS, HelpAndOptions.SETTINGS);
                 On(Menu.LEVEL_SETTINGS);
@@ -281,7 +236,7 @@ namespace CharlieWin.Tests
             string saved = File.ReadAllText(ConfigFile("controls.ini"));
             try
             {
-                ToMain();
+                game.ToMainMenu();
                 Choose(Menu.LEVEL_MAIN, Main.HELP_AND_OPTIONS);
                 Choose(Menu.LEVEL_HELP_AND_OPTIONS, HelpAndOptions.CONTROLS);
                 On(Menu.LEVEL_CONTROLS);
@@ -317,7 +272,7 @@ namespace CharlieWin.Tests
 
                 // In play the bound key jumps (menus keep their fixed keys).
                 Run(() => melvelinPort.BindKey(melvelinPort.InputAction.JumpAccept, Keys.H));
-                InLevel();
+                game.ToLocalGame();
                 Xdotool("search --sync --onlyvisible --name . windowfocus --sync keydown h");
                 try
                 {
@@ -350,7 +305,7 @@ namespace CharlieWin.Tests
             byte[] original = File.ReadAllBytes(tex);
             try
             {
-                ToMain();
+                game.ToMainMenu();
                 Choose(Menu.LEVEL_MAIN, 6);
                 Choose(Menu.LEVEL_CONFIG, 1);
                 On(Menu.LEVEL_CHEATS);
@@ -428,7 +383,7 @@ namespace CharlieWin.Tests
         [Fact]
         public void SecondPlayerDropsInAndOutAgain()
         {
-            InLevel();
+            game.ToLocalGame();
             Player p1 = null;
             Run(() =>
             {
@@ -461,7 +416,7 @@ namespace CharlieWin.Tests
         [Fact]
         public void SavesLoadOnlyWhenPaidAndReadBackTheSame()
         {
-            ToMain();
+            game.ToMainMenu();
             byte[] scores = File.Exists(SaveFile("scores.sav")) ? File.ReadAllBytes(SaveFile("scores.sav")) : null;
             byte[] gameSav = File.Exists(SaveFile("game.sav")) ? File.ReadAllBytes(SaveFile("game.sav")) : null;
             Player main = Game1.player.GetMainPlayer();
@@ -526,7 +481,7 @@ namespace CharlieWin.Tests
         [Fact]
         public void QuitGoesThroughUpsellInTrial()
         {
-            ToMain();
+            game.ToMainMenu();
             QuitCatcher catcher = null;
             Run(() => { catcher = new QuitCatcher(game.Game); game.Game.Components.Add(catcher); });
             try

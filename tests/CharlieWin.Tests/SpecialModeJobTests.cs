@@ -28,37 +28,10 @@ namespace CharlieWin.Tests
         // trial) starts them with specialModeMgr.Init, so they are started that way here.
         static readonly int[] StartedByCode = { 1, 2, 4, 5, 9, 22, 27, 53, 69, 73, 74, 80 };
 
-        // Brings the game to a level with one hero, through Press Start, Main and character select.
-        void InLevel()
-        {
-            if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING && Game1.character[0].exists)
-            {
-                // The window needs the focus, or a frame pauses the game (pause on lost focus).
-                game.Press("shift");
-                game.Do(() => { if (GameStateManager.pause) GameStateManager.Unpause(); });
-                return;
-            }
-            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_PRESSSTART || Game1.menu.curLev == Menu.LEVEL_MAIN, 20);
-            for (int i = 0; i < 4 && Game1.menu.curLev == Menu.LEVEL_PRESSSTART; i++)
-            {
-                game.Wait(1);
-                game.Press("Return");
-            }
-            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_MAIN, 10);
-            game.Wait(1);
-            game.Do(() => Game1.menu.level[Menu.LEVEL_MAIN].Select(0));
-            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_CHAR_SELECT, 60);
-            game.Wait(1);
-            game.Press("space");
-            game.Wait(1);
-            game.Press("space");
-            game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING, 30);
-        }
-
         [Fact]
         public void EveryModeStartsFromItsMapScriptAndRuns()
         {
-            InLevel();
+            game.ToLocalGame();
             List<string> faults = new List<string>();
             SpecialModeMgr mgr = null;
             game.Do(() => mgr = Game1.map.specialModeMgr);
@@ -127,7 +100,7 @@ namespace CharlieWin.Tests
         [Fact]
         public void RhythmTrackCountsHitsAndMissesAndAdaptsTheDifficulty()
         {
-            InLevel();
+            game.ToLocalGame();
             game.Do(() =>
             {
                 TrackMgr track = Game1.map.specialModeMgr.trackMgr;
@@ -190,7 +163,7 @@ namespace CharlieWin.Tests
         [Fact]
         public void RingFightEndsWithAWinnerAndRestoresHitPoints()
         {
-            InLevel();
+            game.ToLocalGame();
             SpecialModeMgr mgr = null;
             game.Do(() =>
             {
@@ -239,7 +212,7 @@ namespace CharlieWin.Tests
         [Fact]
         public void GoodEndingMarksTheWinRunsTheCreditsAndLandsInTheInternet()
         {
-            InLevel();
+            game.ToLocalGame();
             game.Do(() =>
             {
                 SpecialModeMgr mgr = Game1.map.specialModeMgr;
