@@ -1348,7 +1348,7 @@ namespace CharlieWin
 			{
 				lock (store)
 				{
-					Game1.player.WritePlayers();
+					Game1.player.ThreadedPlayerWrite();
 				}
 				playerGamer.exists = false;
 				CharUpdate.CleanupExecutions(playerGamer.ID);

@@ -274,7 +274,7 @@ namespace CharlieWin.menu
                                             NetSession.Dispose();
                                         }
 
-                                        Game1.player.WritePlayers();
+                                        Game1.player.ThreadedPlayerWrite();
                                         Game1.Clear();
                                         Game1.map.transMgr.Clear();
                                         Game1.player.Reset();
