@@ -220,8 +220,11 @@ namespace DataGen
                             Add(names, anims, w[i], hero && HeroTable.ContainsKey(w[i]) ? HeroTable[w[i]] : w[0]);
                 }
                 string texName = tex.ContainsKey(key) ? tex[key] : Sheets.Textures.ContainsKey(key) ? key : "sprites";
+                // Dropped clothes are drawn on the racks' frames 40-82 (Loot.cs, InvLoot.cs): the
+                // stand pose fills those past the poses.
+                List<Frame> own = key == "racks" ? frames.Concat(Enumerable.Repeat(frames[frameOf["stand"]], Math.Max(0, 83 - frames.Count))).ToList() : frames;
                 using (BinaryWriter w = Program.Create("character/data/" + key + ".zsx"))
-                    new CharDef(texName, anims.ToArray(), frames.ToArray()).Write(w);
+                    new CharDef(texName, anims.ToArray(), own.ToArray()).Write(w);
             }
         }
 
