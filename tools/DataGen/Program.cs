@@ -27,6 +27,7 @@ namespace DataGen
             Characters.Write();
             Maps.Write();
             J5Maps.Write();
+            J5EndsA.Write();
         }
     }
 }
