@@ -63,6 +63,7 @@ namespace DataGen
             "mortighost|mortimer|lester|3", "props|props|charlie|3", "nurseshark|shark|rex|1",
             "runningbro|zombie|tommy|20", "spirit|spirit|lester|21", "tentacle|tentacle|rex|3",
             "tepes2|tepes|charlie|5", "truck|truck|rex|11", "wretch|wretch|lester|1",
+            "babycharlie|baby|charlie|3", "babykelly|baby|kelly|3", "babylester|baby|lester|3", "babyrex|baby|rex|3", "babytommy|baby|tommy|3", "mother|mother|rex|3",
         };
 
         public static string[] Cast => CastTable.Select(r => r.Split('|'))
