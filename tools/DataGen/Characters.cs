@@ -120,6 +120,8 @@ namespace DataGen
             "CHARGEEND=crouch 2, upper! 0, upper 8, stand 4|setanim idle",
             "CHARGEBATTER=airkick! 0, airkick 10, air 2|setanim fly", "HEAD=headonly 10", "ARM=armonly 10",
             "PROP=stand 30",
+            // The church killer takes up the scythe and strikes once (ChurchKiller mode 1 waits on it).
+            "SCYTHE=crouch 6|grabscythe, windup 8|play swing, swing 6|strikescythe, stand 4|setanim rageidle",
         };
 
         // Template, then the names that use it (the first two, idle and run, take slots 0 and 1).
@@ -133,7 +135,7 @@ namespace DataGen
                 "rageidle gitidle eidle skate skateboard skatecrouch skategrind hover hoverg hoverin hovstart tambo " +
                 "strum strum1 strum2 sstrum1 sstrum2 git bass snare tom svox1 svox2 svox3 evox1 evox2 evox3 vox1 vox2 " +
                 "estrum etrump talk ghost wires wireson church altar beaten torture sacrificed cross intro " +
-                "tunnellook secrets sign clouds cont pick murder murdera rage rage2 scythe defibbed",
+                "tunnellook secrets sign clouds cont pick murder murdera rage scythe defibbed",
             "RUN run runa runc rund rung runm runr runs runw runx sprint sprinta sprintc sprintd sprintg sprintm " +
                 "sprintr sprints sprintw sprintx maprun escape ragerun irun grun hurtrun rockwalk controlsmove drift",
             "AIR fly flya flyc flyd flyg flym flyr flys flyw flyx surffly cartfly carfly soar spring xbowfly xbowin " +
@@ -144,7 +146,7 @@ namespace DataGen
             "JUMP jump jumpa jumpc jumpg jumpm jumps jumpw jumpx sitjump cartjump",
             "LAND land landa landc landd landg landm landr lands landw landx cartland surfland specialland jgrabland slamland",
             "HIT hit zaphit carthit carhit surfhit broomhit rbroomhit xbowhit skatehit sadhit tambohit hurt hurtup",
-            "HITLAND hitland", "DIE die broomdie gitdie sacdie stabdie",
+            "HITLAND hitland", "SCYTHE rage2", "DIE die broomdie gitdie sacdie stabdie",
             "DEATH zapped bludged skinless guts drained brainsmash fsplodedland heartripland popland",
             "EXE exe", "SPLODE sploded", "ARMCHOP armchop", "STOMPED stomped", "DEAD explode2", "EXPLODE explode",
             "BLOCK block blockw", "BLOCKABS blockabs blockwabs", "PUNCH attack", "KICK strong",

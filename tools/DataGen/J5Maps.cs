@@ -14,7 +14,7 @@ namespace DataGen
         // mode number | the script line that starts it.
         static readonly string[] Starts =
         {
-            "0|getincars", "3|ascend", "6|getinbrooms", "7|getincarts", "8|startskatedef;skate 700 900 1 normal 0;skate 1600 900 1 jump 1;skate 2600 900 1 normal 0;skate 3600 900 1 normal 0;endskatedef", "10|boss imp",
+            "0|getincars", "3|ascend", "6|getinbrooms", "7|getincarts", "8|startskatedef;skate 700 900 1 normal 100;skate 1600 900 1 jump 100;skate 2600 900 1 normal 100;skate 3600 900 1 normal 100;endskatedef", "10|boss imp",
             "11|funleashed", "12|castlecrash", "13|birdemic", "14|activator 1200", "15|moat", "16|surf",
             "17|ship", "18|shipgo", "19|mortimode", "20|cabinmode", "21|mashupmode", "23|trapdoor",
             "24|carnado", "25|sharkshooter", "26|endlevel trackhum", "28|singerslam", "29|bridgefall",
