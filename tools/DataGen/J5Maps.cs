@@ -105,9 +105,9 @@ namespace DataGen
             // line after its end, so one spare tag stands there.
             string script = "end;#" + name + ";" + string.Join(";", starts.Select(s => "#m" + s.Replace("|", ";") + ";end"));
             // The map actors some modes find by monster name (TrapDoor, Mortimode, OneMode, WretchMode).
-            // Set piece 1 also holds a babe for the activator to wake, and enough actors for
-            // the mashup's cast in slots 7 and 15.
-            string pad = name == "setpieces1" ? ";a babe 2900 700 0" + string.Concat(Enumerable.Repeat(";a mummer 3300 1000 0", 10)) : "";
+            // Set piece 1 also holds a babe for the activator to wake, enough actors for the
+            // mashup's cast in slots 7 and 15, and the boat the boat modes carry (flag 61).
+            string pad = name == "setpieces1" ? ";a babe 2900 700 0" + string.Concat(Enumerable.Repeat(";a mummer 3300 1000 0", 10)) + ";m 61 3000 700" : "";
             return new[] { name, "4", "6", "a mortighost 900 700 0;a props 1300 700 0;a mortimer 1700 700 0;a one 2100 700 0;a wretch 2500 700 0" + pad, script };
         }
     }

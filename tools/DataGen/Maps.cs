@@ -104,6 +104,11 @@ namespace DataGen
                         s.texture = "weapons";
                         s.idx = (weapons.catalog.Find(w => w.name == t[1]) ?? throw new Exception("Maps: no weapon " + t[1])).idx;
                         break;
+                    case "m":
+                        // A hidden marker: a map-art cell the code reads by its flag (Sheets.Flagged).
+                        s.texture = "mapprops";
+                        s.idx = int.Parse(t[1]);
+                        break;
                     case "s":
                         s.texture = "smashables";
                         s.idx = (Array.Find(smash.smash, d => d.name == t[1]) ?? throw new Exception("Maps: no smashable " + t[1])).image;

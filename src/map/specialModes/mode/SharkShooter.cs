@@ -257,6 +257,7 @@ namespace CharlieWin.map.specialModes.mode
 				// With the boss fully in, bossAlpha is 1, so the backdrop dims to 0.3.
 				brite -= bossAlpha * 0.7f;
 			}
+			if (Game1.map.mapBack.catalog[1] == null) Game1.map.mapBack.Draw(1, 0f);
 			SpriteTools.sprite.Draw(Game1.map.mapBack.catalog[1],
 			                        new Rectangle (0, frame < 2f ? (int)(frame * -80f) : -160, (int)MapEdit.ScrollManager.screenSize.X, (int)MapEdit.ScrollManager.screenSize.Y),
 			                        new Color(brite, brite, brite, 1f));
