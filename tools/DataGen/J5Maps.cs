@@ -15,7 +15,7 @@ namespace DataGen
         static readonly string[] Starts =
         {
             "0|getincars", "3|ascend", "6|getinbrooms", "7|getincarts", "8|startskatedef;skate 700 900 1 normal 100;skate 1600 900 1 jump 100;skate 2600 900 1 normal 100;skate 3600 900 1 normal 100;endskatedef", "10|boss imp",
-            "11|funleashed", "12|castlecrash", "13|birdemic", "14|activator 1200", "15|moat", "16|surf",
+            "11|funleashed", "12|castlecrash", "13|birdemic;flagwait active;setflag scroll", "14|activator 1200", "15|moat", "16|surf",
             "17|ship", "18|shipgo", "19|mortimode", "20|cabinmode", "21|mashupmode", "23|trapdoor",
             "24|carnado", "25|sharkshooter", "26|endlevel trackhum", "28|singerslam", "29|bridgefall",
             "30|endlevel trackguest", "31|groceryfrontmode", "32|motherchomp", "33|boatstart",
@@ -106,8 +106,9 @@ namespace DataGen
             string script = "end;#" + name + ";" + string.Join(";", starts.Select(s => "#m" + s.Replace("|", ";") + ";end"));
             // The map actors some modes find by monster name (TrapDoor, Mortimode, OneMode, WretchMode).
             // Set piece 1 also holds a babe for the activator to wake, enough actors for the
-            // mashup's cast in slots 7 and 15, and the boat the boat modes carry (flag 61).
-            string pad = name == "setpieces1" ? ";a babe 2900 700 0" + string.Concat(Enumerable.Repeat(";a mummer 3300 1000 0", 10)) + ";m 61 3000 700" : "";
+            // mashup's cast in slots 7 and 15, the boat the boat modes carry (flag 61) and the
+            // scroll limit the riding modes scroll up to (flag 47).
+            string pad = name == "setpieces1" ? ";a babe 2900 700 0" + string.Concat(Enumerable.Repeat(";a mummer 3300 1000 0", 10)) + ";m 61 3000 700;m 47 8000 -1000" : "";
             return new[] { name, "4", "6", "a mortighost 900 700 0;a props 1300 700 0;a mortimer 1700 700 0;a one 2100 700 0;a wretch 2500 700 0" + pad, script };
         }
     }
