@@ -10,8 +10,10 @@ namespace DataGen
         static readonly string[] LoadGroupTable =
         {
             "Hell|hell pdemohell|mapfloor mapprops imp goliath punktroll potato|imp ogre trolly potato",
-            "Street|street internet|mapfloor mapprops zombie zombie2 ninja fatty potato|zombie ninja fatty potato",
+            "Street|street internet|mapfloor mapprops zombie zombie2 ninja fatty potato racks|zombie ninja fatty potato racks",
             "Bar|bar|mapfloor mapprops racks inker bartender|racks inker bartender",
+            // The defs of the foreground figures modes 46-90 add there (GroceryGhostMode, TrackFire).
+            "SetPieces2|setpieces2|mapfloor mapprops|brute mortimer circe imp",
             // The songs: entering one of these maps changes group, so the transition is a black out
             // (TransitionMgr starts TrackHum/TrackGuest on it).
             "Apartment|trackhum apartment|mapfloor mapprops|",

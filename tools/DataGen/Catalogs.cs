@@ -147,7 +147,7 @@ namespace DataGen
         }
 
         // name | type | damage | reach | flags | hp | thrown | attackType | ammo. Catalog weapon k
-        // draws from "weapons" cell 4k (cells 4k+1..4k+3 are its lying/whirl frames) and is placed
+        // draws from "weapons" cell 4k mod 256 (cells 4k+1..4k+3 are its lying/whirl frames) and is placed
         // on maps by a "weapons" segment of idx 4k. Every name the code looks up is here.
         static readonly string[] WeaponTable =
         {
@@ -198,6 +198,12 @@ namespace DataGen
             "weapon47|0|10|60|0|10|0|0|0", "weapon48|0|10|60|0|10|0|0|0", "weapon49|0|10|60|0|10|0|0|0", "weapon50|0|10|60|0|10|0|0|0",
             "weapon51|0|10|60|0|10|0|0|0", "weapon52|0|10|60|0|10|0|0|0", "weapon53|0|10|60|0|10|0|0|0", "weapon54|0|10|60|0|10|0|0|0",
             "weapon55|0|10|60|0|10|0|0|0", "weapon56|0|10|60|0|10|0|0|0", "weapon57|0|10|60|0|10|0|0|0", "prop|0|10|60|0|10|1|0|0",
+            // HotelSmash throws the TV, entry 77, through the window.
+            "weapon59|0|10|60|0|10|0|0|0", "weapon60|0|10|60|0|10|0|0|0", "weapon61|0|10|60|0|10|0|0|0", "weapon62|0|10|60|0|10|0|0|0",
+            "weapon63|0|10|60|0|10|0|0|0", "weapon64|0|10|60|0|10|0|0|0", "weapon65|0|10|60|0|10|0|0|0", "weapon66|0|10|60|0|10|0|0|0",
+            "weapon67|0|10|60|0|10|0|0|0", "weapon68|0|10|60|0|10|0|0|0", "weapon69|0|10|60|0|10|0|0|0", "weapon70|0|10|60|0|10|0|0|0",
+            "weapon71|0|10|60|0|10|0|0|0", "weapon72|0|10|60|0|10|0|0|0", "weapon73|0|10|60|0|10|0|0|0", "weapon74|0|10|60|0|10|0|0|0",
+            "weapon75|0|10|60|0|10|0|0|0", "weapon76|0|10|60|0|10|0|0|0", "tv|1|20|40|0|1|1|0|0",
         };
 
         static void WriteWeapons()
@@ -216,7 +222,7 @@ namespace DataGen
                 wp.thrown = f[6] == "1";
                 wp.attackType = int.Parse(f[7]);
                 wp.ammo = int.Parse(f[8]);
-                wp.idx = wp.mapAltidx = 4 * k;
+                wp.idx = wp.mapAltidx = 4 * k % 256;
                 // Melee weapons leave a white swing trail.
                 wp.swish[0].exists = wp.type == Weapon.TYPE_BAT || wp.type == Weapon.TYPE_CHAINSAW;
                 cat.catalog.Add(wp);

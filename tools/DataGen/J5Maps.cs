@@ -74,8 +74,9 @@ namespace DataGen
             Maps.WriteLevel(SetPieces("setpieces2", Starts.Where(s => int.Parse(s.Split('|')[0]) >= 45)));
             foreach (string name in Named)
                 Maps.WriteLevel(new[] { name, "4", "6", "", "setclear" });
-            // After the ending (EndGame starts InternetIn on it), and on a new game once won.
-            Maps.WriteLevel(new[] { "internet", "4", "6", "", "setclear" });
+            // After the ending (EndGame starts InternetIn on it), and on a new game once won; its
+            // travel door (anim 37) starts the playthrough the Internet mode offers.
+            Maps.WriteLevel(new[] { "internet", "4", "6", "a racks 1200 700 37", "setclear" });
             for (int song = GuitarMgr.SONG_HUM; song <= GuitarMgr.SONG_GUEST; song++)
                 WriteSong(song);
         }

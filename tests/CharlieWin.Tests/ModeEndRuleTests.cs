@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CharlieWin.chars.script;
+using SheetEdit.TextureSheet;
+using WeaponEdit.weapons;
+using xCharEdit.Character;
+using Xunit;
+
+namespace CharlieWin.Tests
+{
+    // Data the special modes 46-90 need to reach their ends, as the game reads it from its folder.
+    public class ModeEndRuleTests
+    {
+        static string Data(string path) => Path.Combine(AppContext.BaseDirectory, path);
+
+        // HotelSmash ends when the TV, weapon 77, goes through the window: the catalog must hold it,
+        // and every weapon's four cells must lie on the 256-cell weapons sheet the draw indexes.
+        [Fact]
+        public void TheThrownTvIsInTheWeaponCatalogAndOnItsSheet()
+        {
+            WeaponCatalog weapons = new WeaponCatalog();
+            weapons.Read(Data("weapons/master.zwx"));
+            Assert.True(weapons.catalog.Count > 77);
+            Assert.All(weapons.catalog, w => Assert.InRange(w.idx + 3, 3, 255));
+        }
+
+        // TepesCirceHurtSads ends only once Tepes is high above the camera's start, so his "sads"
+        // must launch him.
+        [Fact]
+        public void TepesSadsLaunchesHimHigh()
+        {
+            CharDef tepes = new CharDef(Data("character/data/tepes.zsx"), new Dictionary<string, XTexture>());
+            tepes.Load();
+            Animation sads = tepes.GetAnimationArray().First(a => a != null && a.name == "sads");
+            Assert.Contains(sads.keyFrame.Where(k => k != null && k.scriptCommand != null).SelectMany(k => k.scriptCommand),
+                s => s != null && s.command == ScriptCommandParser.COMMAND_SETJUMP && s.iParam >= 4000);
+        }
+    }
+}
