@@ -120,8 +120,9 @@ namespace DataGen
             "CHARGEEND=crouch 2, upper! 0, upper 8, stand 4|setanim idle",
             "CHARGEBATTER=airkick! 0, airkick 10, air 2|setanim fly", "HEAD=headonly 10", "ARM=armonly 10",
             "PROP=stand 30",
-            // Tepes carries Circe off in "sads" (TepesCirceHurtSads ends once he is high above).
-            "SADS=stand 6, stand 2|setjump 4500, air 20|setjump 4500, air 40",
+            // Tepes carries Circe off in "sads" (TepesCirceHurtSads ends once he is high above);
+            // One turns into Three, the boss OneMode fights, in "activate".
+            "SADS=stand 6, stand 2|setjump 4500, air 20|setjump 4500, air 40", "GOTHREE=stand 6, stand 2|gothree",
         };
 
         // Template, then the names that use it (the first two, idle and run, take slots 0 and 1).
@@ -187,6 +188,11 @@ namespace DataGen
         {
             { "attack", "COMBO" }, { "strong", "UPPER" }, { "special", "CAST" },
         };
+        // Defs whose animation of that name does what a special mode waits for.
+        static readonly Dictionary<string, string> DefTable = new Dictionary<string, string>
+        {
+            { "tepes sads", "SADS" }, { "one activate", "GOTHREE" },
+        };
         // Shop and door actors pick animations by index (GameMap.cs:408, PlayerSell.cs:118-291).
         static readonly string[] PropKeys = { "racks", "props" };
         const int PropSlots = 130;
@@ -219,7 +225,7 @@ namespace DataGen
                     string[] w = row.Split(' ');
                     for (int i = 1; i < w.Length; i++)
                         if (!left.Contains(w[i]))
-                            Add(names, anims, w[i], hero && HeroTable.ContainsKey(w[i]) ? HeroTable[w[i]] : key == "tepes" && w[i] == "sads" ? "SADS" : w[0]);
+                            Add(names, anims, w[i], hero && HeroTable.ContainsKey(w[i]) ? HeroTable[w[i]] : DefTable.ContainsKey(key + " " + w[i]) ? DefTable[key + " " + w[i]] : w[0]);
                 }
                 string texName = tex.ContainsKey(key) ? tex[key] : Sheets.Textures.ContainsKey(key) ? key : "sprites";
                 using (BinaryWriter w = Program.Create("character/data/" + key + ".zsx"))

@@ -51,6 +51,7 @@ namespace DataGen
             "aptpaul|aptpaul|tommy|3", "aptrex|aptrex|rex|3", "apttommy|apttommy|tommy|3",
             "rockcharlie|rockcharlie|charlie|3", "rockkelly|rockkelly|kelly|3", "rocklester|rocklester|lester|3",
             "rockrex|rockrex|rex|3", "rocktommy|rocktommy|tommy|3",
+            "three|three|rex|3",
             "baal|baal|charlie|3", "babe|babe|kelly|7", "beastie|brute|rex|1", "boatman|boatman|rex|14",
             "bulldozer|bulldozer|rex|3", "burger|burger|tommy|3", "chainsaw|chainsaw|rex|1",
             "cultie|cultie|lester|1", "darkphantom|phantom|lester|3", "dave|dave|tommy|3", "doll|doll|kelly|1",
