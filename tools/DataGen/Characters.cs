@@ -122,6 +122,9 @@ namespace DataGen
             "PROP=stand 30",
             // The church killer takes up the scythe and strikes once (ChurchKiller mode 1 waits on it).
             "SCYTHE=crouch 6|grabscythe, windup 8|play swing, swing 6|strikescythe, stand 4|setanim rageidle",
+            // Tepes carries Circe off in "sads" (TepesCirceHurtSads ends once he is high above);
+            // One turns into Three, the boss OneMode fights, in "activate".
+            "SADS=stand 6, stand 2|setjump 4500, air 20|setjump 4500, air 40", "GOTHREE=stand 6, stand 2|gothree",
         };
 
         // Template, then the names that use it (the first two, idle and run, take slots 0 and 1).
@@ -187,6 +190,11 @@ namespace DataGen
         {
             { "attack", "COMBO" }, { "strong", "UPPER" }, { "special", "CAST" },
         };
+        // Defs whose animation of that name does what a special mode waits for.
+        static readonly Dictionary<string, string> DefTable = new Dictionary<string, string>
+        {
+            { "tepes sads", "SADS" }, { "one activate", "GOTHREE" },
+        };
         // Shop and door actors pick animations by index (GameMap.cs:408, PlayerSell.cs:118-291).
         static readonly string[] PropKeys = { "racks", "props" };
         const int PropSlots = 130;
@@ -219,7 +227,7 @@ namespace DataGen
                     string[] w = row.Split(' ');
                     for (int i = 1; i < w.Length; i++)
                         if (!left.Contains(w[i]))
-                            Add(names, anims, w[i], hero && HeroTable.ContainsKey(w[i]) ? HeroTable[w[i]] : w[0]);
+                            Add(names, anims, w[i], hero && HeroTable.ContainsKey(w[i]) ? HeroTable[w[i]] : DefTable.ContainsKey(key + " " + w[i]) ? DefTable[key + " " + w[i]] : w[0]);
                 }
                 string texName = tex.ContainsKey(key) ? tex[key] : Sheets.Textures.ContainsKey(key) ? key : "sprites";
                 // Dropped clothes are drawn on the racks' frames 40-82 (Loot.cs, InvLoot.cs): the

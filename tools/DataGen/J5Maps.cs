@@ -51,6 +51,7 @@ namespace DataGen
             "aptpaul|aptpaul|tommy|3", "aptrex|aptrex|rex|3", "apttommy|apttommy|tommy|3",
             "rockcharlie|rockcharlie|charlie|3", "rockkelly|rockkelly|kelly|3", "rocklester|rocklester|lester|3",
             "rockrex|rockrex|rex|3", "rocktommy|rocktommy|tommy|3",
+            "three|three|rex|3",
             "baal|baal|charlie|3", "babe|babe|kelly|7", "beastie|brute|rex|1", "boatman|boatman|rex|14",
             "bulldozer|bulldozer|rex|3", "burger|burger|tommy|3", "chainsaw|chainsaw|rex|1",
             "cultie|cultie|lester|1", "darkphantom|phantom|lester|3", "dave|dave|tommy|3", "doll|doll|kelly|1",
@@ -75,8 +76,9 @@ namespace DataGen
             Maps.WriteLevel(SetPieces("setpieces2", Starts.Where(s => int.Parse(s.Split('|')[0]) >= 45)));
             foreach (string name in Named)
                 Maps.WriteLevel(new[] { name, "4", "6", "", "setclear" });
-            // After the ending (EndGame starts InternetIn on it), and on a new game once won.
-            Maps.WriteLevel(new[] { "internet", "4", "6", "", "setclear" });
+            // After the ending (EndGame starts InternetIn on it), and on a new game once won; its
+            // travel door (anim 37) starts the playthrough the Internet mode offers.
+            Maps.WriteLevel(new[] { "internet", "4", "6", "a racks 1200 700 37", "setclear" });
             for (int song = GuitarMgr.SONG_HUM; song <= GuitarMgr.SONG_GUEST; song++)
                 WriteSong(song);
         }
