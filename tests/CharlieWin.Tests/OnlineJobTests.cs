@@ -5,11 +5,15 @@ using System.Linq;
 using System.Reflection;
 using CharlieWin.achievements;
 using CharlieWin.leaderboards;
+using CharlieWin.loot;
+using CharlieWin.loot.miscItems;
+using CharlieWin.map;
 using CharlieWin.menu;
 using CharlieWin.menu.levels;
 using CharlieWin.netplay;
 using CharlieWin.xdktools.achievements.achieves;
 using CharlieXBLA.xdktools;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Net;
 using Xunit;
@@ -107,6 +111,49 @@ namespace CharlieWin.Tests
             LocalNetworkGamer me = from.LocalGamers[0];
             foreach (NetworkGamer remote in from.RemoteGamers)
                 me.SendData(writer, SendDataOptions.Reliable, remote);
+        }
+
+        // One packet of blocks written as the host's NetGame writes them.
+        static void Send(NetworkSession from, Action<PacketWriter> blocks)
+        {
+            PacketWriter writer = new PacketWriter();
+            writer.Write((byte)0);
+            blocks(writer);
+            writer.Write(NetGame.DATA_END);
+            from.LocalGamers[0].SendData(writer, SendDataOptions.Reliable, from.RemoteGamers[0]);
+        }
+
+        // This game joins the other copy's game as its client and plays: its player picks a hero in
+        // the lobby, the host gives the heroes out (its own gamer hero 0, this game's hero 1, as
+        // GamerPlayerMap.NetWrite writes it), starts, and says it has loaded each map.
+        NetworkSession JoinAndPlay()
+        {
+            NetworkSession host = OtherCopyHosts(true);
+            Select(Menu.LEVEL_MULTIPLAYER, Multiplayer.QUICK_MATCH);
+            game.WaitFor(() => { host.Update(); return NetSession.IsClient() && host.AllGamers.Count == 2 && Game1.menu.transMode == Menu.TRANS_NONE; }, 30);
+            game.Press("space");
+            game.Press("space");
+            Send(host, w =>
+            {
+                w.Write(NetGame.DATA_GAMER_PLAYER_MAP);
+                w.Write(true); w.Write(host.LocalGamers[0].Id); w.Write(new byte[] { 3, 0, 0 });
+                w.Write(true); w.Write(host.RemoteGamers[0].Id); w.Write(new byte[] { 3, 1, 0 });
+                w.Write(false); w.Write(false);
+            });
+            host.StartGame();
+            Send(host, 0, NetGame.DATA_NEW_GAME, 0);
+            Play(host, () => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING);
+            return host;
+        }
+
+        void Play(NetworkSession host, Func<bool> until)
+        {
+            game.WaitFor(() =>
+            {
+                host.Update();
+                Send(host, 0, NetGame.DATA_DONE_LOADING);
+                return until();
+            }, 40);
         }
 
         static string HudMessage()
@@ -237,6 +284,120 @@ namespace CharlieWin.Tests
             }
             game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_MENU && Game1.menu.curLev == Menu.LEVEL_MAIN
                 && NetSession.state == NetSession.STATE_NONE, 20);
+        }
+
+        // Job 42 with 12, as the client: loot and weapons on the host show and vanish here, and what the
+        // host confirms this game's hero picked up lands in its inventory.
+        [Fact]
+        public void ClientSeesTheHostsPickupsAndGetsWhatTheHostConfirms()
+        {
+            NetworkSession host = JoinAndPlay();
+            try
+            {
+                Loot item = null;
+                game.Do(() =>
+                {
+                    item = new Loot();
+                    item.Init(new Vector3(900, 800, 0), Vector3.Zero, null, null, new MiscItem(6, 0), -1);
+                });
+                // The host's loot status (LootMgr.SendLootStatus): slot 5 holds the item, then nothing.
+                Send(host, w => { w.Write(NetGame.DATA_LOOT_UPDATE); w.Write((byte)1); w.Write((byte)5); item.NetWrite(w); });
+                Play(host, () => Game1.lootMgr.loot[5].exists && Game1.lootMgr.loot[5].miscItem?.def == 6);
+                Send(host, 0, NetGame.DATA_LOOT_UPDATE, 0);
+                Play(host, () => !Game1.lootMgr.loot.Any(l => l.exists));
+
+                Player me = Game1.player.GetLocalPlayer(0);
+                Send(host, w => { w.Write(NetGame.DATA_PICKUP_CONFIRMATION); w.Write((byte)1); item.NetWrite(w); });
+                Play(host, () => me.inv.invLoot.Any(l => l.miscItem?.def == 6));
+
+                // The host's weapons on the ground (ParticleManager.WriteWeaponData): a hammer, then none.
+                Send(host, w =>
+                {
+                    w.Write(NetGame.DATA_WEAPONS); w.Write((byte)1);
+                    NetPacker.WriteSmallInt(w, 2); NetPacker.WriteVec3(w, new Vector3(1200, 900, 0)); NetPacker.WriteVec3(w, Vector3.Zero);
+                    w.Write((sbyte)-1); NetPacker.WriteSmallFloat(w, 1f); w.Write(true); w.Write((sbyte)-1); w.Write((sbyte)10); w.Write((sbyte)0);
+                });
+                Func<int> hammers = () => Game1.pMan.particle.Count(p => p.exists && p.type == CharlieWin.particles.ParticleCatalog.WEAPON && p.flags == 2);
+                Play(host, () => hammers() == 1 && !Game1.pMan.particle.Any(p => p.exists && p.type == CharlieWin.particles.ParticleCatalog.WEAPON && p.flags != 2));
+                Send(host, 0, NetGame.DATA_WEAPONS, 0);
+                Play(host, () => hammers() == 0);
+            }
+            finally
+            {
+                host.Dispose();
+            }
+        }
+
+        // Job 42 with 15, as the client, and job 44 online: the host's map change takes this game to the
+        // same map, and the map's score post stops at the trial gate until the game is paid.
+        [Fact]
+        public void ClientFollowsTheHostsMapChangeAndPostsScoresOnlyWhenPaid()
+        {
+            lock (LeaderboardWriter.boards)
+                LeaderboardWriter.boards.Clear();
+            NetworkSession host = JoinAndPlay();
+            try
+            {
+                Assert.Empty(LeaderboardWriter.boards);
+                foreach (string map in new[] { "street", "bar" })
+                {
+                    // TransitionMgr.HostSend; once this game has loaded the map's group, as the
+                    // host waits for, HostSendOpenMap with the smashables it places (none).
+                    Send(host, w => { w.Write(NetGame.DATA_TRANSITION); w.Write((byte)TransitionMgr.TRANS_BLACK_OUT); w.Write(map); NetPacker.WriteTinyFloat(w, 2); });
+                    Play(host, () => !Game1.loadGroupCatalog.GetGroupChange(map) && !CharlieWin.loading.BackgroundTextureLoad.active);
+                    Send(host, w =>
+                    {
+                        w.Write(NetGame.DATA_TRANSITION_OPEN_MAP); w.Write(map); w.Write(""); w.Write(false); w.Write((byte)TransitionMgr.TRANS_BLACK_OUT);
+                        for (int i = 0; i < Game1.sMan.smashable.Length; i++)
+                            NetPacker.WriteSmallInt(w, -1);
+                        w.Write((byte)255);
+                    });
+                    Play(host, () => Game1.map.GetMapName() == map && Game1.map.transMgr.trans == TransitionMgr.TRANS_NONE);
+                    Assert.Equal(GameStateManager.GAMESTATE_PLAYING, GameStateManager.gameState);
+                    Assert.Empty(Game1.sMan.smashable.Where(m => m.exists));
+                    game.Do(() => Guide.IsTrialMode = false);
+                }
+                game.WaitFor(() => Game1.leader.state == LeaderBoard.LeaderState.WriteComplete, 10);
+                Assert.Contains(LeaderboardWriter.boards["BestScoreLifeTime"], e => e.Gamer.Gamertag == Me.Gamertag);
+            }
+            finally
+            {
+                host.Dispose();
+                lock (LeaderboardWriter.boards)
+                    LeaderboardWriter.boards.Clear();
+            }
+        }
+
+        // Job 42 with 21, as the client: the host's exit takes this game to the world map, the host's pick
+        // there into that map, and this game's player leaves the world map by its ditch dialog.
+        [Fact]
+        public void ClientFollowsTheWorldMapAndLeavesItByTheDitchDialog()
+        {
+            NetworkSession host = JoinAndPlay();
+            try
+            {
+                Func<bool> onWorldMap = () => GameStateManager.gameState == GameStateManager.GAMESTATE_MENU
+                    && Game1.menu.curLev == Menu.LEVEL_WORLD_MAP && Game1.menu.transMode == Menu.TRANS_NONE;
+                // The host's exit: TransitionMgr.SendWorldMapTrans with its hero, and once it is
+                // on the world map, its init with the owner; then its pick, GameWorldMap.SendData.
+                Send(host, 0, NetGame.DATA_TRANS_WORLD_MAP, 0, NetGame.DATA_WORLD_MAP_INIT, 0);
+                Play(host, onWorldMap);
+                Assert.Equal(0, Game1.menu.owner);
+                Send(host, w => { w.Write(NetGame.DATA_WORLD_MAP_SELECT_MAP); w.Write("street"); });
+                Play(host, () => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING && Game1.map.GetMapName() == "street");
+                Assert.Equal("street", Game1.worldMap.latestMap);
+
+                Send(host, 0, NetGame.DATA_TRANS_WORLD_MAP, 0, NetGame.DATA_WORLD_MAP_INIT, 0);
+                Play(host, onWorldMap);
+                game.Press("i");
+                game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_DITCH_WORLD_MAP && Game1.menu.transMode == Menu.TRANS_NONE, 10);
+                game.Press("space");
+                game.WaitFor(() => { host.Update(); return NetSession.state == NetSession.STATE_NONE && host.AllGamers.Count == 1; }, 10);
+            }
+            finally
+            {
+                host.Dispose();
+            }
         }
 
         // Job 43: the stand-in's invite file; the accepted invite joins the inviting session.
