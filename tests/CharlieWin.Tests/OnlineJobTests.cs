@@ -328,6 +328,58 @@ namespace CharlieWin.Tests
             }
         }
 
+        // Job 42 with 12, as the host: what the client drops shows here, and what it asks to pick
+        // up leaves the map and is confirmed to it.
+        [Fact]
+        public void HostTakesTheClientsDropAndConfirmsItsPickup()
+        {
+            Select(Menu.LEVEL_MULTIPLAYER_CUSTOM, MultiplayerCustom.CREATE_PUBLIC_MATCH);
+            game.WaitFor(() => NetSession.IsHost() && Game1.menu.transMode == Menu.TRANS_NONE, 30);
+            NetworkSession client = OtherCopyJoins();
+            try
+            {
+                game.WaitFor(() => { client.Update(); return Game1.gamerPlayerMap.charID.Count(c => c.active && !c.local) == 1; }, 10);
+                game.Press("space");
+                game.Press("space");
+                Send(client, 0, NetGame.DATA_PLAYER_UPDATE, Player.PLAYERSTATE_SELECTEDCHARACTER, 1, 0);
+                Play(client, () => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING);
+
+                Loot item = null;
+                byte[] confirmed = null;
+                game.Do(() =>
+                {
+                    item = new Loot();
+                    item.Init(new Vector3(900, 800, 0), Vector3.Zero, null, null, new MiscItem(6, 0), -1);
+                    PacketWriter w = new PacketWriter();
+                    new Loot(item).NetWrite(w);
+                    confirmed = ((MemoryStream)w.BaseStream).ToArray();
+                });
+                Send(client, w => { w.Write(NetGame.DATA_CLIENT_CREATE_LOOT); item.NetWrite(w); });
+                int slot = -1;
+                Play(client, () => (slot = Array.FindIndex(Game1.lootMgr.loot, l => l.exists && l.miscItem?.def == 6)) > -1);
+
+                int hero = Game1.gamerPlayerMap.GetRemotePlayerGamer(client.LocalGamers[0].Id).ID;
+                Send(client, 0, NetGame.DATA_PICKUP_REQUEST, (byte)slot);
+                PacketReader reader = new PacketReader();
+                bool got = false;
+                Play(client, () =>
+                {
+                    while (client.LocalGamers[0].IsDataAvailable)
+                    {
+                        client.LocalGamers[0].ReceiveData(reader, out NetworkGamer sender);
+                        byte[] data = ((MemoryStream)reader.BaseStream).ToArray();
+                        for (int i = 0; i + 2 + confirmed.Length <= data.Length && !got; i++)
+                            got = data[i] == NetGame.DATA_PICKUP_CONFIRMATION && data[i + 1] == hero && data.Skip(i + 2).Take(confirmed.Length).SequenceEqual(confirmed);
+                    }
+                    return got && !Game1.lootMgr.loot[slot].exists;
+                });
+            }
+            finally
+            {
+                client.Dispose();
+            }
+        }
+
         // Job 42 with 15, as the client, and job 44 online: the host's map change takes this game to the
         // same map, and the map's score post stops at the trial gate until the game is paid.
         [Fact]
@@ -338,7 +390,6 @@ namespace CharlieWin.Tests
             NetworkSession host = JoinAndPlay();
             try
             {
-                Assert.Empty(LeaderboardWriter.boards);
                 foreach (string map in new[] { "street", "bar" })
                 {
                     // TransitionMgr.HostSend; once this game has loaded the map's group, as the
@@ -355,10 +406,14 @@ namespace CharlieWin.Tests
                     Play(host, () => Game1.map.GetMapName() == map && Game1.map.transMgr.trans == TransitionMgr.TRANS_NONE);
                     Assert.Equal(GameStateManager.GAMESTATE_PLAYING, GameStateManager.gameState);
                     Assert.Empty(Game1.sMan.smashable.Where(m => m.exists));
-                    game.Do(() => Guide.IsTrialMode = false);
+                    if (map == "street")
+                    {
+                        game.Wait(1);
+                        Assert.Empty(LeaderboardWriter.boards);
+                        game.Do(() => Guide.IsTrialMode = false);
+                    }
                 }
-                game.WaitFor(() => Game1.leader.state == LeaderBoard.LeaderState.WriteComplete, 10);
-                Assert.Contains(LeaderboardWriter.boards["BestScoreLifeTime"], e => e.Gamer.Gamertag == Me.Gamertag);
+                game.WaitFor(() => LeaderboardWriter.boards.TryGetValue("BestScoreLifeTime", out var board) && board.Any(e => e.Gamer.Gamertag == Me.Gamertag), 10);
             }
             finally
             {
