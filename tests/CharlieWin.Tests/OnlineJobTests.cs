@@ -113,7 +113,7 @@ namespace CharlieWin.Tests
                 me.SendData(writer, SendDataOptions.Reliable, remote);
         }
 
-        // One packet of blocks written as the host's NetGame writes them.
+        // One packet as NetGame writes it: the state flags (none), the blocks, the end.
         static void Send(NetworkSession from, Action<PacketWriter> blocks)
         {
             PacketWriter writer = new PacketWriter();
@@ -146,12 +146,13 @@ namespace CharlieWin.Tests
             return host;
         }
 
-        void Play(NetworkSession host, Func<bool> until)
+        // Waits while the other copy keeps saying it has loaded, as it does when it has.
+        void Play(NetworkSession other, Func<bool> until)
         {
             game.WaitFor(() =>
             {
-                host.Update();
-                Send(host, 0, NetGame.DATA_DONE_LOADING);
+                other.Update();
+                Send(other, 0, NetGame.DATA_DONE_LOADING);
                 return until();
             }, 40);
         }
