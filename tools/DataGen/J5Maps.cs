@@ -44,13 +44,13 @@ namespace DataGen
         // The casts the modes spawn by name (Character.Init skips a name the catalog lacks), in
         // the monster table's form; their CharDef is their own key where CharDefList has one, else
         // the nearest, and they wear the heroes' sheets, which are always loaded.
-        // name | charDef | texture | ai (AICatalog.AIDEF_*)
+        // name | charDef | texture | ai (AICatalog.AIDEF_*) [| pickups, as the monster table's]
         static readonly string[] CastTable =
         {
             "aptcharlie|aptcharlie|charlie|3", "aptkelly|aptkelly|kelly|3", "aptlester|aptlester|lester|3",
             "aptpaul|aptpaul|tommy|3", "aptrex|aptrex|rex|3", "apttommy|apttommy|tommy|3",
-            "rockcharlie|rockcharlie|charlie|3", "rockkelly|rockkelly|kelly|3", "rocklester|rocklester|lester|3",
-            "rockrex|rockrex|rex|3", "rocktommy|rocktommy|tommy|3",
+            "rockcharlie|rockcharlie|charlie|3|111111111", "rockkelly|rockkelly|kelly|3|111111111", "rocklester|rocklester|lester|3|111111111",
+            "rockrex|rockrex|rex|3|111111111", "rocktommy|rocktommy|tommy|3|111111111",
             "three|three|rex|3",
             "baal|baal|charlie|3", "babe|babe|kelly|7", "beastie|brute|rex|1", "boatman|boatman|rex|14",
             "bulldozer|bulldozer|rex|3", "burger|burger|tommy|3", "chainsaw|chainsaw|rex|1",
@@ -68,7 +68,7 @@ namespace DataGen
         };
 
         public static string[] Cast => CastTable.Select(r => r.Split('|'))
-            .Select(f => f[0] + "|" + f[1] + "|" + f[2] + "|100 10 250 5 5|0 " + f[3] + " 0 100 0||000000000||").ToArray();
+            .Select(f => f[0] + "|" + f[1] + "|" + f[2] + "|100 10 250 5 5|0 " + f[3] + " 0 100 0||" + (f.Length > 4 ? f[4] : "000000000") + "||").ToArray();
 
         public static void Write()
         {
