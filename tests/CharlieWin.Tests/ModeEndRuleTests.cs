@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CharlieWin.chars.script;
+using MonsterEdit.monsters;
+using SmashEdit.smashables;
 using SheetEdit.TextureSheet;
 using WeaponEdit.weapons;
 using xCharEdit.Character;
@@ -24,6 +26,25 @@ namespace CharlieWin.Tests
             weapons.Read(Data("weapons/master.zwx"));
             Assert.True(weapons.catalog.Count > 77);
             Assert.All(weapons.catalog, w => Assert.InRange(w.idx + 3, 3, 255));
+        }
+
+        // The TV is a box, so the rock heroes HotelSmash hands the players must take boxes to lift
+        // it; BurgerMake's ingredients go into a grinder prop.
+        [Fact]
+        public void TheRockHeroesLiftTheTvAndAGrinderTakesTheBurger()
+        {
+            WeaponCatalog weapons = new WeaponCatalog();
+            weapons.Read(Data("weapons/master.zwx"));
+            Assert.Equal(Weapon.TYPE_BOX, weapons.catalog[77].type);
+            using (BinaryReader r = new BinaryReader(File.OpenRead(Data("monster/data/master.zmx"))))
+                for (int n = r.ReadInt32(); n > 0; n--)
+                {
+                    MonsterDef m = new MonsterDef(r, new Dictionary<string, XTexture>());
+                    Assert.True(!m.name.StartsWith("rock") || m.pickupCrate, m.name);
+                }
+            SmashCatalog smash = new SmashCatalog();
+            smash.Read(Data("smashable/master.zsx"));
+            Assert.Contains(smash.smash, d => d.liftable == SmashDef.LIFT_GRINDER);
         }
 
         // TepesCirceHurtSads ends only once Tepes is high above the camera's start, so his "sads"

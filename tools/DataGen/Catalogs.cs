@@ -198,10 +198,11 @@ namespace DataGen
             "weapon47|0|10|60|0|10|0|0|0", "weapon48|0|10|60|0|10|0|0|0", "weapon49|0|10|60|0|10|0|0|0", "weapon50|0|10|60|0|10|0|0|0",
             "weapon51|0|10|60|0|10|0|0|0", "weapon52|0|10|60|0|10|0|0|0", "weapon53|0|10|60|0|10|0|0|0", "weapon54|0|10|60|0|10|0|0|0",
             "weapon55|0|10|60|0|10|0|0|0", "weapon56|0|10|60|0|10|0|0|0", "weapon57|0|10|60|0|10|0|0|0", "prop|0|10|60|0|10|1|0|0",
-            // HotelSmash throws the TV, entry 77, through the window.
+            // BurgerMake's grinder takes the thrown ingredients 63-67; HotelSmash throws the TV,
+            // entry 77, through the window.
             "weapon59|0|10|60|0|10|0|0|0", "weapon60|0|10|60|0|10|0|0|0", "weapon61|0|10|60|0|10|0|0|0", "weapon62|0|10|60|0|10|0|0|0",
-            "weapon63|0|10|60|0|10|0|0|0", "weapon64|0|10|60|0|10|0|0|0", "weapon65|0|10|60|0|10|0|0|0", "weapon66|0|10|60|0|10|0|0|0",
-            "weapon67|0|10|60|0|10|0|0|0", "weapon68|0|10|60|0|10|0|0|0", "weapon69|0|10|60|0|10|0|0|0", "weapon70|0|10|60|0|10|0|0|0",
+            "lettuce|0|5|40|0|3|1|0|0", "tomatoes|0|5|40|0|3|1|0|0", "onions|0|5|40|0|3|1|0|0", "meat|0|5|40|0|3|1|0|0",
+            "bun|0|5|40|0|3|1|0|0", "weapon68|0|10|60|0|10|0|0|0", "weapon69|0|10|60|0|10|0|0|0", "weapon70|0|10|60|0|10|0|0|0",
             "weapon71|0|10|60|0|10|0|0|0", "weapon72|0|10|60|0|10|0|0|0", "weapon73|0|10|60|0|10|0|0|0", "weapon74|0|10|60|0|10|0|0|0",
             "weapon75|0|10|60|0|10|0|0|0", "weapon76|0|10|60|0|10|0|0|0", "tv|1|20|40|0|1|1|0|0",
         };
@@ -245,9 +246,10 @@ namespace DataGen
 
         // The modes and maps also place props by number up to 75 (Moat 25, Highway 2-5 and
         // 28-30, the barrels topped up to a minimum 51, the Signatures statue 70, the Sceniverse
-        // orb 75); plain crates drawn from image cell n fill them.
-        static string SmashRow(int n) => n < SmashTable.Length ? SmashTable[n] : "prop " + n + "|" + n + "|0|30|80,40,80|0:0:6";
-        const int SmashTotal = 76;
+        // orb 75); plain crates drawn from image cell n fill them. BurgerMake's grinder (liftable 5)
+        // comes after them.
+        static string SmashRow(int n) => n < SmashTable.Length ? SmashTable[n] : n == 76 ? "grinder|76|5|100|160,60,200|0:0:6" : "prop " + n + "|" + n + "|0|30|80,40,80|0:0:6";
+        const int SmashTotal = 77;
 
         static void WriteSmashables()
         {

@@ -108,9 +108,11 @@ namespace DataGen
             string script = "end;#" + name + ";" + string.Join(";", starts.Select(s => "#m" + s.Replace("|", ";") + ";end"));
             // The map actors some modes find by monster name (TrapDoor, Mortimode, OneMode, WretchMode).
             // Set piece 1 also holds a babe for the activator to wake, enough actors for the
-            // mashup's cast in slots 7 and 15, the boat the boat modes carry (flag 61) and the
-            // scroll limit the riding modes scroll up to (flag 47).
-            string pad = name == "setpieces1" ? ";a babe 2900 700 0" + string.Concat(Enumerable.Repeat(";a mummer 3300 1000 0", 10)) + ";m 61 3000 700;m 47 8000 -1000" : "";
+            // mashup's cast in slots 7 and 15, the boat the boat modes carry (flag 61), the
+            // scroll limit the riding modes scroll up to (flag 47) and BurgerMake's grinder with
+            // the six ingredients its recipe takes.
+            string pad = name == "setpieces1" ? ";a babe 2900 700 0" + string.Concat(Enumerable.Repeat(";a mummer 3300 1000 0", 10)) + ";m 61 3000 700;m 47 8000 -1000"
+                + ";s grinder 3223 900;w bun 1400 900;w tomatoes 1600 900;w onions 1800 900;w lettuce 2000 900;w meat 2200 900;w bun 2400 900" : "";
             return new[] { name, "4", "6", "a mortighost 900 700 0;a props 1300 700 0;a mortimer 1700 700 0;a one 2100 700 0;a wretch 2500 700 0" + pad, script };
         }
     }
