@@ -44,13 +44,13 @@ namespace DataGen
         // The casts the modes spawn by name (Character.Init skips a name the catalog lacks), in
         // the monster table's form; their CharDef is their own key where CharDefList has one, else
         // the nearest, and they wear the heroes' sheets, which are always loaded.
-        // name | charDef | texture | ai (AICatalog.AIDEF_*)
+        // name | charDef | texture | ai (AICatalog.AIDEF_*) [| pickups, as the monster table's]
         static readonly string[] CastTable =
         {
             "aptcharlie|aptcharlie|charlie|3", "aptkelly|aptkelly|kelly|3", "aptlester|aptlester|lester|3",
             "aptpaul|aptpaul|tommy|3", "aptrex|aptrex|rex|3", "apttommy|apttommy|tommy|3",
-            "rockcharlie|rockcharlie|charlie|3", "rockkelly|rockkelly|kelly|3", "rocklester|rocklester|lester|3",
-            "rockrex|rockrex|rex|3", "rocktommy|rocktommy|tommy|3",
+            "rockcharlie|rockcharlie|charlie|3|111111111", "rockkelly|rockkelly|kelly|3|111111111", "rocklester|rocklester|lester|3|111111111",
+            "rockrex|rockrex|rex|3|111111111", "rocktommy|rocktommy|tommy|3|111111111",
             "three|three|rex|3",
             "baal|baal|charlie|3", "babe|babe|kelly|7", "beastie|brute|rex|1", "boatman|boatman|rex|14",
             "bulldozer|bulldozer|rex|3", "burger|burger|tommy|3", "chainsaw|chainsaw|rex|1",
@@ -68,7 +68,7 @@ namespace DataGen
         };
 
         public static string[] Cast => CastTable.Select(r => r.Split('|'))
-            .Select(f => f[0] + "|" + f[1] + "|" + f[2] + "|100 10 250 5 5|0 " + f[3] + " 0 100 0||000000000||").ToArray();
+            .Select(f => f[0] + "|" + f[1] + "|" + f[2] + "|100 10 250 5 5|0 " + f[3] + " 0 100 0||" + (f.Length > 4 ? f[4] : "000000000") + "||").ToArray();
 
         public static void Write()
         {
@@ -108,9 +108,11 @@ namespace DataGen
             string script = "end;#" + name + ";" + string.Join(";", starts.Select(s => "#m" + s.Replace("|", ";") + ";end"));
             // The map actors some modes find by monster name (TrapDoor, Mortimode, OneMode, WretchMode).
             // Set piece 1 also holds a babe for the activator to wake, enough actors for the
-            // mashup's cast in slots 7 and 15, the boat the boat modes carry (flag 61) and the
-            // scroll limit the riding modes scroll up to (flag 47).
-            string pad = name == "setpieces1" ? ";a babe 2900 700 0" + string.Concat(Enumerable.Repeat(";a mummer 3300 1000 0", 10)) + ";m 61 3000 700;m 47 8000 -1000" : "";
+            // mashup's cast in slots 7 and 15, the boat the boat modes carry (flag 61), the
+            // scroll limit the riding modes scroll up to (flag 47) and BurgerMake's grinder with
+            // the six ingredients its recipe takes.
+            string pad = name == "setpieces1" ? ";a babe 2900 700 0" + string.Concat(Enumerable.Repeat(";a mummer 3300 1000 0", 10)) + ";m 61 3000 700;m 47 8000 -1000"
+                + ";s grinder 3223 900;w bun 1400 900;w tomatoes 1600 900;w onions 1800 900;w lettuce 2000 900;w meat 2200 900;w bun 2400 900" : "";
             return new[] { name, "4", "6", "a mortighost 900 700 0;a props 1300 700 0;a mortimer 1700 700 0;a one 2100 700 0;a wretch 2500 700 0" + pad, script };
         }
     }
