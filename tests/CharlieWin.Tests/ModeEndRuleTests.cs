@@ -12,7 +12,7 @@ using Xunit;
 
 namespace CharlieWin.Tests
 {
-    // Data the special modes 46-90 need to reach their ends, as the game reads it from its folder.
+    // Data the special modes need to reach their ends, as the game reads it from its folder.
     public class ModeEndRuleTests
     {
         static string Data(string path) => Path.Combine(AppContext.BaseDirectory, path);
@@ -45,6 +45,20 @@ namespace CharlieWin.Tests
             SmashCatalog smash = new SmashCatalog();
             smash.Read(Data("smashable/master.zsx"));
             Assert.Contains(smash.smash, d => d.liftable == SmashDef.LIFT_GRINDER);
+        }
+
+        // ChurchKiller's strike phase waits for the killer's rage2 to strike the scythe (its
+        // timer restarts at each strike): rage2 takes the scythe up, strikes once and moves on.
+        [Fact]
+        public void ChurchKillersRageStrikesTheScytheOnceAndMovesOn()
+        {
+            CharDef def = new CharDef(Data("character/data/mortimer.zsx"), new Dictionary<string, XTexture>());
+            def.Load();
+            Animation rage = def.GetAnimationArray().First(a => a != null && a.name == "rage2");
+            List<int> commands = rage.keyFrame.SelectMany(k => k.GetScriptCommandArray() ?? new ScriptCommand[0]).Where(c => c != null).Select(c => c.command).ToList();
+            Assert.Contains(ScriptCommandParser.COMMAND_GRAB_SCYTHE, commands);
+            Assert.Equal(1, commands.Count(c => c == ScriptCommandParser.COMMAND_STRIKE_SCYTHE));
+            Assert.Equal(ScriptCommandParser.COMMAND_SETANIM, commands.Last());
         }
 
         // TepesCirceHurtSads ends only once Tepes is high above the camera's start, so his "sads"
