@@ -136,7 +136,9 @@ namespace ClothesEdit.character
             Vector2 drawLoc = ScrollManager.GetScreenLoc(loc, bLayer);
             Color color = new Color(brite, brite, brite, 1f);
 
-            if (textures.ContainsKey(mDef.tex[texVar]))
+            // A texture a group change has unloaded (the old map still draws until the new one is
+            // read) is skipped, as the loader's own draw skips one not yet loaded.
+            if (textures.ContainsKey(mDef.tex[texVar]) && textures[mDef.tex[texVar]].IsContentLoaded())
             {
                 XTexture xTex = textures[mDef.tex[texVar]];
                 for (int i = 0; i < frame.parts; i++)
