@@ -213,8 +213,7 @@ namespace CharlieWin.Tests
                 {
                     melvelinPort.CurrentSoundVolume = 3;
                     Game1.settings.bloodType = blood;
-                    object[] size = { 0, 0 };
-                    typeof(melvelinPort).GetMethod("LoadVideoConfig", Any).Invoke(null, size);
+                    Call(typeof(melvelinPort), "LoadVideoConfig", 0, 0);
                 });
                 Assert.Equal(want, melvelinPort.CurrentSoundVolume);
                 Assert.Equal(1 - blood, Game1.settings.bloodType);
@@ -224,7 +223,7 @@ namespace CharlieWin.Tests
             finally
             {
                 File.WriteAllText(ConfigFile("config.ini"), saved);
-                Run(() => typeof(melvelinPort).GetMethod("LoadVideoConfig", Any).Invoke(null, new object[] { 0, 0 }));
+                Run(() => Call(typeof(melvelinPort), "LoadVideoConfig", 0, 0));
             }
         }
 
@@ -549,7 +548,7 @@ namespace CharlieWin.Tests
                     melvelinPort.CurrentWindowMode = melvelinPort.CurrentVSync = melvelinPort.CurrentVibration = 0;
                     melvelinPort.PauseOnLostFocus = melvelinPort.CurrentMusicVolume = melvelinPort.CurrentSoundVolume = melvelinPort.CurrentBlood = 0;
                     object[] size = { 0, 0 };
-                    typeof(melvelinPort).GetMethod("LoadVideoConfig", Any).Invoke(null, size);
+                    Call(typeof(melvelinPort), "LoadVideoConfig", size);
                     Assert.Equal(new object[] { 1024, 600 }, size);
                     Assert.Equal(2, melvelinPort.CurrentWindowMode);
                     Assert.Equal(1, melvelinPort.CurrentVSync);
@@ -591,7 +590,7 @@ namespace CharlieWin.Tests
                     melvelinPort.ResetMouseControls();
                     File.WriteAllText(ConfigFile("controls.ini"), controls);
                     Call(typeof(melvelinPort), "LoadControlConfig");
-                    typeof(melvelinPort).GetMethod("LoadVideoConfig", Any).Invoke(null, new object[] { 0, 0 });
+                    Call(typeof(melvelinPort), "LoadVideoConfig", 0, 0);
                 });
             }
         }
