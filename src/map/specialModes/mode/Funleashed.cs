@@ -44,7 +44,7 @@ namespace CharlieWin.map.specialModes.mode
 
         /// <summary>
         /// The bulldozer uses character slot 8, just past the four baby slots 4-7. FastForward and
-        /// the OUTIT cleanup clear slots 4 through 8 as one block.
+        /// the MODE_OUT cleanup clear slots 4 through 8 as one block.
         /// </summary>
         private const int DOZER_IDX = 8;
 
@@ -103,7 +103,7 @@ namespace CharlieWin.map.specialModes.mode
 
             needsNetSendTrash = false;
 
-            // EMPTY uses frame as a 0..1 loop timer, so it starts above 1 and wraps to 0 on the
+            // MODE_PRE uses frame as a 0..1 loop timer, so it starts above 1 and wraps to 0 on the
             // first Update.
             frame = 3;
             mode = MODE_PRE;
@@ -120,7 +120,7 @@ namespace CharlieWin.map.specialModes.mode
                     Game1.character[i].cAnim.SetAnimation("run");
                     // The babies are staggered by player index. Slots 2 and 3 are shifted 320 left
                     // so they sit behind slots 0 and 1. Example: i=2 gives (400+200-320+300,
-                    // 700+180-10) = (580, 870). Update in the EMPTY mode repeats this same
+                    // 700+180-10) = (580, 870). Update in MODE_PRE repeats this same
                     // formula, so change both together.
                     Game1.character[i + 4].Init(new Vector3(400 + i * 100 + (i >= 2 ? -320 : 0), 700 + i * 90, 0) + new Vector3(300, -10, 0), -1,
                         BABY + Game1.character[i].monsterDef, Character.Team.GoodGuys);
@@ -375,7 +375,7 @@ namespace CharlieWin.map.specialModes.mode
                     break;
                 case MODE_OUT:
                     {
-                        // OUTIT eases from the dozer view back to the pre-cutscene camera. The
+                        // MODE_OUT eases from the dozer view back to the pre-cutscene camera. The
                         // values were swapped at the end of DOZER_KILL, and this runs for 2
                         // seconds.
                         MapEdit.ScrollManager.scroll = origVec + (
@@ -397,8 +397,8 @@ namespace CharlieWin.map.specialModes.mode
                     return CHAR_MOVE_NONE;
                 case MODE_NORMAL:
                     {
-                        // REEL_IN and DONE are left out and fall through to FIRM. This locks
-                        // movement during the reel, because Update pins players' X then.
+                        // REEL_IN and DONE are left out and fall through to CHAR_MOVE_NONE, so
+                        // the keys stand; during the reel Update pins players' X instead.
                         switch (throwPhase)
                         {
                             case THROW_PHASE_NONE:
@@ -489,7 +489,7 @@ namespace CharlieWin.map.specialModes.mode
         /// <summary>
         /// Skipping the stage removes the smashables the dozer would have cleared. These are the
         /// ones left of X=1400. The babies and the dozer are removed the same way as at the end of
-        /// OUTIT.
+        /// MODE_OUT.
         /// </summary>
         public override void FastForward()
         {
@@ -523,7 +523,7 @@ namespace CharlieWin.map.specialModes.mode
                         FixDeadChars();
                         frame += Game1.frameTime;
                         // This is a 0..1 looping timer for the waiting state. It is reset to 1
-                        // before switching to DOING.
+                        // before switching to MODE_NORMAL.
                         if (frame > 1)
                         {
                             frame = 0;
@@ -595,7 +595,7 @@ namespace CharlieWin.map.specialModes.mode
                                 // seconds more before allReady can hold.
                                 allReady = false;
                                 Vector3 gap = Game1.character[i].loc - Game1.character[i + 4].loc;
-                                // The grab needs the attack key, no active teamup and the NORMAL
+                                // The grab needs the attack key, no active teamup and STATE_GROUND
                                 // state, so a player mid-hit or mid-teamup can't latch on.
                                 if (gap.X > -100 && gap.X < 100
                                     && gap.Y < 50 && gap.Y > -50
@@ -615,7 +615,7 @@ namespace CharlieWin.map.specialModes.mode
                                     inReady[i] = 0.5f;
 
                                     // Once anyone grabs, players can no longer leave the screen to
-                                    // the left. OUTIT restores this.
+                                    // the left. MODE_OUT restores this.
                                     Game1.map.transMgr.canTransLeft = false;
                                 }
                             }
@@ -837,7 +837,7 @@ namespace CharlieWin.map.specialModes.mode
                                 }
                             }
 
-                            // The phase moves on only when no baby is still in the JHIT state,
+                            // The phase moves on only when no baby is still in the STATE_AIR state,
                             // meaning all have landed.
                             if (!isStillFlying)
                             {
@@ -1163,7 +1163,7 @@ namespace CharlieWin.map.specialModes.mode
                             }
                             
 
-                            // After 20 seconds, origin and destination are swapped so OUTIT eases
+                            // After 20 seconds, origin and destination are swapped so MODE_OUT eases
                             // the camera back to its pre-cutscene view. Babies without the key are
                             // removed; the rider stays on the dozer.
                             if (frame > 20)

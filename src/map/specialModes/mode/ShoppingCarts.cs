@@ -362,7 +362,7 @@ public class ShoppingCarts : SpecialMode
 			}
 			float closestX = 50000;
 			int walkPatchID = -1;
-			// Keeps the last red walkable segment found; its X is used below as the distance to
+			// Keeps the last MAP_FLAGS_CARTWIN segment found; its X is used below as the distance to
 			// the finish.
 			for (int j = 0; j < Game1.Map().layer[1].seg.Length; j++)
 			{
@@ -472,8 +472,8 @@ public class ShoppingCarts : SpecialMode
 						continue;
 					}
 					seg.loc -= totalVec;
-					// Only segments from a CAR_END marker up to the next CAR_START wrap around.
-					// Ramp bases never wrap.
+					// Only segments from a MAP_FLAGS_SCROLLING marker up to the next
+					// MAP_FLAGS_NOSCROLLING wrap around. Ramp bases (MAP_FLAGS_RAMP) never wrap.
 					if (!endFlag && Game1.textures[seg.texture].
 							cell[seg.idx].flags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_SCROLLING)
 					{

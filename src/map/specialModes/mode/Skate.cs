@@ -36,8 +36,8 @@ namespace CharlieWin.map.specialModes.mode {
         public const string SKATE_UP = "skateup";
 
         /// <summary>
-        /// BOARDING is its own mode value; it is checked before IN and FULL in every branch of this
-        /// class.
+        /// BOARDING is its own mode value; it is checked before MODE_IN and MODE_NORMAL in every
+        /// branch of this class.
         /// </summary>
         private const int BOARDING = 3;
 

@@ -42,8 +42,8 @@ namespace CharlieWin.map.specialModes.mode {
         }
         internal override bool GetHideHUD() { return true; }
         /// <summary>
-        /// Skipping jumps straight to FULL with frame 0; fastForwarded then ramps the gradient in
-        /// over one second and mutes the frame-10 fire sound.
+        /// Skipping jumps straight to MODE_NORMAL with frame 0; fastForwarded then ramps the gradient
+        /// in over one second and mutes the frame-10 fire sound.
         /// </summary>
         public override void FastForward() {
             fastForwarded = true;
@@ -110,8 +110,8 @@ namespace CharlieWin.map.specialModes.mode {
             }
             switch (mode) {
                 case MODE_IN:
-                    // frame is reset on entering FULL, so later frame-based effects restart from
-                    // 0.
+                    // frame is reset on entering MODE_NORMAL, so later frame-based effects restart
+                    // from 0.
                     if (frame >= 18) {
                         mode = MODE_NORMAL;
                         frame = 0;
@@ -173,7 +173,7 @@ namespace CharlieWin.map.specialModes.mode {
                 dest.Y -= 100;
 
                 // Camera timeline: ease to the character by 1 s, hold until 6, pan to the gate by
-                // 10, hold until 15, ease back by 18, matching the switch to FULL.
+                // 10, hold until 15, ease back by 18, matching the switch to MODE_NORMAL.
                 if (frame < 1) {
                     float prog = frame;
                     ScrollManager.scroll = origVec + (src - origVec) * Trig.GetCosProg(prog);
