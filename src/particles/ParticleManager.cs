@@ -8,10 +8,6 @@ using CharlieWin.sfx;
 using CharlieWin.particles.bodyparts;
 
 
-#if NETFX_CORE
-#else
-#endif
-
 using Microsoft.Xna.Framework.Net;
 
 using CharlieWin.netplay;
