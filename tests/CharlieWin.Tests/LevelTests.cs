@@ -67,5 +67,33 @@ namespace CharlieWin.Tests
 
         static Character[] Foes() => Game1.character.Skip(Character.PLAYER_MAX)
             .Where(c => c.exists && c.hp > 0 && c.team == Character.Team.BadGuys).ToArray();
+
+        // Job 9: the grab key beside an enemy holds it, the attack key strikes it in the hold and
+        // the heavy key throws it, from the start of play in hell.
+        [Fact]
+        public void TheGrabKeyHoldsAnEnemyThatTheAttackKeyHitsAndTheHeavyKeyThrows()
+        {
+            game.ToMainMenu();
+            game.ToLocalGame();
+            game.WaitFor(() => Game1.map.specialModeMgr.mode != SpecialModeCatalog.MODE_HELLIN && Foes().Length > 0, 60);
+            Character hero = Game1.character[0];
+            Character foe = Foes()[0];
+            // The other enemies go, so no hit of theirs breaks the hold.
+            game.Do(() => { foreach (Character c in Foes()) c.exists = c == foe; });
+            for (int i = 0; i < 10 && hero.grabbing != foe.ID; i++)
+            {
+                game.Do(() => { foe.loc = hero.loc + new Vector3(hero.face == Character.FACE_RIGHT ? 90 : -90, 0, 0); foe.traj = Vector3.Zero; });
+                game.Press("e");
+            }
+            Assert.Equal(foe.ID, hero.grabbing);
+            float held = foe.hp;
+            game.Press("u");
+            Assert.True(foe.hp < held && hero.grabbing == foe.ID, "the hold's attack left " + foe.hp + " of " + held + " hp, holding " + hero.grabbing);
+            game.Press("o");
+            game.WaitFor(() => foe.grabbedBy == -1 && foe.state == Character.STATE_GROUND, 5);
+            Assert.True(System.Math.Abs(foe.loc.X - hero.loc.X) > 300, "the thrown enemy landed " + (foe.loc.X - hero.loc.X) + " from the hero");
+
+            game.ToMainMenu();
+        }
     }
 }

@@ -158,6 +158,7 @@ namespace CharlieWin.map.specialModes.mode
                         {
                             Game1.character[i].loc.Z = 0;
                             Game1.character[i].state = 0;
+                            Game1.character[i].cAnim.canGrab = true;
                             Game1.character[i].cAnim.SetAnimation("hitland", true);
                         }
                     }
