@@ -10,6 +10,7 @@ using CharlieWin.loot.miscItems;
 using CharlieWin.map;
 using CharlieWin.menu;
 using CharlieWin.menu.levels;
+using CharlieWin.menu.msgs;
 using CharlieWin.netplay;
 using CharlieWin.xdktools.achievements.achieves;
 using CharlieXBLA.xdktools;
@@ -551,7 +552,7 @@ namespace CharlieWin.Tests
         }
 
         // Job 45: play unlocks an achievement only when paid (a trial asks to unlock the game and
-        // awards it once paid), the save keeps it, and the menus open the list.
+        // awards it once paid) and the save keeps it.
         [Fact]
         public void AchievementsUnlockOnlyWhenPaidAndStayInTheSave()
         {
@@ -585,9 +586,6 @@ namespace CharlieWin.Tests
             });
             Assert.True(loaded.achievements.achievement[15].unlocked);
             Assert.False(loaded.achievements.achievement[16].unlocked);
-
-            Select(Menu.LEVEL_MAIN, Main.ACHIEVEMENTS);
-            Assert.Equal(Menu.LEVEL_MAIN, Game1.menu.curLev);
             game.Do(() => beer.unlocked = false);
         }
 
@@ -607,6 +605,25 @@ namespace CharlieWin.Tests
             game.Do(() => Gamer.SignOut(Me));
             game.WaitFor(() => NetSession.state == NetSession.STATE_NONE && Game1.menu.curLev == Menu.LEVEL_PRESSSTART, 10);
             Assert.True(Game1.menu.messageMgr.GetActive());
+        }
+
+        // Job 45: Main > Achievements shows the player's achievements in a message: how many are
+        // unlocked of how many, and which, by number.
+        [Fact]
+        public void AchievementsViewShowsWhichAreUnlockedOfHowMany()
+        {
+            AchievementDef[] achievement = Game1.player.GetLocalPlayer(0).achievements.achievement;
+            game.Do(() =>
+            {
+                foreach (AchievementDef a in achievement) a.unlocked = false;
+                achievement[28].unlocked = true;
+                Game1.menu.level[Menu.LEVEL_MAIN].selected = Main.ACHIEVEMENTS;
+            });
+            game.Press("space");
+            game.WaitFor(() => Game1.menu.messageMgr.GetActive(), 5);
+            IList shown = (IList)typeof(MessageMgr).GetField("messageList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game1.menu.messageMgr);
+            Assert.Equal(new[] { "1 of 30 unlocked", "28" }, ((Msg)shown[0]).message.Select(l => l.ToString()));
+            game.Do(() => achievement[28].unlocked = false);
         }
     }
 
