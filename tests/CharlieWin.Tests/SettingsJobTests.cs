@@ -655,6 +655,28 @@ namespace CharlieWin.Tests
                 });
             }
         }
+
+        // Help & options opened from the pause menu before Main ever opened it lists the rows of
+        // the pause menu's owner (the keyboard's, with Mouse controls): its Credits row opens the
+        // credits.
+        [Fact]
+        public void HelpFromThePauseMenuListsTheRowsItsOwnerSelects()
+        {
+            game.ToLocalGame();
+            // The rows as the start built them, before there was a menu.
+            Run(() => { Menu menu = Game1.menu; Game1.menu = null; ((HelpAndOptions)menu.level[Menu.LEVEL_HELP_AND_OPTIONS]).Init(); Game1.menu = menu; });
+            game.Press("Return");
+            Choose(Menu.LEVEL_PAUSE, 4);
+            On(Menu.LEVEL_HELP_AND_OPTIONS);
+            Choose(Menu.LEVEL_HELP_AND_OPTIONS, Array.FindIndex(Game1.menu.level[Menu.LEVEL_HELP_AND_OPTIONS].item, i => i.idx == HelpAndOptions.CREDITS));
+            On(Menu.LEVEL_CREDITS);
+            game.Press("Escape");
+            On(Menu.LEVEL_HELP_AND_OPTIONS);
+            game.Press("Escape");
+            On(Menu.LEVEL_PAUSE);
+            game.Press("Escape");
+            game.WaitFor(() => !GameStateManager.pause, 10);
+        }
     }
 
     // The crash screen: the built program started in a copy of its folder with one data file

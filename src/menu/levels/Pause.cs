@@ -133,6 +133,7 @@ namespace CharlieWin.menu.levels
 
                 case 4: // help and options
                     Game1.menu.DoLevelTrans(1);
+                    ((HelpAndOptions)Game1.menu.level[Menu.LEVEL_HELP_AND_OPTIONS]).Init();
                     break;
 
                 case 5: // achievements
