@@ -9,6 +9,8 @@ using CharlieWin.text;
 using CharlieWin.sfx;
 using CharlieWin.loot;
 using CharlieWin.loot.miscItems;
+using IniParser;
+using IniParser.Model;
 
 namespace CharlieWin.player
 {
@@ -255,6 +257,15 @@ namespace CharlieWin.player
 			this.pStoreClick = keyHoldY;
 		}
 
+		// The "money never decreases" cheat of Revamp_Configuration.ini, read as the cheats menus
+		// read it: while it is on, purchases and tattoos leave the cash as it was.
+		internal static bool MoneyNeverDecreases()
+		{
+			FileIniDataParser fileIniDataParser = new FileIniDataParser();
+			IniData iniData = fileIniDataParser.ReadFile("Revamp_Configuration.ini");
+			return bool.Parse(iniData["Cheats"]["moneyNeverDecreases"]);
+		}
+
 		// Token: 0x06000B79 RID: 2937 RVA: 0x00072DDC File Offset: 0x00070FDC
 		private void TryBuy(int buyIdx, bool storeFood, Character me)
 		{
@@ -274,7 +285,8 @@ namespace CharlieWin.player
 					bool flag3 = num > -1;
 					if (flag3)
 					{
-						p.cash -= foodLike.price;
+						if (!MoneyNeverDecreases())
+							p.cash -= foodLike.price;
 						me.cAnim.SetAnimation("buy", true);
 						this.p.net.needsNetWriteCash = true;
 					}
@@ -310,7 +322,8 @@ namespace CharlieWin.player
 							bool flag7 = num2 > -1;
 							if (flag7)
 							{
-								p.cash -= c.attribs.price;
+								if (!MoneyNeverDecreases())
+									p.cash -= c.attribs.price;
 								this.p.net.needsNetWriteClothes = true;
 								this.p.net.needsNetWriteCash = true;
 								// The bought clothes are put on straight away from the slot
@@ -352,7 +365,8 @@ namespace CharlieWin.player
 							bool flag10 = num3 > -1;
 							if (flag10)
 							{
-								p.cash -= miscItemDef.price;
+								if (!MoneyNeverDecreases())
+									p.cash -= miscItemDef.price;
 								this.p.net.needsNetWriteCash = true;
 								me.cAnim.SetAnimation("buy", true);
 								// The offset of 1024 keeps misc items apart from food images in
@@ -381,7 +395,8 @@ namespace CharlieWin.player
 							bool flag12 = num4 > -1;
 							if (flag12)
 							{
-								p.cash -= RelicMgr.relicDesc[actor.relic].cost;
+								if (!MoneyNeverDecreases())
+									p.cash -= RelicMgr.relicDesc[actor.relic].cost;
 								this.p.net.needsNetWriteCash = true;
 								me.cAnim.SetAnimation("buy", true);
 								me.foodFullImg = 2048 + actor.relic;

@@ -245,6 +245,8 @@ namespace CharlieWin.player
 			
 			if ( !me.stats.tattoo[buyActor.ink-1] )
 			{
+				// Kept for the "money never decreases" cheat, which puts the cash back as it was.
+				float cash = p.cash;
 				// A free grant or a coupon first adds the price to cash, so the shared deduction
 				// below nets to zero. The coupon is consumed before the cash check.
 				if ( Game1.map.freeTats && me.charInk.NeedsFreeTat() )
@@ -260,6 +262,8 @@ namespace CharlieWin.player
 				if ( p.cash >= spell.tattooPrice )
 				{
 					p.cash -= spell.tattooPrice;
+					if ( PlayerBuy.MoneyNeverDecreases() )
+						p.cash = cash;
 					// Cash and clothes are flagged separately so that both changes are sent over
 					// the network.
 					p.net.needsNetWriteCash = true;

@@ -1,6 +1,8 @@
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using CharlieWin.character;
 using CharlieWin.loot;
 using CharlieWin.loot.miscItems;
@@ -314,6 +316,36 @@ namespace CharlieWin.Tests
             if (!again && Game1.map.GetMapName() == map) return;
             game.Do(() => Game1.map.transMgr.DoBlackTrans(map));
             game.WaitFor(() => Game1.map.transMgr.trans == 0 && Game1.map.GetMapName() == map, 30);
+        }
+
+        // With the Revamp cheat "money never decreases" on, a purchase and a tattoo leave the cash.
+        [Fact]
+        public void MoneyNeverDecreasesCheatKeepsTheCash()
+        {
+            InBar();
+            string ini = File.ReadAllText("Revamp_Configuration.ini");
+            try
+            {
+                File.WriteAllText("Revamp_Configuration.ini", Regex.Replace(ini, "moneyNeverDecreases = \\w+", "moneyNeverDecreases = true"));
+                game.Do(() =>
+                {
+                    int bartender = Actors().First(i => Game1.actorMgr.actor[i].food != null);
+                    int inker = Actors().First(i => Game1.actorMgr.actor[i].ink > 0);
+                    Hero.stats.tattoo[Game1.actorMgr.actor[inker].ink - 1] = false;
+                    P.cash = 10000;
+                    int before = FoodCount();
+                    TryBuy(bartender);
+                    Assert.Equal(before + 1, FoodCount());
+                    Call(P.ink, "TryBuy", Hero, inker, false);
+                    Assert.True(Hero.charInk.active);
+                    Assert.Equal(10000, P.cash);
+                });
+            }
+            finally
+            {
+                File.WriteAllText("Revamp_Configuration.ini", ini);
+            }
+            game.WaitFor(() => !Hero.charInk.active, 15);
         }
     }
 }
