@@ -14,7 +14,7 @@ using Xunit;
 
 namespace CharlieWin.Tests
 {
-    // Inventory, shops and crafting in the bar (jobs 13, 22-27): a local game is started from the
+    // Inventory, shops and crafting in the bar: a local game is started from the
     // main menu and the party is sent to the bar, where the shop counter, racks, bartender, inker,
     // mash and ferment stations stand. Purchases, combines and uses go through the game's own
     // methods, the ones its input reaches.

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace CharlieWin.Tests
 {
-    // A level plays (jobs 4, 9, 14): Main > Local game > character select opens hell, its wave
+    // A level plays: Main > Local game > character select opens hell, its wave
     // comes, and the hero's attack key takes hit points from an enemy until it dies.
     [Collection(RunningGameCollection.NAME)]
     public class LevelTests
@@ -42,7 +42,7 @@ namespace CharlieWin.Tests
             game.ToMainMenu();
         }
 
-        // Job 16 and 21: the whole party beaten on the street ends in the world map, where the
+        // Party wipe: the whole party beaten on the street ends in the world map, where the
         // accept key opens the marked node's level.
         [Fact]
         public void APartyWipeEndsInTheWorldMapWhoseNodeOpensItsLevel()

@@ -20,7 +20,7 @@ using Xunit;
 
 namespace CharlieWin.Tests
 {
-    // Online play, leaderboards, achievements and presence (jobs 39-46), through the running game.
+    // Online play, leaderboards, achievements and presence, through the running game.
     // The "other copy" of the game is a session of the loopback stand-in made here, on the test
     // thread, with the same profile; it is pumped while the tests wait.
     [Collection(RunningGameCollection.NAME)]
@@ -172,7 +172,7 @@ namespace CharlieWin.Tests
             });
         }
 
-        // Job 39.
+        // Quick match: joins the session it finds, else hosts one.
         [Fact]
         public void QuickMatchJoinsTheSessionItFindsElseHostsOne()
         {
@@ -198,7 +198,7 @@ namespace CharlieWin.Tests
             Assert.Equal(0, NetSession.session.PrivateGamerSlots);
         }
 
-        // Job 40, and the other side of job 43: a private game is invisible to a quick match but
+        // Custom match, and the host's side of an invite: a private game is invisible to a quick match but
         // takes an invited gamer; the host shows the gamer leaving.
         [Fact]
         public void CustomMatchHostsAPrivateGameThatOnlyAnInviteReaches()
@@ -222,7 +222,7 @@ namespace CharlieWin.Tests
             Assert.Equal(1, Game1.gamerPlayerMap.charID.Count(c => c.active));
         }
 
-        // Job 41: both sides see each other; once both are ready the count-in starts the game for
+        // Lobby: both sides see each other; once both are ready the count-in starts the game for
         // both.
         [Fact]
         public void LobbyShowsBothGamersAndTheCountInStartsTheGameForBoth()
@@ -253,7 +253,7 @@ namespace CharlieWin.Tests
             }
         }
 
-        // Job 42, as the client: the host's new game starts the game here, its pause shows the
+        // Online play, as the client: the host's new game starts the game here, its pause shows the
         // remote pause, and its leaving ends the game.
         [Fact]
         public void ClientFollowsTheHostsNewGamePauseAndEnd()
@@ -287,7 +287,7 @@ namespace CharlieWin.Tests
                 && NetSession.state == NetSession.STATE_NONE, 20);
         }
 
-        // Job 42 with 12, as the client: loot and weapons on the host show and vanish here, and what the
+        // Pickups, as the client: loot and weapons on the host show and vanish here, and what the
         // host confirms this game's hero picked up lands in its inventory.
         [Fact]
         public void ClientSeesTheHostsPickupsAndGetsWhatTheHostConfirms()
@@ -329,7 +329,7 @@ namespace CharlieWin.Tests
             }
         }
 
-        // Job 42 with 12, as the host: what the client drops shows here, and what it asks to pick
+        // Pickups, as the host: what the client drops shows here, and what it asks to pick
         // up leaves the map and is confirmed to it.
         [Fact]
         public void HostTakesTheClientsDropAndConfirmsItsPickup()
@@ -381,7 +381,7 @@ namespace CharlieWin.Tests
             }
         }
 
-        // Job 42 with 15, as the client, and job 44 online: the host's map change takes this game to the
+        // Map change, as the client, and the score post online: the host's map change takes this game to the
         // same map, and the map's score post stops at the trial gate until the game is paid.
         [Fact]
         public void ClientFollowsTheHostsMapChangeAndPostsScoresOnlyWhenPaid()
@@ -424,7 +424,7 @@ namespace CharlieWin.Tests
             }
         }
 
-        // Job 42 with 21, as the client: the host's exit takes this game to the world map, the host's pick
+        // World map, as the client: the host's exit takes this game to the world map, the host's pick
         // there into that map, and this game's player leaves the world map by its ditch dialog.
         [Fact]
         public void ClientFollowsTheWorldMapAndLeavesItByTheDitchDialog()
@@ -456,7 +456,7 @@ namespace CharlieWin.Tests
             }
         }
 
-        // Job 43: the stand-in's invite file; the accepted invite joins the inviting session.
+        // Invite: the stand-in's invite file; the accepted invite joins the inviting session.
         [Fact]
         public void AcceptedInviteJoinsTheInvitingSession()
         {
@@ -479,7 +479,7 @@ namespace CharlieWin.Tests
             }
         }
 
-        // Job 44: the boards read, filter and page; a trial posts nothing, a paid game posts.
+        // Leaderboards: the boards read, filter and page; a trial posts nothing, a paid game posts.
         [Fact]
         public void LeaderboardsReadFilterPageAndPostOnlyWhenPaid()
         {
@@ -550,7 +550,7 @@ namespace CharlieWin.Tests
             }
         }
 
-        // Job 45: play unlocks an achievement only when paid (a trial asks to unlock the game and
+        // Achievements: play unlocks an achievement only when paid (a trial asks to unlock the game and
         // awards it once paid), the save keeps it, and the menus open the list.
         [Fact]
         public void AchievementsUnlockOnlyWhenPaidAndStayInTheSave()
@@ -591,7 +591,7 @@ namespace CharlieWin.Tests
             game.Do(() => beer.unlocked = false);
         }
 
-        // Job 46: presence follows the menus and the lobby; a sign-out in the lobby ends the
+        // Presence follows the menus and the lobby; a sign-out in the lobby ends the
         // session and goes back to Press Start.
         [Fact]
         public void PresenceFollowsTheGameAndASignOutEndsTheSession()

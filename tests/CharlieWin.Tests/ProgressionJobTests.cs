@@ -17,7 +17,7 @@ using Xunit;
 
 namespace CharlieWin.Tests
 {
-    // The phone, progression and the world map (jobs 16, 21, 28-34): a local game is started from
+    // The phone, progression and the world map: a local game is started from
     // the main menu; phone apps are opened with their keys (1 phone, 2 level-up, 3 email, 4 camera)
     // in the bar, where no enemy blocks them, and the world map through Pause.
     [Collection(RunningGameCollection.NAME)]

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace CharlieWin.Tests
 {
-    // Menus, settings, saving and quitting (jobs 5-8, 20, 35-38, 47), through the running program:
+    // Menus, settings, saving and quitting, through the running program:
     // each test brings the game to the screen it needs through the menus, drives it with key
     // presses, and puts back the files it changes (config.ini, controls.ini, the saves and the
     // Revamp ini).

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace CharlieWin.Tests
 {
-    // Special modes (jobs 17-19, 48 and section G), through the running program: a level is
+    // Special modes, through the running program: a level is
     // reached from the menus, then each mode is started by its map-script command from the
     // set-piece maps (a tagged block per mode) and run frame by frame.
     [Collection(RunningGameCollection.NAME)]
@@ -94,7 +94,7 @@ namespace CharlieWin.Tests
             }
         }
 
-        // Song rules (job 18): a press on a gem's beat hits it, a press with no gem near misses,
+        // Song rules: a press on a gem's beat hits it, a press with no gem near misses,
         // gems let pass count as missed, and the difficulty steps down one level a frame while
         // the hit rate is low, thinning the gems ahead.
         [Fact]
@@ -157,7 +157,7 @@ namespace CharlieWin.Tests
             keys.keyGrab = e == Node.Event.B;
         }
 
-        // Ring PvP (job 19): the ring map's script starts the match; the intro fills every
+        // Ring PvP: the ring map's script starts the match; the intro fills every
         // fighter's HP, the last one standing wins, the winner screen shows, and afterwards the HP
         // each had on entry is given back and the party is sent to the ring's hall.
         [Fact]
@@ -206,7 +206,7 @@ namespace CharlieWin.Tests
             game.Do(() => Game1.character[1].exists = false);
         }
 
-        // Ending (job 48): the good ending's script command marks the game won, hands over to the
+        // Ending: the good ending's script command marks the game won, hands over to the
         // credits after 12 s, and when the 220 s slideshow is over the party lands in the internet
         // map with its arrival mode.
         [Fact]

@@ -10,7 +10,7 @@ namespace CharlieWin.Tests
         readonly RunningGame game;
         public StartTests(RunningGame game) { this.game = game; }
 
-        // Boot, loading, Press Start with sign-in, and the main menu (jobs 1-3).
+        // Boot, loading, Press Start with sign-in, and the main menu.
         [Fact]
         public void GameLoadsAndStartWithSignInOpensTheMainMenu()
         {
