@@ -669,8 +669,9 @@ namespace CharlieWin.Tests
             string run = Path.Combine(root, "run");
             Copy(AppContext.BaseDirectory, run);
             File.WriteAllBytes(Path.Combine(run, "weapons/master.zwx"), new byte[] { 1, 2, 3 });
-            Directory.CreateDirectory(Path.Combine(root, "config/CharlieMurder"));
-            File.WriteAllText(Path.Combine(root, "config/CharlieMurder/config.ini"), "window_mode=1\ndisplay_width=1280\ndisplay_height=720\n");
+            string config = Path.Combine(root, "config", Path.GetFileName(melvelinPort.ConfigDir));
+            Directory.CreateDirectory(config);
+            File.WriteAllText(Path.Combine(config, "config.ini"), "window_mode=1\ndisplay_width=1280\ndisplay_height=720\n");
 
             int display = 150;
             while (File.Exists("/tmp/.X" + display + "-lock")) display++;
@@ -686,7 +687,7 @@ namespace CharlieWin.Tests
                 start.Environment["ALSOFT_DRIVERS"] = "null";
                 program = Process.Start(start);
 
-                string crash = Path.Combine(root, "data/CharlieMurder/crash.txt");
+                string crash = Path.Combine(root, "data", Path.GetFileName(melvelinPort.SaveDir), "crash.txt");
                 bool window = false;
                 Stopwatch watch = Stopwatch.StartNew();
                 while (!window && watch.Elapsed.TotalSeconds < 90)
