@@ -1,6 +1,4 @@
-using System.Diagnostics;
 using System.Linq;
-using System.Reflection;
 using CharlieWin.character;
 using CharlieWin.loot;
 using CharlieWin.loot.miscItems;
@@ -11,6 +9,7 @@ using ClothesEdit.character;
 using ClothesEdit.clothes;
 using FoodEdit.food;
 using Xunit;
+using static CharlieWin.Tests.RunningGame;
 
 namespace CharlieWin.Tests
 {
@@ -128,7 +127,7 @@ namespace CharlieWin.Tests
             // The racks keep their stock when the bar is opened again.
             string[] stock = null;
             game.Do(() => stock = RackStock());
-            OpenMap("bar", true);
+            game.OpenMap("bar", true);
             game.Do(() => Assert.Equal(stock, RackStock()));
         }
 
@@ -292,28 +291,12 @@ namespace CharlieWin.Tests
 
         static void TryBuy(int actor) => Call(P.buy, "TryBuy", actor, false, Hero);
 
-        static object Call(object o, string name, params object[] args)
-        {
-            MethodInfo m = o.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .First(x => x.Name == name && x.GetParameters().Length == args.Length);
-            return m.Invoke(o, args);
-        }
-
-        static void Xdotool(string args) => Process.Start(new ProcessStartInfo("xdotool", args)).WaitForExit();
-
         // In a local game's bar with no message, pause or open inventory left over.
         void InBar()
         {
             game.ToLocalGame();
-            OpenMap("bar", false);
+            game.OpenMap("bar", false);
             game.Do(() => { P.inv.active = false; P.inv.invMode = PlayerInv.INV_MODE_NORMAL; P.inv.combineSrc = -1; });
-        }
-
-        void OpenMap(string map, bool again)
-        {
-            if (!again && Game1.map.GetMapName() == map) return;
-            game.Do(() => Game1.map.transMgr.DoBlackTrans(map));
-            game.WaitFor(() => Game1.map.transMgr.trans == 0 && Game1.map.GetMapName() == map, 30);
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -14,6 +13,7 @@ using CharlieWin.player.squiddlus;
 using Microsoft.Xna.Framework;
 using WorldMapEdit.map;
 using Xunit;
+using static CharlieWin.Tests.RunningGame;
 
 namespace CharlieWin.Tests
 {
@@ -33,17 +33,17 @@ namespace CharlieWin.Tests
         public void KillsDropFollowersAndThePhoneShowsThemWithPosts()
         {
             InPlay();
-            OpenMap("street", true);
+            game.OpenMap("street", true);
             int enemy = -1;
-            Until(() => (enemy = Enemy()) > -1, 20);
+            game.WaitFor(() => (enemy = Enemy()) > -1, 20);
             int followers = P.squiddlus.followers;
             game.Do(() => Game1.character[enemy].charUpdate.KillMe(false));
             // The follower pickup waits up to 5 s before it counts.
-            Until(() => P.squiddlus.followers > followers, 10);
+            game.WaitFor(() => P.squiddlus.followers > followers, 10);
 
-            OpenMap("bar", false);
+            game.OpenMap("bar", false);
             game.Press("1");
-            Until(() => P.squiddlus.active, 5);
+            game.WaitFor(() => P.squiddlus.active, 5);
             Assert.NotEmpty((IList)Field(P.squiddlus, "squips"));
             Close(() => P.squiddlus.active);
         }
@@ -52,7 +52,7 @@ namespace CharlieWin.Tests
         public void ALevelGivesPointsThatTheLevelUpMenuSpendsOnStats()
         {
             InPlay();
-            OpenMap("bar", false);
+            game.OpenMap("bar", false);
             int level = 0, points = 0;
             game.Do(() =>
             {
@@ -65,17 +65,17 @@ namespace CharlieWin.Tests
             Assert.Equal(points + 5, P.levUp.points);
 
             game.Press("2");
-            Until(() => P.levUp.active, 5);
+            game.WaitFor(() => P.levUp.active, 5);
             // A skill point, if the level gave one, is offered first.
             if ((bool)Field(P.levUp, "skillUnlockMode"))
             {
                 game.Press("space");
-                Until(() => !(bool)Field(P.levUp, "skillUnlockMode"), 5);
+                game.WaitFor(() => !(bool)Field(P.levUp, "skillUnlockMode"), 5);
             }
             int cursor = (int)Field(P.levUp, "cursor");
             int stat = Hero.stats.stat[cursor];
             game.Press("space");
-            Until(() => P.levUp.points == points + 4, 5);
+            game.WaitFor(() => P.levUp.points == points + 4, 5);
             Assert.Equal(Math.Min(stat + 2, Hero.stats.GetLevdStatMax()), Hero.stats.stat[cursor]);
             Close(() => P.levUp.active);
         }
@@ -84,16 +84,16 @@ namespace CharlieWin.Tests
         public void ASkillPointBuysAnUnlockWhoseMailArrivesAndCanBeRead()
         {
             InPlay();
-            OpenMap("bar", false);
+            game.OpenMap("bar", false);
             int option = -1;
             game.Do(() => P.levUp.skillPoints = 1);
             game.Press("2");
-            Until(() => P.levUp.active && (bool)Field(P.levUp, "skillUnlockMode"), 5);
+            game.WaitFor(() => P.levUp.active && (bool)Field(P.levUp, "skillUnlockMode"), 5);
             game.Do(() => option = ((int[])Field(P.levUp, "unlockOption"))[(int)Field(P.levUp, "cursor")]);
             game.Press("space");
-            Until(() => P.levUp.skillPoints == 0, 5);
+            game.WaitFor(() => P.levUp.skillPoints == 0, 5);
             Assert.True(P.levUp.unlock[option]);
-            Until(() => !(bool)Field(P.levUp, "skillUnlockMode"), 5);
+            game.WaitFor(() => !(bool)Field(P.levUp, "skillUnlockMode"), 5);
             Close(() => P.levUp.active);
 
             // A tutorial mail, as the game sends them, lands on top unread.
@@ -105,15 +105,15 @@ namespace CharlieWin.Tests
             });
             Assert.True(P.email.unread);
             game.Press("3");
-            Until(() => P.email.active, 5);
+            game.WaitFor(() => P.email.active, 5);
             Assert.False(P.email.unread);
             game.Do(() => Field(P.email, "cursor", 0));
             game.Press("space");
-            Until(() => (bool)Field(P.email, "readMode"), 5);
+            game.WaitFor(() => (bool)Field(P.email, "readMode"), 5);
             Assert.Equal(mail, (int)Field(Mails()[0], "ID"));
             Assert.True((bool)Field(Mails()[0], "read"));
             game.Press("e");
-            Until(() => !(bool)Field(P.email, "readMode"), 5);
+            game.WaitFor(() => !(bool)Field(P.email, "readMode"), 5);
             Close(() => P.email.active);
         }
 
@@ -121,7 +121,7 @@ namespace CharlieWin.Tests
         public void TheCameraPhoneSnapsTheBarsHotspotForCash()
         {
             InPlay();
-            OpenMap("bar", true);
+            game.OpenMap("bar", true);
             CamSpot.CamSpotStruct spot = default;
             game.Do(() =>
             {
@@ -132,7 +132,7 @@ namespace CharlieWin.Tests
             game.Wait(2);
             float cash = P.cash;
             game.Press("4");
-            Until(() => P.camPhone.active && P.camPhone.alpha >= 1, 5);
+            game.WaitFor(() => P.camPhone.active && P.camPhone.alpha >= 1, 5);
             game.Wait(1);
             // Aims the viewfinder with short taps of the move keys until it is over the spot.
             Vector2 aim = Vector2.Zero;
@@ -144,9 +144,9 @@ namespace CharlieWin.Tests
             }
             Assert.True(Math.Abs(aim.X) < 60 && Math.Abs(aim.Y) < 60, "aim off by " + aim);
             game.Press("space");
-            Until(() => (int)Field(P.camPhone, "mode") == PlayerCamPhone.MODE_SUCCESS_CASH || P.GetFlag(spot.str), 5);
+            game.WaitFor(() => (int)Field(P.camPhone, "mode") == PlayerCamPhone.MODE_SUCCESS_CASH || P.GetFlag(spot.str), 5);
             Assert.True(P.GetFlag(spot.str));
-            Until(() => P.cash > cash, 5);
+            game.WaitFor(() => P.cash > cash, 5);
             Close(() => P.camPhone.active);
         }
 
@@ -154,9 +154,9 @@ namespace CharlieWin.Tests
         public void TheWorldMapOpensFromPauseShowsClearedRoutesAndEntersAStage()
         {
             InPlay();
-            OpenMap("hell", false);
+            game.OpenMap("hell", false);
             game.Do(() => Game1.map.SetClear());
-            OpenMap("street", false);
+            game.OpenMap("street", false);
             game.Do(() =>
             {
                 Game1.map.SetClear();
@@ -164,13 +164,13 @@ namespace CharlieWin.Tests
             });
 
             game.Press("Return");
-            Until(() => GameStateManager.pause && Game1.menu.curLev == Menu.LEVEL_PAUSE && Game1.menu.transMode == Menu.TRANS_NONE, 5);
+            game.WaitFor(() => GameStateManager.pause && Game1.menu.curLev == Menu.LEVEL_PAUSE && Game1.menu.transMode == Menu.TRANS_NONE, 5);
             game.Do(() => Game1.menu.level[Menu.LEVEL_PAUSE].selected = Pause.EXIT_TO_WORLD_MAP);
             game.Press("space");
-            Until(() => Game1.menu.curLev == Menu.LEVEL_EXIT_TO_WORLD_MAP && Game1.menu.transMode == Menu.TRANS_NONE, 5);
+            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_EXIT_TO_WORLD_MAP && Game1.menu.transMode == Menu.TRANS_NONE, 5);
             game.Do(() => Game1.menu.level[Menu.LEVEL_EXIT_TO_WORLD_MAP].selected = ExitToWorldMap.YES);
             game.Press("space");
-            Until(() => Game1.menu.curLev == Menu.LEVEL_WORLD_MAP && Game1.menu.transMode == Menu.TRANS_NONE, 20);
+            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_WORLD_MAP && Game1.menu.transMode == Menu.TRANS_NONE, 20);
 
             // hell and street are cleared, bar is not: only the hell-street route shows.
             Assert.True(Node("hell").visible && Node("street").visible);
@@ -179,11 +179,11 @@ namespace CharlieWin.Tests
             game.Press("d");
             game.Wait(1);
             Assert.Equal(NodeIdx("street"), WorldChar("node"));
-            HoldKey("a", 400);
-            Until(() => WorldChar("node") == NodeIdx("hell") && WorldChar("state") == 0, 5);
+            Hold("a", 400);
+            game.WaitFor(() => WorldChar("node") == NodeIdx("hell") && WorldChar("state") == 0, 5);
 
             game.Press("space");
-            Until(() => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING && Game1.map.transMgr.trans == 0
+            game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING && Game1.map.transMgr.trans == 0
                 && Game1.map.GetMapName() == "hell", 30);
         }
 
@@ -191,7 +191,7 @@ namespace CharlieWin.Tests
         public void TheTallyCountsTheRoundAndAWipeOutIsObliteratedBackToTheWorldMap()
         {
             InPlay();
-            OpenMap("bar", false);
+            game.OpenMap("bar", false);
             game.Do(() =>
             {
                 P.postScreen.Reset();
@@ -199,31 +199,31 @@ namespace CharlieWin.Tests
                 P.squiddlus.AddFollower(Hero, false, 7);
                 Game1.map.postScreen.Init(PostScreen.MODE_POST);
             });
-            Until(() => P.postScreen.complete, 20);
+            game.WaitFor(() => P.postScreen.complete, 20);
             Assert.Equal(7, P.postScreen.displayFollowers);
             Assert.Equal(3f, P.postScreen.displayCash, 1);
             game.Do(() => Game1.map.postScreen.active = false);
 
-            OpenMap("street", true);
+            game.OpenMap("street", true);
             // A hero who has just walked in may not take hits yet.
             for (int i = 0; i < 20 && Hero.hp > 0; i++)
             {
                 game.Do(() => Hero.Damage(Hero.GetMaxHP() * 100, Hero, 0));
                 game.Wait(0.5);
             }
-            Until(() => Game1.map.postScreen.mode == PostScreen.MODE_OBLITERATED, 60);
-            Until(() => Game1.menu.curLev == Menu.LEVEL_WORLD_MAP && GameStateManager.gameState == GameStateManager.GAMESTATE_MENU
+            game.WaitFor(() => Game1.map.postScreen.mode == PostScreen.MODE_OBLITERATED, 60);
+            game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_WORLD_MAP && GameStateManager.gameState == GameStateManager.GAMESTATE_MENU
                 && Game1.menu.transMode == Menu.TRANS_NONE, 30);
             Assert.True(Hero.hp > 0);
             game.Press("space");
-            Until(() => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING && Game1.map.transMgr.trans == 0, 30);
+            game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING && Game1.map.transMgr.trans == 0, 30);
         }
 
         [Fact]
         public void APropPlacedAtHomeIsThereOnReturnAndTipsWaitForNoEnemies()
         {
             InPlay();
-            OpenMap("home1", true);
+            game.OpenMap("home1", true);
             Vector3 at = Vector3.Zero;
             game.Do(() =>
             {
@@ -232,14 +232,14 @@ namespace CharlieWin.Tests
                 MiscItem prop = new MiscItem(MiscItemCatalog.MISC_ITEM_BREAKDOWN, 0);
                 MiscItemCatalog.itemDef[prop.def].Use(Hero, P, prop);
             });
-            OpenMap("bar", false);
-            OpenMap("home1", false);
+            game.OpenMap("bar", false);
+            game.OpenMap("home1", false);
             Assert.Contains(Game1.sMan.smashable, s => s.exists && Math.Abs(s.loc.X - at.X) < 3);
 
             // The level-up tip waits for 1 s with no enemy around.
-            OpenMap("bar", false);
+            game.OpenMap("bar", false);
             game.Do(() => { P.tut.LevUpClick(); P.tut.ShowLevUp(); });
-            Until(() => (float)Field(P.tut, "levUpVisFrame") > 0, 5);
+            game.WaitFor(() => (float)Field(P.tut, "levUpVisFrame") > 0, 5);
             game.Do(() => P.tut.LevUpClick());
         }
 
@@ -249,7 +249,7 @@ namespace CharlieWin.Tests
         public void LevelPointCapPlaythroughAndRouteRules()
         {
             InPlay();
-            OpenMap("bar", false);
+            game.OpenMap("bar", false);
             game.Do(() =>
             {
                 PlayerSquiddlus s = P.squiddlus;
@@ -337,20 +337,11 @@ namespace CharlieWin.Tests
 
         static void Field(object o, string name, object value) => o.GetType().GetField(name, ALL).SetValue(o, value);
 
-        static object Call(object o, string name, params object[] args) =>
-            o.GetType().GetMethods(ALL).First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(o, args);
-
-        static void Tap(string key) => HoldKey(key, 60);
-
-        static void HoldKey(string key, int ms)
+        static void Tap(string key)
         {
-            Xdotool("search --sync --onlyvisible --name . windowfocus --sync keydown " + key);
-            Thread.Sleep(ms);
-            Xdotool("keyup " + key);
+            Hold(key, 60);
             Thread.Sleep(300);
         }
-
-        static void Xdotool(string args) => Process.Start(new ProcessStartInfo("xdotool", args)).WaitForExit();
 
         // In a local game with no message, pause, post screen or phone app left over.
         void InPlay()
@@ -373,25 +364,6 @@ namespace CharlieWin.Tests
                 game.Wait(0.5);
             }
             Assert.False(open());
-        }
-
-        // WaitFor, naming the line that timed out.
-        void Until(Func<bool> condition, double seconds, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
-        {
-            try { game.WaitFor(condition, seconds); }
-            catch (Exception e) { throw new Exception("waiting at line " + line + ": " + StateNow(), e); }
-        }
-
-        static string StateNow() => "state " + GameStateManager.gameState + " lev " + Game1.menu.curLev + " map " + Game1.map.GetMapName()
-            + " trans " + Game1.map.transMgr.trans + " mode " + Game1.map.specialModeMgr.mode
-            + " cam " + P?.camPhone.active + "/" + Field(P.camPhone, "mode") + " " + P?.camPhone.alpha + " hp " + Hero.hp + " dying " + Hero.dyingFrame + " pstate " + P?.state + " post " + Game1.map.postScreen.active + "/" + Game1.map.postScreen.mode + " heroes " + Game1.player.heroCount + " exists " + Hero.exists;
-
-        void OpenMap(string map, bool again)
-        {
-            Until(() => Game1.map.transMgr.trans == 0, 30);
-            if (!again && Game1.map.GetMapName() == map) return;
-            game.Do(() => Game1.map.transMgr.DoBlackTrans(map));
-            Until(() => Game1.map.transMgr.trans == 0 && Game1.map.GetMapName() == map, 30);
         }
     }
 }

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using CharlieWin.menu;
 using CharlieWin.menu.levels;
@@ -56,15 +59,31 @@ namespace CharlieWin.Tests
             if (thrown != null) throw new Exception("the action failed on the game thread", thrown);
         }
 
-        public void WaitFor(Func<bool> condition, double seconds)
+        // Waits for the condition; on a time-out it names the line that waited and what the game
+        // was doing.
+        public void WaitFor(Func<bool> condition, double seconds, [CallerFilePath] string file = "", [CallerLineNumber] int line = 0)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!condition())
             {
                 if (failure != null) throw new Exception("the game stopped", failure);
-                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out waiting for the game");
+                if (watch.Elapsed.TotalSeconds >= seconds)
+                    throw new TimeoutException("timed out waiting at " + Path.GetFileName(file) + ":" + line + ": " + StateNow());
                 Thread.Sleep(50);
             }
+        }
+
+        static string StateNow()
+        {
+            try
+            {
+                return "state " + GameStateManager.gameState + " screen " + Game1.menu.curLev + " trans " + Game1.menu.transMode
+                    + " pause " + GameStateManager.pause + " message " + Game1.menu.messageMgr.GetActive()
+                    + " map " + Game1.map.GetMapName() + " map trans " + Game1.map.transMgr.trans + " mode " + Game1.map.specialModeMgr.mode
+                    + " post " + Game1.map.postScreen.active + "/" + Game1.map.postScreen.mode
+                    + " heroes " + Game1.player.heroCount + " hero " + Game1.character[0].exists + " hp " + Game1.character[0].hp + " dying " + Game1.character[0].dyingFrame;
+            }
+            catch (Exception e) { return "(state not read: " + e.Message + ")"; }
         }
 
         public void Wait(double seconds) => Thread.Sleep(TimeSpan.FromSeconds(seconds));
@@ -145,17 +164,41 @@ namespace CharlieWin.Tests
         {
             foreach (string key in keys)
             {
-                Xdotool("search --sync --onlyvisible --name . windowfocus --sync keydown " + key);
-                Thread.Sleep(200);
-                Xdotool("keyup " + key);
+                Hold(key, 200);
                 Thread.Sleep(300);
             }
         }
 
-        static void Xdotool(string args)
+        // Holds a key down on the game's window for a while (a stick held, for example).
+        public static void Hold(string key, int ms)
+        {
+            Xdotool("search --sync --onlyvisible --name . windowfocus --sync keydown " + key);
+            Thread.Sleep(ms);
+            Xdotool("keyup " + key);
+        }
+
+        public static void Xdotool(string args)
         {
             Process process = Process.Start(new ProcessStartInfo("xdotool", args) { RedirectStandardError = true });
             process.WaitForExit();
+        }
+
+        // Calls a method by name, public or not: an object's own, or a type's static one.
+        public static object Call(object o, string name, params object[] args)
+        {
+            BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | (o is Type ? BindingFlags.Static : BindingFlags.Instance);
+            return ((o as Type) ?? o.GetType()).GetMethods(flags).First(m => m.Name == name && m.GetParameters().Length == args.Length)
+                .Invoke(o is Type ? null : o, args);
+        }
+
+        // Sends the party to a map with a black-out transition, once any transition under way has
+        // ended; a map already open is opened again only when asked.
+        public void OpenMap(string map, bool again)
+        {
+            WaitFor(() => Game1.map.transMgr.trans == 0, 30);
+            if (!again && Game1.map.GetMapName() == map) return;
+            Do(() => Game1.map.transMgr.DoBlackTrans(map));
+            WaitFor(() => Game1.map.transMgr.trans == 0 && Game1.map.GetMapName() == map, 30);
         }
 
         public void Dispose()

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using CharlieWin.menu;
 using CharlieWin.menu.levels;
@@ -12,6 +13,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using static CharlieWin.Tests.RunningGame;
 
 namespace CharlieWin.Tests
 {
@@ -27,14 +29,8 @@ namespace CharlieWin.Tests
 
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
         // Runs on the game's thread and brings back what it throws (the game swallows it there).
-        void Run(Action action)
-        {
-            Exception thrown = null;
-            game.Do(() => { try { action(); } catch (Exception e) { thrown = e; } });
-            if (thrown != null) throw new Exception("on the game thread", thrown);
-        }
+        void Run(Action action) => game.Do(action);
 
-        static object Call(Type t, string name, params object[] args) => t.GetMethod(name, Any).Invoke(null, args);
         static T Get<T>(Type t, string name) => (T)t.GetField(name, Any).GetValue(null);
         static string ConfigFile(string name) => Path.Combine(melvelinPort.ConfigDir, name);
         static string SaveFile(string name) => Path.Combine(melvelinPort.SaveDir, name);
@@ -77,25 +73,8 @@ namespace CharlieWin.Tests
             Assert.True(condition(), "pressed " + key);
         }
 
-        void On(int level)
-        {
-            try { game.WaitFor(() => Game1.menu.curLev == level && Game1.menu.transMode == Menu.TRANS_NONE, 10); }
-            catch (Exception e)
-            {
-                throw new Exception("waiting for screen " + level + ": state " + GameStateManager.gameState + " screen " + Game1.menu.curLev
-                    + " trans " + Game1.menu.transMode + " pause " + GameStateManager.pause + " message " + Game1.menu.messageMgr.GetActive(), e);
-            }
-        }
-
-        // Holds a key down on the game's window for a while (a stick held, for example).
-        void Hold(string key, int ms)
-        {
-            Xdotool("search --sync --onlyvisible --name . windowfocus --sync keydown " + key);
-            Thread.Sleep(ms);
-            Xdotool("keyup " + key);
-        }
-
-        static void Xdotool(string args) => Process.Start(new ProcessStartInfo("xdotool", args) { RedirectStandardError = true }).WaitForExit();
+        void On(int level, [CallerLineNumber] int line = 0) =>
+            game.WaitFor(() => Game1.menu.curLev == level && Game1.menu.transMode == Menu.TRANS_NONE, 10, line: line);
 
         // Pause (Start/Enter), the items of a one-player game, resume with Back, the pause on lost
         // focus when the setting is on, and the in-game Revamp unlocks.
