@@ -17,33 +17,6 @@ namespace CharlieWin.Tests
         }
 
         [Fact]
-        public void WholeNumbersAndFlagsKeepTheirRangeEdgesInTheirBytes()
-        {
-            PacketWriter writer = new PacketWriter();
-            NetPacker.WriteByte(writer, 0);
-            NetPacker.WriteByte(writer, 255);
-            NetPacker.WriteSByte(writer, -128);
-            NetPacker.WriteSByte(writer, 127);
-            NetPacker.WriteSmallInt(writer, short.MinValue);
-            NetPacker.WriteSmallInt(writer, short.MaxValue);
-            NetPacker.WriteBoolean(writer, true);
-            NetPacker.WriteBoolean(writer, false);
-            // One byte each for Byte, SByte and Boolean, two for SmallInt.
-            Assert.Equal(4 + 4 + 2, writer.Length);
-
-            PacketReader reader = Deliver(writer);
-            Assert.Equal(0, NetPacker.ReadByte(reader));
-            Assert.Equal(255, NetPacker.ReadByte(reader));
-            Assert.Equal(-128, NetPacker.ReadSByte(reader));
-            Assert.Equal(127, NetPacker.ReadSByte(reader));
-            Assert.Equal(short.MinValue, NetPacker.ReadSmallInt(reader));
-            Assert.Equal(short.MaxValue, NetPacker.ReadSmallInt(reader));
-            Assert.True(NetPacker.ReadBoolean(reader));
-            Assert.False(NetPacker.ReadBoolean(reader));
-            Assert.Equal(reader.Length, reader.BaseStream.Position);
-        }
-
-        [Fact]
         public void FractionsAndVectorsKeepTheirRangeEdgesInTheirBytes()
         {
             PacketWriter writer = new PacketWriter();

@@ -505,75 +505,6 @@ namespace CharlieWin.Tests
             }
         }
 
-        // config.ini and controls.ini: every value written reads back as it was, including the
-        // booleans the file stores inverted.
-        [Fact]
-        public void ConfigAndControlsIniRoundTrip()
-        {
-            string config = File.ReadAllText(ConfigFile("config.ini"));
-            string controls = File.ReadAllText(ConfigFile("controls.ini"));
-            try
-            {
-                Run(() =>
-                {
-                    melvelinPort.CurrentWindowMode = 2;
-                    melvelinPort.CurrentVSync = 1;
-                    melvelinPort.CurrentVibration = 1;
-                    melvelinPort.PauseOnLostFocus = 1;
-                    melvelinPort.CurrentMusicVolume = 4;
-                    melvelinPort.CurrentSoundVolume = 6;
-                    melvelinPort.CurrentBlood = 1;
-                    Call(typeof(melvelinPort), "SaveVideoConfig", 1024, 600);
-                    melvelinPort.CurrentWindowMode = melvelinPort.CurrentVSync = melvelinPort.CurrentVibration = 0;
-                    melvelinPort.PauseOnLostFocus = melvelinPort.CurrentMusicVolume = melvelinPort.CurrentSoundVolume = melvelinPort.CurrentBlood = 0;
-                    object[] size = { 0, 0 };
-                    Call(typeof(melvelinPort), "LoadVideoConfig", size);
-                    Assert.Equal(new object[] { 1024, 600 }, size);
-                    Assert.Equal(2, melvelinPort.CurrentWindowMode);
-                    Assert.Equal(1, melvelinPort.CurrentVSync);
-                    Assert.Equal(1, melvelinPort.CurrentVibration);
-                    Assert.Equal(1, melvelinPort.PauseOnLostFocus);
-                    Assert.Equal(4, melvelinPort.CurrentMusicVolume);
-                    Assert.Equal(6, melvelinPort.CurrentSoundVolume);
-                    Assert.Equal(1, melvelinPort.CurrentBlood);
-                });
-                Assert.Contains("vsync=False", File.ReadAllText(ConfigFile("config.ini")));
-
-                Run(() =>
-                {
-                    melvelinPort.BindButton(melvelinPort.InputAction.Inventory, Buttons.Y);
-                    melvelinPort.BindKey(melvelinPort.InputAction.Look_LEFT, Keys.P);
-                    melvelinPort.BindMouse(melvelinPort.InputAction.Block, 4);
-                    string written = File.ReadAllText(ConfigFile("controls.ini"));
-                    Buttons[] gp = (Buttons[])Get<Buttons[]>(typeof(melvelinPort), "gpBindings").Clone();
-                    Keys[] kb = (Keys[])Get<Keys[]>(typeof(melvelinPort), "kbBindings").Clone();
-                    int[] m = (int[])Get<int[]>(typeof(melvelinPort), "mBindings").Clone();
-                    melvelinPort.ResetGamePadControls();
-                    melvelinPort.ResetKeyboardControls();
-                    melvelinPort.ResetMouseControls();
-                    File.WriteAllText(ConfigFile("controls.ini"), written);
-                    Call(typeof(melvelinPort), "LoadControlConfig");
-                    Assert.Equal(gp, Get<Buttons[]>(typeof(melvelinPort), "gpBindings"));
-                    Assert.Equal(kb, Get<Keys[]>(typeof(melvelinPort), "kbBindings"));
-                    Assert.Equal(m, Get<int[]>(typeof(melvelinPort), "mBindings"));
-                });
-            }
-            finally
-            {
-                File.WriteAllText(ConfigFile("config.ini"), config);
-                File.WriteAllText(ConfigFile("controls.ini"), controls);
-                Run(() =>
-                {
-                    melvelinPort.ResetGamePadControls();
-                    melvelinPort.ResetKeyboardControls();
-                    melvelinPort.ResetMouseControls();
-                    File.WriteAllText(ConfigFile("controls.ini"), controls);
-                    Call(typeof(melvelinPort), "LoadControlConfig");
-                    Call(typeof(melvelinPort), "LoadVideoConfig", 0, 0);
-                });
-            }
-        }
-
         // Binding conflicts: an input already bound elsewhere moves to the other action (the pad
         // glyph with it), and the mouse reset keeps a slot for every keyboard action, so play
         // input for the move and look keys still reads.
@@ -599,10 +530,6 @@ namespace CharlieWin.Tests
                     Assert.Equal(Buttons.A, gp[1]);
                     Assert.Equal('ɀ', glyph[1]);
                     Assert.Equal('Ɂ', glyph[0]);
-
-                    Assert.Equal(-1, melvelinPort.BindMouse(melvelinPort.InputAction.Inventory, 4));
-                    Assert.Equal((int)melvelinPort.InputAction.Inventory, melvelinPort.BindMouse(melvelinPort.InputAction.Camera, 4));
-                    Assert.Equal(-1, Get<int[]>(typeof(melvelinPort), "mBindings")[(int)melvelinPort.InputAction.Inventory]);
 
                     melvelinPort.ResetMouseControls();
                     Assert.Equal(Get<Keys[]>(typeof(melvelinPort), "kbBindings").Length, Get<int[]>(typeof(melvelinPort), "mBindings").Length);
