@@ -32,7 +32,7 @@ namespace CharlieWin.Tests
         {
             this.game = game;
             // Ports of their own, so copies of the game running beside the tests are not found.
-            Environment.SetEnvironmentVariable("CHARLIE_NET_PORT", "32570");
+            Environment.SetEnvironmentVariable("CHARLIE_NET_PORT", Environment.GetEnvironmentVariable("CHARLIE_NET_PORT") ?? "32570");
             ToMain();
         }
 
