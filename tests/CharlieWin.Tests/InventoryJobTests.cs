@@ -1,7 +1,5 @@
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using CharlieWin.character;
 using CharlieWin.loot;
@@ -13,10 +11,11 @@ using ClothesEdit.character;
 using ClothesEdit.clothes;
 using FoodEdit.food;
 using Xunit;
+using static CharlieWin.Tests.RunningGame;
 
 namespace CharlieWin.Tests
 {
-    // Inventory, shops and crafting in the bar (jobs 13, 22-27): a local game is started from the
+    // Inventory, shops and crafting in the bar: a local game is started from the
     // main menu and the party is sent to the bar, where the shop counter, racks, bartender, inker,
     // mash and ferment stations stand. Purchases, combines and uses go through the game's own
     // methods, the ones its input reaches.
@@ -130,7 +129,7 @@ namespace CharlieWin.Tests
             // The racks keep their stock when the bar is opened again.
             string[] stock = null;
             game.Do(() => stock = RackStock());
-            OpenMap("bar", true);
+            game.OpenMap("bar", true);
             game.Do(() => Assert.Equal(stock, RackStock()));
         }
 
@@ -294,28 +293,12 @@ namespace CharlieWin.Tests
 
         static void TryBuy(int actor) => Call(P.buy, "TryBuy", actor, false, Hero);
 
-        static object Call(object o, string name, params object[] args)
-        {
-            MethodInfo m = o.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .First(x => x.Name == name && x.GetParameters().Length == args.Length);
-            return m.Invoke(o, args);
-        }
-
-        static void Xdotool(string args) => Process.Start(new ProcessStartInfo("xdotool", args)).WaitForExit();
-
         // In a local game's bar with no message, pause or open inventory left over.
         void InBar()
         {
             game.ToLocalGame();
-            OpenMap("bar", false);
+            game.OpenMap("bar", false);
             game.Do(() => { P.inv.active = false; P.inv.invMode = PlayerInv.INV_MODE_NORMAL; P.inv.combineSrc = -1; });
-        }
-
-        void OpenMap(string map, bool again)
-        {
-            if (!again && Game1.map.GetMapName() == map) return;
-            game.Do(() => Game1.map.transMgr.DoBlackTrans(map));
-            game.WaitFor(() => Game1.map.transMgr.trans == 0 && Game1.map.GetMapName() == map, 30);
         }
 
         // With the Revamp cheat "money never decreases" on, a purchase and a tattoo leave the cash.

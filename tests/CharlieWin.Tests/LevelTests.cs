@@ -7,7 +7,7 @@ using Xunit;
 
 namespace CharlieWin.Tests
 {
-    // A level plays (jobs 4, 9, 14): Main > Local game > character select opens hell, its wave
+    // A level plays: Main > Local game > character select opens hell, its wave
     // comes, and the hero's attack key takes hit points from an enemy until it dies.
     [Collection(RunningGameCollection.NAME)]
     public class LevelTests
@@ -42,7 +42,7 @@ namespace CharlieWin.Tests
             game.ToMainMenu();
         }
 
-        // Job 16 and 21: the whole party beaten on the street ends in the world map, where the
+        // Party wipe: the whole party beaten on the street ends in the world map, where the
         // accept key opens the marked node's level.
         [Fact]
         public void APartyWipeEndsInTheWorldMapWhoseNodeOpensItsLevel()
@@ -68,7 +68,7 @@ namespace CharlieWin.Tests
         static Character[] Foes() => Game1.character.Skip(Character.PLAYER_MAX)
             .Where(c => c.exists && c.hp > 0 && c.team == Character.Team.BadGuys).ToArray();
 
-        // Job 9: the grab key beside an enemy holds it, the attack key strikes it in the hold and
+        // Grab: the grab key beside an enemy holds it, the attack key strikes it in the hold and
         // the heavy key throws it, from the start of play in hell.
         [Fact]
         public void TheGrabKeyHoldsAnEnemyThatTheAttackKeyHitsAndTheHeavyKeyThrows()

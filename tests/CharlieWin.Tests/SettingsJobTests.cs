@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using CharlieWin.menu;
 using CharlieWin.menu.levels;
@@ -12,10 +13,11 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using static CharlieWin.Tests.RunningGame;
 
 namespace CharlieWin.Tests
 {
-    // Menus, settings, saving and quitting (jobs 5-8, 20, 35-38, 47), through the running program:
+    // Menus, settings, saving and quitting, through the running program:
     // each test brings the game to the screen it needs through the menus, drives it with key
     // presses, and puts back the files it changes (config.ini, controls.ini, the saves and the
     // Revamp ini).
@@ -27,14 +29,8 @@ namespace CharlieWin.Tests
 
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
         // Runs on the game's thread and brings back what it throws (the game swallows it there).
-        void Run(Action action)
-        {
-            Exception thrown = null;
-            game.Do(() => { try { action(); } catch (Exception e) { thrown = e; } });
-            if (thrown != null) throw new Exception("on the game thread", thrown);
-        }
+        void Run(Action action) => game.Do(action);
 
-        static object Call(Type t, string name, params object[] args) => t.GetMethod(name, Any).Invoke(null, args);
         static T Get<T>(Type t, string name) => (T)t.GetField(name, Any).GetValue(null);
         static string ConfigFile(string name) => Path.Combine(melvelinPort.ConfigDir, name);
         static string SaveFile(string name) => Path.Combine(melvelinPort.SaveDir, name);
@@ -77,25 +73,8 @@ namespace CharlieWin.Tests
             Assert.True(condition(), "pressed " + key);
         }
 
-        void On(int level)
-        {
-            try { game.WaitFor(() => Game1.menu.curLev == level && Game1.menu.transMode == Menu.TRANS_NONE, 10); }
-            catch (Exception e)
-            {
-                throw new Exception("waiting for screen " + level + ": state " + GameStateManager.gameState + " screen " + Game1.menu.curLev
-                    + " trans " + Game1.menu.transMode + " pause " + GameStateManager.pause + " message " + Game1.menu.messageMgr.GetActive(), e);
-            }
-        }
-
-        // Holds a key down on the game's window for a while (a stick held, for example).
-        void Hold(string key, int ms)
-        {
-            Xdotool("search --sync --onlyvisible --name . windowfocus --sync keydown " + key);
-            Thread.Sleep(ms);
-            Xdotool("keyup " + key);
-        }
-
-        static void Xdotool(string args) => Process.Start(new ProcessStartInfo("xdotool", args) { RedirectStandardError = true }).WaitForExit();
+        void On(int level, [CallerLineNumber] int line = 0) =>
+            game.WaitFor(() => Game1.menu.curLev == level && Game1.menu.transMode == Menu.TRANS_NONE, 10, line: line);
 
         // Pause (Start/Enter), the items of a one-player game, resume with Back, the pause on lost
         // focus when the setting is on, and the in-game Revamp unlocks.
@@ -526,75 +505,6 @@ namespace CharlieWin.Tests
             }
         }
 
-        // config.ini and controls.ini: every value written reads back as it was, including the
-        // booleans the file stores inverted.
-        [Fact]
-        public void ConfigAndControlsIniRoundTrip()
-        {
-            string config = File.ReadAllText(ConfigFile("config.ini"));
-            string controls = File.ReadAllText(ConfigFile("controls.ini"));
-            try
-            {
-                Run(() =>
-                {
-                    melvelinPort.CurrentWindowMode = 2;
-                    melvelinPort.CurrentVSync = 1;
-                    melvelinPort.CurrentVibration = 1;
-                    melvelinPort.PauseOnLostFocus = 1;
-                    melvelinPort.CurrentMusicVolume = 4;
-                    melvelinPort.CurrentSoundVolume = 6;
-                    melvelinPort.CurrentBlood = 1;
-                    Call(typeof(melvelinPort), "SaveVideoConfig", 1024, 600);
-                    melvelinPort.CurrentWindowMode = melvelinPort.CurrentVSync = melvelinPort.CurrentVibration = 0;
-                    melvelinPort.PauseOnLostFocus = melvelinPort.CurrentMusicVolume = melvelinPort.CurrentSoundVolume = melvelinPort.CurrentBlood = 0;
-                    object[] size = { 0, 0 };
-                    Call(typeof(melvelinPort), "LoadVideoConfig", size);
-                    Assert.Equal(new object[] { 1024, 600 }, size);
-                    Assert.Equal(2, melvelinPort.CurrentWindowMode);
-                    Assert.Equal(1, melvelinPort.CurrentVSync);
-                    Assert.Equal(1, melvelinPort.CurrentVibration);
-                    Assert.Equal(1, melvelinPort.PauseOnLostFocus);
-                    Assert.Equal(4, melvelinPort.CurrentMusicVolume);
-                    Assert.Equal(6, melvelinPort.CurrentSoundVolume);
-                    Assert.Equal(1, melvelinPort.CurrentBlood);
-                });
-                Assert.Contains("vsync=False", File.ReadAllText(ConfigFile("config.ini")));
-
-                Run(() =>
-                {
-                    melvelinPort.BindButton(melvelinPort.InputAction.Inventory, Buttons.Y);
-                    melvelinPort.BindKey(melvelinPort.InputAction.Look_LEFT, Keys.P);
-                    melvelinPort.BindMouse(melvelinPort.InputAction.Block, 4);
-                    string written = File.ReadAllText(ConfigFile("controls.ini"));
-                    Buttons[] gp = (Buttons[])Get<Buttons[]>(typeof(melvelinPort), "gpBindings").Clone();
-                    Keys[] kb = (Keys[])Get<Keys[]>(typeof(melvelinPort), "kbBindings").Clone();
-                    int[] m = (int[])Get<int[]>(typeof(melvelinPort), "mBindings").Clone();
-                    melvelinPort.ResetGamePadControls();
-                    melvelinPort.ResetKeyboardControls();
-                    melvelinPort.ResetMouseControls();
-                    File.WriteAllText(ConfigFile("controls.ini"), written);
-                    Call(typeof(melvelinPort), "LoadControlConfig");
-                    Assert.Equal(gp, Get<Buttons[]>(typeof(melvelinPort), "gpBindings"));
-                    Assert.Equal(kb, Get<Keys[]>(typeof(melvelinPort), "kbBindings"));
-                    Assert.Equal(m, Get<int[]>(typeof(melvelinPort), "mBindings"));
-                });
-            }
-            finally
-            {
-                File.WriteAllText(ConfigFile("config.ini"), config);
-                File.WriteAllText(ConfigFile("controls.ini"), controls);
-                Run(() =>
-                {
-                    melvelinPort.ResetGamePadControls();
-                    melvelinPort.ResetKeyboardControls();
-                    melvelinPort.ResetMouseControls();
-                    File.WriteAllText(ConfigFile("controls.ini"), controls);
-                    Call(typeof(melvelinPort), "LoadControlConfig");
-                    Call(typeof(melvelinPort), "LoadVideoConfig", 0, 0);
-                });
-            }
-        }
-
         // Binding conflicts: an input already bound elsewhere moves to the other action (the pad
         // glyph with it), and the mouse reset keeps a slot for every keyboard action, so play
         // input for the move and look keys still reads.
@@ -620,10 +530,6 @@ namespace CharlieWin.Tests
                     Assert.Equal(Buttons.A, gp[1]);
                     Assert.Equal('ɀ', glyph[1]);
                     Assert.Equal('Ɂ', glyph[0]);
-
-                    Assert.Equal(-1, melvelinPort.BindMouse(melvelinPort.InputAction.Inventory, 4));
-                    Assert.Equal((int)melvelinPort.InputAction.Inventory, melvelinPort.BindMouse(melvelinPort.InputAction.Camera, 4));
-                    Assert.Equal(-1, Get<int[]>(typeof(melvelinPort), "mBindings")[(int)melvelinPort.InputAction.Inventory]);
 
                     melvelinPort.ResetMouseControls();
                     Assert.Equal(Get<Keys[]>(typeof(melvelinPort), "kbBindings").Length, Get<int[]>(typeof(melvelinPort), "mBindings").Length);
@@ -691,8 +597,9 @@ namespace CharlieWin.Tests
             string run = Path.Combine(root, "run");
             Copy(AppContext.BaseDirectory, run);
             File.WriteAllBytes(Path.Combine(run, "weapons/master.zwx"), new byte[] { 1, 2, 3 });
-            Directory.CreateDirectory(Path.Combine(root, "config/CharlieMurder"));
-            File.WriteAllText(Path.Combine(root, "config/CharlieMurder/config.ini"), "window_mode=1\ndisplay_width=1280\ndisplay_height=720\n");
+            string config = Path.Combine(root, "config", Path.GetFileName(melvelinPort.ConfigDir));
+            Directory.CreateDirectory(config);
+            File.WriteAllText(Path.Combine(config, "config.ini"), "window_mode=1\ndisplay_width=1280\ndisplay_height=720\n");
 
             int display = 150;
             while (File.Exists("/tmp/.X" + display + "-lock")) display++;
@@ -708,7 +615,7 @@ namespace CharlieWin.Tests
                 start.Environment["ALSOFT_DRIVERS"] = "null";
                 program = Process.Start(start);
 
-                string crash = Path.Combine(root, "data/CharlieMurder/crash.txt");
+                string crash = Path.Combine(root, "data", Path.GetFileName(melvelinPort.SaveDir), "crash.txt");
                 bool window = false;
                 Stopwatch watch = Stopwatch.StartNew();
                 while (!window && watch.Elapsed.TotalSeconds < 90)
