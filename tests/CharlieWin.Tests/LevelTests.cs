@@ -2,12 +2,13 @@ using System.Linq;
 using CharlieWin.character;
 using CharlieWin.map.specialModes;
 using CharlieWin.menu;
+using CharlieWin.particles;
 using Microsoft.Xna.Framework;
 using Xunit;
 
 namespace CharlieWin.Tests
 {
-    // A level plays (jobs 4, 9, 14): Main > Local game > character select opens hell, its wave
+    // A level plays (jobs 4, 9, 10, 14): Main > Local game > character select opens hell, its wave
     // comes, and the hero's attack key takes hit points from an enemy until it dies.
     [Collection(RunningGameCollection.NAME)]
     public class LevelTests
@@ -61,6 +62,24 @@ namespace CharlieWin.Tests
             game.Press("space");
             game.WaitFor(() => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING, 30);
             Assert.Equal(Game1.worldMap.latestMap, Game1.map.GetMapName());
+
+            game.ToMainMenu();
+        }
+
+        // Job 10: RT with X casts the hero's starting spell. Charlie's (VoxSmoke) has only a
+        // ContinuousMagic, which its smoke (particle 151) comes from.
+        [Fact]
+        public void RTWithXCastsTheStartingSpellWhoseSmokeShows()
+        {
+            game.ToMainMenu();
+            game.ToLocalGame();
+            Character hero = Game1.character[0];
+            // The fall into hell and the reveal after it hold the keys.
+            game.WaitFor(() => Game1.map.specialModeMgr.mode != SpecialModeCatalog.MODE_HELLIN
+                && Game1.map.specialModeMgr.GetSpecialCharMove(hero.ID) == 0 && hero.cAnim.animName == "idle", 60);
+            game.Do(() => Game1.gamerPlayerMap.GetPlayer(hero).magic.coolDown[hero.stats.specialSlot[0]] = 0);
+            game.Press("r+u");
+            game.WaitFor(() => Game1.pMan.particle.Any(p => p.exists && p.type == ParticleCatalog.TOTAL_PARTICLES), 5);
 
             game.ToMainMenu();
         }

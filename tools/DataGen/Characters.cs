@@ -53,7 +53,7 @@ namespace DataGen
             "down|1 60 110 1.57;0 140 200 0;2 72 105 1.57;3 48 105 1.57;4 -35 25 1.57;5 -55 25 1.57",
             "getup|1 0 40 -0.3;0 -15 45 0;2 -10 40 0.5;3 0 40 0.3;4 -20 15 1.2;5 10 20 0",
             "block|2 -30 -20 1.1;3 -20 -25 0.9;1 5 0 0.05",
-            "cast|2 -45 -45 1.9;3 -40 -40 1.7;T48 -130 -170 3.14",
+            "cast|2 -45 -45 1.9;3 -40 -40 1.7;T48 -130 -170 3.14;T14 -130 -170 3.14",
             "reach|2 -45 -30 1.57;3 -40 -25 1.57;T27 -110 -150 3.14",
             "hold|2 -45 -30 1.57;3 -40 -25 1.57;T8 -110 -60 3.14",
             "holdpunch<hold|3 -60 -40 1.57;T0 -110 -150 3.14",
@@ -185,7 +185,8 @@ namespace DataGen
         const string OthersOnly = "skinless zapped guts exe armchop brainsmash braineat stomped sploded bludged " +
             "wallspiked drained fsploded fsplodedland heartripped heartripland";
         const string Nobody = "stompled stompledend init counteridle counterrun";
-        // Heroes fight with the X/Y combo and cast their spell (trigger 48) as "special".
+        // Heroes fight with the X/Y combo and cast their spell as "special": trigger 48 runs its
+        // OneShotMagic, 14 its ContinuousMagic.
         static readonly Dictionary<string, string> HeroTable = new Dictionary<string, string>
         {
             { "attack", "COMBO" }, { "strong", "UPPER" }, { "special", "CAST" },
