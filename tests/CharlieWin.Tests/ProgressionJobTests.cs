@@ -311,6 +311,37 @@ namespace CharlieWin.Tests
             });
         }
 
+        // Job 16: street's quest ends, once both waves are beaten, with the tally of the kills;
+        // the script marks street clear only after it.
+        [Fact]
+        public void ClearingStreetShowsTheTallyThenMarksItClear()
+        {
+            InPlay();
+            OpenMap("street", true);
+            int kills = 0;
+            game.Do(() => { Game1.map.clearList.Remove("street"); P.postScreen.Reset(); });
+            for (int i = 0; i < 120 && !Game1.map.postScreen.active; i++)
+            {
+                game.Do(() =>
+                {
+                    Hero.hp = Hero.GetMaxHP();
+                    if (Game1.map.waitingForRightX) Hero.loc.X = 3400;
+                    for (int e; (e = Enemy()) > -1; kills++)
+                    {
+                        Game1.character[e].lastHitBy = Hero.ID;
+                        Game1.character[e].charUpdate.KillMe(false);
+                    }
+                });
+                game.Wait(0.5);
+            }
+            Assert.True(Game1.map.postScreen.active && Game1.map.postScreen.mode == PostScreen.MODE_POST, StateNow());
+            Assert.False(Game1.map.CheckClear());
+            Until(() => P.postScreen.complete, 20);
+            Assert.Equal(kills, P.postScreen.displayKills);
+            Until(() => Game1.map.CheckClear(), 20);
+            Assert.False(Game1.map.postScreen.active);
+        }
+
         static int Enemy()
         {
             for (int i = 4; i < Game1.character.Length; i++)
