@@ -279,6 +279,25 @@ namespace CharlieWin.Tests
             });
         }
 
+        // The bar's shop also sells a misc item (a dye) and a relic: both paid for, both carried.
+        [Fact]
+        public void ShopSellsAMiscItemAndARelic()
+        {
+            InBar();
+            game.Do(() =>
+            {
+                int misc = Actors().First(i => Game1.actorMgr.actor[i].miscItem > -1);
+                int relic = Actors().First(i => Game1.actorMgr.actor[i].relic > -1);
+                int item = Game1.actorMgr.actor[misc].miscItem, r = Game1.actorMgr.actor[relic].relic;
+                P.cash = MiscItemCatalog.itemDef[item].price + RelicMgr.relicDesc[r].cost;
+                TryBuy(misc);
+                TryBuy(relic);
+                Assert.Equal(0, P.cash, 2);
+                Assert.Contains(P.inv.invLoot, l => l.miscItem != null && l.miscItem.def == item);
+                Assert.Contains(P.inv.invLoot, l => l.relic == r);
+            });
+        }
+
         static Food Food(string name) => new Food(Game1.food.food.First(f => f.name.ToString() == name));
 
         static int AddMisc(int def) => P.inv.AddLoot(new Loot { miscItem = new MiscItem(def, 0) });

@@ -23,7 +23,8 @@ namespace DataGen
         // name | xSize | backdrop (MapBack idx) | things, ';' apart | script, ';' apart.
         // Things (layer-1 segs): "w <weapon> x y" a weapon lying there, "s <smashable> x y",
         // "a <monster> x y anim [food]" a "chars" actor playing that CharDef animation (racks:
-        // 23 world-map door, 14 shop counter, 98 mash, 100 ferment, clothes_/hat_ racks).
+        // 23 world-map door, 14 shop counter, 98 mash, 100 ferment, clothes_/hat_ racks) that
+        // sells food, or "misc_<item>" / "relic_<relic name>" (GameMap.Read).
         static readonly string[] Levels = new[]
         {
             "hell|3|4|w bat 900 800;w pipe 1800 1000;s crate 1300 700;s barrel 2600 900|" +
@@ -33,7 +34,8 @@ namespace DataGen
                 "makebucket 4 8;addbucket zombie;addbucket ninja;addbucket fatty;bucketwait;postscreen;postwait;setclear;xit 0;endlevel bar",
             "bar|2|6|a racks 300 700 23;a racks 800 650 14;a racks 1100 650 1;a racks 1300 650 2;" +
                 "a bartender 1600 700 0 Burger;a inker 1900 700 0;a racks 900 1050 98;a racks 1300 1050 100;" +
-                "a racks 1800 1050 37;s crate 2300 1000|camcash 1000 900;setclear;altlevel ring;xit 0;endlevel homehall",
+                "a racks 1800 1050 37;a bartender 2200 650 0 misc_RedDye;a bartender 2200 850 0 relic_Rusty Key;" +
+                "s crate 2300 1000|camcash 1000 900;setclear;altlevel ring;xit 0;endlevel homehall",
             // The ring (PvP, two heroes or more) is entered by the bar's travel door (anim 37).
             "ring|2|6||ringmode;setringhall bar",
             // One door (anim 37) per player, in 1280-wide segments 1..4, to that player's home; in
