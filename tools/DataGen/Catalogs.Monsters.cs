@@ -36,7 +36,7 @@ namespace DataGen
             "inker|inker|inker|100 0 0 0 0|0 0 0 100 0||000000000||",
             "bartender|bartender|bartender|100 0 0 0 0|0 0 0 100 0||000000000||",
             "paramedic|paramedic|paramedic|100 0 300 0 0|0 9 0 100 0||000000000||",
-        }.Concat(J5Maps.Cast).ToArray();
+        }.Concat(SetPieceMaps.Cast).ToArray();
 
         static void WriteMonsters()
         {

@@ -26,8 +26,8 @@ namespace DataGen
             Catalogs.Write();
             Characters.Write();
             Maps.Write();
-            J5Maps.Write();
-            J5EndsA.Write();
+            SetPieceMaps.Write();
+            ModeEndMaps.Write();
         }
     }
 }

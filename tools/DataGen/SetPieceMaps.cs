@@ -4,12 +4,12 @@ using GuitarEdit.guitar;
 namespace DataGen
 {
     /// <summary>
-    /// Maps for the special modes (issue J5). Two set-piece maps hold, after an end line, one
+    /// Maps for the special modes. Two set-piece maps hold, after an end line, one
     /// tagged block per map-script command that starts a mode ("#m26" then the command, then end),
     /// so a script can jump to the tag of the mode it wants; the other maps are the ones the
     /// modes read or travel to by name, plain floors, with internet (the post-game map) among them.
     /// </summary>
-    public static class J5Maps
+    public static class SetPieceMaps
     {
         // mode number | the script line that starts it.
         static readonly string[] Starts =
