@@ -12,8 +12,10 @@ namespace DataGen
             "Hell|hell pdemohell|mapfloor mapprops imp goliath punktroll potato|imp ogre trolly potato",
             "Street|street internet|mapfloor mapprops zombie zombie2 ninja fatty potato racks|zombie ninja fatty potato racks",
             "Bar|bar|mapfloor mapprops racks inker bartender|racks inker bartender",
-            // The defs of the foreground figures modes 46-90 add there (GroceryGhostMode, TrackFire).
-            "SetPieces2|setpieces2|mapfloor mapprops|brute mortimer circe imp",
+            // The set-piece maps: those of modes 0-44 with hell's sheets and defs (boss imp), those
+            // of 45-90 with the defs of the foreground figures they add (GroceryGhostMode, TrackFire).
+            "SetPieces1|setpieces1 " + SetPieceMaps.Names(0, 45) + "|mapfloor mapprops imp goliath punktroll potato|imp ogre trolly potato",
+            "SetPieces2|setpieces2 " + SetPieceMaps.Names(45, 100) + "|mapfloor mapprops|brute mortimer circe imp",
             // The songs: entering one of these maps changes group, so the transition is a black out
             // (TransitionMgr starts TrackHum/TrackGuest on it).
             "Apartment|trackhum apartment|mapfloor mapprops|",

@@ -37,9 +37,10 @@ namespace DataGen
             // The ring (PvP, two heroes or more) is entered by the bar's travel door (anim 37).
             "ring|2|6||ringmode;setringhall bar",
             // One door (anim 37) per player, in 1280-wide segments 1..4, to that player's home; in
-            // homehall mode no other door works (PlayerSell.cs:146), so the way out is walking left.
+            // homehall mode no other door works (PlayerSell.cs:146), so the ways out are walking
+            // left, to the bar, and right, to the set-piece hall (SetPieceMaps).
             "homehall|6|6|a racks 1920 560 37;a racks 3200 560 37;a racks 4480 560 37;a racks 5760 560 37|" +
-                "homehall;setclear;leftexit bar;altlevelseg 1 home1;altlevelseg 2 home2;altlevelseg 3 home3;altlevelseg 4 home4",
+                "homehall;setclear;leftexit bar;altlevelseg 1 home1;altlevelseg 2 home2;altlevelseg 3 home3;altlevelseg 4 home4;xit 0;endlevel setpiecehall",
         }.Concat(Enumerable.Range(1, 4).Select(i => "home" + i + "|2|6|a racks 640 600 37;a racks 1800 600 23|home " + i + ";altlevel homehall")).ToArray();
 
         // World-map nodes: map | title (a GameWorldMap strcatalog key) | x y | neighbour slots.

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using GuitarEdit.guitar;
 
@@ -6,8 +7,9 @@ namespace DataGen
     /// <summary>
     /// Maps for the special modes. Two set-piece maps hold, after an end line, one
     /// tagged block per map-script command that starts a mode ("#m26" then the command, then end),
-    /// so a script can jump to the tag of the mode it wants; the other maps are the ones the
-    /// modes read or travel to by name, plain floors, with internet (the post-game map) among them.
+    /// so a script can jump to the tag of the mode it wants; a player enters each start by a map
+    /// of its own behind a hall door; the other maps are the ones the modes read or travel to by
+    /// name, plain floors, with internet (the post-game map) among them.
     /// </summary>
     public static class SetPieceMaps
     {
@@ -70,10 +72,26 @@ namespace DataGen
         public static string[] Cast => CastTable.Select(r => r.Split('|'))
             .Select(f => f[0] + "|" + f[1] + "|" + f[2] + "|100 10 250 5 5|0 " + f[3] + " 0 100 0||" + (f.Length > 4 ? f[4] : "000000000") + "||").ToArray();
 
+        static int Mode(string start) => int.Parse(start.Split('|')[0]);
+
+        // The set-piece maps a player enters, one per start, named by its mode ("setpiece26").
+        public static string Names(int from, int to) => string.Join(" ", Starts.Where(s => Mode(s) >= from && Mode(s) < to).Select(s => "setpiece" + Mode(s)));
+
         public static void Write()
         {
-            Maps.WriteLevel(SetPieces("setpieces1", Starts.Where(s => int.Parse(s.Split('|')[0]) < 45)));
-            Maps.WriteLevel(SetPieces("setpieces2", Starts.Where(s => int.Parse(s.Split('|')[0]) >= 45)));
+            Maps.WriteLevel(SetPieces("setpieces1", Starts.Where(s => Mode(s) < 45)));
+            Maps.WriteLevel(SetPieces("setpieces2", Starts.Where(s => Mode(s) >= 45)));
+            // The way a player goes: the home hall's right edge leads to the set-piece hall, whose
+            // doors lead to halls of ten doors, each door to a map of one start. The start waits
+            // until the door's black-in is over: while the map is read the party is not there yet
+            // (BurgerDie spawns its burger at a hero) and a travel (endlevel trackhum) is lost.
+            foreach (string s in Starts)
+                Maps.WriteLevel(new[] { "setpiece" + Mode(s), "4", "6", Things(Mode(s) < 45), "wait 3;" + s.Split('|')[1] });
+            string[] doors = Names(0, 100).Split(' ');
+            string[] halls = Enumerable.Range(1, (doors.Length + 9) / 10).Select(i => "setpiecehall" + i).ToArray();
+            Hall("setpiecehall", "homehall", halls);
+            for (int i = 0; i < halls.Length; i++)
+                Hall(halls[i], "setpiecehall", doors.Skip(i * 10).Take(10).ToArray());
             foreach (string name in Named)
                 Maps.WriteLevel(new[] { name, "4", "6", "", "setclear" });
             // After the ending (EndGame starts InternetIn on it), and on a new game once won; its
@@ -101,19 +119,32 @@ namespace DataGen
             g.Write();
         }
 
+        // A hall with one travel door (anim 37) per 1280-wide segment, to that segment's map
+        // (altlevelseg, as in the home hall); walking left leads back.
+        static void Hall(string name, string back, string[] doors)
+        {
+            Maps.WriteLevel(new[] { name, Math.Max(2, doors.Length).ToString(), "6", string.Concat(doors.Select((d, i) => ";a racks " + (i * 1280 + 640) + " 700 37")),
+                "setclear;leftexit " + back + string.Concat(doors.Select((d, i) => ";altlevelseg " + i + " " + d)) });
+        }
+
         static string[] SetPieces(string name, System.Collections.Generic.IEnumerable<string> starts)
         {
             // A jump to a tag looks from the line after the current one, and the script rests on the
             // line after its end, so one spare tag stands there.
             string script = "end;#" + name + ";" + string.Join(";", starts.Select(s => "#m" + s.Replace("|", ";") + ";end"));
+            return new[] { name, "4", "6", Things(name == "setpieces1"), script };
+        }
+
+        static string Things(bool first)
+        {
             // The map actors some modes find by monster name (TrapDoor, Mortimode, OneMode, WretchMode).
-            // Set piece 1 also holds a babe for the activator to wake, enough actors for the
+            // Set piece 1 (modes 0-44) also holds a babe for the activator to wake, enough actors for the
             // mashup's cast in slots 7 and 15, the boat the boat modes carry (flag 61), the
             // scroll limit the riding modes scroll up to (flag 47) and BurgerMake's grinder with
             // the six ingredients its recipe takes.
-            string pad = name == "setpieces1" ? ";a babe 2900 700 0" + string.Concat(Enumerable.Repeat(";a mummer 3300 1000 0", 10)) + ";m 61 3000 700;m 47 8000 -1000"
+            string pad = first ? ";a babe 2900 700 0" + string.Concat(Enumerable.Repeat(";a mummer 3300 1000 0", 10)) + ";m 61 3000 700;m 47 8000 -1000"
                 + ";s grinder 3223 900;w bun 1400 900;w tomatoes 1600 900;w onions 1800 900;w lettuce 2000 900;w meat 2200 900;w bun 2400 900" : "";
-            return new[] { name, "4", "6", "a mortighost 900 700 0;a props 1300 700 0;a mortimer 1700 700 0;a one 2100 700 0;a wretch 2500 700 0" + pad, script };
+            return "a mortighost 900 700 0;a props 1300 700 0;a mortimer 1700 700 0;a one 2100 700 0;a wretch 2500 700 0" + pad;
         }
     }
 }
