@@ -262,7 +262,7 @@ namespace CharlieWin.Tests
             updateGame.Invoke(game.Game, new object[] { new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 30.0)) });
         }
 
-        // A player's way into a set piece (job 17): walking right out of the home hall leads to
+        // A player's way into a set piece: walking right out of the home hall leads to
         // the set-piece hall, its first door to the first hall of set pieces, and that hall's
         // sixth door to the map whose script starts the boss toast once the party is in.
         [Fact]
@@ -270,20 +270,20 @@ namespace CharlieWin.Tests
         {
             game.ToLocalGame();
             game.Do(() => Game1.map.transMgr.DoBlackTrans("homehall"));
-            // A door takes a quarter second's hold: xdotool's own sleep lengthens Press's.
             Through("homehall", 7600, "d", "setpiecehall");
-            Through("setpiecehall", 640, "u sleep 0.3", "setpiecehall1");
-            Through("setpiecehall1", 5 * 1280 + 640, "u sleep 0.3", "setpiece10");
+            Through("setpiecehall", 640, "u", "setpiecehall1");
+            Through("setpiecehall1", 5 * 1280 + 640, "u", "setpiece10");
             game.WaitFor(() => Game1.map.specialModeMgr.mode == SpecialModeCatalog.MODE_BOSSTOAST, 10);
         }
 
-        // In map, the hero stands at x and presses key until the way out there leads to next.
+        // In map, the hero stands at x and holds key (a door takes a quarter second) until the
+        // way out there leads to next.
         void Through(string map, float x, string key, string next)
         {
             game.WaitFor(() => Game1.map.GetMapName() == map && Game1.map.transMgr.trans == 0, 30);
             game.Do(() => Game1.character[0].loc = new Vector3(x, 700, 0));
             for (int i = 0; i < 5 && Game1.map.GetMapName() == map && Game1.map.transMgr.trans == 0; i++)
-                game.Press(key);
+                RunningGame.Hold(key, 500);
             game.WaitFor(() => Game1.map.GetMapName() == next && Game1.map.transMgr.trans == 0, 30);
         }
     }
