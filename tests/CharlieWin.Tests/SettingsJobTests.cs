@@ -28,21 +28,19 @@ namespace CharlieWin.Tests
         public SettingsJobTests(RunningGame game) { this.game = game; }
 
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
-        // Runs on the game's thread and brings back what it throws (the game swallows it there).
-        void Run(Action action) => game.Do(action);
 
         static T Get<T>(Type t, string name) => (T)t.GetField(name, Any).GetValue(null);
         static string ConfigFile(string name) => Path.Combine(melvelinPort.ConfigDir, name);
         static string SaveFile(string name) => Path.Combine(melvelinPort.SaveDir, name);
         // Read on the game's thread, which writes the file every frame while a Revamp screen shows.
-        string Ini { get { string text = null; Run(() => text = File.ReadAllText("Revamp_Configuration.ini")); return text; } }
+        string Ini { get { string text = null; game.Do(() => text = File.ReadAllText("Revamp_Configuration.ini")); return text; } }
 
         // Moves the highlight of the current screen to a row and accepts it with Space; a row that
         // leads to another screen is pressed again if the press was missed.
         void Choose(int level, int row, bool stays = false)
         {
             game.WaitFor(() => Game1.menu.curLev == level && Game1.menu.transMode == Menu.TRANS_NONE, 10);
-            Run(() => Game1.menu.level[level].selected = row);
+            game.Do(() => Game1.menu.level[level].selected = row);
             for (int i = 0; i < 3; i++)
             {
                 game.Press("space");
@@ -111,15 +109,15 @@ namespace CharlieWin.Tests
             Action<bool> setActive = on => isActive.SetValue(platform, on);
             try
             {
-                Run(() => { melvelinPort.PauseOnLostFocus = 1; setActive(false); });
+                game.Do(() => { melvelinPort.PauseOnLostFocus = 1; setActive(false); });
                 game.Wait(0.5);
                 Assert.False(GameStateManager.pause, "off: losing focus does not pause");
-                Run(() => melvelinPort.PauseOnLostFocus = 0);
+                game.Do(() => melvelinPort.PauseOnLostFocus = 0);
                 game.WaitFor(() => GameStateManager.pause && Game1.menu.curLev == Menu.LEVEL_PAUSE, 5);
             }
             finally
             {
-                Run(() => { setActive(true); melvelinPort.PauseOnLostFocus = setting; });
+                game.Do(() => { setActive(true); melvelinPort.PauseOnLostFocus = setting; });
             }
             game.Wait(0.5);
             game.Press("Escape");
@@ -172,12 +170,12 @@ namespace CharlieWin.Tests
                 On(Menu.LEVEL_SETTINGS);
                 MenuLevel settings = Game1.menu.level[Menu.LEVEL_SETTINGS];
                 int sound = settings.item[menu.levels.Settings.SOUND].selX;
-                Run(() => settings.selected = menu.levels.Settings.SOUND);
+                game.Do(() => settings.selected = menu.levels.Settings.SOUND);
                 game.Press(sound > 0 ? "Left" : "Right");
                 int want = sound > 0 ? sound - 1 : 1;
                 game.WaitFor(() => melvelinPort.CurrentSoundVolume == want, 5);
                 int blood = settings.item[menu.levels.Settings.BLOOD].selX;
-                Run(() => settings.selected = menu.levels.Settings.BLOOD);
+                game.Do(() => settings.selected = menu.levels.Settings.BLOOD);
                 PressUntil(blood == 0 ? "Right" : "Left", () => Game1.settings.bloodType == 1 - blood);
 
                 Choose(Menu.LEVEL_SETTINGS, menu.levels.Settings.BACK);
@@ -188,7 +186,7 @@ namespace CharlieWin.Tests
                 Assert.Contains("window_mode=" + melvelinPort.CurrentWindowMode, written);
 
                 // What the next start reads.
-                Run(() =>
+                game.Do(() =>
                 {
                     melvelinPort.CurrentSoundVolume = 3;
                     Game1.settings.bloodType = blood;
@@ -202,7 +200,7 @@ namespace CharlieWin.Tests
             finally
             {
                 File.WriteAllText(ConfigFile("config.ini"), saved);
-                Run(() => Call(typeof(melvelinPort), "LoadVideoConfig", 0, 0));
+                game.Do(() => Call(typeof(melvelinPort), "LoadVideoConfig", 0, 0));
             }
         }
 
@@ -249,14 +247,14 @@ namespace CharlieWin.Tests
                 On(Menu.LEVEL_MAIN);
 
                 // In play the bound key jumps (menus keep their fixed keys).
-                Run(() => melvelinPort.BindKey(melvelinPort.InputAction.JumpAccept, Keys.H));
+                game.Do(() => melvelinPort.BindKey(melvelinPort.InputAction.JumpAccept, Keys.H));
                 game.ToLocalGame();
                 Xdotool("search --sync --onlyvisible --name . windowfocus --sync keydown h");
                 try
                 {
                     game.Wait(0.3);
                     bool jump = false;
-                    Run(() => { jump = melvelinPort.GetInputDigital(0, melvelinPort.InputAction.JumpAccept); });
+                    game.Do(() => { jump = melvelinPort.GetInputDigital(0, melvelinPort.InputAction.JumpAccept); });
                     Assert.True(jump, "H is jump in play");
                 }
                 finally
@@ -266,9 +264,9 @@ namespace CharlieWin.Tests
             }
             finally
             {
-                Run(() => { melvelinPort.ResetKeyboardControls(); melvelinPort.ResetMouseControls(); });
+                game.Do(() => { melvelinPort.ResetKeyboardControls(); melvelinPort.ResetMouseControls(); });
                 File.WriteAllText(ConfigFile("controls.ini"), saved);
-                Run(() => Call(typeof(melvelinPort), "LoadControlConfig"));
+                game.Do(() => Call(typeof(melvelinPort), "LoadControlConfig"));
             }
         }
 
@@ -287,11 +285,11 @@ namespace CharlieWin.Tests
                 Choose(Menu.LEVEL_MAIN, 6);
                 Choose(Menu.LEVEL_CONFIG, 1);
                 On(Menu.LEVEL_CHEATS);
-                Run(() => Game1.menu.level[Menu.LEVEL_CHEATS].selected = 0);
+                game.Do(() => Game1.menu.level[Menu.LEVEL_CHEATS].selected = 0);
                 PressUntil("Left", () => Ini.Contains("allBandsUnlocked = false"));
                 PressUntil("Right", () => Ini.Contains("allBandsUnlocked = true"));
                 bool unlocked = false;
-                Run(() => unlocked = Game1.player.GetMainPlayer().GetAnyBandUnlocked());
+                game.Do(() => unlocked = Game1.player.GetMainPlayer().GetAnyBandUnlocked());
                 Assert.True(unlocked);
                 PressUntil("Left", () => Ini.Contains("allBandsUnlocked = false"));
                 PressUntil("Escape", () => Game1.menu.curLev == Menu.LEVEL_CONFIG);
@@ -302,13 +300,13 @@ namespace CharlieWin.Tests
                 game.Wait(2.5);
                 game.Press("space");
                 game.WaitFor(() => !Game1.menu.messageMgr.GetActive(), 5);
-                Run(() => Game1.menu.level[24].selected = 0);
+                game.Do(() => Game1.menu.level[24].selected = 0);
                 PressUntil("Right", () => Ini.Contains("PaxDemoMode = true"));
                 Pause pause = (Pause)Game1.menu.level[Menu.LEVEL_PAUSE];
-                Run(() => pause.InitMenu());
+                game.Do(() => pause.InitMenu());
                 Assert.True(pause.item[1].locked && pause.item[5].locked);
                 PressUntil("Left", () => Ini.Contains("PaxDemoMode = false"));
-                Run(() => pause.InitMenu());
+                game.Do(() => pause.InitMenu());
                 Assert.False(pause.item[5].locked);
                 PressUntil("Escape", () => Game1.menu.curLev == Menu.LEVEL_CONFIG);
 
@@ -323,9 +321,9 @@ namespace CharlieWin.Tests
                 game.Wait(2.5);
                 game.Press("space");
                 game.WaitFor(() => !Game1.menu.messageMgr.GetActive(), 5);
-                Run(() => Game1.menu.level[Menu.LEVEL_TEXTURE_MENU].selected = 0);
+                game.Do(() => Game1.menu.level[Menu.LEVEL_TEXTURE_MENU].selected = 0);
                 PressUntil("Right", () => Ini.Contains("CustomCharlieActive = true"));
-                Run(() => Game1.menu.level[Menu.LEVEL_TEXTURE_MENU].Select(0));
+                game.Do(() => Game1.menu.level[Menu.LEVEL_TEXTURE_MENU].Select(0));
                 On(Menu.LEVEL_CONFIG);
                 Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(tex));
                 Assert.Equal(original, File.ReadAllBytes("IMPORTANT/charlie.xnb"));
@@ -334,9 +332,9 @@ namespace CharlieWin.Tests
                 game.Wait(2.5);
                 game.Press("space");
                 game.WaitFor(() => !Game1.menu.messageMgr.GetActive(), 5);
-                Run(() => Game1.menu.level[Menu.LEVEL_TEXTURE_MENU].selected = 0);
+                game.Do(() => Game1.menu.level[Menu.LEVEL_TEXTURE_MENU].selected = 0);
                 PressUntil("Left", () => Ini.Contains("CustomCharlieActive = false"));
-                Run(() => { Game1.menu.level[Menu.LEVEL_TEXTURE_MENU].selected = 5; Game1.menu.level[Menu.LEVEL_TEXTURE_MENU].Select(0); });
+                game.Do(() => { Game1.menu.level[Menu.LEVEL_TEXTURE_MENU].selected = 5; Game1.menu.level[Menu.LEVEL_TEXTURE_MENU].Select(0); });
                 On(Menu.LEVEL_CONFIG);
                 Assert.Equal(original, File.ReadAllBytes(tex));
                 game.Press("Escape");
@@ -345,9 +343,9 @@ namespace CharlieWin.Tests
             finally
             {
                 // Off the Revamp screens first: while one shows it rewrites the file every frame.
-                Run(() => { Game1.menu.messageMgr.Kill(); Game1.menu.ForceLevelTrans(Menu.LEVEL_MAIN); });
+                game.Do(() => { Game1.menu.messageMgr.Kill(); Game1.menu.ForceLevelTrans(Menu.LEVEL_MAIN); });
                 game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_MAIN && Game1.menu.transMode == Menu.TRANS_NONE, 10);
-                Run(() => File.WriteAllText("Revamp_Configuration.ini", ini));
+                game.Do(() => File.WriteAllText("Revamp_Configuration.ini", ini));
                 File.WriteAllBytes(tex, original);
                 File.Delete("IMPORTANT/charlie.xnb");
                 File.Delete("IMPORTANT/hat_charliehair.xnb");
@@ -363,7 +361,7 @@ namespace CharlieWin.Tests
         {
             game.ToLocalGame();
             Player p1 = null;
-            Run(() =>
+            game.Do(() =>
             {
                 p1 = Game1.player.GetLocalPlayer(1);
                 // The level's opening set piece refuses joins; the join waits for it to end.
@@ -372,17 +370,17 @@ namespace CharlieWin.Tests
                 Game1.player.InGameCharSelectUpdate();
             });
             Assert.Equal(2, p1.state);
-            Run(() => { p1.keyA = true; Game1.player.InGameCharSelectUpdate(); });
+            game.Do(() => { p1.keyA = true; Game1.player.InGameCharSelectUpdate(); });
             Assert.Equal(3, p1.state);
             Assert.True(Game1.gamerPlayerMap.GetLocalPlayerGamer(p1).exists);
 
-            Run(() => GameStateManager.Pause(1, false));
+            game.Do(() => GameStateManager.Pause(1, false));
             On(Menu.LEVEL_PAUSE);
             Assert.Equal(1, Game1.menu.owner);
             Assert.False(Game1.menu.level[Menu.LEVEL_PAUSE].item[3].locked);
-            Run(() => { Game1.menu.level[Menu.LEVEL_PAUSE].selected = 3; Game1.menu.level[Menu.LEVEL_PAUSE].Select(1); });
+            game.Do(() => { Game1.menu.level[Menu.LEVEL_PAUSE].selected = 3; Game1.menu.level[Menu.LEVEL_PAUSE].Select(1); });
             On(Menu.LEVEL_DROP_OUT);
-            Run(() => { Game1.menu.level[Menu.LEVEL_DROP_OUT].selected = DropOut.YES; Game1.menu.level[Menu.LEVEL_DROP_OUT].Select(1); });
+            game.Do(() => { Game1.menu.level[Menu.LEVEL_DROP_OUT].selected = DropOut.YES; Game1.menu.level[Menu.LEVEL_DROP_OUT].Select(1); });
             game.WaitFor(() => !GameStateManager.pause, 10);
             Assert.Equal(0, p1.state);
             Assert.Equal(3, Game1.player.GetLocalPlayer(0).state);
@@ -401,7 +399,7 @@ namespace CharlieWin.Tests
             Store store = main.store;
             try
             {
-                Run(() =>
+                game.Do(() =>
                 {
                     Game1.settings.beatGame = true;
                     store.Write(Store.STORE_SETTINGS);
@@ -410,18 +408,18 @@ namespace CharlieWin.Tests
                     store.Write(Store.STORE_GAME, true, false);
                 });
 
-                Run(() => { store.Reset(); store.GetDevice(false); });
+                game.Do(() => { store.Reset(); store.GetDevice(false); });
                 game.Wait(0.5);
                 Assert.False(store.pendingDevice || store.hasDevice, "no device in trial");
                 Assert.False(Game1.settings.beatGame);
 
                 Guide.IsTrialMode = false;
-                Run(() => { store.Reset(); store.GetDevice(false); });
+                game.Do(() => { store.Reset(); store.GetDevice(false); });
                 game.WaitFor(() => store.hasDevice, 5);
                 Assert.True(Game1.settings.beatGame, "paid: the settings save is loaded");
 
                 byte[] first = null;
-                Run(() =>
+                game.Do(() =>
                 {
                     main.score_damage = 4242;
                     main.score_looted = 77;
@@ -433,11 +431,11 @@ namespace CharlieWin.Tests
                 Assert.False(store.CheckFailedRead(Store.STORE_GAME));
                 Assert.Equal(4242, main.score_damage);
                 Assert.Equal(77, main.score_looted);
-                Run(() => { File.Delete(SaveFile("game.sav")); store.Write(Store.STORE_GAME, true, false); });
+                game.Do(() => { File.Delete(SaveFile("game.sav")); store.Write(Store.STORE_GAME, true, false); });
                 Assert.Equal(first, File.ReadAllBytes(SaveFile("game.sav")));
 
                 File.WriteAllBytes(SaveFile("game.sav"), new byte[] { 1, 2 });
-                Run(() => store.Read(Store.STORE_GAME));
+                game.Do(() => store.Read(Store.STORE_GAME));
                 game.WaitFor(() => Game1.menu.messageMgr.GetActive(), 5);
                 game.Wait(2.5);
                 game.Press("Escape");
@@ -447,7 +445,7 @@ namespace CharlieWin.Tests
             finally
             {
                 Guide.IsTrialMode = true;
-                Run(() => { Game1.menu.messageMgr.Kill(); store.Reset(); Game1.settings.beatGame = false; main.score_damage = main.score_looted = 0; });
+                game.Do(() => { Game1.menu.messageMgr.Kill(); store.Reset(); Game1.settings.beatGame = false; main.score_damage = main.score_looted = 0; });
                 if (scores != null) File.WriteAllBytes(SaveFile("scores.sav"), scores); else File.Delete(SaveFile("scores.sav"));
                 if (gameSav != null) File.WriteAllBytes(SaveFile("game.sav"), gameSav); else File.Delete(SaveFile("game.sav"));
             }
@@ -461,7 +459,7 @@ namespace CharlieWin.Tests
         {
             game.ToMainMenu();
             QuitCatcher catcher = null;
-            Run(() => { catcher = new QuitCatcher(game.Game); game.Game.Components.Add(catcher); });
+            game.Do(() => { catcher = new QuitCatcher(game.Game); game.Game.Components.Add(catcher); });
             try
             {
                 Choose(Menu.LEVEL_MAIN, Main.DLC_OR_QUIT, true);
@@ -484,9 +482,9 @@ namespace CharlieWin.Tests
             {
                 Guide.IsTrialMode = true;
                 ((Upsell)Game1.menu.level[Menu.LEVEL_UPSELL]).quitOut = false;
-                Run(() => Game1.menu.ForceGoalTrans(Menu.TRANS_GOAL_MAIN));
+                game.Do(() => Game1.menu.ForceGoalTrans(Menu.TRANS_GOAL_MAIN));
                 game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_MAIN && Game1.menu.transMode == Menu.TRANS_NONE, 10);
-                Run(() => game.Game.Components.Remove(catcher));
+                game.Do(() => game.Game.Components.Remove(catcher));
             }
         }
 
@@ -514,7 +512,7 @@ namespace CharlieWin.Tests
             string controls = File.ReadAllText(ConfigFile("controls.ini"));
             try
             {
-                Run(() =>
+                game.Do(() =>
                 {
                     melvelinPort.ResetGamePadControls();
                     melvelinPort.ResetKeyboardControls();
@@ -551,7 +549,7 @@ namespace CharlieWin.Tests
             }
             finally
             {
-                Run(() =>
+                game.Do(() =>
                 {
                     melvelinPort.ResetGamePadControls();
                     melvelinPort.ResetKeyboardControls();
@@ -570,7 +568,7 @@ namespace CharlieWin.Tests
         {
             game.ToLocalGame();
             // The rows as the start built them, before there was a menu.
-            Run(() => { Menu menu = Game1.menu; Game1.menu = null; ((HelpAndOptions)menu.level[Menu.LEVEL_HELP_AND_OPTIONS]).Init(); Game1.menu = menu; });
+            game.Do(() => { Menu menu = Game1.menu; Game1.menu = null; ((HelpAndOptions)menu.level[Menu.LEVEL_HELP_AND_OPTIONS]).Init(); Game1.menu = menu; });
             game.Press("Return");
             Choose(Menu.LEVEL_PAUSE, 4);
             On(Menu.LEVEL_HELP_AND_OPTIONS);

@@ -269,7 +269,7 @@ namespace CharlieWin.Tests
         public void TheHomeHallLeadsThroughTwoDoorsToABossToast()
         {
             game.ToLocalGame();
-            game.Do(() => Game1.map.transMgr.DoBlackTrans("homehall"));
+            game.OpenMap("homehall", true);
             Through("homehall", 7600, "d", "setpiecehall");
             Through("setpiecehall", 640, "u", "setpiecehall1");
             Through("setpiecehall1", 5 * 1280 + 640, "u", "setpiece10");
