@@ -196,12 +196,13 @@ namespace CharlieWin.Tests
                 Call(P.ink, "TryBuy", Hero, inker, false);
                 Assert.Equal(5, P.cash, 2);
             });
-            game.WaitFor(() => Hero.stats.tattoo[ink - 1], 15);
+            // A trial's upsell for an unlock (an earlier test's brew, or this tattoo's) pauses play:
+            // it goes while the ink runs, and before the cast.
+            System.Action noMessage = () => game.Do(() => { Game1.menu.messageMgr.Kill(); if (GameStateManager.pause) GameStateManager.Unpause(); });
+            game.WaitFor(() => { noMessage(); return Hero.stats.tattoo[ink - 1]; }, 15);
             Assert.True(Hero.stats.HasMagic(ink));
             int slot = Enumerable.Range(0, 4).First(i => Hero.stats.specialSlot[i] == ink);
-
-            // The unlock may bring a message (the trial's upsell): it goes before the cast.
-            game.Do(() => { Game1.menu.messageMgr.Kill(); if (GameStateManager.pause) GameStateManager.Unpause(); });
+            noMessage();
             game.WaitFor(() => Hero.cAnim.animName == "idle", 10);
             game.Do(() => P.magic.coolDown[ink] = 0);
             string[] face = { "u", "o", "space", "e" };
