@@ -13,7 +13,8 @@ namespace DataGen
     /// </summary>
     public static class SetPieceMaps
     {
-        // mode number | the script line that starts it.
+        // mode number | the script line that starts it [| the lines that end it, where the mode's end
+        // waits for what a level gives: a later command, a travel, a flag [| things its map adds]].
         static readonly string[] Starts =
         {
             "0|getincars", "3|ascend", "6|getinbrooms", "7|getincarts", "8|startskatedef;skate 700 900 1 normal 100;skate 1600 900 1 jump 100;skate 2600 900 1 normal 100;skate 3600 900 1 normal 100;endskatedef", "10|boss imp",
@@ -74,6 +75,8 @@ namespace DataGen
 
         static int Mode(string start) => int.Parse(start.Split('|')[0]);
 
+        static string Field(string start, int i) => start.Split('|').ElementAtOrDefault(i) ?? "";
+
         // The set-piece maps a player enters, one per start, named by its mode ("setpiece26").
         public static string Names(int from, int to) => string.Join(" ", Starts.Where(s => Mode(s) >= from && Mode(s) < to).Select(s => "setpiece" + Mode(s)));
 
@@ -86,7 +89,7 @@ namespace DataGen
             // until the door's black-in is over: while the map is read the party is not there yet
             // (BurgerDie spawns its burger at a hero) and a travel (endlevel trackhum) is lost.
             foreach (string s in Starts)
-                Maps.WriteLevel(new[] { "setpiece" + Mode(s), "4", "6", Things(Mode(s) < 45), "wait 3;" + s.Split('|')[1] });
+                Maps.WriteLevel(new[] { "setpiece" + Mode(s), "4", "6", Things(Mode(s) < 45) + Field(s, 3), "wait 3;" + Field(s, 1) + (Field(s, 2) == "" ? "" : ";" + Field(s, 2)) });
             string[] doors = Names(0, 100).Split(' ');
             string[] halls = Enumerable.Range(1, (doors.Length + 9) / 10).Select(i => "setpiecehall" + i).ToArray();
             Hall("setpiecehall", "homehall", halls);
@@ -131,7 +134,7 @@ namespace DataGen
         {
             // A jump to a tag looks from the line after the current one, and the script rests on the
             // line after its end, so one spare tag stands there.
-            string script = "end;#" + name + ";" + string.Join(";", starts.Select(s => "#m" + s.Replace("|", ";") + ";end"));
+            string script = "end;#" + name + ";" + string.Join(";", starts.Select(s => "#m" + Mode(s) + ";" + Field(s, 1) + ";end"));
             return new[] { name, "4", "6", Things(name == "setpieces1"), script };
         }
 
