@@ -311,15 +311,17 @@ namespace CharlieWin.Tests
             });
         }
 
-        // Tally: street's quest ends, once both waves are beaten, with the tally of the kills;
-        // the script marks street clear only after it.
+        // Tally: street's quest ends, once both waves are beaten, with the tally of the kills and
+        // the followers they dropped; the script marks street clear only after it. Foes die as in
+        // play: the wave stops counting one as it starts dying, its body goes (and its kill counts)
+        // a second later, its followers come up to five seconds after that.
         [Fact]
         public void ClearingStreetShowsTheTallyThenMarksItClear()
         {
             InPlay();
             game.OpenMap("street", true);
-            int kills = 0;
-            game.Do(() => { Game1.map.clearList.Remove("street"); P.postScreen.Reset(); });
+            int kills = 0, followers = 0;
+            game.Do(() => { Game1.map.clearList.Remove("street"); P.postScreen.Reset(); followers = P.squiddlus.followers; });
             for (int i = 0; i < 120 && !Game1.map.postScreen.active; i++)
             {
                 game.Do(() =>
@@ -329,7 +331,8 @@ namespace CharlieWin.Tests
                     for (int e; (e = Enemy()) > -1; kills++)
                     {
                         Game1.character[e].lastHitBy = Hero.ID;
-                        Game1.character[e].charUpdate.KillMe(false);
+                        Game1.character[e].hp = -1;
+                        Game1.character[e].dyingFrame = 1;
                     }
                 });
                 game.Wait(0.5);
@@ -338,6 +341,7 @@ namespace CharlieWin.Tests
             Assert.False(Game1.map.CheckClear());
             game.WaitFor(() => P.postScreen.complete, 20);
             Assert.Equal(kills, P.postScreen.displayKills);
+            Assert.Equal(P.squiddlus.followers - followers, P.postScreen.displayFollowers);
             game.WaitFor(() => Game1.map.CheckClear(), 20);
             Assert.False(Game1.map.postScreen.active);
         }

@@ -31,7 +31,7 @@ namespace DataGen
                 "music choir;midcheck;makebucket 3 10;addbucket imp;addbucket ogre;bucketwait;midend;setclear;xit 0;endlevel street",
             "street|4|6|w hammer 1200 900;w katana 2800 800;s crate 900 700;s trashcan 2000 1000;s box 3300 750|" +
                 "music metal;makebucket 3 6;addbucket zombie;addbucket ninja;bucketwait;xhold 3840;" +
-                "makebucket 4 8;addbucket zombie;addbucket ninja;addbucket fatty;bucketwait;postscreen;postwait;setclear;xit 0;endlevel bar",
+                "makebucket 4 8;addbucket zombie;addbucket ninja;addbucket fatty;bucketwait;wait 8;postscreen;postwait;setclear;xit 0;endlevel bar",
             "bar|2|6|a racks 300 700 23;a racks 800 650 14;a racks 1100 650 1;a racks 1300 650 2;" +
                 "a bartender 1600 700 0 Burger;a inker 1900 700 0;a racks 900 1050 98;a racks 1300 1050 100;" +
                 "a racks 1800 1050 37;a bartender 2200 650 0 misc_RedDye;a bartender 2200 850 0 relic_Rusty Key;" +
