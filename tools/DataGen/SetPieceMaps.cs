@@ -14,20 +14,20 @@ namespace DataGen
     public static class SetPieceMaps
     {
         // mode number | the script line that starts it [| the lines that end it, where the mode's end
-        // waits for what a level gives: a later command, a travel, a flag [| things its map adds]].
+        // waits for what a level gives: a later command, a travel, a flag [| things its map adds, ';' first]].
         static readonly string[] Starts =
         {
-            "0|getincars", "3|ascend", "6|getinbrooms", "7|getincarts", "8|startskatedef;skate 700 900 1 normal 100;skate 1600 900 1 jump 100;skate 2600 900 1 normal 100;skate 3600 900 1 normal 100;endskatedef", "10|boss imp",
-            "11|funleashed", "12|castlecrash", "13|birdemic;flagwait active;setflag scroll", "14|activator 1200", "15|moat", "16|surf",
+            "0|getincars|flagwait active;wait 10;getoutcars", "3|ascend", "6|getinbrooms|flagwait active;wait 8;outit", "7|getincarts||;m 27 17000 1000", "8|startskatedef;skate 700 900 1 normal 100;skate 1600 900 1 jump 100;skate 2600 900 1 normal 100;skate 3600 900 1 normal 100;endskatedef", "10|boss imp",
+            "11|funleashed", "12|castlecrash", "13|birdemic;flagwait active;setflag scroll", "14|activator 1200", "15|moat", "16|surf|wait 4;setflag bucketdone",
             "17|ship", "18|shipgo", "19|mortimode", "20|cabinmode", "21|mashupmode", "23|trapdoor",
             "24|carnado", "25|sharkshooter", "26|endlevel trackhum", "28|singerslam", "29|bridgefall",
             "30|endlevel trackguest", "31|groceryfrontmode", "32|motherchomp", "33|boatstart",
-            "34|boatride", "35|boatin", "36|grocerylights", "37|cartkillers", "38|carcrash1",
+            "34|boatride", "35|boatin", "36|grocerylights|wait 5;grocerylightson", "37|cartkillers", "38|carcrash1",
             "39|runningmen", "40|churchkiller", "41|witchcircle", "42|ghostkill", "43|burgermake",
             "44|burgerdie",
-            "45|ringmode", "46|circemode", "47|club", "48|runningriot", "49|woodstock", "50|tripstart",
+            "45|ringmode", "46|circemode", "47|club|wait 18;clubout", "48|runningriot", "49|woodstock", "50|tripstart",
             "51|shamereveal", "52|livedevilentrance", "54|hockeythug", "55|hellodolls", "56|middolls",
-            "57|groceryghost", "58|grocerysacrifice", "59|tepescircehurtsads", "60|mallentrance",
+            "57|groceryghost|wait 21;grocerylightson", "58|grocerysacrifice|wait 19;grocerylightson", "59|tepescircehurtsads|boss tepes2;boss circe2", "60|mallentrance",
             "61|phantomboss", "62|evilstreet", "63|hotelsmash", "64|signatures", "65|agua",
             "66|wretchmode", "67|moatcrash", "68|swatdrop zombie 1280 800", "70|onemode",
             "71|fleshdanger", "72|battleshowdown", "75|epichellin", "76|badcredits", "77|playthrough 1",

@@ -76,7 +76,7 @@ namespace DataGen
         {
             ("mapfloor", 255, XSpriteFlags.MAP_FLAGS_4XLAYERBUMP),
             ("worldmap", 1, XSprite.FLAG_WAVE_BACK),
-            ("mapprops", 47, XSpriteFlags.MAP_FLAGS_SCROLL_LIM), ("mapprops", 61, XSpriteFlags.MAP_FLAGS_MOAT),
+            ("mapprops", 27, XSpriteFlags.MAP_FLAGS_CARTWIN), ("mapprops", 47, XSpriteFlags.MAP_FLAGS_SCROLL_LIM), ("mapprops", 61, XSpriteFlags.MAP_FLAGS_MOAT),
         };
 
         public static void Write()
