@@ -14,10 +14,11 @@ namespace DataGen
     public static class SetPieceMaps
     {
         // mode number | the script line that starts it [| the lines that end it, where the mode's end
-        // waits for what a level gives: a later command, a travel, a flag [| things its map adds, ';' first]].
+        // waits for what a level gives: a later command, a travel, a flag [| things its map adds
+        // [| its width in segments, 4 if not given]]].
         static readonly string[] Starts =
         {
-            "0|getincars|flagwait active;wait 10;getoutcars", "3|ascend", "6|getinbrooms|flagwait active;wait 8;outit", "7|getincarts||;m 27 17000 1000", "8|startskatedef;skate 700 900 1 normal 100;skate 1600 900 1 jump 100;skate 2600 900 1 normal 100;skate 3600 900 1 normal 100;endskatedef", "10|boss imp",
+            "0|getincars|flagwait active;wait 10;getoutcars", "3|ascend", "6|getinbrooms|flagwait active;wait 8;outit", "7|getincarts||m 27 17000 1000", "8|startskatedef;skate 700 900 1 normal 100;skate 1600 900 1 jump 100;skate 2600 900 1 normal 100;skate 3600 900 1 normal 100;endskatedef", "10|boss imp",
             "11|funleashed", "12|castlecrash", "13|birdemic;flagwait active;setflag scroll", "14|activator 1200", "15|moat|xit 0;endlevel setpiece67", "16|surf|wait 4;setflag bucketdone",
             "17|ship", "18|shipgo", "19|mortimode", "20|cabinmode", "21|mashupmode|wait 34;killriot", "23|trapdoor",
             "24|carnado", "25|sharkshooter|wait 15;endlevel beach", "26|endlevel trackhum", "28|singerslam", "29|bridgefall",
@@ -29,11 +30,11 @@ namespace DataGen
             "51|shamereveal", "52|livedevilentrance", "54|hockeythug", "55|hellodolls", "56|middolls",
             "57|groceryghost|wait 21;grocerylightson", "58|grocerysacrifice|wait 19;grocerylightson", "59|tepescircehurtsads|boss tepes2;boss circe2", "60|mallentrance",
             "61|phantomboss", "62|evilstreet", "63|hotelsmash", "64|signatures", "65|agua|wait 10;killriot",
-            "66|wretchmode", "67|moatcrash", "68|swatdrop zombie 1280 800", "70|onemode",
-            "71|fleshdanger|wait 9;killriot", "72|battleshowdown", "75|epichellin", "76|badcredits", "77|playthrough 0||;a racks 3200 700 37",
+            "66|wretchmode", "67|moatcrash", "68|swatdrop zombie 1280 800", "70|onemode|flagwait one;wait 5;killriot|a one 5504 278 0;w rpg 6800 750;w rpg 6800 950;w shotty 6800 1150|7",
+            "71|fleshdanger|wait 9;killriot", "72|battleshowdown|flagwait mortimer;wait 5;killriot;end;#smockula;flagwait hellgate;wait 3;killriot", "75|epichellin", "76|badcredits", "77|playthrough 0||a racks 3200 700 37",
             "78|goodcredits", "79|chainsong", "81|planecrash", "82|battlewalk", "83|homehall",
             "84|home 1", "85|aquapoisonspheres|wait 12;killriot", "86|shocker", "87|boatbeat", "88|goresads",
-            "89|altarcult", "90|charliecreep",
+            "89|altarcult", "90|charliecreep|||6",
         };
 
         // Maps the modes read or travel to by name.
@@ -89,7 +90,7 @@ namespace DataGen
             // until the door's black-in is over: while the map is read the party is not there yet
             // (BurgerDie spawns its burger at a hero) and a travel (endlevel trackhum) is lost.
             foreach (string s in Starts)
-                Maps.WriteLevel(new[] { "setpiece" + Mode(s), "4", "6", Things(Mode(s) < 45) + Field(s, 3), "wait 3;" + Field(s, 1) + (Field(s, 2) == "" ? "" : ";" + Field(s, 2)) });
+                Maps.WriteLevel(new[] { "setpiece" + Mode(s), Field(s, 4) == "" ? "4" : Field(s, 4), "6", Things(Mode(s) < 45) + ";" + Field(s, 3), "wait 3;" + Field(s, 1) + (Field(s, 2) == "" ? "" : ";" + Field(s, 2)) });
             string[] doors = Names(0, 100).Split(' ');
             string[] halls = Enumerable.Range(1, (doors.Length + 9) / 10).Select(i => "setpiecehall" + i).ToArray();
             Hall("setpiecehall", "homehall", halls);
