@@ -276,6 +276,27 @@ namespace CharlieWin.Tests
             game.WaitFor(() => Game1.map.specialModeMgr.mode == SpecialModeCatalog.MODE_BOSSTOAST, 10);
         }
 
+        // A ride entered by its door ends by itself: once the hero has boarded a car (to it, then
+        // the attack key), the highway's map gets everyone out and the hero walks on.
+        [Fact]
+        public void TheHighwayRideFromItsDoorEndsByItselfAndTheHeroWalksOn()
+        {
+            game.ToLocalGame();
+            game.OpenMap("setpiecehall1", true);
+            Through("setpiecehall1", 640, "u", "setpiece0");
+            game.WaitFor(() => Game1.map.specialModeMgr.mode == SpecialModeCatalog.MODE_HIGHWAY, 10);
+            // The hero's car waits in slot 4 until the hero boards it.
+            Character hero = Game1.character[0], car = Game1.character[4];
+            for (int i = 0; i < 40 && car.exists; i++)
+                if (Math.Abs(car.loc.Y - hero.loc.Y) > 35) RunningGame.Hold(car.loc.Y < hero.loc.Y ? "w" : "s", 80);
+                else if (Math.Abs(car.loc.X - hero.loc.X) > 70) RunningGame.Hold(car.loc.X < hero.loc.X ? "a" : "d", 80);
+                else game.Press("u");
+            game.WaitFor(() => Game1.map.specialModeMgr.mode == -1, 40);
+            float x = hero.loc.X;
+            RunningGame.Hold("d", 1000);
+            Assert.True(hero.loc.X > x + 100, "the hero did not walk after the ride");
+        }
+
         // In map, the hero stands at x and holds key (a door takes a quarter second) until the
         // way out there leads to next.
         void Through(string map, float x, string key, string next)
