@@ -74,9 +74,9 @@ namespace DataGen
         public static string[] Cast => CastTable.Select(r => r.Split('|'))
             .Select(f => f[0] + "|" + f[1] + "|" + f[2] + "|100 10 250 5 5|0 " + f[3] + " 0 100 0||" + (f.Length > 4 ? f[4] : "000000000") + "||").ToArray();
 
-        static int Mode(string start) => int.Parse(start.Split('|')[0]);
-
         static string Field(string start, int i) => start.Split('|').ElementAtOrDefault(i) ?? "";
+
+        static int Mode(string start) => int.Parse(Field(start, 0));
 
         // The set-piece maps a player enters, one per start, named by its mode ("setpiece26").
         public static string Names(int from, int to) => string.Join(" ", Starts.Where(s => Mode(s) >= from && Mode(s) < to).Select(s => "setpiece" + Mode(s)));
