@@ -1,9 +1,11 @@
 using System.Linq;
+using System.Runtime.InteropServices;
 using CharlieWin.character;
 using CharlieWin.map.specialModes;
 using CharlieWin.menu;
 using CharlieWin.particles;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace CharlieWin.Tests
@@ -83,6 +85,58 @@ namespace CharlieWin.Tests
 
             game.ToMainMenu();
         }
+
+        // Revive: a second local hero knocked down beside the first; the grab key starts the
+        // paddles, the stick waggles the cue asks for lead to the click step, and each click of
+        // both sticks (Z then X) gives a shock; the third stands the hero up again.
+        [Fact]
+        public void EachClickOfBothSticksShocksADownedAllyAndTheThirdRevivesIt()
+        {
+            game.ToMainMenu();
+            game.ToLocalGame();
+            game.WaitFor(() => Game1.map.specialModeMgr.mode != SpecialModeCatalog.MODE_HELLIN && Foes().Length > 0, 60);
+            // The second hero's pad: two virtual pads made through SDL, the first taken away again,
+            // so the keyboard stays the first player's and the pad is the second's.
+            game.Do(() => { SDL_JoystickAttachVirtual(1, 6, 15, 0); SDL_JoystickAttachVirtual(1, 6, 15, 0); });
+            game.WaitFor(() => GamePad.GetState(PlayerIndex.Two).IsConnected, 5);
+            game.Do(() => SDL_JoystickDetachVirtual(0));
+            game.WaitFor(() => !GamePad.GetState(PlayerIndex.One).IsConnected, 5);
+            Player p1 = Game1.player.GetLocalPlayer(1);
+            game.Do(() => { Game1.map.specialModeMgr.Kill(); p1.keyA = true; Game1.player.InGameCharSelectUpdate(); });
+            game.Do(() => { p1.keyA = true; Game1.player.InGameCharSelectUpdate(); });
+            Character hero = Game1.character[0];
+            Character ally = Game1.character.Take(Character.PLAYER_MAX).Single(c => c.exists && c != hero);
+            CharDefib defib = hero.charDefib;
+            game.WaitFor(() => ally.state == Character.STATE_GROUND && ally.cAnim.animName == "idle", 10);
+            game.Do(() =>
+            {
+                foreach (Character c in Foes()) c.exists = false;
+                ally.hp = -1;
+                ally.cAnim.SetAnimation("hitland", true);
+                hero.loc = ally.loc;
+            });
+            game.WaitFor(() => ally.dyingFrame > 0, 5);
+            for (int i = 0; i < 10 && !defib.active; i++)
+                game.Press("e");
+
+            for (int shock = 1; shock <= 3; shock++)
+            {
+                while (defib.active && defib.drawGoalCue != CharDefib.DRAW_CUE_CLICK)
+                    RunningGame.Hold(defib.drawGoalCue == CharDefib.DRAW_CUE_LEFT ? "s+i" : "w+k", 600);
+                game.Press("z+x");
+                Assert.Equal(shock, defib.defibCount);
+            }
+            Assert.True(ally.hp > 0, "the revived hero has " + ally.hp + " hp");
+            // The revive's achievement asks a trial player to buy the game, which pauses play.
+            game.ToLocalGame();
+            game.WaitFor(() => ally.dyingFrame <= 0 && ally.cAnim.animName == "idle", 10);
+
+            game.Do(() => { p1.DropOut(); SDL_JoystickDetachVirtual(0); });
+            game.ToMainMenu();
+        }
+
+        [DllImport("libSDL2-2.0.so.0")] static extern int SDL_JoystickAttachVirtual(int type, int axes, int buttons, int hats);
+        [DllImport("libSDL2-2.0.so.0")] static extern int SDL_JoystickDetachVirtual(int deviceIndex);
 
         static Character[] Foes() => Game1.character.Skip(Character.PLAYER_MAX)
             .Where(c => c.exists && c.hp > 0 && c.team == Character.Team.BadGuys).ToArray();

@@ -113,7 +113,7 @@ namespace DataGen
             "DOWNHOLD=downhold 10", "BITTEN=bitrun1 2|setanim bittenrun", "BITRUN=bitrun1 5, bitrun2 5",
             "CARRY=carry 10", "BEASTMORPH=carry 10, carry 10|setanim beast", "ROBO=robo 10",
             "ROBOMORPH=robo 10, robo 10|setanim robostomp", "HEARTRIP=hold93 6, hold93 2|heartrip",
-            "DEFIB=getup 3|rightfibwait, getup 3|leftfibwait, getup 2|defibwait, getup 6|ifdefibbinggoto 0, stand 2|setanim idle",
+            "DEFIB=getup 3|rightfibwait, getup 3|leftfibwait, getup 1|defibwait, getup 6|ifdefibbinggoto 0, stand 2|setanim idle",
             "PADDLED=down 6|deathcheck, getup 6, stand 1|setanim idle",
             "EXPLODE=hurt 6, hurt 6|setanim explode2", "DESPAWN=crouch 6, crouch 2|killme",
             "TOTEM=windup 4, totem! 0, swing 6, stand 2|setanim idle",
