@@ -167,8 +167,8 @@ namespace ClothesEdit.clothes {
         }
 
         internal bool NetRead(PacketReader reader) {
-            // On a layer-count mismatch, the four colour values per layer are still read so the
-            // packet position moves past them. The method then returns false without applying
+            // On a layer-count mismatch, the four colour values per layer and the attributes are
+            // still read so the packet position moves past them. The method then returns false without applying
             // anything.
             int count = NetPacker.ReadByte(reader);
             if (count != layer.Count) {
@@ -178,6 +178,7 @@ namespace ClothesEdit.clothes {
                     NetPacker.ReadTinyFloat(reader);
                     NetPacker.ReadTinyFloat(reader);
                 }
+                new ClothesAttribs().NetRead(reader);
                 return false;
             }
             else {
