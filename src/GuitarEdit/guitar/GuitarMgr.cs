@@ -142,7 +142,7 @@ namespace GuitarEdit.guitar
                 {
                     if ( paused )
                     {
-                        startTime += DateTime.UtcNow.Ticks - pauseTime;
+                        startTime += DateTime.UtcNow.Ticks - pTime;
                         solo[ CUE_CROWD ].Resume();
                         solo[ CUE_TAMBO ].Resume();
                         solo[ CUE_VOX ].Resume();
@@ -159,9 +159,9 @@ namespace GuitarEdit.guitar
                     startTime = DateTime.UtcNow.Ticks;
                     pTime = startTime;
                     currentTime = 0;
-                    playing = true;
                     paused = false;
                     Init( name );
+                    playing = true;
                     solo[ CUE_CROWD ].Play();
                     solo[ CUE_TAMBO ].Play();
                     solo[ CUE_VOX ].Play();
