@@ -232,10 +232,9 @@ namespace MapEdit.map
                         }
                         if (newLayerDepth != oldLayerDepth)
                         {
-                            // oldLayerDepth takes the previous layerDepth and not the new value,
-                            // so the comparison on the next segment is against the depth before
-                            // this one.
-                            oldLayerDepth = layerDepth;
+                            // oldLayerDepth takes the new value, so the comparison on the next
+                            // segment is against this segment's depth.
+                            oldLayerDepth = newLayerDepth;
                             layerDepth = newLayerDepth;
                             if (newLayerDepth == -1f)
                             {
