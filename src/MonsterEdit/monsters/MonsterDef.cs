@@ -246,7 +246,7 @@ namespace MonsterEdit.monsters {
 
         /// <summary>
         /// Copies the definition fields one by one, including each weapon and toast line string.
-        /// flags, tex and texVars are not copied.
+        /// tex and texVars are not copied.
         /// </summary>
         public MonsterDef(MonsterDef monsterDef) {
             name = monsterDef.name;
@@ -286,6 +286,7 @@ namespace MonsterEdit.monsters {
             bigToughLim = monsterDef.bigToughLim;
             ai = monsterDef.ai;
 
+            flags = monsterDef.flags;
             creature = monsterDef.creature;
             size = monsterDef.size;
             weapArmIdx = monsterDef.weapArmIdx;
