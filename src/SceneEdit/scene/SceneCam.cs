@@ -48,7 +48,6 @@ namespace SceneEdit.scene {
                 // Scale is read but never applied.
                 loc = cur.loc + (next.loc - cur.loc) * Game1.sceneMgr.prog;
                 angle = cur.angle + (next.angle - cur.angle) * Game1.sceneMgr.prog;
-                smooth = true;
 
                 // Idle wobble driven by sceneFrame: X swings ±2, zoom ±0.05, angle ±0.01.
                 loc.X += (float)Math.Cos(Game1.menu.sceneFrame) * 2;
