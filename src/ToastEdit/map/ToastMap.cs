@@ -65,7 +65,7 @@ namespace ToastEdit.map
                 XSprite spTemp = textures[s.texture].cell[s.idx];
 
                 Vector2 sclVector = s.scaling;
-                color = new Color(1, 1, 1, 1);
+                color = new Color(1f, 1f, 1f, 1f);
                 Vector2 offset = ScrollManager.GetScreenLoc(s.loc, s.depth);
                 float rotTemp = s.rotation;
 
