@@ -20,16 +20,17 @@ namespace WeaponEdit.weapons
         }
 
         /// <summary>
-        /// Failures are swallowed, so a bad path or IO error leaves no trace. OpenOrCreate does not
+        /// Failures are passed on to the caller after the file is closed. OpenOrCreate does not
         /// truncate, so a shorter catalog leaves old trailing bytes after the new data.
         /// </summary>
         public void Write(string p)
         {
+            BinaryWriter writer = null;
             try
             {
                 // The layout is an Int32 count followed by each weapon's own record, which is the
                 // same order Read expects.
-                BinaryWriter writer = new BinaryWriter(File.Open(p, FileMode.OpenOrCreate, FileAccess.Write));
+                writer = new BinaryWriter(File.Open(p, FileMode.OpenOrCreate, FileAccess.Write));
                 writer.Write(catalog.Count);
                 foreach (Weapon w in catalog)
                 {
@@ -38,7 +39,12 @@ namespace WeaponEdit.weapons
                 }
                 writer.Close();
             }
-            catch { }
+            catch
+            {
+                if (writer != null)
+                    ((IDisposable)writer).Dispose();
+                throw;
+            }
         }
 
         /// <summary>
