@@ -356,6 +356,7 @@ namespace CharlieWin.character
             electroShield = false;
             jamminBuff = -1;
             jammin = false;
+            cursed = false;
 
             if (web > 0)
                 web -= Game1.frameTime;
