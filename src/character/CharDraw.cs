@@ -345,6 +345,9 @@ namespace CharlieWin.character{
             if (c.ID < 4 && c.stats.GetBlink() > 0 && c.slow <= 0 && c.charUpdate.groundSlideFrame > 0f && !drawWhite)
             {
                 cantDrawWhite = false;
+
+                if (c.buffs.electroShield || c.buffs.jamminBuff >= 0f || c.buffs.iceBuff || c.buffs.eyeFrozen || c.buffs.hitSelf || c.buffs.drugs || c.charUpdate.overDrive > 0.25f || drawRed || drawWhite)
+                    TintDraw.End();
             }
             else
             {
