@@ -119,10 +119,10 @@ namespace CharlieWin.character
             if (victimLevelClamp > 59)
                 victimLevelClamp = 59;
 
-            int baseXP = levelUp[victimLevel];
+            int baseXP = levelUp[victimLevelClamp];
 
-            if (victimLevel > 0)
-                baseXP = levelUp[victimLevel] - levelUp[victimLevel - 1];
+            if (victimLevelClamp > 0)
+                baseXP = levelUp[victimLevelClamp] - levelUp[victimLevelClamp - 1];
 
             baseXP /= 20;
 
