@@ -4624,14 +4624,14 @@ namespace CharlieWin.character
 
                         Game1.character[i].cAnim.SetAnimation("carthit");
                         Game1.character[i].traj.X = 1500;
-                        if (c.ID < 4)
+                        if (Game1.character[i].ID < 4)
                         {
                             Game1.character[i].Damage(CharStats.levelFac[Game1.Map().level], null, Game1.character[i].loc.Z + Rand.GetRandomFloat(50, 100));
-                            if (c.hp < 0)
+                            if (Game1.character[i].hp < 0)
                             {
-                                c.cAnim.SetAnimation("jhit");
-                                c.state = 1;
-                                c.traj = new Vector3(0, 0, 500);
+                                Game1.character[i].cAnim.SetAnimation("jhit");
+                                Game1.character[i].state = 1;
+                                Game1.character[i].traj = new Vector3(0, 0, 500);
                             }
                         }
                     }
