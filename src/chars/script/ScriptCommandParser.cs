@@ -299,13 +299,14 @@ namespace CharlieWin.chars.script
         {
             // Scans from index 0 upward and the first match wins. A word that is a prefix of a
             // word at a higher index therefore takes that word's lines, so slot order decides
-            // which command a line becomes.
+            // which command a line becomes, except that "killme" leaves "killmenow" lines alone.
             for (int i = 0; i < command.Length; i++)
             {
                 // The length check keeps Substring from throwing on lines shorter than the word.
                 // Only the start of the line is compared, so anything after the word, including no
                 // separator at all, still counts as a match.
-                if (command[i] != null && line.Length >= command[i].text.Length && line.Substring(0, command[i].text.Length) == command[i].text)
+                if (command[i] != null && line.Length >= command[i].text.Length && line.Substring(0, command[i].text.Length) == command[i].text
+                    && !(i == COMMAND_KILLME && line.StartsWith(command[Command_KILL_ME_NOW].text, StringComparison.Ordinal)))
                 {
                     // Int commands give (index, number, ""), String commands give (index, -1,
                     // text), and None commands give (index, -1, ""). Consumers tell a missing
