@@ -294,10 +294,14 @@ namespace CharlieWin.clothes
 							{
 								// Walks forward cyclically from the random start until it finds a
 								// hat without altImg, wrapping to index 0 after the last entry.
+								// After one full cycle with no match it uses the fallback below.
+								int start = i;
 								while (catalog[this.hatLevelToCatalogIdx[level][i]].altImg)
 								{
 									i = (i + 1) % this.hatLevelToCatalogIdx[level].Count;
+									if (i == start) break;
 								}
+								if (catalog[this.hatLevelToCatalogIdx[level][i]].altImg) break;
 							}
 							return catalog[this.hatLevelToCatalogIdx[level][i]];
 						}
