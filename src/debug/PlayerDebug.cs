@@ -567,15 +567,14 @@ namespace CharlieWin.debug
                     // The row index is used as the dictionary key, which works because the keys
                     // are 0..n-1 in order.
                     int loc = Bucket.MakeMonster(spawnemyDebug.debugOptions[sel[category]].ToString(), player.loc, null);
-                    if (spawnemyDebug.debugOptions[sel[category]].ToString() == "swampie")
+                    if (loc > -1 && spawnemyDebug.debugOptions[sel[category]].ToString() == "swampie")
                     {
                         // These two monsters are repositioned because the spawn point is the
-                        // player's location; the index returned by MakeMonster is used without a
-                        // check.
+                        // player's location; a failed spawn (-1) skips the repositioning.
                         Game1.character[loc].loc.Y = 640f;
                         Game1.character[loc].cAnim.SetAnimation("waterspawn");
                     }
-                    if (spawnemyDebug.debugOptions[sel[category]].ToString() == "boatman")
+                    if (loc > -1 && spawnemyDebug.debugOptions[sel[category]].ToString() == "boatman")
                     {
                         Game1.character[loc].loc.X = 2800f;
                     }
