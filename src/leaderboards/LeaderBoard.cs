@@ -646,13 +646,19 @@ namespace CharlieWin.leaderboards
 
 					tempSession.Dispose();
 				}
-				state = LeaderState.WriteComplete;
+				if (state == LeaderState.Writing)
+				{
+					state = LeaderState.WriteComplete;
+				}
 
 			}
 			catch (Exception e)
 			{
 				Console.WriteLine("Write failed: " + e.ToString());
-				state = LeaderState.WriteFailed;
+				if (state == LeaderState.Writing)
+				{
+					state = LeaderState.WriteFailed;
+				}
 				if (tempSession != null)
 				{
 					if (!tempSession.IsDisposed)
