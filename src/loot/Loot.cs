@@ -37,6 +37,7 @@ namespace CharlieWin.loot {
         /// trajectory and exists are left at their defaults.
         /// </summary>
         public Loot(Loot loot) {
+            this.relic = -1;
             if (loot.clothes != null) {
                 this.clothes = new ClothesEdit.clothes.Clothes(loot.clothes); }
             else if (loot.food != null) {
