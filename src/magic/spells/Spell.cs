@@ -451,7 +451,7 @@ namespace CharlieWin.magic.spells.common
             int best = -1, numCharm = 0;
             for (int i = 4; i < Game1.character.Length; i++)
             {
-                if (!Game1.character[i].exists || Game1.character[i].boss || Game1.character[i].miniboss || Game1.character[i].elite || Game1.character[i].team == Character.Team.GoodGuys || Game1.character[i].flags != null) continue;
+                if (!Game1.character[i].exists || Game1.character[i].boss || Game1.character[i].miniboss || Game1.character[i].elite || (Game1.character[i].team == Character.Team.GoodGuys && !Game1.character[i].charmed) || Game1.character[i].flags != null) continue;
                 // Already-charmed characters are counted and never chosen again; every one past
                 // the second has KillMinion called.
                 if (Game1.character[i].charmed)
