@@ -232,8 +232,8 @@ namespace CharlieWin.map.script
         public const int COMMAND_CHARLIE_CREEP = 211;
         public const int COMMAND_BARREL_FIX = 212;
         /// <summary>
-        /// Only the constructor assigns this. A first word that matches no case leaves it
-        /// unassigned.
+        /// Only the constructor assigns this. A first word that matches no case sets it to -1,
+        /// which no command uses.
         /// </summary>
         public int command;
         /// <summary>
@@ -1643,6 +1643,12 @@ namespace CharlieWin.map.script
                     case "prevlevel":
                         {
                             command = COMMAND_PREV_LEVEL;
+                            break;
+                        }
+
+                    default:
+                        {
+                            command = -1;
                             break;
                         }
                 }
