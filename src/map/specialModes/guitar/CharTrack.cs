@@ -87,9 +87,9 @@ namespace CharlieWin.map.specialModes.guitar
             // currentTime / 30 * bpm converts time to beats; at bpm 120, currentTime 15 gives beat
             // 60.
             float beatTime = (((float)gMgr.currentTime) / 30.0f) * gMgr.bpm;
-            float beatOffset = 1.2f;
-            // Misses lag 1.2 beats behind the song, so a note only counts as missed once the
-            // latest PlayNote window (+0.9) has also passed.
+            float beatOffset = 1.9f;
+            // Misses lag 1.9 beats behind the song, so a note only counts as missed once the
+            // latest PlayNote window (-1.9) has also passed.
             beatTime -= beatOffset;
 
             int row = RowFromChar(Game1.character[ID]);
