@@ -71,8 +71,8 @@ namespace CharlieWin.map.specialModes.guitar
             // settles to its resting scale.
             if (frame > 0.4f)
             {
-                scale.X -= (0.5f - frame);
-                scale.Y += (0.5f - frame) * 35;
+                scale.X -= (frame - 0.4f);
+                scale.Y += (frame - 0.4f) * 35;
             }
 
             Game1.drawMgr.GetSpritesTexture().Draw(loc, idx, scale, 0 * MathHelper.PiOver2, R, G, B, frame);
