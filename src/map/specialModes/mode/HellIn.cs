@@ -168,7 +168,7 @@ namespace CharlieWin.map.specialModes.mode
             else
             {
                 frame -= Game1.frameTime;
-                if (frame < 0)
+                if (frame < -1)
                 {
                                     SetMode(5);
                 }
