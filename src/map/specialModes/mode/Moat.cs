@@ -179,7 +179,7 @@ namespace CharlieWin.map.specialModes.mode
 
             // Obstacle timer: after frame 30, a smashable may spawn every 30-40 seconds, on a coin
             // toss, and only while no boat character exists in slots 4 and up.
-            if(smashableFrame>10f){smashableFrame=10f;}
+            if(smashableFrame>40f){smashableFrame=40f;}
             if(frame>30f)
             {
                 smashableFrame-=Game1.frameTime;
