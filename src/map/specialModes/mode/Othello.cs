@@ -231,8 +231,9 @@ namespace CharlieWin.map.specialModes.mode
         if (otherlloMode == 0)
         {
           // In dark, frame counts down, so the filter grows as the flip gets close; with frame
-          // above 1 this comes out negative and the return is above 1.
-          darkAmt = 1 - frame;
+          // above 1 it stays at 0.
+          if (frame < 1)
+            darkAmt = 1 - frame;
         }
         else if (otherlloMode == 1)
         {
