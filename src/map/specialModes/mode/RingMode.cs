@@ -207,11 +207,11 @@ namespace CharlieWin.map.specialModes.mode
                     }
 
                     int winner = -1;
-                    // A winner is found only when exactly one player is still standing with HP >=
+                    // A winner is found only when exactly one player is still standing with HP >
                     // 0. With zero standing, winner stays -1 and the match does not end.
                     for (int n = 0; n < 4; n++)
                     {
-                        if (Game1.character[n].exists && Game1.character[n].hp >= 0)
+                        if (Game1.character[n].exists && Game1.character[n].hp > 0)
                         {
                             if (winner != -1)
                             {
