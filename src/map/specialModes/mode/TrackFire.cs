@@ -230,11 +230,10 @@ namespace CharlieWin.map.specialModes.mode
         {
             if (Game1.map.specialModeMgr.trackMgr.active)
             {
-                // Here the guitar is stopped and only the base pause runs, so TrackMgr.Pause is
-                // not called on this path.
+                // Ending early stops the guitar, then the base EarlyEnd runs.
                 Game1.map.specialModeMgr.trackMgr.guitarMgr.Stop();
             }
-            base.Pause();
+            base.EarlyEnd();
         }
 
         private void GoNormal()

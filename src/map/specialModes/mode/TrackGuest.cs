@@ -162,8 +162,8 @@ public class TrackGuest : SpecialMode {
 	public override void EarlyEnd() {
 		if (Game1.map.specialModeMgr.trackMgr.active)
 			Game1.map.specialModeMgr.trackMgr.guitarMgr.Stop();
-		// Calls the base Pause, not EarlyEnd, once the guitar is stopped.
-		base.Pause();
+		// Calls the base EarlyEnd once the guitar is stopped.
+		base.EarlyEnd();
 	}
 	
 	const int MODE_FADEIN = 3;
