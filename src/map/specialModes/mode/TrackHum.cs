@@ -188,9 +188,8 @@ namespace CharlieWin.map.specialModes.mode
                 Game1.map.specialModeMgr.trackMgr.guitarMgr.Stop();
             }
 
-            // Calls base.Pause and not base.EarlyEnd, so ending early stops the guitar and leaves
-            // the mode paused.
-            base.Pause();
+            // Ending early stops the guitar and ends the mode.
+            base.EarlyEnd();
         }
 
         public override void Unpause()
