@@ -66,6 +66,7 @@ public class WeatherMgr {
 		glowsMgr.alpha = 0;
 		splashMgr.active = false;
 		thunderMgr.active = false;
+		thunderMgr.alpha = 0;
 	}
 
 	internal void MoveWeather(Vector2 w) {
