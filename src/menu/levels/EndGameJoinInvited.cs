@@ -49,7 +49,7 @@ namespace CharlieWin.menu.levels
         {
             switch (selected)
             {
-                // Both answers clear handlingInvite. Cancel does not clear it.
+                // Both answers clear handlingInvite, as does Cancel.
                 case YES:
                     Game1.menu.DoGoalTrans(Menu.TRANS_GOAL_ENDGAME_JOIN_INVITED);
                     Game1.handlingInvite = 0;
@@ -65,6 +65,7 @@ namespace CharlieWin.menu.levels
         public override void Cancel(int o)
         {
             Game1.menu.DoLevelTrans(prevLev);
+            Game1.handlingInvite = 0;
             base.Cancel(o);
         }
     }
