@@ -60,6 +60,7 @@ namespace CharlieWin.particles
             }
             else
             {
+                frame -= Game1.frameTime;
                 if ( Game1.pMan.totalFloorBlood > 10 )
                 {
                     frame -= Game1.frameTime * 2;
