@@ -319,6 +319,9 @@ namespace CharlieWin.particles
 				// (0.6, 0, 0.8), so tX = 60 and tZ = 400 * 60 / 300 = 80.
 				tZ = p.traj.Z * (tX / p.traj.X);								
 								
+				if ( float.IsNaN ( tZ ) == true ) {
+					tZ = trajNorm.Z * 100;
+				}
 				ret = true;
 				// check for crit
 				bool crit = false;
@@ -1861,7 +1864,7 @@ namespace CharlieWin.particles
 								if ( targ.miniboss == false && targ.boss == false ) {
 									Game1.character [ targ.grabbedBy ].cAnim.SetAnimation ( "land" );
 									Game1.character [ targ.grabbedBy ].grabbing = -1;	
-									targ.grabbing = -1;
+									targ.grabbedBy = -1;
 								}
 								break;
 							}					
