@@ -87,8 +87,8 @@ namespace CharlieWin.particles
         public const int DEFERRED = 64;
         public const int CRIT = 65;
         public const int GIT_ACID_ZAP = 66;
-        public const int ANGLE_ACID_ZAP = 67;
-        public const int ACID_ZAP = 68;
+        public const int ANGLE_ACID_ZAP = 151;
+        public const int ACID_ZAP = 152;
         public const int BRAIN_BLOOD = 67;
         public const int CAR_CHUCKED = 68;
         public const int SHOTTY_BULLET = 69;
@@ -175,12 +175,12 @@ namespace CharlieWin.particles
         public const int DKICK = 150;
 
         /// <summary>
-        /// This is an index as well as a bound. Named ids fill 0 through 150, and slot 151 (this
+        /// This is an index as well as a bound. Named ids fill 0 through 152, and slot 153 (this
         /// value) holds one more effect that has no constant of its own. A new id needs its own
         /// constant, a higher TOTAL_PARTICLES and an assignment in Init. An id at or past the array
         /// length throws IndexOutOfRangeException, and a slot that is never assigned stays null.
         /// </summary>
-        public const int TOTAL_PARTICLES = 151;
+        public const int TOTAL_PARTICLES = 153;
 
         /// <summary>
         /// Stays null until Init runs, so indexing it earlier throws NullReferenceException. It
@@ -194,8 +194,8 @@ namespace CharlieWin.particles
         /// </summary>
         public static void Init()
         {
-            // The array has one slot more than TOTAL_PARTICLES: 151 + 1 = 152 slots, indexes 0
-            // through 151. That leaves room for the extra entry stored at index TOTAL_PARTICLES at
+            // The array has one slot more than TOTAL_PARTICLES: 153 + 1 = 154 slots, indexes 0
+            // through 153. That leaves room for the extra entry stored at index TOTAL_PARTICLES at
             // the end of Init.
             particle = new BaseParticle[TOTAL_PARTICLES + 1];
 
@@ -353,7 +353,7 @@ namespace CharlieWin.particles
             particle[FLARE] = new Flare();
             particle[FLARE_SMOKE] = new FlareSmoke();
             particle[DKICK] = new DKick();
-            // No id constant has the value 151, so this entry is reached by indexing with
+            // No id constant has the value 153, so this entry is reached by indexing with
             // TOTAL_PARTICLES. Raising TOTAL_PARTICLES moves this entry to the new last index.
             particle[TOTAL_PARTICLES] = new SmokeVox();
         }

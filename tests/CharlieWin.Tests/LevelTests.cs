@@ -69,7 +69,7 @@ namespace CharlieWin.Tests
         }
 
         // Spells: RT with X casts the hero's starting spell. Charlie's (VoxSmoke) has only a
-        // ContinuousMagic, which its smoke (particle 151) comes from.
+        // ContinuousMagic, which its smoke (the catalog's last particle, TOTAL_PARTICLES) comes from.
         [Fact]
         public void RTWithXCastsTheStartingSpellWhoseSmokeShows()
         {

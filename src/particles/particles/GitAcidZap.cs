@@ -47,7 +47,7 @@ namespace CharlieWin.particles.particles {
 					// On a hit, bursts twelve splash particles carrying the owner, then ends the
 					// bolt.
 					for (int j = 0; j < 12; j++)
-						Game1.pMan.AddParticle(68, p.loc,
+						Game1.pMan.AddParticle(ParticleCatalog.ACID_ZAP, p.loc,
 							Rand.GetRandomVec3(-800f, 800f, -800f, 800f, -800f, 800f),
 							Rand.GetRandomFloat(0.25f, 0.5f), 0.0f, 0, p.owner);
 					p.exists = false;
@@ -59,7 +59,7 @@ namespace CharlieWin.particles.particles {
 						float alpha = p.frame * 5f;
 						if (alpha > 1)
 							alpha = 1;
-						Game1.pMan.AddParticle(67,
+						Game1.pMan.AddParticle(ParticleCatalog.ANGLE_ACID_ZAP,
 							p.loc + Rand.GetRandomVec3(100, 50, 50),
 							Rand.GetRandomVec3(-50, 50, -50, 50, 0, 100) + p.traj * 0.2f,
 							Rand.GetRandomFloat(0.25f, 1.0f) * alpha * 0.5f, Trig.GetAngle(

@@ -1,5 +1,6 @@
 using CharlieWin.character;
 using CharlieWin.magic;
+using CharlieWin.particles;
 
 using Microsoft.Xna.Framework;
 
@@ -19,7 +20,7 @@ namespace CharlieWin.magic.spells.charlie
 		{
 			// While the caster is grabbed, Z speed drops by another 300, so the smoke is aimed
 			// lower.
-			Game1.pMan.AddParticle(151,location,new Vector3((face==1? 500:-500)*Rand.GetRandomFloat(2,2.1f),Rand.GetRandomFloat(-10,10),
+			Game1.pMan.AddParticle(ParticleCatalog.TOTAL_PARTICLES,location,new Vector3((face==1? 500:-500)*Rand.GetRandomFloat(2,2.1f),Rand.GetRandomFloat(-10,10),
             Rand.GetRandomFloat(-100,-80)+(Game1.character[ID].grabbedBy>-1?-300:0)),1,0,0,ID);
 		}
 	}
