@@ -123,7 +123,7 @@ public class Money : BaseParticle
             if ((int) ((double) p.frame * 2.0) != (int) ((double) frame * 2.0) && Rand.CoinToss(0.6f))
             {
               p.traj.X = Rand.GetRandomFloat(-600f, 600f);
-              p.size = Rand.GetRandomFloat(-1f, 1f);
+              p.rDir = Rand.GetRandomFloat(-1f, 1f);
               p.rotation = Rand.GetRandomFloat(-1f, 1f);
             }
           }
