@@ -77,8 +77,8 @@ namespace CharlieWin.particles.particles.specials
         {
             float a = 1;
             
-            if( p.frame > 4.5f )
-                a = ( 5 - p.frame ) * 2;
+            if( p.frame > 59.5f )
+                a = ( 60 - p.frame ) * 2;
 
             if( p.frame < 0.5f )
                 a = p.frame * 2;
