@@ -194,14 +194,15 @@ namespace CharlieWin.player
         }
 
         /// <summary>
-        /// Inactive slots are not skipped, so a stale netID in a cleared slot can still match.
+        /// Inactive slots are skipped, so a stale netID in a cleared slot cannot match.
         /// Local slots set without an explicit netID hold 0.
         /// </summary>
         internal int GetNetPlayerID(byte p)
         {
             for (int charIdx = 0; charIdx < charID.Length; charIdx++)
             {
-                if ((!charID[charIdx].local)
+                if ((charID[charIdx].active)
+                        && (!charID[charIdx].local)
                         && (charID[charIdx].netID == p))
                 {
                     return charID[charIdx].playerID;
@@ -242,15 +243,17 @@ namespace CharlieWin.player
         }
 
         /// <summary>
-        /// Compares the int against the byte netID and, like GetNetPlayerID, checks slots whether
-        /// active or not. The character is hidden and its executions cleared even when no player is
+        /// Compares the int against the byte netID and, like GetNetPlayerID, checks only active
+        /// remote slots. The character is hidden and its executions cleared even when no player is
         /// found.
         /// </summary>
         internal void RemoveNetPlayer(int pID)
         {
             for (int charIdx = 0; charIdx < charID.Length; charIdx++)
             {
-                if (charID[charIdx].netID == pID)
+                if ((charID[charIdx].active)
+                        && (!charID[charIdx].local)
+                        && (charID[charIdx].netID == pID))
                 {
                     Character c = Game1.character[charIdx];
                     Player p = GetPlayer(c);
@@ -269,8 +272,8 @@ namespace CharlieWin.player
         }
 
         /// <summary>
-        /// Returns true when no slot is active (0 &gt;= 0). It assumes every active slot resolves
-        /// to a player, since p is dereferenced without a null check.
+        /// Returns true when no slot is active (0 &gt;= 0). An active slot whose player cannot be
+        /// resolved counts as dead.
         /// </summary>
         internal bool GetDeadStates()
         {
@@ -283,7 +286,7 @@ namespace CharlieWin.player
                     total += 1;
                     Character c = Game1.character[charIdx];
                     Player p = GetPlayer(c);
-                    if (p.IsDeadState(c))
+                    if (p == null || p.IsDeadState(c))
                         deadStates += 1;
                 }
             }
