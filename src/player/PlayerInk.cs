@@ -294,7 +294,7 @@ namespace CharlieWin.player
 			
 			// priceDraw means the tattoo is already owned. In that case the panel shows "already
 			// owned" instead of the cost, description and price.
-			priceDraw = ( price && me.stats.tattoo[ink-1] );
+			priceDraw = ( price && ink > 0 && me.stats.tattoo[ink-1] );
 			
 			defID = me.defIdx + me.band * 5;
 			spell = Magic.charSpellCatalog[defID].spell[ink];
@@ -403,7 +403,7 @@ namespace CharlieWin.player
 						Spell spell = Magic.charSpellCatalog[defID].spell[curActor.ink];
 						// For an owned tattoo the backing is half height, matching the shorter
 						// "already owned" layout.
-						if ( me.stats.tattoo[curActor.ink-1] )
+						if ( curActor.ink > 0 && me.stats.tattoo[curActor.ink-1] )
 						{
 							size.Y *= 0.5f;
 							InvFunc.DrawRect( descLoc + new Vector2( 0, -10 ), size, tmpAlpha, new Color( new Vector4( 0, 0, 0, 0.8f ) ), true );
