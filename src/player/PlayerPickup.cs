@@ -261,7 +261,13 @@ namespace CharlieWin.player
 				{
 					p.SetCantBringUpInv();
 					p.SetInvLimit();
+					return;
 				}
+
+				//Tell server to add to inventory
+				needsPickupLoot = pickup;
+
+				return;
 			}
 
 			if (p.inv.AddLoot(l) > -1)
