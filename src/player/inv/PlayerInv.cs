@@ -2410,7 +2410,11 @@ namespace CharlieWin.player.inv {
                    this.invLoot[i].relic > -1 &&
                    this.invLoot[i].miscItem == null &&
                    this.invLoot[i].relic == 31) {
-                    this.invLoot[i].relic = -1;
+                    this.invLoot[i].count--;
+                    if(this.invLoot[i].count <= 0) {
+                        this.invLoot[i].relic = -1;
+                    }
+                    return;
                 }
             }
         }
