@@ -247,8 +247,8 @@ namespace CharlieWin.player.squiddlus
             if (camSpot.Count < 1)
                 return RESULT_NONE;
 
-            // Every matching spot is flagged, and the last new one decides the result; an
-            // already-got result stays only if no later spot is new.
+            // Every matching spot with room is flagged, and the last new one decides the result;
+            // an already-got or no-room result stays only if no spot is new.
             foreach (CamSpotStruct c in camSpot)
             {
                 Vector2 diff = c.loc - loc;
@@ -256,13 +256,18 @@ namespace CharlieWin.player.squiddlus
                 {
                     if (p.GetFlag(c.str))
                     {
-                        retCode = RESULT_ALREADY_GOT;
+                        if (retCode == RESULT_NONE)
+                            retCode = RESULT_ALREADY_GOT;
                         continue;
                     }
 
                     // Cash and followers need no inventory room.
                     if (!hasSpace && catalog.ContainsKey(c.str) && catalog[c.str] != ITEM_CASH && catalog[c.str] != ITEM_FOLLOWERS)
-                        return RESULT_NO_ROOM;
+                    {
+                        if (retCode < 0)
+                            retCode = RESULT_NO_ROOM;
+                        continue;
+                    }
 
                     p.SetFlag(c.str);
                     retCode = (catalog.ContainsKey(c.str) ? catalog[c.str] : 0);
