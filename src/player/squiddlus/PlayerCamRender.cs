@@ -50,6 +50,7 @@ namespace CharlieWin.player.squiddlus
                 if (me.exists && me.ID < rTarg.Length)
                 {
                     Player p = Game1.gamerPlayerMap.GetPlayer(me);
+                    if (p == null) continue;
 
                     // Only one screen is rendered per player per frame, in priority order:
                     // level-up, then email, then camera phone.
@@ -90,7 +91,7 @@ namespace CharlieWin.player.squiddlus
                 {
                     Player p = Game1.gamerPlayerMap.GetPlayer(Game1.character[a]);
 
-                    // Checks for null here, while Prepare does not.
+                    // Checks for null here, as Prepare does.
                     if ( p!=null && ( (p.camPhone.GetRTargPrepare()) || ((p.levUp.active) && (p.levUp.alpha >= 1)) || ((p.email.active) && (p.email.alpha >= 1)) ) )
                     {
                         return true;
