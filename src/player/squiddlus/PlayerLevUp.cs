@@ -787,9 +787,9 @@ namespace CharlieWin.player.squiddlus
                     cursor = 0;
                     SetText(me);
                 }
-                else { skillUnlockMode = false; }
+                else { skillUnlockMode = false; cursor = 0; }
             }
-            else { skillUnlockMode = false; }
+            else { skillUnlockMode = false; cursor = 0; }
         }
         private void SetText(Character me)
         {
