@@ -189,7 +189,10 @@ namespace CharlieWin.settings
                 }
             }
             if (retry)
+            {
+                retry = false;
                 GetDevice(false);
+            }
             // Polled each frame rather than blocking. deviceResult is only valid while
             // pendingDevice is true, so the order of this check matters.
             if (pendingDevice && deviceResult.IsCompleted)
