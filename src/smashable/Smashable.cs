@@ -243,7 +243,7 @@ namespace CharlieWin.smashable
                                 {
                                     traj.X = -100f;
                                 }
-                                if (traj.X < 0)
+                                else if (traj.X < 0)
                                 {
                                     traj.X = 100f;
                                 }
@@ -463,9 +463,10 @@ namespace CharlieWin.smashable
                                 if (hp < 0)
                                 {
                                     // Destroy uses the same hp < 0 rule as damage from hits. It is
-                                    // called inside the spawn loop, and the loop keeps running
-                                    // over the same SmashDef afterwards.
+                                    // called inside the spawn loop, and the update ends right
+                                    // after it.
                                     Destroy(lastHitBy, false);
+                                    return;
                                 }
                             }//if animTick
                             break;
