@@ -1014,6 +1014,8 @@ namespace CharlieWin.text
 				char c = (char) (curNum + '0');
 				// The source width is 60, not 64, which trims the right edge of each digit cell.
 				Rectangle letter = new Rectangle(((c - 32) % 8) * 64, ((c - 32) / 8) * 64, 60, 64);
+				if (align != ALIGN_RIGHT)
+					loc.X += GetLength(c) * size * (align == ALIGN_LEFT ? 1f : 0.5f);
 				loc.X -= GetLength(c) * size;
 				SpriteTools.sprite.Draw(texture, loc
 	                             , letter
@@ -1059,6 +1061,8 @@ namespace CharlieWin.text
 				long curNum = s % 10;
 				char c = (char) (curNum + '0');
 				Rectangle letter = new Rectangle(((c - 32) % 8) * 64, ((c - 32) / 8) * 64, 60, 64);
+				if (align != ALIGN_RIGHT)
+					loc.X += GetLength(c) * size * (align == ALIGN_LEFT ? 1f : 0.5f);
 				loc.X -= GetLength(c) * size;
 				SpriteTools.sprite.Draw(texture, loc
                              , letter
