@@ -171,7 +171,7 @@ namespace CharlieWin.worldmap {
 				if (wn.map == nextStr) {
 					return i;
 				}
-				int j = GetAutoNextNode(wl, wn, node.idx, nextStr);
+				int j = GetAutoNextNode(wl, wn, Array.IndexOf(wl.seg, node), nextStr);
 				if (j > -1) {
 					return j;
 				}
