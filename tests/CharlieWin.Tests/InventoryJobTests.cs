@@ -198,11 +198,10 @@ namespace CharlieWin.Tests
             });
             // A trial's upsell for an unlock (an earlier test's brew, or this tattoo's) pauses play:
             // it goes while the ink runs, and before the cast.
-            System.Action noMessage = () => game.Do(() => { Game1.menu.messageMgr.Kill(); if (GameStateManager.pause) GameStateManager.Unpause(); });
-            game.WaitFor(() => { noMessage(); return Hero.stats.tattoo[ink - 1]; }, 15);
+            game.WaitFor(() => { NoMessage(); return Hero.stats.tattoo[ink - 1]; }, 15);
             Assert.True(Hero.stats.HasMagic(ink));
             int slot = Enumerable.Range(0, 4).First(i => Hero.stats.specialSlot[i] == ink);
-            noMessage();
+            NoMessage();
             game.WaitFor(() => Hero.cAnim.animName == "idle", 10);
             game.Do(() => P.magic.coolDown[ink] = 0);
             string[] face = { "u", "o", "space", "e" };
@@ -211,6 +210,28 @@ namespace CharlieWin.Tests
             game.Press(face[slot]);
             Xdotool("keyup r");
             game.WaitFor(() => P.magic.coolDown[ink] > 1, 5);
+        }
+
+        // A tattoo coupon pays for a tattoo in place of cash: one coupon of a stack of two goes.
+        [Fact]
+        public void TattooCouponPaysForOneTattoo()
+        {
+            InBar();
+            int ink = 0;
+            game.Do(() =>
+            {
+                foreach (InvLoot l in P.inv.invLoot) if (l.relic == 31) l.relic = -1;
+                int coupon = P.inv.AddLoot(new Loot { relic = 31 });
+                P.inv.AddLoot(new Loot { relic = 31 });
+                int inker = Actors().First(i => Game1.actorMgr.actor[i].ink > 0);
+                ink = Game1.actorMgr.actor[inker].ink;
+                Hero.stats.tattoo[ink - 1] = false;
+                P.cash = 0;
+                Call(P.ink, "TryBuy", Hero, inker, false);
+                Assert.Equal(0, P.cash);
+                Assert.Equal((31, 1), (P.inv.invLoot[coupon].relic, P.inv.invLoot[coupon].count));
+            });
+            game.WaitFor(() => { NoMessage(); return Hero.stats.tattoo[ink - 1]; }, 15);
         }
 
         [Fact]
@@ -299,6 +320,9 @@ namespace CharlieWin.Tests
                 Assert.Contains(P.inv.invLoot, l => l.relic == r);
             });
         }
+
+        // Any message and the pause it brings are put away.
+        void NoMessage() => game.Do(() => { Game1.menu.messageMgr.Kill(); if (GameStateManager.pause) GameStateManager.Unpause(); });
 
         static Food Food(string name) => new Food(Game1.food.food.First(f => f.name.ToString() == name));
 
