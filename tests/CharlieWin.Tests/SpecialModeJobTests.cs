@@ -158,13 +158,15 @@ namespace CharlieWin.Tests
         }
 
         // Ring PvP: the ring map's script starts the match; the intro fills every
-        // fighter's HP, the last one standing wins, the winner screen shows, and afterwards the HP
-        // each had on entry is given back and the party is sent to the ring's hall.
+        // fighter's HP, the last one standing wins (one knocked to exactly 0 HP is down too), the
+        // winner screen shows, and afterwards the HP each had on entry is given back and the party
+        // is sent to the ring's hall.
         [Fact]
         public void RingFightEndsWithAWinnerAndRestoresHitPoints()
         {
             game.ToLocalGame();
             SpecialModeMgr mgr = null;
+            RingMode ring = null;
             game.Do(() =>
             {
                 mgr = Game1.map.specialModeMgr;
@@ -173,12 +175,14 @@ namespace CharlieWin.Tests
                 Game1.Clear();
                 Game1.player.MapInit(false);
                 Game1.character[1].Init(Game1.character[0].loc + new Vector3(300, 0, 0), -1, "lester", Character.Team.GoodGuys);
+                Game1.character[2].Init(Game1.character[0].loc + new Vector3(600, 0, 0), -1, "lester", Character.Team.GoodGuys);
                 Game1.character[0].hp = 40;
                 Game1.character[1].hp = 30;
+                Game1.character[2].hp = 20;
                 Game1.map.Read("map/data/ring.zax");
                 Game1.map.transMgr.Clear();
                 Assert.Equal(SpecialModeCatalog.MODE_RING_MODE, mgr.mode);
-                RingMode ring = (RingMode)mgr.catalog.mode[SpecialModeCatalog.MODE_RING_MODE];
+                ring = (RingMode)mgr.catalog.mode[SpecialModeCatalog.MODE_RING_MODE];
                 Assert.Equal("bar", ring.outMap);
 
                 for (int f = 0; f < 150; f++)
@@ -186,24 +190,32 @@ namespace CharlieWin.Tests
                 Assert.Equal(2, ring.mode);
                 Assert.Equal(Game1.character[0].GetMaxHP(), Game1.character[0].hp);
 
-                // Both standing: no winner yet.
+                // All standing: no winner yet; with one of the two opponents down, still none.
                 Frame();
                 Assert.Equal(2, ring.mode);
                 Game1.character[1].hp = -1;
                 Frame();
-                Assert.Equal(1, ring.mode);
+                Assert.Equal(2, ring.mode);
+                // The last opponent is left with exactly 0 HP.
+                Game1.character[2].hp = 0;
+            });
+            game.WaitFor(() => ring.mode == 1, 5);
+            game.Do(() =>
+            {
                 Assert.True(Game1.map.postScreen.active);
 
+                Game1.frameTime = Game1.realTime = 1f / 30f;
                 for (int f = 0; f < 330 && Game1.map.transMgr.trans == 0; f++)
                     Frame();
                 Assert.Equal(40, Game1.character[0].hp);
                 Assert.Equal(30, Game1.character[1].hp);
+                Assert.Equal(20, Game1.character[2].hp);
                 Assert.Equal("bar", Game1.map.transMgr.nextMap);
                 Assert.NotEqual(0, Game1.map.transMgr.trans);
             });
             // The black out lands in the bar.
             game.WaitFor(() => Game1.map.GetMapName() == "bar" && mgr.mode != SpecialModeCatalog.MODE_RING_MODE, 20);
-            game.Do(() => Game1.character[1].exists = false);
+            game.Do(() => Game1.character[1].exists = Game1.character[2].exists = false);
         }
 
         // Ending: the good ending's script command marks the game won, hands over to the
