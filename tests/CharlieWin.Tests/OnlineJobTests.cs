@@ -289,7 +289,8 @@ namespace CharlieWin.Tests
         }
 
         // Pickups, as the client: loot and weapons on the host show and vanish here, and what the
-        // host confirms this game's hero picked up lands in its inventory.
+        // host confirms this game's hero picked up lands in its inventory, a pickup into a full
+        // bag included.
         [Fact]
         public void ClientSeesTheHostsPickupsAndGetsWhatTheHostConfirms()
         {
@@ -311,6 +312,37 @@ namespace CharlieWin.Tests
                 Player me = Game1.player.GetLocalPlayer(0);
                 Send(host, w => { w.Write(NetGame.DATA_PICKUP_CONFIRMATION); w.Write((byte)1); item.NetWrite(w); });
                 Play(host, () => me.inv.invLoot.Any(l => l.miscItem?.def == 6));
+
+                // With the bag full, loot that stacks onto what the hero holds is asked of the host
+                // too: the stack grows once, on the host's confirmation, not at the pickup.
+                Func<int> stack = () => me.inv.invLoot.Where(l => l.miscItem?.def == 6).Sum(l => l.count);
+                int held = 0;
+                game.Do(() =>
+                {
+                    while (me.inv.HasSpace()) me.inv.AddItem(Game1.clothes.GetRandomClothes(ClothesEdit.clothes.Clothes.TYPE_HAT));
+                    held = stack();
+                    item.loc = Game1.gamerPlayerMap.GetLocalPlayerGamer(me).loc;
+                });
+                Send(host, w => { w.Write(NetGame.DATA_LOOT_UPDATE); w.Write((byte)1); w.Write((byte)5); item.NetWrite(w); });
+                Play(host, () => Game1.lootMgr.loot[5].exists);
+                PacketReader reader = new PacketReader();
+                while (host.LocalGamers[0].IsDataAvailable) host.LocalGamers[0].ReceiveData(reader, out _);
+                game.Press("space");
+                bool asked = false;
+                Play(host, () =>
+                {
+                    while (host.LocalGamers[0].IsDataAvailable)
+                    {
+                        host.LocalGamers[0].ReceiveData(reader, out _);
+                        byte[] data = ((MemoryStream)reader.BaseStream).ToArray();
+                        for (int i = 0; i + 1 < data.Length; i++)
+                            asked |= data[i] == NetGame.DATA_PICKUP_REQUEST && data[i + 1] == 5;
+                    }
+                    return asked || stack() != held;
+                });
+                Assert.Equal(held, stack());
+                Send(host, w => { w.Write(NetGame.DATA_LOOT_UPDATE); w.Write((byte)0); w.Write(NetGame.DATA_PICKUP_CONFIRMATION); w.Write((byte)1); item.NetWrite(w); });
+                Play(host, () => stack() == held + 1 && !Game1.lootMgr.loot[5].exists);
 
                 // The host's weapons on the ground (ParticleManager.WriteWeaponData): a hammer, then none.
                 Send(host, w =>
@@ -457,15 +489,29 @@ namespace CharlieWin.Tests
             }
         }
 
-        // Invite: the stand-in's invite file; the accepted invite joins the inviting session.
+        // Invite: the stand-in's invite file; in play the game asks first, and the accepted invite
+        // joins the inviting session.
         [Fact]
         public void AcceptedInviteJoinsTheInvitingSession()
         {
             string file = Path.Combine(Path.GetTempPath(), "charlie-invite-" + Environment.ProcessId);
             Environment.SetEnvironmentVariable("CHARLIE_NET_INVITE", file);
-            NetworkSession host = OtherCopyHosts(false);
+            NetworkSession host = null;
             try
             {
+                // In play the game first asks whether to leave; Back keeps playing, and the
+                // question does not come back.
+                game.ToLocalGame();
+                File.WriteAllText(file, "");
+                game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_END_GAME_JOIN_INVITED && Game1.menu.transMode == Menu.TRANS_NONE, 10);
+                game.Press("Escape");
+                game.Wait(1);
+                Assert.Equal(Menu.LEVEL_PAUSE, Game1.menu.curLev);
+                game.Press("Escape");
+                game.WaitFor(() => !GameStateManager.pause && GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING, 10);
+
+                ToMain();
+                host = OtherCopyHosts(false);
                 File.WriteAllText(file, "");
                 game.WaitFor(() => { host.Update(); return NetSession.IsClient() && host.AllGamers.Count == 2; }, 30);
                 Assert.False(File.Exists(file));
@@ -474,7 +520,7 @@ namespace CharlieWin.Tests
             }
             finally
             {
-                host.Dispose();
+                host?.Dispose();
                 Environment.SetEnvironmentVariable("CHARLIE_NET_INVITE", null);
                 File.Delete(file);
             }
