@@ -16,205 +16,205 @@ namespace CharlieWin.particles.particles.hit {
         /// crit only matters for player owners hitting a character.
         /// </summary>
         public static float GetVal(Particle p, Character owner, Character targ, bool crit) {
-            // num holds the owner's blunt attack and is later the divisor for the defence ratio;
-            // num6 is the unscaled base used by ring mode.
-            float num = 1f;
-            float num5 = 5f * num;
-            float num6 = 5f;
+            // bluntAttack holds the owner's blunt attack and is later the divisor for the defence ratio;
+            // baseDamage is the unscaled base used by ring mode.
+            float bluntAttack = 1f;
+            float damage = 5f * bluntAttack;
+            float baseDamage = 5f;
             if (owner != null) {
-                num = owner.stats.GetBluntAttack();
-                num5 = 5f * num;
-                // Each particle type picks a base multiplier and a stat; num6 keeps the base
+                bluntAttack = owner.stats.GetBluntAttack();
+                damage = 5f * bluntAttack;
+                // Each particle type picks a base multiplier and a stat; baseDamage keeps the base
                 // without the stat so ring mode can compare scaled and unscaled damage.
                 switch (p.type) {
                     case 53:
-                        num5 = 20f * owner.stats.GetAwesomeMagic();
-                        num6 = 20f;
+                        damage = 20f * owner.stats.GetAwesomeMagic();
+                        baseDamage = 20f;
                         break;
                     case 100:
-                        num5 = 20f * owner.stats.GetAwesomeMagic();
-                        num6 = 20f;
+                        damage = 20f * owner.stats.GetAwesomeMagic();
+                        baseDamage = 20f;
                         break;
                     case 20:
                     case 72:
-                        num5 = 20f * owner.stats.GetAwesomeMagic();
-                        num6 = 20f;
+                        damage = 20f * owner.stats.GetAwesomeMagic();
+                        baseDamage = 20f;
                         break;
                     case 114:
-                        num5 = 40f * owner.stats.GetAwesomeMagic();
-                        num6 = 40f;
+                        damage = 40f * owner.stats.GetAwesomeMagic();
+                        baseDamage = 40f;
                         break;
                     case 83:
-                        num5 = 2f * owner.stats.GetAwesomeMagic();
-                        num6 = 2f;
+                        damage = 2f * owner.stats.GetAwesomeMagic();
+                        baseDamage = 2f;
                         break;
                     case 59:
-                        // Cases that leave num6 unchanged keep its default of 5.
-                        num5 = 5f * owner.stats.GetAwesomeAttack();
+                        // Cases that leave baseDamage unchanged keep its default of 5.
+                        damage = 5f * owner.stats.GetAwesomeAttack();
                         break;
                     case 126:
                     case 146:
-                        num5 = 5f * owner.stats.GetAwesomeAttack();
+                        damage = 5f * owner.stats.GetAwesomeAttack();
                         break;
                     case 81:
-                        num5 = 5f * owner.stats.GetAwesomeAttack();
+                        damage = 5f * owner.stats.GetAwesomeAttack();
                         break;
                     case 75:
-                        num5 = 1f * owner.stats.GetAwesomeAttack();
-                        num6 = 1f;
+                        damage = 1f * owner.stats.GetAwesomeAttack();
+                        baseDamage = 1f;
                         break;
                     case 77:
-                        num5 = 10f * owner.stats.GetAwesomeAttack();
-                        num6 = 10f;
+                        damage = 10f * owner.stats.GetAwesomeAttack();
+                        baseDamage = 10f;
                         break;
                     case 138:
-                        num5 = 10f * owner.stats.GetAwesomeAttack();
-                        num6 = 10f;
+                        damage = 10f * owner.stats.GetAwesomeAttack();
+                        baseDamage = 10f;
                         break;
                     case 71:
-                        num5 = 1f * owner.stats.GetAwesomeAttack();
-                        num6 = 1f;
+                        damage = 1f * owner.stats.GetAwesomeAttack();
+                        baseDamage = 1f;
                         break;
                     case 14:
-                        num5 = 20f * owner.stats.GetAwesomeMagic();
-                        num6 = 20f;
+                        damage = 20f * owner.stats.GetAwesomeMagic();
+                        baseDamage = 20f;
                         break;
                     case 24:
-                        num5 = 20f * owner.stats.GetAwesomeAttack();
+                        damage = 20f * owner.stats.GetAwesomeAttack();
                         // With a weapon index in flags, the catalog damage replaces the fixed
                         // base.
                         if (p.flags > -1) {
-                            num5 = Game1.weapons.catalog[p.flags].damage * owner.stats.GetAwesomeAttack();
-                            num6 = Game1.weapons.catalog[p.flags].damage;
+                            damage = Game1.weapons.catalog[p.flags].damage * owner.stats.GetAwesomeAttack();
+                            baseDamage = Game1.weapons.catalog[p.flags].damage;
                         }
                         break;
                     case 121:
                     case 123:
-                        num5 = 20f * owner.stats.GetAwesomeAttack();
+                        damage = 20f * owner.stats.GetAwesomeAttack();
                         // Agua mode doubles the fixed base, but a weapon index in flags overrides
                         // it without doubling.
                         if (Game1.map.specialModeMgr.IsAgua()) {
-                            num5 *= 2f;
+                            damage *= 2f;
                         }
                         if (p.flags > -1) {
-                            num5 = Game1.weapons.catalog[p.flags].damage * owner.stats.GetAwesomeAttack();
-                            num6 = Game1.weapons.catalog[p.flags].damage;
+                            damage = Game1.weapons.catalog[p.flags].damage * owner.stats.GetAwesomeAttack();
+                            baseDamage = Game1.weapons.catalog[p.flags].damage;
                         }
                         break;
                     case 28:
                         // Ring mode takes its own base and stops here, before the player and
                         // non-player split.
                         if (Game1.map.specialModeMgr.IsRingMode()) {
-                            num5 = 40f * owner.stats.GetAwesomeAttack();
-                            num6 = 40f;
+                            damage = 40f * owner.stats.GetAwesomeAttack();
+                            baseDamage = 40f;
                             if (p.flags > -1) {
-                                num5 = Game1.weapons.catalog[p.flags].damage * owner.stats.GetAwesomeAttack();
-                                num6 = Game1.weapons.catalog[p.flags].damage;
+                                damage = Game1.weapons.catalog[p.flags].damage * owner.stats.GetAwesomeAttack();
+                                baseDamage = Game1.weapons.catalog[p.flags].damage;
                             }
                             break;
                         }
                         if (owner.ID < 4) {
-                            num5 = 100f * owner.stats.GetAwesomeAttack();
-                            num6 = 100f;
+                            damage = 100f * owner.stats.GetAwesomeAttack();
+                            baseDamage = 100f;
                             if (p.flags > -1) {
-                                num5 = Game1.weapons.catalog[p.flags].damage * owner.stats.GetAwesomeAttack();
-                                num6 = Game1.weapons.catalog[p.flags].damage;
+                                damage = Game1.weapons.catalog[p.flags].damage * owner.stats.GetAwesomeAttack();
+                                baseDamage = Game1.weapons.catalog[p.flags].damage;
                             }
                         }
                         else {
-                            num5 = 30f * owner.stats.GetAwesomeAttack();
-                            num6 = 30f;
+                            damage = 30f * owner.stats.GetAwesomeAttack();
+                            baseDamage = 30f;
                         }
                         break;
                     case 27:
-                        num5 = 30f * owner.stats.GetAwesomeAttack();
-                        num6 = 30f;
+                        damage = 30f * owner.stats.GetAwesomeAttack();
+                        baseDamage = 30f;
                         break;
                     case 25:
                     case 69:
-                        num5 = 4f * owner.stats.GetAwesomeAttack();
-                        num6 = 4f;
+                        damage = 4f * owner.stats.GetAwesomeAttack();
+                        baseDamage = 4f;
                         if (p.flags > -1) {
-                            num5 = Game1.weapons.catalog[p.flags].damage * owner.stats.GetAwesomeAttack();
-                            num6 = Game1.weapons.catalog[p.flags].damage;
+                            damage = Game1.weapons.catalog[p.flags].damage * owner.stats.GetAwesomeAttack();
+                            baseDamage = Game1.weapons.catalog[p.flags].damage;
                         }
                         break;
                     case 95:
-                        num5 = 1f * owner.stats.GetAwesomeAttack();
-                        num6 = 1f;
+                        damage = 1f * owner.stats.GetAwesomeAttack();
+                        baseDamage = 1f;
                         if (p.flags > -1) {
                             // This type deals a quarter of the weapon's catalog damage.
-                            num5 = Game1.weapons.catalog[p.flags].damage * owner.stats.GetAwesomeAttack() * 0.25f;
-                            num6 = Game1.weapons.catalog[p.flags].damage * 0.25f;
+                            damage = Game1.weapons.catalog[p.flags].damage * owner.stats.GetAwesomeAttack() * 0.25f;
+                            baseDamage = Game1.weapons.catalog[p.flags].damage * 0.25f;
                         }
                         break;
                     case 58:
-                        num5 = 10f * owner.stats.GetAwesomeMagic();
-                        num6 = 10f;
+                        damage = 10f * owner.stats.GetAwesomeMagic();
+                        baseDamage = 10f;
                         break;
                     case 96:
-                        num5 = 30f * owner.stats.GetAwesomeMagic();
-                        num6 = 30f;
+                        damage = 30f * owner.stats.GetAwesomeMagic();
+                        baseDamage = 30f;
                         break;
                     case 15:
-                        num5 = 20f * owner.stats.GetAwesomeMagic();
-                        num6 = 20f;
+                        damage = 20f * owner.stats.GetAwesomeMagic();
+                        baseDamage = 20f;
                         break;
                     case 110:
-                        num5 = 20f * owner.stats.GetAwesomeMagic();
-                        num6 = 20f;
+                        damage = 20f * owner.stats.GetAwesomeMagic();
+                        baseDamage = 20f;
                         break;
                     case 90:
-                        num5 = 2f * owner.stats.GetAwesomeMagic();
-                        num6 = 2f;
+                        damage = 2f * owner.stats.GetAwesomeMagic();
+                        baseDamage = 2f;
                         break;
                     case 50:
-                        num5 = 20f * owner.stats.GetAwesomeMagic();
-                        num6 = 20f;
+                        damage = 20f * owner.stats.GetAwesomeMagic();
+                        baseDamage = 20f;
                         break;
                     case 26:
-                        num5 = 5f * owner.stats.GetAwesomeAttack();
+                        damage = 5f * owner.stats.GetAwesomeAttack();
                         break;
                     case 54:
-                        num5 = 8f * owner.stats.GetSpeedAttack();
-                        num6 = 8f;
+                        damage = 8f * owner.stats.GetSpeedAttack();
+                        baseDamage = 8f;
                         break;
                     case 116:
-                        num5 = 8f * owner.stats.GetSpeedAttack();
-                        num6 = 8f;
+                        damage = 8f * owner.stats.GetSpeedAttack();
+                        baseDamage = 8f;
                         break;
                     case 13:
-                        num5 = 12f * owner.stats.GetSpeedAttack();
-                        num6 = 12f;
+                        damage = 12f * owner.stats.GetSpeedAttack();
+                        baseDamage = 12f;
                         break;
                     case 44:
-                        num5 = 5f * owner.stats.GetAwesomeMagic();
+                        damage = 5f * owner.stats.GetAwesomeMagic();
                         break;
                     case 111:
-                        num5 = 5f * owner.stats.GetAwesomeMagic();
+                        damage = 5f * owner.stats.GetAwesomeMagic();
                         break;
                     case 142:
-                        num5 = 5f * owner.stats.GetAwesomeMagic();
+                        damage = 5f * owner.stats.GetAwesomeMagic();
                         break;
                     case 141:
-                        num5 = 5f * owner.stats.GetAwesomeMagic();
+                        damage = 5f * owner.stats.GetAwesomeMagic();
                         break;
                     case 16:
-                        num5 = 12f * owner.stats.GetAwesomeMagic();
-                        num6 = 12f;
+                        damage = 12f * owner.stats.GetAwesomeMagic();
+                        baseDamage = 12f;
                         break;
                     case 5:
                         // flags is used directly as a weapon catalog index here with no range
                         // check, so it must be valid for type 5.
-                        num5 = Game1.weapons.catalog[p.flags].damage * owner.stats.GetSpeedAttack();
-                        num6 = Game1.weapons.catalog[p.flags].damage;
+                        damage = Game1.weapons.catalog[p.flags].damage * owner.stats.GetSpeedAttack();
+                        baseDamage = Game1.weapons.catalog[p.flags].damage;
                         // Player-owned shots get 1.5 times; weapon 58 then drops to a tenth
                         // against bosses, minibosses and elites.
                         if (owner.ID < 4) {
-                            num5 *= 1.5f;
+                            damage *= 1.5f;
                         }
                         if (p.flags == 58 && targ != null && (targ.boss || targ.miniboss || targ.elite)) {
-                            num5 *= 0.1f;
+                            damage *= 0.1f;
                         }
                         break;
                     default:
@@ -222,63 +222,63 @@ namespace CharlieWin.particles.particles.hit {
                         // base.
                         switch (p.flags) {
                             case 18:
-                                num5 = 15f * owner.stats.GetAwesomeAttack();
-                                num6 = 15f;
+                                damage = 15f * owner.stats.GetAwesomeAttack();
+                                baseDamage = 15f;
                                 // ID is compared to a float here; non-player owners on the highway
                                 // drop from 15 to 5.
                                 if (owner.ID >= 4f && Game1.map.specialModeMgr.IsHighway()) {
-                                    num5 = 5f * owner.stats.GetAwesomeAttack();
-                                    num6 = 5f;
+                                    damage = 5f * owner.stats.GetAwesomeAttack();
+                                    baseDamage = 5f;
                                 }
                                 break;
                             case 24:
-                                num5 = 15f * owner.stats.GetSpeedAttack();
-                                num6 = 15f;
+                                damage = 15f * owner.stats.GetSpeedAttack();
+                                baseDamage = 15f;
                                 break;
                             case 1:
                             case 47:
-                                num5 = 10f * num;
-                                num6 = 10f;
+                                damage = 10f * bluntAttack;
+                                baseDamage = 10f;
                                 if (owner.ID < 4 && Game1.map.specialModeMgr.IsHighway()) {
-                                    // num6 stays 10 in this highway case, so in ring mode the
+                                    // baseDamage stays 10 in this highway case, so in ring mode the
                                     // ratio would grow, but ring mode and highway are separate
                                     // modes.
-                                    num5 = 60f * owner.stats.GetAwesomeAttack();
+                                    damage = 60f * owner.stats.GetAwesomeAttack();
                                 }
                                 break;
                             case 39:
-                                num5 = 9f * owner.stats.GetSpeedAttack();
-                                num6 = 9f;
+                                damage = 9f * owner.stats.GetSpeedAttack();
+                                baseDamage = 9f;
                                 break;
                             case 81:
                             case 82:
-                                num5 = 9f * owner.stats.GetBluntAttack();
-                                num6 = 9f;
+                                damage = 9f * owner.stats.GetBluntAttack();
+                                baseDamage = 9f;
                                 break;
                             case 76:
                             case 87:
-                                num5 = 20f * owner.stats.GetBluntAttack();
-                                num6 = 20f;
+                                damage = 20f * owner.stats.GetBluntAttack();
+                                baseDamage = 20f;
                                 break;
                             case 3:
-                                num5 = 10f * owner.stats.GetAwesomeAttack();
-                                num6 = 10f;
+                                damage = 10f * owner.stats.GetAwesomeAttack();
+                                baseDamage = 10f;
                                 break;
                             case 108:
-                                num5 = 10f * owner.stats.GetAwesomeAttack();
-                                num6 = 10f;
+                                damage = 10f * owner.stats.GetAwesomeAttack();
+                                baseDamage = 10f;
                                 break;
                             case 109:
-                                num5 = 15f * owner.stats.GetBluntAttack();
-                                num6 = 15f;
+                                damage = 15f * owner.stats.GetBluntAttack();
+                                baseDamage = 15f;
                                 break;
                             case 2:
-                                num5 = 10f * owner.stats.GetBluntAttack();
-                                num6 = 10f;
+                                damage = 10f * owner.stats.GetBluntAttack();
+                                baseDamage = 10f;
                                 break;
                             case 88:
-                                num5 = 20f * owner.stats.GetBluntAttack();
-                                num6 = 20f;
+                                damage = 20f * owner.stats.GetBluntAttack();
+                                baseDamage = 20f;
                                 break;
                             case 6:
                                 if (p.owner > -1) {
@@ -286,33 +286,33 @@ namespace CharlieWin.particles.particles.hit {
                                     // 2048 or more are outside the catalog and use a flat 20.
                                     if (Game1.character[p.owner].GetCanAkimbo() && Game1.character[p.owner].weapMode == 0 && Game1.character[p.owner].weapon2 > -1) {
                                         if (Game1.character[p.owner].weapon2 > -1 && Game1.character[p.owner].weapon2 < 2048) {
-                                            num5 = Game1.weapons.catalog[Game1.character[p.owner].weapon2].damage * owner.stats.GetAwesomeAttack();
-                                            num6 = Game1.weapons.catalog[Game1.character[p.owner].weapon2].damage;
+                                            damage = Game1.weapons.catalog[Game1.character[p.owner].weapon2].damage * owner.stats.GetAwesomeAttack();
+                                            baseDamage = Game1.weapons.catalog[Game1.character[p.owner].weapon2].damage;
                                         }
                                         else if (Game1.character[p.owner].weapon2 >= 2048) {
-                                            num5 = 20f * owner.stats.GetAwesomeAttack();
-                                            num6 = 20f;
+                                            damage = 20f * owner.stats.GetAwesomeAttack();
+                                            baseDamage = 20f;
                                         }
                                     }
                                     else if (Game1.character[p.owner].weapon > -1 && Game1.character[p.owner].weapon < 2048) {
-                                        num5 = Game1.weapons.catalog[Game1.character[p.owner].weapon].damage * owner.stats.GetAwesomeAttack();
-                                        num6 = Game1.weapons.catalog[Game1.character[p.owner].weapon].damage;
+                                        damage = Game1.weapons.catalog[Game1.character[p.owner].weapon].damage * owner.stats.GetAwesomeAttack();
+                                        baseDamage = Game1.weapons.catalog[Game1.character[p.owner].weapon].damage;
                                     }
                                     else if (Game1.character[p.owner].weapon >= 2048) {
-                                        num5 = 20f * owner.stats.GetAwesomeAttack();
-                                        num6 = 20f;
+                                        damage = 20f * owner.stats.GetAwesomeAttack();
+                                        baseDamage = 20f;
                                     }
                                 }
                                 else {
-                                    num5 = 5f * owner.stats.GetAwesomeAttack();
-                                    num6 = 5f;
+                                    damage = 5f * owner.stats.GetAwesomeAttack();
+                                    baseDamage = 5f;
                                 }
                                 break;
                         }
 
                         // Bruiser applies only to melee hits from this default branch.
                         if (owner.stats.GetBruiser() > 0) {
-                            num5 *= 1.5f;
+                            damage *= 1.5f;
                         }
                         break;
                 }
@@ -322,9 +322,9 @@ namespace CharlieWin.particles.particles.hit {
                         // Charge scales damage by 1 + 5 × charge; above 1 it scales again by
                         // charge, so charge 2 gives 11 × 2 = 22 times, plus screen shake, sound
                         // and a burst.
-                        num5 *= 1f + owner.charUpdate.charge * 5f;
+                        damage *= 1f + owner.charUpdate.charge * 5f;
                         if (owner.charUpdate.charge > 1f) {
-                            num5 *= owner.charUpdate.charge;
+                            damage *= owner.charUpdate.charge;
                             QuakeManager.SetQuake(0.5f);
                             Sound.PlaySnd(Sound.Category.FX, "bass");
                             FXDraw.SetBurst(ScrollManager.GetScreenLoc(p.loc, 0) / ScrollManager.screenSize, 0.3f);
@@ -332,31 +332,31 @@ namespace CharlieWin.particles.particles.hit {
                     }
 
                     if (owner.buffs.attack) {
-                        num5 *= 1.25f;
+                        damage *= 1.25f;
                     }
 
                     if (owner.buffs.drunkBuff) {
-                        num5 *= 1.25f;
+                        damage *= 1.25f;
                     }
 
                     // Giant quadruples outgoing damage; a giant target below takes only a quarter.
                     if (owner.buffs.giant > 0f) {
-                        num5 *= 4f;
+                        damage *= 4f;
                     }
 
                     if (owner.minion) {
                         // Minions deal double damage outside ring mode and half inside it.
-                        num5 = ((!Game1.map.specialModeMgr.IsRingMode()) ? (num5 * 2f) : (num5 * 0.5f));
+                        damage = ((!Game1.map.specialModeMgr.IsRingMode()) ? (damage * 2f) : (damage * 0.5f));
                     }
 
                     if (owner.stats.relics != null) {
-                        num5 *= owner.stats.relics.GetAttack();
+                        damage *= owner.stats.relics.GetAttack();
                     }
 
                     // Crits double damage only for player owners against a character, and spawn a
                     // crit number unless the mode hides them.
                     if (owner.ID < 4 && targ != null && crit) {
-                        num5 *= 2f;
+                        damage *= 2f;
                         if (!Game1.map.specialModeMgr.GetNoDamageNumbers()) {
                             Game1.pMan.AddParticle(65, new Vector3(targ.loc.X + Rand.GetRandomFloat(-30f, 30f), targ.loc.Y + 50f, p.loc.Z + 150f), Rand.GetRandomVec3(-10f, 10f, 0f, 0f, 90f, 100f), 0f, 0f, 0, targ.ID);
                         }
@@ -367,10 +367,10 @@ namespace CharlieWin.particles.particles.hit {
                     if (owner.team == Character.Team.BadGuys) {
                         switch (GameStateManager.playthrough) {
                             case 1:
-                                num5 *= 1.5f;
+                                damage *= 1.5f;
                                 break;
                             case 2:
-                                num5 *= 2.5f;
+                                damage *= 2.5f;
                                 break;
                         }
                     }
@@ -379,69 +379,69 @@ namespace CharlieWin.particles.particles.hit {
                 // characters.
                 if (Game1.map.specialModeMgr.IsBrooms() || Game1.map.specialModeMgr.IsSharkShooter()) {
                     if (Game1.map.specialModeMgr.IsSharkShooter()) {
-                        num5 *= 5f;
+                        damage *= 5f;
                     }
 
                     if (targ != null && targ.ID >= 4) {
-                        num5 *= 2f;
+                        damage *= 2f;
                     }
                 }
             }
 
             if (targ != null) {
-                float num7 = targ.stats.GetDefense();
+                float defense = targ.stats.GetDefense();
                 // Non-player targets ignore their defence stat unless a defence buff is active,
                 // which restores it before the 1.25 boost.
                 if (targ.ID >= 4) {
-                    num7 = 0f;
+                    defense = 0f;
                 }
 
                 if (targ.buffs.defense) {
                     if (targ.ID >= 4f) {
-                        num7 = targ.stats.GetDefense();
+                        defense = targ.stats.GetDefense();
                     }
-                    num7 *= 1.25f;
+                    defense *= 1.25f;
                 }
 
                 if (targ.buffs.giant > 0f) {
-                    num5 *= 0.25f;
+                    damage *= 0.25f;
                 }
 
                 if (targ.buffs.drunkBuff) {
-                    num7 *= 1.25f;
+                    defense *= 1.25f;
                 }
 
                 // Creature kinds 9 and 10 each take half damage.
                 if (targ.creature == 9) {
-                    num5 *= 0.5f;
+                    damage *= 0.5f;
                 }
 
                 if (targ.creature == 10) {
-                    num5 *= 0.5f;
+                    damage *= 0.5f;
                 }
 
                 // Minion defence doubles outside ring mode and halves in it, matching the attack
                 // rule above.
                 if (targ.minion) {
-                    num7 = ((!Game1.map.specialModeMgr.IsRingMode()) ? (num7 * 2f) : (num7 * 0.5f));
+                    defense = ((!Game1.map.specialModeMgr.IsRingMode()) ? (defense * 2f) : (defense * 0.5f));
                 }
 
                 if (targ.stats.relics != null) {
-                    num7 *= targ.stats.relics.GetDefense();
+                    defense *= targ.stats.relics.GetDefense();
                 }
 
                 if (owner != null) {
                     // Minions hitting bosses or minibosses deal a tenth, after all other attack
                     // multipliers.
                     if (owner.minion && (targ.boss || targ.miniboss)) {
-                        num5 *= 0.1f;
+                        damage *= 0.1f;
                     }
 
                     if (owner.ID < 4) {
                         // owner.stats.relics is dereferenced without the null check used above, so
                         // player owners must always have relics.
                         if (p.type == 2 && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
-                            num5 *= owner.stats.relics.GetBludgeonDamage();
+                            damage *= owner.stats.relics.GetBludgeonDamage();
                         }
 
                         Player player = Game1.gamerPlayerMap.GetPlayer(owner);
@@ -450,10 +450,10 @@ namespace CharlieWin.particles.particles.hit {
                             // 1.05.
                             if (player.levUp.unlock[29] && owner.charUpdate.overDrive > 0f) {
                                 if (player.levUp.unlock[31]) {
-                                    num5 *= 1.1f;
+                                    damage *= 1.1f;
                                 }
                                 else if (player.levUp.unlock[30]) {
-                                    num5 *= 1.05f;
+                                    damage *= 1.05f;
                                 }
                             }
 
@@ -463,138 +463,138 @@ namespace CharlieWin.particles.particles.hit {
                                 case 0:
                                     if (player.levUp.unlock[22]) {
                                         if (p.type == 5) {
-                                            num5 *= 2f;
+                                            damage *= 2f;
                                         }
                                     }
                                     else if (player.levUp.unlock[21]) {
                                         if (p.type == 5) {
-                                            num5 *= 1.75f;
+                                            damage *= 1.75f;
                                         }
                                     }
                                     else if (player.levUp.unlock[7] && p.type == 5) {
-                                        num5 *= 1.5f;
+                                        damage *= 1.5f;
                                     }
 
                                     if (player.levUp.unlock[24]) {
                                         if (p.type == 24 || p.type == 25) {
-                                            num5 *= 1.75f;
+                                            damage *= 1.75f;
                                         }
                                     }
                                     else if (player.levUp.unlock[23]) {
                                         if (p.type == 24 || p.type == 25) {
-                                            num5 *= 1.5f;
+                                            damage *= 1.5f;
                                         }
                                     }
                                     else if (player.levUp.unlock[11] && (p.type == 24 || p.type == 25)) {
-                                        num5 *= 1.25f;
+                                        damage *= 1.25f;
                                     }
                                     break;
                                 case 1:
                                     if (player.levUp.unlock[22]) {
                                         if (p.type == 2 && p.flags == 6 && Game1.weapons.IsBladed(owner.weapon)) {
-                                            num5 *= 1.75f;
+                                            damage *= 1.75f;
                                         }
                                     }
                                     else if (player.levUp.unlock[21]) {
                                         if (p.type == 2 && p.flags == 6 && Game1.weapons.IsBladed(owner.weapon)) {
-                                            num5 *= 1.5f;
+                                            damage *= 1.5f;
                                         }
                                     }
                                     else if (player.levUp.unlock[7] && p.type == 2 && p.flags == 6 && Game1.weapons.IsBladed(owner.weapon)) {
-                                        num5 *= 1.25f;
+                                        damage *= 1.25f;
                                     }
 
                                     if (player.levUp.unlock[26]) {
                                         if (p.type == 2 && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
-                                            num5 *= 1.75f;
+                                            damage *= 1.75f;
                                         }
                                     }
                                     else if (player.levUp.unlock[25]) {
                                         if (p.type == 2 && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
-                                            num5 *= 1.5f;
+                                            damage *= 1.5f;
                                         }
                                     }
                                     else if (player.levUp.unlock[16] && p.type == 2 && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
-                                        num5 *= 1.25f;
+                                        damage *= 1.25f;
                                     }
                                     break;
                                 case 2:
                                     if (player.levUp.unlock[22]) {
                                         if (p.type == 2 && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
-                                            num5 *= 1.75f;
+                                            damage *= 1.75f;
                                         }
                                     }
                                     else if (player.levUp.unlock[21]) {
                                         if (p.type == 2 && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
-                                            num5 *= 1.5f;
+                                            damage *= 1.5f;
                                         }
                                     }
                                     else if (player.levUp.unlock[7] && p.type == 2 && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
-                                        num5 *= 1.25f;
+                                        damage *= 1.25f;
                                     }
 
                                     if (player.levUp.unlock[26]) {
                                         if (p.type == 2 && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
-                                            num5 *= 1.75f;
+                                            damage *= 1.75f;
                                         }
                                     }
                                     else if (player.levUp.unlock[25]) {
                                         if (p.type == 2 && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
-                                            num5 *= 1.5f;
+                                            damage *= 1.5f;
                                         }
                                     }
                                     else if (player.levUp.unlock[16] && p.type == 2 && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
-                                        num5 *= 1.25f;
+                                        damage *= 1.25f;
                                     }
                                     break;
                                 case 3:
                                     if (player.levUp.unlock[22]) {
                                         if (p.type == 2 && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
-                                            num5 *= 1.75f;
+                                            damage *= 1.75f;
                                         }
                                     }
                                     else if (player.levUp.unlock[21]) {
                                         if (p.type == 2 && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
-                                            num5 *= 1.5f;
+                                            damage *= 1.5f;
                                         }
                                     }
                                     else if (player.levUp.unlock[7] && p.type == 2 && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
-                                        num5 *= 1.25f;
+                                        damage *= 1.25f;
                                     }
 
                                     if (player.levUp.unlock[24]) {
                                         if (p.type == 2 && p.flags == 6 && Game1.weapons.IsDouble(owner.weapon)) {
-                                            num5 *= 1.75f;
+                                            damage *= 1.75f;
                                         }
                                     }
                                     else if (player.levUp.unlock[23]) {
                                         if (p.type == 2 && p.flags == 6 && Game1.weapons.IsDouble(owner.weapon)) {
-                                            num5 *= 1.5f;
+                                            damage *= 1.5f;
                                         }
                                     }
                                     else if (player.levUp.unlock[11] && p.type == 2 && p.flags == 6 && Game1.weapons.IsDouble(owner.weapon)) {
-                                        num5 *= 1.25f;
+                                        damage *= 1.25f;
                                     }
                                     break;
                             }
                         }
 
                         // Piercing subtracts from defence but cannot make it negative.
-                        num7 -= owner.stats.GetPiercing();
-                        if (num7 < 0f) {
-                            num7 = 0f;
+                        defense -= owner.stats.GetPiercing();
+                        if (defense < 0f) {
+                            defense = 0f;
                         }
 
                         // Leech heals at most once per half second, capped at a quarter of damage
                         // minus defence; for example 100 damage and 20 defence cap leech at 20.
                         if (owner.charUpdate.leechFrame <= 0f) {
-                            float num8 = owner.stats.GetLeech();
-                            if (num8 > 0f) {
-                                if (num8 > (num5 - num7) * 0.25f) {
-                                    num8 = (num5 - num7) * 0.25f;
+                            float leech = owner.stats.GetLeech();
+                            if (leech > 0f) {
+                                if (leech > (damage - defense) * 0.25f) {
+                                    leech = (damage - defense) * 0.25f;
                                 }
                                 owner.charUpdate.leechFrame = 0.5f;
-                                owner.charUpdate.DoDeferredUp(0, num8);
+                                owner.charUpdate.DoDeferredUp(0, leech);
                             }
                         }
                     }
@@ -602,34 +602,34 @@ namespace CharlieWin.particles.particles.hit {
                     // Ring mode squares the scaling: damage × (damage / base), so base 20 raised
                     // to 40 becomes 80.
                     if (Game1.map.specialModeMgr.IsRingMode()) {
-                        float num9 = num5 / num6;
-                        num5 *= num9;
+                        float ringScale = damage / baseDamage;
+                        damage *= ringScale;
                     }
                 }
 
                 // Defence cuts damage by half the defence-to-blunt-attack ratio, capped at 75%
                 // (99% in ring mode) and jittered down to 95% of that; e.g. defence 10 vs attack
                 // 10 removes about 50%.
-                if (num7 > 0f) {
-                    float num10 = num7 / num;
-                    num10 *= 0.5f;
+                if (defense > 0f) {
+                    float defenseCut = defense / bluntAttack;
+                    defenseCut *= 0.5f;
                     if (Game1.map.specialModeMgr.IsRingMode()) {
-                        if (num10 > 0.99f) {
-                            num10 = 0.99f;
+                        if (defenseCut > 0.99f) {
+                            defenseCut = 0.99f;
                         }
                     }
-                    else if (num10 > 0.75f) {
-                        num10 = 0.75f;
+                    else if (defenseCut > 0.75f) {
+                        defenseCut = 0.75f;
                     }
 
-                    num5 -= num5 * num10 * Rand.GetRandomFloat(0.95f, 1f);
+                    damage -= damage * defenseCut * Rand.GetRandomFloat(0.95f, 1f);
                     // Boats take triple damage after defence, and any defended hit does at least
                     // 1.
                     if (targ.isBoat) {
-                        num5 *= 3f;
+                        damage *= 3f;
                     }
-                    if (num5 < 1f) {
-                        num5 = 1f;
+                    if (damage < 1f) {
+                        damage = 1f;
                     }
                 }
             }
@@ -638,20 +638,20 @@ namespace CharlieWin.particles.particles.hit {
             // hits deal a tenth outside ring mode, and ring mode blends toward five times base.
             if (targ != null && targ.ID < 4) {
                 if (owner != null && owner.creature == 12) {
-                    num5 *= targ.stats.relics.GetVampireDamage();
+                    damage *= targ.stats.relics.GetVampireDamage();
                 }
                 if (!Game1.map.specialModeMgr.IsRingMode()) {
                     if (owner != null && owner.ID < 4) {
-                        num5 *= 0.1f;
+                        damage *= 0.1f;
                     }
                 }
                 else {
                     // For example base 20 and damage 80 gives (100 + 80) / 10 = 18.
-                    num5 = (num6 * 5f + num5) / 10f;
+                    damage = (baseDamage * 5f + damage) / 10f;
                 }
             }
 
-            return num5;
+            return damage;
         }
     }
 }
