@@ -27,59 +27,59 @@ namespace CharlieWin.particles.particles.hit {
                 // Each particle type picks a base multiplier and a stat; baseDamage keeps the base
                 // without the stat so ring mode can compare scaled and unscaled damage.
                 switch (p.type) {
-                    case 53:
+                    case ParticleCatalog.ACID_SAW:
                         damage = 20f * owner.stats.GetAwesomeMagic();
                         baseDamage = 20f;
                         break;
-                    case 100:
+                    case ParticleCatalog.SAFETY_PIN_SHIELD:
                         damage = 20f * owner.stats.GetAwesomeMagic();
                         baseDamage = 20f;
                         break;
-                    case 20:
-                    case 72:
+                    case ParticleCatalog.FIRESKULL:
+                    case ParticleCatalog.SOUL_SKULL:
                         damage = 20f * owner.stats.GetAwesomeMagic();
                         baseDamage = 20f;
                         break;
-                    case 114:
+                    case ParticleCatalog.MORTIKILL:
                         damage = 40f * owner.stats.GetAwesomeMagic();
                         baseDamage = 40f;
                         break;
-                    case 83:
+                    case ParticleCatalog.BRAIN_LASER:
                         damage = 2f * owner.stats.GetAwesomeMagic();
                         baseDamage = 2f;
                         break;
-                    case 59:
+                    case ParticleCatalog.ACID_SPIT:
                         // Cases that leave baseDamage unchanged keep its default of 5.
                         damage = 5f * owner.stats.GetAwesomeAttack();
                         break;
-                    case 126:
-                    case 146:
+                    case ParticleCatalog.POISON_POD:
+                    case ParticleCatalog.ATTACK_POD:
                         damage = 5f * owner.stats.GetAwesomeAttack();
                         break;
-                    case 81:
+                    case ParticleCatalog.BIRD_SPIT:
                         damage = 5f * owner.stats.GetAwesomeAttack();
                         break;
-                    case 75:
+                    case ParticleCatalog.SEWAGE:
                         damage = 1f * owner.stats.GetAwesomeAttack();
                         baseDamage = 1f;
                         break;
-                    case 77:
+                    case ParticleCatalog.STEAM:
                         damage = 10f * owner.stats.GetAwesomeAttack();
                         baseDamage = 10f;
                         break;
-                    case 138:
+                    case ParticleCatalog.FLESH_SPIKE:
                         damage = 10f * owner.stats.GetAwesomeAttack();
                         baseDamage = 10f;
                         break;
-                    case 71:
+                    case ParticleCatalog.WEB:
                         damage = 1f * owner.stats.GetAwesomeAttack();
                         baseDamage = 1f;
                         break;
-                    case 14:
+                    case ParticleCatalog.SAW:
                         damage = 20f * owner.stats.GetAwesomeMagic();
                         baseDamage = 20f;
                         break;
-                    case 24:
+                    case ParticleCatalog.BULLET:
                         damage = 20f * owner.stats.GetAwesomeAttack();
                         // With a weapon index in flags, the catalog damage replaces the fixed
                         // base.
@@ -88,8 +88,8 @@ namespace CharlieWin.particles.particles.hit {
                             baseDamage = Game1.weapons.catalog[p.flags].damage;
                         }
                         break;
-                    case 121:
-                    case 123:
+                    case ParticleCatalog.CROSSBOW:
+                    case ParticleCatalog.NAIL:
                         damage = 20f * owner.stats.GetAwesomeAttack();
                         // Agua mode doubles the fixed base, but a weapon index in flags overrides
                         // it without doubling.
@@ -101,7 +101,7 @@ namespace CharlieWin.particles.particles.hit {
                             baseDamage = Game1.weapons.catalog[p.flags].damage;
                         }
                         break;
-                    case 28:
+                    case ParticleCatalog.ROCKET:
                         // Ring mode takes its own base and stops here, before the player and
                         // non-player split.
                         if (Game1.map.specialModeMgr.IsRingMode()) {
@@ -126,12 +126,12 @@ namespace CharlieWin.particles.particles.hit {
                             baseDamage = 30f;
                         }
                         break;
-                    case 27:
+                    case ParticleCatalog.HOUSE:
                         damage = 30f * owner.stats.GetAwesomeAttack();
                         baseDamage = 30f;
                         break;
-                    case 25:
-                    case 69:
+                    case ParticleCatalog.MINIBULLET:
+                    case ParticleCatalog.SHOTTY_BULLET:
                         damage = 4f * owner.stats.GetAwesomeAttack();
                         baseDamage = 4f;
                         if (p.flags > -1) {
@@ -139,7 +139,7 @@ namespace CharlieWin.particles.particles.hit {
                             baseDamage = Game1.weapons.catalog[p.flags].damage;
                         }
                         break;
-                    case 95:
+                    case ParticleCatalog.FLAMETHROWER:
                         damage = 1f * owner.stats.GetAwesomeAttack();
                         baseDamage = 1f;
                         if (p.flags > -1) {
@@ -148,62 +148,62 @@ namespace CharlieWin.particles.particles.hit {
                             baseDamage = Game1.weapons.catalog[p.flags].damage * 0.25f;
                         }
                         break;
-                    case 58:
+                    case ParticleCatalog.CYCLONE:
                         damage = 10f * owner.stats.GetAwesomeMagic();
                         baseDamage = 10f;
                         break;
-                    case 96:
+                    case ParticleCatalog.POISON_CYCLONE:
                         damage = 30f * owner.stats.GetAwesomeMagic();
                         baseDamage = 30f;
                         break;
-                    case 15:
+                    case ParticleCatalog.GITFLAME:
                         damage = 20f * owner.stats.GetAwesomeMagic();
                         baseDamage = 20f;
                         break;
-                    case 110:
+                    case ParticleCatalog.GITICE:
                         damage = 20f * owner.stats.GetAwesomeMagic();
                         baseDamage = 20f;
                         break;
-                    case 90:
+                    case ParticleCatalog.ACID_RAIN_ZAP:
                         damage = 2f * owner.stats.GetAwesomeMagic();
                         baseDamage = 2f;
                         break;
-                    case 50:
+                    case ParticleCatalog.GITZAP:
                         damage = 20f * owner.stats.GetAwesomeMagic();
                         baseDamage = 20f;
                         break;
-                    case 26:
+                    case ParticleCatalog.EVILBULLET:
                         damage = 5f * owner.stats.GetAwesomeAttack();
                         break;
-                    case 54:
+                    case ParticleCatalog.BLADE_GARBAGE:
                         damage = 8f * owner.stats.GetSpeedAttack();
                         baseDamage = 8f;
                         break;
-                    case 116:
+                    case ParticleCatalog.POISON_BLADE:
                         damage = 8f * owner.stats.GetSpeedAttack();
                         baseDamage = 8f;
                         break;
-                    case 13:
+                    case ParticleCatalog.GARBAGE:
                         damage = 12f * owner.stats.GetSpeedAttack();
                         baseDamage = 12f;
                         break;
-                    case 44:
+                    case ParticleCatalog.POISON_VOX:
                         damage = 5f * owner.stats.GetAwesomeMagic();
                         break;
-                    case 111:
+                    case ParticleCatalog.FIRE_VOX:
                         damage = 5f * owner.stats.GetAwesomeMagic();
                         break;
-                    case 142:
+                    case ParticleCatalog.LEECH_VOX:
                         damage = 5f * owner.stats.GetAwesomeMagic();
                         break;
-                    case 141:
+                    case ParticleCatalog.ICE_VOX:
                         damage = 5f * owner.stats.GetAwesomeMagic();
                         break;
-                    case 16:
+                    case ParticleCatalog.VOX:
                         damage = 12f * owner.stats.GetAwesomeMagic();
                         baseDamage = 12f;
                         break;
-                    case 5:
+                    case ParticleCatalog.WEAPON:
                         // flags is used directly as a weapon catalog index here with no range
                         // check, so it must be valid for type 5.
                         damage = Game1.weapons.catalog[p.flags].damage * owner.stats.GetSpeedAttack();
@@ -358,7 +358,7 @@ namespace CharlieWin.particles.particles.hit {
                     if (owner.ID < 4 && targ != null && crit) {
                         damage *= 2f;
                         if (!Game1.map.specialModeMgr.GetNoDamageNumbers()) {
-                            Game1.pMan.AddParticle(65, new Vector3(targ.loc.X + Rand.GetRandomFloat(-30f, 30f), targ.loc.Y + 50f, p.loc.Z + 150f), Rand.GetRandomVec3(-10f, 10f, 0f, 0f, 90f, 100f), 0f, 0f, 0, targ.ID);
+                            Game1.pMan.AddParticle(ParticleCatalog.CRIT, new Vector3(targ.loc.X + Rand.GetRandomFloat(-30f, 30f), targ.loc.Y + 50f, p.loc.Z + 150f), Rand.GetRandomVec3(-10f, 10f, 0f, 0f, 90f, 100f), 0f, 0f, 0, targ.ID);
                         }
                     }
 
@@ -440,7 +440,7 @@ namespace CharlieWin.particles.particles.hit {
                     if (owner.ID < 4) {
                         // owner.stats.relics is dereferenced without the null check used above, so
                         // player owners must always have relics.
-                        if (p.type == 2 && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
+                        if (p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
                             damage *= owner.stats.relics.GetBludgeonDamage();
                         }
 
@@ -462,117 +462,117 @@ namespace CharlieWin.particles.particles.hit {
                             switch (owner.defIdx) {
                                 case 0:
                                     if (player.levUp.unlock[22]) {
-                                        if (p.type == 5) {
+                                        if (p.type == ParticleCatalog.WEAPON) {
                                             damage *= 2f;
                                         }
                                     }
                                     else if (player.levUp.unlock[21]) {
-                                        if (p.type == 5) {
+                                        if (p.type == ParticleCatalog.WEAPON) {
                                             damage *= 1.75f;
                                         }
                                     }
-                                    else if (player.levUp.unlock[7] && p.type == 5) {
+                                    else if (player.levUp.unlock[7] && p.type == ParticleCatalog.WEAPON) {
                                         damage *= 1.5f;
                                     }
 
                                     if (player.levUp.unlock[24]) {
-                                        if (p.type == 24 || p.type == 25) {
+                                        if (p.type == ParticleCatalog.BULLET || p.type == ParticleCatalog.MINIBULLET) {
                                             damage *= 1.75f;
                                         }
                                     }
                                     else if (player.levUp.unlock[23]) {
-                                        if (p.type == 24 || p.type == 25) {
+                                        if (p.type == ParticleCatalog.BULLET || p.type == ParticleCatalog.MINIBULLET) {
                                             damage *= 1.5f;
                                         }
                                     }
-                                    else if (player.levUp.unlock[11] && (p.type == 24 || p.type == 25)) {
+                                    else if (player.levUp.unlock[11] && (p.type == ParticleCatalog.BULLET || p.type == ParticleCatalog.MINIBULLET)) {
                                         damage *= 1.25f;
                                     }
                                     break;
                                 case 1:
                                     if (player.levUp.unlock[22]) {
-                                        if (p.type == 2 && p.flags == 6 && Game1.weapons.IsBladed(owner.weapon)) {
+                                        if (p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsBladed(owner.weapon)) {
                                             damage *= 1.75f;
                                         }
                                     }
                                     else if (player.levUp.unlock[21]) {
-                                        if (p.type == 2 && p.flags == 6 && Game1.weapons.IsBladed(owner.weapon)) {
+                                        if (p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsBladed(owner.weapon)) {
                                             damage *= 1.5f;
                                         }
                                     }
-                                    else if (player.levUp.unlock[7] && p.type == 2 && p.flags == 6 && Game1.weapons.IsBladed(owner.weapon)) {
+                                    else if (player.levUp.unlock[7] && p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsBladed(owner.weapon)) {
                                         damage *= 1.25f;
                                     }
 
                                     if (player.levUp.unlock[26]) {
-                                        if (p.type == 2 && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
+                                        if (p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
                                             damage *= 1.75f;
                                         }
                                     }
                                     else if (player.levUp.unlock[25]) {
-                                        if (p.type == 2 && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
+                                        if (p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
                                             damage *= 1.5f;
                                         }
                                     }
-                                    else if (player.levUp.unlock[16] && p.type == 2 && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
+                                    else if (player.levUp.unlock[16] && p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
                                         damage *= 1.25f;
                                     }
                                     break;
                                 case 2:
                                     if (player.levUp.unlock[22]) {
-                                        if (p.type == 2 && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
+                                        if (p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
                                             damage *= 1.75f;
                                         }
                                     }
                                     else if (player.levUp.unlock[21]) {
-                                        if (p.type == 2 && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
+                                        if (p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
                                             damage *= 1.5f;
                                         }
                                     }
-                                    else if (player.levUp.unlock[7] && p.type == 2 && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
+                                    else if (player.levUp.unlock[7] && p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsChainsaw(owner.weapon)) {
                                         damage *= 1.25f;
                                     }
 
                                     if (player.levUp.unlock[26]) {
-                                        if (p.type == 2 && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
+                                        if (p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
                                             damage *= 1.75f;
                                         }
                                     }
                                     else if (player.levUp.unlock[25]) {
-                                        if (p.type == 2 && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
+                                        if (p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
                                             damage *= 1.5f;
                                         }
                                     }
-                                    else if (player.levUp.unlock[16] && p.type == 2 && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
+                                    else if (player.levUp.unlock[16] && p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
                                         damage *= 1.25f;
                                     }
                                     break;
                                 case 3:
                                     if (player.levUp.unlock[22]) {
-                                        if (p.type == 2 && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
+                                        if (p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
                                             damage *= 1.75f;
                                         }
                                     }
                                     else if (player.levUp.unlock[21]) {
-                                        if (p.type == 2 && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
+                                        if (p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
                                             damage *= 1.5f;
                                         }
                                     }
-                                    else if (player.levUp.unlock[7] && p.type == 2 && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
+                                    else if (player.levUp.unlock[7] && p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
                                         damage *= 1.25f;
                                     }
 
                                     if (player.levUp.unlock[24]) {
-                                        if (p.type == 2 && p.flags == 6 && Game1.weapons.IsDouble(owner.weapon)) {
+                                        if (p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsDouble(owner.weapon)) {
                                             damage *= 1.75f;
                                         }
                                     }
                                     else if (player.levUp.unlock[23]) {
-                                        if (p.type == 2 && p.flags == 6 && Game1.weapons.IsDouble(owner.weapon)) {
+                                        if (p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsDouble(owner.weapon)) {
                                             damage *= 1.5f;
                                         }
                                     }
-                                    else if (player.levUp.unlock[11] && p.type == 2 && p.flags == 6 && Game1.weapons.IsDouble(owner.weapon)) {
+                                    else if (player.levUp.unlock[11] && p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsDouble(owner.weapon)) {
                                         damage *= 1.25f;
                                     }
                                     break;
