@@ -113,7 +113,7 @@ namespace CharlieWin.particles.particles.hit {
                             }
                             break;
                         }
-                        if (owner.ID < 4) {
+                        if (owner.ID < Character.PLAYER_MAX) {
                             damage = 100f * owner.stats.GetAwesomeAttack();
                             baseDamage = 100f;
                             if (p.flags > -1) {
@@ -210,7 +210,7 @@ namespace CharlieWin.particles.particles.hit {
                         baseDamage = Game1.weapons.catalog[p.flags].damage;
                         // Player-owned shots get 1.5 times; weapon 58 then drops to a tenth
                         // against bosses, minibosses and elites.
-                        if (owner.ID < 4) {
+                        if (owner.ID < Character.PLAYER_MAX) {
                             damage *= 1.5f;
                         }
                         if (p.flags == 58 && targ != null && (targ.boss || targ.miniboss || targ.elite)) {
@@ -239,7 +239,7 @@ namespace CharlieWin.particles.particles.hit {
                             case 47:
                                 damage = 10f * bluntAttack;
                                 baseDamage = 10f;
-                                if (owner.ID < 4 && Game1.map.specialModeMgr.IsHighway()) {
+                                if (owner.ID < Character.PLAYER_MAX && Game1.map.specialModeMgr.IsHighway()) {
                                     // baseDamage stays 10 in this highway case, so in ring mode the
                                     // ratio would grow, but ring mode and highway are separate
                                     // modes.
@@ -355,7 +355,7 @@ namespace CharlieWin.particles.particles.hit {
 
                     // Crits double damage only for player owners against a character, and spawn a
                     // crit number unless the mode hides them.
-                    if (owner.ID < 4 && targ != null && crit) {
+                    if (owner.ID < Character.PLAYER_MAX && targ != null && crit) {
                         damage *= 2f;
                         if (!Game1.map.specialModeMgr.GetNoDamageNumbers()) {
                             Game1.pMan.AddParticle(ParticleCatalog.CRIT, new Vector3(targ.loc.X + Rand.GetRandomFloat(-30f, 30f), targ.loc.Y + 50f, p.loc.Z + 150f), Rand.GetRandomVec3(-10f, 10f, 0f, 0f, 90f, 100f), 0f, 0f, 0, targ.ID);
@@ -382,7 +382,7 @@ namespace CharlieWin.particles.particles.hit {
                         damage *= 5f;
                     }
 
-                    if (targ != null && targ.ID >= 4) {
+                    if (targ != null && targ.ID >= Character.PLAYER_MAX) {
                         damage *= 2f;
                     }
                 }
@@ -392,7 +392,7 @@ namespace CharlieWin.particles.particles.hit {
                 float defense = targ.stats.GetDefense();
                 // Non-player targets ignore their defence stat unless a defence buff is active,
                 // which restores it before the 1.25 boost.
-                if (targ.ID >= 4) {
+                if (targ.ID >= Character.PLAYER_MAX) {
                     defense = 0f;
                 }
 
@@ -437,7 +437,7 @@ namespace CharlieWin.particles.particles.hit {
                         damage *= 0.1f;
                     }
 
-                    if (owner.ID < 4) {
+                    if (owner.ID < Character.PLAYER_MAX) {
                         // owner.stats.relics is dereferenced without the null check used above, so
                         // player owners must always have relics.
                         if (p.type == ParticleCatalog.HIT && p.flags == 6 && Game1.weapons.IsBludgeon(owner.weapon)) {
@@ -636,12 +636,12 @@ namespace CharlieWin.particles.particles.hit {
 
             // Against players: vampire owners use the target's relic multiplier, player-on-player
             // hits deal a tenth outside ring mode, and ring mode blends toward five times base.
-            if (targ != null && targ.ID < 4) {
+            if (targ != null && targ.ID < Character.PLAYER_MAX) {
                 if (owner != null && owner.creature == 12) {
                     damage *= targ.stats.relics.GetVampireDamage();
                 }
                 if (!Game1.map.specialModeMgr.IsRingMode()) {
-                    if (owner != null && owner.ID < 4) {
+                    if (owner != null && owner.ID < Character.PLAYER_MAX) {
                         damage *= 0.1f;
                     }
                 }
