@@ -412,11 +412,11 @@ namespace CharlieWin.particles.particles.hit {
                 }
 
                 // Creature kinds 9 and 10 each take half damage.
-                if (targ.creature == 9) {
+                if (targ.creature == MonsterEdit.monsters.MonsterDef.CREATURE_TWO) {
                     damage *= 0.5f;
                 }
 
-                if (targ.creature == 10) {
+                if (targ.creature == MonsterEdit.monsters.MonsterDef.CREATURE_THREE) {
                     damage *= 0.5f;
                 }
 
@@ -637,7 +637,7 @@ namespace CharlieWin.particles.particles.hit {
             // Against players: vampire owners use the target's relic multiplier, player-on-player
             // hits deal a tenth outside ring mode, and ring mode blends toward five times base.
             if (targ != null && targ.ID < Character.PLAYER_MAX) {
-                if (owner != null && owner.creature == 12) {
+                if (owner != null && owner.creature == MonsterEdit.monsters.MonsterDef.CREATURE_VAMPIRE) {
                     damage *= targ.stats.relics.GetVampireDamage();
                 }
                 if (!Game1.map.specialModeMgr.IsRingMode()) {
