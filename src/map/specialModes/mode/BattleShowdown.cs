@@ -108,12 +108,12 @@ namespace CharlieWin.map.specialModes.mode
 			int num=0;
 			while (num<4)
 			{
-				if (((Game1.character[(int)(num)].exists) && (inReady[(int)(num)]>0f)))
+				if (((Game1.character[num].exists) && (inReady[num]>0f)))
 				{
-					int num2=GetStandIdxFromChar(Game1.character[(int)(num)]);
+					int num2=GetStandIdxFromChar(Game1.character[num]);
 					if (num2>(-1))
 					{
-						Game1.character[(int)(num2)].exists=false;
+						Game1.character[num2].exists=false;
 					}
 				}
 				num++;
@@ -134,7 +134,7 @@ namespace CharlieWin.map.specialModes.mode
 		private int GetStandIdxFromChar(Character c)
 		{
 			int result;
-			int num=Game1.character[(int)(c.ID)].defIdx;
+			int num=Game1.character[c.ID].defIdx;
 			switch (num)
 			{
 				case 0:
@@ -168,15 +168,15 @@ namespace CharlieWin.map.specialModes.mode
 			
 			if (((Game1.map.transMgr.trans==0) && (mode==3)))
 			{
-				if (inReady[(int)(c.ID)]<=0f)
+				if (inReady[c.ID]<=0f)
 				{
 					int num=GetStandIdxFromChar(c);
 					if (num>(-1))
 					{
-						Vector3 vector3=c.loc-Game1.character[(int)(num)].loc;
+						Vector3 vector3=c.loc-Game1.character[num].loc;
 						if ((((((vector3.X>(-100f)) && (vector3.X<100f)) && (vector3.Y<50f)) && (vector3.Y>(-50f)))))
 						{
-							return ScrollManager.GetScreenLoc(Game1.character[(int)(num)].loc, 0);
+							return ScrollManager.GetScreenLoc(Game1.character[num].loc, 0);
 						}
 					}
 				}
@@ -209,9 +209,9 @@ namespace CharlieWin.map.specialModes.mode
 					int num=0;
 					while (num<4)
 					{
-						if (((Game1.character[(int)(num)].exists) && (inReady[(int)(num)]<=0f)))
+						if (((Game1.character[num].exists) && (inReady[num]<=0f)))
 						{
-							int index=GetStandIdxFromChar(Game1.character[(int)(num)]);
+							int index=GetStandIdxFromChar(Game1.character[num]);
 							if (index>(-1))
 							{
 								DrawCharMarker(index, num);
@@ -224,7 +224,7 @@ namespace CharlieWin.map.specialModes.mode
 				while (num2<4)
 				{
 					// Track hit counts are zeroed on every draw regardless of mode.
-					Game1.map.specialModeMgr.trackMgr.charTrack[(int)(num2)].hitCount=0;
+					Game1.map.specialModeMgr.trackMgr.charTrack[num2].hitCount=0;
 					num2++;
 				}
 				if (((mode==0) && (frame<11f)))
@@ -277,7 +277,7 @@ namespace CharlieWin.map.specialModes.mode
 								break;
 						}
 						Vector2 vector=new Vector2((float)(Math.Cos((double)((((float)(num4)/5f+(frame*0.25f))*6.28318548f)))), (float)(Math.Sin((double)((((float)(num4)/5f+(frame*0.25f))*6.28318548f)))));
-						Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.screenSize/2f+vector*100f, (int)(SMOCKULA), new Vector2(1f, 1f), 0f, 1f, 1f, 1f, num3);
+						Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.screenSize/2f+vector*100f, SMOCKULA, new Vector2(1f, 1f), 0f, 1f, 1f, 1f, num3);
 						RelicMgr.DrawRelic(ScrollManager.screenSize/2f+vector*100f, num3, relic_type, 1f);
 						num4++;
 					}
@@ -411,7 +411,7 @@ namespace CharlieWin.map.specialModes.mode
 								}
 							}
 						}
-						Vector2 vector=new Vector2(Game1.character[(int)(9)].loc.X, Game1.character[(int)(9)].loc.Y-360f);
+						Vector2 vector=new Vector2(Game1.character[9].loc.X, Game1.character[9].loc.Y-360f);
 						float num2=-8f;
 						ScrollManager.scroll=destVec+(vector-destVec)*Trig.GetCosProg(num);
 						ScrollManager.zoom=destZoom+((num2-destZoom)*Trig.GetCosProg(num));
@@ -419,10 +419,10 @@ namespace CharlieWin.map.specialModes.mode
 					}
 					if (frame>17f)
 					{
-						Vector2 vector2=new Vector2(Game1.character[(int)(MORTIMER)].loc.X-100f, Game1.character[(int)(MORTIMER)].loc.Y-410f);
-						Vector2 vector3=new Vector2(Game1.character[(int)(CIRCE)].loc.X, Game1.character[(int)(CIRCE)].loc.Y-380f);
-						Vector2 vector4=new Vector2(Game1.character[(int)(TEPES)].loc.X, Game1.character[(int)(TEPES)].loc.Y-Game1.character[(int)(TEPES)].loc.Z-250f);
-						Vector2 vector5=new Vector2(Game1.character[(int)(BAAL)].loc.X-100f, Game1.character[(int)(BAAL)].loc.Y-380f);
+						Vector2 vector2=new Vector2(Game1.character[MORTIMER].loc.X-100f, Game1.character[MORTIMER].loc.Y-410f);
+						Vector2 vector3=new Vector2(Game1.character[CIRCE].loc.X, Game1.character[CIRCE].loc.Y-380f);
+						Vector2 vector4=new Vector2(Game1.character[TEPES].loc.X, Game1.character[TEPES].loc.Y-Game1.character[TEPES].loc.Z-250f);
+						Vector2 vector5=new Vector2(Game1.character[BAAL].loc.X-100f, Game1.character[BAAL].loc.Y-380f);
 						float num3=-9f;
 						float num4=-8f;
 						float num5=-6f;
@@ -654,8 +654,8 @@ namespace CharlieWin.map.specialModes.mode
 																										// The final Mortimer shot is stored into catalog
 																										// mode 10, which lets the follow-on mode start from
 																										// this camera.
-																										Game1.map.specialModeMgr.catalog.mode[(int)(MORTIMER)].destVec=vector2;
-																										Game1.map.specialModeMgr.catalog.mode[(int)(MORTIMER)].destZoom=num4;
+																										Game1.map.specialModeMgr.catalog.mode[MORTIMER].destVec=vector2;
+																										Game1.map.specialModeMgr.catalog.mode[MORTIMER].destZoom=num4;
 																									}
 																									else
 																									{
@@ -696,7 +696,7 @@ namespace CharlieWin.map.specialModes.mode
 					ScrollManager.scroll+=QuakeManager.GetQuakeVec();
 					break;
 				case 4:
-					Vector2 vector7=new Vector2(Game1.character[(int)(SMOCKULA)].loc.X, Game1.character[(int)(SMOCKULA)].loc.Y-Game1.character[(int)(SMOCKULA)].loc.Z-200f);
+					Vector2 vector7=new Vector2(Game1.character[SMOCKULA].loc.X, Game1.character[SMOCKULA].loc.Y-Game1.character[SMOCKULA].loc.Z-200f);
 					float num8=-6f;
 					if (frame<1f)
 					{
@@ -728,8 +728,8 @@ namespace CharlieWin.map.specialModes.mode
 					}
 					// Mode 4 keeps catalog mode 10 aimed at Smockula, so whatever takes over
 					// starts from this shot.
-					Game1.map.specialModeMgr.catalog.mode[(int)(MORTIMER)].destVec=vector7;
-					Game1.map.specialModeMgr.catalog.mode[(int)(MORTIMER)].destZoom=num8;
+					Game1.map.specialModeMgr.catalog.mode[MORTIMER].destVec=vector7;
+					Game1.map.specialModeMgr.catalog.mode[MORTIMER].destZoom=num8;
 					break;
 			}
 			base.UpdateScroll();
@@ -897,32 +897,32 @@ namespace CharlieWin.map.specialModes.mode
 			int num=5;
 			while (num<=9)
 			{
-				Game1.character[(int)(num)].cAnim.SetAnimation("standonly", true);
-				Game1.character[(int)(num)].charAI.aiDef=0;
-				Game1.character[(int)(num)].face=1;
-				Game1.character[(int)(num)].SetBand(0);
-				Game1.character[(int)(num)].SetDefaultClothes(false);
+				Game1.character[num].cAnim.SetAnimation("standonly", true);
+				Game1.character[num].charAI.aiDef=0;
+				Game1.character[num].face=1;
+				Game1.character[num].SetBand(0);
+				Game1.character[num].SetDefaultClothes(false);
 				int num2=num;
 				if (num2==5 || num2==9)
 				{
-					Game1.character[(int)(num)].weapon=Game1.weapons.GetWeapon("stand");
+					Game1.character[num].weapon=Game1.weapons.GetWeapon("stand");
 				}
 				else
 				{
-					Game1.character[(int)(num)].weapon=Game1.weapons.GetWeapon("gstand");
+					Game1.character[num].weapon=Game1.weapons.GetWeapon("gstand");
 				}
 				num++;
 			}
-			Game1.character[(int)(MORTIMER)].Init(new Vector3(2435f, 780f, 0f), -1, "mortimer", Character.Team.BadGuys);
-			Game1.character[(int)(TEPES)].Init(new Vector3(2685f, 884f, 0f), -1, "tepes", Character.Team.BadGuys);
-			Game1.character[(int)(CIRCE)].Init(new Vector3(2580f, 686f, 0f), -1, "circe", Character.Team.BadGuys);
-			Game1.character[(int)(BAAL)].Init(new Vector3(2938f, 672f, 0f), -1, "baal", Character.Team.BadGuys);
-			Game1.character[(int)(MORTIMER)].flags="mortimer";
+			Game1.character[MORTIMER].Init(new Vector3(2435f, 780f, 0f), -1, "mortimer", Character.Team.BadGuys);
+			Game1.character[TEPES].Init(new Vector3(2685f, 884f, 0f), -1, "tepes", Character.Team.BadGuys);
+			Game1.character[CIRCE].Init(new Vector3(2580f, 686f, 0f), -1, "circe", Character.Team.BadGuys);
+			Game1.character[BAAL].Init(new Vector3(2938f, 672f, 0f), -1, "baal", Character.Team.BadGuys);
+			Game1.character[MORTIMER].flags="mortimer";
 			int num3=MORTIMER;
 			while (num3<=BAAL)
 			{
-				Game1.character[(int)(num3)].cAnim.SetAnimation("rockidle", true);
-				Game1.character[(int)(num3)].face=0;
+				Game1.character[num3].cAnim.SetAnimation("rockidle", true);
+				Game1.character[num3].face=0;
 				num3++;
 			}
 			Music.SetMusic(0);
@@ -947,9 +947,9 @@ namespace CharlieWin.map.specialModes.mode
 					int num2=0;
 					while (num2<4)
 					{
-						if (Game1.character[(int)(num2)].exists)
+						if (Game1.character[num2].exists)
 						{
-							int idx=Game1.character[(int)(num2)].defIdx;
+							int idx=Game1.character[num2].defIdx;
 							switch (idx)
 							{
 								case 0:
@@ -1001,12 +1001,12 @@ namespace CharlieWin.map.specialModes.mode
 					int num3=0;
 					while (num3<4)
 					{
-						if (Game1.character[(int)(num3)].exists)
+						if (Game1.character[num3].exists)
 						{
-							int num4=GetStandIdxFromChar(Game1.character[(int)(num3)]);
+							int num4=GetStandIdxFromChar(Game1.character[num3]);
 							if (num4>(-1))
 							{
-								Game1.character[(int)(num4)].ethereal=true;
+								Game1.character[num4].ethereal=true;
 							}
 						}
 						num3++;
@@ -1015,9 +1015,9 @@ namespace CharlieWin.map.specialModes.mode
 					int num5=MORTIMER;
 					while (num5<=BAAL)
 					{
-						Game1.character[(int)(num5)].bossInFrame=false;
-						Game1.character[(int)(num5)].ethereal=true;
-						Game1.character[(int)(num5)].hp=Game1.character[(int)(num5)].GetMaxHP();
+						Game1.character[num5].bossInFrame=false;
+						Game1.character[num5].ethereal=true;
+						Game1.character[num5].hp=Game1.character[num5].GetMaxHP();
 						num5++;
 					}
 					if (Game1.map.transMgr.trans!=0)
@@ -1027,47 +1027,47 @@ namespace CharlieWin.map.specialModes.mode
 					int num6=0;
 					while (num6<4)
 					{
-						if (Game1.character[(int)(num6)].exists)
+						if (Game1.character[num6].exists)
 						{
-							if (Game1.character[(int)(num6)].loc.X>2000f)
+							if (Game1.character[num6].loc.X>2000f)
 							{
 								// Players are held left of x=2000 so they cannot walk into the
 								// villains before joining.
-								Game1.character[(int)(num6)].loc.X=2000f;
+								Game1.character[num6].loc.X=2000f;
 							}
-							int num7=GetStandIdxFromChar(Game1.character[(int)(num6)]);
+							int num7=GetStandIdxFromChar(Game1.character[num6]);
 							if (num7>(-1))
 							{
-								Game1.character[(int)(num7)].ethereal=true;
-								if (inReady[(int)(num6)]<=0f)
+								Game1.character[num7].ethereal=true;
+								if (inReady[num6]<=0f)
 								{
 									flag6=false;
-									Vector3 vector3=Game1.character[(int)(num6)].loc-Game1.character[(int)(num7)].loc;
+									Vector3 vector3=Game1.character[num6].loc-Game1.character[num7].loc;
 									// A join needs the player within 100 units horizontally and 50
 									// vertically of their stand, attack pressed, and the player
 									// idle with no teamup active. GetXActionVec uses the same box
 									// for its prompt.
-									if ((((((((((((((vector3.X>(-100f)) && (vector3.X<100f)) && (vector3.Y<50f)) && (vector3.Y>(-50f)))) && (Game1.character[(int)(num6)].charKeys.keyAttack))) && (Game1.character[(int)(num6)].charTeamup.state==0))) && (Game1.character[(int)(num6)].state==0))))))
+									if ((((((((((((((vector3.X>(-100f)) && (vector3.X<100f)) && (vector3.Y<50f)) && (vector3.Y>(-50f)))) && (Game1.character[num6].charKeys.keyAttack))) && (Game1.character[num6].charTeamup.state==0))) && (Game1.character[num6].state==0))))))
 									{
-										Game1.character[(int)(num6)].loc=Game1.character[(int)(num7)].loc;
-										Game1.character[(int)(num6)].face=1;
+										Game1.character[num6].loc=Game1.character[num7].loc;
+										Game1.character[num6].face=1;
 										// The stand disappears and the player takes its place and
 										// weapon. ClearStands repeats this on network receive, so
 										// remote copies also hide the stands of players who have
 										// joined.
-										Game1.character[(int)(num7)].exists=false;
-										Game1.character[(int)(num6)].cAnim.SetAnimation("standrock", true);
-										Game1.character[(int)(num6)].state=0;
-										Game1.character[(int)(num6)].weapon=Game1.character[(int)(num7)].weapon;
-										Game1.character[(int)(num6)].weapon2=(-1);
-										inReady[(int)(num6)]=0.5f;
+										Game1.character[num7].exists=false;
+										Game1.character[num6].cAnim.SetAnimation("standrock", true);
+										Game1.character[num6].state=0;
+										Game1.character[num6].weapon=Game1.character[num7].weapon;
+										Game1.character[num6].weapon2=(-1);
+										inReady[num6]=0.5f;
 										Game1.map.transMgr.canTransLeft=false;
 									}
 								}
 								else
 								{
-									inReady[(int)(num6)]+=Game1.frameTime;
-									if (inReady[(int)(num6)]<1f)
+									inReady[num6]+=Game1.frameTime;
+									if (inReady[num6]<1f)
 									{
 										flag6=false;
 									}
@@ -1101,14 +1101,14 @@ namespace CharlieWin.map.specialModes.mode
 						// at 2290.
 						float num8=2580f;
 						float num9=2000f;
-						Game1.character[(int)(CIRCE)].loc.X=(num9-num8)*(frame-5f)/5f+num8;
+						Game1.character[CIRCE].loc.X=(num9-num8)*(frame-5f)/5f+num8;
 					}
 					// Most one-shot cue checks compare the previous frame (num) with the current
 					// frame. Each cue fires on exactly one tick even when frameTime is large. The
 					// ranged checks, by contrast, run on every frame inside their window.
 					if (((frame>10f) && (num<=10f)))
 					{
-						Game1.character[(int)(CIRCE)].cAnim.SetAnimation("torture");
+						Game1.character[CIRCE].cAnim.SetAnimation("torture");
 						Music.SetMusic(18);
 					}
 					if (((frame>11f) && (frame<13f)))
@@ -1118,10 +1118,10 @@ namespace CharlieWin.map.specialModes.mode
 						// lightning hits.
 						while (num10<MORTIMER)
 						{
-							if (Game1.character[(int)(num10)].exists)
+							if (Game1.character[num10].exists)
 							{
-								Game1.character[(int)(num10)].buffs.lightning=true;
-								Game1.character[(int)(num10)].cAnim.SetAnimation("hit");
+								Game1.character[num10].buffs.lightning=true;
+								Game1.character[num10].cAnim.SetAnimation("hit");
 							}
 							num10++;
 						}
@@ -1131,27 +1131,27 @@ namespace CharlieWin.map.specialModes.mode
 						int num11=0;
 						while (num11<MORTIMER)
 						{
-							if (Game1.character[(int)(num11)].exists)
+							if (Game1.character[num11].exists)
 							{
-								Game1.character[(int)(num11)].buffs.lightning=true;
-								Game1.character[(int)(num11)].cAnim.SetAnimation("gasp");
+								Game1.character[num11].buffs.lightning=true;
+								Game1.character[num11].cAnim.SetAnimation("gasp");
 							}
 							num11++;
 						}
 					}
 					if (((frame>14f) && (num<=14f)))
 					{
-						Game1.character[(int)(CIRCE)].cAnim.SetAnimation("torture");
+						Game1.character[CIRCE].cAnim.SetAnimation("torture");
 					}
 					if (((frame>15f) && (frame<17f)))
 					{
 						int num12=0;
 						while (num12<MORTIMER)
 						{
-							if (Game1.character[(int)(num12)].exists)
+							if (Game1.character[num12].exists)
 							{
-								Game1.character[(int)(num12)].buffs.lightning=true;
-								Game1.character[(int)(num12)].cAnim.SetAnimation("hit");
+								Game1.character[num12].buffs.lightning=true;
+								Game1.character[num12].cAnim.SetAnimation("hit");
 							}
 							num12++;
 						}
@@ -1161,135 +1161,135 @@ namespace CharlieWin.map.specialModes.mode
 						int num13=0;
 						while (num13<MORTIMER)
 						{
-							if (Game1.character[(int)(num13)].exists)
+							if (Game1.character[num13].exists)
 							{
-								Game1.character[(int)(num13)].buffs.lightning=true;
-								Game1.character[(int)(num13)].cAnim.SetAnimation("gasp");
+								Game1.character[num13].buffs.lightning=true;
+								Game1.character[num13].cAnim.SetAnimation("gasp");
 							}
 							num13++;
 						}
 					}
 					if (((frame>17.5f) && (num<=17.5f)))
 					{
-						Game1.character[(int)(CIRCE)].cAnim.SetAnimation("tortureno");
+						Game1.character[CIRCE].cAnim.SetAnimation("tortureno");
 					}
 					if (((frame>21f) && (num<=21f)))
 					{
-						Game1.character[(int)(MORTIMER)].cAnim.SetAnimation("rockpoint");
+						Game1.character[MORTIMER].cAnim.SetAnimation("rockpoint");
 					}
 					if (((frame>24f) && (num<=24f)))
 					{
-						Game1.character[(int)(CIRCE)].face=1;
-						Game1.character[(int)(CIRCE)].cAnim.SetAnimation("turnno");
+						Game1.character[CIRCE].face=1;
+						Game1.character[CIRCE].cAnim.SetAnimation("turnno");
 					}
 					if (((frame>26f) && (num<=26f)))
 					{
-						Game1.character[(int)(MORTIMER)].cAnim.SetAnimation("rockaghast");
+						Game1.character[MORTIMER].cAnim.SetAnimation("rockaghast");
 					}
 					if (((frame>28f) && (num<=28f)))
 					{
-						Game1.character[(int)(CIRCE)].face=0;
-						Game1.character[(int)(CIRCE)].cAnim.SetAnimation("turnno2", true);
+						Game1.character[CIRCE].face=0;
+						Game1.character[CIRCE].cAnim.SetAnimation("turnno2", true);
 					}
 					if (((frame>30f) && (frame<32f)))
 					{
-						Vector3 vector4=Game1.character[(int)(CIRCE)].loc+new Vector3(240f, 0f, 0f);
+						Vector3 vector4=Game1.character[CIRCE].loc+new Vector3(240f, 0f, 0f);
 						Vector3 vector5=new Vector3(2435f, 780f, 0f);
-						Game1.character[(int)(MORTIMER)].loc=vector5+(vector4-vector5)*(frame-30f)/2f;
-						Game1.character[(int)(MORTIMER)].cAnim.SetAnimation("rockwalk");
+						Game1.character[MORTIMER].loc=vector5+(vector4-vector5)*(frame-30f)/2f;
+						Game1.character[MORTIMER].cAnim.SetAnimation("rockwalk");
 					}
 					if (((frame>32f) && (num<=32f)))
 					{
-						Game1.character[(int)(MORTIMER)].cAnim.SetAnimation("rockexe");
+						Game1.character[MORTIMER].cAnim.SetAnimation("rockexe");
 					}
 					// The first grab of Circe is detected by grabbing still differing from CIRCE.
 					// That way the three crush sounds play once, while the quake is re-applied
 					// every frame until frame 34.
-					if ((((Game1.character[(int)(MORTIMER)].cAnim.animName=="rockexe") && (frame<34f)) && Game1.character[(int)(MORTIMER)].cAnim.key>=8))
+					if ((((Game1.character[MORTIMER].cAnim.animName=="rockexe") && (frame<34f)) && Game1.character[MORTIMER].cAnim.key>=8))
 					{
-						if (Game1.character[(int)(MORTIMER)].grabbing!=CIRCE)
+						if (Game1.character[MORTIMER].grabbing!=CIRCE)
 						{
 							Sound.PlaySnd(Sound.Category.FX, "chunk");
 							Sound.PlaySnd(Sound.Category.FX, "bass");
 							Sound.PlaySnd(Sound.Category.FX, "crush");
 						}
-						Game1.character[(int)(MORTIMER)].grabbing=CIRCE;
-						Game1.character[(int)(CIRCE)].grabbedBy=MORTIMER;
+						Game1.character[MORTIMER].grabbing=CIRCE;
+						Game1.character[CIRCE].grabbedBy=MORTIMER;
 						QuakeManager.SetQuake(0.5f);
 					}
 					// The stabdie check makes the release run only once. Without it, stabdie would
 					// restart every frame after key 13.
-					if (((((frame>34f) && (Game1.character[(int)(MORTIMER)].cAnim.key>=13)) && (Game1.character[(int)(CIRCE)].exists)) && Game1.character[(int)(CIRCE)].cAnim.animName!="stabdie"))
+					if (((((frame>34f) && (Game1.character[MORTIMER].cAnim.key>=13)) && (Game1.character[CIRCE].exists)) && Game1.character[CIRCE].cAnim.animName!="stabdie"))
 					{
-						Game1.character[(int)(CIRCE)].grabbedBy=(-1);
-						Game1.character[(int)(MORTIMER)].grabbing=(-1);
-						Game1.character[(int)(CIRCE)].cAnim.SetAnimation("stabdie");
-						Game1.character[(int)(CIRCE)].state=0;
+						Game1.character[CIRCE].grabbedBy=(-1);
+						Game1.character[MORTIMER].grabbing=(-1);
+						Game1.character[CIRCE].cAnim.SetAnimation("stabdie");
+						Game1.character[CIRCE].state=0;
 						QuakeManager.SetQuake(0.5f);
 						Sound.PlaySnd(Sound.Category.FX, "bass");
 					}
 					if (((num<41f) && (frame>=41f)))
 					{
-						Game1.character[(int)(TEPES)].cAnim.SetAnimation("rocksad");
+						Game1.character[TEPES].cAnim.SetAnimation("rocksad");
 					}
 					if (((num<43f) && (frame>=43f)))
 					{
-						Game1.character[(int)(TEPES)].cAnim.SetAnimation("rockmad");
+						Game1.character[TEPES].cAnim.SetAnimation("rockmad");
 					}
 					// Tepes flies in a straight line from his start to 240 units right of Mortimer
 					// over 4 seconds, with Z raised by sin(t*pi)*1400. At t=0.5, two seconds in,
 					// he is halfway across and 1400 up. traj is zeroed so physics does not fight
 					// the scripted path.
-					if ((((((frame>44.24f) && (frame<48.24f))) && (Game1.character[(int)(TEPES)].cAnim.animName=="rockmad"))))
+					if ((((((frame>44.24f) && (frame<48.24f))) && (Game1.character[TEPES].cAnim.animName=="rockmad"))))
 					{
 						Vector3 vector6=new Vector3(2685f, 884f, 128f);
-						Vector3 vector7=Game1.character[(int)(MORTIMER)].loc+new Vector3(240f, 0f, 0f);
+						Vector3 vector7=Game1.character[MORTIMER].loc+new Vector3(240f, 0f, 0f);
 						float num14=frame-44.24f;
 						num14/=4f;
-						Game1.character[(int)(TEPES)].loc=vector6+(vector7-vector6)*num14;
-						Game1.character[(int)(TEPES)].loc.Z+=((float)(Math.Sin((double)((num14*3.14159274f))))*1400f);
-						Game1.character[(int)(TEPES)].traj=default(Vector3);
+						Game1.character[TEPES].loc=vector6+(vector7-vector6)*num14;
+						Game1.character[TEPES].loc.Z+=((float)(Math.Sin((double)((num14*3.14159274f))))*1400f);
+						Game1.character[TEPES].traj=default(Vector3);
 					}
 					if (((num<47.65f) && (frame>=47.65f)))
 					{
-						Game1.character[(int)(MORTIMER)].face=1;
-						Game1.character[(int)(MORTIMER)].cAnim.SetAnimation("rockexe", true);
+						Game1.character[MORTIMER].face=1;
+						Game1.character[MORTIMER].cAnim.SetAnimation("rockexe", true);
 					}
 					// The face==1 test separates this second rockexe, which Mortimer turns around
 					// for at 47.65, from the first one on Circe. Otherwise the Circe grab window
 					// could also grab Tepes.
-					if ((((((((Game1.character[(int)(MORTIMER)].cAnim.animName=="rockexe") && Game1.character[(int)(MORTIMER)].face==1)) && (frame>47f))) && (frame<50f))) && Game1.character[(int)(MORTIMER)].cAnim.key>=8)
+					if ((((((((Game1.character[MORTIMER].cAnim.animName=="rockexe") && Game1.character[MORTIMER].face==1)) && (frame>47f))) && (frame<50f))) && Game1.character[MORTIMER].cAnim.key>=8)
 					{
-						if (Game1.character[(int)(MORTIMER)].grabbing!=TEPES)
+						if (Game1.character[MORTIMER].grabbing!=TEPES)
 						{
 							Sound.PlaySnd(Sound.Category.FX, "chunk");
 							Sound.PlaySnd(Sound.Category.FX, "bass");
 							Sound.PlaySnd(Sound.Category.FX, "crush");
 						}
-						Game1.character[(int)(MORTIMER)].grabbing=TEPES;
-						Game1.character[(int)(TEPES)].grabbedBy=MORTIMER;
+						Game1.character[MORTIMER].grabbing=TEPES;
+						Game1.character[TEPES].grabbedBy=MORTIMER;
 						QuakeManager.SetQuake(0.5f);
 					}
-					if (((((frame>50f) && (Game1.character[(int)(MORTIMER)].cAnim.key>=12)) && (Game1.character[(int)(TEPES)].exists)) && Game1.character[(int)(TEPES)].cAnim.animName!="stabdie"))
+					if (((((frame>50f) && (Game1.character[MORTIMER].cAnim.key>=12)) && (Game1.character[TEPES].exists)) && Game1.character[TEPES].cAnim.animName!="stabdie"))
 					{
-						Game1.character[(int)(TEPES)].grabbedBy=(-1);
-						Game1.character[(int)(MORTIMER)].grabbing=(-1);
-						Game1.character[(int)(TEPES)].cAnim.SetAnimation("stabdie");
-						Game1.character[(int)(TEPES)].state=0;
+						Game1.character[TEPES].grabbedBy=(-1);
+						Game1.character[MORTIMER].grabbing=(-1);
+						Game1.character[TEPES].cAnim.SetAnimation("stabdie");
+						Game1.character[TEPES].state=0;
 						// Tepes is still at his arc height here, so he is dropped to the ground
 						// before dying.
-						Game1.character[(int)(TEPES)].loc.Z=Game1.Map().GetGround(Game1.character[(int)(TEPES)].loc);
+						Game1.character[TEPES].loc.Z=Game1.Map().GetGround(Game1.character[TEPES].loc);
 						QuakeManager.SetQuake(0.5f);
 						Sound.PlaySnd(Sound.Category.FX, "bass");
 					}
 					if (((num<=55f) && (frame>55f)))
 					{
-						Game1.character[(int)(BAAL)].cAnim.SetAnimation("cont");
+						Game1.character[BAAL].cAnim.SetAnimation("cont");
 					}
 					if (((num<=60f) && (frame>60f)))
 					{
-						Game1.character[(int)(MORTIMER)].face=0;
-						Game1.character[(int)(MORTIMER)].cAnim.SetAnimation("activate");
+						Game1.character[MORTIMER].face=0;
+						Game1.character[MORTIMER].cAnim.SetAnimation("activate");
 					}
 					if (((num<=32f) && (frame>32f)))
 					{
@@ -1309,13 +1309,13 @@ namespace CharlieWin.map.specialModes.mode
 						Game1.character[7].exists=false;
 						Game1.character[8].exists=false;
 						Game1.character[9].exists=false;
-						Game1.character[(int)(BAAL)].exists=false;
+						Game1.character[BAAL].exists=false;
 						int num15=0;
 						while (num15<4)
 						{
-							if (Game1.character[(int)(num15)].exists)
+							if (Game1.character[num15].exists)
 							{
-								Game1.character[(int)(num15)].cAnim.SetAnimation("idle");
+								Game1.character[num15].cAnim.SetAnimation("idle");
 							}
 							num15++;
 						}
@@ -1335,13 +1335,13 @@ namespace CharlieWin.map.specialModes.mode
 						int num16=0;
 						while (num16<4)
 						{
-							if (Game1.character[(int)(num16)].exists)
+							if (Game1.character[num16].exists)
 							{
-								flag7=(flag7 || Game1.character[(int)(num16)].stats.relics.GetSmockula(15));
-								flag8=(flag8 || Game1.character[(int)(num16)].stats.relics.GetSmockula(37));
-								flag9=(flag9 || Game1.character[(int)(num16)].stats.relics.GetSmockula(MORTIMER));
-								flag10=(flag10 || Game1.character[(int)(num16)].stats.relics.GetSmockula(36));
-								flag11=(flag11 || Game1.character[(int)(num16)].stats.relics.GetSmockula(17));
+								flag7=(flag7 || Game1.character[num16].stats.relics.GetSmockula(15));
+								flag8=(flag8 || Game1.character[num16].stats.relics.GetSmockula(37));
+								flag9=(flag9 || Game1.character[num16].stats.relics.GetSmockula(MORTIMER));
+								flag10=(flag10 || Game1.character[num16].stats.relics.GetSmockula(36));
+								flag11=(flag11 || Game1.character[num16].stats.relics.GetSmockula(17));
 							}
 							num16++;
 						}
@@ -1363,31 +1363,31 @@ namespace CharlieWin.map.specialModes.mode
 					{
 						Game1.map.mapScript.SetFlag("active");
 					}
-					if (!Game1.character[(int)(SMOCKULA)].exists)
+					if (!Game1.character[SMOCKULA].exists)
 					{
-						Game1.character[(int)(SMOCKULA)].Init(Game1.character[(int)(MORTIMER)].loc+new Vector3(0f, 0f, 2000f), -1, "smockula", Character.Team.BadGuys);
+						Game1.character[SMOCKULA].Init(Game1.character[MORTIMER].loc+new Vector3(0f, 0f, 2000f), -1, "smockula", Character.Team.BadGuys);
 					}
-					Vector3 vector8=Game1.character[(int)(MORTIMER)].loc+new Vector3(0f, -80f, 300f);
+					Vector3 vector8=Game1.character[MORTIMER].loc+new Vector3(0f, -80f, 300f);
 					// Once Mortimer dies, the target is raised to Z 2000 so the ghost floats away.
 					// It is removed once above Z 1500.
-					if (Game1.character[(int)(MORTIMER)].hp<0f)
+					if (Game1.character[MORTIMER].hp<0f)
 					{
 						vector8.Z=2000f;
 					}
-					Game1.character[(int)(SMOCKULA)].state=1;
-					Game1.character[(int)(SMOCKULA)].traj=default(Vector3);
-					vector8.X+=(((0.5f-Game1.character[(int)(MORTIMER)].face))*200f);
+					Game1.character[SMOCKULA].state=1;
+					Game1.character[SMOCKULA].traj=default(Vector3);
+					vector8.X+=(((0.5f-Game1.character[MORTIMER].face))*200f);
 					// Smockula eases toward a point above Mortimer, offset 100 units to the side
 					// opposite Mortimer's facing: face 0 gives +100, face 1 gives -100. It closes
 					// 5*frameTime of the gap each tick, which is about 8% per tick at 60 fps.
-					Game1.character[(int)(SMOCKULA)].loc=Game1.character[(int)(SMOCKULA)].loc+(vector8-Game1.character[(int)(SMOCKULA)].loc)*Game1.frameTime*5f;
-					Game1.character[(int)(SMOCKULA)].face=((Game1.character[(int)(SMOCKULA)].loc.X>Game1.character[(int)(MORTIMER)].loc.X)?0:1);
-					Game1.character[(int)(SMOCKULA)].ethereal=true;
-					Game1.character[(int)(SMOCKULA)].cAnim.SetAnimation("ghost");
-					Game1.character[(int)(SMOCKULA)].hp=Game1.character[(int)(SMOCKULA)].GetMaxHP();
-					if (((Game1.character[(int)(MORTIMER)].hp<0f) && (Game1.character[(int)(SMOCKULA)].loc.Z>1500f)))
+					Game1.character[SMOCKULA].loc=Game1.character[SMOCKULA].loc+(vector8-Game1.character[SMOCKULA].loc)*Game1.frameTime*5f;
+					Game1.character[SMOCKULA].face=((Game1.character[SMOCKULA].loc.X>Game1.character[MORTIMER].loc.X)?0:1);
+					Game1.character[SMOCKULA].ethereal=true;
+					Game1.character[SMOCKULA].cAnim.SetAnimation("ghost");
+					Game1.character[SMOCKULA].hp=Game1.character[SMOCKULA].GetMaxHP();
+					if (((Game1.character[MORTIMER].hp<0f) && (Game1.character[SMOCKULA].loc.Z>1500f)))
 					{
-						Game1.character[(int)(SMOCKULA)].exists=false;
+						Game1.character[SMOCKULA].exists=false;
 					}
 					break;
 				case 4:
@@ -1399,47 +1399,47 @@ namespace CharlieWin.map.specialModes.mode
 						{
 							// Mortimer's boss flag is cleared from 2 s until the handoff to mode 1
 							// at 9 s. For that stretch, only the ghost intro plays.
-							Game1.character[(int)(MORTIMER)].boss=false;
+							Game1.character[MORTIMER].boss=false;
 						}
-						if (!Game1.character[(int)(SMOCKULA)].exists)
+						if (!Game1.character[SMOCKULA].exists)
 						{
-							Game1.character[(int)(SMOCKULA)].Init(Game1.character[(int)(MORTIMER)].loc, -1, "smockula", Character.Team.BadGuys);
-							Game1.character[(int)(SMOCKULA)].flags="smockula";
+							Game1.character[SMOCKULA].Init(Game1.character[MORTIMER].loc, -1, "smockula", Character.Team.BadGuys);
+							Game1.character[SMOCKULA].flags="smockula";
 						}
-						Game1.character[(int)(SMOCKULA)].loc=Game1.character[(int)(MORTIMER)].loc+new Vector3((-200f), 100f, 100f);
+						Game1.character[SMOCKULA].loc=Game1.character[MORTIMER].loc+new Vector3((-200f), 100f, 100f);
 						if (frame<5f)
 						{
 							// Smockula descends from 1000 units above its spot to it over the
 							// first 5 seconds.
-							Game1.character[(int)(SMOCKULA)].loc.Z+=((5f-frame)*200f);
+							Game1.character[SMOCKULA].loc.Z+=((5f-frame)*200f);
 						}
-						Game1.character[(int)(SMOCKULA)].state=1;
-						Game1.character[(int)(SMOCKULA)].traj=default(Vector3);
-						Game1.character[(int)(SMOCKULA)].face=0;
+						Game1.character[SMOCKULA].state=1;
+						Game1.character[SMOCKULA].traj=default(Vector3);
+						Game1.character[SMOCKULA].face=0;
 						if (frame<5f)
 						{
-							Game1.character[(int)(SMOCKULA)].cAnim.SetAnimation("ghost");
+							Game1.character[SMOCKULA].cAnim.SetAnimation("ghost");
 						}
 						else if (frame<6f)
 						{
-							Game1.character[(int)(SMOCKULA)].cAnim.SetAnimation("idle");
+							Game1.character[SMOCKULA].cAnim.SetAnimation("idle");
 						}
 						else if ((((num<6f) && (frame>=6f))))
 						{
-							Game1.character[(int)(SMOCKULA)].cAnim.SetAnimation("activate");
+							Game1.character[SMOCKULA].cAnim.SetAnimation("activate");
 						}
 						int num17=0;
 						while (num17<4)
 						{
-							if (Game1.character[(int)(num17)].exists)
+							if (Game1.character[num17].exists)
 							{
 								if (frame<5f)
 								{
-									Game1.character[(int)(num17)].cAnim.SetAnimation("chargeup");
+									Game1.character[num17].cAnim.SetAnimation("chargeup");
 								}
 								else
 								{
-									Game1.character[(int)(num17)].cAnim.SetAnimation("idle");
+									Game1.character[num17].cAnim.SetAnimation("idle");
 								}
 							}
 							num17++;
@@ -1447,7 +1447,7 @@ namespace CharlieWin.map.specialModes.mode
 					}
 					else
 					{
-						Game1.character[(int)(MORTIMER)].boss=true;
+						Game1.character[MORTIMER].boss=true;
 						mode=1;
 						frame=0f;
 					}
@@ -1466,12 +1466,12 @@ namespace CharlieWin.map.specialModes.mode
 						Game1.map.specialModeMgr.Init(73);
 						Game1.map.mapScript.Gototag("smockula");
 					}
-					if (Game1.character[(int)(MORTIMER)].hp<0f)
+					if (Game1.character[MORTIMER].hp<0f)
 					{
-						Game1.character[(int)(SMOCKULA)].loc.Z+=Game1.frameTime*1000f;
-						if (Game1.character[(int)(SMOCKULA)].loc.Z>1500f)
+						Game1.character[SMOCKULA].loc.Z+=Game1.frameTime*1000f;
+						if (Game1.character[SMOCKULA].loc.Z>1500f)
 						{
-							Game1.character[(int)(SMOCKULA)].exists=false;
+							Game1.character[SMOCKULA].exists=false;
 						}
 					}
 					break;
