@@ -105,18 +105,18 @@ namespace CharlieWin.map.specialModes.mode
 		private void ClearStands()
 		{
 			
-			int num=0;
-			while (num<4)
+			int i=0;
+			while (i<4)
 			{
-				if (((Game1.character[num].exists) && (inReady[num]>0f)))
+				if (((Game1.character[i].exists) && (inReady[i]>0f)))
 				{
-					int num2=GetStandIdxFromChar(Game1.character[num]);
-					if (num2>(-1))
+					int standIdx=GetStandIdxFromChar(Game1.character[i]);
+					if (standIdx>(-1))
 					{
-						Game1.character[num2].exists=false;
+						Game1.character[standIdx].exists=false;
 					}
 				}
-				num++;
+				i++;
 			}
 		}
 		
@@ -134,8 +134,8 @@ namespace CharlieWin.map.specialModes.mode
 		private int GetStandIdxFromChar(Character c)
 		{
 			int result;
-			int num=Game1.character[c.ID].defIdx;
-			switch (num)
+			int defIdx=Game1.character[c.ID].defIdx;
+			switch (defIdx)
 			{
 				case 0:
 					result=5;
@@ -170,13 +170,13 @@ namespace CharlieWin.map.specialModes.mode
 			{
 				if (inReady[c.ID]<=0f)
 				{
-					int num=GetStandIdxFromChar(c);
-					if (num>(-1))
+					int standIdx=GetStandIdxFromChar(c);
+					if (standIdx>(-1))
 					{
-						Vector3 vector3=c.loc-Game1.character[num].loc;
-						if ((((((vector3.X>(-100f)) && (vector3.X<100f)) && (vector3.Y<50f)) && (vector3.Y>(-50f)))))
+						Vector3 offset=c.loc-Game1.character[standIdx].loc;
+						if ((((((offset.X>(-100f)) && (offset.X<100f)) && (offset.Y<50f)) && (offset.Y>(-50f)))))
 						{
-							return ScrollManager.GetScreenLoc(Game1.character[num].loc, 0);
+							return ScrollManager.GetScreenLoc(Game1.character[standIdx].loc, 0);
 						}
 					}
 				}
@@ -198,34 +198,34 @@ namespace CharlieWin.map.specialModes.mode
 		public override void DrawMarkers()
 		{
 			
-			bool flag=((Game1.map.transMgr.trans==0) && (!DebugMgr.vidRecordMode));
-			if (((!flag) || (DebugCam.hideHud)))
+			bool canDraw=((Game1.map.transMgr.trans==0) && (!DebugMgr.vidRecordMode));
+			if (((!canDraw) || (DebugCam.hideHud)))
 			{
 			}
 			else
 			{
 				if (mode==3)
 				{
-					int num=0;
-					while (num<4)
+					int i=0;
+					while (i<4)
 					{
-						if (((Game1.character[num].exists) && (inReady[num]<=0f)))
+						if (((Game1.character[i].exists) && (inReady[i]<=0f)))
 						{
-							int index=GetStandIdxFromChar(Game1.character[num]);
-							if (index>(-1))
+							int standIdx=GetStandIdxFromChar(Game1.character[i]);
+							if (standIdx>(-1))
 							{
-								DrawCharMarker(index, num);
+								DrawCharMarker(standIdx, i);
 							}
 						}
-						num++;
+						i++;
 					}
 				}
-				int num2=0;
-				while (num2<4)
+				int trackIdx=0;
+				while (trackIdx<4)
 				{
 					// Track hit counts are zeroed on every draw regardless of mode.
-					Game1.map.specialModeMgr.trackMgr.charTrack[num2].hitCount=0;
-					num2++;
+					Game1.map.specialModeMgr.trackMgr.charTrack[trackIdx].hitCount=0;
+					trackIdx++;
 				}
 				if (((mode==0) && (frame<11f)))
 				{
@@ -244,21 +244,21 @@ namespace CharlieWin.map.specialModes.mode
 					{
 						return;
 					}
-					float num3=frame;
-					if (num3>1f)
+					float alpha=frame;
+					if (alpha>1f)
 					{
-						num3=1f;
+						alpha=1f;
 					}
 					
 					if (frame>4.8f)
 					{
-						num3=(5f-frame)*5f;
+						alpha=(5f-frame)*5f;
 					}
-					int num4=0;
-					while (num4<5)
+					int relicSlot=0;
+					while (relicSlot<5)
 					{
 						int relic_type=MORTIMER;
-						switch (num4)
+						switch (relicSlot)
 						{
 							case 0:
 								relic_type=MORTIMER;
@@ -276,10 +276,10 @@ namespace CharlieWin.map.specialModes.mode
 								relic_type=15;
 								break;
 						}
-						Vector2 vector=new Vector2((float)(Math.Cos((double)((((float)(num4)/5f+(frame*0.25f))*6.28318548f)))), (float)(Math.Sin((double)((((float)(num4)/5f+(frame*0.25f))*6.28318548f)))));
-						Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.screenSize/2f+vector*100f, SMOCKULA, new Vector2(1f, 1f), 0f, 1f, 1f, 1f, num3);
-						RelicMgr.DrawRelic(ScrollManager.screenSize/2f+vector*100f, num3, relic_type, 1f);
-						num4++;
+						Vector2 ringDir=new Vector2((float)(Math.Cos((double)((((float)(relicSlot)/5f+(frame*0.25f))*6.28318548f)))), (float)(Math.Sin((double)((((float)(relicSlot)/5f+(frame*0.25f))*6.28318548f)))));
+						Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.screenSize/2f+ringDir*100f, SMOCKULA, new Vector2(1f, 1f), 0f, 1f, 1f, 1f, alpha);
+						RelicMgr.DrawRelic(ScrollManager.screenSize/2f+ringDir*100f, alpha, relic_type, 1f);
+						relicSlot++;
 					}
 				}
 			}
@@ -383,22 +383,22 @@ namespace CharlieWin.map.specialModes.mode
 					}
 					if ((((((((frame>11f) && (frame<13f))) || ((((frame>15f) && (frame<17f)))))))))
 					{
-						float num=1f;
+						float kellyProg=1f;
 						if (((frame>=11f) && (frame<11.25f)))
 						{
-							num=((frame-11f)*4f);
+							kellyProg=((frame-11f)*4f);
 						}
 						else
 						{
 							if (((frame>12.75f) && (frame<=13f)))
 							{
-								num=((13f-frame)*4f);
+								kellyProg=((13f-frame)*4f);
 							}
 							else
 							{
 								if (((frame>=15f) && (frame<15.25f)))
 								{
-									num=((frame-15f)*4f);
+									kellyProg=((frame-15f)*4f);
 								}
 								else
 								{
@@ -406,264 +406,264 @@ namespace CharlieWin.map.specialModes.mode
 									{
 										// This ramp runs over 1 second instead of 0.25, so the
 										// zoom-out at the end of the second lightning is slower.
-										num=17f-frame;
+										kellyProg=17f-frame;
 									}
 								}
 							}
 						}
-						Vector2 vector=new Vector2(Game1.character[9].loc.X, Game1.character[9].loc.Y-360f);
-						float num2=-8f;
-						ScrollManager.scroll=destVec+(vector-destVec)*Trig.GetCosProg(num);
-						ScrollManager.zoom=destZoom+((num2-destZoom)*Trig.GetCosProg(num));
+						Vector2 kellyShot=new Vector2(Game1.character[9].loc.X, Game1.character[9].loc.Y-360f);
+						float kellyZoom=-8f;
+						ScrollManager.scroll=destVec+(kellyShot-destVec)*Trig.GetCosProg(kellyProg);
+						ScrollManager.zoom=destZoom+((kellyZoom-destZoom)*Trig.GetCosProg(kellyProg));
 						QuakeManager.SetQuake(0.5f);
 					}
 					if (frame>17f)
 					{
-						Vector2 vector2=new Vector2(Game1.character[MORTIMER].loc.X-100f, Game1.character[MORTIMER].loc.Y-410f);
-						Vector2 vector3=new Vector2(Game1.character[CIRCE].loc.X, Game1.character[CIRCE].loc.Y-380f);
-						Vector2 vector4=new Vector2(Game1.character[TEPES].loc.X, Game1.character[TEPES].loc.Y-Game1.character[TEPES].loc.Z-250f);
-						Vector2 vector5=new Vector2(Game1.character[BAAL].loc.X-100f, Game1.character[BAAL].loc.Y-380f);
-						float num3=-9f;
-						float num4=-8f;
-						float num5=-6f;
-						float num6=1f;
+						Vector2 mortimerShot=new Vector2(Game1.character[MORTIMER].loc.X-100f, Game1.character[MORTIMER].loc.Y-410f);
+						Vector2 circeShot=new Vector2(Game1.character[CIRCE].loc.X, Game1.character[CIRCE].loc.Y-380f);
+						Vector2 tepesShot=new Vector2(Game1.character[TEPES].loc.X, Game1.character[TEPES].loc.Y-Game1.character[TEPES].loc.Z-250f);
+						Vector2 baalShot=new Vector2(Game1.character[BAAL].loc.X-100f, Game1.character[BAAL].loc.Y-380f);
+						float villainZoom=-9f;
+						float mortimerZoom=-8f;
+						float baalCloseZoom=-6f;
+						float prog=1f;
 						// Mortimer's framing follows his scripted moves: 200 left at 32 for the
 						// first execution, 500 right at 42, then 200 left at 60.
 						if (frame>32f)
 						{
 							if (frame<33f)
 							{
-								vector2.X-=((frame-32f)*200f);
+								mortimerShot.X-=((frame-32f)*200f);
 							}
 							else
 							{
-								vector2.X-=200f;
+								mortimerShot.X-=200f;
 							}
 						}
 						if (frame>42f)
 						{
 							if (frame<43f)
 							{
-								vector2.X+=((frame-42f)*500f);
+								mortimerShot.X+=((frame-42f)*500f);
 							}
 							else
 							{
-								vector2.X+=500f;
+								mortimerShot.X+=500f;
 							}
 						}
 						if (frame>60f)
 						{
 							if (frame<61f)
 							{
-								vector2.X-=((frame-60f)*200f);
+								mortimerShot.X-=((frame-60f)*200f);
 							}
 							else
 							{
-								vector2.X-=200f;
+								mortimerShot.X-=200f;
 							}
 						}
 						if (frame>22f)
 						{
 							if (frame<23f)
 							{
-								vector3.X+=((frame-22f)*200f);
+								circeShot.X+=((frame-22f)*200f);
 							}
 							else
 							{
-								vector3.X+=200f;
+								circeShot.X+=200f;
 							}
 						}
 						if (frame<18f)
 						{
-							num6=frame-17f;
-							ScrollManager.scroll=destVec+(vector3-destVec)*Trig.GetCosProg(num6);
-							ScrollManager.zoom=destZoom+((num3-destZoom)*Trig.GetCosProg(num6));
+							prog=frame-17f;
+							ScrollManager.scroll=destVec+(circeShot-destVec)*Trig.GetCosProg(prog);
+							ScrollManager.zoom=destZoom+((villainZoom-destZoom)*Trig.GetCosProg(prog));
 						}
 						else
 						{
 							if (frame<21.5f)
 							{
-								ScrollManager.scroll=vector3;
-								ScrollManager.zoom=num3;
+								ScrollManager.scroll=circeShot;
+								ScrollManager.zoom=villainZoom;
 							}
 							else
 							{
 								if (frame<22f)
 								{
-									num6=((frame-21.5f)*2f);
-									ScrollManager.scroll=vector3+(vector2-vector3)*Trig.GetCosProg(num6);
-									ScrollManager.zoom=num3+((num4-num3)*Trig.GetCosProg(num6));
+									prog=((frame-21.5f)*2f);
+									ScrollManager.scroll=circeShot+(mortimerShot-circeShot)*Trig.GetCosProg(prog);
+									ScrollManager.zoom=villainZoom+((mortimerZoom-villainZoom)*Trig.GetCosProg(prog));
 								}
 								else
 								{
 									if (frame<23.5f)
 									{
-										ScrollManager.scroll=vector2;
-										ScrollManager.zoom=num4;
+										ScrollManager.scroll=mortimerShot;
+										ScrollManager.zoom=mortimerZoom;
 									}
 									else
 									{
 										if (frame<24.5f)
 										{
-											num6=frame-23.5f;
-											ScrollManager.scroll=vector2+(vector3-vector2)*Trig.GetCosProg(num6);
-											ScrollManager.zoom=num4+((num3-num4)*Trig.GetCosProg(num6));
+											prog=frame-23.5f;
+											ScrollManager.scroll=mortimerShot+(circeShot-mortimerShot)*Trig.GetCosProg(prog);
+											ScrollManager.zoom=mortimerZoom+((villainZoom-mortimerZoom)*Trig.GetCosProg(prog));
 										}
 										else
 										{
 											if (frame<26f)
 											{
-												ScrollManager.scroll=vector3;
-												ScrollManager.zoom=num3;
+												ScrollManager.scroll=circeShot;
+												ScrollManager.zoom=villainZoom;
 											}
 											else
 											{
 												if (frame<26.5f)
 												{
-													num6=((frame-26f)*2f);
-													ScrollManager.scroll=vector3+(vector2-vector3)*Trig.GetCosProg(num6);
-													ScrollManager.zoom=num3+((num4-num3)*Trig.GetCosProg(num6));
+													prog=((frame-26f)*2f);
+													ScrollManager.scroll=circeShot+(mortimerShot-circeShot)*Trig.GetCosProg(prog);
+													ScrollManager.zoom=villainZoom+((mortimerZoom-villainZoom)*Trig.GetCosProg(prog));
 												}
 												else
 												{
 													if (frame<28f)
 													{
-														ScrollManager.scroll=vector2;
-														ScrollManager.zoom=num4;
+														ScrollManager.scroll=mortimerShot;
+														ScrollManager.zoom=mortimerZoom;
 													}
 													else
 													{
 														if (frame<28.5f)
 														{
-															num6=((frame-28f)*2f);
-															ScrollManager.scroll=vector2+(vector3-vector2)*Trig.GetCosProg(num6);
-															ScrollManager.zoom=num4+((num3-num4)*Trig.GetCosProg(num6));
+															prog=((frame-28f)*2f);
+															ScrollManager.scroll=mortimerShot+(circeShot-mortimerShot)*Trig.GetCosProg(prog);
+															ScrollManager.zoom=mortimerZoom+((villainZoom-mortimerZoom)*Trig.GetCosProg(prog));
 														}
 														else
 														{
 															if (frame<30f)
 															{
-																ScrollManager.scroll=vector3;
-																ScrollManager.zoom=num3;
+																ScrollManager.scroll=circeShot;
+																ScrollManager.zoom=villainZoom;
 															}
 															else
 															{
 																if (frame<30.5f)
 																{
-																	num6=((frame-30f)*2f);
-																	ScrollManager.scroll=vector3+(vector2-vector3)*Trig.GetCosProg(num6);
-																	ScrollManager.zoom=num3+((num4-num3)*Trig.GetCosProg(num6));
+																	prog=((frame-30f)*2f);
+																	ScrollManager.scroll=circeShot+(mortimerShot-circeShot)*Trig.GetCosProg(prog);
+																	ScrollManager.zoom=villainZoom+((mortimerZoom-villainZoom)*Trig.GetCosProg(prog));
 																}
 																else
 																{
 																	if (frame<41f)
 																	{
-																		ScrollManager.scroll=vector2;
-																		ScrollManager.zoom=num4;
+																		ScrollManager.scroll=mortimerShot;
+																		ScrollManager.zoom=mortimerZoom;
 																	}
 																	else
 																	{
 																		if (frame<42f)
 																		{
-																			num6=frame-41f;
-																			ScrollManager.scroll=vector2+(vector4-vector2)*Trig.GetCosProg(num6);
-																			ScrollManager.zoom=num4+((num3-num4)*Trig.GetCosProg(num6));
+																			prog=frame-41f;
+																			ScrollManager.scroll=mortimerShot+(tepesShot-mortimerShot)*Trig.GetCosProg(prog);
+																			ScrollManager.zoom=mortimerZoom+((villainZoom-mortimerZoom)*Trig.GetCosProg(prog));
 																		}
 																		else
 																		{
 																			if (frame<47f)
 																			{
-																				ScrollManager.scroll=vector4;
-																				ScrollManager.zoom=num3;
+																				ScrollManager.scroll=tepesShot;
+																				ScrollManager.zoom=villainZoom;
 																			}
 																			else
 																			{
 																				if (frame<47.5f)
 																				{
-																					num6=((frame-47f)*2f);
-																					ScrollManager.scroll=vector4+(vector2-vector4)*Trig.GetCosProg(num6);
-																					ScrollManager.zoom=num3+((num4-num3)*Trig.GetCosProg(num6));
+																					prog=((frame-47f)*2f);
+																					ScrollManager.scroll=tepesShot+(mortimerShot-tepesShot)*Trig.GetCosProg(prog);
+																					ScrollManager.zoom=villainZoom+((mortimerZoom-villainZoom)*Trig.GetCosProg(prog));
 																				}
 																				else
 																				{
 																					if (frame<55f)
 																					{
-																						ScrollManager.scroll=vector2;
-																						ScrollManager.zoom=num4;
+																						ScrollManager.scroll=mortimerShot;
+																						ScrollManager.zoom=mortimerZoom;
 																					}
 																					else
 																					{
 																						if (frame<56f)
 																						{
-																							num6=frame-55f;
-																							ScrollManager.scroll=vector2+(vector5-vector2)*Trig.GetCosProg(num6);
-																							ScrollManager.zoom=num4+((num3-num4)*Trig.GetCosProg(num6));
+																							prog=frame-55f;
+																							ScrollManager.scroll=mortimerShot+(baalShot-mortimerShot)*Trig.GetCosProg(prog);
+																							ScrollManager.zoom=mortimerZoom+((villainZoom-mortimerZoom)*Trig.GetCosProg(prog));
 																						}
 																						else
 																						{
 																							if (frame<60f)
 																							{
-																								Vector2 vector6=vector5+new Vector2(100f, (-60f));
-																								float num7=0f;
+																								Vector2 baalCloseShot=baalShot+new Vector2(100f, (-60f));
+																								float closeProg=0f;
 																								if (frame<56f)
 																								{
-																									num7=0f;
+																									closeProg=0f;
 																								}
 																								else
 																								{
 																									if (frame<56.25f)
 																									{
-																										num7=((frame-56f)*4f);
+																										closeProg=((frame-56f)*4f);
 																									}
 																									else
 																									{
 																										if (frame<58f)
 																										{
-																											num7=1f;
+																											closeProg=1f;
 																										}
 																										else
 																										{
 																											if (frame<60f)
 																											{
-																												num7=(60f-frame)/2f;
+																												closeProg=(60f-frame)/2f;
 																											}
 																											else
 																											{
-																												num7=0f;
+																												closeProg=0f;
 																											}
 																										}
 																									}
 																								}
-																								ScrollManager.scroll=vector5+(vector6-vector5)*num7;
-																								ScrollManager.zoom=num3+((num5-num3)*num7);
+																								ScrollManager.scroll=baalShot+(baalCloseShot-baalShot)*closeProg;
+																								ScrollManager.zoom=villainZoom+((baalCloseZoom-villainZoom)*closeProg);
 																							}
 																							else
 																							{
 																								if (frame<61f)
 																								{
-																									num6=frame-60f;
-																									ScrollManager.scroll=vector5+(vector2-vector5)*Trig.GetCosProg(num6);
-																									ScrollManager.zoom=num3+((num4-num3)*Trig.GetCosProg(num6));
+																									prog=frame-60f;
+																									ScrollManager.scroll=baalShot+(mortimerShot-baalShot)*Trig.GetCosProg(prog);
+																									ScrollManager.zoom=villainZoom+((mortimerZoom-villainZoom)*Trig.GetCosProg(prog));
 																								}
 																								else
 																								{
 																									if (frame<63f)
 																									{
-																										ScrollManager.scroll=vector2;
-																										ScrollManager.zoom=num4;
+																										ScrollManager.scroll=mortimerShot;
+																										ScrollManager.zoom=mortimerZoom;
 																										// The final Mortimer shot is stored into catalog
 																										// mode 10, which lets the follow-on mode start from
 																										// this camera.
-																										Game1.map.specialModeMgr.catalog.mode[MORTIMER].destVec=vector2;
-																										Game1.map.specialModeMgr.catalog.mode[MORTIMER].destZoom=num4;
+																										Game1.map.specialModeMgr.catalog.mode[MORTIMER].destVec=mortimerShot;
+																										Game1.map.specialModeMgr.catalog.mode[MORTIMER].destZoom=mortimerZoom;
 																									}
 																									else
 																									{
 																										if (frame<64f)
 																										{
-																											num6=frame-63f;
-																											ScrollManager.scroll=vector2+(origVec-vector2)*Trig.GetCosProg(num6);
-																											ScrollManager.zoom=num4+((origZoom-num4)*Trig.GetCosProg(num6));
+																											prog=frame-63f;
+																											ScrollManager.scroll=mortimerShot+(origVec-mortimerShot)*Trig.GetCosProg(prog);
+																											ScrollManager.zoom=mortimerZoom+((origZoom-mortimerZoom)*Trig.GetCosProg(prog));
 																										}
 																										else
 																										{
@@ -696,13 +696,13 @@ namespace CharlieWin.map.specialModes.mode
 					ScrollManager.scroll+=QuakeManager.GetQuakeVec();
 					break;
 				case 4:
-					Vector2 vector7=new Vector2(Game1.character[SMOCKULA].loc.X, Game1.character[SMOCKULA].loc.Y-Game1.character[SMOCKULA].loc.Z-200f);
-					float num8=-6f;
+					Vector2 smockulaShot=new Vector2(Game1.character[SMOCKULA].loc.X, Game1.character[SMOCKULA].loc.Y-Game1.character[SMOCKULA].loc.Z-200f);
+					float smockulaZoom=-6f;
 					if (frame<1f)
 					{
-						float num9=frame;
-						ScrollManager.scroll=destVec+(origVec-destVec)*Trig.GetCosProg(num9);
-						ScrollManager.zoom=destZoom+((origZoom-destZoom)*Trig.GetCosProg(num9));
+						float prog=frame;
+						ScrollManager.scroll=destVec+(origVec-destVec)*Trig.GetCosProg(prog);
+						ScrollManager.zoom=destZoom+((origZoom-destZoom)*Trig.GetCosProg(prog));
 					}
 					else
 					{
@@ -715,21 +715,21 @@ namespace CharlieWin.map.specialModes.mode
 						{
 							if (frame<2.5f)
 							{
-								float num10=frame-1.5f;
-								ScrollManager.scroll=origVec+(vector7-origVec)*Trig.GetCosProg(num10);
-								ScrollManager.zoom=origZoom+((num8-origZoom)*Trig.GetCosProg(num10));
+								float prog=frame-1.5f;
+								ScrollManager.scroll=origVec+(smockulaShot-origVec)*Trig.GetCosProg(prog);
+								ScrollManager.zoom=origZoom+((smockulaZoom-origZoom)*Trig.GetCosProg(prog));
 							}
 							else
 							{
-								ScrollManager.scroll=vector7;
-								ScrollManager.zoom=num8;
+								ScrollManager.scroll=smockulaShot;
+								ScrollManager.zoom=smockulaZoom;
 							}
 						}
 					}
 					// Mode 4 keeps catalog mode 10 aimed at Smockula, so whatever takes over
 					// starts from this shot.
-					Game1.map.specialModeMgr.catalog.mode[MORTIMER].destVec=vector7;
-					Game1.map.specialModeMgr.catalog.mode[MORTIMER].destZoom=num8;
+					Game1.map.specialModeMgr.catalog.mode[MORTIMER].destVec=smockulaShot;
+					Game1.map.specialModeMgr.catalog.mode[MORTIMER].destZoom=smockulaZoom;
 					break;
 			}
 			base.UpdateScroll();
@@ -750,56 +750,56 @@ namespace CharlieWin.map.specialModes.mode
 				}
 				if (((frame>33f) && (frame<41f)))
 				{
-					float num=frame-33f;
-					if (num>1f)
+					float fade=frame-33f;
+					if (fade>1f)
 					{
-						num=1f;
+						fade=1f;
 					}
 					if (frame>40f)
 					{
-						num=41f-frame;
+						fade=41f-frame;
 					}
-					FXDraw.SetBurst(new Vector2(0.5f, 0.5f)+Rand.GetRandomVec2((-1f), 1f, (-1f), 1f)*0.1f, num*0.1f);
+					FXDraw.SetBurst(new Vector2(0.5f, 0.5f)+Rand.GetRandomVec2((-1f), 1f, (-1f), 1f)*0.1f, fade*0.1f);
 					// The tint pulses as a triangle wave: twice per second, peaking at 0.5, and
 					// scaled by the window's fade-in and fade-out. The 48-56 window reuses the 33
 					// offset, so its phase matches the earlier pulse.
-					float num2=frame-33f;
-					num2=num2*2f;
-					num2-=(int)(num2);
-					if (num2>0.5f)
+					float tint=frame-33f;
+					tint=tint*2f;
+					tint-=(int)(tint);
+					if (tint>0.5f)
 					{
-						num2=1f-num2;
+						tint=1f-tint;
 					}
-					num2*=num;
-					mapFx.tG-=num2;
-					mapFx.tB-=num2;
-					mapFx.bG-=num2;
-					mapFx.bB-=num2;
+					tint*=fade;
+					mapFx.tG-=tint;
+					mapFx.tB-=tint;
+					mapFx.bG-=tint;
+					mapFx.bB-=tint;
 				}
 				if (((frame>48f) && (frame<56f)))
 				{
-					float num3=frame-48f;
-					if (num3>1f)
+					float fade=frame-48f;
+					if (fade>1f)
 					{
-						num3=1f;
+						fade=1f;
 					}
 					if (frame>55f)
 					{
-						num3=56f-frame;
+						fade=56f-frame;
 					}
-					FXDraw.SetBurst(new Vector2(0.5f, 0.5f)+Rand.GetRandomVec2((-1f), 1f, (-1f), 1f)*0.1f, num3*0.1f);
-					float num4=frame-33f;
-					num4=num4*2f;
-					num4-=(int)(num4);
-					if (num4>0.5f)
+					FXDraw.SetBurst(new Vector2(0.5f, 0.5f)+Rand.GetRandomVec2((-1f), 1f, (-1f), 1f)*0.1f, fade*0.1f);
+					float tint=frame-33f;
+					tint=tint*2f;
+					tint-=(int)(tint);
+					if (tint>0.5f)
 					{
-						num4=1f-num4;
+						tint=1f-tint;
 					}
-					num4*=num3;
-					mapFx.tG-=num4;
-					mapFx.tB-=num4;
-					mapFx.bG-=num4;
-					mapFx.bB-=num4;
+					tint*=fade;
+					mapFx.tG-=tint;
+					mapFx.tB-=tint;
+					mapFx.bG-=tint;
+					mapFx.bB-=tint;
 				}
 			}
 			else
@@ -811,33 +811,33 @@ namespace CharlieWin.map.specialModes.mode
 						// Over the 5-second relic intro, brightness, saturation and burn ramp
 						// linearly to full. Gamma gets an extra 0..1 boost in the last second,
 						// then drops from +2 to 0 between 5 and 6.
-						float num5=frame*0.2f;
-						if (num5>1f)
+						float ramp=frame*0.2f;
+						if (ramp>1f)
 						{
-							num5=1f;
+							ramp=1f;
 						}
-						float num6=frame-4f;
-						if (num6>1f)
+						float gammaBoost=frame-4f;
+						if (gammaBoost>1f)
 						{
-							num6=1f;
+							gammaBoost=1f;
 						}
-						if (num6<0f)
+						if (gammaBoost<0f)
 						{
-							num6=0f;
+							gammaBoost=0f;
 						}
-						mapFx.brite+=num5;
-						mapFx.gamma+=((num5*0.4f)+num6);
-						mapFx.sat+=(num5*3f);
-						mapFx.burnR-=(num5*2f);
-						mapFx.burnG-=(num5*2f);
-						mapFx.burnB-=(num5*2f);
+						mapFx.brite+=ramp;
+						mapFx.gamma+=((ramp*0.4f)+gammaBoost);
+						mapFx.sat+=(ramp*3f);
+						mapFx.burnR-=(ramp*2f);
+						mapFx.burnG-=(ramp*2f);
+						mapFx.burnB-=(ramp*2f);
 					}
 					else
 					{
 						if (frame<6f)
 						{
-							float num7=6f-frame;
-							mapFx.gamma+=(num7*2f);
+							float gammaFade=6f-frame;
+							mapFx.gamma+=(gammaFade*2f);
 						}
 					}
 				}
@@ -894,36 +894,36 @@ namespace CharlieWin.map.specialModes.mode
 			Game1.character[8].Init(new Vector3(1255f, 668f, 128f), -1, "rex", Character.Team.GoodGuys);
 			Game1.character[9].Init(new Vector3(1549f, 803f, 128f), -1, "kelly", Character.Team.GoodGuys);
 			Game1.map.mapScript.flags.Clear();
-			int num=5;
-			while (num<=9)
+			int standIdx=5;
+			while (standIdx<=9)
 			{
-				Game1.character[num].cAnim.SetAnimation("standonly", true);
-				Game1.character[num].charAI.aiDef=0;
-				Game1.character[num].face=1;
-				Game1.character[num].SetBand(0);
-				Game1.character[num].SetDefaultClothes(false);
-				int num2=num;
+				Game1.character[standIdx].cAnim.SetAnimation("standonly", true);
+				Game1.character[standIdx].charAI.aiDef=0;
+				Game1.character[standIdx].face=1;
+				Game1.character[standIdx].SetBand(0);
+				Game1.character[standIdx].SetDefaultClothes(false);
+				int num2=standIdx;
 				if (num2==5 || num2==9)
 				{
-					Game1.character[num].weapon=Game1.weapons.GetWeapon("stand");
+					Game1.character[standIdx].weapon=Game1.weapons.GetWeapon("stand");
 				}
 				else
 				{
-					Game1.character[num].weapon=Game1.weapons.GetWeapon("gstand");
+					Game1.character[standIdx].weapon=Game1.weapons.GetWeapon("gstand");
 				}
-				num++;
+				standIdx++;
 			}
 			Game1.character[MORTIMER].Init(new Vector3(2435f, 780f, 0f), -1, "mortimer", Character.Team.BadGuys);
 			Game1.character[TEPES].Init(new Vector3(2685f, 884f, 0f), -1, "tepes", Character.Team.BadGuys);
 			Game1.character[CIRCE].Init(new Vector3(2580f, 686f, 0f), -1, "circe", Character.Team.BadGuys);
 			Game1.character[BAAL].Init(new Vector3(2938f, 672f, 0f), -1, "baal", Character.Team.BadGuys);
 			Game1.character[MORTIMER].flags="mortimer";
-			int num3=MORTIMER;
-			while (num3<=BAAL)
+			int villainIdx=MORTIMER;
+			while (villainIdx<=BAAL)
 			{
-				Game1.character[num3].cAnim.SetAnimation("rockidle", true);
-				Game1.character[num3].face=0;
-				num3++;
+				Game1.character[villainIdx].cAnim.SetAnimation("rockidle", true);
+				Game1.character[villainIdx].face=0;
+				villainIdx++;
 			}
 			Music.SetMusic(0);
 			mode=3;
@@ -934,60 +934,60 @@ namespace CharlieWin.map.specialModes.mode
 		public override void Update()
 		{
 			
-			float num=frame;
+			float prevFrame=frame;
 			switch (mode)
 			{
 				case 3:
 					FixDeadChars();
-					bool flag=false;
-					bool flag2=false;
-					bool flag3=false;
-					bool flag4=false;
-					bool flag5=false;
-					int num2=0;
-					while (num2<4)
+					bool hasCharlie=false;
+					bool hasLester=false;
+					bool hasTommy=false;
+					bool hasRex=false;
+					bool hasKelly=false;
+					int presentIdx=0;
+					while (presentIdx<4)
 					{
-						if (Game1.character[num2].exists)
+						if (Game1.character[presentIdx].exists)
 						{
-							int idx=Game1.character[num2].defIdx;
+							int idx=Game1.character[presentIdx].defIdx;
 							switch (idx)
 							{
 								case 0:
-									flag=true;
+									hasCharlie=true;
 									break;
 								case 1:
-									flag2=true;
+									hasLester=true;
 									break;
 								case 2:
-									flag3=true;
+									hasTommy=true;
 									break;
 								case 3:
-									flag4=true;
+									hasRex=true;
 									break;
 								case 4:
-									flag5=true;
+									hasKelly=true;
 									break;
 							}
 						}
-						num2++;
+						presentIdx++;
 					}
-					if (!flag)
+					if (!hasCharlie)
 					{
 						Game1.character[5].cAnim.SetAnimation("standrock");
 					}
-					if (!flag2)
+					if (!hasLester)
 					{
 						Game1.character[6].cAnim.SetAnimation("standrock");
 					}
-					if (!flag3)
+					if (!hasTommy)
 					{
 						Game1.character[7].cAnim.SetAnimation("standrock");
 					}
-					if (!flag4)
+					if (!hasRex)
 					{
 						Game1.character[8].cAnim.SetAnimation("standrock");
 					}
-					if (!flag5)
+					if (!hasKelly)
 					{
 						Game1.character[9].cAnim.SetAnimation("standrock");
 					}
@@ -997,95 +997,95 @@ namespace CharlieWin.map.specialModes.mode
 					{
 						frame=0f;
 					}
-					bool flag6=true;
-					int num3=0;
-					while (num3<4)
+					bool allIn=true;
+					int etherealIdx=0;
+					while (etherealIdx<4)
 					{
-						if (Game1.character[num3].exists)
+						if (Game1.character[etherealIdx].exists)
 						{
-							int num4=GetStandIdxFromChar(Game1.character[num3]);
-							if (num4>(-1))
+							int standIdx=GetStandIdxFromChar(Game1.character[etherealIdx]);
+							if (standIdx>(-1))
 							{
-								Game1.character[num4].ethereal=true;
+								Game1.character[standIdx].ethereal=true;
 							}
 						}
-						num3++;
+						etherealIdx++;
 					}
 					// The villains are kept untouchable and at full HP until the cutscene ends.
-					int num5=MORTIMER;
-					while (num5<=BAAL)
+					int villainIdx=MORTIMER;
+					while (villainIdx<=BAAL)
 					{
-						Game1.character[num5].bossInFrame=false;
-						Game1.character[num5].ethereal=true;
-						Game1.character[num5].hp=Game1.character[num5].GetMaxHP();
-						num5++;
+						Game1.character[villainIdx].bossInFrame=false;
+						Game1.character[villainIdx].ethereal=true;
+						Game1.character[villainIdx].hp=Game1.character[villainIdx].GetMaxHP();
+						villainIdx++;
 					}
 					if (Game1.map.transMgr.trans!=0)
 					{
 						break;
 					}
-					int num6=0;
-					while (num6<4)
+					int joinIdx=0;
+					while (joinIdx<4)
 					{
-						if (Game1.character[num6].exists)
+						if (Game1.character[joinIdx].exists)
 						{
-							if (Game1.character[num6].loc.X>2000f)
+							if (Game1.character[joinIdx].loc.X>2000f)
 							{
 								// Players are held left of x=2000 so they cannot walk into the
 								// villains before joining.
-								Game1.character[num6].loc.X=2000f;
+								Game1.character[joinIdx].loc.X=2000f;
 							}
-							int num7=GetStandIdxFromChar(Game1.character[num6]);
-							if (num7>(-1))
+							int standIdx=GetStandIdxFromChar(Game1.character[joinIdx]);
+							if (standIdx>(-1))
 							{
-								Game1.character[num7].ethereal=true;
-								if (inReady[num6]<=0f)
+								Game1.character[standIdx].ethereal=true;
+								if (inReady[joinIdx]<=0f)
 								{
-									flag6=false;
-									Vector3 vector3=Game1.character[num6].loc-Game1.character[num7].loc;
+									allIn=false;
+									Vector3 offset=Game1.character[joinIdx].loc-Game1.character[standIdx].loc;
 									// A join needs the player within 100 units horizontally and 50
 									// vertically of their stand, attack pressed, and the player
 									// idle with no teamup active. GetXActionVec uses the same box
 									// for its prompt.
-									if ((((((((((((((vector3.X>(-100f)) && (vector3.X<100f)) && (vector3.Y<50f)) && (vector3.Y>(-50f)))) && (Game1.character[num6].charKeys.keyAttack))) && (Game1.character[num6].charTeamup.state==0))) && (Game1.character[num6].state==0))))))
+									if ((((((((((((((offset.X>(-100f)) && (offset.X<100f)) && (offset.Y<50f)) && (offset.Y>(-50f)))) && (Game1.character[joinIdx].charKeys.keyAttack))) && (Game1.character[joinIdx].charTeamup.state==0))) && (Game1.character[joinIdx].state==0))))))
 									{
-										Game1.character[num6].loc=Game1.character[num7].loc;
-										Game1.character[num6].face=1;
+										Game1.character[joinIdx].loc=Game1.character[standIdx].loc;
+										Game1.character[joinIdx].face=1;
 										// The stand disappears and the player takes its place and
 										// weapon. ClearStands repeats this on network receive, so
 										// remote copies also hide the stands of players who have
 										// joined.
-										Game1.character[num7].exists=false;
-										Game1.character[num6].cAnim.SetAnimation("standrock", true);
-										Game1.character[num6].state=0;
-										Game1.character[num6].weapon=Game1.character[num7].weapon;
-										Game1.character[num6].weapon2=(-1);
-										inReady[num6]=0.5f;
+										Game1.character[standIdx].exists=false;
+										Game1.character[joinIdx].cAnim.SetAnimation("standrock", true);
+										Game1.character[joinIdx].state=0;
+										Game1.character[joinIdx].weapon=Game1.character[standIdx].weapon;
+										Game1.character[joinIdx].weapon2=(-1);
+										inReady[joinIdx]=0.5f;
 										Game1.map.transMgr.canTransLeft=false;
 									}
 								}
 								else
 								{
-									inReady[num6]+=Game1.frameTime;
-									if (inReady[num6]<1f)
+									inReady[joinIdx]+=Game1.frameTime;
+									if (inReady[joinIdx]<1f)
 									{
-										flag6=false;
+										allIn=false;
 									}
 								}
 							}
 						}
-						num6++;
+						joinIdx++;
 					}
 					// The camera is recorded on every joining tick. When the cutscene starts,
 					// origVec/origZoom hold the last free camera, and the cutscene pans away from
 					// it and later returns to it.
 					origZoom=ScrollManager.zoom;
 					origVec=ScrollManager.scroll;
-					// flag6 survives only if every present player with a valid stand has joined
+					// allIn survives only if every present player with a valid stand has joined
 					// and been on it for at least 1 second. inReady starts at 0.5 on join, so this
 					// means 0.5 s after joining. If there are no present players, the cutscene
 					// starts at once.
-					if (flag6)
+					if (allIn)
 					{
 						Game1.map.mapScript.SetFlag("allin");
 						Music.SetMusic(-1);
@@ -1099,106 +1099,106 @@ namespace CharlieWin.map.specialModes.mode
 					{
 						// Circe walks from x 2580 to 2000 between 5 and 10 seconds. At 7.5 she is
 						// at 2290.
-						float num8=2580f;
-						float num9=2000f;
-						Game1.character[CIRCE].loc.X=(num9-num8)*(frame-5f)/5f+num8;
+						float startX=2580f;
+						float endX=2000f;
+						Game1.character[CIRCE].loc.X=(endX-startX)*(frame-5f)/5f+startX;
 					}
-					// Most one-shot cue checks compare the previous frame (num) with the current
+					// Most one-shot cue checks compare the previous frame (prevFrame) with the current
 					// frame. Each cue fires on exactly one tick even when frameTime is large. The
 					// ranged checks, by contrast, run on every frame inside their window.
-					if (((frame>10f) && (num<=10f)))
+					if (((frame>10f) && (prevFrame<=10f)))
 					{
 						Game1.character[CIRCE].cAnim.SetAnimation("torture");
 						Music.SetMusic(18);
 					}
 					if (((frame>11f) && (frame<13f)))
 					{
-						int num10=0;
+						int i=0;
 						// These loops cover slots 0-9, so players and stands together take the
 						// lightning hits.
-						while (num10<MORTIMER)
+						while (i<MORTIMER)
 						{
-							if (Game1.character[num10].exists)
+							if (Game1.character[i].exists)
 							{
-								Game1.character[num10].buffs.lightning=true;
-								Game1.character[num10].cAnim.SetAnimation("hit");
+								Game1.character[i].buffs.lightning=true;
+								Game1.character[i].cAnim.SetAnimation("hit");
 							}
-							num10++;
+							i++;
 						}
 					}
-					if (((frame>13f) && (num<=13f)))
+					if (((frame>13f) && (prevFrame<=13f)))
 					{
-						int num11=0;
-						while (num11<MORTIMER)
+						int i=0;
+						while (i<MORTIMER)
 						{
-							if (Game1.character[num11].exists)
+							if (Game1.character[i].exists)
 							{
-								Game1.character[num11].buffs.lightning=true;
-								Game1.character[num11].cAnim.SetAnimation("gasp");
+								Game1.character[i].buffs.lightning=true;
+								Game1.character[i].cAnim.SetAnimation("gasp");
 							}
-							num11++;
+							i++;
 						}
 					}
-					if (((frame>14f) && (num<=14f)))
+					if (((frame>14f) && (prevFrame<=14f)))
 					{
 						Game1.character[CIRCE].cAnim.SetAnimation("torture");
 					}
 					if (((frame>15f) && (frame<17f)))
 					{
-						int num12=0;
-						while (num12<MORTIMER)
+						int i=0;
+						while (i<MORTIMER)
 						{
-							if (Game1.character[num12].exists)
+							if (Game1.character[i].exists)
 							{
-								Game1.character[num12].buffs.lightning=true;
-								Game1.character[num12].cAnim.SetAnimation("hit");
+								Game1.character[i].buffs.lightning=true;
+								Game1.character[i].cAnim.SetAnimation("hit");
 							}
-							num12++;
+							i++;
 						}
 					}
-					if (((frame>17f) && (num<=17f)))
+					if (((frame>17f) && (prevFrame<=17f)))
 					{
-						int num13=0;
-						while (num13<MORTIMER)
+						int i=0;
+						while (i<MORTIMER)
 						{
-							if (Game1.character[num13].exists)
+							if (Game1.character[i].exists)
 							{
-								Game1.character[num13].buffs.lightning=true;
-								Game1.character[num13].cAnim.SetAnimation("gasp");
+								Game1.character[i].buffs.lightning=true;
+								Game1.character[i].cAnim.SetAnimation("gasp");
 							}
-							num13++;
+							i++;
 						}
 					}
-					if (((frame>17.5f) && (num<=17.5f)))
+					if (((frame>17.5f) && (prevFrame<=17.5f)))
 					{
 						Game1.character[CIRCE].cAnim.SetAnimation("tortureno");
 					}
-					if (((frame>21f) && (num<=21f)))
+					if (((frame>21f) && (prevFrame<=21f)))
 					{
 						Game1.character[MORTIMER].cAnim.SetAnimation("rockpoint");
 					}
-					if (((frame>24f) && (num<=24f)))
+					if (((frame>24f) && (prevFrame<=24f)))
 					{
 						Game1.character[CIRCE].face=1;
 						Game1.character[CIRCE].cAnim.SetAnimation("turnno");
 					}
-					if (((frame>26f) && (num<=26f)))
+					if (((frame>26f) && (prevFrame<=26f)))
 					{
 						Game1.character[MORTIMER].cAnim.SetAnimation("rockaghast");
 					}
-					if (((frame>28f) && (num<=28f)))
+					if (((frame>28f) && (prevFrame<=28f)))
 					{
 						Game1.character[CIRCE].face=0;
 						Game1.character[CIRCE].cAnim.SetAnimation("turnno2", true);
 					}
 					if (((frame>30f) && (frame<32f)))
 					{
-						Vector3 vector4=Game1.character[CIRCE].loc+new Vector3(240f, 0f, 0f);
-						Vector3 vector5=new Vector3(2435f, 780f, 0f);
-						Game1.character[MORTIMER].loc=vector5+(vector4-vector5)*(frame-30f)/2f;
+						Vector3 walkTo=Game1.character[CIRCE].loc+new Vector3(240f, 0f, 0f);
+						Vector3 walkFrom=new Vector3(2435f, 780f, 0f);
+						Game1.character[MORTIMER].loc=walkFrom+(walkTo-walkFrom)*(frame-30f)/2f;
 						Game1.character[MORTIMER].cAnim.SetAnimation("rockwalk");
 					}
-					if (((frame>32f) && (num<=32f)))
+					if (((frame>32f) && (prevFrame<=32f)))
 					{
 						Game1.character[MORTIMER].cAnim.SetAnimation("rockexe");
 					}
@@ -1228,11 +1228,11 @@ namespace CharlieWin.map.specialModes.mode
 						QuakeManager.SetQuake(0.5f);
 						Sound.PlaySnd(Sound.Category.FX, "bass");
 					}
-					if (((num<41f) && (frame>=41f)))
+					if (((prevFrame<41f) && (frame>=41f)))
 					{
 						Game1.character[TEPES].cAnim.SetAnimation("rocksad");
 					}
-					if (((num<43f) && (frame>=43f)))
+					if (((prevFrame<43f) && (frame>=43f)))
 					{
 						Game1.character[TEPES].cAnim.SetAnimation("rockmad");
 					}
@@ -1242,15 +1242,15 @@ namespace CharlieWin.map.specialModes.mode
 					// the scripted path.
 					if ((((((frame>44.24f) && (frame<48.24f))) && (Game1.character[TEPES].cAnim.animName=="rockmad"))))
 					{
-						Vector3 vector6=new Vector3(2685f, 884f, 128f);
-						Vector3 vector7=Game1.character[MORTIMER].loc+new Vector3(240f, 0f, 0f);
-						float num14=frame-44.24f;
-						num14/=4f;
-						Game1.character[TEPES].loc=vector6+(vector7-vector6)*num14;
-						Game1.character[TEPES].loc.Z+=((float)(Math.Sin((double)((num14*3.14159274f))))*1400f);
+						Vector3 flyFrom=new Vector3(2685f, 884f, 128f);
+						Vector3 flyTo=Game1.character[MORTIMER].loc+new Vector3(240f, 0f, 0f);
+						float flyProg=frame-44.24f;
+						flyProg/=4f;
+						Game1.character[TEPES].loc=flyFrom+(flyTo-flyFrom)*flyProg;
+						Game1.character[TEPES].loc.Z+=((float)(Math.Sin((double)((flyProg*3.14159274f))))*1400f);
 						Game1.character[TEPES].traj=default(Vector3);
 					}
-					if (((num<47.65f) && (frame>=47.65f)))
+					if (((prevFrame<47.65f) && (frame>=47.65f)))
 					{
 						Game1.character[MORTIMER].face=1;
 						Game1.character[MORTIMER].cAnim.SetAnimation("rockexe", true);
@@ -1282,27 +1282,27 @@ namespace CharlieWin.map.specialModes.mode
 						QuakeManager.SetQuake(0.5f);
 						Sound.PlaySnd(Sound.Category.FX, "bass");
 					}
-					if (((num<=55f) && (frame>55f)))
+					if (((prevFrame<=55f) && (frame>55f)))
 					{
 						Game1.character[BAAL].cAnim.SetAnimation("cont");
 					}
-					if (((num<=60f) && (frame>60f)))
+					if (((prevFrame<=60f) && (frame>60f)))
 					{
 						Game1.character[MORTIMER].face=0;
 						Game1.character[MORTIMER].cAnim.SetAnimation("activate");
 					}
-					if (((num<=32f) && (frame>32f)))
+					if (((prevFrame<=32f) && (frame>32f)))
 					{
 						Music.SetMusic(16);
 					}
-					if (((num<=48f) && (frame>48f)))
+					if (((prevFrame<=48f) && (frame>48f)))
 					{
 						Music.SetMusic(23);
 					}
 					// At 61.5 the stands and Baal are removed, which lets the fight start with
 					// only the players and Mortimer's side. Players are reset to idle to clear the
 					// cutscene lightning animations.
-					if (((num<=61.5f) && (frame>61.5f)))
+					if (((prevFrame<=61.5f) && (frame>61.5f)))
 					{
 						Game1.character[5].exists=false;
 						Game1.character[6].exists=false;
@@ -1310,14 +1310,14 @@ namespace CharlieWin.map.specialModes.mode
 						Game1.character[8].exists=false;
 						Game1.character[9].exists=false;
 						Game1.character[BAAL].exists=false;
-						int num15=0;
-						while (num15<4)
+						int i=0;
+						while (i<4)
 						{
-							if (Game1.character[num15].exists)
+							if (Game1.character[i].exists)
 							{
-								Game1.character[num15].cAnim.SetAnimation("idle");
+								Game1.character[i].cAnim.SetAnimation("idle");
 							}
-							num15++;
+							i++;
 						}
 					}
 					// The hidden fight needs every one of the five relics to be owned by some
@@ -1327,25 +1327,25 @@ namespace CharlieWin.map.specialModes.mode
 					{
 						mode=2;
 						frame=0f;
-						bool flag7=false;
-						bool flag8=false;
-						bool flag9=false;
-						bool flag10=false;
-						bool flag11=false;
-						int num16=0;
-						while (num16<4)
+						bool hasEyeball=false;
+						bool hasLiver=false;
+						bool hasTooth=false;
+						bool hasBrain=false;
+						bool hasHeart=false;
+						int i=0;
+						while (i<4)
 						{
-							if (Game1.character[num16].exists)
+							if (Game1.character[i].exists)
 							{
-								flag7=(flag7 || Game1.character[num16].stats.relics.GetSmockula(15));
-								flag8=(flag8 || Game1.character[num16].stats.relics.GetSmockula(37));
-								flag9=(flag9 || Game1.character[num16].stats.relics.GetSmockula(MORTIMER));
-								flag10=(flag10 || Game1.character[num16].stats.relics.GetSmockula(36));
-								flag11=(flag11 || Game1.character[num16].stats.relics.GetSmockula(17));
+								hasEyeball=(hasEyeball || Game1.character[i].stats.relics.GetSmockula(15));
+								hasLiver=(hasLiver || Game1.character[i].stats.relics.GetSmockula(37));
+								hasTooth=(hasTooth || Game1.character[i].stats.relics.GetSmockula(MORTIMER));
+								hasBrain=(hasBrain || Game1.character[i].stats.relics.GetSmockula(36));
+								hasHeart=(hasHeart || Game1.character[i].stats.relics.GetSmockula(17));
 							}
-							num16++;
+							i++;
 						}
-						if ((((((flag7 && flag8) && flag9) && flag10) && flag11)))
+						if ((((((hasEyeball && hasLiver) && hasTooth) && hasBrain) && hasHeart)))
 						{
 							mode=4;
 							frame=0f;
@@ -1359,7 +1359,7 @@ namespace CharlieWin.map.specialModes.mode
 				case 2:
 					Game1.map.xLim=3500f;
 					frame+=Game1.frameTime;
-					if (((num<5f) && (frame>=5f)))
+					if (((prevFrame<5f) && (frame>=5f)))
 					{
 						Game1.map.mapScript.SetFlag("active");
 					}
@@ -1367,20 +1367,20 @@ namespace CharlieWin.map.specialModes.mode
 					{
 						Game1.character[SMOCKULA].Init(Game1.character[MORTIMER].loc+new Vector3(0f, 0f, 2000f), -1, "smockula", Character.Team.BadGuys);
 					}
-					Vector3 vector8=Game1.character[MORTIMER].loc+new Vector3(0f, -80f, 300f);
+					Vector3 ghostTarget=Game1.character[MORTIMER].loc+new Vector3(0f, -80f, 300f);
 					// Once Mortimer dies, the target is raised to Z 2000 so the ghost floats away.
 					// It is removed once above Z 1500.
 					if (Game1.character[MORTIMER].hp<0f)
 					{
-						vector8.Z=2000f;
+						ghostTarget.Z=2000f;
 					}
 					Game1.character[SMOCKULA].state=1;
 					Game1.character[SMOCKULA].traj=default(Vector3);
-					vector8.X+=(((0.5f-Game1.character[MORTIMER].face))*200f);
+					ghostTarget.X+=(((0.5f-Game1.character[MORTIMER].face))*200f);
 					// Smockula eases toward a point above Mortimer, offset 100 units to the side
 					// opposite Mortimer's facing: face 0 gives +100, face 1 gives -100. It closes
 					// 5*frameTime of the gap each tick, which is about 8% per tick at 60 fps.
-					Game1.character[SMOCKULA].loc=Game1.character[SMOCKULA].loc+(vector8-Game1.character[SMOCKULA].loc)*Game1.frameTime*5f;
+					Game1.character[SMOCKULA].loc=Game1.character[SMOCKULA].loc+(ghostTarget-Game1.character[SMOCKULA].loc)*Game1.frameTime*5f;
 					Game1.character[SMOCKULA].face=((Game1.character[SMOCKULA].loc.X>Game1.character[MORTIMER].loc.X)?0:1);
 					Game1.character[SMOCKULA].ethereal=true;
 					Game1.character[SMOCKULA].cAnim.SetAnimation("ghost");
@@ -1424,25 +1424,25 @@ namespace CharlieWin.map.specialModes.mode
 						{
 							Game1.character[SMOCKULA].cAnim.SetAnimation("idle");
 						}
-						else if ((((num<6f) && (frame>=6f))))
+						else if ((((prevFrame<6f) && (frame>=6f))))
 						{
 							Game1.character[SMOCKULA].cAnim.SetAnimation("activate");
 						}
-						int num17=0;
-						while (num17<4)
+						int i=0;
+						while (i<4)
 						{
-							if (Game1.character[num17].exists)
+							if (Game1.character[i].exists)
 							{
 								if (frame<5f)
 								{
-									Game1.character[num17].cAnim.SetAnimation("chargeup");
+									Game1.character[i].cAnim.SetAnimation("chargeup");
 								}
 								else
 								{
-									Game1.character[num17].cAnim.SetAnimation("idle");
+									Game1.character[i].cAnim.SetAnimation("idle");
 								}
 							}
-							num17++;
+							i++;
 						}
 					}
 					else
@@ -1455,7 +1455,7 @@ namespace CharlieWin.map.specialModes.mode
 				case 1:
 					Game1.map.xLim=3500f;
 					frame+=Game1.frameTime;
-					if (((num<5f) && (frame>=5f)))
+					if (((prevFrame<5f) && (frame>=5f)))
 					{
 						Game1.map.mapScript.SetFlag("active");
 					}
