@@ -902,8 +902,7 @@ namespace CharlieWin.map.specialModes.mode
 				Game1.character[standIdx].face=1;
 				Game1.character[standIdx].SetBand(0);
 				Game1.character[standIdx].SetDefaultClothes(false);
-				int num2=standIdx;
-				if (num2==5 || num2==9)
+				if (standIdx==5 || standIdx==9)
 				{
 					Game1.character[standIdx].weapon=Game1.weapons.GetWeapon("stand");
 				}
