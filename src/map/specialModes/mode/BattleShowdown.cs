@@ -276,7 +276,7 @@ namespace CharlieWin.map.specialModes.mode
 								relic_type=15;
 								break;
 						}
-						Vector2 ringDir=new Vector2((float)(Math.Cos((double)((((float)(relicSlot)/5f+(frame*0.25f))*6.28318548f)))), (float)(Math.Sin((double)((((float)(relicSlot)/5f+(frame*0.25f))*6.28318548f)))));
+						Vector2 ringDir=new Vector2((float)(Math.Cos((double)((((float)(relicSlot)/5f+(frame*0.25f))*MathHelper.TwoPi)))), (float)(Math.Sin((double)((((float)(relicSlot)/5f+(frame*0.25f))*MathHelper.TwoPi)))));
 						Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.screenSize/2f+ringDir*100f, SMOCKULA, new Vector2(1f, 1f), 0f, 1f, 1f, 1f, alpha);
 						RelicMgr.DrawRelic(ScrollManager.screenSize/2f+ringDir*100f, alpha, relic_type, 1f);
 						relicSlot++;
@@ -1246,7 +1246,7 @@ namespace CharlieWin.map.specialModes.mode
 						float flyProg=frame-44.24f;
 						flyProg/=4f;
 						Game1.character[TEPES].loc=flyFrom+(flyTo-flyFrom)*flyProg;
-						Game1.character[TEPES].loc.Z+=((float)(Math.Sin((double)((flyProg*3.14159274f))))*1400f);
+						Game1.character[TEPES].loc.Z+=((float)(Math.Sin((double)((flyProg*MathHelper.Pi))))*1400f);
 						Game1.character[TEPES].traj=default(Vector3);
 					}
 					if (((prevFrame<47.65f) && (frame>=47.65f)))
