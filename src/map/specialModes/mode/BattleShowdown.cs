@@ -257,23 +257,23 @@ namespace CharlieWin.map.specialModes.mode
 					int relicSlot=0;
 					while (relicSlot<5)
 					{
-						int relic_type=MORTIMER;
+						int relic_type=RelicMgr.RELIC_TOOTH;
 						switch (relicSlot)
 						{
 							case 0:
-								relic_type=MORTIMER;
+								relic_type=RelicMgr.RELIC_TOOTH;
 								break;
 							case 1:
-								relic_type=36;
+								relic_type=RelicMgr.RELIC_BRAIN;
 								break;
 							case 2:
-								relic_type=17;
+								relic_type=RelicMgr.RELIC_HEART;
 								break;
 							case 3:
-								relic_type=37;
+								relic_type=RelicMgr.RELIC_LIVER;
 								break;
 							case 4:
-								relic_type=15;
+								relic_type=RelicMgr.RELIC_EYEBALL;
 								break;
 						}
 						Vector2 ringDir=new Vector2((float)(Math.Cos((double)((((float)(relicSlot)/5f+(frame*0.25f))*MathHelper.TwoPi)))), (float)(Math.Sin((double)((((float)(relicSlot)/5f+(frame*0.25f))*MathHelper.TwoPi)))));
@@ -1336,11 +1336,11 @@ namespace CharlieWin.map.specialModes.mode
 						{
 							if (Game1.character[i].exists)
 							{
-								hasEyeball=(hasEyeball || Game1.character[i].stats.relics.GetSmockula(15));
-								hasLiver=(hasLiver || Game1.character[i].stats.relics.GetSmockula(37));
-								hasTooth=(hasTooth || Game1.character[i].stats.relics.GetSmockula(MORTIMER));
-								hasBrain=(hasBrain || Game1.character[i].stats.relics.GetSmockula(36));
-								hasHeart=(hasHeart || Game1.character[i].stats.relics.GetSmockula(17));
+								hasEyeball=(hasEyeball || Game1.character[i].stats.relics.GetSmockula(RelicMgr.RELIC_EYEBALL));
+								hasLiver=(hasLiver || Game1.character[i].stats.relics.GetSmockula(RelicMgr.RELIC_LIVER));
+								hasTooth=(hasTooth || Game1.character[i].stats.relics.GetSmockula(RelicMgr.RELIC_TOOTH));
+								hasBrain=(hasBrain || Game1.character[i].stats.relics.GetSmockula(RelicMgr.RELIC_BRAIN));
+								hasHeart=(hasHeart || Game1.character[i].stats.relics.GetSmockula(RelicMgr.RELIC_HEART));
 							}
 							i++;
 						}
