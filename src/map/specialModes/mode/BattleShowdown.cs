@@ -654,8 +654,8 @@ namespace CharlieWin.map.specialModes.mode
 																										// The final Mortimer shot is stored into catalog
 																										// mode 10, which lets the follow-on mode start from
 																										// this camera.
-																										Game1.map.specialModeMgr.catalog.mode[MORTIMER].destVec=mortimerShot;
-																										Game1.map.specialModeMgr.catalog.mode[MORTIMER].destZoom=mortimerZoom;
+																										Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST].destVec=mortimerShot;
+																										Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST].destZoom=mortimerZoom;
 																									}
 																									else
 																									{
@@ -728,8 +728,8 @@ namespace CharlieWin.map.specialModes.mode
 					}
 					// Mode 4 keeps catalog mode 10 aimed at Smockula, so whatever takes over
 					// starts from this shot.
-					Game1.map.specialModeMgr.catalog.mode[MORTIMER].destVec=smockulaShot;
-					Game1.map.specialModeMgr.catalog.mode[MORTIMER].destZoom=smockulaZoom;
+					Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST].destVec=smockulaShot;
+					Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST].destZoom=smockulaZoom;
 					break;
 			}
 			base.UpdateScroll();
@@ -1462,7 +1462,7 @@ namespace CharlieWin.map.specialModes.mode
 					{
 						// The map script flag switches the special mode to catalog entry 73 and
 						// jumps the script to the smockula tag.
-						Game1.map.specialModeMgr.Init(73);
+						Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SMOCKULA_DIE);
 						Game1.map.mapScript.Gototag("smockula");
 					}
 					if (Game1.character[MORTIMER].hp<0f)
