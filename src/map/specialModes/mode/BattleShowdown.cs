@@ -924,7 +924,7 @@ namespace CharlieWin.map.specialModes.mode
 				Game1.character[villainIdx].face=0;
 				villainIdx++;
 			}
-			Music.SetMusic(0);
+			Music.SetMusic(Music.TRACK_CROWD);
 			mode=3;
 			frame=0f;
 			base.Init();
@@ -1108,7 +1108,7 @@ namespace CharlieWin.map.specialModes.mode
 					if (((frame>10f) && (prevFrame<=10f)))
 					{
 						Game1.character[CIRCE].cAnim.SetAnimation("torture");
-						Music.SetMusic(18);
+						Music.SetMusic(Music.TRACK_WRACK);
 					}
 					if (((frame>11f) && (frame<13f)))
 					{
@@ -1292,11 +1292,11 @@ namespace CharlieWin.map.specialModes.mode
 					}
 					if (((prevFrame<=32f) && (frame>32f)))
 					{
-						Music.SetMusic(16);
+						Music.SetMusic(Music.TRACK_DRONE);
 					}
 					if (((prevFrame<=48f) && (frame>48f)))
 					{
-						Music.SetMusic(23);
+						Music.SetMusic(Music.TRACK_EPIC);
 					}
 					// At 61.5 the stands and Baal are removed, which lets the fight start with
 					// only the players and Mortimer's side. Players are reset to idle to clear the
