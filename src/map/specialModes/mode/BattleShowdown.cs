@@ -138,19 +138,19 @@ namespace CharlieWin.map.specialModes.mode
 			switch (defIdx)
 			{
 				case 0:
-					result=5;
+					result=STAND_CHARLIE;
 					break;
 				case 1:
-					result=6;
+					result=STAND_LESTER;
 					break;
 				case 2:
-					result=7;
+					result=STAND_TOMMY;
 					break;
 				case 3:
-					result=8;
+					result=STAND_REX;
 					break;
 				case 4:
-					result=9;
+					result=STAND_KELLY;
 					break;
 				default:
 					result=(-1);
@@ -411,7 +411,7 @@ namespace CharlieWin.map.specialModes.mode
 								}
 							}
 						}
-						Vector2 kellyShot=new Vector2(Game1.character[9].loc.X, Game1.character[9].loc.Y-360f);
+						Vector2 kellyShot=new Vector2(Game1.character[STAND_KELLY].loc.X, Game1.character[STAND_KELLY].loc.Y-360f);
 						float kellyZoom=-8f;
 						ScrollManager.scroll=destVec+(kellyShot-destVec)*Trig.GetCosProg(kellyProg);
 						ScrollManager.zoom=destZoom+((kellyZoom-destZoom)*Trig.GetCosProg(kellyProg));
@@ -888,21 +888,21 @@ namespace CharlieWin.map.specialModes.mode
 		{
 			
 			Game1.map.transMgr.canTransLeft=false;
-			Game1.character[5].Init(new Vector3(1734f, 746f, 128f), -1, "charlie", Character.Team.GoodGuys);
-			Game1.character[6].Init(new Vector3(1309f, 830f, 128f), -1, "lester", Character.Team.GoodGuys);
-			Game1.character[7].Init(new Vector3(1505f, 620f, 128f), -1, "tommy", Character.Team.GoodGuys);
-			Game1.character[8].Init(new Vector3(1255f, 668f, 128f), -1, "rex", Character.Team.GoodGuys);
-			Game1.character[9].Init(new Vector3(1549f, 803f, 128f), -1, "kelly", Character.Team.GoodGuys);
+			Game1.character[STAND_CHARLIE].Init(new Vector3(1734f, 746f, 128f), -1, "charlie", Character.Team.GoodGuys);
+			Game1.character[STAND_LESTER].Init(new Vector3(1309f, 830f, 128f), -1, "lester", Character.Team.GoodGuys);
+			Game1.character[STAND_TOMMY].Init(new Vector3(1505f, 620f, 128f), -1, "tommy", Character.Team.GoodGuys);
+			Game1.character[STAND_REX].Init(new Vector3(1255f, 668f, 128f), -1, "rex", Character.Team.GoodGuys);
+			Game1.character[STAND_KELLY].Init(new Vector3(1549f, 803f, 128f), -1, "kelly", Character.Team.GoodGuys);
 			Game1.map.mapScript.flags.Clear();
-			int standIdx=5;
-			while (standIdx<=9)
+			int standIdx=STAND_CHARLIE;
+			while (standIdx<=STAND_KELLY)
 			{
 				Game1.character[standIdx].cAnim.SetAnimation("standonly", true);
 				Game1.character[standIdx].charAI.aiDef=0;
 				Game1.character[standIdx].face=1;
 				Game1.character[standIdx].SetBand(0);
 				Game1.character[standIdx].SetDefaultClothes(false);
-				if (standIdx==5 || standIdx==9)
+				if (standIdx==STAND_CHARLIE || standIdx==STAND_KELLY)
 				{
 					Game1.character[standIdx].weapon=Game1.weapons.GetWeapon("stand");
 				}
@@ -972,23 +972,23 @@ namespace CharlieWin.map.specialModes.mode
 					}
 					if (!hasCharlie)
 					{
-						Game1.character[5].cAnim.SetAnimation("standrock");
+						Game1.character[STAND_CHARLIE].cAnim.SetAnimation("standrock");
 					}
 					if (!hasLester)
 					{
-						Game1.character[6].cAnim.SetAnimation("standrock");
+						Game1.character[STAND_LESTER].cAnim.SetAnimation("standrock");
 					}
 					if (!hasTommy)
 					{
-						Game1.character[7].cAnim.SetAnimation("standrock");
+						Game1.character[STAND_TOMMY].cAnim.SetAnimation("standrock");
 					}
 					if (!hasRex)
 					{
-						Game1.character[8].cAnim.SetAnimation("standrock");
+						Game1.character[STAND_REX].cAnim.SetAnimation("standrock");
 					}
 					if (!hasKelly)
 					{
-						Game1.character[9].cAnim.SetAnimation("standrock");
+						Game1.character[STAND_KELLY].cAnim.SetAnimation("standrock");
 					}
 					// frame loops 0..1 while waiting. It is reset to 0 when the cutscene begins.
 					frame+=Game1.frameTime;
@@ -1303,11 +1303,11 @@ namespace CharlieWin.map.specialModes.mode
 					// cutscene lightning animations.
 					if (((prevFrame<=61.5f) && (frame>61.5f)))
 					{
-						Game1.character[5].exists=false;
-						Game1.character[6].exists=false;
-						Game1.character[7].exists=false;
-						Game1.character[8].exists=false;
-						Game1.character[9].exists=false;
+						Game1.character[STAND_CHARLIE].exists=false;
+						Game1.character[STAND_LESTER].exists=false;
+						Game1.character[STAND_TOMMY].exists=false;
+						Game1.character[STAND_REX].exists=false;
+						Game1.character[STAND_KELLY].exists=false;
 						Game1.character[BAAL].exists=false;
 						int i=0;
 						while (i<4)
