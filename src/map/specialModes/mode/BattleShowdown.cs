@@ -277,7 +277,7 @@ namespace CharlieWin.map.specialModes.mode
 								break;
 						}
 						Vector2 ringDir=new Vector2((float)(Math.Cos((double)((((float)(relicSlot)/5f+(frame*0.25f))*MathHelper.TwoPi)))), (float)(Math.Sin((double)((((float)(relicSlot)/5f+(frame*0.25f))*MathHelper.TwoPi)))));
-						Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.screenSize/2f+ringDir*100f, SMOCKULA, new Vector2(1f, 1f), 0f, 1f, 1f, 1f, alpha);
+						Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.screenSize/2f+ringDir*100f, 14, new Vector2(1f, 1f), 0f, 1f, 1f, 1f, alpha);
 						RelicMgr.DrawRelic(ScrollManager.screenSize/2f+ringDir*100f, alpha, relic_type, 1f);
 						relicSlot++;
 					}
