@@ -106,7 +106,7 @@ namespace CharlieWin.map.specialModes.mode
 		{
 			
 			int i=0;
-			while (i<4)
+			while (i<Character.PLAYER_MAX)
 			{
 				if (((Game1.character[i].exists) && (inReady[i]>0f)))
 				{
@@ -207,7 +207,7 @@ namespace CharlieWin.map.specialModes.mode
 				if (mode==3)
 				{
 					int i=0;
-					while (i<4)
+					while (i<Character.PLAYER_MAX)
 					{
 						if (((Game1.character[i].exists) && (inReady[i]<=0f)))
 						{
@@ -221,7 +221,7 @@ namespace CharlieWin.map.specialModes.mode
 					}
 				}
 				int trackIdx=0;
-				while (trackIdx<4)
+				while (trackIdx<Character.PLAYER_MAX)
 				{
 					// Track hit counts are zeroed on every draw regardless of mode.
 					Game1.map.specialModeMgr.trackMgr.charTrack[trackIdx].hitCount=0;
@@ -944,7 +944,7 @@ namespace CharlieWin.map.specialModes.mode
 					bool hasRex=false;
 					bool hasKelly=false;
 					int presentIdx=0;
-					while (presentIdx<4)
+					while (presentIdx<Character.PLAYER_MAX)
 					{
 						if (Game1.character[presentIdx].exists)
 						{
@@ -998,7 +998,7 @@ namespace CharlieWin.map.specialModes.mode
 					}
 					bool allIn=true;
 					int etherealIdx=0;
-					while (etherealIdx<4)
+					while (etherealIdx<Character.PLAYER_MAX)
 					{
 						if (Game1.character[etherealIdx].exists)
 						{
@@ -1024,7 +1024,7 @@ namespace CharlieWin.map.specialModes.mode
 						break;
 					}
 					int joinIdx=0;
-					while (joinIdx<4)
+					while (joinIdx<Character.PLAYER_MAX)
 					{
 						if (Game1.character[joinIdx].exists)
 						{
@@ -1310,7 +1310,7 @@ namespace CharlieWin.map.specialModes.mode
 						Game1.character[STAND_KELLY].exists=false;
 						Game1.character[BAAL].exists=false;
 						int i=0;
-						while (i<4)
+						while (i<Character.PLAYER_MAX)
 						{
 							if (Game1.character[i].exists)
 							{
@@ -1332,7 +1332,7 @@ namespace CharlieWin.map.specialModes.mode
 						bool hasBrain=false;
 						bool hasHeart=false;
 						int i=0;
-						while (i<4)
+						while (i<Character.PLAYER_MAX)
 						{
 							if (Game1.character[i].exists)
 							{
@@ -1428,7 +1428,7 @@ namespace CharlieWin.map.specialModes.mode
 							Game1.character[SMOCKULA].cAnim.SetAnimation("activate");
 						}
 						int i=0;
-						while (i<4)
+						while (i<Character.PLAYER_MAX)
 						{
 							if (Game1.character[i].exists)
 							{
