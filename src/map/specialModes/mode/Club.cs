@@ -33,20 +33,20 @@ namespace CharlieWin.map.specialModes.mode
 		public override void Update()
 		{
 			// Keeps the previous frame so threshold crossings such as 10 can fire exactly once.
-			float num = frame;
+			float prevFrame = frame;
 			delta += Game1.frameTime;
-			bool flag = true;
+			bool noBoss = true;
 			// Slots from 4 up are non-player characters; the screen shakes only while no boss
 			// exists among them.
 			for (int i = 4; i < Game1.character.Length; i++)
 			{
 				if (Game1.character[i].exists && Game1.character[i].boss)
 				{
-					flag = false;
+					noBoss = false;
 					break;
 				}
 			}
-			if (flag)
+			if (noBoss)
 			{
 				QuakeManager.SetQuake(0.05f);
 			}
@@ -54,7 +54,7 @@ namespace CharlieWin.map.specialModes.mode
 			{
 			case 0:
 				frame += Game1.frameTime;
-				if (num < 10f && frame >= 10f)
+				if (prevFrame < 10f && frame >= 10f)
 				{
 					// Once frame crosses 10, the return leg of the camera (12 to 18) heads back to
 					// a point 400 further right than where it started.
@@ -70,7 +70,7 @@ namespace CharlieWin.map.specialModes.mode
 				frame -= Game1.frameTime * 0.7f;
 				// Fires each time frame crosses a sixth of a unit; at 0.7 speed that is about 4.2
 				// times a second.
-				if ((int)(num * 6f) != (int)(frame * 6f))
+				if ((int)(prevFrame * 6f) != (int)(frame * 6f))
 				{
 					if (Rand.CoinToss(0.4f))
 					{
@@ -86,13 +86,13 @@ namespace CharlieWin.map.specialModes.mode
 					{
 						// Ramps up as frame falls: 0 at frame 1, full speed (clamped to 1) from
 						// frame 2/3 downwards.
-						float num2 = (1f - frame) * 3f;
-						if (num2 > 1f)
+						float slide = (1f - frame) * 3f;
+						if (slide > 1f)
 						{
-							num2 = 1f;
+							slide = 1f;
 						}
-						Game1.Map().layer[2].seg[k].loc.X -= Game1.frameTime * 300f * num2;
-						Game1.Map().layer[2].seg[k].loc.Y += Game1.frameTime * 300f * num2;
+						Game1.Map().layer[2].seg[k].loc.X -= Game1.frameTime * 300f * slide;
+						Game1.Map().layer[2].seg[k].loc.Y += Game1.frameTime * 300f * slide;
 					}
 				}
 				if (frame < 0f)
@@ -175,109 +175,109 @@ namespace CharlieWin.map.specialModes.mode
 
 		internal override void SetGradients(MapFX mapFx)
 		{
-			float num = frame;
-			if (num > 1f)
+			float dim = frame;
+			if (dim > 1f)
 			{
-				num = 1f;
+				dim = 1f;
 			}
 			if (grad)
 			{
 				// The dimming fades with scroll X, full at X 1000 or less and gone at 2600 or
 				// more; at X 1800 it is halved.
-				float num2 = (MapEdit.ScrollManager.scroll.X - 1000f) / 1600f;
-				if (num2 < 0f)
+				float scrollWeight = (MapEdit.ScrollManager.scroll.X - 1000f) / 1600f;
+				if (scrollWeight < 0f)
 				{
-					num2 = 0f;
+					scrollWeight = 0f;
 				}
-				if (num2 > 1f)
+				if (scrollWeight > 1f)
 				{
-					num2 = 1f;
+					scrollWeight = 1f;
 				}
-				num2 = 1f - num2;
-				num *= num2;
+				scrollWeight = 1f - scrollWeight;
+				dim *= scrollWeight;
 			}
-			mapFx.sat += num * 0.85f;
-			mapFx.burnR -= num;
-			mapFx.burnG -= num;
-			mapFx.burnB -= num;
-			// Ten colour steps at 3 per second, so the full cycle repeats every 3.33 s. num4 is a
+			mapFx.sat += dim * 0.85f;
+			mapFx.burnR -= dim;
+			mapFx.burnG -= dim;
+			mapFx.burnB -= dim;
+			// Ten colour steps at 3 per second, so the full cycle repeats every 3.33 s. pulse is a
 			// triangle wave peaking at 0.8 mid-step.
-			int num3 = (int)(delta * 3f) % 10;
-			float num4 = delta * 3f - (int)(delta * 3f);
-			if (num4 > 0.5f)
+			int step = (int)(delta * 3f) % 10;
+			float pulse = delta * 3f - (int)(delta * 3f);
+			if (pulse > 0.5f)
 			{
-				num4 = 1f - num4;
+				pulse = 1f - pulse;
 			}
-			num4 *= 2f;
-			num4 *= 0.8f;
+			pulse *= 2f;
+			pulse *= 0.8f;
 			// Only the top of the pulse (0.7 to 0.8) adds brightness.
-			if (num4 > 0.7f)
+			if (pulse > 0.7f)
 			{
-				mapFx.brite += (num4 - 0.7f) * 0.7f * num;
+				mapFx.brite += (pulse - 0.7f) * 0.7f * dim;
 			}
-			switch (num3)
+			switch (step)
 			{
 			case 0:
-				mapFx.bR += num * num4;
+				mapFx.bR += dim * pulse;
 				break;
 			case 1:
-				mapFx.tR += num * num4;
+				mapFx.tR += dim * pulse;
 				break;
 			case 2:
-				mapFx.bG += num * num4;
+				mapFx.bG += dim * pulse;
 				break;
 			case 3:
-				mapFx.tG += num * num4;
+				mapFx.tG += dim * pulse;
 				break;
 			case 4:
-				mapFx.bB += num * num4;
+				mapFx.bB += dim * pulse;
 				break;
 			case 5:
-				mapFx.tB += num * num4;
+				mapFx.tB += dim * pulse;
 				break;
 			case 6:
-				mapFx.bR += num * num4;
-				mapFx.bG += num * num4;
+				mapFx.bR += dim * pulse;
+				mapFx.bG += dim * pulse;
 				break;
 			case 7:
-				mapFx.tR += num * num4;
-				mapFx.tG += num * num4;
+				mapFx.tR += dim * pulse;
+				mapFx.tG += dim * pulse;
 				break;
 			case 8:
-				mapFx.bR += num * num4;
-				mapFx.bB += num * num4;
+				mapFx.bR += dim * pulse;
+				mapFx.bB += dim * pulse;
 				break;
 			case 9:
-				mapFx.tR += num * num4;
-				mapFx.tB += num * num4;
+				mapFx.tR += dim * pulse;
+				mapFx.tB += dim * pulse;
 				break;
 			}
 			// A second, slower burn cycle, offset by half a step so its peaks fall between the
 			// colour steps.
-			num3 = (int)(delta * 2f + 0.5f) % 5;
-			num4 = delta * 2f + 0.5f;
-			num4 -= (int)num4;
-			if (num4 > 0.5f)
+			step = (int)(delta * 2f + 0.5f) % 5;
+			pulse = delta * 2f + 0.5f;
+			pulse -= (int)pulse;
+			if (pulse > 0.5f)
 			{
-				num4 = 1f - num4;
+				pulse = 1f - pulse;
 			}
-			num4 *= -2f;
-			switch (num3)
+			pulse *= -2f;
+			switch (step)
 			{
 			case 0:
-				mapFx.burnG += num * num4;
+				mapFx.burnG += dim * pulse;
 				break;
 			case 1:
-				mapFx.burnB += num * num4;
+				mapFx.burnB += dim * pulse;
 				break;
 			case 2:
-				mapFx.burnR += num * num4;
+				mapFx.burnR += dim * pulse;
 				break;
 			case 3:
-				mapFx.burnG += num * num4;
+				mapFx.burnG += dim * pulse;
 				break;
 			case 4:
-				mapFx.burnB += num * num4;
+				mapFx.burnB += dim * pulse;
 				break;
 			}
 			base.SetGradients(mapFx);
@@ -287,33 +287,33 @@ namespace CharlieWin.map.specialModes.mode
 		{
 			Sound.PlaySnd(Sound.Category.FX, "poweron");
 			mode = 1;
-			// Mode 1 counts frame down from 1, which fades the dimming out through the same num
+			// Mode 1 counts frame down from 1, which fades the dimming out through the same dim
 			// used by the gradients.
 			frame = 1f;
 		}
 
 		internal override float GetLayerBrite(int l)
 		{
-			float num = frame;
-			if (num > 1f)
+			float dim = frame;
+			if (dim > 1f)
 			{
-				num = 1f;
+				dim = 1f;
 			}
 			if (grad)
 			{
-				float num2 = (MapEdit.ScrollManager.scroll.X - 1000f) / 1600f;
-				if (num2 < 0f)
+				float scrollWeight = (MapEdit.ScrollManager.scroll.X - 1000f) / 1600f;
+				if (scrollWeight < 0f)
 				{
-					num2 = 0f;
+					scrollWeight = 0f;
 				}
-				if (num2 > 1f)
+				if (scrollWeight > 1f)
 				{
-					num2 = 1f;
+					scrollWeight = 1f;
 				}
-				num2 = 1f - num2;
-				num *= num2;
+				scrollWeight = 1f - scrollWeight;
+				dim *= scrollWeight;
 			}
-			return 1f - num * 0.7f;
+			return 1f - dim * 0.7f;
 		}
 	}
 }
