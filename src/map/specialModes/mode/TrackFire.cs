@@ -37,15 +37,15 @@ namespace CharlieWin.map.specialModes.mode
         {
             // Keep the mode from before the base class applies the host's packet. Each hook below
             // then fires only once, on the packet that first changes the mode.
-            int mode = this.mode;
+            int prevMode = this.mode;
             base.ClientNetReceive(reader);
-            if ((this.mode == 2) && (mode != 2))
+            if ((this.mode == 2) && (prevMode != 2))
             {
                 // A client entering mode 2 must start its own track, just as the host did in
                 // GoNormal.
                 this.GoNormal();
             }
-            if ((this.mode == 4) && (mode != 4))
+            if ((this.mode == 4) && (prevMode != 4))
             {
                 // Only the track is ended here. The rest of the closing setup runs in Update,
                 // because auxInit is still false on this client.
@@ -80,16 +80,16 @@ namespace CharlieWin.map.specialModes.mode
                 }
                 if ((frame > 2f) && (frame < 8f))
                 {
-                    Color color2 = Color.White;
+                    Color line2Color = Color.White;
                     if (frame < 2.1f)
                     {
-                        color2 = new Color(1f, 1f, 1f, 10f * (frame - 2f));
+                        line2Color = new Color(1f, 1f, 1f, 10f * (frame - 2f));
                     }
                     if (frame > 7.9f)
                     {
-                        color2 = new Color(1f, 1f, 1f, 10f * (8f - frame));
+                        line2Color = new Color(1f, 1f, 1f, 10f * (8f - frame));
                     }
-                    CharlieWin.text.Text.DrawText(this.text[1], (MapEdit.ScrollManager.screenSize / 2f) + new Vector2(0f, 240f), color2, 1f, 1);
+                    CharlieWin.text.Text.DrawText(this.text[1], (MapEdit.ScrollManager.screenSize / 2f) + new Vector2(0f, 240f), line2Color, 1f, 1);
                 }
             }
             else if (this.mode == 2)
@@ -98,13 +98,13 @@ namespace CharlieWin.map.specialModes.mode
                 // fade together by 8 s.
                 if (frame < 8f)
                 {
-                    Color color3 = Color.White;
+                    Color linesColor = Color.White;
                     if (frame > 7.9f)
                     {
-                        color3 = new Color(1f, 1f, 1f, 10f * (8f - frame));
+                        linesColor = new Color(1f, 1f, 1f, 10f * (8f - frame));
                     }
-                    CharlieWin.text.Text.DrawText(this.text[0], (MapEdit.ScrollManager.screenSize / 2f) + new Vector2(0f, 200f), color3, 1f, 1);
-                    CharlieWin.text.Text.DrawText(this.text[1], (MapEdit.ScrollManager.screenSize / 2f) + new Vector2(0f, 240f), color3, 1f, 1);
+                    CharlieWin.text.Text.DrawText(this.text[0], (MapEdit.ScrollManager.screenSize / 2f) + new Vector2(0f, 200f), linesColor, 1f, 1);
+                    CharlieWin.text.Text.DrawText(this.text[1], (MapEdit.ScrollManager.screenSize / 2f) + new Vector2(0f, 240f), linesColor, 1f, 1);
                 }
             }
             else if (this.mode == 0)
@@ -151,15 +151,15 @@ namespace CharlieWin.map.specialModes.mode
                 if (frame > 15f)
                 {
                     // Flicker strength ramps from 0 at frame 15 to 1 at frame 20.
-                    float num2 = (frame - 15f) * 0.2f;
-                    if (num2 > 1f)
+                    float flicker = (frame - 15f) * 0.2f;
+                    if (flicker > 1f)
                     {
-                        num2 = 1f;
+                        flicker = 1f;
                     }
                     Game1.Map().brite = 0.55f;
                     MapEdit.map.Map mapFX = Game1.Map();
-                    mapFX.brite = 0.55f - ((Rand.GetRandomFloat(0.9f, 1f) * num2) * 0.025f);
-                    mapFX.sat = 0.34f - (Rand.GetRandomFloat(0.9f, 1f) * num2);
+                    mapFX.brite = 0.55f - ((Rand.GetRandomFloat(0.9f, 1f) * flicker) * 0.025f);
+                    mapFX.sat = 0.34f - (Rand.GetRandomFloat(0.9f, 1f) * flicker);
                     mapFX.gamma = 0.32f + ((Rand.GetRandomFloat(0.9f, 1f) * (frame - 15f)) * 0.001f);
                     // Burn deepens without limit. Example: at frame 25 each channel is -5.25.
                     mapFX.burnR = (frame - 15f) * -0.525f;
@@ -362,29 +362,29 @@ namespace CharlieWin.map.specialModes.mode
                         }
                     }
                     // Base and burn darkening ramp in over the first 10 s of the track.
-                    float num = frame * 0.1f;
-                    if (num > 1f)
+                    float darken = frame * 0.1f;
+                    if (darken > 1f)
                     {
-                        num = 1f;
+                        darken = 1f;
                     }
-                    mapFx.bR -= num * 0.6f;
-                    mapFx.bG -= num * 0.6f;
-                    mapFx.bB -= num * 0.6f;
-                    mapFx.burnR -= num * 2f;
-                    mapFx.burnG -= num * 2f;
-                    mapFx.burnB -= num * 2f;
+                    mapFx.bR -= darken * 0.6f;
+                    mapFx.bG -= darken * 0.6f;
+                    mapFx.bB -= darken * 0.6f;
+                    mapFx.burnR -= darken * 2f;
+                    mapFx.burnG -= darken * 2f;
+                    mapFx.burnB -= darken * 2f;
                     QuakeManager.SetQuake(0.1f);
                     FXDraw.SetBurst(new Vector2(0.5f, 0.5f), 0.1f);
                     // Once per second, brightness rises by up to 0.1 over the first 0.1 s, then
                     // falls back to 0 by 0.2 s.
-                    float num2 = frame - ((int) frame);
-                    if (num2 < 0.1f)
+                    float secondFrac = frame - ((int) frame);
+                    if (secondFrac < 0.1f)
                     {
-                        mapFx.brite += num2;
+                        mapFx.brite += secondFrac;
                     }
-                    else if (num2 < 0.2f)
+                    else if (secondFrac < 0.2f)
                     {
-                        mapFx.brite += 0.2f - num2;
+                        mapFx.brite += 0.2f - secondFrac;
                     }
                     float timeLeft = Game1.map.specialModeMgr.trackMgr.GetTimeLeft();
                     // These two ranges build a flash peaking at +2.5 when 20 s remain. It rises
@@ -400,27 +400,27 @@ namespace CharlieWin.map.specialModes.mode
                     if (timeLeft < 20f)
                     {
                         // The red and green base shift ramps in over one second after the flash.
-                        float num4 = 20f - timeLeft;
-                        if (num4 > 1f)
+                        float baseShift = 20f - timeLeft;
+                        if (baseShift > 1f)
                         {
-                            num4 = 1f;
+                            baseShift = 1f;
                         }
-                        mapFx.bR += num4;
-                        mapFx.bG += num4 * 0.5f;
+                        mapFx.bR += baseShift;
+                        mapFx.bG += baseShift * 0.5f;
                         if (timeLeft < 10f)
                         {
                             // In the last 10 s an oscillating red/green tint ramps in over one
                             // second. Mode 4 applies the same tint at full strength, so the colour
                             // carries across the change.
-                            float num5 = 10f - timeLeft;
-                            if (num5 > 1f)
+                            float tint = 10f - timeLeft;
+                            if (tint > 1f)
                             {
-                                num5 = 1f;
+                                tint = 1f;
                             }
-                            mapFx.tR += ((((float) Math.Cos((double) (frame * 3f))) * 0.3f) + 1f) * num5;
-                            mapFx.tG += ((((float) Math.Sin((double) (frame * 5f))) * 0.3f) + 0.3f) * num5;
-                            mapFx.burnG -= num5;
-                            mapFx.burnB -= num5 * 2f;
+                            mapFx.tR += ((((float) Math.Cos((double) (frame * 3f))) * 0.3f) + 1f) * tint;
+                            mapFx.tG += ((((float) Math.Sin((double) (frame * 5f))) * 0.3f) + 0.3f) * tint;
+                            mapFx.burnG -= tint;
+                            mapFx.burnB -= tint * 2f;
                         }
                     }
                     break;
@@ -467,9 +467,9 @@ namespace CharlieWin.map.specialModes.mode
                         // sections. Even sections 0, 2, 4 and 6 close in on one band member each.
                         // Example: beat 160 gives (160 - 128) / 16 = 2, which targets slot 5. All
                         // other sections keep the wide orbit.
-                        int num = Game1.map.specialModeMgr.trackMgr.curBeat - 0x80;
-                        num /= 0x10;
-                        switch ((num % 10))
+                        int section = Game1.map.specialModeMgr.trackMgr.curBeat - 0x80;
+                        section /= 0x10;
+                        switch ((section % 10))
                         {
                             case 0:
                                 base.destVec = new Vector2(Game1.character[4].loc.X + 20f, Game1.character[4].loc.Y - 80f);
@@ -509,17 +509,17 @@ namespace CharlieWin.map.specialModes.mode
                         base.destZoom = -5f;
                         base.destZoom -= (1f + ((float) Math.Cos((double) frame))) * 0.5f;
                         base.destVec += new Vector2(((float) Math.Cos((double) (frame * 0.55f))), ((float) Math.Sin((double) (frame * 0.55f)))) * new Vector2(40f, 20f);
-                        float num3 = Game1.map.specialModeMgr.trackMgr.GetTimeLeft();
-                        base.destZoom -= (25f - num3) * 0.1f;
-                        Vector2 vector = new Vector2(2300f, 100f);
-                        float num4 = -6f;
+                        float timeLeft = Game1.map.specialModeMgr.trackMgr.GetTimeLeft();
+                        base.destZoom -= (25f - timeLeft) * 0.1f;
+                        Vector2 endVec = new Vector2(2300f, 100f);
+                        float endZoom = -6f;
                         float p = 1f;
-                        if (num3 > 5f)
+                        if (timeLeft > 5f)
                         {
-                            p = (25f - num3) / 20f;
+                            p = (25f - timeLeft) / 20f;
                         }
-                        base.destVec = (Trig.GetCosProg(p) * (vector - base.destVec)) + base.destVec;
-                        base.destZoom = (Trig.GetCosProg(p) * (num4 - base.destZoom)) + base.destZoom;
+                        base.destVec = (Trig.GetCosProg(p) * (endVec - base.destVec)) + base.destVec;
+                        base.destZoom = (Trig.GetCosProg(p) * (endZoom - base.destZoom)) + base.destZoom;
                     }
                     MapEdit.ScrollManager.scroll = base.destVec;
                     MapEdit.ScrollManager.zoom = base.destZoom;
@@ -591,13 +591,13 @@ namespace CharlieWin.map.specialModes.mode
             Game1.character[7].loc = new Vector3(687f, 544f, 0f);
             Game1.character[8].loc = new Vector3(998f, 564f, 0f);
             // Previous frame value, used to detect frame crossing a whole second.
-            float frame = base.frame;
+            float prevFrame = base.frame;
             switch (this.mode)
             {
                 case 3:
                     base.frame += Game1.frameTime;
                     // The sound plays once, on the update where frame crosses 1.
-                    if ((frame < 1f) && (base.frame >= 1f))
+                    if ((prevFrame < 1f) && (base.frame >= 1f))
                     {
                         Sound.PlaySnd(Sound.Category.FX, "oldjail");
                     }
@@ -614,11 +614,11 @@ namespace CharlieWin.map.specialModes.mode
                     {
                         this.SetAux();
                     }
-                    float num2 = base.frame;
+                    float lastFrame = base.frame;
                     base.frame += Game1.frameTime;
                     // After 3 s, one fleeing crowd member spawns each time frame * 2 crosses a
                     // whole number, which is every half second.
-                    if ((base.frame > 3f) && (((int) (base.frame * 2f)) != ((int) (num2 * 2f))))
+                    if ((base.frame > 3f) && (((int) (base.frame * 2f)) != ((int) (lastFrame * 2f))))
                     {
                         int index = -1;
                         if (Rand.CoinToss(0.5f))
@@ -640,7 +640,7 @@ namespace CharlieWin.map.specialModes.mode
                         }
                     }
                     // From frame 15 to 25 a bass hit plays once per whole second.
-                    if (((base.frame >= 15f) && (base.frame < 25f)) && (((int) num2) != ((int) base.frame)))
+                    if (((base.frame >= 15f) && (base.frame < 25f)) && (((int) lastFrame) != ((int) base.frame)))
                     {
                         Sound.PlaySnd(Sound.Category.FX, "bass");
                     }
@@ -661,13 +661,13 @@ namespace CharlieWin.map.specialModes.mode
                     // The track must update before its time left and beat signals are read below.
                     Game1.map.specialModeMgr.trackMgr.Update();
                     TrackMgr trackMgr = Game1.map.specialModeMgr.trackMgr;
-                    float num3 = trackMgr.GetTimeLeft();
+                    float timeLeft = trackMgr.GetTimeLeft();
                     if (trackMgr.curBeat >= 0x27e)
                     {
                         Game1.pMan.AddParticle(0x15, new Vector3(0x44c, 400f, 0f), Rand.GetRandomVec3(-20f, 20f, -20f, 20f, 500f, 1600f), Rand.GetRandomFloat(1f, 2f), 0f, 0, -1);
                         Game1.pMan.AddParticle(0x15, new Vector3(1000f, 900f, 0f), Rand.GetRandomVec3(-20f, 20f, -20f, 20f, 900f, 1500f), Rand.GetRandomFloat(1f, 2f), 0f, 0, -1);
                     }
-                    if (num3 < 20f)
+                    if (timeLeft < 20f)
                     {
                         for (int i = 0; i < 3; i++)
                         {
@@ -682,14 +682,14 @@ namespace CharlieWin.map.specialModes.mode
                         {
                             // Each imp orbits (2300, 900, 900). Its phase is offset by j and its
                             // radius is scaled by 0.8 + 0.1 * j, so the three stay apart.
-                            Vector3 vector = new Vector3(2300f, 900f, 900f) + ((new Vector3(((float) Math.Cos((double) (base.frame + (j * 1.3f)))), ((float) Math.Sin((double) (base.frame + (j * 1.3f)))), ((float) Math.Cos((double) ((base.frame * 10f) + (j * 3.7f))))) * new Vector3(400f, 300f, 40f)) * ((j * 0.1f) + 0.8f));
-                            if (num3 > 13f)
+                            Vector3 impTarget = new Vector3(2300f, 900f, 900f) + ((new Vector3(((float) Math.Cos((double) (base.frame + (j * 1.3f)))), ((float) Math.Sin((double) (base.frame + (j * 1.3f)))), ((float) Math.Cos((double) ((base.frame * 10f) + (j * 3.7f))))) * new Vector3(400f, 300f, 40f)) * ((j * 0.1f) + 0.8f));
+                            if (timeLeft > 13f)
                             {
                                 // Imps start raised and descend until 13 s remain. Example: at 20
                                 // s left the Z offset is 2100.
-                                vector.Z += (num3 - 13f) * 300f;
+                                impTarget.Z += (timeLeft - 13f) * 300f;
                             }
-                            if (vector.X > Game1.character[9 + j].loc.X)
+                            if (impTarget.X > Game1.character[9 + j].loc.X)
                             {
                                 Game1.character[9 + j].face = 1;
                             }
@@ -699,45 +699,45 @@ namespace CharlieWin.map.specialModes.mode
                             }
                             // Each frame moves the imp half the remaining distance. Zeroing traj
                             // and forcing the state keeps physics from fighting this.
-                            Game1.character[9 + j].loc += (vector - Game1.character[9 + j].loc) * 0.5f;
+                            Game1.character[9 + j].loc += (impTarget - Game1.character[9 + j].loc) * 0.5f;
                             Game1.character[9 + j].traj = new Vector3();
                             Game1.character[9 + j].state = 1;
                             Game1.character[9 + j].cAnim.SetAnimation("gas");
                         }
                     }
-                    if (num3 < 10f)
+                    if (timeLeft < 10f)
                     {
                         Vector2 realLoc = MapEdit.ScrollManager.GetRealLoc(new Vector2(), -1f);
-                        Vector2 vector3 = MapEdit.ScrollManager.GetRealLoc(MapEdit.ScrollManager.screenSize, -1f);
-                        float num5 = 10f - num3;
+                        Vector2 viewEnd = MapEdit.ScrollManager.GetRealLoc(MapEdit.ScrollManager.screenSize, -1f);
+                        float endElapsed = 10f - timeLeft;
                         // Particle size ramps to full over about 3.3 s. Spawn height drops from
                         // 700 to 300 above the view's bottom edge.
-                        float num6 = num5 * 0.3f;
-                        if (num6 > 1f)
+                        float ramp = endElapsed * 0.3f;
+                        if (ramp > 1f)
                         {
-                            num6 = 1f;
+                            ramp = 1f;
                         }
-                        Game1.pMan.AddParticle(0x15, Rand.GetRandomVec3(realLoc.X, vector3.X, vector3.Y, vector3.Y, -1f, -1f) + new Vector3(0f, 300f + (400f - (num6 * 400f)), 0f), Rand.GetRandomVec3(-20f, 20f, -20f, 20f, 500f, 1600f), Rand.GetRandomFloat(1f, 4f) * num6, 0f, 0, -1);
+                        Game1.pMan.AddParticle(0x15, Rand.GetRandomVec3(realLoc.X, viewEnd.X, viewEnd.Y, viewEnd.Y, -1f, -1f) + new Vector3(0f, 300f + (400f - (ramp * 400f)), 0f), Rand.GetRandomVec3(-20f, 20f, -20f, 20f, 500f, 1600f), Rand.GetRandomFloat(1f, 4f) * ramp, 0f, 0, -1);
                         // During the last 10 s, after the first 3 s of frame, one fleeing crowd
                         // member spawns per whole second crossed.
-                        if ((base.frame > 3f) && (((int) base.frame) != ((int) frame)))
+                        if ((base.frame > 3f) && (((int) base.frame) != ((int) prevFrame)))
                         {
-                            int num7 = -1;
+                            int index = -1;
                             if (Rand.CoinToss(0.5f))
                             {
-                                num7 = CharlieWin.map.bucket.Bucket.MakeMonster("runningman", true, false);
+                                index = CharlieWin.map.bucket.Bucket.MakeMonster("runningman", true, false);
                             }
                             else
                             {
-                                num7 = CharlieWin.map.bucket.Bucket.MakeMonster("runningbro", true, false);
+                                index = CharlieWin.map.bucket.Bucket.MakeMonster("runningbro", true, false);
                             }
-                            if (num7 > -1)
+                            if (index > -1)
                             {
-                                Game1.character[num7].loc.X += Rand.GetRandomFloat(-100f, 0f);
-                                Game1.character[num7].hp *= Rand.GetRandomFloat(0f, 1f);
-                                Game1.character[num7].charAI.aiDef = 0x1b;
-                                Game1.character[num7].charAI.jobFrame = -1f;
-                                Game1.character[num7].loc.X = MapEdit.ScrollManager.GetRealLoc(new Vector2(-50f, 0f), 1f).X;
+                                Game1.character[index].loc.X += Rand.GetRandomFloat(-100f, 0f);
+                                Game1.character[index].hp *= Rand.GetRandomFloat(0f, 1f);
+                                Game1.character[index].charAI.aiDef = 0x1b;
+                                Game1.character[index].charAI.jobFrame = -1f;
+                                Game1.character[index].loc.X = MapEdit.ScrollManager.GetRealLoc(new Vector2(-50f, 0f), 1f).X;
                             }
                         }
                     }
