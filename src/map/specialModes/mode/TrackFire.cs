@@ -539,7 +539,7 @@ namespace CharlieWin.map.specialModes.mode
                         // ends and 400 halfway through.
                         MapEdit.ScrollManager.scroll = base.origVec + ((base.destVec - base.origVec) * Trig.GetCosProg(frame / 15f));
                         MapEdit.ScrollManager.zoom = base.origZoom + ((base.destZoom - base.origZoom) * Trig.GetCosProg(frame / 15f));
-                        MapEdit.ScrollManager.scroll.Y += (200f * (((float) Math.Cos((double) ((frame / 15f) * 6.2831855f))) - 1f)) * -1f;
+                        MapEdit.ScrollManager.scroll.Y += (200f * (((float) Math.Cos((double) ((frame / 15f) * MathHelper.TwoPi))) - 1f)) * -1f;
                     }
                     else
                     {
@@ -633,7 +633,7 @@ namespace CharlieWin.map.specialModes.mode
                         {
                             // Random health varies the crowd.
                             Game1.character[index].hp = Rand.GetRandomFloat(0f, 100f);
-                            Game1.character[index].charAI.aiDef = 0x1b;
+                            Game1.character[index].charAI.aiDef = CharlieWin.ai.AICatalog.AIDEF_BURNING_CLUB_MAN;
                             Game1.character[index].charAI.jobFrame = -1f;
                             Game1.character[index].loc.X = MapEdit.ScrollManager.GetRealLoc(new Vector2(-50f, 0f), 1f).X;
                             Game1.character[index].loc.X += Rand.GetRandomFloat(-100f, 0f);
@@ -653,7 +653,7 @@ namespace CharlieWin.map.specialModes.mode
                         Game1.map.transMgr.InstantBlackTrans("mallout");
                     }
                     // A particle is added every frame near the left stage area.
-                    Game1.pMan.AddParticle(0x15, new Vector3(Rand.GetRandomFloat(5140f, 5240f), 800f, 300f), Rand.GetRandomVec3(-20f, 100f, -20f, 20f, 10f, 1000f), Rand.GetRandomFloat(0f, 2f), 0f, 0, -1);
+                    Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.FIRE_SMASH, new Vector3(Rand.GetRandomFloat(5140f, 5240f), 800f, 300f), Rand.GetRandomVec3(-20f, 100f, -20f, 20f, 10f, 1000f), Rand.GetRandomFloat(0f, 2f), 0f, 0, -1);
                     break;
 
                 default:
@@ -664,8 +664,8 @@ namespace CharlieWin.map.specialModes.mode
                     float timeLeft = trackMgr.GetTimeLeft();
                     if (trackMgr.curBeat >= 0x27e)
                     {
-                        Game1.pMan.AddParticle(0x15, new Vector3(0x44c, 400f, 0f), Rand.GetRandomVec3(-20f, 20f, -20f, 20f, 500f, 1600f), Rand.GetRandomFloat(1f, 2f), 0f, 0, -1);
-                        Game1.pMan.AddParticle(0x15, new Vector3(1000f, 900f, 0f), Rand.GetRandomVec3(-20f, 20f, -20f, 20f, 900f, 1500f), Rand.GetRandomFloat(1f, 2f), 0f, 0, -1);
+                        Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.FIRE_SMASH, new Vector3(0x44c, 400f, 0f), Rand.GetRandomVec3(-20f, 20f, -20f, 20f, 500f, 1600f), Rand.GetRandomFloat(1f, 2f), 0f, 0, -1);
+                        Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.FIRE_SMASH, new Vector3(1000f, 900f, 0f), Rand.GetRandomVec3(-20f, 20f, -20f, 20f, 900f, 1500f), Rand.GetRandomFloat(1f, 2f), 0f, 0, -1);
                     }
                     if (timeLeft < 20f)
                     {
@@ -717,7 +717,7 @@ namespace CharlieWin.map.specialModes.mode
                         {
                             ramp = 1f;
                         }
-                        Game1.pMan.AddParticle(0x15, Rand.GetRandomVec3(realLoc.X, viewEnd.X, viewEnd.Y, viewEnd.Y, -1f, -1f) + new Vector3(0f, 300f + (400f - (ramp * 400f)), 0f), Rand.GetRandomVec3(-20f, 20f, -20f, 20f, 500f, 1600f), Rand.GetRandomFloat(1f, 4f) * ramp, 0f, 0, -1);
+                        Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.FIRE_SMASH, Rand.GetRandomVec3(realLoc.X, viewEnd.X, viewEnd.Y, viewEnd.Y, -1f, -1f) + new Vector3(0f, 300f + (400f - (ramp * 400f)), 0f), Rand.GetRandomVec3(-20f, 20f, -20f, 20f, 500f, 1600f), Rand.GetRandomFloat(1f, 4f) * ramp, 0f, 0, -1);
                         // During the last 10 s, after the first 3 s of frame, one fleeing crowd
                         // member spawns per whole second crossed.
                         if ((base.frame > 3f) && (((int) base.frame) != ((int) prevFrame)))
@@ -735,7 +735,7 @@ namespace CharlieWin.map.specialModes.mode
                             {
                                 Game1.character[index].loc.X += Rand.GetRandomFloat(-100f, 0f);
                                 Game1.character[index].hp *= Rand.GetRandomFloat(0f, 1f);
-                                Game1.character[index].charAI.aiDef = 0x1b;
+                                Game1.character[index].charAI.aiDef = CharlieWin.ai.AICatalog.AIDEF_BURNING_CLUB_MAN;
                                 Game1.character[index].charAI.jobFrame = -1f;
                                 Game1.character[index].loc.X = MapEdit.ScrollManager.GetRealLoc(new Vector2(-50f, 0f), 1f).X;
                             }
@@ -818,7 +818,7 @@ namespace CharlieWin.map.specialModes.mode
             Game1.character[10].exists = false;
             // Prevents Update from running this setup a second time.
             this.auxInit = true;
-            Music.SetMusic(0x10);
+            Music.SetMusic(Music.TRACK_DRONE);
             base.origVec = MapEdit.ScrollManager.scroll;
             base.origZoom = MapEdit.ScrollManager.zoom;
         }
