@@ -265,21 +265,21 @@ namespace CharlieWin.map.specialModes.mode
             Music.SetMusic(-1);
             // Band slots 4 to 8 are fixed. Update pins them back to these same positions every
             // frame.
-            Game1.character[4].Init(new Vector3(872f, 635f, 0f), -1, "rockcharlie", CharlieWin.character.Character.Team.GoodGuys);
-            Game1.character[4].face = 1;
-            Game1.character[4].cAnim.SetAnimation("estart", true);
-            Game1.character[5].Init(new Vector3(850f, 473f, 0f), -1, "rocklester", CharlieWin.character.Character.Team.GoodGuys);
-            Game1.character[5].face = 1;
-            Game1.character[5].cAnim.SetAnimation("eidle", true);
-            Game1.character[6].Init(new Vector3(662f, 711f, 0f), -1, "rocktommy", CharlieWin.character.Character.Team.GoodGuys);
-            Game1.character[6].face = 1;
-            Game1.character[6].cAnim.SetAnimation("eidle", true);
-            Game1.character[7].Init(new Vector3(687f, 544f, 0f), -1, "rockrex", CharlieWin.character.Character.Team.GoodGuys);
-            Game1.character[7].face = 1;
-            Game1.character[7].cAnim.SetAnimation("eidle", true);
-            Game1.character[8].Init(new Vector3(998f, 564f, 0f), -1, "rockkelly", CharlieWin.character.Character.Team.GoodGuys);
-            Game1.character[8].face = 1;
-            Game1.character[8].cAnim.SetAnimation("eidle", true);
+            Game1.character[CHAR_CHARLIE].Init(new Vector3(872f, 635f, 0f), -1, "rockcharlie", CharlieWin.character.Character.Team.GoodGuys);
+            Game1.character[CHAR_CHARLIE].face = 1;
+            Game1.character[CHAR_CHARLIE].cAnim.SetAnimation("estart", true);
+            Game1.character[CHAR_LESTER].Init(new Vector3(850f, 473f, 0f), -1, "rocklester", CharlieWin.character.Character.Team.GoodGuys);
+            Game1.character[CHAR_LESTER].face = 1;
+            Game1.character[CHAR_LESTER].cAnim.SetAnimation("eidle", true);
+            Game1.character[CHAR_TOMMY].Init(new Vector3(662f, 711f, 0f), -1, "rocktommy", CharlieWin.character.Character.Team.GoodGuys);
+            Game1.character[CHAR_TOMMY].face = 1;
+            Game1.character[CHAR_TOMMY].cAnim.SetAnimation("eidle", true);
+            Game1.character[CHAR_REX].Init(new Vector3(687f, 544f, 0f), -1, "rockrex", CharlieWin.character.Character.Team.GoodGuys);
+            Game1.character[CHAR_REX].face = 1;
+            Game1.character[CHAR_REX].cAnim.SetAnimation("eidle", true);
+            Game1.character[CHAR_KELLY].Init(new Vector3(998f, 564f, 0f), -1, "rockkelly", CharlieWin.character.Character.Team.GoodGuys);
+            Game1.character[CHAR_KELLY].face = 1;
+            Game1.character[CHAR_KELLY].cAnim.SetAnimation("eidle", true);
             // The base Init runs last, after mode 3 and frame 0 are already set.
             base.Init();
         }
@@ -472,28 +472,28 @@ namespace CharlieWin.map.specialModes.mode
                         switch ((section % 10))
                         {
                             case 0:
-                                base.destVec = new Vector2(Game1.character[4].loc.X + 20f, Game1.character[4].loc.Y - 80f);
+                                base.destVec = new Vector2(Game1.character[CHAR_CHARLIE].loc.X + 20f, Game1.character[CHAR_CHARLIE].loc.Y - 80f);
                                 base.destZoom = -5f;
                                 base.destZoom -= (1f + ((float) Math.Cos((double) frame))) * 0.5f;
                                 base.destVec += new Vector2(((float) Math.Cos((double) (frame * 0.55f))), ((float) Math.Sin((double) (frame * 0.55f)))) * new Vector2(40f, 20f);
                                 break;
 
                             case 2:
-                                base.destVec = new Vector2(Game1.character[5].loc.X, Game1.character[5].loc.Y - 80f);
+                                base.destVec = new Vector2(Game1.character[CHAR_LESTER].loc.X, Game1.character[CHAR_LESTER].loc.Y - 80f);
                                 base.destZoom = -5f;
                                 base.destZoom -= (1f + ((float) Math.Cos((double) frame))) * 0.5f;
                                 base.destVec += new Vector2(((float) Math.Cos((double) (frame * 0.55f))), ((float) Math.Sin((double) (frame * 0.55f)))) * new Vector2(40f, 20f);
                                 break;
 
                             case 4:
-                                base.destVec = new Vector2(Game1.character[6].loc.X, Game1.character[6].loc.Y - 80f);
+                                base.destVec = new Vector2(Game1.character[CHAR_TOMMY].loc.X, Game1.character[CHAR_TOMMY].loc.Y - 80f);
                                 base.destZoom = -5f;
                                 base.destZoom -= (1f + ((float) Math.Cos((double) frame))) * 0.5f;
                                 base.destVec += new Vector2(((float) Math.Cos((double) (frame * 0.55f))), ((float) Math.Sin((double) (frame * 0.55f)))) * new Vector2(40f, 20f);
                                 break;
 
                             case 6:
-                                base.destVec = new Vector2(Game1.character[7].loc.X, Game1.character[7].loc.Y - 80f);
+                                base.destVec = new Vector2(Game1.character[CHAR_REX].loc.X, Game1.character[CHAR_REX].loc.Y - 80f);
                                 base.destZoom = -4f;
                                 base.destZoom -= (1f + ((float) Math.Cos((double) frame))) * 0.5f;
                                 base.destVec += new Vector2(((float) Math.Cos((double) (frame * 0.55f))), ((float) Math.Sin((double) (frame * 0.55f)))) * new Vector2(40f, 20f);
@@ -505,7 +505,7 @@ namespace CharlieWin.map.specialModes.mode
                     // gives p = 0.5.
                     if (Game1.map.specialModeMgr.trackMgr.GetTimeLeft() < 25f)
                     {
-                        base.destVec = new Vector2(Game1.character[4].loc.X + 120f, Game1.character[4].loc.Y - 80f);
+                        base.destVec = new Vector2(Game1.character[CHAR_CHARLIE].loc.X + 120f, Game1.character[CHAR_CHARLIE].loc.Y - 80f);
                         base.destZoom = -5f;
                         base.destZoom -= (1f + ((float) Math.Cos((double) frame))) * 0.5f;
                         base.destVec += new Vector2(((float) Math.Cos((double) (frame * 0.55f))), ((float) Math.Sin((double) (frame * 0.55f)))) * new Vector2(40f, 20f);
@@ -585,11 +585,11 @@ namespace CharlieWin.map.specialModes.mode
                     Game1.character[i].cAnim.SetAnimation("jmid");
                 }
             }
-            Game1.character[4].loc = new Vector3(872f, 635f, 0f);
-            Game1.character[5].loc = new Vector3(850f, 473f, 0f);
-            Game1.character[6].loc = new Vector3(662f, 711f, 0f);
-            Game1.character[7].loc = new Vector3(687f, 544f, 0f);
-            Game1.character[8].loc = new Vector3(998f, 564f, 0f);
+            Game1.character[CHAR_CHARLIE].loc = new Vector3(872f, 635f, 0f);
+            Game1.character[CHAR_LESTER].loc = new Vector3(850f, 473f, 0f);
+            Game1.character[CHAR_TOMMY].loc = new Vector3(662f, 711f, 0f);
+            Game1.character[CHAR_REX].loc = new Vector3(687f, 544f, 0f);
+            Game1.character[CHAR_KELLY].loc = new Vector3(998f, 564f, 0f);
             // Previous frame value, used to detect frame crossing a whole second.
             float prevFrame = base.frame;
             switch (this.mode)
@@ -671,11 +671,11 @@ namespace CharlieWin.map.specialModes.mode
                     {
                         for (int i = 0; i < 3; i++)
                         {
-                            if (!Game1.character[9 + i].exists)
+                            if (!Game1.character[CHAR_IMP_1 + i].exists)
                             {
                                 // Imp slots 9 to 11 are filled once when 20 s remain, and only if
                                 // they are empty.
-                                Game1.character[9 + i].Init(new Vector3(2300f, 500f, 500f), -1, "imp", CharlieWin.character.Character.Team.BadGuys);
+                                Game1.character[CHAR_IMP_1 + i].Init(new Vector3(2300f, 500f, 500f), -1, "imp", CharlieWin.character.Character.Team.BadGuys);
                             }
                         }
                         for (int j = 0; j < 3; j++)
@@ -689,20 +689,20 @@ namespace CharlieWin.map.specialModes.mode
                                 // s left the Z offset is 2100.
                                 impTarget.Z += (timeLeft - 13f) * 300f;
                             }
-                            if (impTarget.X > Game1.character[9 + j].loc.X)
+                            if (impTarget.X > Game1.character[CHAR_IMP_1 + j].loc.X)
                             {
-                                Game1.character[9 + j].face = 1;
+                                Game1.character[CHAR_IMP_1 + j].face = 1;
                             }
                             else
                             {
-                                Game1.character[9 + j].face = 0;
+                                Game1.character[CHAR_IMP_1 + j].face = 0;
                             }
                             // Each frame moves the imp half the remaining distance. Zeroing traj
                             // and forcing the state keeps physics from fighting this.
-                            Game1.character[9 + j].loc += (impTarget - Game1.character[9 + j].loc) * 0.5f;
-                            Game1.character[9 + j].traj = new Vector3();
-                            Game1.character[9 + j].state = 1;
-                            Game1.character[9 + j].cAnim.SetAnimation("gas");
+                            Game1.character[CHAR_IMP_1 + j].loc += (impTarget - Game1.character[CHAR_IMP_1 + j].loc) * 0.5f;
+                            Game1.character[CHAR_IMP_1 + j].traj = new Vector3();
+                            Game1.character[CHAR_IMP_1 + j].state = 1;
+                            Game1.character[CHAR_IMP_1 + j].cAnim.SetAnimation("gas");
                         }
                     }
                     if (timeLeft < 10f)
@@ -747,28 +747,28 @@ namespace CharlieWin.map.specialModes.mode
                     {
                         if (Rand.CoinToss(0.33f))
                         {
-                            Game1.character[4].cAnim.SetAnimation("evox1", true);
+                            Game1.character[CHAR_CHARLIE].cAnim.SetAnimation("evox1", true);
                         }
                         else if (Rand.CoinToss(0.5f))
                         {
-                            Game1.character[4].cAnim.SetAnimation("evox2", true);
+                            Game1.character[CHAR_CHARLIE].cAnim.SetAnimation("evox2", true);
                         }
                         else
                         {
-                            Game1.character[4].cAnim.SetAnimation("evox3", true);
+                            Game1.character[CHAR_CHARLIE].cAnim.SetAnimation("evox3", true);
                         }
                     }
                     if (trackMgr.charBeatSignal[3] > -1)
                     {
-                        Game1.character[5].cAnim.SetAnimation("estrum", true);
+                        Game1.character[CHAR_LESTER].cAnim.SetAnimation("estrum", true);
                     }
                     if (trackMgr.charBeatSignal[4] > -1)
                     {
-                        Game1.character[6].cAnim.SetAnimation("estrum", true);
+                        Game1.character[CHAR_TOMMY].cAnim.SetAnimation("estrum", true);
                     }
                     if (trackMgr.charBeatSignal[5] > -1)
                     {
-                        Game1.character[8].cAnim.SetAnimation("etrump", true);
+                        Game1.character[CHAR_KELLY].cAnim.SetAnimation("etrump", true);
                     }
                     if (trackMgr.charBeatSignal[1] > -1)
                     {
@@ -777,15 +777,15 @@ namespace CharlieWin.map.specialModes.mode
                         switch (trackMgr.charBeatSignal[1])
                         {
                             case 0:
-                                Game1.character[7].cAnim.SetAnimation("crash", true);
+                                Game1.character[CHAR_REX].cAnim.SetAnimation("crash", true);
                                 break;
 
                             case 2:
-                                Game1.character[7].cAnim.SetAnimation("snare", true);
+                                Game1.character[CHAR_REX].cAnim.SetAnimation("snare", true);
                                 break;
 
                             default:
-                                Game1.character[7].cAnim.SetAnimation("tom", true);
+                                Game1.character[CHAR_REX].cAnim.SetAnimation("tom", true);
                                 break;
                         }
                     }
@@ -813,9 +813,9 @@ namespace CharlieWin.map.specialModes.mode
             Game1.foreCharMgr.AddChar(new Vector3(7539f, 836f, 0f), "idle", 0, 0, -2f, "imp", 0f);
             // Live imps are removed, and the foreground imps added above stand in for them during
             // the pan.
-            Game1.character[9].exists = false;
-            Game1.character[11].exists = false;
-            Game1.character[10].exists = false;
+            Game1.character[CHAR_IMP_1].exists = false;
+            Game1.character[CHAR_IMP_3].exists = false;
+            Game1.character[CHAR_IMP_2].exists = false;
             // Prevents Update from running this setup a second time.
             this.auxInit = true;
             Music.SetMusic(Music.TRACK_DRONE);
