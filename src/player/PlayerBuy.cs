@@ -38,13 +38,13 @@ namespace CharlieWin.player
 		// Token: 0x06000B78 RID: 2936 RVA: 0x00072A0C File Offset: 0x00070C0C
 		public void Update(Character me)
 		{
-			int num = -1;
-			float num2 = 0f;
+			int nearestIdx = -1;
+			float nearestDist = 0f;
 			bool keyHoldX = me.charKeys.keyHoldX;
 			bool keyHoldY = me.charKeys.keyHoldY;
 			// The index from the last frame. It is compared after the new target is picked, so a
 			// changed target resets the ring and the button states.
-			int num3 = this.buyIdx;
+			int prevBuyIdx = this.buyIdx;
 			if (!Game1.map.shopsEnabled)
 			{
 				this.buyIdx = -1;
@@ -86,33 +86,33 @@ namespace CharlieWin.player
 					if (Game1.actorMgr.actor[i].exists && Game1.actorMgr.actor[i].bIdx < 0 && (Game1.actorMgr.actor[i].clothes != null || Game1.actorMgr.actor[i].food != null || Game1.actorMgr.actor[i].miscItem > -1 || Game1.actorMgr.actor[i].relic > -1) && !Game1.player.CheckBuyConflict(me, i))
 					{
 						Actor actor = Game1.actorMgr.actor[i];
-						Vector3 vector = actor.loc - me.loc;
-						if (vector.X < 0f)
+						Vector3 offset = actor.loc - me.loc;
+						if (offset.X < 0f)
 						{
-							vector.X = -vector.X;
+							offset.X = -offset.X;
 						}
-						if (vector.Y < 0f)
+						if (offset.Y < 0f)
 						{
-							vector.Y = -vector.Y;
+							offset.Y = -offset.Y;
 						}
 						// Distance is Manhattan, |dx|+|dy|, and Z is ignored. For example, offsets
 						// (60, -30) give 90, which is inside the 100 cutoff, while (70, 40) gives
 						// 110, which is outside it.
-						float num4 = vector.X + vector.Y;
+						float dist = offset.X + offset.Y;
 						// A remote character never picks a target, so on a remote copy buyIdx ends
 						// up as -1 whenever shops are enabled.
-						if (num4 < 100f && (num == -1 || num4 < num2) && !me.charUpdate.IsRemoteCharacter())
+						if (dist < 100f && (nearestIdx == -1 || dist < nearestDist) && !me.charUpdate.IsRemoteCharacter())
 						{
-							num = i;
-							num2 = num4;
+							nearestIdx = i;
+							nearestDist = dist;
 						}
 					}
 				}
 				// While the inventory is open, the shop target is dropped so the two panels never
 				// show at once.
-				if (num > -1 && this.p.inv.active)
+				if (nearestIdx > -1 && this.p.inv.active)
 				{
-					num = -1;
+					nearestIdx = -1;
 				}
 				string animName = me.cAnim.animName;
 				// Shopping only works in the run, idle and land poses and in the food, drink and
@@ -151,14 +151,14 @@ namespace CharlieWin.player
 				case "food":
 				case "drink":
 				case "buy":
-					this.buyIdx = num;
+					this.buyIdx = nearestIdx;
 					break;
 				default:
 					this.buyIdx = -1;
 					break;
 				}
 			}
-			if (num3 != this.buyIdx)
+			if (prevBuyIdx != this.buyIdx)
 			{
 				this.buyAmt = 0f;
 				this.storeAmt = 0f;
@@ -211,7 +211,7 @@ namespace CharlieWin.player
 				}
 				if (this.buyClickState)
 				{
-					float num5 = this.buyAmt;
+					float prevBuyAmt = this.buyAmt;
 					// The ring fills at twice frame time, so about half a second of holding fills
 					// it. It starts at 0.1 so a new press shows progress right away.
 					this.buyAmt += Game1.frameTime * 2f;
@@ -222,7 +222,7 @@ namespace CharlieWin.player
 					// This fires only on the frame where the ring crosses 1. The ring then stays
 					// at or above 1, so holding the button never buys a second item. Releasing
 					// resets it to 0.
-					if (num5 < 1f && this.buyAmt >= 1f)
+					if (prevBuyAmt < 1f && this.buyAmt >= 1f)
 					{
 						this.TryBuy(this.buyIdx, false, me);
 					}
@@ -233,8 +233,8 @@ namespace CharlieWin.player
 				}
 				// storeAmt is set to 2 for clothes but nothing in this class reads it.
 				this.storeAmt = 0f;
-				Actor actor2 = Game1.actorMgr.actor[this.buyIdx];
-				if (actor2.clothes != null)
+				Actor target = Game1.actorMgr.actor[this.buyIdx];
+				if (target.clothes != null)
 				{
 					this.storeAmt = 2f;
 				}
@@ -270,20 +270,20 @@ namespace CharlieWin.player
 		private void TryBuy(int buyIdx, bool storeFood, Character me)
 		{
 			Actor actor = Game1.actorMgr.actor[buyIdx];
-			bool flag = actor.food != null;
-			if (flag)
+			bool hasFood = actor.food != null;
+			if (hasFood)
 			{
 				Food foodLike = actor.food;
-				bool flag2 = this.p.cash >= foodLike.price;
-				if (flag2)
+				bool canAfford = this.p.cash >= foodLike.price;
+				if (canAfford)
 				{
 					Sound.PlaySnd(Sound.Category.FX, "buy");
 					// The sound plays and foodFullImg is set even when AddItem fails. Cash is only
 					// taken once the item is really in the inventory.
-					int num = this.p.inv.AddItem(foodLike);
+					int slot = this.p.inv.AddItem(foodLike);
 					this.p.tut.ShowInvVis();
-					bool flag3 = num > -1;
-					if (flag3)
+					bool added = slot > -1;
+					if (added)
 					{
 						if (!MoneyNeverDecreases())
 							p.cash -= foodLike.price;
@@ -305,22 +305,22 @@ namespace CharlieWin.player
 			}
 			else
 			{
-				bool flag4 = actor.clothes != null;
-				if (flag4)
+				bool hasClothes = actor.clothes != null;
+				if (hasClothes)
 				{
 					Clothes c = actor.clothes;
 					// Clothes that fail GetGoodEnough are refused before the price is checked. The
 					// player gets the same inventory-limit feedback as for lack of cash.
-					bool flag5 = me.stats.GetGoodEnough(c);
-					if (flag5)
+					bool goodEnough = me.stats.GetGoodEnough(c);
+					if (goodEnough)
 					{
-						bool flag6 = this.p.cash >= c.attribs.price;
-						if (flag6)
+						bool canAfford = this.p.cash >= c.attribs.price;
+						if (canAfford)
 						{
 							Sound.PlaySnd(Sound.Category.FX, "buy");
-							int num2 = this.p.inv.AddItem(c);
-							bool flag7 = num2 > -1;
-							if (flag7)
+							int slot = this.p.inv.AddItem(c);
+							bool added = slot > -1;
+							if (added)
 							{
 								if (!MoneyNeverDecreases())
 									p.cash -= c.attribs.price;
@@ -329,7 +329,7 @@ namespace CharlieWin.player
 								// The bought clothes are put on straight away from the slot
 								// AddItem returned. The clothes net flag is set as well as cash so
 								// others see the change.
-								InvFunc.WearClothes(me, c, num2);
+								InvFunc.WearClothes(me, c, slot);
 							}
 							else
 							{
@@ -351,19 +351,19 @@ namespace CharlieWin.player
 				}
 				else
 				{
-					bool flag8 = actor.miscItem > -1;
-					if (flag8)
+					bool hasMiscItem = actor.miscItem > -1;
+					if (hasMiscItem)
 					{
 						MiscItemDef miscItemDef = MiscItemCatalog.itemDef[actor.miscItem];
-						bool flag9 = this.p.cash >= miscItemDef.price;
-						if (flag9)
+						bool canAfford = this.p.cash >= miscItemDef.price;
+						if (canAfford)
 						{
 							Sound.PlaySnd(Sound.Category.FX, "buy");
 							Loot loot = new Loot();
 							loot.miscItem = new MiscItem(actor.miscItem, 0);
-							int num3 = this.p.inv.AddLoot(loot);
-							bool flag10 = num3 > -1;
-							if (flag10)
+							int slot = this.p.inv.AddLoot(loot);
+							bool added = slot > -1;
+							if (added)
 							{
 								if (!MoneyNeverDecreases())
 									p.cash -= miscItemDef.price;
@@ -385,15 +385,15 @@ namespace CharlieWin.player
 					{
 						// Unlike food and clothes, failing the cash check for a misc item or relic
 						// gives no feedback at all.
-						bool flag11 = actor.relic > -1 && this.p.cash >= RelicMgr.relicDesc[actor.relic].cost;
-						if (flag11)
+						bool canBuyRelic = actor.relic > -1 && this.p.cash >= RelicMgr.relicDesc[actor.relic].cost;
+						if (canBuyRelic)
 						{
 							Sound.PlaySnd(Sound.Category.FX, "buy");
-							Loot loot2 = new Loot();
-							loot2.relic = actor.relic;
-							int num4 = this.p.inv.AddLoot(loot2);
-							bool flag12 = num4 > -1;
-							if (flag12)
+							Loot loot = new Loot();
+							loot.relic = actor.relic;
+							int slot = this.p.inv.AddLoot(loot);
+							bool added = slot > -1;
+							if (added)
 							{
 								if (!MoneyNeverDecreases())
 									p.cash -= RelicMgr.relicDesc[actor.relic].cost;
@@ -415,81 +415,81 @@ namespace CharlieWin.player
 		// Token: 0x06000B7A RID: 2938 RVA: 0x000732D8 File Offset: 0x000714D8
 		public void Draw(Character me)
 		{
-			bool flag = this.alpha <= 0f;
-			if (!flag)
+			bool hidden = this.alpha <= 0f;
+			if (!hidden)
 			{
 				float scale = this.alpha;
 				// The sine term adds an overshoot in the middle of the fade. At an alpha of 0.5
 				// the scale is about 0.5 + 0.7 = 1.2, and at both 0 and 1 it returns to alpha.
 				scale += (float)Math.Sin((double)(this.alpha * 3.14f)) * 0.7f;
-				int num = 0;
+				int lineCount = 0;
 				Vector2 screenLoc = MapEdit.ScrollManager.GetScreenLoc(me.loc + new Vector3(0f, -500f, 0f), 1f);
 				screenLoc += this.p.inv.nudgeVec;
 				this.p.inv.drawVec = screenLoc + new Vector2(-200f, -100f);
-				float num2 = 180f;
+				float width = 180f;
 				// latestBuyIdx keeps the last target, so the panel can keep its size while fading
 				// out after buyIdx has gone back to -1.
-				bool flag2 = this.latestBuyIdx > -1;
-				if (flag2)
+				bool hasLatest = this.latestBuyIdx > -1;
+				if (hasLatest)
 				{
 					Actor actor = Game1.actorMgr.actor[this.latestBuyIdx];
-					bool flag3 = actor.food != null;
-					if (flag3)
+					bool hasFood = actor.food != null;
+					if (hasFood)
 					{
-						num = InvFunc.GetFoodLines(actor.food);
-						num *= 2;
+						lineCount = InvFunc.GetFoodLines(actor.food);
+						lineCount *= 2;
 						float maxFoodWidth = InvFunc.GetMaxFoodWidth(actor.food);
-						bool flag4 = maxFoodWidth > num2;
-						if (flag4)
+						bool wider = maxFoodWidth > width;
+						if (wider)
 						{
 							// A wide text only pulls the width halfway past the 180 default. For
 							// example, a width of 300 gives (300 + 180) / 2 = 240.
-							num2 = (maxFoodWidth + num2) / 2f;
+							width = (maxFoodWidth + width) / 2f;
 						}
 					}
 					else
 					{
-						bool flag5 = actor.clothes != null;
-						if (flag5)
+						bool hasClothes = actor.clothes != null;
+						if (hasClothes)
 						{
-							num = InvFunc.GetClothesLines(actor.clothes.attribs);
-							num *= 2;
+							lineCount = InvFunc.GetClothesLines(actor.clothes.attribs);
+							lineCount *= 2;
 							float maxClothesWidth = InvFunc.GetMaxClothesWidth(actor.clothes);
-							bool flag6 = maxClothesWidth > num2;
-							if (flag6)
+							bool wider = maxClothesWidth > width;
+							if (wider)
 							{
-								num2 = (maxClothesWidth + num2) / 2f;
+								width = (maxClothesWidth + width) / 2f;
 							}
 						}
 						else
 						{
-							bool flag7 = actor.miscItem > -1;
-							if (flag7)
+							bool hasMiscItem = actor.miscItem > -1;
+							if (hasMiscItem)
 							{
-								num = 4;
+								lineCount = 4;
 								float maxMiscItemWidth = InvFunc.GetMaxMiscItemWidth(actor.miscItem);
-								bool flag8 = maxMiscItemWidth > num2;
-								if (flag8)
+								bool wider = maxMiscItemWidth > width;
+								if (wider)
 								{
-									num2 = (maxMiscItemWidth + num2) / 2f;
+									width = (maxMiscItemWidth + width) / 2f;
 								}
 							}
 							else
 							{
-								bool flag9 = actor.relic > -1;
-								if (flag9)
+								bool hasRelic = actor.relic > -1;
+								if (hasRelic)
 								{
-									num = 2;
-									bool flag10 = RelicMgr.relicDesc[actor.relic].desc.Length > 1;
-									if (flag10)
+									lineCount = 2;
+									bool multiLine = RelicMgr.relicDesc[actor.relic].desc.Length > 1;
+									if (multiLine)
 									{
-										num = 3;
+										lineCount = 3;
 									}
 									float maxRelicWidth = InvFunc.GetMaxRelicWidth(actor.relic);
-									bool flag11 = maxRelicWidth > num2;
-									if (flag11)
+									bool wider = maxRelicWidth > width;
+									if (wider)
 									{
-										num2 = (maxRelicWidth + num2) / 2f;
+										width = (maxRelicWidth + width) / 2f;
 									}
 								}
 							}
@@ -498,54 +498,54 @@ namespace CharlieWin.player
 				}
 				// Integer division rounds the line count down in pairs. For example, 4 lines give
 				// (3 / 2) * 30 + 60 = 90 before scaling.
-				Vector2 vector = new Vector2(num2, (float)((num - 1) / 2) * 30f + 60f) * scale;
-				Vector2 vector2 = screenLoc + new Vector2(0f, vector.Y / 2f);
-				InvFunc.DrawRect(vector2 + new Vector2(0f, -10f), vector, scale, new Color(0f, 0f, 0f, 0.8f), true);
+				Vector2 boxSize = new Vector2(width, (float)((lineCount - 1) / 2) * 30f + 60f) * scale;
+				Vector2 boxCenter = screenLoc + new Vector2(0f, boxSize.Y / 2f);
+				InvFunc.DrawRect(boxCenter + new Vector2(0f, -10f), boxSize, scale, new Color(0f, 0f, 0f, 0.8f), true);
 				// The text is drawn only when there is a live target and the fade-in is complete,
 				// so it never appears on a shrinking or growing box.
-				bool flag12 = this.buyIdx <= -1 || this.alpha <= 0.99f;
-				if (!flag12)
+				bool noText = this.buyIdx <= -1 || this.alpha <= 0.99f;
+				if (!noText)
 				{
-					Actor actor2 = Game1.actorMgr.actor[this.buyIdx];
-					bool flag13 = actor2.food != null;
-					if (flag13)
+					Actor target = Game1.actorMgr.actor[this.buyIdx];
+					bool hasFood = target.food != null;
+					if (hasFood)
 					{
-						InvFunc.DrawFood(me, vector2 - vector / 2f, actor2.food, num, num2);
-						Food food = actor2.food;
-						this.DrawPrice(me, vector2 + vector / 2f, food.price, true);
+						InvFunc.DrawFood(me, boxCenter - boxSize / 2f, target.food, lineCount, width);
+						Food food = target.food;
+						this.DrawPrice(me, boxCenter + boxSize / 2f, food.price, true);
 					}
 					else
 					{
-						bool flag14 = actor2.clothes != null;
-						if (flag14)
+						bool hasClothes = target.clothes != null;
+						if (hasClothes)
 						{
-							ClothesAttribs clothesAttribs = actor2.clothes.attribs;
-							InvFunc.DrawClothes(vector2 - vector / 2f, clothesAttribs, num, me.stats.GetFirstStatUp(actor2.clothes), true, me.stats.GetGoodEnough(actor2.clothes), num2);
-							this.DrawPrice(me, vector2 + vector / 2f, clothesAttribs.price, false);
+							ClothesAttribs clothesAttribs = target.clothes.attribs;
+							InvFunc.DrawClothes(boxCenter - boxSize / 2f, clothesAttribs, lineCount, me.stats.GetFirstStatUp(target.clothes), true, me.stats.GetGoodEnough(target.clothes), width);
+							this.DrawPrice(me, boxCenter + boxSize / 2f, clothesAttribs.price, false);
 						}
 						else
 						{
-							bool flag15 = actor2.miscItem > -1;
-							if (flag15)
+							bool hasMiscItem = target.miscItem > -1;
+							if (hasMiscItem)
 							{
 								// Errors in catalog or relic data while drawing are swallowed, so
 								// a bad entry skips its text instead of crashing the frame.
 								try
 								{
-									bool flag16 = MiscItemCatalog.itemDef[actor2.miscItem].strs == null;
-									if (!flag16)
+									bool noStrs = MiscItemCatalog.itemDef[target.miscItem].strs == null;
+									if (!noStrs)
 									{
-										Vector2 loc = vector2 - new Vector2(0f, vector.Y) / 2f;
-										bool flag17 = MiscItemCatalog.itemDef[actor2.miscItem].strs.Length != 0;
-										if (flag17)
+										Vector2 loc = boxCenter - new Vector2(0f, boxSize.Y) / 2f;
+										bool hasStrs = MiscItemCatalog.itemDef[target.miscItem].strs.Length != 0;
+										if (hasStrs)
 										{
-											Text.DrawText(MiscItemCatalog.itemDef[actor2.miscItem].strs[0], loc, new Color(1f, 1f, 1f, 1f), 0.55f, 1, num2);
+											Text.DrawText(MiscItemCatalog.itemDef[target.miscItem].strs[0], loc, new Color(1f, 1f, 1f, 1f), 0.55f, 1, width);
 										}
-										for (int i = 0; i < MiscItemCatalog.itemDef[actor2.miscItem].strs.Length - 1; i++)
+										for (int i = 0; i < MiscItemCatalog.itemDef[target.miscItem].strs.Length - 1; i++)
 										{
-											Text.DrawText(MiscItemCatalog.itemDef[actor2.miscItem].strs[i + 1], loc + new Vector2(0f, ((float)i + 1f) * 30f), new Color(0.5f, 1f, 0.5f, 1f), 0.55f, 1, num2);
+											Text.DrawText(MiscItemCatalog.itemDef[target.miscItem].strs[i + 1], loc + new Vector2(0f, ((float)i + 1f) * 30f), new Color(0.5f, 1f, 0.5f, 1f), 0.55f, 1, width);
 										}
-										this.DrawPrice(me, vector2 + vector / 2f, (float)MiscItemCatalog.itemDef[actor2.miscItem].price, true);
+										this.DrawPrice(me, boxCenter + boxSize / 2f, (float)MiscItemCatalog.itemDef[target.miscItem].price, true);
 									}
 								}
 								catch
@@ -554,18 +554,18 @@ namespace CharlieWin.player
 							}
 							else
 							{
-								bool flag18 = actor2.relic > -1;
-								if (flag18)
+								bool hasRelic = target.relic > -1;
+								if (hasRelic)
 								{
 									try
 									{
-										Vector2 loc2 = vector2 - new Vector2(0f, vector.Y) / 2f;
-										Text.DrawText(RelicMgr.relicDesc[actor2.relic].name, loc2, new Color(1f, 1f, 1f, 1f), 0.55f, 1, num2);
-										for (int j = 0; j < RelicMgr.relicDesc[actor2.relic].desc.Length; j++)
+										Vector2 loc = boxCenter - new Vector2(0f, boxSize.Y) / 2f;
+										Text.DrawText(RelicMgr.relicDesc[target.relic].name, loc, new Color(1f, 1f, 1f, 1f), 0.55f, 1, width);
+										for (int j = 0; j < RelicMgr.relicDesc[target.relic].desc.Length; j++)
 										{
-											Text.DrawText(RelicMgr.relicDesc[actor2.relic].desc[j], loc2 + new Vector2(0f, ((float)j + 1f) * 30f), (j == 0 || RelicMgr.relicDesc[actor2.relic].allGreen) ? new Color(0.5f, 1f, 0.5f, 1f) : new Color(1f, 0.5f, 0.5f, 1f), 0.55f, 1, num2);
+											Text.DrawText(RelicMgr.relicDesc[target.relic].desc[j], loc + new Vector2(0f, ((float)j + 1f) * 30f), (j == 0 || RelicMgr.relicDesc[target.relic].allGreen) ? new Color(0.5f, 1f, 0.5f, 1f) : new Color(1f, 0.5f, 0.5f, 1f), 0.55f, 1, width);
 										}
-										this.DrawPrice(me, vector2 + vector / 2f, (float)RelicMgr.relicDesc[actor2.relic].cost, true);
+										this.DrawPrice(me, boxCenter + boxSize / 2f, (float)RelicMgr.relicDesc[target.relic].cost, true);
 									}
 									catch
 									{
@@ -581,73 +581,73 @@ namespace CharlieWin.player
 		// Token: 0x06000B7B RID: 2939 RVA: 0x000739D0 File Offset: 0x00071BD0
 		private void DrawPrice(Character me, Vector2 loc, float price, bool food)
 		{
-			Vector2 vector = new Vector2(80f, 30f);
+			Vector2 boxSize = new Vector2(80f, 30f);
 			// The price box grows by 20 at each decimal digit: 80 wide below 10, 100 from 10, and
 			// 120 from 100.
-			bool flag = price >= 10f;
-			if (flag)
+			bool twoDigits = price >= 10f;
+			if (twoDigits)
 			{
-				vector.X += 20f;
+				boxSize.X += 20f;
 			}
-			bool flag2 = price >= 100f;
-			if (flag2)
+			bool threeDigits = price >= 100f;
+			if (threeDigits)
 			{
-				vector.X += 20f;
+				boxSize.X += 20f;
 			}
-			loc.X -= vector.X;
-			InvFunc.DrawRect(loc, vector, 1f, new Color(0f, 0f, 0f, 0.8f), false);
+			loc.X -= boxSize.X;
+			InvFunc.DrawRect(loc, boxSize, 1f, new Color(0f, 0f, 0f, 0.8f), false);
 			// The price is drawn in hundredths. It turns faded red when it is more than the
 			// player's cash, comparing both sides times 100.
 			price *= 100f;
-			int num = (int)price;
-			float num2 = (!(price > 100f * this.p.cash)) ? 1f : 0.15f;
-			Text.DrawPrice(num, loc + vector + new Vector2(-4f, -20f), new Color(1f, num2, num2, 1f),
+			int hundredths = (int)price;
+			float priceShade = (!(price > 100f * this.p.cash)) ? 1f : 0.15f;
+			Text.DrawPrice(hundredths, loc + boxSize + new Vector2(-4f, -20f), new Color(1f, priceShade, priceShade, 1f),
 				((price < 100f) ? new Vector2(0.75f, 0.75f) : new Vector2(0.6f, 0.75f)));
 			for (int i = 0; i < 2; i++)
 			{
-				float num3 = (float)((i == 0) ? 0 : 1);
-				float num4 = (float)((i == 0) ? 0.4f : 1f);
+				float ringShade = (float)((i == 0) ? 0 : 1);
+				float ringAlpha = (float)((i == 0) ? 0.4f : 1f);
 				// The ring and button hint are hidden once the hold completes. The first pass
 				// draws a dark shadow offset by 4 and 4; the second draws the bright ring over it.
-				bool flag3 = this.buyAmt >= 1f;
-				if (!flag3)
+				bool filled = this.buyAmt >= 1f;
+				if (!filled)
 				{
 					// The ring is drawn as up to 8 segments of 0.785 rad, about 45 degrees each.
 					// The last one is drawn again at the exact fill angle so the ring grows
 					// smoothly.
-					int num5 = (int)(this.buyAmt * 8f);
-					Vector2 vector2 = loc + vector / 2f + new Vector2(-16f, 32f);
-					Vector2 vector3 = vector2 + ((i != 0) ? new Vector2(0f, 0f) : new Vector2(4f, 4f));
-					bool flag4 = i == 1;
-					if (flag4)
+					int segments = (int)(this.buyAmt * 8f);
+					Vector2 ringLoc = loc + boxSize / 2f + new Vector2(-16f, 32f);
+					Vector2 passLoc = ringLoc + ((i != 0) ? new Vector2(0f, 0f) : new Vector2(4f, 4f));
+					bool brightPass = i == 1;
+					if (brightPass)
 					{
-						for (int j = 0; j < num5; j++)
+						for (int j = 0; j < segments; j++)
 						{
 							float rotation = (float)j * 0.785f;
-							float num6 = 0.45f;
-							SpriteTools.sprite.Draw(Game1.attribsTex, vector3, new Rectangle?(new Rectangle(64, 512, 64, 64)), new Color(num3, num3, num3, num4), 
-								rotation, new Vector2(0f, 64f), num6, SpriteEffects.None, 1f);
-							bool flag5 = j == num5 - 1;
-							if (flag5)
+							float ringScale = 0.45f;
+							SpriteTools.sprite.Draw(Game1.attribsTex, passLoc, new Rectangle?(new Rectangle(64, 512, 64, 64)), new Color(ringShade, ringShade, ringShade, ringAlpha), 
+								rotation, new Vector2(0f, 64f), ringScale, SpriteEffects.None, 1f);
+							bool lastSegment = j == segments - 1;
+							if (lastSegment)
 							{
-								SpriteTools.sprite.Draw(Game1.attribsTex, vector3, new Rectangle?(new Rectangle(64, 512, 64, 64)), new Color(num3, num3, num3, num4), 
-									this.buyAmt * 6.28f - 0.785f, new Vector2(0f, 64f), num6, SpriteEffects.None, 1f);
+								SpriteTools.sprite.Draw(Game1.attribsTex, passLoc, new Rectangle?(new Rectangle(64, 512, 64, 64)), new Color(ringShade, ringShade, ringShade, ringAlpha), 
+									this.buyAmt * 6.28f - 0.785f, new Vector2(0f, 64f), ringScale, SpriteEffects.None, 1f);
 							}
 						}
 					}
-					melvelinPort.DrawButtonAttrib(melvelinPort.InputAction.NormalAttack, vector3, new Color(num3, num3, num3, num4), 0f, new Vector2(64f, 64f), 0.4f, SpriteEffects.None, 1f);
-					bool flag6 = food;
-					if (flag6)
+					melvelinPort.DrawButtonAttrib(melvelinPort.InputAction.NormalAttack, passLoc, new Color(ringShade, ringShade, ringShade, ringAlpha), 0f, new Vector2(64f, 64f), 0.4f, SpriteEffects.None, 1f);
+					bool isFood = food;
+					if (isFood)
 					{
-						SpriteTools.sprite.Draw(Game1.attribsTex, vector3 + new Vector2(38f, 0f), 
-							new Rectangle?(new Rectangle(0, 512, 64, 64)), new Color(num3, num3, num3, num4), 
+						SpriteTools.sprite.Draw(Game1.attribsTex, passLoc + new Vector2(38f, 0f), 
+							new Rectangle?(new Rectangle(0, 512, 64, 64)), new Color(ringShade, ringShade, ringShade, ringAlpha), 
 							0f, new Vector2(32f, 32f), 0.6f, SpriteEffects.None, 1f
 						);
 					}
 					else
 					{
-						SpriteTools.sprite.Draw(Game1.attribsTex, vector3 + new Vector2(38f, 0f), new Rectangle?(new Rectangle(448 - (food ? 64 : 0), 384 
-							+ (food ? 64 : 0), 64, 64)), new Color(num3, num3, num3, num4), 0f, new Vector2(32f, 32f), 0.6f, SpriteEffects.None, 1f);
+						SpriteTools.sprite.Draw(Game1.attribsTex, passLoc + new Vector2(38f, 0f), new Rectangle?(new Rectangle(448 - (food ? 64 : 0), 384 
+							+ (food ? 64 : 0), 64, 64)), new Color(ringShade, ringShade, ringShade, ringAlpha), 0f, new Vector2(32f, 32f), 0.6f, SpriteEffects.None, 1f);
 					}
 				}
 			}
