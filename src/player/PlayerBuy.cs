@@ -545,7 +545,7 @@ namespace CharlieWin.player
 										{
 											Text.DrawText(MiscItemCatalog.itemDef[target.miscItem].strs[i + 1], loc + new Vector2(0f, ((float)i + 1f) * 30f), new Color(0.5f, 1f, 0.5f, 1f), 0.55f, 1, width);
 										}
-										this.DrawPrice(me, boxCenter + boxSize / 2f, (float)MiscItemCatalog.itemDef[target.miscItem].price, true);
+										this.DrawPrice(me, boxCenter + boxSize / 2f, MiscItemCatalog.itemDef[target.miscItem].price, true);
 									}
 								}
 								catch
@@ -565,7 +565,7 @@ namespace CharlieWin.player
 										{
 											Text.DrawText(RelicMgr.relicDesc[target.relic].desc[j], loc + new Vector2(0f, ((float)j + 1f) * 30f), (j == 0 || RelicMgr.relicDesc[target.relic].allGreen) ? new Color(0.5f, 1f, 0.5f, 1f) : new Color(1f, 0.5f, 0.5f, 1f), 0.55f, 1, width);
 										}
-										this.DrawPrice(me, boxCenter + boxSize / 2f, (float)RelicMgr.relicDesc[target.relic].cost, true);
+										this.DrawPrice(me, boxCenter + boxSize / 2f, RelicMgr.relicDesc[target.relic].cost, true);
 									}
 									catch
 									{
@@ -606,7 +606,7 @@ namespace CharlieWin.player
 			for (int i = 0; i < 2; i++)
 			{
 				float ringShade = (float)((i == 0) ? 0 : 1);
-				float ringAlpha = (float)((i == 0) ? 0.4f : 1f);
+				float ringAlpha = (i == 0) ? 0.4f : 1f;
 				// The ring and button hint are hidden once the hold completes. The first pass
 				// draws a dark shadow offset by 4 and 4; the second draws the bright ring over it.
 				bool filled = this.buyAmt >= 1f;
