@@ -351,7 +351,7 @@ namespace CharlieWin
 			FileIniDataParser fileIniDataParser = new FileIniDataParser();
 			IniData iniData = fileIniDataParser.ReadFile("Revamp_Configuration.ini");
 			string data = iniData["Cheats"]["allBandsUnlocked"];
-			bool tmpVal1 = bool.Parse(data);
+			bool allBandsCheat = bool.Parse(data);
 			if (band < 0)
 			{
 				return true;
@@ -361,25 +361,25 @@ namespace CharlieWin
 				unlockedBand = new bool[3];
 				for (int i = 0; i < 3; i++)
 				{
-					bool flag = false;
+					bool sceneUnlocked = false;
 					// A band counts as unlocked when any roster slot holds the "sceneunlock" flag
 					// prefixed with that playthrough's string.
-					string text = GameStateManager.playthroughStr[i] + "sceneunlock";
+					string unlockFlag = GameStateManager.playthroughStr[i] + "sceneunlock";
 					for (int j = 0; j < rosterChar.Length; j++)
 					{
-						if (rosterChar[j].flags != null && rosterChar[j].flags.Contains(text))
+						if (rosterChar[j].flags != null && rosterChar[j].flags.Contains(unlockFlag))
 						{
-							flag = true;
+							sceneUnlocked = true;
 							break;
 						}
 					}
-					if (tmpVal1)
+					if (allBandsCheat)
 					{
 						unlockedBand[i] = true;
 					}
 					else
 					{
-						unlockedBand[i] = flag;
+						unlockedBand[i] = sceneUnlocked;
 					}
 				}
 			}
@@ -433,21 +433,21 @@ namespace CharlieWin
 
 		/// <summary>
 		/// The popup lasts 0.6 s, counted down from SetInvLimit. Scale ramps 0→1 over the first 0.1
-		/// s (frame 0.6→0.5) and 1→0 over the last 0.1 s. The sine term adds overshoot: at num =
+		/// s (frame 0.6→0.5) and 1→0 over the last 0.1 s. The sine term adds overshoot: at ramp =
 		/// 0.5, s ≈ 0.5 + 0.7 = 1.2.
 		/// </summary>
 		private void DrawInvLimit(Character me)
 		{
-			float num = 1f;
+			float ramp = 1f;
 			if (invLimitFrame < 0.1f)
 			{
-				num = invLimitFrame * 10f;
+				ramp = invLimitFrame * 10f;
 			}
 			if (invLimitFrame > 0.5f)
 			{
-				num = (0.6f - invLimitFrame) * 10f;
+				ramp = (0.6f - invLimitFrame) * 10f;
 			}
-			float s = num + (float)Math.Sin(num * 3.14f) * 0.7f;
+			float s = ramp + (float)Math.Sin(ramp * 3.14f) * 0.7f;
 			Vector2 screenLoc = MapEdit.ScrollManager.GetScreenLoc(me.loc, 0);
 			screenLoc.Y -= 100f;
 			Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 14, new Vector2(3f, 3f) * s * 0.5f, 0f, 0f, 0f, 0f, s);
@@ -464,16 +464,16 @@ namespace CharlieWin
 
 		private void DrawCantBringUpX(Character me)
 		{
-			float num = 1f;
+			float ramp = 1f;
 			if (cantBringupInvFrame < 0.1f)
 			{
-				num = cantBringupInvFrame * 10f;
+				ramp = cantBringupInvFrame * 10f;
 			}
 			if (cantBringupInvFrame > 0.5f)
 			{
-				num = (0.6f - cantBringupInvFrame) * 10f;
+				ramp = (0.6f - cantBringupInvFrame) * 10f;
 			}
-			float s = num + (float)Math.Sin(num * 3.14f) * 0.7f;
+			float s = ramp + (float)Math.Sin(ramp * 3.14f) * 0.7f;
 			SpriteTools.sprite.Draw(Game1.attribsTex, MapEdit.ScrollManager.GetScreenLoc(me.loc, 0) + new Vector2(0f, -100f), new Rectangle(1024, 0, 128, 128), Color.White, 0f, new Vector2(64f, 64f), s * 0.95f, SpriteEffects.None, 1f);
 		}
 
@@ -586,16 +586,16 @@ namespace CharlieWin
 			{
 				keyA = true;
 			}
-			Vector2 vector = melvelinPort.GetInputStick(ID, melvelinPort.InputAction.Move);
-			Vector2 vector2 = melvelinPort.GetInputStick(ID, melvelinPort.InputAction.Look);
+			Vector2 moveStick = melvelinPort.GetInputStick(ID, melvelinPort.InputAction.Move);
+			Vector2 lookStick = melvelinPort.GetInputStick(ID, melvelinPort.InputAction.Look);
 			// Stick directions fire only when crossing the ±0.3 dead zone, compared against last
 			// frame's stick (pls/prs), so holding the stick gives one press. pls and prs must be
 			// stored after all these checks.
-			if (vector.X < -0.3f && pls.X >= -0.3f)
+			if (moveStick.X < -0.3f && pls.X >= -0.3f)
 			{
 				keyLeft = true;
 			}
-			if (vector.X > 0.3f && pls.X <= 0.3f)
+			if (moveStick.X > 0.3f && pls.X <= 0.3f)
 			{
 				keyRight = true;
 			}
@@ -619,19 +619,19 @@ namespace CharlieWin
 			{
 				keyLeftTrigHold = true;
 			}
-			if (vector.Y < -0.3f && pls.Y >= -0.3f)
+			if (moveStick.Y < -0.3f && pls.Y >= -0.3f)
 			{
 				keyDown = true;
 			}
-			if (vector.Y > 0.3f && pls.Y <= 0.3f)
+			if (moveStick.Y > 0.3f && pls.Y <= 0.3f)
 			{
 				keyUp = true;
 			}
-			if (vector.Y < -0.3f)
+			if (moveStick.Y < -0.3f)
 			{
 				keyHoldDown = true;
 			}
-			if (vector.Y > 0.3f)
+			if (moveStick.Y > 0.3f)
 			{
 				keyHoldUp = true;
 			}
@@ -643,19 +643,19 @@ namespace CharlieWin
 			{
 				keyDown = true;
 			}
-			if (vector2.Y > 0.3f && prs.Y <= 0.3f)
+			if (lookStick.Y > 0.3f && prs.Y <= 0.3f)
 			{
 				keyRSUp = true;
 			}
-			if (vector2.Y < -0.3f && prs.Y >= -0.3f)
+			if (lookStick.Y < -0.3f && prs.Y >= -0.3f)
 			{
 				keyRSDown = true;
 			}
-			if (vector2.X > 0.3f && prs.X <= 0.3f)
+			if (lookStick.X > 0.3f && prs.X <= 0.3f)
 			{
 				keyRSRight = true;
 			}
-			if (vector2.X < -0.3f && prs.X >= -0.3f)
+			if (lookStick.X < -0.3f && prs.X >= -0.3f)
 			{
 				keyRSLeft = true;
 			}
@@ -676,25 +676,25 @@ namespace CharlieWin
 			{
 				cantBringupInvFrame -= Game1.frameTime;
 			}
-			// num keeps the previous idle time so the 600 s screen-saver threshold triggers
+			// prevIdleTime keeps the previous idle time so the 600 s screen-saver threshold triggers
 			// SetIdle or Resume once, on the crossing frame. Input resets the timer only after 1 s
 			// of idleness.
-			float num = idleTime;
+			float prevIdleTime = idleTime;
 			idleTime += Game1.realTime;
 			if (idleTime > 1f && (keyLeft || keyRight || keyUp || keyDown || keyA || keyBack || keyY || keyLeftShoulder || keyLeftTrigHold || keyLeftTrigger || keyRight || keyRightShoulder || keyRightTrigger || keyUnlock))
 			{
 				idleTime = 0f;
 			}
-			if (idleTime > 600f && num <= 600f)
+			if (idleTime > 600f && prevIdleTime <= 600f)
 			{
 				PresenceMgr.SetIdle(this);
 			}
-			if (idleTime < 600f && num >= 600f)
+			if (idleTime < 600f && prevIdleTime >= 600f)
 			{
 				PresenceMgr.Resume(this);
 			}
-			pls = vector;
-			prs = vector2;
+			pls = moveStick;
+			prs = lookStick;
 			achievements.Update();
 		}
 
@@ -744,7 +744,7 @@ namespace CharlieWin
 		/// </summary>
 		public void Draw(int drawIdx, int cID)
 		{
-			Vector2 vector = default(Vector2);
+			Vector2 hudLoc = default(Vector2);
 			if (DebugMgr.vidRecordMode || DebugCam.hideHud)
 			{
 				return;
@@ -757,18 +757,18 @@ namespace CharlieWin
 					{
 						// Slots are centred on screen, 0.234 screen widths apart: i = 0..3 gives
 						// offsets -1.5, -0.5, 0.5 and 1.5 widths.
-						vector.X = MapEdit.ScrollManager.screenSize.X / 2f + (-1.5f + (float)i) * (MapEdit.ScrollManager.screenSize.X * 0.234f);
-						vector.Y = 80f;
-						float num = 1f;
+						hudLoc.X = MapEdit.ScrollManager.screenSize.X / 2f + (-1.5f + (float)i) * (MapEdit.ScrollManager.screenSize.X * 0.234f);
+						hudLoc.Y = 80f;
+						float xScale = 1f;
 						if (cantBringupInvFrame > 0.9f)
 						{
-							num = (1f - cantBringupInvFrame) * 10f;
+							xScale = (1f - cantBringupInvFrame) * 10f;
 						}
 						if (cantBringupInvFrame < 0.1f)
 						{
-							num = cantBringupInvFrame * 10f;
+							xScale = cantBringupInvFrame * 10f;
 						}
-						SpriteTools.sprite.Draw(Game1.attribsTex, vector, new Rectangle(1024, 0, 128, 128), new Color(1f, 1f, 1f, 1f), 0f, new Vector2(64f, 64f), 0.7f * num, SpriteEffects.None, 1f);
+						SpriteTools.sprite.Draw(Game1.attribsTex, hudLoc, new Rectangle(1024, 0, 128, 128), new Color(1f, 1f, 1f, 1f), 0f, new Vector2(64f, 64f), 0.7f * xScale, SpriteEffects.None, 1f);
 						return;
 					}
 				}
@@ -778,17 +778,17 @@ namespace CharlieWin
 				return;
 			}
 			// HUD panels start at 0.148 screen width and step 0.211 per drawIdx.
-			vector.X = 0.148f * MapEdit.ScrollManager.screenSize.X + (float)drawIdx * 0.211f * MapEdit.ScrollManager.screenSize.X;
-			vector.Y = 80f;
+			hudLoc.X = 0.148f * MapEdit.ScrollManager.screenSize.X + (float)drawIdx * 0.211f * MapEdit.ScrollManager.screenSize.X;
+			hudLoc.Y = 80f;
 			SheetEdit.TextureSheet.XTexture spritesTexture = Game1.drawMgr.GetSpritesTexture();
-			float num2 = (float)Math.Cos(4f * frame + (float)cID);
-			num2 = num2 / 8f + 0.875f;
+			float pulse = (float)Math.Cos(4f * frame + (float)cID);
+			pulse = pulse / 8f + 0.875f;
 			switch (state)
 			{
 			case 0:
 				if (GameStateManager.gameState != 3)
 				{
-					DrawInterface(vector + new Vector2(-30f, 0f), 16, 1f, new Color(num2, num2, num2, 1f));
+					DrawInterface(hudLoc + new Vector2(-30f, 0f), 16, 1f, new Color(pulse, pulse, pulse, 1f));
 					int iconIdx = 31;
 					// Thirty steps per uberFrame cycle taken mod 15 give the icon a short 32/33/32
 					// flicker at the start of each half cycle, holding 31 otherwise.
@@ -802,54 +802,54 @@ namespace CharlieWin
 						iconIdx = 33;
 						break;
 					}
-					DrawInterface(vector + new Vector2(60f, -20f), iconIdx, 0.6f, new Color(num2, num2, num2, 1f));
+					DrawInterface(hudLoc + new Vector2(60f, -20f), iconIdx, 0.6f, new Color(pulse, pulse, pulse, 1f));
 				}
 				break;
 			case 9:
-				Game1.drawMgr.GetSpritesTexture().Draw(vector + new Vector2(0f, 20f), 1, new Vector2(1f, 1f), uberFrame);
+				Game1.drawMgr.GetSpritesTexture().Draw(hudLoc + new Vector2(0f, 20f), 1, new Vector2(1f, 1f), uberFrame);
 				break;
 			case 1:
 				if (GameStateManager.gameState != 3)
 				{
-					float num3 = (float)Math.Cos(8f * frame + (float)cID);
-					if (num3 < 0.3f)
+					float pressScale = (float)Math.Cos(8f * frame + (float)cID);
+					if (pressScale < 0.3f)
 					{
-						num3 = 0.3f;
+						pressScale = 0.3f;
 					}
-					num3 = 1f + num3 / 6f;
-					DrawInterface(vector, 15, num3, Color.White);
+					pressScale = 1f + pressScale / 6f;
+					DrawInterface(hudLoc, 15, pressScale, Color.White);
 				}
 				break;
 			case 2:
 			{
-				float num6 = uberFrame / 6.28f;
-				num6 *= 10f;
-				num6 -= (int)num6;
-				float num7 = 0f;
-				if (num6 > 0.9f)
+				float blinkPhase = uberFrame / 6.28f;
+				blinkPhase *= 10f;
+				blinkPhase -= (int)blinkPhase;
+				float arrowBob = 0f;
+				if (blinkPhase > 0.9f)
 				{
-					num7 = (1f - num6) * 10f;
+					arrowBob = (1f - blinkPhase) * 10f;
 				}
-				else if (num6 > 0.8f)
+				else if (blinkPhase > 0.8f)
 				{
-					num7 = (num6 - 0.8f) * 10f;
+					arrowBob = (blinkPhase - 0.8f) * 10f;
 				}
-				SpriteTools.sprite.Draw(Game1.attribsTex, vector + new Vector2(0f, 50f + num7 * 5f), new Rectangle(768, 128, 128, 128), new Color(1f, 1f, 1f, 1f), 0f, new Vector2(64f, 64f), 0.5f, SpriteEffects.None, 1f);
-				SpriteTools.sprite.Draw(Game1.attribsTex, vector + new Vector2(0f, -20f - num7 * 5f), new Rectangle(768, 128, 128, 128), new Color(1f, 1f, 1f, 1f), 0f, new Vector2(64f, 64f), 0.5f, SpriteEffects.FlipVertically, 1f);
-				((CharSelect)Game1.menu.level[5]).DrawText(vector + new Vector2(20f, 5f), cID);
-				DrawIcon(vector + new Vector2(-20f, 15f), Game1.character[cID], 0.5f, level: false);
+				SpriteTools.sprite.Draw(Game1.attribsTex, hudLoc + new Vector2(0f, 50f + arrowBob * 5f), new Rectangle(768, 128, 128, 128), new Color(1f, 1f, 1f, 1f), 0f, new Vector2(64f, 64f), 0.5f, SpriteEffects.None, 1f);
+				SpriteTools.sprite.Draw(Game1.attribsTex, hudLoc + new Vector2(0f, -20f - arrowBob * 5f), new Rectangle(768, 128, 128, 128), new Color(1f, 1f, 1f, 1f), 0f, new Vector2(64f, 64f), 0.5f, SpriteEffects.FlipVertically, 1f);
+				((CharSelect)Game1.menu.level[5]).DrawText(hudLoc + new Vector2(20f, 5f), cID);
+				DrawIcon(hudLoc + new Vector2(-20f, 15f), Game1.character[cID], 0.5f, level: false);
 				break;
 			}
 			case 5:
-				DrawInterface(vector + new Vector2(-50f, 0f), 17 + cID, 1f, Color.White);
-				DrawInterface(vector + new Vector2(50f, 0f), (charIdx != 4) ? (21 + charIdx) : 96, 1f, Color.White);
+				DrawInterface(hudLoc + new Vector2(-50f, 0f), 17 + cID, 1f, Color.White);
+				DrawInterface(hudLoc + new Vector2(50f, 0f), (charIdx != 4) ? (21 + charIdx) : 96, 1f, Color.White);
 				break;
 			case 3:
 			case 10:
 			{
 				if (NetSession.IsHost() || NetSession.IsClient())
 				{
-					bool flag = false;
+					bool talking = false;
 					foreach (NetworkGamer allGamer in NetSession.session.AllGamers)
 					{
 						if (!allGamer.IsTalking)
@@ -860,100 +860,100 @@ namespace CharlieWin
 						{
 							if (Game1.gamerPlayerMap.GetNetPlayerID(allGamer.Id) == ID)
 							{
-								flag = true;
+								talking = true;
 							}
 						}
 						else if (Game1.gamerPlayerMap.GetLocalNetPlayerID(allGamer.Id) == ID)
 						{
-							flag = true;
+							talking = true;
 						}
 					}
-					if (flag)
+					if (talking)
 					{
-						Game1.drawMgr.GetSpritesTexture().Draw(vector + new Vector2(-45f, 21f), 170, new Vector2(1f, 1f) * 0.75f, 2.5f);
+						Game1.drawMgr.GetSpritesTexture().Draw(hudLoc + new Vector2(-45f, 21f), 170, new Vector2(1f, 1f) * 0.75f, 2.5f);
 					}
 					if (DebugMgr.showThrottleStuff)
 					{
-						Text.DrawScore(NetSession.netGame.GetRoundTrip(cID), vector + new Vector2(0f, 120f), Color.White, 0.5f, Text.ALIGN_LEFT);
-						Text.DrawScore(NetSession.netGame.GetDataSpeed(cID), vector + new Vector2(50f, 120f), Color.Lime, 0.5f, Text.ALIGN_LEFT);
-						Text.DrawScore(NetSession.netGame.GetLatestByteCount(cID), vector + new Vector2(0f, 140f), Color.White, 0.5f, Text.ALIGN_LEFT);
+						Text.DrawScore(NetSession.netGame.GetRoundTrip(cID), hudLoc + new Vector2(0f, 120f), Color.White, 0.5f, Text.ALIGN_LEFT);
+						Text.DrawScore(NetSession.netGame.GetDataSpeed(cID), hudLoc + new Vector2(50f, 120f), Color.Lime, 0.5f, Text.ALIGN_LEFT);
+						Text.DrawScore(NetSession.netGame.GetLatestByteCount(cID), hudLoc + new Vector2(0f, 140f), Color.White, 0.5f, Text.ALIGN_LEFT);
 					}
 				}
 				// Below 12.5% health the bar flashes every other step of uberFrame*20; below 25%
 				// it flashes one step in four of uberFrame*10. The bar is drawn clipped to 92% of
 				// the health ratio.
-				float num4 = Game1.character[cID].hp / Game1.character[cID].GetMaxHP();
-				float num5 = 0f;
-				if (num4 > 0f)
+				float hpRatio = Game1.character[cID].hp / Game1.character[cID].GetMaxHP();
+				float flash = 0f;
+				if (hpRatio > 0f)
 				{
-					if (num4 < 0.125f)
+					if (hpRatio < 0.125f)
 					{
 						if ((int)(uberFrame * 20f) % 2 == 0)
 						{
-							num5 = 1f;
+							flash = 1f;
 						}
 					}
-					else if (num4 < 0.25f && (int)(uberFrame * 10f) % 4 == 0)
+					else if (hpRatio < 0.25f && (int)(uberFrame * 10f) % 4 == 0)
 					{
-						num5 = 1f;
+						flash = 1f;
 					}
 				}
-				num4 *= 0.92f;
-				DrawInterface(vector + new Vector2(55f, 0f), 25, new Vector2(0.8f, 0.7f), new Color(0.5f + num5, num5 * 0.1f, num5 * 0.1f, 0.5f));
-				SpriteTools.sprite.Draw(spritesTexture.GetTexture(), vector + new Vector2(55f, 0f), new Rectangle(spritesTexture.cell[25].srcRect.X, spritesTexture.cell[25].srcRect.Y, (int)((float)spritesTexture.cell[25].srcRect.Width * num4), spritesTexture.cell[25].srcRect.Height), new Color(1f, num5, num5, 1f), 0f, spritesTexture.cell[25].origin - new Vector2(spritesTexture.cell[25].srcRect.X, spritesTexture.cell[25].srcRect.Y), new Vector2(0.8f, 0.8f), SpriteEffects.None, 1f);
-				DrawIcon(vector + new Vector2(-30f, 0f), Game1.character[cID], 0.7f, level: true);
-				melvelinPort.DrawButtonAttrib(melvelinPort.InputAction.AnarChi, vector + new Vector2(12f, 32f), new Color(1f, 1f, 1f, 1f), 0f, new Vector2(64f, 64f), 0.315f, SpriteEffects.None, 1f);
+				hpRatio *= 0.92f;
+				DrawInterface(hudLoc + new Vector2(55f, 0f), 25, new Vector2(0.8f, 0.7f), new Color(0.5f + flash, flash * 0.1f, flash * 0.1f, 0.5f));
+				SpriteTools.sprite.Draw(spritesTexture.GetTexture(), hudLoc + new Vector2(55f, 0f), new Rectangle(spritesTexture.cell[25].srcRect.X, spritesTexture.cell[25].srcRect.Y, (int)((float)spritesTexture.cell[25].srcRect.Width * hpRatio), spritesTexture.cell[25].srcRect.Height), new Color(1f, flash, flash, 1f), 0f, spritesTexture.cell[25].origin - new Vector2(spritesTexture.cell[25].srcRect.X, spritesTexture.cell[25].srcRect.Y), new Vector2(0.8f, 0.8f), SpriteEffects.None, 1f);
+				DrawIcon(hudLoc + new Vector2(-30f, 0f), Game1.character[cID], 0.7f, level: true);
+				melvelinPort.DrawButtonAttrib(melvelinPort.InputAction.AnarChi, hudLoc + new Vector2(12f, 32f), new Color(1f, 1f, 1f, 1f), 0f, new Vector2(64f, 64f), 0.315f, SpriteEffects.None, 1f);
 				// Cash is drawn as whole cents, for example 12.5 becomes 1250, with a black copy
 				// offset one pixel as a shadow.
-				Text.DrawPrice((int)(cash * 100f), vector + new Vector2(111f, 51f), Color.Black, 0.45f);
-				Text.DrawPrice((int)(cash * 100f), vector + new Vector2(110f, 50f), Color.White, 0.45f);
+				Text.DrawPrice((int)(cash * 100f), hudLoc + new Vector2(111f, 51f), Color.Black, 0.45f);
+				Text.DrawPrice((int)(cash * 100f), hudLoc + new Vector2(110f, 50f), Color.White, 0.45f);
 				if (NetSession.IsActive() && Game1.gamerPlayerMap.charID[drawIdx].gamerTag != null)
 				{
-					Text.DrawText(Game1.gamerPlayerMap.charID[drawIdx].gamerTag, vector + new Vector2(26f, -24f), new Color(1f, 1f, 1f, 1f), 0.35f, 0, 190f);
+					Text.DrawText(Game1.gamerPlayerMap.charID[drawIdx].gamerTag, hudLoc + new Vector2(26f, -24f), new Color(1f, 1f, 1f, 1f), 0.35f, 0, 190f);
 				}
 				if (Game1.character[cID].charTeamup != null)
 				{
 					if (Game1.character[cID].charTeamup.canTeam)
 					{
-						Game1.character[cID].charTeamup.DrawInterface(vector);
+						Game1.character[cID].charTeamup.DrawInterface(hudLoc);
 					}
 					else
 					{
-						Game1.character[cID].combo.Draw(Game1.character[cID], vector + new Vector2(-40f, 60f));
+						Game1.character[cID].combo.Draw(Game1.character[cID], hudLoc + new Vector2(-40f, 60f));
 					}
 				}
 				for (int j = 0; j < 4; j++)
 				{
-					magic.DrawMagicSlot(vector + new Vector2((float)j * 20f + 30f, 30f), 0.15f, j, cID);
+					magic.DrawMagicSlot(hudLoc + new Vector2((float)j * 20f + 30f, 30f), 0.15f, j, cID);
 				}
 				if (healFoodIdx > -1 && inv.invLoot[healFoodIdx].food != null)
 				{
-					Vector2 vector2 = vector + new Vector2(143f, 0f);
+					Vector2 foodLoc = hudLoc + new Vector2(143f, 0f);
 					if (NetSession.IsActive())
 					{
-						vector2.Y += 13f;
+						foodLoc.Y += 13f;
 					}
-					float x = (Game1.character[cID].charUpdate.quickHPCooldown > 0f) ? 0.1f : 1f;
-					Game1.drawMgr.GetSpritesTexture().Draw(vector2, 143 + ID % 2, new Vector2(1f, 1f) * 0.45f, -0.1f, 1f, 0f, 0f, 0.75f * x);
-					GameFoodDraw.DrawFood(vector2, 0.25f, inv.invLoot[healFoodIdx].food, x);
-					melvelinPort.DrawButtonAttrib(melvelinPort.InputAction.UseHealthItem, vector2 + new Vector2(0f, -16f), new Color(1f, 1f, 1f, x), 0f, new Vector2(64f, 32f), 0.35f, SpriteEffects.None, 1f);
+					float foodAlpha = (Game1.character[cID].charUpdate.quickHPCooldown > 0f) ? 0.1f : 1f;
+					Game1.drawMgr.GetSpritesTexture().Draw(foodLoc, 143 + ID % 2, new Vector2(1f, 1f) * 0.45f, -0.1f, 1f, 0f, 0f, 0.75f * foodAlpha);
+					GameFoodDraw.DrawFood(foodLoc, 0.25f, inv.invLoot[healFoodIdx].food, foodAlpha);
+					melvelinPort.DrawButtonAttrib(melvelinPort.InputAction.UseHealthItem, foodLoc + new Vector2(0f, -16f), new Color(1f, 1f, 1f, foodAlpha), 0f, new Vector2(64f, 32f), 0.35f, SpriteEffects.None, 1f);
 					if (Game1.character[cID].charUpdate.quickHPCooldown > 0f)
 					{
 						// The cooldown number pops larger for the first tenth of each second: a
 						// fraction of 0.95 adds 0.05 to the text scale.
-						float num8 = Game1.character[cID].charUpdate.quickHPCooldown;
-						num8 -= (int)num8;
-						num8 -= 0.9f;
-						if (num8 < 0f)
+						float pop = Game1.character[cID].charUpdate.quickHPCooldown;
+						pop -= (int)pop;
+						pop -= 0.9f;
+						if (pop < 0f)
 						{
-							num8 = 0f;
+							pop = 0f;
 						}
-						Text.DrawScore((int)(Game1.character[cID].charUpdate.quickHPCooldown + 1f), vector2, Color.White, 0.8f + num8, 1);
+						Text.DrawScore((int)(Game1.character[cID].charUpdate.quickHPCooldown + 1f), foodLoc, Color.White, 0.8f + pop, 1);
 					}
 				}
 				if (NetSession.IsActive() && NetSession.netGame.GetBandwidthPanic(cID))
 				{
-					DrawInterface(vector + new Vector2(10f, 100f), 174, 1f, new Color(1f, 1f, 1f, 1f));
+					DrawInterface(hudLoc + new Vector2(10f, 100f), 174, 1f, new Color(1f, 1f, 1f, 1f));
 				}
 				break;
 			}
@@ -962,61 +962,61 @@ namespace CharlieWin
 			// icon offset by 35 plus the whole part of frame.
 			case 4:
 			{
-				int num14 = (int)frame;
-				float num15 = frame - (float)num14;
-				float num16 = 1f;
-				if (num15 > 0.8f)
+				int countdown = (int)frame;
+				float frameFrac = frame - (float)countdown;
+				float promptScale = 1f;
+				if (frameFrac > 0.8f)
 				{
-					num16 += num15 - 0.8f;
+					promptScale += frameFrac - 0.8f;
 				}
-				bool flag2 = false;
-				bool flag3 = false;
+				bool blinkOn = false;
+				bool hasCoins = false;
 				if (coins <= 0)
 				{
-					if (num15 < 0.5f)
+					if (frameFrac < 0.5f)
 					{
-						flag2 = true;
+						blinkOn = true;
 					}
 				}
 				else
 				{
-					flag3 = true;
+					hasCoins = true;
 				}
-				if (flag2)
+				if (blinkOn)
 				{
-					if (num15 > 0.3f)
+					if (frameFrac > 0.3f)
 					{
-						num16 += num15 - 0.3f;
+						promptScale += frameFrac - 0.3f;
 					}
-					DrawInterface(vector + new Vector2(-30f, 0f), 16, 1f * num16, new Color(1f, 1f, 1f, 1f));
-					int iconIdx2 = 31;
+					DrawInterface(hudLoc + new Vector2(-30f, 0f), 16, 1f * promptScale, new Color(1f, 1f, 1f, 1f));
+					int continueIconIdx = 31;
 					switch ((int)(uberFrame / 6.28f * 30f) % 15)
 					{
 					case 0:
 					case 2:
-						iconIdx2 = 32;
+						continueIconIdx = 32;
 						break;
 					case 1:
-						iconIdx2 = 33;
+						continueIconIdx = 33;
 						break;
 					}
-					DrawInterface(vector + new Vector2(60f, -20f), iconIdx2, 0.6f * num16, new Color(1f, 1f, 1f, 1f));
+					DrawInterface(hudLoc + new Vector2(60f, -20f), continueIconIdx, 0.6f * promptScale, new Color(1f, 1f, 1f, 1f));
 				}
-				else if (flag3)
+				else if (hasCoins)
 				{
-					float num17 = (float)Math.Cos(8f * frame + (float)cID);
-					if (num17 < 0.3f)
+					float pressScale = (float)Math.Cos(8f * frame + (float)cID);
+					if (pressScale < 0.3f)
 					{
-						num17 = 0.3f;
+						pressScale = 0.3f;
 					}
-					num17 = 1f + num17 / 6f;
-					DrawInterface(vector, 15, num17, Color.White);
+					pressScale = 1f + pressScale / 6f;
+					DrawInterface(hudLoc, 15, pressScale, Color.White);
 				}
 				else
 				{
-					num14 += 35;
-					DrawInterface(vector + new Vector2(0f, -10f), 34, num16, Color.White);
-					DrawInterface(vector + new Vector2(0f, 40f), num14, num16, Color.White);
+					countdown += 35;
+					DrawInterface(hudLoc + new Vector2(0f, -10f), 34, promptScale, Color.White);
+					DrawInterface(hudLoc + new Vector2(0f, 40f), countdown, promptScale, Color.White);
 				}
 				break;
 			}
@@ -1026,46 +1026,46 @@ namespace CharlieWin
 		public void DrawIcon(Vector2 loc, Character c, float scale, bool level = false, bool starOnly = false)
 		{
 			SheetEdit.TextureSheet.XTexture spritesTexture = Game1.drawMgr.GetSpritesTexture();
-			int num = 157;
-			float num2 = 1f;
-			float num3 = 1f;
-			float num4 = 1f;
+			int starCell = 157;
+			float red = 1f;
+			float green = 1f;
+			float blue = 1f;
 			switch (c.defIdx)
 			{
 			case 0:
-				num2 = 0.2f;
-				num3 = 1f;
-				num4 = 0.2f;
+				red = 0.2f;
+				green = 1f;
+				blue = 0.2f;
 				break;
 			case 1:
-				num2 = 1f;
-				num3 = 0.2f;
-				num4 = 0.3f;
+				red = 1f;
+				green = 0.2f;
+				blue = 0.3f;
 				break;
 			case 2:
-				num2 = 1f;
-				num3 = 1f;
-				num4 = 0f;
+				red = 1f;
+				green = 1f;
+				blue = 0f;
 				break;
 			case 3:
-				num2 = 1f;
-				num3 = 0.5f;
-				num4 = 0f;
+				red = 1f;
+				green = 0.5f;
+				blue = 0f;
 				break;
 			case 4:
-				num2 = 1f;
-				num3 = 0.9f;
-				num4 = 0.9f;
+				red = 1f;
+				green = 0.9f;
+				blue = 0.9f;
 				break;
 			}
-			SpriteTools.sprite.Draw(spritesTexture.GetTexture(), loc, spritesTexture.cell[num].srcRect, new Color(num2, num3, num4, 1f), starOnly ? 0f : (-0.5f), spritesTexture.cell[num].origin - new Vector2(spritesTexture.cell[num].srcRect.X, spritesTexture.cell[num].srcRect.Y), scale * 0.8f, SpriteEffects.None, 1f);
+			SpriteTools.sprite.Draw(spritesTexture.GetTexture(), loc, spritesTexture.cell[starCell].srcRect, new Color(red, green, blue, 1f), starOnly ? 0f : (-0.5f), spritesTexture.cell[starCell].origin - new Vector2(spritesTexture.cell[starCell].srcRect.X, spritesTexture.cell[starCell].srcRect.Y), scale * 0.8f, SpriteEffects.None, 1f);
 			if (!starOnly)
 			{
 				c.draw.Draw(1f, false, loc + new Vector2(10f, 36f) * scale, iconAnim, 0, 0f, 0, 1f, 0.8f * scale, false);
 			}
 			if (level)
 			{
-				SpriteTools.sprite.Draw(Game1.attribsTex, loc + new Vector2(40f, -20f), new Rectangle(1024, 512, 128, 128), new Color(num2, num3, num4, 1f), 0f, new Vector2(64f, 64f), 0.29f, SpriteEffects.None, 1f);
+				SpriteTools.sprite.Draw(Game1.attribsTex, loc + new Vector2(40f, -20f), new Rectangle(1024, 512, 128, 128), new Color(red, green, blue, 1f), 0f, new Vector2(64f, 64f), 0.29f, SpriteEffects.None, 1f);
 				Text.DrawDamage(squiddlus.level, loc + new Vector2(40f, -20f) + new Vector2(1f, 1f), Color.Black, new Vector2(1f, 1f) * 0.45f);
 				Text.DrawDamage(squiddlus.level, loc + new Vector2(40f, -20f), Color.White, new Vector2(1f, 1f) * 0.45f);
 			}
@@ -1209,8 +1209,8 @@ namespace CharlieWin
 			score_hocked = reader.ReadInt64();
 			score_looted = reader.ReadInt64();
 			achievements.Read(reader);
-			string text = reader.ReadString();
-			if (text != "sane")
+			string endMarker = reader.ReadString();
+			if (endMarker != "sane")
 			{
 				throw new Exception();
 			}
