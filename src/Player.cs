@@ -1353,7 +1353,7 @@ namespace CharlieWin
 				playerGamer.exists = false;
 				CharUpdate.CleanupExecutions(playerGamer.ID);
 				state = 0;
-				PresenceMgr.SetMode(2);
+				PresenceMgr.SetMode(PresenceMgr.QUESTING);
 			}
 		}
 
