@@ -3,6 +3,7 @@ using CharlieWin.achievements;
 using CharlieWin.character;
 using CharlieWin.debug;
 using CharlieWin.food;
+using CharlieWin.menu;
 using CharlieWin.menu.levels;
 using CharlieWin.netplay;
 using CharlieWin.player;
@@ -511,7 +512,7 @@ namespace CharlieWin
 				keyY = true;
 			}
 			// In gameState 0 the pause button also acts as accept.
-			if (GameStateManager.gameState == 0 && melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.PauseConfirm))
+			if (GameStateManager.gameState == GameStateManager.GAMESTATE_MENU && melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.PauseConfirm))
 			{
 				keyA = true;
 			}
@@ -536,7 +537,7 @@ namespace CharlieWin
 					{
 						DebugMgr.step = true;
 					}
-					else if (GameStateManager.gameState == 2)
+					else if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING)
 					{
 						// While playing (state 3), pause toggles pause. pauseFrame and
 						// unpauseFrame debounce it so one press can't pause and unpause at once,
@@ -544,7 +545,7 @@ namespace CharlieWin
 						// acts as accept.
 						switch (state)
 						{
-						case 3:
+						case PLAYERSTATE_PLAYING:
 							if (GameStateManager.pause)
 							{
 								if (!Game1.menu.messageMgr.GetActive() && GameStateManager.pauseFrame <= 0f)
@@ -564,13 +565,13 @@ namespace CharlieWin
 					}
 				}
 				// The system guide overlay forces a pause that belongs to no player (-1).
-				if (!GuideStuff.GuideNotVisible() && GameStateManager.gameState == 2 && !GameStateManager.pause)
+				if (!GuideStuff.GuideNotVisible() && GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING && !GameStateManager.pause)
 				{
 					GameStateManager.Pause(-1, true);
 				}
 				// On disconnect the game pauses for this player, and a reconnect message is queued
 				// only if no message is already showing, so it is not stacked each frame.
-				if (!melvelinPort.IsUserConnected(ID) && GameStateManager.gameState == 2)
+				if (!melvelinPort.IsUserConnected(ID) && GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING)
 				{
 					if (!GameStateManager.pause)
 					{
@@ -582,7 +583,7 @@ namespace CharlieWin
 					}
 				}
 			}
-			else if (GameStateManager.gameState == 2 && !GameStateManager.pause && melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.PauseConfirm))
+			else if (GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING && !GameStateManager.pause && melvelinPort.GetInputClicked(ID, melvelinPort.InputAction.PauseConfirm))
 			{
 				keyA = true;
 			}
@@ -668,11 +669,11 @@ namespace CharlieWin
 				keyClickLS = true;
 			}
 			// A player with no character gets no input while the game is paused in play.
-			if (playerGamer == null && GameStateManager.gameState == 2 && GameStateManager.pause)
+			if (playerGamer == null && GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING && GameStateManager.pause)
 			{
 				ClearKeys();
 			}
-			if (GameStateManager.gameState == 0 && cantBringupInvFrame > 0f)
+			if (GameStateManager.gameState == GameStateManager.GAMESTATE_MENU && cantBringupInvFrame > 0f)
 			{
 				cantBringupInvFrame -= Game1.frameTime;
 			}
@@ -726,7 +727,7 @@ namespace CharlieWin
 
 		public bool IsDeadState(Character me)
 		{
-			if (state == 3)
+			if (state == PLAYERSTATE_PLAYING)
 			{
 				if (!(me.dyingFrame > 2f) && me.exists)
 				{
@@ -749,7 +750,7 @@ namespace CharlieWin
 			{
 				return;
 			}
-			if (state == 8 && GameStateManager.gameState != 3)
+			if (state == PLAYERSTATE_CANT_JOIN && GameStateManager.gameState != GameStateManager.GAMESTATE_ENDGAME)
 			{
 				for (int i = 0; i < 4; i++)
 				{
@@ -773,7 +774,7 @@ namespace CharlieWin
 					}
 				}
 			}
-			if (cID < 0 || Game1.map.specialModeMgr.GetHideHUD() || GameStateManager.gameState == 3 || Game1.map.postScreen.GetObliteratedVal() > 0f)
+			if (cID < 0 || Game1.map.specialModeMgr.GetHideHUD() || GameStateManager.gameState == GameStateManager.GAMESTATE_ENDGAME || Game1.map.postScreen.GetObliteratedVal() > 0f)
 			{
 				return;
 			}
@@ -785,8 +786,8 @@ namespace CharlieWin
 			pulse = pulse / 8f + 0.875f;
 			switch (state)
 			{
-			case 0:
-				if (GameStateManager.gameState != 3)
+			case PLAYERSTATE_NONE:
+				if (GameStateManager.gameState != GameStateManager.GAMESTATE_ENDGAME)
 				{
 					DrawInterface(hudLoc + new Vector2(-30f, 0f), 16, 1f, new Color(pulse, pulse, pulse, 1f));
 					int iconIdx = 31;
@@ -805,11 +806,11 @@ namespace CharlieWin
 					DrawInterface(hudLoc + new Vector2(60f, -20f), iconIdx, 0.6f, new Color(pulse, pulse, pulse, 1f));
 				}
 				break;
-			case 9:
+			case PLAYERSTATE_GETTING_DEVICE:
 				Game1.drawMgr.GetSpritesTexture().Draw(hudLoc + new Vector2(0f, 20f), 1, new Vector2(1f, 1f), uberFrame);
 				break;
-			case 1:
-				if (GameStateManager.gameState != 3)
+			case PLAYERSTATE_PRESS_START:
+				if (GameStateManager.gameState != GameStateManager.GAMESTATE_ENDGAME)
 				{
 					float pressScale = (float)Math.Cos(8f * frame + (float)cID);
 					if (pressScale < 0.3f)
@@ -820,7 +821,7 @@ namespace CharlieWin
 					DrawInterface(hudLoc, 15, pressScale, Color.White);
 				}
 				break;
-			case 2:
+			case PLAYERSTATE_SELECT_CHARACTER:
 			{
 				float blinkPhase = uberFrame / 6.28f;
 				blinkPhase *= 10f;
@@ -836,16 +837,16 @@ namespace CharlieWin
 				}
 				SpriteTools.sprite.Draw(Game1.attribsTex, hudLoc + new Vector2(0f, 50f + arrowBob * 5f), new Rectangle(768, 128, 128, 128), new Color(1f, 1f, 1f, 1f), 0f, new Vector2(64f, 64f), 0.5f, SpriteEffects.None, 1f);
 				SpriteTools.sprite.Draw(Game1.attribsTex, hudLoc + new Vector2(0f, -20f - arrowBob * 5f), new Rectangle(768, 128, 128, 128), new Color(1f, 1f, 1f, 1f), 0f, new Vector2(64f, 64f), 0.5f, SpriteEffects.FlipVertically, 1f);
-				((CharSelect)Game1.menu.level[5]).DrawText(hudLoc + new Vector2(20f, 5f), cID);
+				((CharSelect)Game1.menu.level[Menu.LEVEL_CHAR_SELECT]).DrawText(hudLoc + new Vector2(20f, 5f), cID);
 				DrawIcon(hudLoc + new Vector2(-20f, 15f), Game1.character[cID], 0.5f, level: false);
 				break;
 			}
-			case 5:
+			case PLAYERSTATE_SELECTEDCHARACTER:
 				DrawInterface(hudLoc + new Vector2(-50f, 0f), 17 + cID, 1f, Color.White);
 				DrawInterface(hudLoc + new Vector2(50f, 0f), (charIdx != 4) ? (21 + charIdx) : 96, 1f, Color.White);
 				break;
-			case 3:
-			case 10:
+			case PLAYERSTATE_PLAYING:
+			case PLAYERSTATE_REMOTE_PLAYING:
 			{
 				if (NetSession.IsHost() || NetSession.IsClient())
 				{
@@ -960,7 +961,7 @@ namespace CharlieWin
 			// Continue screen. With no coins, the start prompt blinks for the first half of each
 			// frame unit. With coins, it shows the insert prompt. Otherwise it shows a countdown
 			// icon offset by 35 plus the whole part of frame.
-			case 4:
+			case PLAYERSTATE_CONTINUE:
 			{
 				int countdown = (int)frame;
 				float frameFrac = frame - (float)countdown;
@@ -1352,7 +1353,7 @@ namespace CharlieWin
 				}
 				playerGamer.exists = false;
 				CharUpdate.CleanupExecutions(playerGamer.ID);
-				state = 0;
+				state = PLAYERSTATE_NONE;
 				PresenceMgr.SetMode(PresenceMgr.QUESTING);
 			}
 		}
@@ -1381,13 +1382,13 @@ namespace CharlieWin
 			{
 				return false;
 			}
-			if (GameStateManager.gameState == 0)
+			if (GameStateManager.gameState == GameStateManager.GAMESTATE_MENU)
 			{
-				if (Game1.menu.curLev == 8)
+				if (Game1.menu.curLev == Menu.LEVEL_PRESSSTART)
 				{
 					return true;
 				}
-				if (Game1.menu.curLev == 5)
+				if (Game1.menu.curLev == Menu.LEVEL_CHAR_SELECT)
 				{
 					return true;
 				}
