@@ -1430,9 +1430,9 @@ namespace CharlieWin
             {
                 SpriteTools.BeginAlpha();
                 SpriteTools.sprite.Draw(nullTex, new Rectangle(0, 0, (int)ScrollManager.screenSize.X, (int)ScrollManager.screenSize.Y), new Color(0f, 0f, 0f, 0.85f));
-                XTexture tempsprites = drawMgr.GetSpritesTexture();
-                tempsprites.Draw(ScrollManager.screenSize / 2 + new Vector2(0, 1) * 80, 14, new Vector2(1f, 1f) * 0.45f, handlingInvite, 1f, 1f, 1f, 0.1f);
-                tempsprites.Draw(ScrollManager.screenSize / 2 + new Vector2(0, 1) * 80, 157, new Vector2(1f, 1f) * 0.4f, handlingInvite, 1f, 1f, 1f, 1f);
+                XTexture spritesTexture = drawMgr.GetSpritesTexture();
+                spritesTexture.Draw(ScrollManager.screenSize / 2 + new Vector2(0, 1) * 80, 14, new Vector2(1f, 1f) * 0.45f, handlingInvite, 1f, 1f, 1f, 0.1f);
+                spritesTexture.Draw(ScrollManager.screenSize / 2 + new Vector2(0, 1) * 80, 157, new Vector2(1f, 1f) * 0.4f, handlingInvite, 1f, 1f, 1f, 1f);
                 SpriteTools.End();
             }
 
@@ -1536,7 +1536,7 @@ namespace CharlieWin
 
             debug.Draw();
 
-            float num = 1f;
+            float fade = 1f;
             if (!map.specialModeMgr.GetHideCharMarkers())
             {
                 if (GameStateManager.gameState != GameStateManager.GAMESTATE_ENDGAME)
@@ -1562,42 +1562,42 @@ namespace CharlieWin
             }
             else if (map.transMgr.trans == 13 || map.transMgr.trans == 14)
             {
-                num = map.transMgr.GetHUDAlpha();
-                if (num > 1f)
+                fade = map.transMgr.GetHUDAlpha();
+                if (fade > 1f)
                 {
-                    num = 1f;
+                    fade = 1f;
                 }
-                if (num < 0f)
+                if (fade < 0f)
                 {
-                    num = 0f;
+                    fade = 0f;
                 }
                 // The HUD alpha, clamped to 0..1, is inverted into a cover. Transitions 13/14
                 // cover with white, others with black, and attract and end game never cover.
-                if (num < 1f)
+                if (fade < 1f)
                 {
-                    num = 1f - num;
-                    SpriteTools.sprite.Draw(nullTex, new Rectangle(0, 0, (int)ScrollManager.screenSize.X, (int)ScrollManager.screenSize.Y), new Color(1f, 1f, 1f, num));
+                    fade = 1f - fade;
+                    SpriteTools.sprite.Draw(nullTex, new Rectangle(0, 0, (int)ScrollManager.screenSize.X, (int)ScrollManager.screenSize.Y), new Color(1f, 1f, 1f, fade));
                 }
             }
             else
             {
-                num = map.transMgr.GetHUDAlpha();
-                if (num > 1f)
+                fade = map.transMgr.GetHUDAlpha();
+                if (fade > 1f)
                 {
-                    num = 1f;
+                    fade = 1f;
                 }
-                if (num < 0f)
+                if (fade < 0f)
                 {
-                    num = 0f;
+                    fade = 0f;
                 }
                 if (GameStateManager.gameState == GameStateManager.GAMESTATE_ATTRACT || GameStateManager.gameState == GameStateManager.GAMESTATE_ENDGAME)
                 {
-                    num = 1f;
+                    fade = 1f;
                 }
-                if (num < 1f)
+                if (fade < 1f)
                 {
-                    num = 1f - num;
-                    SpriteTools.sprite.Draw(nullTex, new Rectangle(0, 0, (int)ScrollManager.screenSize.X, (int)ScrollManager.screenSize.Y), new Color(0f, 0f, 0f, num));
+                    fade = 1f - fade;
+                    SpriteTools.sprite.Draw(nullTex, new Rectangle(0, 0, (int)ScrollManager.screenSize.X, (int)ScrollManager.screenSize.Y), new Color(0f, 0f, 0f, fade));
                 }
             }
             map.specialModeMgr.DrawMarkers();
@@ -1653,35 +1653,35 @@ namespace CharlieWin
                         }
                         if (actorMgr.actor[i].anim == 105)
                         {
-                            // The name is inverted: true means no player has the golden ticket,
-                            // and then the arrow for buyer 105 is hidden. The same pattern follows
-                            // for anim 109 and the scale relic.
-                            bool threeTicketPlayersInGame = true;
+                            // noGoldenTicket is true when no player has the golden ticket, and
+                            // then the arrow for buyer 105 is hidden. The same pattern follows
+                            // for anim 109 and the scale relic (noScaleRelic).
+                            bool noGoldenTicket = true;
                             for (int j = 0; j < 4; ++j)
                             {
                                 if (character[j].exists && character[j].stats.relics.GetGoldenTicket())
                                 {
-                                    threeTicketPlayersInGame = false;
+                                    noGoldenTicket = false;
                                 }
                             }
 
-                            if (threeTicketPlayersInGame)
+                            if (noGoldenTicket)
                             {
                                 continue;
                             }
                         }
                         else if (actorMgr.actor[i].anim == 109)
                         {
-                            bool giganticPlayersInGame = true;
+                            bool noScaleRelic = true;
                             for (int j = 0; j < 4; ++j)
                             {
                                 if (character[j].exists && character[j].stats.relics.GetScale())
                                 {
-                                    giganticPlayersInGame = false;
+                                    noScaleRelic = false;
                                 }
                             }
 
-                            if (giganticPlayersInGame)
+                            if (noScaleRelic)
                             {
                                 continue;
                             }
@@ -1740,58 +1740,58 @@ namespace CharlieWin
                 {
                     melvelinPort.RenderingPlayer = character[i].controlIdx;
 
-                    bool flag = true;
+                    bool visible = true;
                     if (character[i].loc.Z < -100f && Map().waterpits)
                     {
-                        flag = false;
+                        visible = false;
                     }
 
-                    if (!flag) continue;
-                    float num3 = 300f;
-                    float num4 = 0.2f;
-                    float num5 = 1f;
-                    float num6 = 0.2f;
+                    if (!visible) continue;
+                    float markerHeight = 300f;
+                    float red = 0.2f;
+                    float green = 1f;
+                    float blue = 0.2f;
                     // Each character definition gets its own marker height and tint. Unlisted
                     // definitions use 300 and (0.2, 1, 0.2).
                     switch (character[i].defIdx)
                     {
                         case 0:
-                            num3 = 280f;
-                            num4 = 0.2f;
-                            num5 = 1f;
-                            num6 = 0.2f;
+                            markerHeight = 280f;
+                            red = 0.2f;
+                            green = 1f;
+                            blue = 0.2f;
                             break;
                         case 1:
-                            num3 = 380f;
-                            num4 = 1f;
-                            num5 = 0.2f;
-                            num6 = 0.3f;
+                            markerHeight = 380f;
+                            red = 1f;
+                            green = 0.2f;
+                            blue = 0.3f;
                             break;
                         case 2:
-                            num3 = 250f;
-                            num4 = 1f;
-                            num5 = 1f;
-                            num6 = 0.0f;
+                            markerHeight = 250f;
+                            red = 1f;
+                            green = 1f;
+                            blue = 0.0f;
                             break;
                         case 3:
-                            num3 = 340f;
-                            num4 = 1f;
-                            num5 = 0.5f;
-                            num6 = 0.0f;
+                            markerHeight = 340f;
+                            red = 1f;
+                            green = 0.5f;
+                            blue = 0.0f;
                             break;
                         case 4:
-                            num3 = 280;
-                            num4 = 1f;
-                            num5 = 0.9f;
-                            num6 = 0.9f;
+                            markerHeight = 280;
+                            red = 1f;
+                            green = 0.9f;
+                            blue = 0.9f;
                             break;
                     }
                     if (map.specialModeMgr.IsIncline())
                     {
-                        num3 -= map.specialModeMgr.InclineDifY(character[i].loc.X);
+                        markerHeight -= map.specialModeMgr.InclineDifY(character[i].loc.X);
                     }
-                    Vector2 vector2 = ScrollManager.GetScreenLoc(character[i].loc +
-                                              new Vector3(0f, 0f, num3), 0);
+                    Vector2 markerLoc = ScrollManager.GetScreenLoc(character[i].loc +
+                                              new Vector3(0f, 0f, markerHeight), 0);
                     switch (character[i].cAnim.animName)
                     {
                         case "grabbedstomped":
@@ -1808,7 +1808,7 @@ namespace CharlieWin
                             character[i].charUpdate.xActionMod = 5;
                             break;
                         case "bittenrun":
-                            character[i].charUpdate.xActionVec = vector2;
+                            character[i].charUpdate.xActionVec = markerLoc;
                             if (character[i].charUpdate.xActionVec.X < 100)
                             {
                                 character[i].charUpdate.xActionVec.X = 100;
@@ -1820,7 +1820,7 @@ namespace CharlieWin
                             character[i].charUpdate.xActionMod = 5;
                             break;
                     }
-                    SpriteTools.sprite.Draw(attribsTex, vector2, new Rectangle?(new Rectangle(768, 128, 128, 128)), new Color(num4, num5, num6, 0.6f), 0f, new Vector2(64f, 96f), 0.5f, SpriteEffects.None, 1f);
+                    SpriteTools.sprite.Draw(attribsTex, markerLoc, new Rectangle?(new Rectangle(768, 128, 128, 128)), new Color(red, green, blue, 0.6f), 0f, new Vector2(64f, 96f), 0.5f, SpriteEffects.None, 1f);
                     character[i].draw.DrawXAction();
                 }
                 else
