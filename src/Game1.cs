@@ -492,12 +492,12 @@ namespace CharlieWin
                     {
                         switch (pMan.particle[j].type)
                         {
-                            case 3:
-                            case 4:
-                            case 6:
-                            case 8:
-                            case 43:
-                            case 89:
+                            case ParticleCatalog.BLOOD:
+                            case ParticleCatalog.BLOOD_SPRAY:
+                            case ParticleCatalog.BLOOD_STREAM:
+                            case ParticleCatalog.BLOOD_SMASH:
+                            case ParticleCatalog.BLOODBIT:
+                            case ParticleCatalog.BLOOD_MIST:
                                 pMan.particle[j].Update();
                                 break;
                         }
@@ -783,7 +783,7 @@ namespace CharlieWin
                     if (Music.isReady)
                     {
                         Sound.Update();
-                        Music.SetMusic(27);
+                        Music.SetMusic(Music.TRACK_MOOD);
                         Music.Update();
                         
 
@@ -1167,12 +1167,12 @@ namespace CharlieWin
                     if (!pMan.particle[j].exists) continue;
                     switch (pMan.particle[j].type)
                     {
-                        case 3:
-                        case 4:
-                        case 6:
-                        case 8:
-                        case 43:
-                        case 89:
+                        case ParticleCatalog.BLOOD:
+                        case ParticleCatalog.BLOOD_SPRAY:
+                        case ParticleCatalog.BLOOD_STREAM:
+                        case ParticleCatalog.BLOOD_SMASH:
+                        case ParticleCatalog.BLOODBIT:
+                        case ParticleCatalog.BLOOD_MIST:
                             // Blood particles with draw mode 3 need a subtractive batch. The batch
                             // is restarted only when the needed blend changes between particles,
                             // and the End below closes whichever batch is open.
