@@ -431,9 +431,9 @@ namespace CharlieWin
                     frameTime *= .25f;
                 }
             }
-            if (FXDraw.mode == 3)
+            if (FXDraw.mode == FXDraw.FX_TRIP)
                 FXDraw.UpdateTrip();
-            if (FXDraw.mode == 5)
+            if (FXDraw.mode == FXDraw.FX_AGUA)
                 AguaDraw.Update();
 
             if (bossToast.IsActive())
@@ -624,8 +624,8 @@ namespace CharlieWin
                                 {
                                     menu.messageMgr.Kill();
                                     GameStateManager.Pause(-1, false);
-                                    ((EndGameJoinInvited)menu.level[13]).prevLev = 0;
-                                    menu.curLev = 13;
+                                    ((EndGameJoinInvited)menu.level[Menu.LEVEL_END_GAME_JOIN_INVITED]).prevLev = 0;
+                                    menu.curLev = Menu.LEVEL_END_GAME_JOIN_INVITED;
                                 }
                                 else if (!GameStateManager.pause && !NetSession.remotePause && (GameStateManager.gameState != GameStateManager.GAMESTATE_MENU))
                                 {
@@ -636,13 +636,13 @@ namespace CharlieWin
                                     menu.messageMgr.Kill();
                                     // Skipped while a goal transition to 9 is already in progress,
                                     // so repeated retries don't restart it.
-                                    if (menu.transMode != 2 || (menu.transSpecialGoal != 9))
+                                    if (menu.transMode != Menu.TRANS_ALL_OUT || (menu.transSpecialGoal != Menu.TRANS_GOAL_ENDGAME_JOIN_INVITED))
                                     {
                                         if (GameStateManager.gameState == GameStateManager.GAMESTATE_MENU)
                                         {
                                             switch (menu.curLev)
                                             {
-                                                case 5:
+                                                case Menu.LEVEL_CHAR_SELECT:
                                                     // On screen 5, an invite to the current session adds
                                                     // the invited gamer to the local gamers already in
                                                     // the session and rejoins with all of them. Player
@@ -670,29 +670,29 @@ namespace CharlieWin
                                                     }
                                                     else
                                                     {
-                                                        ((EndGameJoinInvited)menu.level[13]).prevLev = menu.curLev;
-                                                        menu.DoLevelTrans(13);
+                                                        ((EndGameJoinInvited)menu.level[Menu.LEVEL_END_GAME_JOIN_INVITED]).prevLev = menu.curLev;
+                                                        menu.DoLevelTrans(Menu.LEVEL_END_GAME_JOIN_INVITED);
                                                     }
 
                                                     break;
-                                                case 6:
-                                                case 22:
-                                                    ((EndGameJoinInvited)menu.level[13]).prevLev = menu.curLev;
-                                                    menu.DoLevelTrans(13);
+                                                case Menu.LEVEL_WORLD_MAP:
+                                                case Menu.LEVEL_DITCH_WORLD_MAP:
+                                                    ((EndGameJoinInvited)menu.level[Menu.LEVEL_END_GAME_JOIN_INVITED]).prevLev = menu.curLev;
+                                                    menu.DoLevelTrans(Menu.LEVEL_END_GAME_JOIN_INVITED);
 
                                                     break;
                                                 default:
-                                                    menu.DoGoalTrans(9);
+                                                    menu.DoGoalTrans(Menu.TRANS_GOAL_ENDGAME_JOIN_INVITED);
                                                     break;
                                                 // Already on the invite screen, so nothing more is
                                                 // done.
-                                                case 13:
+                                                case Menu.LEVEL_END_GAME_JOIN_INVITED:
                                                     break;
                                             }
                                         }
-                                        else if (menu.curLev != 13 && menu.transMode == 0)
+                                        else if (menu.curLev != Menu.LEVEL_END_GAME_JOIN_INVITED && menu.transMode == Menu.TRANS_NONE)
                                         {
-                                            menu.DoLevelTrans(13);
+                                            menu.DoLevelTrans(Menu.LEVEL_END_GAME_JOIN_INVITED);
                                         }
                                     }
                                 }
@@ -741,7 +741,7 @@ namespace CharlieWin
                             {
                                 for (int i = 0; i < 4; ++i)
                                 {
-                                    if (player.GetLocalPlayer(i).state == 3)
+                                    if (player.GetLocalPlayer(i).state == Player.PLAYERSTATE_PLAYING)
                                     {
                                         menu.owner = gamerPlayerMap.GetPlayerGamer(player.GetLocalPlayer(i)).ID;
                                     }
@@ -753,7 +753,7 @@ namespace CharlieWin
                                 map.transMgr.DoExitTrans();
                                 if (!NetSession.IsClient() && !map.postScreen.active)
                                 {
-                                    map.postScreen.Init(3);
+                                    map.postScreen.Init(PostScreen.MODE_OBLITERATED);
                                 }
                             }
                             // The pause menu keeps updating over the frozen game.
@@ -858,8 +858,8 @@ namespace CharlieWin
             // The effect mode is chosen again every frame. Later checks override earlier ones, so
             // Agua (5) wins over trip (3), which wins over bursts (1/4). Motion blur (2) applies
             // only when nothing else is set.
-            FXDraw.mode = 0;
-            if (camMgr.freakMode == 2)
+            FXDraw.mode = FXDraw.FX_NONE;
+            if (camMgr.freakMode == CamMgr.FREAK_ON)
             {
                 // Freak mode 2 sets a burst each frame at a random center within 0.1 of the screen
                 // middle (0.4 to 0.6 on each axis), with a random strength of 0.1 to 0.2.
@@ -867,24 +867,24 @@ namespace CharlieWin
             }
             if (FXDraw.burstVal > 0f)
             {
-                if (FXDraw.burstBlast) FXDraw.mode = 4; else FXDraw.mode = 1;
+                if (FXDraw.burstBlast) FXDraw.mode = FXDraw.FX_BURST_BLAST; else FXDraw.mode = FXDraw.FX_BURST;
             }
 
             if (map.specialModeMgr.IsTrip())
             {
-                FXDraw.mode = 3;
+                FXDraw.mode = FXDraw.FX_TRIP;
             }
 
             if (map.specialModeMgr.IsAgua())
             {
-                FXDraw.mode = 5;
+                FXDraw.mode = FXDraw.FX_AGUA;
             }
 
-            if (FXDraw.mode == 0)
+            if (FXDraw.mode == FXDraw.FX_NONE)
             {
                 if (FXDraw.motionBlurEnable)
                 {
-                    FXDraw.mode = 2;
+                    FXDraw.mode = FXDraw.FX_MOTION_BLUR;
                 }
             }
 
@@ -896,12 +896,12 @@ namespace CharlieWin
             // These passes render into their own targets, so they must finish before mainTarg is
             // bound below.
             SquiddleCatalog.render.Prepare(GraphicsDevice);
-            if (FXDraw.mode == 2)
+            if (FXDraw.mode == FXDraw.FX_MOTION_BLUR)
             {
                 MotionBlur.Setup(GraphicsDevice);
             }
 
-            if (FXDraw.mode == 3)
+            if (FXDraw.mode == FXDraw.FX_TRIP)
             {
                 FXDraw.DrawTrip(GraphicsDevice, burstTarg, auxTarg);
             }
@@ -913,7 +913,7 @@ namespace CharlieWin
 
             SpriteTools.BeginAlpha();
 
-            if (FXDraw.mode == 3)
+            if (FXDraw.mode == FXDraw.FX_TRIP)
                 FXDraw.DrawTripBg(burstTarg, auxTarg, false);
             else
                 map.specialModeMgr.DrawBack();
@@ -983,7 +983,7 @@ namespace CharlieWin
 
             map.glowMgr.Draw(drawMgr.GetSpritesTexture(), glowTexture, 1);
 
-            if (FXDraw.mode == 3)
+            if (FXDraw.mode == FXDraw.FX_TRIP)
                 FXDraw.DrawTripBg(burstTarg, auxTarg, true);
 
             Map().weatherMgr.DrawAdditive();
@@ -1005,7 +1005,7 @@ namespace CharlieWin
 
             // These modes and the boss snapshot need the composited frame in burstTarg for a later
             // full-screen pass. Otherwise it goes straight to the back buffer.
-            if (FXDraw.mode == 1 || FXDraw.mode == 5 || FXDraw.mode == 4 || bossToast.needsShot || FXDraw.mode == 2)
+            if (FXDraw.mode == FXDraw.FX_BURST || FXDraw.mode == FXDraw.FX_AGUA || FXDraw.mode == FXDraw.FX_BURST_BLAST || bossToast.needsShot || FXDraw.mode == FXDraw.FX_MOTION_BLUR)
             {
                 GraphicsDevice.SetRenderTarget(burstTarg);
             }
@@ -1060,7 +1060,7 @@ namespace CharlieWin
                         mapFx.sat = 0f;
                     }
                 }
-                if (map.postScreen.active && map.postScreen.mode == 3)
+                if (map.postScreen.active && map.postScreen.mode == PostScreen.MODE_OBLITERATED)
                 {
                     float oblit = map.postScreen.GetObliteratedVal();
                     mapFx.sat -= oblit;
@@ -1202,7 +1202,7 @@ namespace CharlieWin
                 SpriteTools.End();
             }
 
-            if (FXDraw.mode == 2)
+            if (FXDraw.mode == FXDraw.FX_MOTION_BLUR)
             {
                 GraphicsDevice.SetRenderTarget(null);
                 // The motion blur shader reads its blur target from sampler slot 1. The slot is
@@ -1216,7 +1216,7 @@ namespace CharlieWin
                 SpriteTools.End();
                 GraphicsDevice.Textures[1] = null;
             }
-            else if (FXDraw.mode == 5)
+            else if (FXDraw.mode == FXDraw.FX_AGUA)
             {
                 GraphicsDevice.SetRenderTarget(null);
                 AguaDraw.Begin();
@@ -1225,7 +1225,7 @@ namespace CharlieWin
                         (int)ScrollManager.screenSize.Y), Color.White);
                 AguaDraw.End();
             }
-            else if (FXDraw.mode == 1)
+            else if (FXDraw.mode == FXDraw.FX_BURST)
             {
                 GraphicsDevice.SetRenderTarget(null);
                 //burstVec, burstVal
@@ -1240,7 +1240,7 @@ namespace CharlieWin
 
                 SpriteTools.End();
             }
-            else if (FXDraw.mode == 4)
+            else if (FXDraw.mode == FXDraw.FX_BURST_BLAST)
             {
                 GraphicsDevice.SetRenderTarget(null);
                 //burstVec, burstVal
@@ -1454,12 +1454,12 @@ namespace CharlieWin
         {
             for (int i = 0; i < 4; ++i)
             {
-                if (character[i].charTeamup.state == 2 ||
-                    character[i].charTeamup.state == 1)
+                if (character[i].charTeamup.state == CharTeamup.STATE_ACTIVE ||
+                    character[i].charTeamup.state == CharTeamup.STATE_IN)
                 {
-                    character[i].charTeamup.state = 0;
+                    character[i].charTeamup.state = CharTeamup.STATE_OFF;
                     character[i].cAnim.SetAnimation("idle");
-                    character[i].state = 0;
+                    character[i].state = Character.STATE_GROUND;
                     character[i].loc.Z = Map().GetGround(character[i].loc);
                     if (!NetSession.IsActive() && character[i].controlIdx == -1)
                     {
@@ -1475,7 +1475,7 @@ namespace CharlieWin
             GraphicsDevice.Clear(Color.Black);
 
             // These menu screens draw without the background scene.
-            if (menu.curLev != 5 && menu.curLev != 14 && menu.curLev != 6 && menu.curLev != 22)
+            if (menu.curLev != Menu.LEVEL_CHAR_SELECT && menu.curLev != Menu.LEVEL_END_LOBBY && menu.curLev != Menu.LEVEL_WORLD_MAP && menu.curLev != Menu.LEVEL_DITCH_WORLD_MAP)
             {
                 sceneMgr.Draw(graphics.GraphicsDevice);
             }
@@ -1492,7 +1492,7 @@ namespace CharlieWin
             GraphicsDevice.Clear(Color.Black);
 
             mapFx.ResetAll();
-            if (menu.curLev == 5)
+            if (menu.curLev == Menu.LEVEL_CHAR_SELECT)
             {
                 mapFx.burnR = 0f;
                 mapFx.burnG = 0f;
@@ -1521,7 +1521,7 @@ namespace CharlieWin
             
             menu.DrawBottomRightButtons();
 
-            if (menu.curLev == 6)
+            if (menu.curLev == Menu.LEVEL_WORLD_MAP)
             {
                 NetSession.DrawMessages();
             }
@@ -1555,12 +1555,12 @@ namespace CharlieWin
 
             // Transition 10 fades to white as transFrame/3. For example, transFrame 1.5 gives half
             // white.
-            if (map.transMgr.trans == 10)
+            if (map.transMgr.trans == TransitionMgr.TRANS_WHITE_OUT)
             {
                 float a = map.transMgr.transFrame / 3f;
                 SpriteTools.sprite.Draw(nullTex, new Rectangle(0, 0, (int)ScrollManager.screenSize.X, (int)ScrollManager.screenSize.Y), new Color(1f, 1f, 1f, a));
             }
-            else if (map.transMgr.trans == 13 || map.transMgr.trans == 14)
+            else if (map.transMgr.trans == TransitionMgr.TRANS_WHITE_IN || map.transMgr.trans == TransitionMgr.TRANS_WHITE_MID_IN)
             {
                 fade = map.transMgr.GetHUDAlpha();
                 if (fade > 1f)
