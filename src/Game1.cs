@@ -1155,8 +1155,6 @@ namespace CharlieWin
                     !(character[character[i].executing].hp >= 0f)) continue;
 
                 SpriteTools.BeginAlpha();
-                Vector3 vect = character[i].loc;
-                Vector3 vect2 = character[character[i].executing].loc;
 
                 character[character[i].executing].Draw(1f);
                 character[i].Draw(1f);
@@ -1635,10 +1633,9 @@ namespace CharlieWin
                     if (!actorMgr.actor[i].buyer) continue;
 
                     int anim = actorMgr.actor[i].anim;
-                    int num2 = anim;
                     // Unsigned compare skips anims 14 through 16 in one test. Values below 14 wrap
                     // to large numbers and still pass.
-                    if (((uint)(num2 - 14) > 2u))
+                    if (((uint)(anim - 14) > 2u))
                     {
                         if (map.specialModeMgr.GetHomeDoors())
                         {
