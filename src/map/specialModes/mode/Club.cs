@@ -18,7 +18,7 @@ namespace CharlieWin.map.specialModes.mode
 
 		public override void Init()
 		{
-			this.mode = 0;
+			this.mode = MODE_IN;
 			frame = 0f;
 			delta = 0f;
 			grad = false;
@@ -52,7 +52,7 @@ namespace CharlieWin.map.specialModes.mode
 			}
 			switch (mode)
 			{
-			case 0:
+			case MODE_IN:
 				frame += Game1.frameTime;
 				if (prevFrame < 10f && frame >= 10f)
 				{
@@ -62,10 +62,10 @@ namespace CharlieWin.map.specialModes.mode
 				}
 				if (frame >= 18f)
 				{
-					mode = 2;
+					mode = MODE_NORMAL;
 				}
 				break;
-			case 1:
+			case MODE_OUT:
 			{
 				frame -= Game1.frameTime * 0.7f;
 				// Fires each time frame crosses a sixth of a unit; at 0.7 speed that is about 4.2
@@ -143,7 +143,7 @@ namespace CharlieWin.map.specialModes.mode
 
 		internal override bool GetCinemaBars()
 		{
-			if (mode == 0)
+			if (mode == MODE_IN)
 			{
 				return frame > 1f;
 			}
@@ -152,12 +152,12 @@ namespace CharlieWin.map.specialModes.mode
 
 		internal override bool GetHideHUD()
 		{
-			return mode == 0;
+			return mode == MODE_IN;
 		}
 
 		internal override bool GetBucketBlock()
 		{
-			if (mode == 0)
+			if (mode == MODE_IN)
 			{
 				return frame < 14f;
 			}
@@ -166,11 +166,11 @@ namespace CharlieWin.map.specialModes.mode
 
 		public override int GetCharMove(int ID)
 		{
-			if (mode == 0 && frame > 1f && frame < 14f)
+			if (mode == MODE_IN && frame > 1f && frame < 14f)
 			{
-				return 3;
+				return CHAR_MOVE_LOCK;
 			}
-			return 0;
+			return CHAR_MOVE_NONE;
 		}
 
 		internal override void SetGradients(MapFX mapFx)
@@ -286,7 +286,7 @@ namespace CharlieWin.map.specialModes.mode
 		public override void Outit()
 		{
 			Sound.PlaySnd(Sound.Category.FX, "poweron");
-			mode = 1;
+			mode = MODE_OUT;
 			// Mode 1 counts frame down from 1, which fades the dimming out through the same dim
 			// used by the gradients.
 			frame = 1f;

@@ -39,13 +39,13 @@ namespace CharlieWin.map.specialModes.mode
             // then fires only once, on the packet that first changes the mode.
             int prevMode = this.mode;
             base.ClientNetReceive(reader);
-            if ((this.mode == 2) && (prevMode != 2))
+            if ((this.mode == MODE_NORMAL) && (prevMode != MODE_NORMAL))
             {
                 // A client entering mode 2 must start its own track, just as the host did in
                 // GoNormal.
                 this.GoNormal();
             }
-            if ((this.mode == 4) && (prevMode != 4))
+            if ((this.mode == MODE_AUX) && (prevMode != MODE_AUX))
             {
                 // Only the track is ended here. The rest of the closing setup runs in Update,
                 // because auxInit is still false on this client.
@@ -55,7 +55,7 @@ namespace CharlieWin.map.specialModes.mode
 
         public override void DrawMarkers()
         {
-            if (this.mode == 3)
+            if (this.mode == MODE_PRE)
             {
                 // Intro flash fades from opaque white to clear over the first second.
                 if (frame < 1f)
@@ -92,7 +92,7 @@ namespace CharlieWin.map.specialModes.mode
                     CharlieWin.text.Text.DrawText(this.text[1], (MapEdit.ScrollManager.screenSize / 2f) + new Vector2(0f, 240f), line2Color, 1f, 1);
                 }
             }
-            else if (this.mode == 2)
+            else if (this.mode == MODE_NORMAL)
             {
                 // Mode 2 restarts frame at 0, so both lines stay fully visible until 7.9 s and
                 // fade together by 8 s.
@@ -107,17 +107,17 @@ namespace CharlieWin.map.specialModes.mode
                     CharlieWin.text.Text.DrawText(this.text[1], (MapEdit.ScrollManager.screenSize / 2f) + new Vector2(0f, 240f), linesColor, 1f, 1);
                 }
             }
-            else if (this.mode == 0)
+            else if (this.mode == MODE_IN)
             {
                 // Reaches full white at frame 0.25.
                 SpriteTools.sprite.Draw(Game1.nullTex, new Rectangle(0, 0, (int) MapEdit.ScrollManager.screenSize.X, (int) MapEdit.ScrollManager.screenSize.Y), new Color(1f, 1f, 1f, frame * 4f));
             }
-            else if (this.mode == 1)
+            else if (this.mode == MODE_OUT)
             {
                 // Opaque at frame 0.25 and clear at 0.5. Earlier frames give alpha above 1.
                 SpriteTools.sprite.Draw(Game1.nullTex, new Rectangle(0, 0, (int) MapEdit.ScrollManager.screenSize.X, (int) MapEdit.ScrollManager.screenSize.Y), new Color(1f, 1f, 1f, (0.5f - frame) * 4f));
             }
-            else if (this.mode == 4)
+            else if (this.mode == MODE_AUX)
             {
                 if (frame < 1f)
                 {
@@ -130,7 +130,7 @@ namespace CharlieWin.map.specialModes.mode
                 }
             }
             TrackMgr trackMgr = Game1.map.specialModeMgr.trackMgr;
-            if (this.mode == 2)
+            if (this.mode == MODE_NORMAL)
             {
                 float timeLeft = trackMgr.GetTimeLeft();
                 // White-out over the track's last second, leading into the closing flash.
@@ -145,7 +145,7 @@ namespace CharlieWin.map.specialModes.mode
                     Game1.Map().brite = 0.7f;
                 }
             }
-            if (this.mode == 4)
+            if (this.mode == MODE_AUX)
             {
                 Game1.Map().brite = 0.55f;
                 if (frame > 15f)
@@ -181,7 +181,7 @@ namespace CharlieWin.map.specialModes.mode
                     CharlieWin.text.Text.DrawText(this.text[2], MapEdit.ScrollManager.screenSize / 2f, new Color(1f, 1f, 1f, alpha), 1f, 1);
                 }
             }
-            else if ((this.mode != 3) && (frame > 8f))
+            else if ((this.mode != MODE_PRE) && (frame > 8f))
             {
                 // The track display waits until the intro text has faded at 8 s.
                 trackMgr.Draw();
@@ -211,7 +211,7 @@ namespace CharlieWin.map.specialModes.mode
 
         public override float GetMusicVol()
         {
-            if ((this.mode == 4) && (frame > 25f))
+            if ((this.mode == MODE_AUX) && (frame > 25f))
             {
                 // Music volume falls linearly from 1 at frame 25 to 0 at frame 30. Example: frame
                 // 27.5 gives 0.5. The mode ends once frame passes 30, before the volume could go
@@ -223,7 +223,7 @@ namespace CharlieWin.map.specialModes.mode
 
         public override int GetCharMove(int ID)
         {
-            return 0;
+            return CHAR_MOVE_NONE;
         }
 
         public override void EarlyEnd()
@@ -241,7 +241,7 @@ namespace CharlieWin.map.specialModes.mode
             // The track starts before the mode switch. Frame is reset so all mode-2 timings count
             // from the track's start.
             Game1.map.specialModeMgr.trackMgr.Init(1);
-            this.mode = 2;
+            this.mode = MODE_NORMAL;
             frame = 0f;
         }
 
@@ -250,7 +250,7 @@ namespace CharlieWin.map.specialModes.mode
             // Text lines must exist before DrawMarkers runs, because every mode indexes text[0] to
             // text[2].
             this.text = new StringBuilder[] { new StringBuilder(CharlieText.fireline1), new StringBuilder(CharlieText.fireline2), new StringBuilder(CharlieText.fireline3) };
-            this.mode = 3;
+            this.mode = MODE_PRE;
             frame = 0f;
             this.pBeat = 0;
             this.auxInit = false;
@@ -317,7 +317,7 @@ namespace CharlieWin.map.specialModes.mode
         {
             switch (this.mode)
             {
-                case 3:
+                case MODE_PRE:
                     if (frame > 1.75f)
                     {
                         // Brightness climbs from 1.75 s and reaches +2.5 at 2 s. Mode 2 opens with
@@ -327,7 +327,7 @@ namespace CharlieWin.map.specialModes.mode
                     }
                     break;
 
-                case 2:
+                case MODE_NORMAL:
                     if (frame < 1f)
                     {
                         mapFx.brite += (1f - frame) * 2.5f;
@@ -425,7 +425,7 @@ namespace CharlieWin.map.specialModes.mode
                     }
                     break;
 
-                case 4:
+                case MODE_AUX:
                     mapFx.tR += (((float) Math.Cos((double) (frame * 3f))) * 0.3f) + 1f;
                     mapFx.tG += (((float) Math.Sin((double) (frame * 5f))) * 0.3f) + 0.3f;
                     break;
@@ -448,7 +448,7 @@ namespace CharlieWin.map.specialModes.mode
             this.pBeat = Game1.map.specialModeMgr.trackMgr.curBeat;
             switch (this.mode)
             {
-                case 3:
+                case MODE_PRE:
                     // The camera sweeps in from the right. The X offset is (2 - frame) * 300: 600
                     // at frame 0 and 0 at frame 2, when mode 2 takes over.
                     base.destVec = new Vector2(1080f + (((float) Math.Cos((double) ((2f - frame) * 0.5f))) * 100f) + 100f, 519f + (((float) Math.Sin((double) ((2f - frame) * 0.35f))) * 100f) + 100f);
@@ -458,7 +458,7 @@ namespace CharlieWin.map.specialModes.mode
                     MapEdit.ScrollManager.scroll.X += (2f - frame) * 300f;
                     break;
 
-                case 2:
+                case MODE_NORMAL:
                     base.destVec = new Vector2(980f + (((float) Math.Cos((double) (frame * 0.5f))) * 100f) + 100f, 519f + (((float) Math.Sin((double) (frame * 0.35f))) * 100f) + 100f);
                     base.destZoom = -8f + (((float) Math.Cos((double) (frame * 0.4f))) * 2f);
                     if (Game1.map.specialModeMgr.trackMgr.curBeat >= 128)
@@ -528,7 +528,7 @@ namespace CharlieWin.map.specialModes.mode
                     MapEdit.ScrollManager.scroll += QuakeManager.quake * Rand.GetRandomVec2(-5f, 5f, -5f, 5f);
                     break;
 
-                case 4:
+                case MODE_AUX:
                     base.origVec = new Vector2(5309f, 20f);
                     base.origZoom = -12f;
                     base.destVec = new Vector2(7609f, 530f);
@@ -594,7 +594,7 @@ namespace CharlieWin.map.specialModes.mode
             float prevFrame = base.frame;
             switch (this.mode)
             {
-                case 3:
+                case MODE_PRE:
                     base.frame += Game1.frameTime;
                     // The sound plays once, on the update where frame crosses 1.
                     if ((prevFrame < 1f) && (base.frame >= 1f))
@@ -607,7 +607,7 @@ namespace CharlieWin.map.specialModes.mode
                     }
                     break;
 
-                case 4:
+                case MODE_AUX:
                     // A client reaches mode 4 from the network without running SetAux, so the
                     // closing setup runs here on the first update.
                     if (!this.auxInit)
@@ -805,7 +805,7 @@ namespace CharlieWin.map.specialModes.mode
         {
             // Flag is set as soon as the closing sequence starts.
             Game1.player.SetFlags("trackfire");
-            this.mode = 4;
+            this.mode = MODE_AUX;
             frame = 0f;
             Game1.foreCharMgr.AddChar(new Vector3(8039f, 806f, 0f), "idle", 0, 0, -2f, "mortimer", 0f);
             Game1.foreCharMgr.AddChar(new Vector3(8339f, 806f, 0f), "idle", 0, 0, -2f, "circe", 0f);
