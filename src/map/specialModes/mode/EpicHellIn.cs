@@ -45,20 +45,19 @@ namespace CharlieWin.map.specialModes.mode
 			{
 				for (int i = 0; i < 4; i++)
 				{
-					float num = 10f - frame;
-					if (num < 0f)
+					float timeLeft = 10f - frame;
+					if (timeLeft < 0f)
 					{
-						num = 0f;
+						timeLeft = 0f;
 					}
 					if (Game1.character[i].exists)
 					{
 						// Depth Z drops from 2000 at frame 0 to 600 at frame 10, plus a per-slot
 						// stagger; slot 0 starts 300 deeper than slot 3.
-						Game1.character[i].loc = new Vector3(640f, 900f, 600f + num * 140f);
-						int num2 = i;
-						Game1.character[i].loc.Y += num2 * 50;
-						Game1.character[i].loc.X += -40 + num2 * 20;
-						Game1.character[i].loc.Z += (3 - num2) * 100;
+						Game1.character[i].loc = new Vector3(640f, 900f, 600f + timeLeft * 140f);
+						Game1.character[i].loc.Y += i * 50;
+						Game1.character[i].loc.X += -40 + i * 20;
+						Game1.character[i].loc.Z += (3 - i) * 100;
 						Game1.character[i].cAnim.SetAnimation("fly");
 						Game1.character[i].face = 1;
 						Game1.character[i].state = 1;
@@ -107,20 +106,20 @@ namespace CharlieWin.map.specialModes.mode
 		{
 			// Filter falls from 1 to a floor of 0.1 by frame 2.7, then climbs back to 1 over
 			// frames 10 to 11.
-			float num = (3f - frame) / 3f;
-			if (num < 0.1f)
+			float filter = (3f - frame) / 3f;
+			if (filter < 0.1f)
 			{
-				num = 0.1f;
+				filter = 0.1f;
 			}
 			if (frame > 10f)
 			{
-				num += frame - 10f;
-				if (num > 1f)
+				filter += frame - 10f;
+				if (filter > 1f)
 				{
-					num = 1f;
+					filter = 1f;
 				}
 			}
-			return num;
+			return filter;
 		}
 
 		internal override void SetGradients(MapFX mapFx)
@@ -131,31 +130,31 @@ namespace CharlieWin.map.specialModes.mode
 			}
 			if (frame > 2f && frame < 10f)
 			{
-				float num = 0f;
+				float bottomRamp = 0f;
 				// Triangle ramp: rises over frames 2 to 5 and falls to 0 at 10.
-				num = ((!(frame < 5f)) ? ((10f - frame) / 5f) : ((frame - 2f) / 3f));
-				mapFx.bR += num;
-				mapFx.bG += num * 0.5f;
+				bottomRamp = ((!(frame < 5f)) ? ((10f - frame) / 5f) : ((frame - 2f) / 3f));
+				mapFx.bR += bottomRamp;
+				mapFx.bG += bottomRamp * 0.5f;
 			}
 			if (frame > 1f && frame < 10f)
 			{
-				float num2 = 0f;
-				num2 = ((!(frame < 4f)) ? ((10f - frame) / 6f) : ((frame - 1f) / 3f));
-				mapFx.tR += num2 * 2f;
+				float topRamp = 0f;
+				topRamp = ((!(frame < 4f)) ? ((10f - frame) / 6f) : ((frame - 1f) / 3f));
+				mapFx.tR += topRamp * 2f;
 			}
 			if (frame > 8f && frame < 12f)
 			{
 				// A glow that peaks at frame 10 as the players arrive, fading out by 12.
-				float num3 = (frame - 8f) / 2f;
+				float arrivalGlow = (frame - 8f) / 2f;
 				if (frame >= 10f)
 				{
-					num3 = (12f - frame) / 2f;
+					arrivalGlow = (12f - frame) / 2f;
 				}
-				mapFx.tR += num3;
-				mapFx.tG += num3 * 0.5f;
-				mapFx.bR += num3;
-				mapFx.bG += num3 * 0.5f;
-				mapFx.brite += num3 * 0.2f;
+				mapFx.tR += arrivalGlow;
+				mapFx.tG += arrivalGlow * 0.5f;
+				mapFx.bR += arrivalGlow;
+				mapFx.bG += arrivalGlow * 0.5f;
+				mapFx.brite += arrivalGlow * 0.2f;
 			}
 			if (frame < 10f)
 			{
