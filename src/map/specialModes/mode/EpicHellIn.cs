@@ -11,8 +11,8 @@ namespace CharlieWin.map.specialModes.mode
 		public override void Init()
 		{
 			frame = 0f;
-			mode = 0;
-			CharlieWin.sfx.Music.SetMusic(26);
+			mode = MODE_IN;
+			CharlieWin.sfx.Music.SetMusic(CharlieWin.sfx.Music.TRACK_CHOIR);
 			base.Init();
 		}
 
@@ -25,9 +25,9 @@ namespace CharlieWin.map.specialModes.mode
 		{
 			if (frame < 10f)
 			{
-				return 3;
+				return CHAR_MOVE_LOCK;
 			}
-			return 0;
+			return CHAR_MOVE_NONE;
 		}
 
 		public override void Update()
@@ -59,8 +59,8 @@ namespace CharlieWin.map.specialModes.mode
 						Game1.character[i].loc.X += -40 + i * 20;
 						Game1.character[i].loc.Z += (3 - i) * 100;
 						Game1.character[i].cAnim.SetAnimation("fly");
-						Game1.character[i].face = 1;
-						Game1.character[i].state = 1;
+						Game1.character[i].face = CharlieWin.character.Character.FACE_RIGHT;
+						Game1.character[i].state = CharlieWin.character.Character.STATE_AIR;
 						Game1.character[i].traj = default(Vector3);
 					}
 				}
@@ -68,7 +68,7 @@ namespace CharlieWin.map.specialModes.mode
 			else
 			{
 				// Called on every frame from 10 to 12.
-				CharlieWin.sfx.Music.SetMusic(35);
+				CharlieWin.sfx.Music.SetMusic(CharlieWin.sfx.Music.TRACK_FORTRESS);
 			}
 			if (frame > 12f)
 			{
