@@ -73,44 +73,44 @@ namespace CharlieWin.map.specialModes.mode
 						Game1.character[i].loc = new Vector3(1500f, 960f, 0f);
 						break;
 					}
-					Vector3 vector = Game1.character[i].loc;
+					Vector3 paramedicLoc = Game1.character[i].loc;
 					Game1.character[i].face = Rand.GetRandomInt(0, 2);
 					// The paramedic offset is mirrored by facing; each defIdx has its own offset
 					// so the defib pose lines up.
-					float num = (Game1.character[i].face != 1) ? (-1f) : 1f;
+					float faceSign = (Game1.character[i].face != 1) ? (-1f) : 1f;
 					switch (Game1.character[i].defIdx)
 					{
 					case 0:
-						vector.X -= 48.31f * num;
-						vector.Y -= 4.39f;
+						paramedicLoc.X -= 48.31f * faceSign;
+						paramedicLoc.Y -= 4.39f;
 						break;
 					case 1:
-						vector.X -= 79.06f * num;
-						vector.Y -= 4.39f;
+						paramedicLoc.X -= 79.06f * faceSign;
+						paramedicLoc.Y -= 4.39f;
 						break;
 					case 2:
-						vector.X -= 79.06f * num;
-						vector.Y -= 32.21f;
+						paramedicLoc.X -= 79.06f * faceSign;
+						paramedicLoc.Y -= 32.21f;
 						break;
 					case 3:
-						vector.X -= 128.84f * num;
-						vector.Y -= 125.55f;
+						paramedicLoc.X -= 128.84f * faceSign;
+						paramedicLoc.Y -= 125.55f;
 						break;
 					case 4:
-						vector.X -= 48.31f * num;
-						vector.Y -= 4.39f;
+						paramedicLoc.X -= 48.31f * faceSign;
+						paramedicLoc.Y -= 4.39f;
 						break;
 					}
-					Game1.character[i + 4].Init(vector, -1, "paramedic", Character.Team.GoodGuys);
+					Game1.character[i + 4].Init(paramedicLoc, -1, "paramedic", Character.Team.GoodGuys);
 					// The player and the paramedic share a random start frame so the two
 					// animations stay in sync.
-					float num2 = Rand.GetRandomFloat(0f, 55f);
+					float startFrame = Rand.GetRandomFloat(0f, 55f);
 					Game1.character[i].state = 0;
 					Game1.character[i + 4].state = 0;
 					Game1.character[i].cAnim.SetAnimation("defibbed", true);
 					Game1.character[i + 4].cAnim.SetAnimation("defib", true);
-					Game1.character[i].cAnim.frame = num2;
-					Game1.character[i + 4].cAnim.frame = num2;
+					Game1.character[i].cAnim.frame = startFrame;
+					Game1.character[i + 4].cAnim.frame = startFrame;
 				}
 			}
 			Game1.character[8].Init(new Vector3(1845f, 850f, 0f), -1, "mortimer", Character.Team.BadGuys);
@@ -134,34 +134,34 @@ namespace CharlieWin.map.specialModes.mode
 		{
 			for (int i = 0; i < 4; i++)
 			{
-				Vector3 vector = Game1.character[i].loc;
-				float num = (Game1.character[i].face != 1) ? (-1f) : 1f;
+				Vector3 paramedicLoc = Game1.character[i].loc;
+				float faceSign = (Game1.character[i].face != 1) ? (-1f) : 1f;
 				switch (Game1.character[i].defIdx)
 				{
 				case 0:
-					vector.X -= 48.31f * num;
-					vector.Y -= 4.39f;
+					paramedicLoc.X -= 48.31f * faceSign;
+					paramedicLoc.Y -= 4.39f;
 					break;
 				case 1:
-					vector.X -= 79.06f * num;
-					vector.Y -= 4.39f;
+					paramedicLoc.X -= 79.06f * faceSign;
+					paramedicLoc.Y -= 4.39f;
 					break;
 				case 2:
-					vector.X -= 79.06f * num;
-					vector.Y -= 32.21f;
+					paramedicLoc.X -= 79.06f * faceSign;
+					paramedicLoc.Y -= 32.21f;
 					break;
 				case 3:
-					vector.X -= 128.84f * num;
+					paramedicLoc.X -= 128.84f * faceSign;
 					// This Y differs from the one used in Init (140.55 here, 125.55 there), so
 					// defIdx 3 paramedics move after the first update.
-					vector.Y -= 140.55f;
+					paramedicLoc.Y -= 140.55f;
 					break;
 				case 4:
-					vector.X -= 48.31f * num;
-					vector.Y -= 4.39f;
+					paramedicLoc.X -= 48.31f * faceSign;
+					paramedicLoc.Y -= 4.39f;
 					break;
 				}
-				Game1.character[i + 4].loc = vector;
+				Game1.character[i + 4].loc = paramedicLoc;
 			}
 		}
 
@@ -187,41 +187,41 @@ namespace CharlieWin.map.specialModes.mode
 
 		internal override void SetGradients(MapFX mapFx)
 		{
-			float num = 0f;
-			float num2 = 0f;
-			float num3 = 0f;
-			float num4 = 0f;
+			float flash = 0f;
+			float red = 0f;
+			float green = 0f;
+			float blue = 0f;
 			// Four 0.3-second flashes, one per boss reveal; tint weights rise from 0 over each
-			// window while num falls, and effects apply only while num is above 0.1.
+			// window while flash falls, and effects apply only while flash is above 0.1.
 			if (frame >= 6f && frame < 6.3f)
 			{
-				num = 6.3f - frame;
-				num2 = frame - 6f;
+				flash = 6.3f - frame;
+				red = frame - 6f;
 			}
 			if (frame >= 6.3f && frame < 6.6f)
 			{
-				num = 6.6f - frame;
-				num4 = frame - 6.3f;
+				flash = 6.6f - frame;
+				blue = frame - 6.3f;
 			}
 			if (frame >= 6.6f && frame < 6.9f)
 			{
-				num = 6.9f - frame;
-				num3 = frame - 6.6f;
+				flash = 6.9f - frame;
+				green = frame - 6.6f;
 			}
 			if (frame >= 6.9f && frame < 8f)
 			{
-				// The last window runs to 8, but num falls below 0.1 at 7.1, so the flash ends
+				// The last window runs to 8, but flash falls below 0.1 at 7.1, so the flash ends
 				// there.
-				num = 7.2f - frame;
-				num2 = frame - 6.9f;
+				flash = 7.2f - frame;
+				red = frame - 6.9f;
 			}
-			if (num > 0.1f)
+			if (flash > 0.1f)
 			{
-				mapFx.sat -= num * 2f;
-				mapFx.gamma -= num;
-				mapFx.bR += num2 * 2f;
-				mapFx.bG += num3 * 2f;
-				mapFx.bB += num4 * 2f;
+				mapFx.sat -= flash * 2f;
+				mapFx.gamma -= flash;
+				mapFx.bR += red * 2f;
+				mapFx.bG += green * 2f;
+				mapFx.bB += blue * 2f;
 			}
 		}
 
@@ -323,13 +323,13 @@ namespace CharlieWin.map.specialModes.mode
 
 		public override void Update()
 		{
-			float num = frame;
+			float prevFrame = frame;
 			frame += Game1.frameTime;
 			if (frame < 3f)
 			{
 				origVec = MapEdit.ScrollManager.scroll;
 			}
-			if (num < 8.2f && frame >= 8.2f)
+			if (prevFrame < 8.2f && frame >= 8.2f)
 			{
 				Game1.character[8].cAnim.SetAnimation("murdera");
 			}
@@ -342,7 +342,7 @@ namespace CharlieWin.map.specialModes.mode
 				Game1.character[i].face = 0;
 			}
 			// One sound per reveal cut, at the same four times the camera cuts.
-			if ((num <= 6f && frame > 6f) || (num <= 6.3f && frame > 6.3f) || (num <= 6.6f && frame > 6.6f) || (num <= 6.9f && frame > 6.9f))
+			if ((prevFrame <= 6f && frame > 6f) || (prevFrame <= 6.3f && frame > 6.3f) || (prevFrame <= 6.6f && frame > 6.6f) || (prevFrame <= 6.9f && frame > 6.9f))
 			{
 				Sound.PlaySnd(Sound.Category.FX, "freakfx");
 			}
@@ -371,7 +371,7 @@ namespace CharlieWin.map.specialModes.mode
 			{
 				Game1.character[8].charKeys.keyRight = true;
 			}
-			if (num < 13f && frame >= 13f)
+			if (prevFrame < 13f && frame >= 13f)
 			{
 				Music.SetMusic(3);
 			}
@@ -404,8 +404,8 @@ namespace CharlieWin.map.specialModes.mode
 				// White flash over the first half-second; brightness falls from 2 to 0.
 				FXDraw.SetBurst(Rand.GetRandomVec2(0.49f, 0.51f, 0.49f, 0.51f), (0.5f - frame) * 2f);
 				SpriteTools.BeginAdditive();
-				float num = (0.5f - frame) * 4f;
-				SpriteTools.sprite.Draw(Game1.nullTex, new Rectangle(0, 0, (int)MapEdit.ScrollManager.screenSize.X, (int)MapEdit.ScrollManager.screenSize.Y), new Color(num, num, num, 1f));
+				float flashBrite = (0.5f - frame) * 4f;
+				SpriteTools.sprite.Draw(Game1.nullTex, new Rectangle(0, 0, (int)MapEdit.ScrollManager.screenSize.X, (int)MapEdit.ScrollManager.screenSize.Y), new Color(flashBrite, flashBrite, flashBrite, 1f));
 				SpriteTools.End();
 			}
 		}
