@@ -77,7 +77,7 @@ namespace CharlieWin.map.specialModes.mode
 					Game1.character[i].face = Rand.GetRandomInt(0, 2);
 					// The paramedic offset is mirrored by facing; each defIdx has its own offset
 					// so the defib pose lines up.
-					float faceSign = (Game1.character[i].face != 1) ? (-1f) : 1f;
+					float faceSign = (Game1.character[i].face != Character.FACE_RIGHT) ? (-1f) : 1f;
 					switch (Game1.character[i].defIdx)
 					{
 					case 0:
@@ -105,19 +105,19 @@ namespace CharlieWin.map.specialModes.mode
 					// The player and the paramedic share a random start frame so the two
 					// animations stay in sync.
 					float startFrame = Rand.GetRandomFloat(0f, 55f);
-					Game1.character[i].state = 0;
-					Game1.character[i + 4].state = 0;
+					Game1.character[i].state = Character.STATE_GROUND;
+					Game1.character[i + 4].state = Character.STATE_GROUND;
 					Game1.character[i].cAnim.SetAnimation("defibbed", true);
 					Game1.character[i + 4].cAnim.SetAnimation("defib", true);
 					Game1.character[i].cAnim.frame = startFrame;
 					Game1.character[i + 4].cAnim.frame = startFrame;
 				}
 			}
-			Game1.character[8].Init(new Vector3(1845f, 850f, 0f), -1, "mortimer", Character.Team.BadGuys);
-			Game1.character[9].Init(new Vector3(2045f, 700f, 0f), -1, "tepes", Character.Team.BadGuys);
-			Game1.character[10].Init(new Vector3(2245f, 900f, 0f), -1, "circe", Character.Team.BadGuys);
-			Game1.character[11].Init(new Vector3(2445f, 1100f, 0f), -1, "baal", Character.Team.BadGuys);
-			Game1.character[8].cAnim.SetAnimation("murder");
+			Game1.character[CHAR_MORTIMER].Init(new Vector3(1845f, 850f, 0f), -1, "mortimer", Character.Team.BadGuys);
+			Game1.character[CHAR_TEPES].Init(new Vector3(2045f, 700f, 0f), -1, "tepes", Character.Team.BadGuys);
+			Game1.character[CHAR_CIRCE].Init(new Vector3(2245f, 900f, 0f), -1, "circe", Character.Team.BadGuys);
+			Game1.character[CHAR_BAAL].Init(new Vector3(2445f, 1100f, 0f), -1, "baal", Character.Team.BadGuys);
+			Game1.character[CHAR_MORTIMER].cAnim.SetAnimation("murder");
 			Game1.character[12].Init(new Vector3(1645f, 750f, 0f), -1, "zombie", Character.Team.BadGuys);
 			Game1.character[13].Init(new Vector3(1765f, 1000f, 0f), -1, "zombie", Character.Team.BadGuys);
 			Game1.character[14].Init(new Vector3(2045f, 800f, 0f), -1, "zombie", Character.Team.BadGuys);
@@ -126,7 +126,7 @@ namespace CharlieWin.map.specialModes.mode
 			{
 				Game1.character[j].cAnim.key = Rand.GetRandomInt(0, 20);
 			}
-			Music.SetMusic(24);
+			Music.SetMusic(Music.TRACK_RAINDRONE);
 			base.Init();
 		}
 
@@ -135,7 +135,7 @@ namespace CharlieWin.map.specialModes.mode
 			for (int i = 0; i < 4; i++)
 			{
 				Vector3 paramedicLoc = Game1.character[i].loc;
-				float faceSign = (Game1.character[i].face != 1) ? (-1f) : 1f;
+				float faceSign = (Game1.character[i].face != Character.FACE_RIGHT) ? (-1f) : 1f;
 				switch (Game1.character[i].defIdx)
 				{
 				case 0:
@@ -229,7 +229,7 @@ namespace CharlieWin.map.specialModes.mode
 		{
 			if (frame > 3f)
 			{
-				destVec.X = Game1.character[8].loc.X;
+				destVec.X = Game1.character[CHAR_MORTIMER].loc.X;
 				destVec.Y = origVec.Y;
 				if (frame < 5f)
 				{
@@ -248,7 +248,7 @@ namespace CharlieWin.map.specialModes.mode
 						{
 							// Reveal order is Tepes, Baal, Circe, Mortimer; each cut shakes for
 							// its first 0.1 s, scaled by the time left.
-							MapEdit.ScrollManager.scroll = new Vector2(Game1.character[9].loc.X, Game1.character[9].loc.Y - 300f);
+							MapEdit.ScrollManager.scroll = new Vector2(Game1.character[CHAR_TEPES].loc.X, Game1.character[CHAR_TEPES].loc.Y - 300f);
 							MapEdit.ScrollManager.zoom = -4f;
 							if (frame < 6.1f)
 							{
@@ -257,7 +257,7 @@ namespace CharlieWin.map.specialModes.mode
 						}
 						if (frame >= 6.3f && frame < 6.6f)
 						{
-							MapEdit.ScrollManager.scroll = new Vector2(Game1.character[11].loc.X, Game1.character[11].loc.Y - 300f);
+							MapEdit.ScrollManager.scroll = new Vector2(Game1.character[CHAR_BAAL].loc.X, Game1.character[CHAR_BAAL].loc.Y - 300f);
 							MapEdit.ScrollManager.zoom = -4f;
 							if (frame < 6.4f)
 							{
@@ -266,7 +266,7 @@ namespace CharlieWin.map.specialModes.mode
 						}
 						if (frame >= 6.6f && frame < 6.9f)
 						{
-							MapEdit.ScrollManager.scroll = new Vector2(Game1.character[10].loc.X, Game1.character[10].loc.Y - 300f);
+							MapEdit.ScrollManager.scroll = new Vector2(Game1.character[CHAR_CIRCE].loc.X, Game1.character[CHAR_CIRCE].loc.Y - 300f);
 							MapEdit.ScrollManager.zoom = -4f;
 							if (frame < 6.7f)
 							{
@@ -275,7 +275,7 @@ namespace CharlieWin.map.specialModes.mode
 						}
 						if (frame >= 6.9f && frame < 8f)
 						{
-							MapEdit.ScrollManager.scroll = new Vector2(Game1.character[8].loc.X, Game1.character[8].loc.Y - 300f);
+							MapEdit.ScrollManager.scroll = new Vector2(Game1.character[CHAR_MORTIMER].loc.X, Game1.character[CHAR_MORTIMER].loc.Y - 300f);
 							MapEdit.ScrollManager.zoom = -4f;
 							if (frame < 7f)
 							{
@@ -287,7 +287,7 @@ namespace CharlieWin.map.specialModes.mode
 							// From 8 to 11 the camera eases out of the Mortimer close-up back to
 							// the wide shot.
 							MapEdit.ScrollManager.zoom = -4f + (origZoom - -4f) * Trig.GetCosProg((frame - 8f) / 3f);
-							MapEdit.ScrollManager.scroll = new Vector2(Game1.character[8].loc.X, Game1.character[8].loc.Y - 300f) + (new Vector2(destVec.X, origVec.Y) - new Vector2(Game1.character[8].loc.X, Game1.character[8].loc.Y - 300f)) * Trig.GetCosProg((frame - 8f) / 3f);
+							MapEdit.ScrollManager.scroll = new Vector2(Game1.character[CHAR_MORTIMER].loc.X, Game1.character[CHAR_MORTIMER].loc.Y - 300f) + (new Vector2(destVec.X, origVec.Y) - new Vector2(Game1.character[CHAR_MORTIMER].loc.X, Game1.character[CHAR_MORTIMER].loc.Y - 300f)) * Trig.GetCosProg((frame - 8f) / 3f);
 						}
 					}
 				}
@@ -331,15 +331,15 @@ namespace CharlieWin.map.specialModes.mode
 			}
 			if (prevFrame < 8.2f && frame >= 8.2f)
 			{
-				Game1.character[8].cAnim.SetAnimation("murdera");
+				Game1.character[CHAR_MORTIMER].cAnim.SetAnimation("murdera");
 			}
 			// Clearing AI jobs every frame keeps the bosses and zombies idle and facing the same
 			// way for the whole scene.
 			for (int i = 8; i < 16; i++)
 			{
-				Game1.character[i].charAI.job = 0;
+				Game1.character[i].charAI.job = CharlieWin.ai.AI.JOB_IDLE;
 				Game1.character[i].charAI.jobFrame = 1f;
-				Game1.character[i].face = 0;
+				Game1.character[i].face = Character.FACE_LEFT;
 			}
 			// One sound per reveal cut, at the same four times the camera cuts.
 			if ((prevFrame <= 6f && frame > 6f) || (prevFrame <= 6.3f && frame > 6.3f) || (prevFrame <= 6.6f && frame > 6.6f) || (prevFrame <= 6.9f && frame > 6.9f))
@@ -353,33 +353,33 @@ namespace CharlieWin.map.specialModes.mode
 			}
 			if (frame > 9f)
 			{
-				Game1.character[11].charKeys.keyRight = true;
+				Game1.character[CHAR_BAAL].charKeys.keyRight = true;
 				if (frame > 9.25f)
 				{
-					Game1.character[11].charKeys.keyUp = true;
+					Game1.character[CHAR_BAAL].charKeys.keyUp = true;
 				}
 			}
 			if (frame > 10f)
 			{
-				Game1.character[9].charKeys.keyRight = true;
+				Game1.character[CHAR_TEPES].charKeys.keyRight = true;
 			}
 			if (frame > 10.5f)
 			{
-				Game1.character[10].charKeys.keyRight = true;
+				Game1.character[CHAR_CIRCE].charKeys.keyRight = true;
 			}
 			if (frame > 12f)
 			{
-				Game1.character[8].charKeys.keyRight = true;
+				Game1.character[CHAR_MORTIMER].charKeys.keyRight = true;
 			}
 			if (prevFrame < 13f && frame >= 13f)
 			{
-				Music.SetMusic(3);
+				Music.SetMusic(Music.TRACK_RAIN);
 			}
 			// After frame 16 the paramedics and bosses are set up for play; slots 8 to 11 are
 			// removed after Kill.
 			if (frame > 16f)
 			{
-				CharlieWin.player.squiddlus.PlayerEmail.SendEmail(34, 0);
+				CharlieWin.player.squiddlus.PlayerEmail.SendEmail(CharlieWin.player.squiddlus.EmailBank.EMAIL_PAUL_1_CHARLIE, 0);
 				for (int j = 0; j < 4; j++)
 				{
 					if (Game1.character[j].exists)
