@@ -64,16 +64,16 @@ namespace CharlieWin.map.specialModes.mode
             else if(frame<2f){fade=1f;}
             else{fade=3f-frame;}
             
-            // num stays 0, so the burn subtractions below leave the colours unchanged.
-            float num=0f;
+            // burn stays 0, so the burn subtractions below leave the colours unchanged.
+            float burn=0f;
 
-            float num2=fade;
-            if(num2>0.9f){num2=0.9f;}
-            num*=0.5f;
+            float cappedFade=fade;
+            if(cappedFade>0.9f){cappedFade=0.9f;}
+            burn*=0.5f;
 
-            mapFx.burnR-=num;
-            mapFx.burnG-=num;
-            mapFx.burnB-=num;
+            mapFx.burnR-=burn;
+            mapFx.burnG-=burn;
+            mapFx.burnB-=burn;
             
             if(fade>0f)
             {
