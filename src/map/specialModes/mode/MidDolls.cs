@@ -10,7 +10,7 @@ namespace CharlieWin.map.specialModes.mode
     {
         public override void Init()
         {
-            mode=0;
+            mode=MODE_IN;
             frame=0f;
             base.Init();
         }
