@@ -80,21 +80,21 @@ namespace CharlieWin.map.specialModes.mode
                         }
                         else
                         {
-                            // Despite its name, allOn is true while any player is still airborne
-                            // (Z > 128) or in state 1. The boat only leaves when no player is.
-                            bool allOn = false;
+                            // anyAirborne is true while any player is still airborne (Z > 128)
+                            // or in state 1. The boat only leaves when no player is.
+                            bool anyAirborne = false;
                             for (int n = 0; n < 4; n++)
                             {
                                 if (Game1.character[n].exists == true)
                                 {
                                     if (Game1.character[n].loc.Z > 128 || Game1.character[n].state == 1)
                                     {
-                                        allOn = true;
+                                        anyAirborne = true;
                                     }
                                 }
                             }
 
-                            if (allOn == false)
+                            if (anyAirborne == false)
                             {
                                 mode = 2;
                                 frame = 0;
