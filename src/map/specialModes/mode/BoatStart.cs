@@ -17,9 +17,9 @@ namespace CharlieWin.map.specialModes.mode
 
         public override void Init()
         {
-            // Mode 3 is the wait, during which joining is allowed. Mode 2 is the movement, during
-            // which barriers are off and the HUD hides after 2 seconds.
-            mode = 3;
+            // MODE_PRE is the wait, during which joining is allowed. MODE_NORMAL is the movement,
+            // during which barriers are off and the HUD hides after 2 seconds.
+            mode = MODE_PRE;
             frame = 0;
             speed = 0;
             base.Init();
@@ -27,7 +27,7 @@ namespace CharlieWin.map.specialModes.mode
 
         public override int GetCharMove(int ID)
         {
-            if (mode == 2)
+            if (mode == MODE_NORMAL)
             {
                 return CHAR_MOVE_LOCK;
             }
@@ -36,7 +36,7 @@ namespace CharlieWin.map.specialModes.mode
 
         internal override bool GetNoBarriers()
         {
-            if (mode == 2) {
+            if (mode == MODE_NORMAL) {
                 return true;
             }
             return false;
@@ -44,7 +44,7 @@ namespace CharlieWin.map.specialModes.mode
 
         internal override bool GetHideHUD()
         {
-            if (mode == 2 && frame > 2) {
+            if (mode == MODE_NORMAL && frame > 2) {
                 return true;
             }
             return false;
@@ -52,7 +52,7 @@ namespace CharlieWin.map.specialModes.mode
 
         internal override bool GetHideCharMarkers()
         {
-            if (mode == 3)
+            if (mode == MODE_PRE)
             {
                 return false;
             }
@@ -61,7 +61,7 @@ namespace CharlieWin.map.specialModes.mode
 
         internal override bool CanJoin()
         {
-            if (mode == 3)
+            if (mode == MODE_PRE)
             {
                 return true;
             }
@@ -72,7 +72,7 @@ namespace CharlieWin.map.specialModes.mode
         {
             switch (mode)
             {
-                case 3: // Wait for fall
+                case MODE_PRE: // Wait for fall
                     {
                         if (frame < 2)
                         {
@@ -81,13 +81,13 @@ namespace CharlieWin.map.specialModes.mode
                         else
                         {
                             // anyAirborne is true while any player is still airborne (Z > 128)
-                            // or in state 1. The boat only leaves when no player is.
+                            // or in STATE_AIR. The boat only leaves when no player is.
                             bool anyAirborne = false;
                             for (int n = 0; n < 4; n++)
                             {
                                 if (Game1.character[n].exists == true)
                                 {
-                                    if (Game1.character[n].loc.Z > 128 || Game1.character[n].state == 1)
+                                    if (Game1.character[n].loc.Z > 128 || Game1.character[n].state == Character.STATE_AIR)
                                     {
                                         anyAirborne = true;
                                     }
@@ -96,7 +96,7 @@ namespace CharlieWin.map.specialModes.mode
 
                             if (anyAirborne == false)
                             {
-                                mode = 2;
+                                mode = MODE_NORMAL;
                                 frame = 0;
                                 speed = 0;
                             }
@@ -104,7 +104,7 @@ namespace CharlieWin.map.specialModes.mode
                         break;
                     }
 
-                case 2: // Move forward
+                case MODE_NORMAL: // Move forward
                     {
                         float prevFrame = frame;
                         frame += Game1.frameTime;
@@ -144,10 +144,10 @@ namespace CharlieWin.map.specialModes.mode
                                 Seg seg = layer.seg[s];
                                 if (seg != null)
                                 {
-                                    if (Game1.textures[seg.texture].cell[seg.idx].flags == 61)
+                                    if (Game1.textures[seg.texture].cell[seg.idx].flags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_MOAT)
                                     {
                                         // prevLoc ends up holding the X of the last boat segment
-                                        // found. It stays 0 if no segment has flags 61, and then
+                                        // found. It stays 0 if no segment has MAP_FLAGS_MOAT, and then
                                         // the exit check never fires.
                                         seg.loc.X += speed * Game1.frameTime;
 
