@@ -242,9 +242,9 @@ namespace CharlieWin.map.specialModes.mode
                         break;
                     }
                     Vector2 loc = NetPacker.ReadVec2(reader);
-                    int flag = NetPacker.ReadByte(reader);
+                    int weaponIdx = NetPacker.ReadByte(reader);
 
-                    Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.WEAPON, new Vector3(loc.X, loc.Y, 0), Vector3.Zero, 0f, 0f, flag, -1);
+                    Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.WEAPON, new Vector3(loc.X, loc.Y, 0), Vector3.Zero, 0f, 0f, weaponIdx, -1);
                 }
             }
 
@@ -846,7 +846,7 @@ namespace CharlieWin.map.specialModes.mode
                             }
                             break;
                         case THROW_PHASE_REEL_IN:
-                            bool notOnScreen = false;
+                            bool anyOnScreen = false;
                             for (int i = 0; i < 4; i++)
                             {
                                 if (Game1.character[i].exists)
@@ -891,12 +891,12 @@ namespace CharlieWin.map.specialModes.mode
                                         }
                                     }
 
-                                    // Despite its name, notOnScreen is true while any baby is
-                                    // still right of screen X -50, meaning still visible. The
-                                    // phase waits until every baby is off the left edge.
+                                    // anyOnScreen is true while any baby is still right of
+                                    // screen X -50, meaning still visible. The phase waits
+                                    // until every baby is off the left edge.
                                     if (MapEdit.ScrollManager.GetScreenLoc(Game1.character[i + 4].loc, 0).X > -50)
                                     {
-                                        notOnScreen = true;
+                                        anyOnScreen = true;
                                     }
 
                                     //check cash
@@ -937,7 +937,7 @@ namespace CharlieWin.map.specialModes.mode
                                     }
                                 }
                             }
-                            if (notOnScreen)
+                            if (anyOnScreen)
                             {
                                 break;
                             }
