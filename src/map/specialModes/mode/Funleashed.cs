@@ -48,7 +48,7 @@ namespace CharlieWin.map.specialModes.mode
         /// </summary>
         private const int DOZER_IDX = 8;
 
-        private int throwPhase = 0;
+        private int throwPhase = THROW_PHASE_NONE;
 
         private Vector3 jumpVec;
 
@@ -99,7 +99,7 @@ namespace CharlieWin.map.specialModes.mode
         public override void Init()
         {
             throwCount = 0;
-            throwPhase = 0;
+            throwPhase = THROW_PHASE_NONE;
 
             needsNetSendTrash = false;
 
@@ -116,7 +116,7 @@ namespace CharlieWin.map.specialModes.mode
                 {
                     Game1.character[i].mp = 0;
                     Game1.character[i].loc.Z = 0;
-                    Game1.character[i].state = 0;
+                    Game1.character[i].state = Character.STATE_GROUND;
                     Game1.character[i].cAnim.SetAnimation("run");
                     // The babies are staggered by player index. Slots 2 and 3 are shifted 320 left
                     // so they sit behind slots 0 and 1. Example: i=2 gives (400+200-320+300,
@@ -181,13 +181,13 @@ namespace CharlieWin.map.specialModes.mode
             if (needsNetSendTrash)
             {
                 writer.Write(true);
-                // Only live particles of type 5 are sent. Each entry is an index, an XY position
+                // Only live particles of type WEAPON are sent. Each entry is an index, an XY position
                 // and the flags byte naming the trash weapon. The list ends with -1, which
                 // ClientNetReceive reads until it finds.
                 for(int i=0; i<Game1.pMan.particle.Length; i++)
                 {
                     if(Game1.pMan.particle[i].exists
-                        && Game1.pMan.particle[i].type == 5)
+                        && Game1.pMan.particle[i].type == CharlieWin.particles.ParticleCatalog.WEAPON)
                     {
                         NetPacker.WriteSmallInt(writer, i);
                         NetPacker.WriteVec2(writer, new Vector2(Game1.pMan.particle[i].loc.X, Game1.pMan.particle[i].loc.Y));
@@ -1090,7 +1090,7 @@ namespace CharlieWin.map.specialModes.mode
                                 Game1.character[jumpDude].loc = jumpVec + (
                                     (Game1.character[DOZER_IDX].loc + new Vector3(0, 0, 500) - jumpVec) * (frame));
                                 Game1.character[jumpDude].loc.Z += (float)
-                                    Math.Sin((frame) * 3.1415927f) * 500;
+                                    Math.Sin((frame) * MathHelper.Pi) * 500;
                                 Game1.character[jumpDude].state = Character.STATE_AIR;
                                 Game1.character[jumpDude].face = Character.FACE_RIGHT;
 
