@@ -93,13 +93,13 @@ public class GlowsMgr {
 		}
 
 		internal void Update(float frameTime) {
-			// Despite the name, this holds tenths. When the tenth changes, the trajectory gets a
+			// Frame in tenths before this update. When the tenth changes, the trajectory gets a
 			// random nudge, about ten times a second.
-			int oldframeHundredths = (int)(frame * 10f);
+			int prevFrameTenths = (int)(frame * 10f);
 			frame -= frameTime;
 			loc += traj * frameTime;
 
-			if (oldframeHundredths != (int)(frame * 10f)) {
+			if (prevFrameTenths != (int)(frame * 10f)) {
 				traj += Rand.GetRandomVec2(-1, 1, -1, 1) * 20;
 			}
 
