@@ -124,8 +124,8 @@ public class GlowsMgr {
 
 		internal void Draw(float alpha) {
 			float brite = 0f;
-			if (Game1.camMgr.fxBrite[5].GetBrite() > 0) {
-				brite = Game1.camMgr.fxBrite[5].GetBrite();
+			if (Game1.camMgr.fxBrite[director.CamMgr.PHANTOM].GetBrite() > 0) {
+				brite = Game1.camMgr.fxBrite[director.CamMgr.PHANTOM].GetBrite();
 				// Within 500 units of the scroll centre (500² = 250000), the extra brightness
 				// scales down with squared distance.
 				float distSq = ((loc.X - MapEdit.ScrollManager.scroll.X) * (loc.X - MapEdit.ScrollManager.scroll.X) +
