@@ -52,26 +52,26 @@ namespace CharlieWin.particles.particles.evilproj
 		}
 		public override void Draw(Particle p, float brite)
 		{
-			float num = (float)Math.Cos(p.frame * 5f + p.size) * 0.1f;
-			float num2 = (float)Math.Cos(p.frame * 2f + p.size) * 50f;
-			Vector2 vector = new Vector2((float)Math.Cos(p.frame * 25f + p.size) * 0.12f + 1f, (float)Math.Sin(p.frame * 25f + p.size) * 0.12f + 1f);
+			float wobble = (float)Math.Cos(p.frame * 5f + p.size) * 0.1f;
+			float bob = (float)Math.Cos(p.frame * 2f + p.size) * 50f;
+			Vector2 scale = new Vector2((float)Math.Cos(p.frame * 25f + p.size) * 0.12f + 1f, (float)Math.Sin(p.frame * 25f + p.size) * 0.12f + 1f);
 			// During the first 0.2 of life the sprite stretches; frame 9.9 gives X scaled by 0.5
 			// and Y raised by 0.5.
 			if (p.frame > 9.8f)
 			{
-				vector.Y += (10f - p.frame) * 5f;
-				vector.X *= (10f - p.frame) * 5f;
+				scale.Y += (10f - p.frame) * 5f;
+				scale.X *= (10f - p.frame) * 5f;
 			}
-			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc))), 14, vector * new Vector2(1.3f, 0.6f) * MapEdit.ScrollManager.cannedDepth[0], num, 0f, 0f, 0f, 0.25f);
-			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 162, vector * 1.3f * MapEdit.ScrollManager.cannedDepth[0], num, 0.1f, brite, 1f, 1f);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc))), 14, scale * new Vector2(1.3f, 0.6f) * MapEdit.ScrollManager.cannedDepth[0], wobble, 0f, 0f, 0f, 0.25f);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, bob)), 162, scale * 1.3f * MapEdit.ScrollManager.cannedDepth[0], wobble, 0.1f, brite, 1f, 1f);
 			// Sprite is mirrored to face its direction of travel.
 			if ((double)p.traj.X > 0.0)
 			{
-				Game1.drawMgr.GetSpritesTexture().DrawFlipped(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 158, vector * 0.6f * MapEdit.ScrollManager.cannedDepth[0], num, brite, brite, brite, 1f);
+				Game1.drawMgr.GetSpritesTexture().DrawFlipped(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, bob)), 158, scale * 0.6f * MapEdit.ScrollManager.cannedDepth[0], wobble, brite, brite, brite, 1f);
 			}
 			else
 			{
-				Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 158, vector * 0.6f * MapEdit.ScrollManager.cannedDepth[0], num, brite, brite, brite, 1f);
+				Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, bob)), 158, scale * 0.6f * MapEdit.ScrollManager.cannedDepth[0], wobble, brite, brite, brite, 1f);
 			}
 			base.Draw(p, brite);
 		}
