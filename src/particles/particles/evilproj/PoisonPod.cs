@@ -22,13 +22,13 @@ namespace CharlieWin.particles.particles.evilproj
 			p.draw = 0;
 			// Reservoir choice: the k-th existing character replaces the pick with chance 1/k, so
 			// every existing character is equally likely.
-			int num = 0;
+			int existingCount = 0;
 			for (int i = 0; i < 4; i++)
 			{
 				if (Game1.character[i].exists)
 				{
-					num++;
-					if (Rand.CoinToss(1f / (float)num))
+					existingCount++;
+					if (Rand.CoinToss(1f / (float)existingCount))
 					{
 						p.flags = i;
 					}
@@ -39,23 +39,23 @@ namespace CharlieWin.particles.particles.evilproj
 		}
 		public override void Update(Particle p)
 		{
-			Vector3 vector = Game1.character[p.flags].loc - p.loc;
+			Vector3 wantedTraj = Game1.character[p.flags].loc - p.loc;
 			// Wanted velocity is 100 times the offset, steered toward at 300 per second on each
 			// axis.
-			vector *= 100f;
-			if ((double)vector.X > (double)p.traj.X)
+			wantedTraj *= 100f;
+			if ((double)wantedTraj.X > (double)p.traj.X)
 			{
 				p.traj.X += Game1.frameTime * 300f;
 			}
-			if ((double)vector.X < (double)p.traj.X)
+			if ((double)wantedTraj.X < (double)p.traj.X)
 			{
 				p.traj.X -= Game1.frameTime * 300f;
 			}
-			if ((double)vector.Y > (double)p.traj.Y)
+			if ((double)wantedTraj.Y > (double)p.traj.Y)
 			{
 				p.traj.Y += Game1.frameTime * 300f;
 			}
-			if ((double)vector.Y < (double)p.traj.Y)
+			if ((double)wantedTraj.Y < (double)p.traj.Y)
 			{
 				p.traj.Y -= Game1.frameTime * 300f;
 			}
@@ -96,23 +96,23 @@ namespace CharlieWin.particles.particles.evilproj
 		}
 		public override void Draw(Particle p, float brite)
 		{
-			float num = (float)Math.Cos(p.frame * 5f) * 0.1f;
-			float num2 = (float)Math.Cos(p.frame * 2f) * 50f;
-			Vector2 vector = new Vector2((float)Math.Cos(p.frame * 25f) * 0.12f + 1f, (float)Math.Sin(p.frame * 25f) * 0.12f + 1f);
+			float wobble = (float)Math.Cos(p.frame * 5f) * 0.1f;
+			float bob = (float)Math.Cos(p.frame * 2f) * 50f;
+			Vector2 scale = new Vector2((float)Math.Cos(p.frame * 25f) * 0.12f + 1f, (float)Math.Sin(p.frame * 25f) * 0.12f + 1f);
 			if (p.frame > 9.8f)
 			{
-				vector.Y += (10f - p.frame) * 5f;
-				vector.X *= (10f - p.frame) * 5f;
+				scale.Y += (10f - p.frame) * 5f;
+				scale.X *= (10f - p.frame) * 5f;
 			}
-			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc))), 14, vector * new Vector2(1.3f, 0.6f) * MapEdit.ScrollManager.cannedDepth[0], num, 0f, 0f, 0f, 0.25f);
-			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 162, vector * 1.3f * MapEdit.ScrollManager.cannedDepth[0], num, 0.1f, brite, 1f, 1f);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc))), 14, scale * new Vector2(1.3f, 0.6f) * MapEdit.ScrollManager.cannedDepth[0], wobble, 0f, 0f, 0f, 0.25f);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, bob)), 162, scale * 1.3f * MapEdit.ScrollManager.cannedDepth[0], wobble, 0.1f, brite, 1f, 1f);
 			if ((double)p.traj.X > 0.0)
 			{
-				Game1.drawMgr.GetSpritesTexture().DrawFlipped(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 158, vector * 0.6f * MapEdit.ScrollManager.cannedDepth[0], num, brite, brite, brite, 1f);
+				Game1.drawMgr.GetSpritesTexture().DrawFlipped(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, bob)), 158, scale * 0.6f * MapEdit.ScrollManager.cannedDepth[0], wobble, brite, brite, brite, 1f);
 			}
 			else
 			{
-				Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, num2)), 158, vector * 0.6f * MapEdit.ScrollManager.cannedDepth[0], num, brite, brite, brite, 1f);
+				Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, bob)), 158, scale * 0.6f * MapEdit.ScrollManager.cannedDepth[0], wobble, brite, brite, brite, 1f);
 			}
 			base.Draw(p, brite);
 		}
