@@ -87,7 +87,7 @@ namespace CharlieWin.particles.particles.evilproj
 				{
 					Vector3 randomVec = Rand.GetRandomVec3(500f);
 					float angle = Trig.GetAngle(default(Vector2), new Vector2(randomVec.X, randomVec.Y - randomVec.Z));
-					Game1.pMan.AddParticle(37, p.loc, randomVec, 5f, angle, 0, p.owner);
+					Game1.pMan.AddParticle(ParticleCatalog.POISON_SWING, p.loc, randomVec, 5f, angle, 0, p.owner);
 				}
 				p.exists = false;
 				CharlieWin.sfx.Sound.PlaySnd(Sound.Category.FX, "chunk");
