@@ -52,15 +52,15 @@ namespace CharlieWin.particles.particles.evilproj
 		}
 		public override void Update(Particle p)
 		{
-			float frame = p.frame;
+			float prevFrame = p.frame;
 			p.frame -= Game1.frameTime;
 			// Hit is tested only on the single update where frame crosses 2, so each spike damages
 			// at most once.
-			if ((double)frame > 2.0 && (double)p.frame <= 2.0)
+			if ((double)prevFrame > 2.0 && (double)p.frame <= 2.0)
 			{
                 HitManager.CheckHit(p);
 			}
-			if (frame > 0.1f && p.frame <= 0.1f)
+			if (prevFrame > 0.1f && p.frame <= 0.1f)
 			{
                 CharlieWin.sfx.Sound.PlaySnd(Sound.Category.FX, "chunk");
 			}
@@ -71,28 +71,28 @@ namespace CharlieWin.particles.particles.evilproj
 		}
 		public override void Draw(Particle p, float brite)
 		{
-			float num = 0f;
+			float width = 0f;
 			// Rotation parity picks a random mirror, and the sprite is turned a half turn to
 			// match.
-			bool flag = (int)(p.rotation * 10f) % 2 == 0;
+			bool flip = (int)(p.rotation * 10f) % 2 == 0;
 			if (!(p.frame > 2.12f))
 			{
 				// Width grows from 0 at frame 2.12 to about 1.2 at frame 2.0, stays 1, then
 				// shrinks to 0 over the last 0.1.
-				num = ((!((double)p.frame > 2.0)) ? ((!(p.frame > 0.1f)) ? (p.frame * 10f) : 1f) : ((2.12f - p.frame) * 10f));
-				float num2 = 0f;
+				width = ((!((double)p.frame > 2.0)) ? ((!(p.frame > 0.1f)) ? (p.frame * 10f) : 1f) : ((2.12f - p.frame) * 10f));
+				float shake = 0f;
 				if (p.frame > 1.9f && (double)p.frame <= 2.0)
 				{
 					// Shakes just after the strike and just before retraction, fading as each
 					// window closes.
-					num2 += Rand.GetRandomFloat(-1f, 1f) * (p.frame - 1.9f) * 2f;
+					shake += Rand.GetRandomFloat(-1f, 1f) * (p.frame - 1.9f) * 2f;
 				}
 				if (p.frame >= 0.1f && p.frame < 0.2f)
 				{
-					num2 += Rand.GetRandomFloat(-1f, 1f) * (0.2f - p.frame) * 2f;
+					shake += Rand.GetRandomFloat(-1f, 1f) * (0.2f - p.frame) * 2f;
 				}
-				DrawFromTexture(p.loc + new Vector3(0f, 0f, -100f), 137, new Vector2(1f, 1f) * num * ((p.flags == 166) ? new Vector2(2f, 1f) : new Vector2(1f, 1f)) * p.size * 0.5f, 0f, 0.5f, 0f, 0f, 1f);
-				DrawFromTexture(p.loc + new Vector3(0f, 0f, -100f), p.flags, new Vector2(num, 1f) * p.size, p.rotation + num2 + (flag ? ((float)Math.PI) : 0f), 1f, 1f, 1f, 1f, flag ? SpriteEffects.FlipHorizontally : SpriteEffects.None);
+				DrawFromTexture(p.loc + new Vector3(0f, 0f, -100f), 137, new Vector2(1f, 1f) * width * ((p.flags == 166) ? new Vector2(2f, 1f) : new Vector2(1f, 1f)) * p.size * 0.5f, 0f, 0.5f, 0f, 0f, 1f);
+				DrawFromTexture(p.loc + new Vector3(0f, 0f, -100f), p.flags, new Vector2(width, 1f) * p.size, p.rotation + shake + (flip ? ((float)Math.PI) : 0f), 1f, 1f, 1f, 1f, flip ? SpriteEffects.FlipHorizontally : SpriteEffects.None);
 				base.Draw(p, brite);
 			}
 		}
