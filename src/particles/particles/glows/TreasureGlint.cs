@@ -28,42 +28,42 @@ namespace CharlieWin.particles.particles.glows
 		}
 		public override void Draw(Particle p, float brite)
 		{
-			float num = 1f;
+			float fade = 1f;
 			// Alpha rises and falls over the half-unit life, peaking at frame 0.25.
-			num = ((!((double)p.frame < 0.25)) ? ((0.5f - p.frame) * 4f) : (p.frame * 4f));
-			float num2 = 1f;
-			float num3 = 1f;
-			float num4 = 0.1f;
+			fade = ((!((double)p.frame < 0.25)) ? ((0.5f - p.frame) * 4f) : (p.frame * 4f));
+			float red = 1f;
+			float green = 1f;
+			float blue = 0.1f;
 			if (p.flags == 1)
 			{
-				num3 = 0.1f;
+				green = 0.1f;
 			}
 			if (p.flags == 2)
 			{
-				num4 = 1f;
-				num2 = 0.5f;
-				num3 = 0.5f;
+				blue = 1f;
+				red = 0.5f;
+				green = 0.5f;
 			}
 			if (p.flags == 3)
 			{
-				num4 = 0.5f;
-				num2 = 0.5f;
-				num3 = 0.1f;
+				blue = 0.5f;
+				red = 0.5f;
+				green = 0.1f;
 			}
 			// A horizontal bar, a vertical bar and a faint full square, all sharing one rotation.
-			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(1f, 0.1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation + p.frame * 2f, num2, num3, num4, num);
-			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(0.1f, 1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation + p.frame * 2f, num2, num3, num4, num);
-			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(1f, 1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation + p.frame * 2f, 1f, 1f, 1f, num * 0.2f);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(1f, 0.1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation + p.frame * 2f, red, green, blue, fade);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(0.1f, 1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation + p.frame * 2f, red, green, blue, fade);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(1f, 1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation + p.frame * 2f, 1f, 1f, 1f, fade * 0.2f);
 			// Only large glints, size 5 or more, add glows to the map.
 			if (!((double)p.size >= 5.0))
 			{
 				return;
 			}
 			// Glow strength follows remaining frame: frame 0.5 gives 1, falling to 0.
-			num = p.frame * 2f;
-			Game1.map.glowMgr.Add(1, MapEdit.ScrollManager.GetScreenLoc(p.loc), 0.3f * num, 0.3f * num, 0.06f * num, 1f);
+			fade = p.frame * 2f;
+			Game1.map.glowMgr.Add(1, MapEdit.ScrollManager.GetScreenLoc(p.loc), 0.3f * fade, 0.3f * fade, 0.06f * fade, 1f);
 			// Second glow sits 1600 above the ground and is rotated a quarter turn.
-			Game1.map.glowMgr.Add(1, MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc) + 1600f)), 1f * num, 0.5f * num, 0.1f * num, 1f, (float)Math.PI / 2f);
+			Game1.map.glowMgr.Add(1, MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc) + 1600f)), 1f * fade, 0.5f * fade, 0.1f * fade, 1f, (float)Math.PI / 2f);
 		}
 	}
 }
