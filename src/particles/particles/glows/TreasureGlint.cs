@@ -61,9 +61,9 @@ namespace CharlieWin.particles.particles.glows
 			}
 			// Glow strength follows remaining frame: frame 0.5 gives 1, falling to 0.
 			fade = p.frame * 2f;
-			Game1.map.glowMgr.Add(1, MapEdit.ScrollManager.GetScreenLoc(p.loc), 0.3f * fade, 0.3f * fade, 0.06f * fade, 1f);
+			Game1.map.glowMgr.Add(MapEdit.glows.GlowMgr.GLOW_NORMAL, MapEdit.ScrollManager.GetScreenLoc(p.loc), 0.3f * fade, 0.3f * fade, 0.06f * fade, 1f);
 			// Second glow sits 1600 above the ground and is rotated a quarter turn.
-			Game1.map.glowMgr.Add(1, MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc) + 1600f)), 1f * fade, 0.5f * fade, 0.1f * fade, 1f, (float)Math.PI / 2f);
+			Game1.map.glowMgr.Add(MapEdit.glows.GlowMgr.GLOW_NORMAL, MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc) + 1600f)), 1f * fade, 0.5f * fade, 0.1f * fade, 1f, (float)Math.PI / 2f);
 		}
 	}
 }
