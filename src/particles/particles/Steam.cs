@@ -34,7 +34,7 @@ namespace CharlieWin.particles.particles
 
 		public override void Update(Particle p)
 		{
-			float frame = p.frame;
+			float prevFrame = p.frame;
 			// After the first second spin grows and upward drift slows; above 100 it brakes twice
 			// as hard.
 			if (p.frame < 2f)
@@ -56,7 +56,7 @@ namespace CharlieWin.particles.particles
 			base.Update(p);
 			// Hits every frame; the result is not used, so the owner stays set.
 			HitManager.CheckHit(p);
-			if (!((int)(frame * 5f) == (int)(p.frame * 5f)))
+			if (!((int)(prevFrame * 5f) == (int)(p.frame * 5f)))
 			{
 				Rand.CoinToss(0.5f);
 			}
@@ -70,21 +70,21 @@ namespace CharlieWin.particles.particles
 				num = 0.9f;
 			}
 			_ = p.frame;
-			float num2 = 1f;
+			float alpha = 1f;
 			// Hidden for the first 0.3 seconds, then fades in over 0.2 and fades out from 2 down.
 			if (p.frame > 2.7f)
 			{
-				num2 = 0f;
+				alpha = 0f;
 			}
 			else if (p.frame > 2.5f)
 			{
-				num2 = (2.7f - p.frame) * 5f;
+				alpha = (2.7f - p.frame) * 5f;
 			}
 			if (p.frame < 2f)
 			{
-				num2 = p.frame / 2f;
+				alpha = p.frame / 2f;
 			}
-			num2 *= 0.7f;
+			alpha *= 0.7f;
 			Vector2 v = new Vector2(1f, 1f);
 			// Starts wide and flat, e.g. 2.6 left gives 2 by 0.8, then grows to a 3-wide cap.
 			if (p.frame > 2.5f)
@@ -101,7 +101,7 @@ namespace CharlieWin.particles.particles
 					v.X = 3f;
 				}
 			}
-			DrawFromTexture(p.loc, p.flags, new Vector2(1f, 1f) * v, p.rotation, 1f, 1f, 1f, num2, SpriteEffects.None);
+			DrawFromTexture(p.loc, p.flags, new Vector2(1f, 1f) * v, p.rotation, 1f, 1f, 1f, alpha, SpriteEffects.None);
 		}
 	}
 }
