@@ -69,7 +69,6 @@ namespace CharlieWin.particles.particles
 			{
 				num = 0.9f;
 			}
-			_ = p.frame;
 			float alpha = 1f;
 			// Hidden for the first 0.3 seconds, then fades in over 0.2 and fades out from 2 down.
 			if (p.frame > 2.7f)
