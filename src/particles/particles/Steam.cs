@@ -27,7 +27,7 @@ namespace CharlieWin.particles.particles
 			Vector2 screenLoc = ScrollManager.GetScreenLoc(p.loc);
 			if (screenLoc.X > -100f && screenLoc.X < ScrollManager.screenSize.X + 100f)
 			{
-				Sound.PlaySpre(12);
+				Sound.PlaySpre(Sound.SPRE_STEAM);
 			}
 			base.Init(p, loc, traj, size, rotation, flags, owner);
 		}
