@@ -30,7 +30,7 @@ namespace CharlieWin.particles.particles.evilproj
 				// Setting frame negative forces the burst below on this same update.
 				p.frame = -1f;
 			}
-			if ((double)p.frame <= 0.5)
+			if (p.frame <= 0.5)
 			{
 				for (int i = 0; i < 10; i++)
 				{
@@ -44,7 +44,7 @@ namespace CharlieWin.particles.particles.evilproj
 				CharlieWin.sfx.Sound.PlaySnd(Sound.Category.FX, "chunk");
 			}
 			// Pods left 200 pixels past the left screen edge are removed without bursting.
-			if ((double)MapEdit.ScrollManager.GetScreenLoc(p.loc).X < -200.0)
+			if (MapEdit.ScrollManager.GetScreenLoc(p.loc).X < -200.0)
 			{
 				p.exists = false;
 			}
@@ -65,7 +65,7 @@ namespace CharlieWin.particles.particles.evilproj
 			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc))), 14, scale * new Vector2(1.3f, 0.6f) * MapEdit.ScrollManager.cannedDepth[0], wobble, 0f, 0f, 0f, 0.25f);
 			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, bob)), 162, scale * 1.3f * MapEdit.ScrollManager.cannedDepth[0], wobble, 0.1f, brite, 1f, 1f);
 			// Sprite is mirrored to face its direction of travel.
-			if ((double)p.traj.X > 0.0)
+			if (p.traj.X > 0.0)
 			{
 				Game1.drawMgr.GetSpritesTexture().DrawFlipped(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, bob)), 158, scale * 0.6f * MapEdit.ScrollManager.cannedDepth[0], wobble, brite, brite, brite, 1f);
 			}

@@ -56,7 +56,7 @@ namespace CharlieWin.particles.particles.evilproj
 			p.frame -= Game1.frameTime;
 			// Hit is tested only on the single update where frame crosses 2, so each spike damages
 			// at most once.
-			if ((double)prevFrame > 2.0 && (double)p.frame <= 2.0)
+			if (prevFrame > 2.0 && p.frame <= 2.0)
 			{
                 HitManager.CheckHit(p);
 			}
@@ -64,7 +64,7 @@ namespace CharlieWin.particles.particles.evilproj
 			{
                 CharlieWin.sfx.Sound.PlaySnd(Sound.Category.FX, "chunk");
 			}
-			if ((double)p.frame < 0.0)
+			if (p.frame < 0.0)
 			{
 				p.exists = false;
 			}
@@ -79,9 +79,9 @@ namespace CharlieWin.particles.particles.evilproj
 			{
 				// Width grows from 0 at frame 2.12 to about 1.2 at frame 2.0, stays 1, then
 				// shrinks to 0 over the last 0.1.
-				width = ((!((double)p.frame > 2.0)) ? ((!(p.frame > 0.1f)) ? (p.frame * 10f) : 1f) : ((2.12f - p.frame) * 10f));
+				width = ((!(p.frame > 2.0)) ? ((!(p.frame > 0.1f)) ? (p.frame * 10f) : 1f) : ((2.12f - p.frame) * 10f));
 				float shake = 0f;
-				if (p.frame > 1.9f && (double)p.frame <= 2.0)
+				if (p.frame > 1.9f && p.frame <= 2.0)
 				{
 					// Shakes just after the strike and just before retraction, fading as each
 					// window closes.

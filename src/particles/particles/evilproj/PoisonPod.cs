@@ -28,7 +28,7 @@ namespace CharlieWin.particles.particles.evilproj
 				if (Game1.character[i].exists)
 				{
 					existingCount++;
-					if (Rand.CoinToss(1f / (float)existingCount))
+					if (Rand.CoinToss(1f / existingCount))
 					{
 						p.flags = i;
 					}
@@ -60,19 +60,19 @@ namespace CharlieWin.particles.particles.evilproj
 				p.traj.Y -= Game1.frameTime * 300f;
 			}
 			// Speed is capped at 400 on X and 300 on Y; Z is not steered.
-			if ((double)p.traj.X < -400.0)
+			if (p.traj.X < -400.0)
 			{
 				p.traj.X = -400f;
 			}
-			if ((double)p.traj.X > 400.0)
+			if (p.traj.X > 400.0)
 			{
 				p.traj.X = 400f;
 			}
-			if ((double)p.traj.Y < -300.0)
+			if (p.traj.Y < -300.0)
 			{
 				p.traj.Y = -300f;
 			}
-			if ((double)p.traj.Y > 300.0)
+			if (p.traj.Y > 300.0)
 			{
 				p.traj.Y = 300f;
 			}
@@ -81,7 +81,7 @@ namespace CharlieWin.particles.particles.evilproj
 				// Negative frame forces the burst in this update.
 				p.frame = -1f;
 			}
-			if ((double)p.frame <= 0.5)
+			if (p.frame <= 0.5)
 			{
 				for (int i = 0; i < 10; i++)
 				{
@@ -106,7 +106,7 @@ namespace CharlieWin.particles.particles.evilproj
 			}
 			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc))), 14, scale * new Vector2(1.3f, 0.6f) * MapEdit.ScrollManager.cannedDepth[0], wobble, 0f, 0f, 0f, 0.25f);
 			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, bob)), 162, scale * 1.3f * MapEdit.ScrollManager.cannedDepth[0], wobble, 0.1f, brite, 1f, 1f);
-			if ((double)p.traj.X > 0.0)
+			if (p.traj.X > 0.0)
 			{
 				Game1.drawMgr.GetSpritesTexture().DrawFlipped(MapEdit.ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, bob)), 158, scale * 0.6f * MapEdit.ScrollManager.cannedDepth[0], wobble, brite, brite, brite, 1f);
 			}

@@ -30,7 +30,7 @@ namespace CharlieWin.particles.particles.glows
 		{
 			float fade = 1f;
 			// Alpha rises and falls over the half-unit life, peaking at frame 0.25.
-			fade = ((!((double)p.frame < 0.25)) ? ((0.5f - p.frame) * 4f) : (p.frame * 4f));
+			fade = ((!(p.frame < 0.25)) ? ((0.5f - p.frame) * 4f) : (p.frame * 4f));
 			float red = 1f;
 			float green = 1f;
 			float blue = 0.1f;
@@ -55,7 +55,7 @@ namespace CharlieWin.particles.particles.glows
 			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(0.1f, 1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation + p.frame * 2f, red, green, blue, fade);
 			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(1f, 1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation + p.frame * 2f, 1f, 1f, 1f, fade * 0.2f);
 			// Only large glints, size 5 or more, add glows to the map.
-			if (!((double)p.size >= 5.0))
+			if (!(p.size >= 5.0))
 			{
 				return;
 			}
