@@ -163,12 +163,12 @@ namespace CharlieWin.map.specialModes.mode
                                     Game1.character[n].loc.X += speed * Game1.frameTime;
 
                                     // Each collision cell is 128 units, so one map screen (1280)
-                                    // is 10 cells. Each player's cell is marked 4 as they pass.
+                                    // is 10 cells. Each player's cell is marked COL_LEV_2 as they pass.
                                     int i = (int)(Game1.character[n].loc.X / 128.0f);
                                     int j = (int)(Game1.character[n].loc.Y / 128.0f);
                                     if (i < Game1.Map().xSize * 10)
                                     {
-                                        Game1.Map().col[i, j] = 4;
+                                        Game1.Map().col[i, j] = MapEdit.map.Map.COL_LEV_2;
                                     }
                                 }
                             }
@@ -177,7 +177,7 @@ namespace CharlieWin.map.specialModes.mode
                             // right edge. With xSize = 5, that is past X = 5500.
                             if(prevLoc > Game1.Map().xSize * 1280 - 900)
                             {
-                                if (Game1.map.transMgr.trans == 0)
+                                if (Game1.map.transMgr.trans == TransitionMgr.TRANS_NONE)
                                 {
                                     Game1.map.transMgr.DoBlackTrans("castleboat2", true, 0);
                                 }
