@@ -139,7 +139,7 @@ namespace CharlieWin.map.specialModes.mode
         }
         internal override Vector2 GetXActionVec(Character c)
         {
-            if (Game1.map.transMgr.trans != 0)
+            if (Game1.map.transMgr.trans != TransitionMgr.TRANS_NONE)
             {
                 return base.GetXActionVec(c);
             }
@@ -263,7 +263,7 @@ namespace CharlieWin.map.specialModes.mode
 
         public override void DrawMarkers()
         {
-            if(Game1.map.transMgr.trans != 0)
+            if(Game1.map.transMgr.trans != TransitionMgr.TRANS_NONE)
             {
                 return;
             }
@@ -575,7 +575,7 @@ namespace CharlieWin.map.specialModes.mode
 
                         // During a map transition, ready checks are skipped so that nobody grabs
                         // while the screen is changing.
-                        if(Game1.map.transMgr.trans != 0)
+                        if(Game1.map.transMgr.trans != TransitionMgr.TRANS_NONE)
                         {
                             break;
                         }
