@@ -254,7 +254,7 @@ namespace CharlieWin.map
 
 			latestContextMap=Game1.worldMap.GetLatestContextMap(Path.GetFileNameWithoutExtension(path),latestContextMap);
 
-            PresenceMgr.SetMode(2, latestContextMap);
+            PresenceMgr.SetMode(PresenceMgr.QUESTING, latestContextMap);
 
 			int smashIdx=0;
 			// Actor and smashable indices restart at 0 for each level so that they line up with

@@ -382,7 +382,7 @@ namespace CharlieWin.netplay
 
                                     state = STATE_HOST;
 
-                                    PresenceMgr.SetMode(5);
+                                    PresenceMgr.SetMode(PresenceMgr.LOBBY_LIVE);
 
                                     // partyMode is reset to false at the start of Host(bool, int),
                                     // so this branch only runs if something sets it again while
@@ -507,7 +507,7 @@ namespace CharlieWin.netplay
                                     session.GamerLeft += new EventHandler<GamerLeftEventArgs>(session_GamerLeft);
 
                                     state = STATE_CLIENT;
-                                    PresenceMgr.SetMode(5);
+                                    PresenceMgr.SetMode(PresenceMgr.LOBBY_LIVE);
                                 }
                                 catch (Exception)
                                 {
@@ -549,7 +549,7 @@ namespace CharlieWin.netplay
                                     session.GamerLeft += new EventHandler<GamerLeftEventArgs>(session_GamerLeft);
 
                                     state = STATE_CLIENT;
-                                    PresenceMgr.SetMode(5);
+                                    PresenceMgr.SetMode(PresenceMgr.LOBBY_LIVE);
                                     // Shows a notice for each signed-in gamer whose privileges do
                                     // not allow online sessions. The join itself has already
                                     // completed.

@@ -1123,7 +1123,7 @@ namespace CharlieWin.player
                                 {
                                     Game1.gamerPlayerMap.charID[ply.ID].active = false;
                                     p.state = 0;
-                                    CharlieXBLA.xdktools.PresenceMgr.SetMode(2);
+                                    CharlieXBLA.xdktools.PresenceMgr.SetMode(CharlieXBLA.xdktools.PresenceMgr.QUESTING);
                                 }
                                 else if (p.keyA)
                                 {

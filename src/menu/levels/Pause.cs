@@ -433,7 +433,7 @@ namespace CharlieWin.menu.levels
                     {              
                         Game1.mainPlayerIndex = o;
                         Game1.menu.DoLevelTrans(Menu.LEVEL_MAIN);
-                        PresenceMgr.SetMode(1);
+                        PresenceMgr.SetMode(PresenceMgr.MAINMENU);
 
                         Game1.player.GetMainPlayer().store.Reset();
                         Game1.player.GetMainPlayer().store.GetDevice(false);
