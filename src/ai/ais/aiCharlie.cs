@@ -14,29 +14,29 @@ namespace CharlieWin.ai.ais
                 // In broom mode the random draw is ignored and job 4 always wins.
                 if (Game1.map.specialModeMgr.IsBrooms())
                 {
-                    SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
                 }
                 else
                 if (flip < 0.25f)
                 {
                     // Odds outside broom mode: 25% job 1, 10% job 4, 40% job 3, 25% job 0. Job 0
                     // lasts only 0.5 to 1 s, so the AI picks again soon.
-                    SetJob(charAI, 1, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(3, 5));
                 }
                 else
                 if (flip < 0.35f)
                 {
-                    SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
                 }
                 else
                 if (flip < 0.75f)
                 {
-                    SetJob(charAI, 3, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_FIND_WEAPON_BAT, Rand.GetRandomFloat(3, 5));
 
                 }
                 else
                 {
-                    SetJob(charAI, 0, Rand.GetRandomFloat(0.5f, 1));
+                    SetJob(charAI, JOB_IDLE, Rand.GetRandomFloat(0.5f, 1));
                 }
 
 
@@ -63,34 +63,34 @@ namespace CharlieWin.ai.ais
                 float flip = Rand.GetRandomFloat(0, 1);
                 if (Game1.map.specialModeMgr.IsBrooms())
                 {
-                    SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
                 }
                 else
                     if (flip < 0.25f)
                     {
                         // Odds: 25% job 1, 10% job 4, 25% job 3, 15% job 25 (lasting 5 to 7 s),
                         // 25% job 0.
-                        SetJob(charAI, 1, Rand.GetRandomFloat(3, 5));
+                        SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(3, 5));
                     }
                     else
                         if (flip < 0.35f)
                         {
-                            SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                            SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
                         }
                         else
                             if (flip < 0.6f)
                             {
-                                SetJob(charAI, 3, Rand.GetRandomFloat(3, 5));
+                                SetJob(charAI, JOB_FIND_WEAPON_BAT, Rand.GetRandomFloat(3, 5));
 
                             }
                             else
                                 if (flip < 0.75f)
                                 {
-                                    SetJob(charAI, 25, Rand.GetRandomFloat(5, 7));
+                                    SetJob(charAI, JOB_SNIPER, Rand.GetRandomFloat(5, 7));
                                 }
                                 else
                                 {
-                                    SetJob(charAI, 0, Rand.GetRandomFloat(0.5f, 1));
+                                    SetJob(charAI, JOB_IDLE, Rand.GetRandomFloat(0.5f, 1));
                                 }
 
 
@@ -119,7 +119,7 @@ namespace CharlieWin.ai.ais
                     case 22:
                         // SetJob may leave the job unchanged, so the result is read back from
                         // charAI.job before the X target is set.
-                        SetJob(charAI, 4, 5);
+                        SetJob(charAI, JOB_RANDOM_WALK, 5);
                         if (charAI.job == 4)
                         {
                             charAI.vtarg.X = Rand.GetRandomFloat(2000, 2100);
@@ -133,7 +133,7 @@ namespace CharlieWin.ai.ais
                         }
                         break;
                     default:
-                        SetJob(charAI, 22, 2);
+                        SetJob(charAI, JOB_BE_A_BOAT, 2);
                         break;
                 }
 
@@ -154,7 +154,7 @@ namespace CharlieWin.ai.ais
         {
             if (charAI.jobFrame < 0)
             {
-                SetJob(charAI, 35, 1);
+                SetJob(charAI, JOB_RUNNING_MAN_RIGHT, 1);
             }
         
             // Cleared every frame, so anything that sets activated is undone on the next update.
@@ -181,7 +181,7 @@ namespace CharlieWin.ai.ais
             if (charAI.jobFrame < 0)
             {
                 
-                    SetJob(charAI, 4, 1);
+                    SetJob(charAI, JOB_RANDOM_WALK, 1);
                 
             }
             // If something switches this character to job 1, the expired frame counter makes it go
@@ -213,17 +213,17 @@ namespace CharlieWin.ai.ais
                 float flip = Rand.GetRandomFloat(0, 1);
                 if (flip < 0.3f)
                 {
-                    SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
 
                 }
                 else
                     if (flip < 0.95f)
                     {
-                        SetJob(charAI, 7, Rand.GetRandomFloat(0.5f, 1));
+                        SetJob(charAI, JOB_SPECIAL, Rand.GetRandomFloat(0.5f, 1));
                     }
                     else
                     {
-                        SetJob(charAI, 0, Rand.GetRandomFloat(0.5f, 1));
+                        SetJob(charAI, JOB_IDLE, Rand.GetRandomFloat(0.5f, 1));
                     }
 
 
@@ -248,18 +248,18 @@ namespace CharlieWin.ai.ais
 
                 if (flip < 0.5f)
                 {
-                    SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
                     // If job 4 was refused, fall back to a 0.1 s job 0 so a new roll happens
                     // almost at once.
                     if (charAI.job != 4)
                     {
-                        SetJob(charAI, 0,0.1f);
+                        SetJob(charAI, JOB_IDLE,0.1f);
                     }
                 }
                 else 
                     
                     {
-                        SetJob(charAI, 0, Rand.GetRandomFloat(1, 2));
+                        SetJob(charAI, JOB_IDLE, Rand.GetRandomFloat(1, 2));
                     }
 
 
@@ -285,17 +285,17 @@ namespace CharlieWin.ai.ais
                 float flip = Rand.GetRandomFloat(0, 1);
                 if (flip < 0.25f)
                 {
-                    SetJob(charAI, 1, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(3, 5));
                 }
                 else
                     if (flip < 0.75f)
                     {
-                        SetJob(charAI, 3, Rand.GetRandomFloat(3, 5));
+                        SetJob(charAI, JOB_FIND_WEAPON_BAT, Rand.GetRandomFloat(3, 5));
 
                     }
                     else
                     {
-                        SetJob(charAI, 0, Rand.GetRandomFloat(0.5f, 1));
+                        SetJob(charAI, JOB_IDLE, Rand.GetRandomFloat(0.5f, 1));
                     }
 
                 if (!Game1.map.specialModeMgr.IsHighway())
@@ -318,7 +318,7 @@ namespace CharlieWin.ai.ais
                     {
                         // Reached only when no existing character from index 4 up has a nonzero
                         // team. The earlier roll is then overridden.
-                        SetJob(charAI, 5, Rand.GetRandomFloat(1, 2));
+                        SetJob(charAI, JOB_WALK_RIGHT, Rand.GetRandomFloat(1, 2));
 
                     }
 
@@ -352,7 +352,7 @@ namespace CharlieWin.ai.ais
                 if ((Game1.character[charAI.ID].aiCounterRest <= 0) &&
                     (Game1.character[charAI.ID].counterer == true))
                 {
-                    SetJob(charAI, 1, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(3, 5));
                     Game1.character[charAI.ID].aiCounterFrame = Rand.GetRandomFloat(2, 4);
                 }
                 else
@@ -360,28 +360,28 @@ namespace CharlieWin.ai.ais
 
                     if (flip < 0.1f)
                     {
-                        SetJob(charAI, 1, Rand.GetRandomFloat(3, 5));
+                        SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(3, 5));
                     }
                     else
                         if (flip < 0.4f)
                         {
-                            SetJob(charAI, 6, Rand.GetRandomFloat(3, 5));
+                            SetJob(charAI, JOB_FIND_WEAPON_CRATE, Rand.GetRandomFloat(3, 5));
 
                         }
                         else
                             if (flip < 0.8f)
                             {
-                                SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                                SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
                             }
                             else
                                 if (flip < 0.9f)
                                 {
-                                    SetJob(charAI, 2, Rand.GetRandomFloat(0.5f, 1));
+                                    SetJob(charAI, JOB_RUN_AWAY, Rand.GetRandomFloat(0.5f, 1));
 
                                 }
                                 else
                                 {
-                                    SetJob(charAI, 0, Rand.GetRandomFloat(0.5f, 1));
+                                    SetJob(charAI, JOB_IDLE, Rand.GetRandomFloat(0.5f, 1));
                                 }
 
 
@@ -400,7 +400,7 @@ namespace CharlieWin.ai.ais
                                 {
                                     if (Rand.CoinToss(0.5f))
                                     {
-                                        SetJob(charAI, 23, 3);
+                                        SetJob(charAI, JOB_FIND_BRAIN, 3);
                                     }
                                 }
                             }
@@ -424,7 +424,7 @@ namespace CharlieWin.ai.ais
             if (charAI.jobFrame < 0)
             {
 
-                SetJob(charAI, 10, 1);
+                SetJob(charAI, JOB_RUN_LEFT_WHEN_HOSTILES, 1);
 
             }
 
@@ -484,19 +484,19 @@ namespace CharlieWin.ai.ais
                 float flip = Rand.GetRandomFloat(0, 1);
                 if (Game1.map.specialModeMgr.IsBrooms())
                 {
-                    SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
 
                 }
                 else            
                 if (flip < 0.2f)
                 {
-                    SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
                 }
                 else
 
                     if (flip < 0.3f)
                     {
-                        SetJob(charAI, 3, Rand.GetRandomFloat(3, 5));
+                        SetJob(charAI, JOB_FIND_WEAPON_BAT, Rand.GetRandomFloat(3, 5));
 
                     }
                     else
@@ -504,16 +504,16 @@ namespace CharlieWin.ai.ais
                        
                             if (flip < 0.6f)
                             {
-                                SetJob(charAI, 14, Rand.GetRandomFloat(3, 5));
+                                SetJob(charAI, JOB_RUN_FIND_WEAPON_BAT, Rand.GetRandomFloat(3, 5));
                             }
                             else
                                 if (flip < 0.8f)
                                 {
-                                    SetJob(charAI, 8, Rand.GetRandomFloat(0.5f, 1));
+                                    SetJob(charAI, JOB_FIND_WEAPON_CHAINSAW, Rand.GetRandomFloat(0.5f, 1));
                                 }
                                 else
                                 {
-                                    SetJob(charAI, 16, Rand.GetRandomFloat(0.5f, 1));
+                                    SetJob(charAI, JOB_RUN_FIND_WEAPON_CHAINSAW, Rand.GetRandomFloat(0.5f, 1));
                                 }
 
 
@@ -539,19 +539,19 @@ namespace CharlieWin.ai.ais
                 float flip = Rand.GetRandomFloat(0, 1);
                 if (Game1.map.specialModeMgr.IsBrooms())
                 {
-                    SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
 
                 }
                 else
                 if (flip < 0.2f)
                 {
-                    SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
                 }
                 else
 
                     if (flip < 0.25f)
                     {
-                        SetJob(charAI, 3, Rand.GetRandomFloat(3, 5));
+                        SetJob(charAI, JOB_FIND_WEAPON_BAT, Rand.GetRandomFloat(3, 5));
 
                     }
                     else
@@ -559,21 +559,21 @@ namespace CharlieWin.ai.ais
 
                         if (flip < 0.4f)
                         {
-                            SetJob(charAI, 14, Rand.GetRandomFloat(3, 5));
+                            SetJob(charAI, JOB_RUN_FIND_WEAPON_BAT, Rand.GetRandomFloat(3, 5));
                         }
                         else
                             if (flip < 0.45f)
                             {
-                                SetJob(charAI, 8, Rand.GetRandomFloat(0.5f, 1));
+                                SetJob(charAI, JOB_FIND_WEAPON_CHAINSAW, Rand.GetRandomFloat(0.5f, 1));
                             }
                             else
                                 if (flip < 0.6f)
                                 {
-                                    SetJob(charAI, 16, Rand.GetRandomFloat(0.5f, 1));
+                                    SetJob(charAI, JOB_RUN_FIND_WEAPON_CHAINSAW, Rand.GetRandomFloat(0.5f, 1));
                                 }
                                 else
                                 {
-                                    SetJob(charAI, 7, Rand.GetRandomFloat(0.5f, 1));
+                                    SetJob(charAI, JOB_SPECIAL, Rand.GetRandomFloat(0.5f, 1));
                                 }
 
 
@@ -602,12 +602,12 @@ namespace CharlieWin.ai.ais
 
                     if (flip < 0.8f)
                     {
-                        SetJob(charAI, 19, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
+                        SetJob(charAI, JOB_SPRINT_ATTACK, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
                     }
                     else
                         if (flip < 0.9f)
                         {
-                            SetJob(charAI, 1, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
+                            SetJob(charAI, JOB_WALK_ATTACK, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
                             // An unarmed member that can pick up a bat has a 50% chance to swap
                             // job 1 for job 3.
                             if (Game1.character[charAI.ID].canPickupBat == true)
@@ -616,14 +616,14 @@ namespace CharlieWin.ai.ais
                                 {
                                     if (Rand.CoinToss(0.5f))
                                     {
-                                        SetJob(charAI, 3, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
+                                        SetJob(charAI, JOB_FIND_WEAPON_BAT, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
                                     }
                                 }
                             }
                         }
                         else
                         {
-                            SetJob(charAI, 0, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
+                            SetJob(charAI, JOB_IDLE, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
                         }
                 }
                 else
@@ -631,24 +631,24 @@ namespace CharlieWin.ai.ais
                     {
 
                         // In flee mode: 65% job 26, 30% job 18, 1% job 1, 4% job 0.
-                        SetJob(charAI, 26, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
+                        SetJob(charAI, JOB_SPRINT_ESCAPE, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
 
                     }
                     else
                         if (flip < 0.95f)
                         {
 
-                            SetJob(charAI, 18, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
+                            SetJob(charAI, JOB_RANDOM_SPRINT, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
                         }
                         else
                             if (flip < 0.96f)
                             {
 
-                                SetJob(charAI, 1, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
+                                SetJob(charAI, JOB_WALK_ATTACK, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
                             }
                             else
                             {
-                                SetJob(charAI, 0, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
+                                SetJob(charAI, JOB_IDLE, GlobalAI.hordeFrame * Rand.GetRandomFloat(0.8f, 1));
 
                             }
 
@@ -681,11 +681,11 @@ namespace CharlieWin.ai.ais
                 {
                     if (flip < 0.1f)
                     {
-                        SetJob(charAI, 1, Rand.GetRandomFloat(1, 2));
+                        SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(1, 2));
                     }
                     else
                     {
-                        SetJob(charAI, 4, Rand.GetRandomFloat(1, 3));
+                        SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(1, 3));
                     }
                 }
                 else
@@ -693,11 +693,11 @@ namespace CharlieWin.ai.ais
                 {
                     if (flip < 0.1f)
                     {
-                        SetJob(charAI, 1, Rand.GetRandomFloat(1, 2));
+                        SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(1, 2));
                     }
                     else
                     {
-                        SetJob(charAI, 4, Rand.GetRandomFloat(1, 3));
+                        SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(1, 3));
                     }
 
 
@@ -710,7 +710,7 @@ namespace CharlieWin.ai.ais
                 if ((Game1.character[charAI.ID].aiCounterRest <= 0) &&
                     (Game1.character[charAI.ID].counterer == true))
                 {
-                    SetJob(charAI, 1, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(3, 5));
                     Game1.character[charAI.ID].aiCounterFrame = Rand.GetRandomFloat(2, 4);
                 }
 
@@ -723,18 +723,18 @@ namespace CharlieWin.ai.ais
                     {
                         // Normal roll: 12.5% job 19, 12.5% job 18, 10% job 4, 40% pickup, 25% job
                         // 0.
-                        SetJob(charAI, 19, Rand.GetRandomFloat(3, 5));
+                        SetJob(charAI, JOB_SPRINT_ATTACK, Rand.GetRandomFloat(3, 5));
                     }
                     else
                         if (flip < 0.25f)
                         {
-                            SetJob(charAI, 18, Rand.GetRandomFloat(3, 5));
+                            SetJob(charAI, JOB_RANDOM_SPRINT, Rand.GetRandomFloat(3, 5));
 
                         }
                         else
                             if (flip < 0.35f)
                             {
-                                SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                                SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
                             }
                             else
                                 if (flip < 0.75f)
@@ -744,19 +744,19 @@ namespace CharlieWin.ai.ais
                                     // jobFrame is still expired, so the AI rolls again next frame.
                                     if (Game1.character[charAI.ID].canPickupBat == true)
                                     {
-                                        SetJob(charAI, 14, Rand.GetRandomFloat(3, 5));
+                                        SetJob(charAI, JOB_RUN_FIND_WEAPON_BAT, Rand.GetRandomFloat(3, 5));
                                     }
 
                                     if (Game1.character[charAI.ID].canPickupCrate == true)
                                     { 
-                                    SetJob(charAI, 15, Rand.GetRandomFloat(3, 5));
+                                    SetJob(charAI, JOB_RUN_FIND_WEAPON_CRATE, Rand.GetRandomFloat(3, 5));
 
                                     }
 
                                 }
                                 else
                                 {
-                                    SetJob(charAI, 0, Rand.GetRandomFloat(0.5f, 1));
+                                    SetJob(charAI, JOB_IDLE, Rand.GetRandomFloat(0.5f, 1));
                                 }
 
 
@@ -785,11 +785,11 @@ namespace CharlieWin.ai.ais
                 {
                     if (flip < 0.1f)
                     {
-                        SetJob(charAI, 1, Rand.GetRandomFloat(1, 2));
+                        SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(1, 2));
                     }
                     else
                     {
-                        SetJob(charAI, 4, Rand.GetRandomFloat(1, 3));
+                        SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(1, 3));
                     }
                 }
                 else
@@ -797,11 +797,11 @@ namespace CharlieWin.ai.ais
                 {
                     if (flip < 0.1f)
                     {
-                        SetJob(charAI, 1, Rand.GetRandomFloat(1, 2));
+                        SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(1, 2));
                     }
                     else
                     {
-                        SetJob(charAI, 4, Rand.GetRandomFloat(1, 3));
+                        SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(1, 3));
                     }
 
 
@@ -813,7 +813,7 @@ namespace CharlieWin.ai.ais
                 if ((Game1.character[charAI.ID].aiCounterRest <= 0) &&
                     (Game1.character[charAI.ID].counterer == true))
                 {
-                    SetJob(charAI, 1, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(3, 5));
                     Game1.character[charAI.ID].aiCounterFrame = Rand.GetRandomFloat(2, 4);
                 }
 
@@ -823,36 +823,36 @@ namespace CharlieWin.ai.ais
 
                     if (flip < 0.125f)
                     {
-                        SetJob(charAI, 19, Rand.GetRandomFloat(3, 5));
+                        SetJob(charAI, JOB_SPRINT_ATTACK, Rand.GetRandomFloat(3, 5));
                     }
                     else
                         if (flip < 0.25f)
                         {
-                            SetJob(charAI, 25, Rand.GetRandomFloat(3, 5));
+                            SetJob(charAI, JOB_SNIPER, Rand.GetRandomFloat(3, 5));
 
                         }
                         else
                             if (flip < 0.35f)
                             {
-                                SetJob(charAI, 18, Rand.GetRandomFloat(3, 5));
+                                SetJob(charAI, JOB_RANDOM_SPRINT, Rand.GetRandomFloat(3, 5));
                             }
                             else
                                 if (flip < 0.75f)
                                 {
                                     if (Game1.character[charAI.ID].canPickupBat == true)
                                     {
-                                        SetJob(charAI, 14, Rand.GetRandomFloat(3, 5));
+                                        SetJob(charAI, JOB_RUN_FIND_WEAPON_BAT, Rand.GetRandomFloat(3, 5));
                                     }
 
                                     if (Game1.character[charAI.ID].canPickupCrate == true)
                                     {
-                                        SetJob(charAI, 15, Rand.GetRandomFloat(3, 5));
+                                        SetJob(charAI, JOB_RUN_FIND_WEAPON_CRATE, Rand.GetRandomFloat(3, 5));
                                     }
 
                                 }
                                 else
                                 {
-                                    SetJob(charAI, 0, Rand.GetRandomFloat(0.5f, 1));
+                                    SetJob(charAI, JOB_IDLE, Rand.GetRandomFloat(0.5f, 1));
                                 }
 
 
@@ -886,11 +886,11 @@ namespace CharlieWin.ai.ais
                 {
                     if (flip < 0.1f)
                     {
-                        SetJob(charAI, 1, Rand.GetRandomFloat(1, 2));
+                        SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(1, 2));
                     }
                     else
                     {
-                        SetJob(charAI, 4, Rand.GetRandomFloat(1, 3));
+                        SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(1, 3));
                     }
                 }
                 else
@@ -898,52 +898,52 @@ namespace CharlieWin.ai.ais
 
                     if (flip < 0.1f)
                     {
-                        SetJob(charAI, 19, Rand.GetRandomFloat(3, 5));
+                        SetJob(charAI, JOB_SPRINT_ATTACK, Rand.GetRandomFloat(3, 5));
                     }
                     else
                         if (flip < 0.3f)
                         {
-                            SetJob(charAI, 18, Rand.GetRandomFloat(3, 5));
+                            SetJob(charAI, JOB_RANDOM_SPRINT, Rand.GetRandomFloat(3, 5));
 
                         }
                         else
                             if (flip < 0.35f)
                             {
-                                SetJob(charAI, 1, Rand.GetRandomFloat(3, 5));
+                                SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(3, 5));
                             }
                             else
                                 if (flip < 0.35f)
                                 {
-                                    SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                                    SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
 
                                 }
                                 else
                                     if (flip < 0.55f)
                                     {
 
-                                        SetJob(charAI, 17, Rand.GetRandomFloat(3, 5));
+                                        SetJob(charAI, JOB_RUN_FIND_WEAPON_GUN, Rand.GetRandomFloat(3, 5));
                                     }
                                     else
                                         if (flip < 0.75f)
                                         {
 
-                                            SetJob(charAI, 14, Rand.GetRandomFloat(3, 5));
+                                            SetJob(charAI, JOB_RUN_FIND_WEAPON_BAT, Rand.GetRandomFloat(3, 5));
                                         }
                                         else
                                             if (flip < 0.85f)
                                             {
 
-                                                SetJob(charAI, 9, Rand.GetRandomFloat(3, 5));
+                                                SetJob(charAI, JOB_FIND_WEAPON_GUN, Rand.GetRandomFloat(3, 5));
                                             }
                                             else
                                                 if (flip < 0.9f)
                                                 {
-                                                    SetJob(charAI, 3, Rand.GetRandomFloat(3, 5));
+                                                    SetJob(charAI, JOB_FIND_WEAPON_BAT, Rand.GetRandomFloat(3, 5));
 
                                                 }
                                                 else
                                                 {
-                                                    SetJob(charAI, 0, Rand.GetRandomFloat(0.5f, 1));
+                                                    SetJob(charAI, JOB_IDLE, Rand.GetRandomFloat(0.5f, 1));
                                                 }
 
 
@@ -970,23 +970,23 @@ namespace CharlieWin.ai.ais
 
                     if (flip < 0.45f)
                     {
-                        SetJob(charAI, 18, Rand.GetRandomFloat(3, 5));
+                        SetJob(charAI, JOB_RANDOM_SPRINT, Rand.GetRandomFloat(3, 5));
                     }
                     else
                         if (flip < 0.5f)
                         {
 
-                            SetJob(charAI, 19, Rand.GetRandomFloat(1, 2));
+                            SetJob(charAI, JOB_SPRINT_ATTACK, Rand.GetRandomFloat(1, 2));
                         }
                         else
                             if (flip < 0.95f)
                             {
 
-                                SetJob(charAI, 26, Rand.GetRandomFloat(3, 5));
+                                SetJob(charAI, JOB_SPRINT_ESCAPE, Rand.GetRandomFloat(3, 5));
                             }
                             else
                                 {
-                                    SetJob(charAI, 0, Rand.GetRandomFloat(0.5f, 1));
+                                    SetJob(charAI, JOB_IDLE, Rand.GetRandomFloat(0.5f, 1));
                                 }
 
 
@@ -1009,7 +1009,7 @@ namespace CharlieWin.ai.ais
             {
                 
                 {
-                    SetJob(charAI, 27, 1);
+                    SetJob(charAI, JOB_RUNNING_MAN, 1);
                 }
             }
 
@@ -1028,7 +1028,7 @@ namespace CharlieWin.ai.ais
         {
             if (charAI.jobFrame < 0)
             {
-                SetJob(charAI, 12, 10);
+                SetJob(charAI, JOB_BE_A_SASQUATCH, 10);
             }
 
           
@@ -1047,11 +1047,11 @@ namespace CharlieWin.ai.ais
             {
                 if (Rand.CoinToss(0.6f))
                 {
-                    SetJob(charAI, 4, Rand.GetRandomFloat(1, 10));
+                    SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(1, 10));
                 }
                 else
                 {
-                    SetJob(charAI, 25, Rand.GetRandomFloat(0.5f, 1));
+                    SetJob(charAI, JOB_SNIPER, Rand.GetRandomFloat(0.5f, 1));
 
                 }
 
@@ -1077,33 +1077,33 @@ namespace CharlieWin.ai.ais
                 float flip = Rand.GetRandomFloat(0, 1);
                 if (flip < 0.2f)
                 {
-                    SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
                 }
                 else
                     if (flip < 0.5f)
                     {
-                        SetJob(charAI, 18, Rand.GetRandomFloat(3, 5));
+                        SetJob(charAI, JOB_RANDOM_SPRINT, Rand.GetRandomFloat(3, 5));
                     }
                     else
                         if (flip < 0.6f)
                         {
-                            SetJob(charAI, 24, Rand.GetRandomFloat(3, 5));
+                            SetJob(charAI, JOB_SPRINT_AWAY, Rand.GetRandomFloat(3, 5));
 
                         }
                         else
                             if (flip < 0.7f)
                             {
-                                SetJob(charAI, 19, Rand.GetRandomFloat(0.5f, 1));
+                                SetJob(charAI, JOB_SPRINT_ATTACK, Rand.GetRandomFloat(0.5f, 1));
                             }
                             else
                                 if (flip < 0.9f)
                                 {
-                                    SetJob(charAI, 1, Rand.GetRandomFloat(0.5f, 1));
+                                    SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(0.5f, 1));
 
                                 }
                                 else
                                 {
-                                    SetJob(charAI, 7, Rand.GetRandomFloat(0.5f, 1));
+                                    SetJob(charAI, JOB_SPECIAL, Rand.GetRandomFloat(0.5f, 1));
                                 }
 
 
@@ -1127,21 +1127,21 @@ namespace CharlieWin.ai.ais
                 float flip = Rand.GetRandomFloat(0, 1);
                 if (flip < 0.2f)
                 {
-                    SetJob(charAI, 1, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(3, 5));
                 }
                 else
                     if (flip < 0.7f)
                     {
-                        SetJob(charAI, 25, Rand.GetRandomFloat(3, 5));
+                        SetJob(charAI, JOB_SNIPER, Rand.GetRandomFloat(3, 5));
                     }
                     else
                         if (flip < 0.8f)
                         {
-                            SetJob(charAI, 2, Rand.GetRandomFloat(0.5f, 1));
+                            SetJob(charAI, JOB_RUN_AWAY, Rand.GetRandomFloat(0.5f, 1));
                         }
                         else
                         {
-                            SetJob(charAI, 0, Rand.GetRandomFloat(0.5f, 1));
+                            SetJob(charAI, JOB_IDLE, Rand.GetRandomFloat(0.5f, 1));
                         }
 
 
@@ -1171,11 +1171,11 @@ namespace CharlieWin.ai.ais
                 {
                     if (flip < 0.1f)
                     {
-                        SetJob(charAI, 1, Rand.GetRandomFloat(1, 2));
+                        SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(1, 2));
                     }
                     else
                     {
-                        SetJob(charAI, 4, Rand.GetRandomFloat(1, 3));
+                        SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(1, 3));
                     }
                 }
                 else
@@ -1183,52 +1183,52 @@ namespace CharlieWin.ai.ais
 
                     if (flip < 0.1f)
                     {
-                        SetJob(charAI, 19, Rand.GetRandomFloat(3, 5));
+                        SetJob(charAI, JOB_SPRINT_ATTACK, Rand.GetRandomFloat(3, 5));
                     }
                     else
                         if (flip < 0.3f)
                         {
-                            SetJob(charAI, 18, Rand.GetRandomFloat(3, 5));
+                            SetJob(charAI, JOB_RANDOM_SPRINT, Rand.GetRandomFloat(3, 5));
 
                         }
                         else
                             if (flip < 0.35f)
                             {
-                                SetJob(charAI, 1, Rand.GetRandomFloat(3, 5));
+                                SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(3, 5));
                             }
                             else
                                 if (flip < 0.35f)
                                 {
-                                    SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                                    SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
 
                                 }
                                 else
                                     if (flip < 0.6f)
                                     {
 
-                                        SetJob(charAI, 20, Rand.GetRandomFloat(3, 5));
+                                        SetJob(charAI, JOB_RUN_FIND_WEAPON_ANY_GUN, Rand.GetRandomFloat(3, 5));
                                     }
                                     else
                                         if (flip < 0.7f)
                                         {
 
-                                            SetJob(charAI, 14, Rand.GetRandomFloat(3, 5));
+                                            SetJob(charAI, JOB_RUN_FIND_WEAPON_BAT, Rand.GetRandomFloat(3, 5));
                                         }
                                         else
                                             if (flip < 0.85f)
                                             {
 
-                                                SetJob(charAI, 21, Rand.GetRandomFloat(3, 5));
+                                                SetJob(charAI, JOB_FIND_WEAPON_ANY_GUN, Rand.GetRandomFloat(3, 5));
                                             }
                                             else
                                                 if (flip < 0.9f)
                                                 {
-                                                    SetJob(charAI, 3, Rand.GetRandomFloat(3, 5));
+                                                    SetJob(charAI, JOB_FIND_WEAPON_BAT, Rand.GetRandomFloat(3, 5));
 
                                                 }
                                                 else
                                                 {
-                                                    SetJob(charAI, 0, Rand.GetRandomFloat(0.5f, 1));
+                                                    SetJob(charAI, JOB_IDLE, Rand.GetRandomFloat(0.5f, 1));
                                                 }
 
 
@@ -1258,22 +1258,22 @@ namespace CharlieWin.ai.ais
                 // Odds before the override: 30% job 28, 20% job 4, 50% job 7.
                 if (flip < 0.3f)
                 {
-                    SetJob(charAI, 28, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_BOSS_HUNT, Rand.GetRandomFloat(3, 5));
                 }
                 else
                     if (flip < 0.5f)
                     {
-                        SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                        SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
 
                     }
                     else
                     {
-                        SetJob(charAI, 7, Rand.GetRandomFloat(0.5f, 1));
+                        SetJob(charAI, JOB_SPECIAL, Rand.GetRandomFloat(0.5f, 1));
                     }
 
                 if (charAI.nuclearOption < 0)
                 {
-                    SetJob(charAI, 32, 2);
+                    SetJob(charAI, JOB_NUCLEAR_OPTION, 2);
 
                 }
 
@@ -1294,7 +1294,7 @@ namespace CharlieWin.ai.ais
         {
             if (charAI.jobFrame < 0)
                 {
-                    SetJob(charAI, 36, 10);
+                    SetJob(charAI, JOB_BE_A_THREE, 10);
                 }
             
 
@@ -1315,7 +1315,7 @@ namespace CharlieWin.ai.ais
                 switch (charAI.job)
                 {
                     case 13:
-                        SetJob(charAI, 4, 5);
+                        SetJob(charAI, JOB_RANDOM_WALK, 5);
                         if (charAI.job == 4)
                         {
                             // Only set when SetJob actually moved the AI to job 4.
@@ -1329,7 +1329,7 @@ namespace CharlieWin.ai.ais
                         }
                         break;
                     default:
-                        SetJob(charAI, 13, 2);
+                        SetJob(charAI, JOB_BE_A_TRUCK, 2);
                         break;
                 }
 
@@ -1354,22 +1354,22 @@ namespace CharlieWin.ai.ais
                 // Odds: 20% job 1, 50% job 4, 10% job 2, 20% job 0.
                 if (flip < 0.2f)
                 {
-                    SetJob(charAI, 1, Rand.GetRandomFloat(3, 5));
+                    SetJob(charAI, JOB_WALK_ATTACK, Rand.GetRandomFloat(3, 5));
                 }
                 else
                     if (flip < 0.7f)
                     {
-                        SetJob(charAI, 4, Rand.GetRandomFloat(3, 5));
+                        SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
 
                     }
                     else
                         if (flip < 0.8f)
                         {
-                            SetJob(charAI, 2, Rand.GetRandomFloat(0.5f, 1));
+                            SetJob(charAI, JOB_RUN_AWAY, Rand.GetRandomFloat(0.5f, 1));
                         }
                         else
                         {
-                            SetJob(charAI, 0, Rand.GetRandomFloat(0.5f, 1));
+                            SetJob(charAI, JOB_IDLE, Rand.GetRandomFloat(0.5f, 1));
                         }
 
 
@@ -1385,7 +1385,7 @@ namespace CharlieWin.ai.ais
                                 {
                                     if (Rand.CoinToss(0.5f))
                                     {
-                                        SetJob(charAI, 23, 3);
+                                        SetJob(charAI, JOB_FIND_BRAIN, 3);
                                     }
                                 }
                             }
@@ -1403,14 +1403,14 @@ namespace CharlieWin.ai.ais
 
                         if (Game1.character[charAI.ID].canPickupGun == true)
                         {
-                            SetJob(charAI, 9, Rand.GetRandomFloat(3, 5));
+                            SetJob(charAI, JOB_FIND_WEAPON_GUN, Rand.GetRandomFloat(3, 5));
                         }
 
                         if (charAI.job != 9)
                         {
                             if (Game1.character[charAI.ID].canPickupBat == true)
                             {
-                                SetJob(charAI, 3, Rand.GetRandomFloat(3, 5));
+                                SetJob(charAI, JOB_FIND_WEAPON_BAT, Rand.GetRandomFloat(3, 5));
 
                             }
                         }
@@ -1424,13 +1424,13 @@ namespace CharlieWin.ai.ais
                     {
                         // With more than one hero, the 2 s in the call is replaced by 2 to 5 s,
                         // but only if job 1 was actually taken.
-                        SetJob(charAI, 1, 2);
+                        SetJob(charAI, JOB_WALK_ATTACK, 2);
                         if (charAI.job == 1)
                             charAI.jobFrame = Rand.GetRandomFloat(2, 5);
                     }
                     else
                     {
-                        SetJob(charAI, 4, 2);
+                        SetJob(charAI, JOB_RANDOM_WALK, 2);
 
                         // Set without checking, so even if job 4 was refused, the current job gets
                         // a 0.5 to 1 s timer.

@@ -358,7 +358,7 @@ namespace CharlieWin.map.specialModes.mode
                     if (job != 0 &&
                         job != 4)
                     {
-                        AICatalog.catalog[1].SetJob(Game1.character[i + 4].charAI, 4, 10);
+                        AICatalog.catalog[1].SetJob(Game1.character[i + 4].charAI, AI.JOB_RANDOM_WALK, 10);
                     }
                     // The AI villain is kept between 100 behind and 900 ahead of the rightmost
                     // player; if it falls to within 400 of that player it takes job 0.
@@ -373,7 +373,7 @@ namespace CharlieWin.map.specialModes.mode
 
                     if (Game1.character[i + 4].loc.X < highestLoc + 400)
                     {
-                        AICatalog.catalog[1].SetJob(Game1.character[i + 4].charAI, 0, 1);
+                        AICatalog.catalog[1].SetJob(Game1.character[i + 4].charAI, AI.JOB_IDLE, 1);
                     }
                     if (Game1.character[i + 4].charAI.vtarg.X > highestLoc + 900)
                     {
