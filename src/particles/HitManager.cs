@@ -1101,8 +1101,8 @@ namespace CharlieWin.particles
 									
 									for ( int n = 0; n < w.breakBit.Length; n ++ ) {
 										if ( w.breakBit [ n ] > 0 ) {
-											Game1.pMan.AddParticle ( 10, p.loc, Rand.GetRandomVec3 ( -500, 500, -300, 300, -100, 1100 ), 0, Rand.GetRandomFloat ( 0, 6.28f ), w.breakBit [ n ] - 1, p.owner );
-											Game1.pMan.AddParticle ( 9, p.loc, Rand.GetRandomVec3 ( -300, 300, -300, 300, -300, 300 ), Rand.GetRandomFloat ( 1, 2 ), 0, 0, p.owner );
+											Game1.pMan.AddParticle ( ParticleCatalog.SMASH_BIT, p.loc, Rand.GetRandomVec3 ( -500, 500, -300, 300, -100, 1100 ), 0, Rand.GetRandomFloat ( 0, 6.28f ), w.breakBit [ n ] - 1, p.owner );
+											Game1.pMan.AddParticle ( ParticleCatalog.SMOKE_SMASH, p.loc, Rand.GetRandomVec3 ( -300, 300, -300, 300, -300, 300 ), Rand.GetRandomFloat ( 1, 2 ), 0, 0, p.owner );
 										}
 									}
 													
@@ -1306,7 +1306,7 @@ namespace CharlieWin.particles
 													Weapon w = Game1.weapons.catalog [ owner.weapon2 ];
 													for ( int n = 0; n < w.breakBit.Length; n ++ ) {
 														if ( w.breakBit [ n ] > 0 ) {					
-															Game1.pMan.AddParticle ( 10, ( p.loc + owner.loc ) / 2, Rand.GetRandomVec3 ( -200, 200, -200, 200, 100, 1100 ), 0, Rand.GetRandomFloat ( 0, 6.28f ), w.breakBit [ n ] - 1, p.owner );
+															Game1.pMan.AddParticle ( ParticleCatalog.SMASH_BIT, ( p.loc + owner.loc ) / 2, Rand.GetRandomVec3 ( -200, 200, -200, 200, 100, 1100 ), 0, Rand.GetRandomFloat ( 0, 6.28f ), w.breakBit [ n ] - 1, p.owner );
 														}
 													}												
 													owner.weapon2 = -1;										
@@ -1333,7 +1333,7 @@ namespace CharlieWin.particles
 													Weapon w = Game1.weapons.catalog [ owner.weapon ];
 													for ( int n = 0; n < w.breakBit.Length; n ++ ) {
 														if ( w.breakBit [ n ] > 0 ) {					
-															Game1.pMan.AddParticle ( 10, ( p.loc + owner.loc ) / 2, Rand.GetRandomVec3 ( -200, 200, -200, 200, 100, 1100 ), 0, Rand.GetRandomFloat ( 0, 6.28f ), w.breakBit [ n ] - 1, p.owner );
+															Game1.pMan.AddParticle ( ParticleCatalog.SMASH_BIT, ( p.loc + owner.loc ) / 2, Rand.GetRandomVec3 ( -200, 200, -200, 200, 100, 1100 ), 0, Rand.GetRandomFloat ( 0, 6.28f ), w.breakBit [ n ] - 1, p.owner );
 														}
 													}												
 													owner.weapon = -1;			
@@ -1430,7 +1430,7 @@ namespace CharlieWin.particles
 									sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "chunk" );					
 									targ.Damage ( HitVal.GetVal ( p, owner, targ, crit), owner, p.loc.Z );
 									if ( targ.GetBigTough () == true && targ.boss == true ) {
-										Game1.pMan.AddParticle ( 2, owner.loc + new Vector3 ( 0, 0, 30 ), 
+										Game1.pMan.AddParticle ( ParticleCatalog.HIT, owner.loc + new Vector3 ( 0, 0, 30 ), 
 											new Vector3 ( -1, 0, 0), 0, 0, 18, targ.ID );							
 									} else {
 										KnockIntoAir ( targ, p, tX * 16, 600 );	
@@ -1530,7 +1530,7 @@ namespace CharlieWin.particles
 													Weapon w = Game1.weapons.catalog [ owner.weapon2 ];
 													for ( int n = 0; n < w.breakBit.Length; n ++ ) {
 														if ( w.breakBit [ n ] > 0 ) {					
-															Game1.pMan.AddParticle ( 10, ( p.loc + owner.loc ) / 2, Rand.GetRandomVec3 ( -200, 200, -200, 200, 100, 1100 ), 0, Rand.GetRandomFloat ( 0, 6.28f ), w.breakBit [ n ] - 1, p.owner );
+															Game1.pMan.AddParticle ( ParticleCatalog.SMASH_BIT, ( p.loc + owner.loc ) / 2, Rand.GetRandomVec3 ( -200, 200, -200, 200, 100, 1100 ), 0, Rand.GetRandomFloat ( 0, 6.28f ), w.breakBit [ n ] - 1, p.owner );
 														}
 													}												
 												}
@@ -1580,7 +1580,7 @@ namespace CharlieWin.particles
 													Weapon w = Game1.weapons.catalog [ owner.weapon ];
 													for ( int n = 0; n < w.breakBit.Length; n ++ ) {
 														if ( w.breakBit [ n ] > 0 ) {					
-															Game1.pMan.AddParticle ( 10, ( p.loc + owner.loc ) / 2, Rand.GetRandomVec3 ( -200, 200, -200, 200, 100, 1100 ), 0, Rand.GetRandomFloat ( 0, 6.28f ), w.breakBit [ n ] - 1, p.owner );
+															Game1.pMan.AddParticle ( ParticleCatalog.SMASH_BIT, ( p.loc + owner.loc ) / 2, Rand.GetRandomVec3 ( -200, 200, -200, 200, 100, 1100 ), 0, Rand.GetRandomFloat ( 0, 6.28f ), w.breakBit [ n ] - 1, p.owner );
 														}
 													}												
 												} 
@@ -1695,7 +1695,7 @@ namespace CharlieWin.particles
 							break;
 						case 142:
 							if ( p.owner > -1 && p.owner < Character.PLAYER_MAX ) {
-								Game1.pMan.AddParticle ( 64, owner.loc, new Vector3 (), 
+								Game1.pMan.AddParticle ( ParticleCatalog.DEFERRED, owner.loc, new Vector3 (), 
 									owner.stats.GetAwesomeMagic (), 0, 0, owner.ID );								
 							} break;
 						case 111:
@@ -1829,7 +1829,7 @@ namespace CharlieWin.particles
 								}
 							} else if ( targ.monsterDef == "sasquatchcy" && targ.hp <= targ.GetMaxHP () / 2 && ( int ) ( oldHP * 30 ) != ( int ) ( targ.hp * 30 )) {
 								sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "zelem" );								
-								Game1.pMan.AddParticle ( 31, p.loc, Rand.GetRandomVec3( 650), Rand.GetRandomFloat ( 2, 4 ), 0, 0, 
+								Game1.pMan.AddParticle ( ParticleCatalog.ZAP, p.loc, Rand.GetRandomVec3( 650), Rand.GetRandomFloat ( 2, 4 ), 0, 0, 
 									targ.ID ); 								
 							}
 						}
@@ -1957,7 +1957,7 @@ namespace CharlieWin.particles
 							}
 							if ( Game1.map.specialModeMgr.IsSurf () ) {
 								if ( oldHP >= 0 ) {
-									Game1.pMan.AddParticle ( 10, targ.loc + new Vector3 ( 0, Game1.map.specialModeMgr.InclineDifY ( targ.loc.X), 50 )  , Rand.GetRandomVec3 ( 0, 2000, 0, 0, 500, 2000 ), 5, 1, 152, -1 );
+									Game1.pMan.AddParticle ( ParticleCatalog.SMASH_BIT, targ.loc + new Vector3 ( 0, Game1.map.specialModeMgr.InclineDifY ( targ.loc.X), 50 )  , Rand.GetRandomVec3 ( 0, 2000, 0, 0, 500, 2000 ), 5, 1, 152, -1 );
 
 								}
 							}
@@ -2077,7 +2077,7 @@ namespace CharlieWin.particles
 			} else {
 	            targ.cAnim.SetAnimation("jmid", true);
 				if ( targ.canBroom ) {		
-	            	Game1.pMan.AddParticle(5, targ.loc, Rand.GetRandomVec3 (100), 0, 0, 24, -1);					
+	            	Game1.pMan.AddParticle(ParticleCatalog.WEAPON, targ.loc, Rand.GetRandomVec3 (100), 0, 0, 24, -1);					
 				}
 				if ( targ.cAnim.canFSplode == true && Rand.CoinToss ( 0.5f ) ) {
 					targ.cAnim.SetAnimation ( "fsploded" );
@@ -2204,7 +2204,7 @@ namespace CharlieWin.particles
 							Weapon w = Game1.weapons.catalog [ targ.weapon ];
 							for ( int i = 0; i < w.breakBit.Length; i ++ ) {
 								if ( w.breakBit [ i ] > 0 ) {					
-									Game1.pMan.AddParticle ( 10, targ.loc + new Vector3 ( 0, 0, 100 ), Rand.GetRandomVec3 ( -200, 200, -200, 200, 100, 1100 ), 0, Rand.GetRandomFloat ( 0, 6.28f ), w.breakBit [ i ] - 1, targ.ID );
+									Game1.pMan.AddParticle ( ParticleCatalog.SMASH_BIT, targ.loc + new Vector3 ( 0, 0, 100 ), Rand.GetRandomVec3 ( -200, 200, -200, 200, 100, 1100 ), 0, Rand.GetRandomFloat ( 0, 6.28f ), w.breakBit [ i ] - 1, targ.ID );
 								}
 							}				
 							targ.weapon = -1;								
@@ -2212,7 +2212,7 @@ namespace CharlieWin.particles
 						} else { 						
 							// A dropped weapon keeps its health, ammo and blood. AddParticle
 							// returning -1 means no slot was free, and the weapon is lost.
-							int part = Game1.pMan.AddParticle ( 5, targ.loc + new Vector3 ( 0, 0, 300 ), Rand.GetRandomVec3 ( -10, 10, -10, 10, 600, 700 ), 0, 0, targ.weapon, - 1 );
+							int part = Game1.pMan.AddParticle ( ParticleCatalog.WEAPON, targ.loc + new Vector3 ( 0, 0, 300 ), Rand.GetRandomVec3 ( -10, 10, -10, 10, 600, 700 ), 0, 0, targ.weapon, - 1 );
 							if ( part > -1 ) {
 								Game1.pMan.particle [ part ].hp = targ.weaphealth;
 								Game1.pMan.particle [ part ].ammo = targ.weapammo;
@@ -2239,7 +2239,7 @@ namespace CharlieWin.particles
 						targ.weapon2 = -1;		
 						net = true;						
 					} else {
-						int part = Game1.pMan.AddParticle ( 5, targ.loc + new Vector3 ( 0, 0, 300 ), Rand.GetRandomVec3 ( -10, 10, -10, 10, 600, 700 ), 0, 0, targ.weapon2, - 1 );
+						int part = Game1.pMan.AddParticle ( ParticleCatalog.WEAPON, targ.loc + new Vector3 ( 0, 0, 300 ), Rand.GetRandomVec3 ( -10, 10, -10, 10, 600, 700 ), 0, 0, targ.weapon2, - 1 );
 						if ( part > -1 ) {
 							Game1.pMan.particle [ part ].hp = targ.weaphealth2;
 							Game1.pMan.particle [ part ].ammo = -1;
@@ -2405,16 +2405,16 @@ namespace CharlieWin.particles
 			// Car explosion debris subtracts the highway speed so it trails behind the scrolling
 			// road.
 			for ( int i = 0; i < 10; i ++ ) {
-				Game1.pMan.AddParticle ( 1, targ.loc + Rand.GetRandomVec3 ( -180, 180, -10, 10, 10, 150 ), 
+				Game1.pMan.AddParticle ( ParticleCatalog.FIRE, targ.loc + Rand.GetRandomVec3 ( -180, 180, -10, 10, 10, 150 ), 
 										 Rand.GetRandomVec3 ( 1500 ) - new Vector3 ( Game1.map.specialModeMgr.HighwaySpeed () , 0, 0 ), Rand.GetRandomFloat ( 0.3f, 2 ), 0, Rand.GetRandomInt ( 3, 5 ), -1 );
 			}
 			for ( int i = 0; i < 10; i ++ ) {
-				Game1.pMan.AddParticle ( 9, targ.loc + Rand.GetRandomVec3 ( -180, 180, -10, 10, 10, 150 ), 
+				Game1.pMan.AddParticle ( ParticleCatalog.SMOKE_SMASH, targ.loc + Rand.GetRandomVec3 ( -180, 180, -10, 10, 10, 150 ), 
 										 Rand.GetRandomVec3 ( 1500 ) - new Vector3 ( Game1.map.specialModeMgr.HighwaySpeed () , 0, 0 ), 
 										Rand.GetRandomFloat ( 4, 6 ), 0, Rand.GetRandomInt ( 3, 5 ), -1 );
 			}
 			for ( int i = 0; i < 4; i ++ ) {
-				Game1.pMan.AddParticle ( 12, targ.loc + Rand.GetRandomVec3 ( -180, 180, -10, 10, 10, 150 ), 
+				Game1.pMan.AddParticle ( ParticleCatalog.FIREBALL, targ.loc + Rand.GetRandomVec3 ( -180, 180, -10, 10, 10, 150 ), 
 										 Rand.GetRandomVec3 ( -500, 500, -500, 500, 500, 1500 ) - new Vector3 ( Game1.map.specialModeMgr.HighwaySpeed () , 0, 0 ), 
 										Rand.GetRandomFloat ( 4, 6 ), 0, Rand.GetRandomInt ( 3, 5 ), -1 );
 			}				
@@ -2430,19 +2430,19 @@ namespace CharlieWin.particles
 				switch ( bType ) {
 				case 3: 
 					for ( int i = 0; i < 1; i ++ ) {
-						Game1.pMan.AddParticle ( 3, impactLoc, 
+						Game1.pMan.AddParticle ( ParticleCatalog.BLOOD, impactLoc, 
 											 Rand.GetRandomVec3 ( 360 ) +
 											 new Vector3 ( tX, 0, tZ  ) *
 											 Rand.GetRandomFloat ( 4, 5 ), 1, 0, targ.creature, targ.ID );
 					}					
 					for ( int i = 0; i < 2; i ++ ) {
-						Game1.pMan.AddParticle ( 4, impactLoc, 
+						Game1.pMan.AddParticle ( ParticleCatalog.BLOOD_SPRAY, impactLoc, 
 											 Rand.GetRandomVec3 ( 400 ) +
 											 new Vector3 ( tX, 0, tZ ) *
 											 Rand.GetRandomFloat ( 4, 9 ), 1, 0, targ.creature, targ.ID );
 					}	
 					for ( int i = 0; i < 1; i ++ ) {
-						Game1.pMan.AddParticle ( 43, impactLoc, 
+						Game1.pMan.AddParticle ( ParticleCatalog.BLOODBIT, impactLoc, 
 											 Rand.GetRandomVec3 ( 400 ) +
 											 new Vector3 ( tX, 0, tZ ) *
 											 Rand.GetRandomFloat ( 4, 9 ), 1, 0, targ.creature, targ.ID );
@@ -2451,19 +2451,19 @@ namespace CharlieWin.particles
 				case 0:
 
 					for ( int i = 0; i < 1; i ++ ) {
-						Game1.pMan.AddParticle ( 3, impactLoc, 
+						Game1.pMan.AddParticle ( ParticleCatalog.BLOOD, impactLoc, 
 											 Rand.GetRandomVec3 ( 360 ) +
 											 new Vector3 ( tX, p.traj.Y, tZ  ) *
 											 Rand.GetRandomFloat ( 4, 5 ), 1, 0, targ.creature, targ.ID );
 					}					
 					for ( int i = 0; i < 2; i ++ ) {
-						Game1.pMan.AddParticle ( 4, impactLoc, 
+						Game1.pMan.AddParticle ( ParticleCatalog.BLOOD_SPRAY, impactLoc, 
 											 Rand.GetRandomVec3 ( 400 ) +
 											 new Vector3 ( tX, p.traj.Y, tZ ) *
 											 Rand.GetRandomFloat ( 4, 7 ), 1, 0, targ.creature, targ.ID );
 					}	
 					for ( int i = 0; i < 1; i ++ ) {
-						Game1.pMan.AddParticle ( 43, impactLoc, 
+						Game1.pMan.AddParticle ( ParticleCatalog.BLOODBIT, impactLoc, 
 											 Rand.GetRandomVec3 ( 400 ) +
 											 new Vector3 ( tX, 0, tZ ) *
 											 Rand.GetRandomFloat ( 4, 5 ), 1, 0, targ.creature, targ.ID );
@@ -2471,19 +2471,19 @@ namespace CharlieWin.particles
 					break; 				
 				case 1:
 					for ( int i = 0; i < 2; i ++ ) {
-						Game1.pMan.AddParticle ( 3, impactLoc, 
+						Game1.pMan.AddParticle ( ParticleCatalog.BLOOD, impactLoc, 
 											 Rand.GetRandomVec3 ( 360 ) +
 											 new Vector3 ( tX, p.traj.Y, tZ ) *
 											 Rand.GetRandomFloat ( 4, 5 ), 1, 0, targ.creature, targ.ID );
 					}					
 					for ( int i = 0; i < 3; i ++ ) {
-						Game1.pMan.AddParticle ( 4, impactLoc, 
+						Game1.pMan.AddParticle ( ParticleCatalog.BLOOD_SPRAY, impactLoc, 
 											 Rand.GetRandomVec3 ( 400 ) +
 											 new Vector3 ( tX, p.traj.Y, tZ ) *
 											 Rand.GetRandomFloat ( 4, 8 ), 1, 0, targ.creature, targ.ID );
 					}	
 					for ( int i = 0; i < 2; i ++ ) {
-						Game1.pMan.AddParticle ( 43, impactLoc, 
+						Game1.pMan.AddParticle ( ParticleCatalog.BLOODBIT, impactLoc, 
 											 Rand.GetRandomVec3 ( 400 ) +
 											 new Vector3 ( tX, 0, tZ ) *
 											 Rand.GetRandomFloat ( 4, 5 ), 1, 0, targ.creature, targ.ID );
@@ -2491,19 +2491,19 @@ namespace CharlieWin.particles
 					break; 				
 				case 2:
 					for ( int i = 0; i < 3; i ++ ) {
-						Game1.pMan.AddParticle ( 3, impactLoc, 
+						Game1.pMan.AddParticle ( ParticleCatalog.BLOOD, impactLoc, 
 											 Rand.GetRandomVec3 ( 500 ) -
 											 new Vector3 ( tX, p.traj.Y, tZ ) *
 											 Rand.GetRandomFloat ( 4, 7 ), 1, 0, targ.creature, targ.ID );
 					}					
 					for ( int i = 0; i < 4; i ++ ) {
-						Game1.pMan.AddParticle ( 4, impactLoc, 
+						Game1.pMan.AddParticle ( ParticleCatalog.BLOOD_SPRAY, impactLoc, 
 											 Rand.GetRandomVec3 ( 600 ) -
 											 new Vector3 ( tX, p.traj.Y, tZ ) *
 											 Rand.GetRandomFloat ( 4, 10 ), 1, 0, targ.creature, targ.ID );
 					}	
 					for ( int i = 0; i < 3; i ++ ) {
-						Game1.pMan.AddParticle ( 43, impactLoc, 
+						Game1.pMan.AddParticle ( ParticleCatalog.BLOODBIT, impactLoc, 
 											 Rand.GetRandomVec3 ( 400 ) +
 											 new Vector3 ( tX, 0, tZ ) *
 											 Rand.GetRandomFloat ( 4, 5 ), 1, 0, targ.creature, targ.ID );
@@ -2522,7 +2522,7 @@ namespace CharlieWin.particles
 			tNorm.Normalize();
 			tNorm *= 100;
 			for ( int i = 0; i < 7; i ++ ) {
-				Game1.pMan.AddParticle ( 11, p.loc, Rand.GetRandomVec3 ( 600 ) + tNorm * Rand.GetRandomFloat ( 4, 5), 1, 0, 0, 0);							
+				Game1.pMan.AddParticle ( ParticleCatalog.WOOSH, p.loc, Rand.GetRandomVec3 ( 600 ) + tNorm * Rand.GetRandomFloat ( 4, 5), 1, 0, 0, 0);							
 			}
 		}
 	

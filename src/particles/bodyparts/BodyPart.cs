@@ -201,7 +201,7 @@ namespace CharlieWin.particles.bodyparts {
 					}
 				}
 				if(bps>12 && oldestIdx>-1) {
-					Game1.pMan.AddParticle(9, Game1.pMan.bodyPartMgr.bodyPart[oldestIdx].loc, new Vector3(0,0,100), 2f,0,0, -1);
+					Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, Game1.pMan.bodyPartMgr.bodyPart[oldestIdx].loc, new Vector3(0,0,100), 2f,0,0, -1);
 					Game1.pMan.bodyPartMgr.bodyPart[oldestIdx].exists=false;
 				}
 				// no inf.. go to pool in sky
@@ -232,10 +232,10 @@ namespace CharlieWin.particles.bodyparts {
 				// Fires when totemFrame*5 crosses an integer, i.e. about every 0.2 seconds.
 				if((int)(prevTF*5f)!=(int)(totemFrame*5f)) {
 					if(Rand.CoinToss(.2f))
-						Game1.pMan.AddParticle(3, loc+new Vector3(0,-4,150),
+						Game1.pMan.AddParticle(ParticleCatalog.BLOOD, loc+new Vector3(0,-4,150),
 							Rand.GetRandomVec3(-10,10,0,0,-600,-500),.01f,0,creature,0);
 					if(type==TYPE_HEAD) {
-						Game1.pMan.AddParticle(45, 
+						Game1.pMan.AddParticle(ParticleCatalog.HEALTH, 
 							loc+Rand.GetRandomVec3(-300,300,-300,300,100,300),
 							Rand.GetRandomVec3(-10,10,0,0,100,300),Rand.GetRandomFloat(.5f,1),0,creature,0);
 					}
@@ -250,11 +250,11 @@ namespace CharlieWin.particles.bodyparts {
 							if(Game1.character[i].exists) {
 								float dist=new Vector2(Game1.character[i].loc.X-loc.X,Game1.character[i].loc.Y-loc.Y).LengthSquared();
 								if(dist<90000f && Game1.character[i].hp<Game1.character[i].GetMaxHP()) {
-									Game1.pMan.AddParticle(45, 
+									Game1.pMan.AddParticle(ParticleCatalog.HEALTH, 
 										Game1.character[i].loc+Rand.GetRandomVec3(-100,100,1,100,5,500),
 										Rand.GetRandomVec3(-10,10,0,10,100,300), 
 										Rand.GetRandomFloat(.5f,1f), 0,0, i);
-									Game1.pMan.AddParticle(64, 
+									Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, 
 										Game1.character[i].loc,
 										default(Vector3),
 										Game1.character[i].GetMaxHP()*.01f, 0,
@@ -301,12 +301,12 @@ namespace CharlieWin.particles.bodyparts {
 					
 						// TARGET IT
 						if(target>-1 && targetDist<500f*500f) {
-							Game1.pMan.AddParticle(83, 
+							Game1.pMan.AddParticle(ParticleCatalog.BRAIN_LASER, 
 								(Game1.character[target].loc+loc)/2+new Vector3(0,0,180),
 								default(Vector3),
 								Trig.GetDist(new Vector2(Game1.character[target].loc.X,Game1.character[target].loc.Y),new Vector2(loc.X,loc.Y))*0.003f,
 								Trig.GetAngle(new Vector2(Game1.character[target].loc.X,Game1.character[target].loc.Y),new Vector2(loc.X,loc.Y)),0, this.owner);
-							int idx=Game1.pMan.AddParticle(83, 
+							int idx=Game1.pMan.AddParticle(ParticleCatalog.BRAIN_LASER, 
 								Game1.character[target].loc+new Vector3(0,0,140),
 								Rand.GetRandomVec3(-10,10,-10,10,-10,10),
 								1.0f,0,0,this.owner);
@@ -341,7 +341,7 @@ namespace CharlieWin.particles.bodyparts {
 				if(gooFrame>.05f) {
 					gooFrame=0;
 					if(Game1.pMan.totalParticles<200)
-						Game1.pMan.AddParticle(3, loc+(Game1.map.specialModeMgr.IsBrooms()?new Vector3(0,1000,1000):default(Vector3)),
+						Game1.pMan.AddParticle(ParticleCatalog.BLOOD, loc+(Game1.map.specialModeMgr.IsBrooms()?new Vector3(0,1000,1000):default(Vector3)),
 						Rand.GetRandomVec3(-1,1,-1,1,-1,1)*150,Rand.GetRandomFloat(.5f,1),0,creature,owner);
 				}
 				Vector3 oldLoc=loc;
@@ -376,7 +376,7 @@ namespace CharlieWin.particles.bodyparts {
 				// it was blocked, which pushes the part up and at least 400 sideways, else it
 				// bounces back at a quarter speed.
 				if(owner>-1) {
-					int idx=Game1.pMan.AddParticle(5, loc, traj, 0,0,40, owner);
+					int idx=Game1.pMan.AddParticle(ParticleCatalog.WEAPON, loc, traj, 0,0,40, owner);
 					if(idx>-1) {
 						// Clients must force the probe particle to exist, otherwise the hit check
 						// would ignore it.
@@ -406,10 +406,10 @@ namespace CharlieWin.particles.bodyparts {
 							// below zero, e.g. the 11th hit at hp 10.
 							if(hp<0) {
 								this.exists=false;
-								Game1.pMan.AddParticle(8, loc, Rand.GetRandomVec3(300), 0,0,creature,owner);
+								Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SMASH, loc, Rand.GetRandomVec3(300), 0,0,creature,owner);
 								for(int i=0;i<16;i++) {
 									Vector3 g=Rand.GetRandomVec3(1200);
-									Game1.pMan.AddParticle(43, loc+(g*.06f),g,0,0,
+									Game1.pMan.AddParticle(ParticleCatalog.BLOODBIT, loc+(g*.06f),g,0,0,
 										creature,owner);
 								}
 								if(NetSession.IsHost())
@@ -476,7 +476,7 @@ namespace CharlieWin.particles.bodyparts {
 			Sound.PlaySnd(Sound.Category.FX,"hit");
 			Sound.PlaySnd(Sound.Category.FX,"chunk");
 			for(int i=0;i<20;i++) {
-				Game1.pMan.AddParticle(3, loc+Rand.GetRandomVec3(-10,10, 0,10, 100,200), 
+				Game1.pMan.AddParticle(ParticleCatalog.BLOOD, loc+Rand.GetRandomVec3(-10,10, 0,10, 100,200), 
 					Rand.GetRandomVec3(-100,100, -50,50, 0,300),Rand.GetRandomFloat(1,2),0,creature,0);
 			}
 			

@@ -119,7 +119,7 @@ namespace  CharlieWin.particles.particles
                         if (player != null)
                             player.AddCash(cash);
 
-                        Game1.pMan.AddParticle(30, new Vector3(owner.loc.X + Rand.GetRandomFloat(-30, 30), owner.loc.Y + 50, owner.loc.Z + 200 + Rand.GetRandomFloat(0, 50)), Rand.GetRandomVec3(-10, 10, 0, 0, 90, 100), cash * 100, 0, image, owner.ID);
+                        Game1.pMan.AddParticle(ParticleCatalog.MONEYMSG, new Vector3(owner.loc.X + Rand.GetRandomFloat(-30, 30), owner.loc.Y + 50, owner.loc.Z + 200 + Rand.GetRandomFloat(0, 50)), Rand.GetRandomVec3(-10, 10, 0, 0, 90, 100), cash * 100, 0, image, owner.ID);
 
                         Sound.PlaySpre(11);
 
@@ -129,7 +129,7 @@ namespace  CharlieWin.particles.particles
             }
 
             // Pickup appears 50 units off the owner's Y and 200 to 250 above, jittered ±30 in X.
-            Game1.pMan.AddParticle(35, new Vector3(owner.loc.X + Rand.GetRandomFloat(-30, 30), owner.loc.Y +50, owner.loc.Z + 200 + Rand.GetRandomFloat(0,50)), Rand.GetRandomVec3(-10, 10, 0, 0, 90, 100), p.size, 0, image, owner.ID);
+            Game1.pMan.AddParticle(ParticleCatalog.HIT_MSG, new Vector3(owner.loc.X + Rand.GetRandomFloat(-30, 30), owner.loc.Y +50, owner.loc.Z + 200 + Rand.GetRandomFloat(0,50)), Rand.GetRandomVec3(-10, 10, 0, 0, 90, 100), p.size, 0, image, owner.ID);
 
             p.exists = false;
         }

@@ -37,7 +37,7 @@ namespace  CharlieWin.particles.particles
             if (p.frame > 1)
                 if (((int)(time * 5)) != ((int)(p.frame * 5)))
                 {
-                    Game1.pMan.AddParticle(131, bloc + Rand.GetRandomVec3(-100, 100, distance * -50, distance * 50, 200, 300), 
+                    Game1.pMan.AddParticle(ParticleCatalog.MOD_CLOUD, bloc + Rand.GetRandomVec3(-100, 100, distance * -50, distance * 50, 200, 300), 
                         Rand.GetRandomVec3(-50, 50, -20, 20, -100, 0), Rand.GetRandomFloat(2, 3), 0, 16, 0);
                 }
 

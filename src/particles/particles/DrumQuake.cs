@@ -43,7 +43,7 @@ namespace  CharlieWin.particles.particles
                     // Each bit is dropped onto the ground height at its spot.
                     l.Z = Game1.Map().GetGround(l);
 
-                    Game1.pMan.AddParticle(120, l, p.traj + new Vector3(0, rand, 0), Rand.GetRandomFloat(1,2), 0, 0, p.owner);
+                    Game1.pMan.AddParticle(ParticleCatalog.DRUM_QUAKE_BIT, l, p.traj + new Vector3(0, rand, 0), Rand.GetRandomFloat(1,2), 0, 0, p.owner);
                 }
             }
         }

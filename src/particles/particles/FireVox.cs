@@ -45,7 +45,7 @@ namespace  CharlieWin.particles.particles
             if (((int)(p.frame * 30)) != ((int)(timei * 30)))
             {
                 // Spark height scatter grows with age, up to 150 at the end of its 0.5s.
-                Game1.pMan.AddParticle(21, p.loc + Rand.GetRandomVec3(0, 0, ((0.5f - p.frame) * 300)),
+                Game1.pMan.AddParticle(ParticleCatalog.FIRE_SMASH, p.loc + Rand.GetRandomVec3(0, 0, ((0.5f - p.frame) * 300)),
                     new Vector3(0, 0, 100), Rand.GetRandomFloat(0.1f, 0.2f), 0, 0, p.owner);
             }
 

@@ -46,11 +46,11 @@ namespace  CharlieWin.particles.particles
             {
                 if (Rand.CoinToss(0.5f))
                 {
-                    Game1.pMan.AddParticle(1, p.loc, Rand.GetRandomVec3(-50, 50, -50, 50, 0, 100), Rand.GetRandomFloat(0.5f, 1.0f), 0);
+                    Game1.pMan.AddParticle(ParticleCatalog.FIRE, p.loc, Rand.GetRandomVec3(-50, 50, -50, 50, 0, 100), Rand.GetRandomFloat(0.5f, 1.0f), 0);
                 }
                 else
                 {
-                    Game1.pMan.AddParticle(9, p.loc - p.traj * 0.1f + Rand.GetRandomVec3(-10, 10, -10, 10, 10, 30), Rand.GetRandomVec3(-50, 50, -50, 50, 0, 200), Rand.GetRandomFloat(1, 2), 0);
+                    Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, p.loc - p.traj * 0.1f + Rand.GetRandomVec3(-10, 10, -10, 10, 10, 30), Rand.GetRandomVec3(-50, 50, -50, 50, 0, 200), Rand.GetRandomFloat(1, 2), 0);
                 }
             }
         }

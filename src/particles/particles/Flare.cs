@@ -34,7 +34,7 @@ namespace CharlieWin.particles.particles {
 			// Frame counts down, so this is true each time it crosses a 1/60 step, emitting about
 			// sixty smoke puffs per second of life.
 			if ((int)(oldFrame * 60) != (int)(p.frame * 60))
-				Game1.pMan.AddParticle(149, p.loc + new Vector3(0, -10, 10), p.traj * 0.1f,
+				Game1.pMan.AddParticle(ParticleCatalog.FLARE_SMOKE, p.loc + new Vector3(0, -10, 10), p.traj * 0.1f,
 					Rand.GetRandomFloat(0.1f, 1.5f), p.rotation, 0, p.owner);
 			if (p.loc.Z < ground && p.traj.Z < 0) {
 				// Landing caps remaining life at half a second, so a grounded flare soon fades

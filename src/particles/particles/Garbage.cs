@@ -43,7 +43,7 @@ namespace CharlieWin.particles.particles {
 				// 1/50 step emits a smoke particle.
 				if (p.frame > 0.5f && (int)(oldFrame * 50) != (int)(p.frame * 50) &&
 					Rand.CoinToss(0.3f))
-					Game1.pMan.AddParticle(9, p.loc + Rand.GetRandomVec3(50),
+					Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, p.loc + Rand.GetRandomVec3(50),
 						new Vector3(0, 0, 30), Rand.GetRandomFloat(0.25f, 0.95f), 0, 0, -1);
 				// A hit clears the owner so the chunk damages only once.
 				if (HitManager.CheckHit(p)) {

@@ -64,7 +64,7 @@ namespace CharlieWin.particles.particles {
 							Rand.GetRandomVec3(-50, 50, -50, 50, 0, 100) + p.traj * 0.2f,
 							Rand.GetRandomFloat(0.25f, 1.0f) * alpha * 0.5f, Trig.GetAngle(
 							new Vector2(p.traj.X, p.traj.Y - p.traj.Z), Vector2.Zero), 0, p.owner);
-					} else Game1.pMan.AddParticle(9,
+					} else Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH,
 						p.loc - p.traj * 0.1f + Rand.GetRandomVec3(-10, 10, -10, 10, 10, 30),
 						Rand.GetRandomVec3(-150, 150, -50, 50, 0, 300),
 						Rand.GetRandomFloat(0.5f, 1.0f), 0.0f, 0, p.owner);

@@ -33,16 +33,16 @@ namespace CharlieWin.particles.particles {
 			// Burst flames use owner -1, so they do not carry the bolt's owner on to further hits.
 			if (HitManager.CheckHit(p)) {
 				for (int i = 0; i < 10; i++)
-					Game1.pMan.AddParticle(1, p.loc,
+					Game1.pMan.AddParticle(ParticleCatalog.FIRE, p.loc,
 						Rand.GetRandomVec3(-800f, 800f, -800f, 800f, -800f, 800f),
 						Rand.GetRandomFloat(0.25f, 0.5f), 0.0f, 0, -1);
 				p.exists = false;
 			} else if ((int)(oldFrame * 30) != (int)(p.frame * 30)) {
 				if (Rand.CoinToss(0.85f))
-					Game1.pMan.AddParticle(1, p.loc,
+					Game1.pMan.AddParticle(ParticleCatalog.FIRE, p.loc,
 						Rand.GetRandomVec3(-50, 50, -50, 50, 0, 100),
 						Rand.GetRandomFloat(0.25f, 1.0f), 0.0f, 0, -1);
-				else Game1.pMan.AddParticle(9,
+				else Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH,
 					p.loc - p.traj * 0.1f + Rand.GetRandomVec3(-10, 10, -10, 10, 10, 30),
 					Rand.GetRandomVec3(-50, 50, -50, 50, 0, 200),
 					Rand.GetRandomFloat(0.5f, 1.0f), 0.0f, 0, -1);

@@ -33,16 +33,16 @@ namespace CharlieWin.particles.particles {
 			// On a hit it throws ten ice shards with owner -1 and ends itself.
 			if (HitManager.CheckHit(p)) {
 				for (int i = 0; i < 10; i++)
-					Game1.pMan.AddParticle(87, p.loc,
+					Game1.pMan.AddParticle(ParticleCatalog.ICE_SMASH, p.loc,
 						Rand.GetRandomVec3(-800, 800, -800, 800, -800, 800),
 						Rand.GetRandomFloat(0.5f, 1.0f), 0.0f, 0, -1);
 				p.exists = false;
 			} else if ((int)(oldFrame * 30) != (int)(p.frame * 30)) {
 				if (Rand.CoinToss(0.85f))
-					Game1.pMan.AddParticle(87, p.loc,
+					Game1.pMan.AddParticle(ParticleCatalog.ICE_SMASH, p.loc,
 						Rand.GetRandomVec3(-350, 350, -50, 50, -100, 100),
 						Rand.GetRandomFloat(1.0f, 2.0f), 0.0f, 0, -1);
-				else Game1.pMan.AddParticle(9,
+				else Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH,
 					p.loc - p.traj * 0.1f + Rand.GetRandomVec3(-10, 10, -10, 10, 10, 30),
 					Rand.GetRandomVec3(-50, 50, -50, 50, 0, 200),
 					Rand.GetRandomFloat(0.5f, 1.0f), 0.0f, 0, -1);

@@ -47,7 +47,7 @@ namespace CharlieWin.particles.particles {
 				if (HitManager.CheckHit(p)) {
 					// On a hit, bursts twelve sparks that keep the owner, then ends the bolt.
 					for (int j = 0; j < 12; j++)
-						Game1.pMan.AddParticle(49, p.loc,
+						Game1.pMan.AddParticle(ParticleCatalog.LONG_ZAP, p.loc,
 							Rand.GetRandomVec3(-800f, 800f, -800f, 800f, -800f, 800f),
 							Rand.GetRandomFloat(0.25f, 0.5f), 0.0f, 0, p.owner);
 					p.exists = false;
@@ -61,12 +61,12 @@ namespace CharlieWin.particles.particles {
 						float alpha = p.frame * 5f;
 						if (alpha > 1)
 							alpha = 1;
-						Game1.pMan.AddParticle(55,
+						Game1.pMan.AddParticle(ParticleCatalog.ANGLE_ZAP,
 							p.loc + Rand.GetRandomVec3(100, 50, 50),
 							Rand.GetRandomVec3(-50, 50, -50, 50, 0, 100) + p.traj * 0.2f,
 							Rand.GetRandomFloat(0.25f, 1.0f) * alpha * 0.5f, Trig.GetAngle(
 							new Vector2(p.traj.X, p.traj.Y - p.traj.Z), Vector2.Zero), 0, p.owner);
-					} else Game1.pMan.AddParticle(9,
+					} else Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH,
 						p.loc - p.traj * 0.1f + Rand.GetRandomVec3(
 							-10, 10, -10, 10, 10, 30),
 						Rand.GetRandomVec3(-150, 150, -50, 50, 0, 300),

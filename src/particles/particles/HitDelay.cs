@@ -28,7 +28,7 @@ namespace CharlieWin.particles.particles {
 				frameTime /= 5f;
 			p.frame -= frameTime;
 			if (p.frame <= 0) {
-				Game1.pMan.AddParticle(2, p.loc, p.traj, p.size, p.rotation, p.flags, p.owner);
+				Game1.pMan.AddParticle(ParticleCatalog.HIT, p.loc, p.traj, p.size, p.rotation, p.flags, p.owner);
 				p.exists = false;
 			}
 		}

@@ -35,7 +35,7 @@ namespace CharlieWin.particles.particles {
 			if (p.frame>1){
 				// Spawns one puff per 0.2 s of life. The spread in Y widens as the cloud ages.
 				if((int)(lastTime*5) != (int)(p.frame*5)){
-					Game1.pMan.AddParticle(131, loc+Rand.GetRandomVec3(-100,100,cloudPos*-50,cloudPos*50,300,400), Rand.GetRandomVec3(-50,50,-20,20,-100,0), Rand.GetRandomFloat(2f,3f),0,15, 0);
+					Game1.pMan.AddParticle(ParticleCatalog.MOD_CLOUD, loc+Rand.GetRandomVec3(-100,100,cloudPos*-50,cloudPos*50,300,400), Rand.GetRandomVec3(-50,50,-20,20,-100,0), Rand.GetRandomFloat(2f,3f),0,15, 0);
 				}
 			}
 			

@@ -51,7 +51,7 @@ namespace CharlieWin.particles.particles {
 							Game1.character[i].Damage( Game1.character[p.owner].stats.GetAwesomeAttack(), Game1.character[p.owner], 10, 50 );
 							Game1.character[i].Debuff( 15, 1, p.owner, Game1.character[p.owner].stats.GetAwesomeAttack() );
 							Sound.PlaySnd( Sound.Category.FX, "elec" );
-							Game1.pMan.AddParticle(87, p.loc+Rand.GetRandomVec3(0,0,0,0,10,80), 
+							Game1.pMan.AddParticle(ParticleCatalog.ICE_SMASH, p.loc+Rand.GetRandomVec3(0,0,0,0,10,80), 
 						                 new Vector3(), 3, 0, 0, p.owner );
 							p.frame = 0.2f;
 						}

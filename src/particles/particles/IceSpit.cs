@@ -33,7 +33,7 @@ namespace CharlieWin.particles.particles {
 			if(HitManager.CheckHit( p )) {
 				p.exists = false;
 				for(int i = 0; i < 10; i++) {
-					Game1.pMan.AddParticle(11, p.loc, Rand.GetRandomVec3(50), 1, 0, 0,-1);
+					Game1.pMan.AddParticle(ParticleCatalog.WOOSH, p.loc, Rand.GetRandomVec3(50), 1, 0, 0,-1);
 				}
 			}
 			
@@ -41,10 +41,10 @@ namespace CharlieWin.particles.particles {
 			// chance.
 			if((int)(lastTime*50) != (int)(p.frame*50)){
 				if(Rand.CoinToss(0.5f)) {
-					Game1.pMan.AddParticle(87, p.loc, Rand.GetRandomVec3(-50,50,-50,50,-1000,-500), Rand.GetRandomFloat(1,2), 0, 0, -1);
+					Game1.pMan.AddParticle(ParticleCatalog.ICE_SMASH, p.loc, Rand.GetRandomVec3(-50,50,-50,50,-1000,-500), Rand.GetRandomFloat(1,2), 0, 0, -1);
 				}
 				else{
-					Game1.pMan.AddParticle(11, p.loc+Rand.GetRandomVec3(-10,10,-10,10,10,30), p.traj*0.5f, Rand.GetRandomFloat(0.5f,1f),Trig.GetAngle(new Vector2(p.traj.X,p.traj.Y-p.traj.Z),new Vector2()), 0, -1);
+					Game1.pMan.AddParticle(ParticleCatalog.WOOSH, p.loc+Rand.GetRandomVec3(-10,10,-10,10,10,30), p.traj*0.5f, Rand.GetRandomFloat(0.5f,1f),Trig.GetAngle(new Vector2(p.traj.X,p.traj.Y-p.traj.Z),new Vector2()), 0, -1);
 				}
 			
 			}

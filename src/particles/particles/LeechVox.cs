@@ -39,7 +39,7 @@ namespace CharlieWin.particles.particles {
 			
 			// About 30 trail spawns a second, rising with age.
 			if ((int)(p.frame*30) != (int)(lastTime*30)){
-				Game1.pMan.AddParticle(45,p.loc+Rand.GetRandomVec3(0,0,(0.5f-p.frame)*300), new Vector3(0,0,100), Rand.GetRandomFloat(0.1f,0.2f),0, 0 , p.owner);
+				Game1.pMan.AddParticle(ParticleCatalog.HEALTH,p.loc+Rand.GetRandomVec3(0,0,(0.5f-p.frame)*300), new Vector3(0,0,100), Rand.GetRandomFloat(0.1f,0.2f),0, 0 , p.owner);
 			}
 			
 			if (p.frame <= 0)

@@ -183,7 +183,7 @@ public class Money : BaseParticle
             // Value is the item size scaled by the hero's relic cash multiplier; the floating text
             // shows it times 100.
             float cash = p.size * character.stats.relics.GetCashGet();
-            Game1.pMan.AddParticle(30, p.loc + new Vector3(0.0f, 50f, 50f), new Vector3(), cash * 100f, 0.0f, 90, 0);
+            Game1.pMan.AddParticle(ParticleCatalog.MONEYMSG, p.loc + new Vector3(0.0f, 50f, 50f), new Vector3(), cash * 100f, 0.0f, 90, 0);
             Game1.gamerPlayerMap.GetPlayer(character)?.AddCash(cash);
             // Negative frame ends the item at the end of this update.
             p.frame = -1f;

@@ -38,7 +38,7 @@ public class Nail : BaseParticle
     float ground = Game1.Map().GetGround(p.loc);
     // Leaves a trail particle about 60 times a second, when frame crosses a 1/60 boundary.
     if ((int) ((double) frame * 60.0) != (int) ((double) p.frame * 60.0))
-      Game1.pMan.AddParticle(11, p.loc, p.traj * 0.1f, 1f, p.rotation, owner: p.owner);
+      Game1.pMan.AddParticle(ParticleCatalog.WOOSH, p.loc, p.traj * 0.1f, 1f, p.rotation, owner: p.owner);
     // The first ground hit cuts remaining life to half a second and bounces at half speed.
     if ((double) p.loc.Z < (double) ground && (double) p.traj.Z < 0.0)
     {

@@ -44,15 +44,15 @@ public class OneSkull : BaseParticle
     {
       p.exists = false;
       for (int index = 0; index < 10; ++index)
-        Game1.pMan.AddParticle(73, p.loc + new Vector3(0.0f, 0.0f, -drop), Rand.GetRandomVec3(50f));
+        Game1.pMan.AddParticle(ParticleCatalog.SOUL_FIRE, p.loc + new Vector3(0.0f, 0.0f, -drop), Rand.GetRandomVec3(50f));
     }
     // Sheds a trail particle 50 times a second, at either the centre or just behind it.
     if ((int) ((double) frame * 50.0) == (int) ((double) p.frame * 50.0))
       return;
     if (Rand.CoinToss(0.5f))
-      Game1.pMan.AddParticle(73, p.loc + new Vector3(0.0f, 0.0f, -drop), Rand.GetRandomVec3(-50f, 50f, -50f, 50f, 0.0f, 100f), Rand.GetRandomFloat(0.5f, 2f));
+      Game1.pMan.AddParticle(ParticleCatalog.SOUL_FIRE, p.loc + new Vector3(0.0f, 0.0f, -drop), Rand.GetRandomVec3(-50f, 50f, -50f, 50f, 0.0f, 100f), Rand.GetRandomFloat(0.5f, 2f));
     else
-      Game1.pMan.AddParticle(73, p.loc + new Vector3(0.0f, 0.0f, -drop) - p.traj * 0.1f + Rand.GetRandomVec3(-10f, 10f, -10f, 10f, 10f, 30f), Rand.GetRandomVec3(-50f, 50f, -50f, 50f, 0.0f, 200f), Rand.GetRandomFloat(0.5f, 1f));
+      Game1.pMan.AddParticle(ParticleCatalog.SOUL_FIRE, p.loc + new Vector3(0.0f, 0.0f, -drop) - p.traj * 0.1f + Rand.GetRandomVec3(-10f, 10f, -10f, 10f, 10f, 30f), Rand.GetRandomVec3(-50f, 50f, -50f, 50f, 0.0f, 200f), Rand.GetRandomFloat(0.5f, 1f));
   }
 
   public override void Draw(Particle p, float brite)

@@ -54,14 +54,14 @@ public class Pickup : BaseParticle
                 Game1.character[index].hp += 20f;
                 if ((double) Game1.character[index].hp > (double) Game1.character[index].GetMaxHP())
                   Game1.character[index].hp = Game1.character[index].GetMaxHP();
-                Game1.pMan.AddParticle(19, p.loc + new Vector3(0.0f, 50f, 50f), new Vector3(), 0.0f, 0.0f, 90, 0);
+                Game1.pMan.AddParticle(ParticleCatalog.MSG, p.loc + new Vector3(0.0f, 50f, 50f), new Vector3(), 0.0f, 0.0f, 90, 0);
                 break;
               case 88:
               case 89:
                 // Magic rises by 1 only while below max.
                 if ((int) Game1.character[index].mp < (int) Game1.character[index].GetMaxMP())
                   ++Game1.character[index].mp;
-                Game1.pMan.AddParticle(19, p.loc + new Vector3(0.0f, 50f, 50f), new Vector3(), 0.0f, 0.0f, 91, 0);
+                Game1.pMan.AddParticle(ParticleCatalog.MSG, p.loc + new Vector3(0.0f, 50f, 50f), new Vector3(), 0.0f, 0.0f, 91, 0);
                 break;
             }
           }

@@ -38,7 +38,7 @@ public class PoisonBarfFarm : BaseParticle
     float spread = (float) (5.0 - (double) p.frame);
     // Puffs spawn five times a second until the final second.
     if ((double) p.frame > 1.0 && (int) ((double) frame * 5.0) != (int) ((double) p.frame * 5.0))
-      Game1.pMan.AddParticle(57, center + Rand.GetRandomVec3(-100f, 100f, spread * -50f, spread * 50f, 300f, 400f), Rand.GetRandomVec3(-50f, 50f, -20f, 20f, -100f, 0.0f), Rand.GetRandomFloat(2f, 3f), 0.0f, 0, 0);
+      Game1.pMan.AddParticle(ParticleCatalog.ACID_CLOUD, center + Rand.GetRandomVec3(-100f, 100f, spread * -50f, spread * 50f, 300f, 400f), Rand.GetRandomVec3(-50f, 50f, -20f, 20f, -100f, 0.0f), Rand.GetRandomFloat(2f, 3f), 0.0f, 0, 0);
     // Debuff checks run ten times a second, not on the first frame.
     if ((double) p.frame >= 5.0 || (int) ((double) frame * 10.0) == (int) ((double) p.frame * 10.0))
       return;

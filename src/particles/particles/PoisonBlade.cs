@@ -40,7 +40,7 @@ public class PoisonBlade : BaseParticle
     p.traj.Z -= Game1.frameTime * 2500f;
     float ground = Game1.Map().GetGround(p.loc);
     if ((int) ((double) frame * 60.0) != (int) ((double) p.frame * 60.0))
-      Game1.pMan.AddParticle(37, p.loc, new Vector3(), 1f, p.rotation, owner: p.owner);
+      Game1.pMan.AddParticle(ParticleCatalog.POISON_SWING, p.loc, new Vector3(), 1f, p.rotation, owner: p.owner);
     if ((double) p.loc.Z < (double) ground && (double) p.traj.Z < 0.0)
     {
       if ((double) p.frame > 0.5)

@@ -41,7 +41,7 @@ namespace CharlieWin.particles.particles
             // Fires about 60 times per unit of frame, when the frame crosses a 1/60 step, so
             // debris spawns at a steady rate.
             if ((int)(oldFrame * 60) != (int)(p.frame * 60))
-                Game1.pMan.AddParticle(57, p.loc + Rand.GetRandomVec3(-550, 550, -250, 250, 0, 0), new Vector3(), Rand.GetRandomFloat(0, 1), 0, 0, p.owner);
+                Game1.pMan.AddParticle(ParticleCatalog.ACID_CLOUD, p.loc + Rand.GetRandomVec3(-550, 550, -250, 250, 0, 0), new Vector3(), Rand.GetRandomFloat(0, 1), 0, 0, p.owner);
 
             int moteCount = 0;
 

@@ -33,7 +33,7 @@ namespace CharlieWin.particles.particles
             // About 30 times per unit of frame it spawns a type 32 particle. That particle gets
             // the current owner, so it is -1 after a hit.
             if ((int)(p.frame * 30) != (int)(oldFrame * 30))
-                Game1.pMan.AddParticle(32, p.loc + Rand.GetRandomVec3(0, 0, ((.5f - p.frame) * 300)), new Vector3(0, 0, 100), 1, 0, 0, p.owner);
+                Game1.pMan.AddParticle(ParticleCatalog.POISON, p.loc + Rand.GetRandomVec3(0, 0, ((.5f - p.frame) * 300)), new Vector3(0, 0, 100), 1, 0, 0, p.owner);
 
             if (p.frame <= 0)
                 p.exists = false;

@@ -31,7 +31,7 @@ namespace CharlieWin.particles.particles
 
             // Spawns rubble 8 times per unit of frame, but only while frame is above 2.
             if ((int)(oldFrame * 8) != (int)(p.frame * 8) && p.frame > 2)
-                Game1.pMan.AddParticle(99, fx + Rand.GetRandomVec3(-250, 250, -120, 120, 0, 0), new Vector3(), Rand.GetRandomFloat(1, 3), 0, 0, p.owner);
+                Game1.pMan.AddParticle(ParticleCatalog.QUAKE_BIT, fx + Rand.GetRandomVec3(-250, 250, -120, 120, 0, 0), new Vector3(), Rand.GetRandomFloat(1, 3), 0, 0, p.owner);
 
             // Damage starts once frame is below 4 and is tried 10 times per unit of frame.
             if (p.frame < 4 && (int)(oldFrame * 10) != (int)(p.frame * 10))
@@ -61,7 +61,7 @@ namespace CharlieWin.particles.particles
                         // A type 2 particle is made only to run the hit check at the character,
                         // then removed at once. If the spawn fails it returns -1 and nothing
                         // happens.
-                        int p2 = Game1.pMan.AddParticle(2, Game1.character[i].loc + new Vector3(0, 0, 100), Rand.GetRandomVec3(-1, 1, 0, 0, 0, 0), 0, 0, ty, p.owner);
+                        int p2 = Game1.pMan.AddParticle(ParticleCatalog.HIT, Game1.character[i].loc + new Vector3(0, 0, 100), Rand.GetRandomVec3(-1, 1, 0, 0, 0, 0), 0, 0, ty, p.owner);
 
                         if (p2 > -1)
                         {

@@ -30,11 +30,11 @@ namespace CharlieWin.particles.particles
                 QuakeManager.SetQuake(.2f);
                 // The explosion spawns a type 39 particle and ten unowned pieces. Each piece has
                 // its X speed offset against the highway speed so it matches a scrolling stage.
-                Game1.pMan.AddParticle(39, p.loc,new Vector3(), 2, 0, 0, 0);
+                Game1.pMan.AddParticle(ParticleCatalog.RED_GLOW, p.loc,new Vector3(), 2, 0, 0, 0);
 
                 for (int i = 0; i < 10; ++i)
                 {
-                    Game1.pMan.AddParticle(1, p.loc + Rand.GetRandomVec3(-180, 180, -10, 10, 10, 150), Rand.GetRandomVec3(1500) - new Vector3(Game1.map.specialModeMgr.HighwaySpeed(),0,0), Rand.GetRandomFloat(.3f, 2), 0, Rand.GetRandomInt(3, 5), -1);
+                    Game1.pMan.AddParticle(ParticleCatalog.FIRE, p.loc + Rand.GetRandomVec3(-180, 180, -10, 10, 10, 150), Rand.GetRandomVec3(1500) - new Vector3(Game1.map.specialModeMgr.HighwaySpeed(),0,0), Rand.GetRandomFloat(.3f, 2), 0, Rand.GetRandomInt(3, 5), -1);
                 }
 
                 p.exists = false;
@@ -43,9 +43,9 @@ namespace CharlieWin.particles.particles
             // Smoke and sparks are added behind the rocket about 50 times per unit of frame.
             if ((int)(oldFrame * 50) != (int)(p.frame * 50))
             {
-                Game1.pMan.AddParticle(9, p.loc - p.traj * .01f + Rand.GetRandomVec3(-10, 10, -10, 10, -10, 10), Rand.GetRandomVec3(-50, 50, -50, 50, 0, 500), Rand.GetRandomFloat(1, 3), 0, 0, -1);
+                Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, p.loc - p.traj * .01f + Rand.GetRandomVec3(-10, 10, -10, 10, -10, 10), Rand.GetRandomVec3(-50, 50, -50, 50, 0, 500), Rand.GetRandomFloat(1, 3), 0, 0, -1);
 
-                Game1.pMan.AddParticle(23, p.loc - p.traj * .01f + Rand.GetRandomVec3(-10, 10, -10, 10, 10, 30), Rand.GetRandomVec3(-50, 50, -50, 50, 0, 200) + -p.traj * .1f, Rand.GetRandomFloat(.4f, .8f), 0, 0, -1);
+                Game1.pMan.AddParticle(ParticleCatalog.MUZZLEFLASH, p.loc - p.traj * .01f + Rand.GetRandomVec3(-10, 10, -10, 10, 10, 30), Rand.GetRandomVec3(-50, 50, -50, 50, 0, 200) + -p.traj * .1f, Rand.GetRandomFloat(.4f, .8f), 0, 0, -1);
             }
         }
         public override void Draw(Particle p, float brite)

@@ -34,9 +34,9 @@ namespace CharlieWin.particles.particles
             // if the point is on screen, away from the edges.
             if (p.loc.Z < Game1.Map().GetGround(p.loc))
             {
-                Game1.pMan.AddParticle(34, p.loc, new Vector3(), 5, 0, 0, 0);
+                Game1.pMan.AddParticle(ParticleCatalog.ACID_FLOOR, p.loc, new Vector3(), 5, 0, 0, 0);
 
-                Game1.pMan.AddParticle(0, p.loc, Rand.GetRandomVec3(-50, 0, -10, 10, 50, 100), Rand.GetRandomFloat(.1f, 2), 0, 0, 0);
+                Game1.pMan.AddParticle(ParticleCatalog.SMOKE, p.loc, Rand.GetRandomVec3(-50, 0, -10, 10, 50, 100), Rand.GetRandomFloat(.1f, 2), 0, 0, 0);
 
                 p.exists = false;
 
@@ -57,7 +57,7 @@ namespace CharlieWin.particles.particles
 
                 // About half the frame steps spawn drips, with 5 steps per unit of frame.
                 if ((int)(oldFrame * 5) != (int)(p.frame * 5) && !Rand.CoinToss(.5f))
-                    Game1.pMan.AddParticle(36, p.loc + Rand.GetRandomVec3(-10, 10, -10, 10, 10, 30), p.traj * .5f, Rand.GetRandomFloat(1, 2), Trig.GetAngle(new Vector2(p.traj.X, p.traj.Y - p.traj.Z), new Vector2()), 0, -1);
+                    Game1.pMan.AddParticle(ParticleCatalog.ACID_SWING, p.loc + Rand.GetRandomVec3(-10, 10, -10, 10, 10, 30), p.traj * .5f, Rand.GetRandomFloat(1, 2), Trig.GetAngle(new Vector2(p.traj.X, p.traj.Y - p.traj.Z), new Vector2()), 0, -1);
             }
         }
         public override void Draw(Particle p, float brite)

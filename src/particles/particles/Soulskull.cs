@@ -33,7 +33,7 @@ namespace CharlieWin.particles.particles
 				p.exists = false;
 				for (int i = 0; i < 10; i++)
 				{
-					Game1.pMan.AddParticle(73, p.loc, Rand.GetRandomVec3(50f), 1f, 0f, 0, -1);
+					Game1.pMan.AddParticle(ParticleCatalog.SOUL_FIRE, p.loc, Rand.GetRandomVec3(50f), 1f, 0f, 0, -1);
 				}
 			}
 			// Every 1/50 of life it trails one type-73 particle, either around it or behind its
@@ -42,10 +42,10 @@ namespace CharlieWin.particles.particles
 			{
 				if (Rand.CoinToss(0.5f))
 				{
-					Game1.pMan.AddParticle(73, p.loc, Rand.GetRandomVec3(-50f, 50f, -50f, 50f, 0f, 100f), Rand.GetRandomFloat(0.5f, 2f), 0f, 0, -1);
+					Game1.pMan.AddParticle(ParticleCatalog.SOUL_FIRE, p.loc, Rand.GetRandomVec3(-50f, 50f, -50f, 50f, 0f, 100f), Rand.GetRandomFloat(0.5f, 2f), 0f, 0, -1);
 					return;
 				}
-				Game1.pMan.AddParticle(73, p.loc - p.traj * 0.1f + Rand.GetRandomVec3(-10f, 10f, -10f, 10f, 10f, 30f), Rand.GetRandomVec3(-50f, 50f, -50f, 50f, 0f, 200f), Rand.GetRandomFloat(0.5f, 1f), 0f, 0, -1);
+				Game1.pMan.AddParticle(ParticleCatalog.SOUL_FIRE, p.loc - p.traj * 0.1f + Rand.GetRandomVec3(-10f, 10f, -10f, 10f, 10f, 30f), Rand.GetRandomVec3(-50f, 50f, -50f, 50f, 0f, 200f), Rand.GetRandomFloat(0.5f, 1f), 0f, 0, -1);
 			}
 		}
 

@@ -46,7 +46,7 @@ namespace CharlieWin.particles.particles
 			Sound.PlaySnd(Sound.Category.FX, "saw");
 			// Blades start on the ground with only the spawner's X speed and the same owner.
 			location.Z = 0f;
-			Game1.pMan.AddParticle(14, location, new Vector3(p.traj.X, 0f, 0f), 1f, 0f, 0, p.owner);
+			Game1.pMan.AddParticle(ParticleCatalog.SAW, location, new Vector3(p.traj.X, 0f, 0f), 1f, 0f, 0, p.owner);
 		}
 
 		public override void Draw(Particle p, float brite)

@@ -99,7 +99,7 @@ namespace CharlieWin.particles.particles
             } else if (numInWorld > 16 && !Game1.map.specialModeMgr.IsFunleashed() && oldestUnOwnedWeapon > -1)
             {
                 //okay we have now blown up or something, so clear out one particle!
-                Game1.pMan.AddParticle(9, Game1.pMan.particle[oldestUnOwnedWeapon].loc, new Vector3(0, 0, 100), 2f, 0f, 0, -1);
+                Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, Game1.pMan.particle[oldestUnOwnedWeapon].loc, new Vector3(0, 0, 100), 2f, 0f, 0, -1);
                 Game1.pMan.particle[oldestUnOwnedWeapon].exists = false;
             }
 
@@ -338,7 +338,7 @@ namespace CharlieWin.particles.particles
                     p.grounded = false;
 
                     //make it smoke
-                    Game1.pMan.AddParticle(9, p.loc + new Vector3(0, 0, 30), Rand.GetRandomVec3(-50, 50, 0, 50, 80, 0), 2f);
+                    Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, p.loc + new Vector3(0, 0, 30), Rand.GetRandomVec3(-50, 50, 0, 50, 80, 0), 2f);
                 }
 
                     //if we're a bomb on an incline, roll it!
@@ -379,7 +379,7 @@ namespace CharlieWin.particles.particles
                         {
                             if (acid)
                             {
-                                Game1.pMan.AddParticle(33, p.loc + Rand.GetRandomVec3(50) +
+                                Game1.pMan.AddParticle(ParticleCatalog.ACID, p.loc + Rand.GetRandomVec3(50) +
                                          new Vector3(0, Game1.map.specialModeMgr.InclineDifY(p.loc.X), 0), Rand.GetRandomVec3(-50, 50, 0, 50, 0, -800), Rand.GetRandomFloat(.5f, 2f));
                                 CharlieWin.sfx.Sound.PlaySpre(3);
                             }
@@ -388,11 +388,11 @@ namespace CharlieWin.particles.particles
                             {
                                 if (!Game1.map.specialModeMgr.IsSurf())
                                 {
-                                    Game1.pMan.AddParticle(9, p.loc + Rand.GetRandomVec3(50) + new Vector3(0, Game1.map.specialModeMgr.InclineDifY(p.loc.X), 0), Rand.GetRandomVec3(-50, 50, 0, 50, 80, 0), Rand.GetRandomFloat(.5f, 1f));
+                                    Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, p.loc + Rand.GetRandomVec3(50) + new Vector3(0, Game1.map.specialModeMgr.InclineDifY(p.loc.X), 0), Rand.GetRandomVec3(-50, 50, 0, 50, 80, 0), Rand.GetRandomFloat(.5f, 1f));
                                 }
                                 else
                                 {
-                                    Game1.pMan.AddParticle(61, p.loc + Rand.GetRandomVec3(50) + new Vector3(0, Game1.map.specialModeMgr.InclineDifY(p.loc.X), 0), Rand.GetRandomVec3(-50, 50, 0, 50, 80, 0), Rand.GetRandomFloat(.5f, 1f));
+                                    Game1.pMan.AddParticle(ParticleCatalog.SPLASH, p.loc + Rand.GetRandomVec3(50) + new Vector3(0, Game1.map.specialModeMgr.InclineDifY(p.loc.X), 0), Rand.GetRandomVec3(-50, 50, 0, 50, 80, 0), Rand.GetRandomFloat(.5f, 1f));
                                 }
                             }
                             else
@@ -406,18 +406,18 @@ namespace CharlieWin.particles.particles
                                         // 250.
                                         Vector3 laserDude = new Vector3((float)(Math.Cos(p.frame * 20 + Trig.PI)), 0f, (float)(Math.Sin(p.frame * -20 + Trig.PI)));
 
-                                        Game1.pMan.AddParticle(21, p.loc + (laserDude * 40), (laserDude * 250), Rand.GetRandomFloat(.25f, .3f));
+                                        Game1.pMan.AddParticle(ParticleCatalog.FIRE_SMASH, p.loc + (laserDude * 40), (laserDude * 250), Rand.GetRandomFloat(.25f, .3f));
                                     } else if(specialShark)
                                 {
-                                        Game1.pMan.AddParticle(61, p.loc + Rand.GetRandomVec3(50) + new Vector3(0, Game1.map.specialModeMgr.InclineDifY(p.loc.X), 0), Rand.GetRandomVec3(-50, 50, 0, 50, 80, 0), Rand.GetRandomFloat(.5f, 1f));
+                                        Game1.pMan.AddParticle(ParticleCatalog.SPLASH, p.loc + Rand.GetRandomVec3(50) + new Vector3(0, Game1.map.specialModeMgr.InclineDifY(p.loc.X), 0), Rand.GetRandomVec3(-50, 50, 0, 50, 80, 0), Rand.GetRandomFloat(.5f, 1f));
                                     }
                                     else if(specialAgua)
                             {
-                                        Game1.pMan.AddParticle(82, p.loc + Rand.GetRandomVec3(50), Rand.GetRandomVec3(-50, 50, 0, 50, 80, 0), Rand.GetRandomFloat(1f, 3f));
+                                        Game1.pMan.AddParticle(ParticleCatalog.BUBBLE, p.loc + Rand.GetRandomVec3(50), Rand.GetRandomVec3(-50, 50, 0, 50, 80, 0), Rand.GetRandomFloat(1f, 3f));
                             }
                             else
                             {
-                                        Game1.pMan.AddParticle(9, p.loc + Rand.GetRandomVec3(50), Rand.GetRandomVec3(-50, 50, 0, 50, 80, 0), Rand.GetRandomFloat(.5f, 1f));
+                                        Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, p.loc + Rand.GetRandomVec3(50), Rand.GetRandomVec3(-50, 50, 0, 50, 80, 0), Rand.GetRandomFloat(.5f, 1f));
                             }
                             }
                         }
@@ -461,7 +461,7 @@ namespace CharlieWin.particles.particles
                     {
                     Vector3 laserDude = new Vector3((float)(-1), 0f, 0f);
 
-                    Game1.pMan.AddParticle(21, p.loc + (laserDude * 40) + new Vector3(0, 0, 18), (laserDude * 250) + Rand.GetRandomVec3(150, 0, 150), Rand.GetRandomFloat(.25f, .3f));
+                    Game1.pMan.AddParticle(ParticleCatalog.FIRE_SMASH, p.loc + (laserDude * 40) + new Vector3(0, 0, 18), (laserDude * 250) + Rand.GetRandomVec3(150, 0, 150), Rand.GetRandomFloat(.25f, .3f));
                 }
 
                 // An owned weapon with flags 4 or 7 explodes 3 seconds after Init, even while

@@ -34,7 +34,7 @@ namespace CharlieWin.particles.particles
             // larger as frame drops.
             if (p.frame > 1.75f && !((int)(delayB * 60) == (int)(p.frame * 60)))
             {
-                Game1.pMan.AddParticle(4, p.loc + new Vector3(0, 0, 30), Rand.GetRandomVec3(-500, 500, 0, 0, 200, -200), 2f - p.frame);
+                Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SPRAY, p.loc + new Vector3(0, 0, 30), Rand.GetRandomVec3(-500, 500, 0, 0, 200, -200), 2f - p.frame);
             }
 
             p.traj.Z -= d * 2500;

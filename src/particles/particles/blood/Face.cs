@@ -63,7 +63,7 @@ namespace CharlieWin.particles.particles.blood
 
                 if ((int)(p.frame * 60) != (int)(lastFrame * 60))
                 {
-                    Game1.pMan.AddParticle(3, p.loc+new Vector3(0,-50,-50), Rand.GetRandomVec3(-100,100,-100,100,-100,0), Rand.GetRandomFloat(0,1), 0, 0, -1);
+                    Game1.pMan.AddParticle(ParticleCatalog.BLOOD, p.loc+new Vector3(0,-50,-50), Rand.GetRandomVec3(-100,100,-100,100,-100,0), Rand.GetRandomFloat(0,1), 0, 0, -1);
                 }
                 // Gravity is 1000 per unit of frame.
                 p.traj.Z -= Game1.frameTime * 1000;

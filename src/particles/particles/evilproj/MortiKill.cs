@@ -37,7 +37,7 @@ namespace CharlieWin.particles.particles.evilproj
 				CharlieWin.sfx.Sound.PlaySnd(Sound.Category.FX, "flame");
 				for (int i = 0; i < 10; i++)
 				{
-					Game1.pMan.AddParticle(73, p.loc + new Vector3(0f, 0f, 350f), Rand.GetRandomVec3(-150f, 150f, -150f, 150f, -350f, 150f), Rand.GetRandomFloat(1f, 2f), 0f, 0, p.owner);
+					Game1.pMan.AddParticle(ParticleCatalog.SOUL_FIRE, p.loc + new Vector3(0f, 0f, 350f), Rand.GetRandomVec3(-150f, 150f, -150f, 150f, -350f, 150f), Rand.GetRandomFloat(1f, 2f), 0f, 0, p.owner);
 				}
 				// Raised 40 before the hit test so the blast lands slightly above the tracked
 				// spot.

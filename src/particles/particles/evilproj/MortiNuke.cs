@@ -28,7 +28,7 @@ namespace CharlieWin.particles.particles.evilproj
 				{
 					if (Game1.character[i].exists)
 					{
-						Game1.pMan.AddParticle(114, p.loc, default(Vector3), 1f, 1f, i, p.owner);
+						Game1.pMan.AddParticle(ParticleCatalog.MORTIKILL, p.loc, default(Vector3), 1f, 1f, i, p.owner);
 					}
 				}
 			}

@@ -24,7 +24,7 @@ namespace CharlieWin.particles.particles.evilproj
 			// wave's trajectory.
 			if ((int)(p.frame * 3f) != (int)(frame * 3f))
 			{
-				Game1.pMan.AddParticle(140, p.loc + Rand.GetRandomVec3(-100f, 300f, -360f, 360f, 0f, 0f), p.traj, 0f, 0f, 0, p.owner);
+				Game1.pMan.AddParticle(ParticleCatalog.ONE_SKULL, p.loc + Rand.GetRandomVec3(-100f, 300f, -360f, 360f, 0f, 0f), p.traj, 0f, 0f, 0, p.owner);
 			}
 			// Quake is reset every update, so shaking ends once the wave is gone.
 			QuakeManager.SetQuake(0.2f);

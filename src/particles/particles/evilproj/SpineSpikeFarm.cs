@@ -35,8 +35,8 @@ namespace CharlieWin.particles.particles.evilproj
                 // Skips spots in collision or with negative ground height.
                 if (!Game1.Map().TestCol(tLoc) && tLoc.Z>=0)
                 {
-                    Game1.pMan.AddParticle(9, tLoc, Rand.GetRandomVec3(-20, 20, 0, 50, 0, 300), Rand.GetRandomFloat(2, 3), 0, 0, p.owner);
-                    Game1.pMan.AddParticle(135, tLoc, new Vector3(), 0, 0, 0, p.owner);
+                    Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, tLoc, Rand.GetRandomVec3(-20, 20, 0, 50, 0, 300), Rand.GetRandomFloat(2, 3), 0, 0, p.owner);
+                    Game1.pMan.AddParticle(ParticleCatalog.SPINE_SPIKE, tLoc, new Vector3(), 0, 0, 0, p.owner);
                     // Sound plays at a coarser 1/20 step so it does not stack up.
                     if (((int)(p.frame * 20) != (int)(lastFrame * 20)))
                     {

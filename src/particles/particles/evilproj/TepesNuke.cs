@@ -55,7 +55,7 @@ namespace CharlieWin.particles.particles.evilproj
                         if (!Game1.Map().TestCol(testLoc))
                         {
                             testLoc.Z = Game1.Map().GetGround(testLoc);
-                            Game1.pMan.AddParticle(105, testLoc, new Vector3(), 0, 0, 0, p.owner);
+                            Game1.pMan.AddParticle(ParticleCatalog.TEPES_NUKE_DROP, testLoc, new Vector3(), 0, 0, 0, p.owner);
                             break;
                         }
                     }
@@ -140,7 +140,7 @@ namespace CharlieWin.particles.particles.evilproj
                 int s = Game1.sMan.AddSmashable(p.loc+new Vector3(0,800,0), which, -1);
                 for (int a = 0; a < 6; a++)
                 {
-                    Game1.pMan.AddParticle(10, p.loc + new Vector3(0, 800, 1800), Rand.GetRandomVec3(-300, 300, -300, 300, -1000, 0), 0, Rand.GetRandomFloat(0,6.28f), Rand.GetRandomInt(280,284), -1);
+                    Game1.pMan.AddParticle(ParticleCatalog.SMASH_BIT, p.loc + new Vector3(0, 800, 1800), Rand.GetRandomVec3(-300, 300, -300, 300, -1000, 0), 0, Rand.GetRandomFloat(0,6.28f), Rand.GetRandomInt(280,284), -1);
                 }
                 // AddSmashable returns -1 when nothing was added.
                 if (s > -1)

@@ -48,7 +48,7 @@ namespace CharlieWin.particles.particles.evilproj
                         if (!Game1.Map().TestCol(testLoc))
                         {
                             testLoc.Z = Game1.Map().GetGround(testLoc);
-                            Game1.pMan.AddParticle(107, testLoc, new Vector3(), 0, 0, 0, p.owner);
+                            Game1.pMan.AddParticle(ParticleCatalog.VOLCANO_DROP, testLoc, new Vector3(), 0, 0, 0, p.owner);
                             break;
                         }
                     }
@@ -102,7 +102,7 @@ namespace CharlieWin.particles.particles.evilproj
             // Flames 30 times per unit of frame over the final unit.
             if (p.frame < 1 && (int)(p.frame * 30) != (int)(lastFrame * 30))
             {
-                Game1.pMan.AddParticle(17, p.loc + new Vector3(0, 800, 30), Rand.GetRandomVec3(-50, 50, -50, 50, 500, 1500), Rand.GetRandomFloat(1, 2), 0, 0, p.owner);
+                Game1.pMan.AddParticle(ParticleCatalog.BAALFIRE, p.loc + new Vector3(0, 800, 30), Rand.GetRandomVec3(-50, 50, -50, 50, 500, 1500), Rand.GetRandomFloat(1, 2), 0, 0, p.owner);
                 
             }
 

@@ -35,21 +35,21 @@ namespace CharlieWin.particles.particles.glows{
 			if (p.owner == -1){   
 				for (int i = 4; i < Game1.character.Length; i++) {
 					if (Game1.character[i].exists) {
-						Game1.pMan.AddParticle(64, Game1.character[i].loc, default(Microsoft.Xna.Framework.Vector3), Rand.GetRandomFloat(4.0f, 5.0f) * p.size, 0f, 0, i);
-						Game1.pMan.AddParticle(45, Game1.character[i].loc + Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), Rand.GetRandomFloat(0.5f, 1f), 0f, 0, i);
+						Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, Game1.character[i].loc, default(Microsoft.Xna.Framework.Vector3), Rand.GetRandomFloat(4.0f, 5.0f) * p.size, 0f, 0, i);
+						Game1.pMan.AddParticle(ParticleCatalog.HEALTH, Game1.character[i].loc + Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), Rand.GetRandomFloat(0.5f, 1f), 0f, 0, i);
 					}
 				}
 			}
 			else {
 				num = p.owner;
 				if (Game1.character[num].exists){
-					Game1.pMan.AddParticle(64, Game1.character[num].loc, default(Microsoft.Xna.Framework.Vector3), Rand.GetRandomFloat(4.0f, 5.0f) * p.size, 0f, 0, num);
+					Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, Game1.character[num].loc, default(Microsoft.Xna.Framework.Vector3), Rand.GetRandomFloat(4.0f, 5.0f) * p.size, 0f, 0, num);
 					// Clamps hp to max after the heal particle is queued; the clamp runs before
 					// that particle applies its healing.
 					if (Game1.character[num].hp > Game1.character[num].GetMaxHP()){
 						Game1.character[num].hp = Game1.character[num].GetMaxHP();
 					}
-                    Game1.pMan.AddParticle(45, Game1.character[num].loc + Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), Rand.GetRandomFloat(0.5f, 1f), 0f, 0, num);
+                    Game1.pMan.AddParticle(ParticleCatalog.HEALTH, Game1.character[num].loc + Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), Rand.GetRandomFloat(0.5f, 1f), 0f, 0, num);
 				}
 			}
 		}

@@ -34,21 +34,21 @@ namespace CharlieWin.particles.particles.glows{
 					if (Game1.character[i].exists){
 						// Group heal is 1.2% of max hp per pulse; the single-owner heal below is
 						// 2%.
-						Game1.pMan.AddParticle(64, Game1.character[i].loc, default(Microsoft.Xna.Framework.Vector3), Game1.character[i].GetMaxHP() * 0.012f, 0f, 0, i);
-						Game1.pMan.AddParticle(45, Game1.character[i].loc + Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), Rand.GetRandomFloat(0.5f, 1f), 0f, 0, i);
+						Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, Game1.character[i].loc, default(Microsoft.Xna.Framework.Vector3), Game1.character[i].GetMaxHP() * 0.012f, 0f, 0, i);
+						Game1.pMan.AddParticle(ParticleCatalog.HEALTH, Game1.character[i].loc + Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), Rand.GetRandomFloat(0.5f, 1f), 0f, 0, i);
 					}
 				}
 			}
 			else {
 				num = p.owner;
 				if (Game1.character[num].exists){
-					Game1.pMan.AddParticle(64, Game1.character[num].loc, default(Microsoft.Xna.Framework.Vector3), Game1.character[num].GetMaxHP() * 0.02f, 0f, 0, num);
+					Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, Game1.character[num].loc, default(Microsoft.Xna.Framework.Vector3), Game1.character[num].GetMaxHP() * 0.02f, 0f, 0, num);
 					// Clamps hp before the new pulse lands, so it only removes overflow from
 					// earlier pulses.
 					if (Game1.character[num].hp > Game1.character[num].GetMaxHP()){
 						Game1.character[num].hp = Game1.character[num].GetMaxHP();
 					}
-					Game1.pMan.AddParticle(45, Game1.character[num].loc + Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), Rand.GetRandomFloat(0.5f, 1f), 0f, 0, num);
+					Game1.pMan.AddParticle(ParticleCatalog.HEALTH, Game1.character[num].loc + Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), Rand.GetRandomFloat(0.5f, 1f), 0f, 0, num);
 				}
 			}
 		}

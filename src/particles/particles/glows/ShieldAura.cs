@@ -36,7 +36,7 @@ namespace CharlieWin.particles.particles.glows
 				if (Game1.character[i].exists && (!Game1.map.specialModeMgr.IsRingMode() || p.owner == i))
 				{
 					Game1.character[i].buffs.SetBuff(6, 30f);
-					Game1.pMan.AddParticle(46, Game1.character[i].loc + Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), Rand.GetRandomFloat(0.4f, 0.5f), 0f, 0, i);
+					Game1.pMan.AddParticle(ParticleCatalog.SHIELD, Game1.character[i].loc + Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), Rand.GetRandomFloat(0.4f, 0.5f), 0f, 0, i);
 				}
 			}
 		}

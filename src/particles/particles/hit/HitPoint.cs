@@ -156,7 +156,7 @@ public class HitPoint
 							Sound.PlaySnd(Sound.Category.FX, "crush");
 							for (int i = 0; i < 5; i++)
 							{
-								Game1.pMan.AddParticle(8, podLoc, Rand.GetRandomVec3(-300f, 300f, 0f, 300f, 0f, 300f), Rand.GetRandomFloat(1f, 2f), 0f, 0, targ.ID);
+								Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SMASH, podLoc, Rand.GetRandomVec3(-300f, 300f, 0f, 300f, 0f, 300f), Rand.GetRandomFloat(1f, 2f), 0f, 0, targ.ID);
 							}
 							targ.charTrigs.podBit = -1;
 							targ.charTrigs.podFrame = Rand.GetRandomFloat(1f, 2f);

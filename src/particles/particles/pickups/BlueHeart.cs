@@ -47,7 +47,7 @@ public class BlueHeart : BaseParticle
 				}
 				for (int j = 0; j < 10; j++)
 				{
-					Game1.pMan.AddParticle(93, p.loc + new Vector3(0f, 0f, 100f) + Rand.GetRandomVec3(-50f, 50f, 0f, 50f, 0f, 50f), Rand.GetRandomVec3(-100f, 100f, 0f, 100f, 0f, 100f), Rand.GetRandomFloat(1f, 2f), 0f, 2, i);
+					Game1.pMan.AddParticle(ParticleCatalog.TREASURE_GLINT, p.loc + new Vector3(0f, 0f, 100f) + Rand.GetRandomVec3(-50f, 50f, 0f, 50f, 0f, 50f), Rand.GetRandomVec3(-100f, 100f, 0f, 100f, 0f, 100f), Rand.GetRandomFloat(1f, 2f), 0f, 2, i);
 				}
 				// Frame 0.5 starts the final half-second fade and closes the pickup window, so it
 				// triggers only once.
@@ -59,7 +59,7 @@ public class BlueHeart : BaseParticle
 					{
 						// Fixed heal of 50 to each living character. Here flags 1 separates it
 						// from the red heart's flags 0.
-						int index = Game1.pMan.AddParticle(64, default(Vector3), default(Vector3), 50f, 0f, 1, k);
+						int index = Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, default(Vector3), default(Vector3), 50f, 0f, 1, k);
 						if (index > -1)
 						{
 							Game1.pMan.particle[index].frame = 0.01f;
@@ -67,7 +67,7 @@ public class BlueHeart : BaseParticle
 						for (int l = 0; l < 5; l++)
 						{
 							// Sparkle flag 2 makes them blue. The owner is the collector i.
-							Game1.pMan.AddParticle(93, Game1.character[k].loc + new Vector3(0f, 0f, 100f) + Rand.GetRandomVec3(-50f, 50f, 0f, 50f, 0f, 150f), Rand.GetRandomVec3(-100f, 100f, 0f, 100f, 0f, 100f), Rand.GetRandomFloat(1f, 2f), 0f, 2, i);
+							Game1.pMan.AddParticle(ParticleCatalog.TREASURE_GLINT, Game1.character[k].loc + new Vector3(0f, 0f, 100f) + Rand.GetRandomVec3(-50f, 50f, 0f, 50f, 0f, 150f), Rand.GetRandomVec3(-100f, 100f, 0f, 100f, 0f, 100f), Rand.GetRandomFloat(1f, 2f), 0f, 2, i);
 						}
 					}
 				}

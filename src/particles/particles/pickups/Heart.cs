@@ -50,7 +50,7 @@ public class Heart : BaseParticle
 				}
 				for (int j = 0; j < 10; j++)
 				{
-					Game1.pMan.AddParticle(93, p.loc + new Vector3(0f, 0f, 100f) + Rand.GetRandomVec3(-50f, 50f, 0f, 50f, 0f, 50f), Rand.GetRandomVec3(-100f, 100f, 0f, 100f, 0f, 100f), Rand.GetRandomFloat(1f, 2f), 0f, 1, i);
+					Game1.pMan.AddParticle(ParticleCatalog.TREASURE_GLINT, p.loc + new Vector3(0f, 0f, 100f) + Rand.GetRandomVec3(-50f, 50f, 0f, 50f, 0f, 50f), Rand.GetRandomVec3(-100f, 100f, 0f, 100f, 0f, 100f), Rand.GetRandomFloat(1f, 2f), 0f, 1, i);
 				}
 				// Jumping to 0.5 starts the final fade: alpha from frame*2 drops from 1 to 0 over
 				// the last half second.
@@ -62,7 +62,7 @@ public class Heart : BaseParticle
 					{
 						// Heals a fifth of max HP. For example, 100 max HP gives 20.
 						float healAmount = Game1.character[k].GetMaxHP() / 5f;
-						int index = Game1.pMan.AddParticle(64, default(Vector3), default(Vector3), healAmount, 0f, 0, k);
+						int index = Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, default(Vector3), default(Vector3), healAmount, 0f, 0, k);
 						if (index > -1)
 						{
 							Game1.pMan.particle[index].frame = 0.01f;
@@ -71,7 +71,7 @@ public class Heart : BaseParticle
 						{
 							// These sparkles pass i, the collector, as owner, not k, the healed
 							// character.
-							Game1.pMan.AddParticle(93, Game1.character[k].loc + new Vector3(0f, 0f, 100f) + Rand.GetRandomVec3(-50f, 50f, 0f, 50f, 0f, 150f), Rand.GetRandomVec3(-100f, 100f, 0f, 100f, 0f, 100f), Rand.GetRandomFloat(1f, 2f), 0f, 1, i);
+							Game1.pMan.AddParticle(ParticleCatalog.TREASURE_GLINT, Game1.character[k].loc + new Vector3(0f, 0f, 100f) + Rand.GetRandomVec3(-50f, 50f, 0f, 50f, 0f, 150f), Rand.GetRandomVec3(-100f, 100f, 0f, 100f, 0f, 100f), Rand.GetRandomFloat(1f, 2f), 0f, 1, i);
 						}
 					}
 				}
