@@ -10,6 +10,7 @@ using CharlieWin.map.bucket;
 using CharlieWin.map.specialModes.mode;
 using CharlieWin.netplay;
 using CharlieWin.sfx;
+using CharlieWin.particles;
 
 using MapEdit;
 
@@ -726,10 +727,10 @@ namespace CharlieWin.character {
                             }
                             break;
                         case ScriptCommandParser.COMMAND_VOLCANO:
-                            Game1.pMan.AddParticle(106, c.loc, new Vector3(), 0f, 0f, 0, c.ID);
+                            Game1.pMan.AddParticle(ParticleCatalog.VOLCANO, c.loc, new Vector3(), 0f, 0f, 0, c.ID);
                             break;
                         case ScriptCommandParser.COMMAND_MORTINUKE:
-                            Game1.pMan.AddParticle(113, c.loc, new Vector3(), 0f, 0f, 0, c.ID);
+                            Game1.pMan.AddParticle(ParticleCatalog.MORTINUKE, c.loc, new Vector3(), 0f, 0f, 0, c.ID);
                             break;
                         case ScriptCommandParser.COMMAND_SPAWNDEM:
                             int b2 = 0;
@@ -786,7 +787,7 @@ namespace CharlieWin.character {
                             Sound.PlaySnd(Sound.Category.FX, "glass");
                             // Four debris particles are thrown from 100 ahead and 200 up.
                             for(int j = 0; j < 4; j++) {
-                                Game1.pMan.AddParticle(9, c.loc + new Vector3(100f, 5f, 200f), Rand.GetRandomVec3(0, 500f, 0, 100f, -100f, 100f), 5f, 0f, 0, c.ID);
+                                Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, c.loc + new Vector3(100f, 5f, 200f), Rand.GetRandomVec3(0, 500f, 0, 100f, -100f, 100f), 5f, 0f, 0, c.ID);
                             }
                             // The spawned figure is launched already dead and ethereal, with hp at
                             // -1, so it flies off rather than joining the fight.
@@ -961,7 +962,7 @@ namespace CharlieWin.character {
                                 if(player != null && player.levUp.unlock[27]) {
                                     // The particle amount is 4% of max HP, or 8% with unlock 28. A
                                     // max of 200 gives 8 or 16.
-                                    Game1.pMan.AddParticle(64, c.loc, new Vector3(), c.GetMaxHP() * (player.levUp.unlock[28] ? 0.08f : 0.04f), 0f, 0, c.ID);
+                                    Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, c.loc, new Vector3(), c.GetMaxHP() * (player.levUp.unlock[28] ? 0.08f : 0.04f), 0f, 0, c.ID);
                                 }
                                 c.grabbing = -1;
                             }
@@ -1001,7 +1002,7 @@ namespace CharlieWin.character {
                         case ScriptCommandParser.COMMAND_HEAL_ALLIES:
                             // Sideways speed is 1000 to 1050 along the facing, with a small random
                             // Y spread and a downward Z between -100 and -80.
-                            Game1.pMan.AddParticle(92,
+                            Game1.pMan.AddParticle(ParticleCatalog.EVIL_HEAL_AURA,
                                                    c.loc,
                                                    new Vector3((((c.face == Character.FACE_RIGHT) ? 500f : -500f) * Rand.GetRandomFloat(2f, 2.1f)),
                                                                Rand.GetRandomFloat(-10f, 10f),

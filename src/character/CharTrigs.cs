@@ -365,61 +365,61 @@ namespace CharlieWin.character
 					effectLoc.Z -= 10;
 					if (c.buffs.sploder)
 					{
-						Game1.pMan.AddParticle(9, effectLoc, Rand.GetRandomVec3(-50,50,0,0,100,800), Rand.GetRandomFloat(0.5f,1), 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, effectLoc, Rand.GetRandomVec3(-50,50,0,0,100,800), Rand.GetRandomFloat(0.5f,1), 0, 0, 0);
 					}
 					if (c.buffs.fire)
 					{
-						Game1.pMan.AddParticle(21, effectLoc, Rand.GetRandomVec3(-50,50,0,0,100,800), Rand.GetRandomFloat(0.5f,1), 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.FIRE_SMASH, effectLoc, Rand.GetRandomVec3(-50,50,0,0,100,800), Rand.GetRandomFloat(0.5f,1), 0, 0, 0);
 					}
 					if (c.buffs.eyeDrop)
 					{
-						Game1.pMan.AddParticle(101, effectLoc, Rand.GetRandomVec3(-50,50,0,0,-50,50), Rand.GetRandomFloat(0.5f,1), 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.EYE, effectLoc, Rand.GetRandomVec3(-50,50,0,0,-50,50), Rand.GetRandomFloat(0.5f,1), 0, 0, 0);
 					}
 					if (c.buffs.darkFire)
 					{
-						Game1.pMan.AddParticle(73, effectLoc, Rand.GetRandomVec3(-50,50,0,0,100,800), Rand.GetRandomFloat(0.5f,1), 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.SOUL_FIRE, effectLoc, Rand.GetRandomVec3(-50,50,0,0,100,800), Rand.GetRandomFloat(0.5f,1), 0, 0, 0);
 					}
 					if (c.buffs.lightning)
 					{
-						Game1.pMan.AddParticle(31, effectLoc+Rand.GetRandomVec3(-50,50,0,0,-50,50), Rand.GetRandomVec3(-250,250,0,0,-250,250), Rand.GetRandomFloat(0.5f,2), 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.ZAP, effectLoc+Rand.GetRandomVec3(-50,50,0,0,-50,50), Rand.GetRandomVec3(-250,250,0,0,-250,250), Rand.GetRandomFloat(0.5f,2), 0, 0, 0);
 					}
 					if (c.buffs.electroShield)
 					{
-						Game1.pMan.AddParticle(31, effectLoc+Rand.GetRandomVec3(-50,50,0,0,-50,50), Rand.GetRandomVec3(-250,250,0,0,-250,250), Rand.GetRandomFloat(0.5f,2), 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.ZAP, effectLoc+Rand.GetRandomVec3(-50,50,0,0,-50,50), Rand.GetRandomVec3(-250,250,0,0,-250,250), Rand.GetRandomFloat(0.5f,2), 0, 0, 0);
 						Game1.lensFlareDraw.AddLensFlare(ScrollManager.GetScreenLoc(effectLoc,0), 0.7f, 0.7f, 1, 1);
-						Game1.pMan.AddParticle(2, effectLoc+Rand.GetRandomVec3(-150,150,0,0,0,0), Rand.GetRandomVec3(-500,500,-300,300,0,0), 0, 0, 24, c.ID);
+						Game1.pMan.AddParticle(ParticleCatalog.HIT, effectLoc+Rand.GetRandomVec3(-150,150,0,0,0,0), Rand.GetRandomVec3(-500,500,-300,300,0,0), 0, 0, 24, c.ID);
 					}
 					if (c.buffs.poison)
 					{
-						Game1.pMan.AddParticle(32, effectLoc+Rand.GetRandomVec3(-50,50,0,0,-50,50), Rand.GetRandomVec3(-50,50,0,0,50,350), Rand.GetRandomFloat(0.5f,2), 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.POISON, effectLoc+Rand.GetRandomVec3(-50,50,0,0,-50,50), Rand.GetRandomVec3(-50,50,0,0,50,350), Rand.GetRandomFloat(0.5f,2), 0, 0, 0);
 					}
 					if (c.buffs.drunk)
 					{
-						Game1.pMan.AddParticle(82, effectLoc+Rand.GetRandomVec3(-50,50,0,0,50,200), Rand.GetRandomVec3(-50,50,0,0,50,350), Rand.GetRandomFloat(0.5f,2), 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.BUBBLE, effectLoc+Rand.GetRandomVec3(-50,50,0,0,50,200), Rand.GetRandomVec3(-50,50,0,0,50,350), Rand.GetRandomFloat(0.5f,2), 0, 0, 0);
 					}
 					if (c.buffs.jammin)
 					{
-						Game1.pMan.AddParticle(115, effectLoc+Rand.GetRandomVec3(-50,50,0,0,-50,50), Rand.GetRandomVec3(-150,150,0,50,-150,350), Rand.GetRandomFloat(0.5f,5), 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.MUSIC_NOTE, effectLoc+Rand.GetRandomVec3(-50,50,0,0,-50,50), Rand.GetRandomVec3(-150,150,0,50,-150,350), Rand.GetRandomFloat(0.5f,5), 0, 0, 0);
 					}
 					if (c.buffs.acid)
 					{
-						Game1.pMan.AddParticle(33, effectLoc+Rand.GetRandomVec3(-50,50,0,0,-50,50), Rand.GetRandomVec3(-50,50,0,0,-350,-50), Rand.GetRandomFloat(0.5f,3), 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.ACID, effectLoc+Rand.GetRandomVec3(-50,50,0,0,-50,50), Rand.GetRandomVec3(-50,50,0,0,-350,-50), Rand.GetRandomFloat(0.5f,3), 0, 0, 0);
 					}
 					if (c.buffs.ice)
 					{
-						Game1.pMan.AddParticle(87, effectLoc+Rand.GetRandomVec3(-50,50,0,0,-50,50), Rand.GetRandomVec3(-50,50,0,0,-50,-50), Rand.GetRandomFloat(0.5f,2), 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.ICE_SMASH, effectLoc+Rand.GetRandomVec3(-50,50,0,0,-50,50), Rand.GetRandomVec3(-50,50,0,0,-50,-50), Rand.GetRandomFloat(0.5f,2), 0, 0, 0);
 					}
 					if (c.buffs.wound)
 					{
 						if (Rand.CoinToss(0.15f))
 						{
-							Game1.pMan.AddParticle(4, effectLoc, Rand.GetRandomVec3(-50,50,0,0,-100,0), Rand.GetRandomFloat(0.5f,1), 0, c.creature, c.ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SPRAY, effectLoc, Rand.GetRandomVec3(-50,50,0,0,-100,0), Rand.GetRandomFloat(0.5f,1), 0, c.creature, c.ID);
 						}
-						Game1.pMan.AddParticle(43, effectLoc, Rand.GetRandomVec3(-50,50,0,0,-100,0), Rand.GetRandomFloat(0.5f,1), 0, c.creature, c.ID);
+						Game1.pMan.AddParticle(ParticleCatalog.BLOODBIT, effectLoc, Rand.GetRandomVec3(-50,50,0,0,-100,0), Rand.GetRandomFloat(0.5f,1), 0, c.creature, c.ID);
 					}
 					if (c.buffs.cursed)
 					{
-						Game1.pMan.AddParticle(122, effectLoc+Rand.GetRandomVec3(-20,20,0,0,180,220), Rand.GetRandomVec3(-50,50,0,0,-350,-50), Rand.GetRandomFloat(0.5f,2), 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.CURSED, effectLoc+Rand.GetRandomVec3(-20,20,0,0,180,220), Rand.GetRandomVec3(-50,50,0,0,-350,-50), Rand.GetRandomFloat(0.5f,2), 0, 0, 0);
 					}
 				}
 				
@@ -473,7 +473,7 @@ namespace CharlieWin.character
 				// throw harder.
 				trajRot *= newScale.X;
 				if (autoTrig) {
-					Game1.pMan.AddParticle(73, newLoc+Rand.GetRandomVec3(20)+new Vector3(0,20,50), Rand.GetRandomVec3(-10,10,2,15,110,550), Rand.GetRandomFloat(1,2), 0, 0, ID);
+					Game1.pMan.AddParticle(ParticleCatalog.SOUL_FIRE, newLoc+Rand.GetRandomVec3(20)+new Vector3(0,20,50), Rand.GetRandomVec3(-10,10,2,15,110,550), Rand.GetRandomFloat(1,2), 0, 0, ID);
 					Game1.camMgr.fxBrite[5].Set();
 					bodyPartIdx = -1;
 				}
@@ -483,7 +483,7 @@ namespace CharlieWin.character
 					{
 						for (int drops=0;drops<2;drops++)
 						{
-							Game1.pMan.AddParticle(9, newLoc+Rand.GetRandomVec3(20)+new Vector3(0,20,0), Rand.GetRandomVec3(-10,10,2,15,10,150), Rand.GetRandomFloat(0.1f,0.8f), 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, newLoc+Rand.GetRandomVec3(20)+new Vector3(0,20,0), Rand.GetRandomVec3(-10,10,2,15,10,150), Rand.GetRandomFloat(0.1f,0.8f), 0, 0, ID);
 						}
 						break;
 					}
@@ -497,16 +497,16 @@ namespace CharlieWin.character
 						{
 							if (Game1.character[ c.ID ].stats.monsterLightning > 0)
 							{
-								Game1.pMan.AddParticle(31, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-10,10,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5+Rand.GetRandomFloat(0,200)), Rand.GetRandomFloat(0.2f,1)*(c.giant?5:1), 0, 0, c.ID);
+								Game1.pMan.AddParticle(ParticleCatalog.ZAP, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-10,10,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5+Rand.GetRandomFloat(0,200)), Rand.GetRandomFloat(0.2f,1)*(c.giant?5:1), 0, 0, c.ID);
 							}
 						}
 						if (bodyPartIdx == 3 && c.stats.GetDUpper() > 0)
 						{
-							Game1.pMan.AddParticle(139, new Vector3(c.loc.X+(c.face==1?200:-200),c.loc.Y,c.loc.Z), new Vector3(0,0,2500), 1, (float)Math.PI/2, c.face, c.ID );
+							Game1.pMan.AddParticle(ParticleCatalog.DUPPER, new Vector3(c.loc.X+(c.face==1?200:-200),c.loc.Y,c.loc.Z), new Vector3(0,0,2500), 1, (float)Math.PI/2, c.face, c.ID );
 						}
 						if ((bodyPartIdx == 1 || bodyPartIdx == 47) && c.stats.GetDKick() > 0)
 						{
-							Game1.pMan.AddParticle(150, new Vector3(c.loc.X+(c.face==1?200:-200),c.loc.Y,c.loc.Z+80), new Vector3((c.face==0?-800:800),0,0), 1, (c.face==1?0:(float)Math.PI), c.face, c.ID );
+							Game1.pMan.AddParticle(ParticleCatalog.DKICK, new Vector3(c.loc.X+(c.face==1?200:-200),c.loc.Y,c.loc.Z+80), new Vector3((c.face==0?-800:800),0,0), 1, (c.face==1?0:(float)Math.PI), c.face, c.ID );
 						}
 						//elect punch test
 						if (bodyPartIdx == 109)
@@ -516,10 +516,10 @@ namespace CharlieWin.character
 							if (c.charUpdate.overDrive >= 1)
 							{
 								c.charUpdate.Discharge();
-								Game1.pMan.AddParticle(119, c.loc, new Vector3(2800*(face-0.5f),0,0), 0.5f, 0, 0, c.ID );
+								Game1.pMan.AddParticle(ParticleCatalog.DRUM_QUAKE, c.loc, new Vector3(2800*(face-0.5f),0,0), 0.5f, 0, 0, c.ID );
 								QuakeManager.SetQuake(0.2f);
 							} else {
-								Game1.pMan.AddParticle(119, c.loc, new Vector3(2800*(face-0.5f),0,0), 0.25f, 0, 0, c.ID );
+								Game1.pMan.AddParticle(ParticleCatalog.DRUM_QUAKE, c.loc, new Vector3(2800*(face-0.5f),0,0), 0.25f, 0, 0, c.ID );
 								// Without full overdrive, the electric punch is downgraded to
 								// trigger 108 for the hit particle below.
 								bodyPartIdx = 108;
@@ -576,7 +576,7 @@ namespace CharlieWin.character
 							{
 								int particleIdx = Rand.GetRandomInt(15,21);
 								Sound.PlaySnd(Sound.Category.FX, "throw");
-								int car = Game1.pMan.AddParticle(5, newLoc, new Vector3(trajRot.X*80,0,-newLoc.Z), 0, 0, particleIdx, c.ID);
+								int car = Game1.pMan.AddParticle(ParticleCatalog.WEAPON, newLoc, new Vector3(trajRot.X*80,0,-newLoc.Z), 0, 0, particleIdx, c.ID);
 								if (car > -1) { Game1.pMan.particle[car].hp =10; }
 							} else 
 							if (wieldedWeapon >= 2176)
@@ -634,7 +634,7 @@ namespace CharlieWin.character
 							{
 								int particleIdx = Rand.GetRandomInt(43,48);
 								Sound.PlaySnd(Sound.Category.FX, "throw");
-								int car = Game1.pMan.AddParticle(5, newLoc, new Vector3(trajRot.X*80,0,-newLoc.Z), 0, 0, particleIdx, c.ID);
+								int car = Game1.pMan.AddParticle(ParticleCatalog.WEAPON, newLoc, new Vector3(trajRot.X*80,0,-newLoc.Z), 0, 0, particleIdx, c.ID);
 								if (car > -1) { Game1.pMan.particle[car].hp =10; }
 							} else
 							if (Game1.map.specialModeMgr.IsBrooms() || Game1.map.specialModeMgr.IsSharkShooter())
@@ -662,7 +662,7 @@ namespace CharlieWin.character
 										if (Game1.weapons.IsBox(wieldedWeapon)) { vy = 300; }
 										// In state 1 the thrown item drops at -800 Z. Otherwise it
 										// moves at vy, which is upward for boxes.
-										int weap = Game1.pMan.AddParticle(5, newLoc, new Vector3(trajRot.X*spd,0,trajRot.Y*3-(c.state==1?800:vy)), 0, 0, wieldedWeapon, c.ID);
+										int weap = Game1.pMan.AddParticle(ParticleCatalog.WEAPON, newLoc, new Vector3(trajRot.X*spd,0,trajRot.Y*3-(c.state==1?800:vy)), 0, 0, wieldedWeapon, c.ID);
 										if (weap > -1)
 										{
 											Game1.pMan.particle[weap].hp = c.weaphealth;	
@@ -726,25 +726,25 @@ namespace CharlieWin.character
 						
 						if ( bodyPartIdx == 0 && c.stats.GetMultiplier() > 0 )
 						{
-							Game1.pMan.AddParticle(127, newLoc, new Vector3(trajRot.X*3,0,trajRot.Y*3), 1, 1, bodyPartIdx, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.HIT_DELAY, newLoc, new Vector3(trajRot.X*3,0,trajRot.Y*3), 1, 1, bodyPartIdx, ID);
 						}
 						
-						Game1.pMan.AddParticle(2, newLoc, new Vector3(trajRot.X*3,0,trajRot.Y*3), 1, 1, bodyPartIdx, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.HIT, newLoc, new Vector3(trajRot.X*3,0,trajRot.Y*3), 1, 1, bodyPartIdx, ID);
 						break;
 					}
 					case 118:
 					{
-						Game1.pMan.AddParticle(129, newLoc, new Vector3(trajRot.X*50,0,trajRot.Y*3+600), 0, 0, 0, c.ID);
+						Game1.pMan.AddParticle(ParticleCatalog.FACE, newLoc, new Vector3(trajRot.X*50,0,trajRot.Y*3+600), 0, 0, 0, c.ID);
 						break;
 					}
 					case 124:
 					{
-						Game1.pMan.AddParticle(136, newLoc, new Vector3(trajRot.X*50,0,0), 0, 0, 0, c.ID);
+						Game1.pMan.AddParticle(ParticleCatalog.SPINE_SPIKE_FARM, newLoc, new Vector3(trajRot.X*50,0,0), 0, 0, 0, c.ID);
 						break;
 					}
 					case 125:
 					{
-						Game1.pMan.AddParticle(137, new Vector3(newLoc.X+900,960,100), new Vector3(-1200,0,0), 0, 0, 0, c.ID);
+						Game1.pMan.AddParticle(ParticleCatalog.SOUL_SKULL_FARM, new Vector3(newLoc.X+900,960,100), new Vector3(-1200,0,0), 0, 0, 0, c.ID);
 						break;
 					}
 					case 106:
@@ -766,10 +766,10 @@ namespace CharlieWin.character
 						}
 						for (int k=0;k<5;k++)
 						{
-							Game1.pMan.AddParticle(9, newLoc, Rand.GetRandomVec3(-180,180,0,0,0,500), Rand.GetRandomFloat(0.5f,1), 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, newLoc, Rand.GetRandomVec3(-180,180,0,0,0,500), Rand.GetRandomFloat(0.5f,1), 0, 0, ID);
 							if (c.grabbedBy > -1)
 							{
-								Game1.pMan.AddParticle(4, newLoc+Rand.GetRandomVec3(0,0,0,0,0,100), Rand.GetRandomVec3(-180,180,0,0,0,500), Rand.GetRandomFloat(1,3), 0, Game1.character[c.grabbedBy].creature, c.grabbedBy);
+								Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SPRAY, newLoc+Rand.GetRandomVec3(0,0,0,0,0,100), Rand.GetRandomVec3(-180,180,0,0,0,500), Rand.GetRandomFloat(1,3), 0, Game1.character[c.grabbedBy].creature, c.grabbedBy);
 							}
 						}
 						break;
@@ -779,11 +779,11 @@ namespace CharlieWin.character
 						QuakeManager.SetQuake(0.1f);
 						for (int k=0;k<5;k++)
 						{
-							Game1.pMan.AddParticle(9, newLoc, Rand.GetRandomVec3(0,0,0,0,-100,500), Rand.GetRandomFloat(2,4), 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, newLoc, Rand.GetRandomVec3(0,0,0,0,-100,500), Rand.GetRandomFloat(2,4), 0, 0, ID);
 						}
 						for (int k=0;k<10;k++)
 						{
-							Game1.pMan.AddParticle(9, newLoc+Rand.GetRandomVec3(200), new Vector3(), 0.5f, 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, newLoc+Rand.GetRandomVec3(200), new Vector3(), 0.5f, 0, 0, ID);
 						}
 						break;
 					}
@@ -791,8 +791,8 @@ namespace CharlieWin.character
 					case 82:
 					{
 						newLoc = new Vector3(f.part[j].location.X*scale, f.part[j].location.Y*scale, 0)+loc;
-						Game1.pMan.AddParticle(9, newLoc, Rand.GetRandomVec3(-100,100,0,0,100,200), 4, 0, 0, ID);
-						Game1.pMan.AddParticle(2, newLoc+new Vector3(0,0,200), new Vector3(trajRot.X*3,0,trajRot.Y*3), 1, 1, bodyPartIdx, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, newLoc, Rand.GetRandomVec3(-100,100,0,0,100,200), 4, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.HIT, newLoc+new Vector3(0,0,200), new Vector3(trajRot.X*3,0,trajRot.Y*3), 1, 1, bodyPartIdx, ID);
 						break;
 					}
 					case 107:
@@ -822,7 +822,7 @@ namespace CharlieWin.character
 					}
 					case 114:
 					{
-						Game1.pMan.AddParticle(126, loc+Rand.GetRandomVec3(-600,600,-300,300,100,200), new Vector3(), 0, 0, 0, c.ID);
+						Game1.pMan.AddParticle(ParticleCatalog.POISON_POD, loc+Rand.GetRandomVec3(-600,600,-300,300,100,200), new Vector3(), 0, 0, 0, c.ID);
 						break;
 					}
 					case 88:
@@ -831,7 +831,7 @@ namespace CharlieWin.character
 						FXDraw.SetBurst(screenLoc/ScrollManager.screenSize , 0.25f);
 						QuakeManager.SetQuake(0.5f);
 						
-						int expl = Game1.pMan.AddParticle(2, newLoc+new Vector3(0,0,200), new Vector3(trajRot.X*3,0,trajRot.Y*3), 1, 1, bodyPartIdx, ID);
+						int expl = Game1.pMan.AddParticle(ParticleCatalog.HIT, newLoc+new Vector3(0,0,200), new Vector3(trajRot.X*3,0,trajRot.Y*3), 1, 1, bodyPartIdx, ID);
 						if (expl > -1)
 						{
 							HitManager.MakeExplodeHurt(c, Game1.pMan.particle[ expl ], false, false);
@@ -842,14 +842,14 @@ namespace CharlieWin.character
 					}
 					case 45:
 					{						
-						Game1.pMan.AddParticle(42, newLoc, new Vector3(trajRot.X*3,0,trajRot.Y*3), 3, 0, bodyPartIdx, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.GIF_SPLODE, newLoc, new Vector3(trajRot.X*3,0,trajRot.Y*3), 3, 0, bodyPartIdx, ID);
 						break;
 					}
 					case 43:
 					{
 						for (int k=0;k<3;k++)
 						{
-							Game1.pMan.AddParticle(40, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-30,30,0,0,-10,10), new Vector3(trajRot.X*Rand.GetRandomFloat(4,35),Rand.GetRandomFloat(0,250),trajRot.Y*Rand.GetRandomFloat(4,35)), Rand.GetRandomFloat(1.2f,2.5f), partRot, 0, c.ID);
+							Game1.pMan.AddParticle(ParticleCatalog.GLASS, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-30,30,0,0,-10,10), new Vector3(trajRot.X*Rand.GetRandomFloat(4,35),Rand.GetRandomFloat(0,250),trajRot.Y*Rand.GetRandomFloat(4,35)), Rand.GetRandomFloat(1.2f,2.5f), partRot, 0, c.ID);
 						}
 						break;
 					}
@@ -894,7 +894,7 @@ namespace CharlieWin.character
 										leechMult = 2;
 									}
 								}
-								Game1.pMan.AddParticle(64, c.loc, new Vector3(), c.GetMaxHP()*0.1f*leechMult, 0, 0, c.ID);
+								Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, c.loc, new Vector3(), c.GetMaxHP()*0.1f*leechMult, 0, 0, c.ID);
 								Player leechPlayer = Game1.gamerPlayerMap.GetPlayer(c);
 								if (leechPlayer != null)
 								{
@@ -912,7 +912,7 @@ namespace CharlieWin.character
 										}
 									}
 								}
-								Game1.pMan.AddParticle(89, newLoc+new Vector3(0,0,50), new Vector3(), 1, 0, victim.creature, c.ID);
+								Game1.pMan.AddParticle(ParticleCatalog.BLOOD_MIST, newLoc+new Vector3(0,0,50), new Vector3(), 1, 0, victim.creature, c.ID);
 								for (int k=0;k<10;k++)
 								{
 									Game1.pMan.AddCamSplat(0, victim.creature);
@@ -950,12 +950,12 @@ namespace CharlieWin.character
 							Game1.pMan.AddFloorBlood(new Vector2(newLoc.X, newLoc.Y), c.creature, 1);
 							for (int k=0;k<4;k++)
 							{
-								Game1.pMan.AddParticle(67, newLoc, Rand.GetRandomVec3(500), 2, 0, c.creature, ID);
+								Game1.pMan.AddParticle(ParticleCatalog.BRAIN_BLOOD, newLoc, Rand.GetRandomVec3(500), 2, 0, c.creature, ID);
 							}
 							for (int k=0;k<16;k++)
 							{
 								Vector3 uu = Rand.GetRandomVec3(1200);
-								Game1.pMan.AddParticle(43, newLoc+uu*0.06f, uu, 0, 0, c.creature, ID);
+								Game1.pMan.AddParticle(ParticleCatalog.BLOODBIT, newLoc+uu*0.06f, uu, 0, 0, c.creature, ID);
 							}
 							Game1.character[c.executing].cAnim.SetAnimation("stompled", true);
 							Game1.character[c.executing].executed = c.ID;
@@ -977,8 +977,8 @@ namespace CharlieWin.character
 						if (c.ID < 4 && c.stats.relics.GetRainbow())
 						{
 							rainbow = true;
-							Game1.pMan.AddParticle(86, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-10,10,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5+Rand.GetRandomFloat(0,200)), Rand.GetRandomFloat(0.4f,0.5f), 0, 0, c.ID);
-							Game1.pMan.AddParticle(85, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-30,30,0,0,-10,10), new Vector3(trajRot.X,0,trajRot.Y)*20, Rand.GetRandomFloat(0.4f,0.5f), partRot, 0, c.ID);
+							Game1.pMan.AddParticle(ParticleCatalog.RAINBOW_BIT, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-10,10,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5+Rand.GetRandomFloat(0,200)), Rand.GetRandomFloat(0.4f,0.5f), 0, 0, c.ID);
+							Game1.pMan.AddParticle(ParticleCatalog.RAINBOW, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-30,30,0,0,-10,10), new Vector3(trajRot.X,0,trajRot.Y)*20, Rand.GetRandomFloat(0.4f,0.5f), partRot, 0, c.ID);
 						}
 						// The rainbow relic replaces every clothing attack effect.
 						if (rainbow) { break; }
@@ -993,30 +993,30 @@ namespace CharlieWin.character
 									switch (c.stats.clothes[k].attribs.attribSpecial[s].type)
 									{
 										case 16:
-											Game1.pMan.AddParticle(73, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-10,10,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5+Rand.GetRandomFloat(0,200)), Rand.GetRandomFloat(0.1f,0.4f), 0, 0, c.ID);
-											Game1.pMan.AddParticle(88, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-30,30,0,0,-10,10), new Vector3(trajRot.X,0,trajRot.Y)*20, Rand.GetRandomFloat(0.1f,0.4f), partRot, 0, c.ID);
+											Game1.pMan.AddParticle(ParticleCatalog.SOUL_FIRE, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-10,10,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5+Rand.GetRandomFloat(0,200)), Rand.GetRandomFloat(0.1f,0.4f), 0, 0, c.ID);
+											Game1.pMan.AddParticle(ParticleCatalog.SOUL_FIRE_SWING, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-30,30,0,0,-10,10), new Vector3(trajRot.X,0,trajRot.Y)*20, Rand.GetRandomFloat(0.1f,0.4f), partRot, 0, c.ID);
 											break;
 										case 1:
-											Game1.pMan.AddParticle(21, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-10,10,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5+Rand.GetRandomFloat(0,200)), Rand.GetRandomFloat(0.1f,0.4f), 0, 0, c.ID);
-											Game1.pMan.AddParticle(38, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-30,30,0,0,-10,10), new Vector3(trajRot.X,0,trajRot.Y)*20, Rand.GetRandomFloat(0.1f,0.4f), partRot, 0, c.ID);
+											Game1.pMan.AddParticle(ParticleCatalog.FIRE_SMASH, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-10,10,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5+Rand.GetRandomFloat(0,200)), Rand.GetRandomFloat(0.1f,0.4f), 0, 0, c.ID);
+											Game1.pMan.AddParticle(ParticleCatalog.FIRE_SWING, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-30,30,0,0,-10,10), new Vector3(trajRot.X,0,trajRot.Y)*20, Rand.GetRandomFloat(0.1f,0.4f), partRot, 0, c.ID);
 											break;
 										case 15:
-											Game1.pMan.AddParticle(87, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-10,10,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5+Rand.GetRandomFloat(0,200)), Rand.GetRandomFloat(1,2), 0, 0, c.ID);
-											Game1.pMan.AddParticle(11, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-30,30,0,0,-10,10), new Vector3(trajRot.X,0,trajRot.Y)*20, Rand.GetRandomFloat(0.1f,2), partRot, 0, c.ID);
+											Game1.pMan.AddParticle(ParticleCatalog.ICE_SMASH, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-10,10,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5+Rand.GetRandomFloat(0,200)), Rand.GetRandomFloat(1,2), 0, 0, c.ID);
+											Game1.pMan.AddParticle(ParticleCatalog.WOOSH, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-30,30,0,0,-10,10), new Vector3(trajRot.X,0,trajRot.Y)*20, Rand.GetRandomFloat(0.1f,2), partRot, 0, c.ID);
 											break;
 										case 2:
-											Game1.pMan.AddParticle(31, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-10,10,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5+Rand.GetRandomFloat(0,200)), Rand.GetRandomFloat(0.2f,1), 0, 0, c.ID);
+											Game1.pMan.AddParticle(ParticleCatalog.ZAP, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-10,10,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5+Rand.GetRandomFloat(0,200)), Rand.GetRandomFloat(0.2f,1), 0, 0, c.ID);
 											break;
 										case 4:
 											for (int m=0;m<2;m++)
 											{
-												Game1.pMan.AddParticle(33, newLoc+Rand.GetRandomVec3(-30,30,-10,10,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5-Rand.GetRandomFloat(400,800)), Rand.GetRandomFloat(0.2f,1.5f), 0, 0, c.ID);
+												Game1.pMan.AddParticle(ParticleCatalog.ACID, newLoc+Rand.GetRandomVec3(-30,30,-10,10,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5-Rand.GetRandomFloat(400,800)), Rand.GetRandomFloat(0.2f,1.5f), 0, 0, c.ID);
 											}
-											Game1.pMan.AddParticle(36, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-30,30,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5), Rand.GetRandomFloat(1.2f,2), partRot, 0, c.ID);
+											Game1.pMan.AddParticle(ParticleCatalog.ACID_SWING, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-30,30,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5), Rand.GetRandomFloat(1.2f,2), partRot, 0, c.ID);
 											break;
 										case 3:
-											Game1.pMan.AddParticle(32, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-10,10,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5+Rand.GetRandomFloat(0,200)), Rand.GetRandomFloat(0.8f,1), 0, 0, c.ID);
-											Game1.pMan.AddParticle(37, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-30,30,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5), Rand.GetRandomFloat(1.2f,2.5f), partRot, 0, c.ID);
+											Game1.pMan.AddParticle(ParticleCatalog.POISON, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-10,10,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5+Rand.GetRandomFloat(0,200)), Rand.GetRandomFloat(0.8f,1), 0, 0, c.ID);
+											Game1.pMan.AddParticle(ParticleCatalog.POISON_SWING, newLoc+new Vector3(0,10,10)+Rand.GetRandomVec3(-30,30,0,0,-10,10), new Vector3(trajRot.X*5,0,trajRot.Y*5), Rand.GetRandomFloat(1.2f,2.5f), partRot, 0, c.ID);
 											break;
 									}
 								}
@@ -1047,7 +1047,7 @@ namespace CharlieWin.character
 					{
 						for (int k=0;k<10;k++)
 						{
-							Game1.pMan.AddParticle(11, newLoc, Rand.GetRandomVec3(face==1?200:-800,face==1?800:-200,-200,200,-400,100), 1, 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.WOOSH, newLoc, Rand.GetRandomVec3(face==1?200:-800,face==1?800:-200,-200,200,-400,100), 1, 0, 0, ID);
 						}
 						QuakeManager.SetQuake(0.2f);
 						c.traj.X = c.face == 1?-200:200;
@@ -1063,7 +1063,7 @@ namespace CharlieWin.character
 					{
 						for (int k=0;k<3;k++)
 						{
-							Game1.pMan.AddParticle(81, newLoc, new Vector3(trajRot.X, (k-1)*8,0)*50, 1, 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BIRD_SPIT, newLoc, new Vector3(trajRot.X, (k-1)*8,0)*50, 1, 0, 0, ID);
 						}
 						break;
 					}
@@ -1074,11 +1074,11 @@ namespace CharlieWin.character
 						QuakeManager.SetQuake(1.0f);
 						for (int k=0;k<4;k++)
 						{
-							Game1.pMan.AddParticle(12, newLoc+Rand.GetRandomVec3(-800,800,-400,400,1000,1500), Rand.GetRandomVec3(-500,500,-100,100,0,-5000), 1, 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.FIREBALL, newLoc+Rand.GetRandomVec3(-800,800,-400,400,1000,1500), Rand.GetRandomVec3(-500,500,-100,100,0,-5000), 1, 0, 0, ID);
 						}
 						for (int k=0;k<30;k++)
 						{
-							Game1.pMan.AddParticle(17, newLoc+new Vector3((float)Math.Cos(k)*500, (float)Math.Sin(k)*300,0)*0.6f, new Vector3((float)Math.Cos(k)*500, (float)Math.Sin(k)*300,0)*2, 1, 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BAALFIRE, newLoc+new Vector3((float)Math.Cos(k)*500, (float)Math.Sin(k)*300,0)*0.6f, new Vector3((float)Math.Cos(k)*500, (float)Math.Sin(k)*300,0)*2, 1, 0, 0, ID);
 						}
 						break;
 					}
@@ -1086,7 +1086,7 @@ namespace CharlieWin.character
 					{
 						for (int k=0;k<30;k++)
 						{
-							Game1.pMan.AddParticle(11, newLoc, Rand.GetRandomVec3(face==1?200:-800,face==1?800:-200,-200,200,-400,100), 1, 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.WOOSH, newLoc, Rand.GetRandomVec3(face==1?200:-800,face==1?800:-200,-200,200,-400,100), 1, 0, 0, ID);
 						}
 						c.DoOneShotMagic(newLoc, face);
 						break;
@@ -1107,47 +1107,47 @@ namespace CharlieWin.character
 							}
 						}
 						
-						Game1.pMan.AddParticle(95, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*80+Rand.GetRandomVec3(50), 1, 0, c.weapon, ID);
-						Game1.pMan.AddParticle(95, newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-5, 5), trajRot.Y)*70+Rand.GetRandomVec3(50), 1, 0, c.weapon, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.FLAMETHROWER, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*80+Rand.GetRandomVec3(50), 1, 0, c.weapon, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.FLAMETHROWER, newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-5, 5), trajRot.Y)*70+Rand.GetRandomVec3(50), 1, 0, c.weapon, ID);
 						break;
 					}
 					case 21:
 					{
-						Game1.pMan.AddParticle(17, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*80+Rand.GetRandomVec3(50), 1, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.BAALFIRE, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*80+Rand.GetRandomVec3(50), 1, 0, 0, ID);
 						break;
 					}
 					case 95:
 					{
-						Game1.pMan.AddParticle(63, newLoc, new Vector3(5, 5, 5)*80+Rand.GetRandomVec3(50), 1, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.WINEGLASS, newLoc, new Vector3(5, 5, 5)*80+Rand.GetRandomVec3(50), 1, 0, 0, ID);
 						break;
 					}
 					case 77:
 					{
 						Sound.PlaySnd(Sound.Category.FX, "poisongas");
-						Game1.pMan.AddParticle(74, new Vector3(newLoc.X, newLoc.Y, Game1.Map().GetGround(newLoc)), new Vector3(trajRot.X, 0, 0)*10, 1, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.POISON_BARF_FARM, new Vector3(newLoc.X, newLoc.Y, Game1.Map().GetGround(newLoc)), new Vector3(trajRot.X, 0, 0)*10, 1, 0, 0, ID);
 						break;
 					}
 					case 121:
 					{
 						Sound.PlaySnd(Sound.Category.FX, "poisongas");
-						Game1.pMan.AddParticle(134, new Vector3(newLoc.X, newLoc.Y, Game1.Map().GetGround(newLoc)), new Vector3(trajRot.X, 0, 0)*10, 1, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.EYE_FREEZE_FARM, new Vector3(newLoc.X, newLoc.Y, Game1.Map().GetGround(newLoc)), new Vector3(trajRot.X, 0, 0)*10, 1, 0, 0, ID);
 						break;
 					}
 					case 122:
 					{
 						Sound.PlaySnd(Sound.Category.FX, "poisongas");
-						Game1.pMan.AddParticle(132, new Vector3(newLoc.X, newLoc.Y, Game1.Map().GetGround(newLoc)), new Vector3(trajRot.X, 0, 0)*10, 1, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.DRUGS_GAS_FARM, new Vector3(newLoc.X, newLoc.Y, Game1.Map().GetGround(newLoc)), new Vector3(trajRot.X, 0, 0)*10, 1, 0, 0, ID);
 						break;
 					}
 					case 120:
 					{
 						Sound.PlaySnd(Sound.Category.FX, "poisongas");
-						Game1.pMan.AddParticle(133, new Vector3(newLoc.X, newLoc.Y, Game1.Map().GetGround(newLoc)), new Vector3(trajRot.X, 0, 0)*10, 1, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.HIT_SELF_FARM, new Vector3(newLoc.X, newLoc.Y, Game1.Map().GetGround(newLoc)), new Vector3(trajRot.X, 0, 0)*10, 1, 0, 0, ID);
 						break;
 					}
 					case 75:
 					{
-						Game1.pMan.AddParticle(71, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*30+Rand.GetRandomVec3(50), 1, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.WEB, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*30+Rand.GetRandomVec3(50), 1, 0, 0, ID);
 						break;
 					}
 					case 73:
@@ -1165,14 +1165,14 @@ namespace CharlieWin.character
 						// radians, with a random start of ±0.2.
 						for (int k=0;k<8;k++)
 						{
-							Game1.pMan.AddParticle(20, newLoc, new Vector3((float)Math.Cos(angle), 0, (float)Math.Sin(angle))*1100, 1, 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.FIRESKULL, newLoc, new Vector3((float)Math.Cos(angle), 0, (float)Math.Sin(angle))*1100, 1, 0, 0, ID);
 							angle -= 0.4f;
 						}
 						break;
 					}
 					case 54:
 					{
-						Game1.pMan.AddParticle(9, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*20+Rand.GetRandomVec3(50), Rand.GetRandomFloat(1,2), 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*20+Rand.GetRandomVec3(50), Rand.GetRandomFloat(1,2), 0, 0, ID);
 						break;
 					}
 					case 55:
@@ -1182,7 +1182,7 @@ namespace CharlieWin.character
 							Sound.PlaySnd(Sound.Category.FX, "explode");
 							for (int k=0;k<5;k++)
 							{
-								Game1.pMan.AddParticle(21, newLoc, Rand.GetRandomVec3(650), Rand.GetRandomFloat(1,2), 0, 0, ID);
+								Game1.pMan.AddParticle(ParticleCatalog.FIRE_SMASH, newLoc, Rand.GetRandomVec3(650), Rand.GetRandomFloat(1,2), 0, 0, ID);
 							}
 							QuakeManager.SetQuake(0.5f);
 						}
@@ -1192,7 +1192,7 @@ namespace CharlieWin.character
 					{
 						Sound.PlaySnd(Sound.Category.FX, "explode");
 						Sound.PlaySnd(Sound.Category.FX, "zexplode");
-						int blast = Game1.pMan.AddParticle(31, newLoc, Rand.GetRandomVec3(650), Rand.GetRandomFloat(2,4), 0, 0, ID);
+						int blast = Game1.pMan.AddParticle(ParticleCatalog.ZAP, newLoc, Rand.GetRandomVec3(650), Rand.GetRandomFloat(2,4), 0, 0, ID);
 						if (blast > -1)
 						{
 							HitManager.MakeExplodeHurt(c, Game1.pMan.particle[blast]);
@@ -1202,18 +1202,18 @@ namespace CharlieWin.character
 							// The 20 spokes cover a full circle. Y is scaled by 0.6 so the ring
 							// looks flat in depth.
 							float a = k/20f*6.2831855f;
-							Game1.pMan.AddParticle(49, newLoc, new Vector3((float)Math.Cos(a)*1, (float)Math.Sin(a)*0.6f, 0)*Rand.GetRandomFloat(500,2500), Rand.GetRandomFloat(1,3), 0, 0, c.ID);
+							Game1.pMan.AddParticle(ParticleCatalog.LONG_ZAP, newLoc, new Vector3((float)Math.Cos(a)*1, (float)Math.Sin(a)*0.6f, 0)*Rand.GetRandomFloat(500,2500), Rand.GetRandomFloat(1,3), 0, 0, c.ID);
 						}
 						break;
 					}
 					case 59:
 					{
 						Sound.PlaySnd(Sound.Category.FX, "explode");
-						Game1.pMan.AddParticle(9, newLoc, Rand.GetRandomVec3(650), Rand.GetRandomFloat(2,4), 0, 0, ID);
-						Game1.pMan.AddParticle(31, newLoc, Rand.GetRandomVec3(650), Rand.GetRandomFloat(2,4), 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, newLoc, Rand.GetRandomVec3(650), Rand.GetRandomFloat(2,4), 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.ZAP, newLoc, Rand.GetRandomVec3(650), Rand.GetRandomFloat(2,4), 0, 0, ID);
 						for (int k=0;k<5;k++)
 						{
-							Game1.pMan.AddParticle(21, newLoc, Rand.GetRandomVec3(650), Rand.GetRandomFloat(1,2), 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.FIRE_SMASH, newLoc, Rand.GetRandomVec3(650), Rand.GetRandomFloat(1,2), 0, 0, ID);
 						}
 						QuakeManager.SetQuake(0.5f);
 						break;
@@ -1222,11 +1222,11 @@ namespace CharlieWin.character
 					{
 						for (int k=0;k<2;k++)
 						{
-							Game1.pMan.AddParticle(12, newLoc, Rand.GetRandomVec3(-800,800,-100,100,500,1000)+new Vector3(Game1.map.specialModeMgr.HighwaySpeed()*-1,0,0), Rand.GetRandomFloat(1,2), 0, 0, -1);
+							Game1.pMan.AddParticle(ParticleCatalog.FIREBALL, newLoc, Rand.GetRandomVec3(-800,800,-100,100,500,1000)+new Vector3(Game1.map.specialModeMgr.HighwaySpeed()*-1,0,0), Rand.GetRandomFloat(1,2), 0, 0, -1);
 						}
 						for (int k=0;k<4;k++)
 						{
-							Game1.pMan.AddParticle(21, newLoc, Rand.GetRandomVec3(1550)+new Vector3(Game1.map.specialModeMgr.HighwaySpeed()*-1,0,0), Rand.GetRandomFloat(3,6), 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.FIRE_SMASH, newLoc, Rand.GetRandomVec3(1550)+new Vector3(Game1.map.specialModeMgr.HighwaySpeed()*-1,0,0), Rand.GetRandomFloat(3,6), 0, 0, ID);
 						}
 						QuakeManager.SetQuake(1);
 						Sound.PlaySnd(Sound.Category.FX, "explode");
@@ -1237,11 +1237,11 @@ namespace CharlieWin.character
 					{
 						for (int k=0;k<5;k++)
 						{
-							Game1.pMan.AddParticle(12, newLoc, Rand.GetRandomVec3(-800,800,-100,100,500,1000)+new Vector3(Game1.map.specialModeMgr.HighwaySpeed()*-1,0,0), Rand.GetRandomFloat(1,2), 0, 0, -1);
+							Game1.pMan.AddParticle(ParticleCatalog.FIREBALL, newLoc, Rand.GetRandomVec3(-800,800,-100,100,500,1000)+new Vector3(Game1.map.specialModeMgr.HighwaySpeed()*-1,0,0), Rand.GetRandomFloat(1,2), 0, 0, -1);
 						}
 						for (int k=0;k<8;k++)
 						{
-							Game1.pMan.AddParticle(21, newLoc, Rand.GetRandomVec3(1550)+new Vector3(Game1.map.specialModeMgr.HighwaySpeed()*-1,0,0), Rand.GetRandomFloat(3,6), 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.FIRE_SMASH, newLoc, Rand.GetRandomVec3(1550)+new Vector3(Game1.map.specialModeMgr.HighwaySpeed()*-1,0,0), Rand.GetRandomFloat(3,6), 0, 0, ID);
 						}
 						QuakeManager.SetQuake(1);
 						if (c.isBoat)
@@ -1262,29 +1262,29 @@ namespace CharlieWin.character
 					}
 					case 51:
 					{
-						Game1.pMan.AddParticle(59, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*1, new Vector3(trajRot.X*Rand.GetRandomFloat(1,2), 0, trajRot.Y)*10, 1, 0, 0, ID);
-						Game1.pMan.AddParticle(60, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*1, new Vector3(trajRot.X, 0, trajRot.Y)*1, 1, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.ACID_SPIT, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*1, new Vector3(trajRot.X*Rand.GetRandomFloat(1,2), 0, trajRot.Y)*10, 1, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.ACID_MINI_CLOUD, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*1, new Vector3(trajRot.X, 0, trajRot.Y)*1, 1, 0, 0, ID);
 						break;
 					}
 					case 117:
 					{
-						Game1.pMan.AddParticle(128, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*1, new Vector3(trajRot.X*Rand.GetRandomFloat(1,2), 0, trajRot.Y)*10, Rand.GetRandomFloat(1,2), 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.GAS, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*1, new Vector3(trajRot.X*Rand.GetRandomFloat(1,2), 0, trajRot.Y)*10, Rand.GetRandomFloat(1,2), 0, 0, ID);
 						break;
 					}
 					case 112:
 					{
-						Game1.pMan.AddParticle(124, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*1, new Vector3(trajRot.X*Rand.GetRandomFloat(1,2), 0, trajRot.Y)*10, 1, 0, 0, ID);
-						Game1.pMan.AddParticle(87, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*1, new Vector3(trajRot.X, 0, trajRot.Y)*1, 1, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.ICE_SPIT, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*1, new Vector3(trajRot.X*Rand.GetRandomFloat(1,2), 0, trajRot.Y)*10, 1, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.ICE_SMASH, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*1, new Vector3(trajRot.X, 0, trajRot.Y)*1, 1, 0, 0, ID);
 						break;
 					}
 					case 119:
 					{
-						Game1.pMan.AddParticle(87, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*1, new Vector3(trajRot.X, 0, trajRot.Y)*7, 2, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.ICE_SMASH, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*1, new Vector3(trajRot.X, 0, trajRot.Y)*7, 2, 0, 0, ID);
 						break;
 					}
 					case 123:
 					{
-						int frost = Game1.pMan.AddParticle(87, newLoc, new Vector3(), 1, 0, 0, c.ID);
+						int frost = Game1.pMan.AddParticle(ParticleCatalog.ICE_SMASH, newLoc, new Vector3(), 1, 0, 0, c.ID);
 						if (frost > -1)
 						{
 							HitManager.MakeExplodeHurt(c, Game1.pMan.particle[frost]);
@@ -1296,7 +1296,7 @@ namespace CharlieWin.character
 						{
 							float a = k/20f*6.2831855f;
 							Vector3 dir = new Vector3((float)Math.Cos(a)*1, (float)Math.Sin(a)*0.6f, 0);
-							Game1.pMan.AddParticle(87, newLoc+dir*Rand.GetRandomFloat(200,300), dir*Rand.GetRandomFloat(0,500), Rand.GetRandomFloat(1,4), 0, 0, c.ID);
+							Game1.pMan.AddParticle(ParticleCatalog.ICE_SMASH, newLoc+dir*Rand.GetRandomFloat(200,300), dir*Rand.GetRandomFloat(0,500), Rand.GetRandomFloat(1,4), 0, 0, c.ID);
 						}
 						break;
 					}
@@ -1305,7 +1305,7 @@ namespace CharlieWin.character
 						Sound.PlaySpre(21);
 						for (int k=0;k<3;k++)
 						{
-							Game1.pMan.AddParticle(130, c.loc+Rand.GetRandomVec3(-200,200,-100,100,0,0), new Vector3(), Rand.GetRandomFloat(1,3), 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.ICE_SPIKE, c.loc+Rand.GetRandomVec3(-200,200,-100,100,0,0), new Vector3(), Rand.GetRandomFloat(1,3), 0, 0, ID);
 						}
 						break;
 					}
@@ -1313,20 +1313,20 @@ namespace CharlieWin.character
 					{
 						for (int k=0;k<4;k++)
 						{
-							Game1.pMan.AddParticle(61, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*1, new Vector3(trajRot.X, 0, trajRot.Y)*Rand.GetRandomFloat(1,2)+Rand.GetRandomVec3(-100,100,-100,100,-100,100), 1, 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.SPLASH, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*1, new Vector3(trajRot.X, 0, trajRot.Y)*Rand.GetRandomFloat(1,2)+Rand.GetRandomVec3(-100,100,-100,100,-100,100), 1, 0, 0, ID);
 						}
 						break;
 					}
 					case 49:
 					{
-						Game1.pMan.AddParticle(21, newLoc, Rand.GetRandomVec3(250)+new Vector3(0,0,400), Rand.GetRandomFloat(1,2), 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.FIRE_SMASH, newLoc, Rand.GetRandomVec3(250)+new Vector3(0,0,400), Rand.GetRandomFloat(1,2), 0, 0, ID);
 						break;
 					}
 					case 26:
 					{
 						for (int k=0;k<3;k++)
 						{
-							Game1.pMan.AddParticle(72, newLoc, new Vector3(trajRot.X, (k-1)*3, 0)*80+Rand.GetRandomVec3(50), 1, 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.SOUL_SKULL, newLoc, new Vector3(trajRot.X, (k-1)*3, 0)*80+Rand.GetRandomVec3(50), 1, 0, 0, ID);
 						}
 						Sound.PlaySnd(Sound.Category.FX, "flame");
 						break;
@@ -1344,17 +1344,17 @@ namespace CharlieWin.character
 							}
 						}
 						
-						Game1.pMan.AddParticle(39, newLoc, new Vector3(), 0.7f, 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.RED_GLOW, newLoc, new Vector3(), 0.7f, 0, 0, 0);
 						
 						for (int k=0;k<7;k++)
 						{
 							// Muzzle smoke puffs grow further forward with k and get smaller. For
 							// example, k=0 gives size 0.7 and k=6 gives 0.46.
-							Game1.pMan.AddParticle(23, newLoc, new Vector3(trajRot.X*0.05f*k,Rand.GetRandomFloat(-2,2),0)*140+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.MUZZLEFLASH, newLoc, new Vector3(trajRot.X*0.05f*k,Rand.GetRandomFloat(-2,2),0)*140+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
 						}
 						for (int k=0;k<12;k++)
 						{
-							Game1.pMan.AddParticle(69, newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-3,3), 0)*160, 1, 0, c.weapon, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.SHOTTY_BULLET, newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-3,3), 0)*160, 1, 0, c.weapon, ID);
 						}
 						Sound.PlaySnd(Sound.Category.FX, "shotty");
 						c.shottyFrame = 0.35f;
@@ -1362,7 +1362,7 @@ namespace CharlieWin.character
 					}
 					case 35:
 					{
-						Game1.pMan.AddParticle(27, newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-3,3), trajRot.Y*Rand.GetRandomFloat(1,3.5f))*80, 1, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.HOUSE, newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-3,3), trajRot.Y*Rand.GetRandomFloat(1,3.5f))*80, 1, 0, 0, ID);
 						break;
 					}
 					case 33:
@@ -1393,12 +1393,12 @@ namespace CharlieWin.character
 										Sound.PlaySnd(Sound.Category.FX, "nail");
 										for (int k=0;k<7;k++)
 										{
-											Game1.pMan.AddParticle(87, newLoc, new Vector3(trajRot.X*0.1f*k,Rand.GetRandomFloat(-2,2),0)*10+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
+											Game1.pMan.AddParticle(ParticleCatalog.ICE_SMASH, newLoc, new Vector3(trajRot.X*0.1f*k,Rand.GetRandomFloat(-2,2),0)*10+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
 										}
 									} else {
 										Sound.PlaySnd(Sound.Category.FX, "cross");
 									}
-									Game1.pMan.AddParticle(121, newLoc, new Vector3(trajRot.X, 0, 0)*100, 1, 0, c.weapon, ID);
+									Game1.pMan.AddParticle(ParticleCatalog.CROSSBOW, newLoc, new Vector3(trajRot.X, 0, 0)*100, 1, 0, c.weapon, ID);
 									c.shottyFrame= 0.25f;
 									// The crossbow path returns after firing, so the
 									// grenade-launch code below runs only for non-crossbow,
@@ -1408,9 +1408,9 @@ namespace CharlieWin.character
 								{
 									for (int k=0;k<7;k++)
 									{
-										Game1.pMan.AddParticle(23, newLoc+new Vector3(face==1?1:-1,0,0)*100, new Vector3(trajRot.X*0.05f*k,Rand.GetRandomFloat(-2,2),0)*80+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
+										Game1.pMan.AddParticle(ParticleCatalog.MUZZLEFLASH, newLoc+new Vector3(face==1?1:-1,0,0)*100, new Vector3(trajRot.X*0.05f*k,Rand.GetRandomFloat(-2,2),0)*80+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
 									}
-									Game1.pMan.AddParticle(24, newLoc, new Vector3(trajRot.X, 0, 0)*100, 1, 0, c.weapon, ID);
+									Game1.pMan.AddParticle(ParticleCatalog.BULLET, newLoc, new Vector3(trajRot.X, 0, 0)*100, 1, 0, c.weapon, ID);
 									c.shottyFrame= 0.25f;
 									Sound.PlaySnd(Sound.Category.FX, "rifle");
 									return;
@@ -1421,7 +1421,7 @@ namespace CharlieWin.character
 							}
 						}
 						
-						Game1.pMan.AddParticle(39, newLoc, new Vector3(), 0.7f, 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.RED_GLOW, newLoc, new Vector3(), 0.7f, 0, 0, 0);
 						
 						float boom = 0;
 						if (c.grabbedBy > -1)
@@ -1433,10 +1433,10 @@ namespace CharlieWin.character
 						}
 						
 						for (int k=0;k<7;k++)
-						{Game1.pMan.AddParticle(23, newLoc, new Vector3(trajRot.X*0.05f*k,Rand.GetRandomFloat(-2,2),boom)*80+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
+						{Game1.pMan.AddParticle(ParticleCatalog.MUZZLEFLASH, newLoc, new Vector3(trajRot.X*0.05f*k,Rand.GetRandomFloat(-2,2),boom)*80+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
 						}
 						
-						Game1.pMan.AddParticle(28, newLoc, new Vector3(trajRot.X, 0, boom)*100, 1, 0, c.weapon, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.ROCKET, newLoc, new Vector3(trajRot.X, 0, boom)*100, 1, 0, c.weapon, ID);
 
 						c.shottyFrame= 0.25f;
 						Sound.PlaySnd(Sound.Category.FX, "launch");
@@ -1455,13 +1455,13 @@ namespace CharlieWin.character
 							}
 						}
 						
-						Game1.pMan.AddParticle(39, newLoc, new Vector3(), 0.7f, 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.RED_GLOW, newLoc, new Vector3(), 0.7f, 0, 0, 0);
 						
 						for (int k=0;k<7;k++)
-						{Game1.pMan.AddParticle(23, newLoc, new Vector3(trajRot.X*0.1f*k,Rand.GetRandomFloat(-2,2),0)*80+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
+						{Game1.pMan.AddParticle(ParticleCatalog.MUZZLEFLASH, newLoc, new Vector3(trajRot.X*0.1f*k,Rand.GetRandomFloat(-2,2),0)*80+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
 						}
 						
-						Game1.pMan.AddParticle(24, newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-2,2), 0)*160, 1, 0, c.weapon, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.BULLET, newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-2,2), 0)*160, 1, 0, c.weapon, ID);
 						Sound.PlaySnd(Sound.Category.FX, "assault");
 						c.shottyFrame= 0.1f;
 						break;
@@ -1469,11 +1469,11 @@ namespace CharlieWin.character
 					case 111:
 					{	
 						for (int k=0;k<7;k++)
-						{Game1.pMan.AddParticle(23, newLoc, new Vector3(trajRot.X*0.05f*k,Rand.GetRandomFloat(-2,2),0)*80+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
+						{Game1.pMan.AddParticle(ParticleCatalog.MUZZLEFLASH, newLoc, new Vector3(trajRot.X*0.05f*k,Rand.GetRandomFloat(-2,2),0)*80+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
 						}
 						for (int k=0;k<3;k++)
 						{
-							Game1.pMan.AddParticle(24, newLoc, new Vector3(trajRot.X, 0, 0)*100, 1, 0, c.weapon, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BULLET, newLoc, new Vector3(trajRot.X, 0, 0)*100, 1, 0, c.weapon, ID);
 						}
 						c.shottyFrame = 0.2f;
 						Sound.PlaySnd(Sound.Category.FX, "rifle");
@@ -1504,7 +1504,7 @@ namespace CharlieWin.character
 							}
 						}
 						
-						Game1.pMan.AddParticle(39, newLoc, new Vector3(), 0.7f, 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.RED_GLOW, newLoc, new Vector3(), 0.7f, 0, 0, 0);
 						
 						bool isNails = false;
 						bool isFlares = false;
@@ -1531,17 +1531,17 @@ namespace CharlieWin.character
 							Sound.PlaySnd(Sound.Category.FX, "nail");
 							for (int k=0;k<7;k++)
 							{
-								Game1.pMan.AddParticle(0, newLoc, new Vector3(trajRot.X*0.1f*k,Rand.GetRandomFloat(-2,2),zOff*k*0.1f)*80+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
+								Game1.pMan.AddParticle(ParticleCatalog.SMOKE, newLoc, new Vector3(trajRot.X*0.1f*k,Rand.GetRandomFloat(-2,2),zOff*k*0.1f)*80+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
 							}
-							Game1.pMan.AddParticle(123, newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-2,2), zOff)*160, 1, 0, c.weapon, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.NAIL, newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-2,2), zOff)*160, 1, 0, c.weapon, ID);
 						} else if (isFlares)
 						{
 							Sound.PlaySnd(Sound.Category.FX, "flare");
 							
-							Game1.pMan.AddParticle(148, newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-2,2), zOff)*80, 1, 0, c.weapon, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.FLARE, newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-2,2), zOff)*80, 1, 0, c.weapon, ID);
 						} else {
 							for (int k=0;k<7;k++)
-							{Game1.pMan.AddParticle(23, newLoc, new Vector3(trajRot.X*0.1f*k,Rand.GetRandomFloat(-2,2),zOff*k*0.1f)*80+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
+							{Game1.pMan.AddParticle(ParticleCatalog.MUZZLEFLASH, newLoc, new Vector3(trajRot.X*0.1f*k,Rand.GetRandomFloat(-2,2),zOff*k*0.1f)*80+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
 							}
 							
 							// Bad guys in mode 6 fire the slower blue shot. Mode 25 fires no
@@ -1549,7 +1549,7 @@ namespace CharlieWin.character
 							bool isBlue = (c.team == Character.Team.BadGuys && Game1.map.specialModeMgr.mode == 6);
 							if (Game1.map.specialModeMgr.mode != 25)
 							{
-							Game1.pMan.AddParticle(((!isBlue) ? 24 : 26), newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-2,2), zOff)*((!isBlue) ? 160 : 50), 1, 0, c.weapon, ID);
+							Game1.pMan.AddParticle(((!isBlue) ? ParticleCatalog.BULLET : ParticleCatalog.EVILBULLET), newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-2,2), zOff)*((!isBlue) ? 160 : 50), 1, 0, c.weapon, ID);
 							}
 							Sound.PlaySnd(Sound.Category.FX, "pistol");
 						}
@@ -1578,7 +1578,7 @@ namespace CharlieWin.character
 						// spreads of -1, 0 and 1.
 						for (int k=(firePost?0:1);k<(firePost?3:2);k++)
 						{ 
-							int l = Game1.pMan.AddParticle(54, newLoc, new Vector3(trajRot.X*(k==0?1.0f:0.8f),k-1,2)*100, 1, 0, 0, ID);
+							int l = Game1.pMan.AddParticle(ParticleCatalog.BLADE_GARBAGE, newLoc, new Vector3(trajRot.X*(k==0?1.0f:0.8f),k-1,2)*100, 1, 0, 0, ID);
 							if (l > -1)
 							{
 								Game1.pMan.particle[l].flags = 147;
@@ -1590,7 +1590,7 @@ namespace CharlieWin.character
 					{
 						for (int k=0;k<3;k++)
 						{ 
-							int l = Game1.pMan.AddParticle(54, newLoc, new Vector3(trajRot.X*(k==0?1.0f:0.8f),k-1,2)*100, 1, 0, 0, ID);
+							int l = Game1.pMan.AddParticle(ParticleCatalog.BLADE_GARBAGE, newLoc, new Vector3(trajRot.X*(k==0?1.0f:0.8f),k-1,2)*100, 1, 0, 0, ID);
 							if (l > -1)
 							{
 								Game1.pMan.particle[l].flags = 166;
@@ -1600,7 +1600,7 @@ namespace CharlieWin.character
 					}
 					case 103:
 					{
-						Game1.pMan.AddParticle(116, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*50, 1, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.POISON_BLADE, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*50, 1, 0, 0, ID);
 						break;
 					}
 					case 31:
@@ -1616,12 +1616,12 @@ namespace CharlieWin.character
 							}
 						}
 						
-						Game1.pMan.AddParticle(39, newLoc, new Vector3(), 0.7f, 0, 0, 0);
+						Game1.pMan.AddParticle(ParticleCatalog.RED_GLOW, newLoc, new Vector3(), 0.7f, 0, 0, 0);
 						
 						for (int k=0;k<7;k++)
-						{Game1.pMan.AddParticle(23, newLoc, new Vector3(trajRot.X*0.1f*k,Rand.GetRandomFloat(-2,2),0)*80+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
+						{Game1.pMan.AddParticle(ParticleCatalog.MUZZLEFLASH, newLoc, new Vector3(trajRot.X*0.1f*k,Rand.GetRandomFloat(-2,2),0)*80+Rand.GetRandomVec3(50), 0.3f+(10-k)*0.04f, 0, 0, ID);
 						}
-						Game1.pMan.AddParticle(25, newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-2,2), 0)*160, 1, 0, c.weapon, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.MINIBULLET, newLoc, new Vector3(trajRot.X, Rand.GetRandomFloat(-2,2), 0)*160, 1, 0, c.weapon, ID);
 						Sound.PlaySnd(Sound.Category.FX, "auto");
 						break;
 					}
@@ -1629,7 +1629,7 @@ namespace CharlieWin.character
 					{
 						for (int k=0;k<30;k++)
 						{
-							Game1.pMan.AddParticle(11, newLoc, Rand.GetRandomVec3(face==1?200:-800,face==1?800:-200,-200,200,-400,100), 1, 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.WOOSH, newLoc, Rand.GetRandomVec3(face==1?200:-800,face==1?800:-200,-200,200,-400,100), 1, 0, 0, ID);
 						}
 						c.DoOneShotMagic(newLoc, face);
 						break;
@@ -1641,12 +1641,12 @@ namespace CharlieWin.character
 						{
 							for (int k=0;k<20;k++)
 							{
-								Game1.pMan.AddParticle(11, newLoc, Rand.GetRandomVec3(face==1?200:-800,face==1?800:-200,-200,200,-1000,0), 1, 0, 0, ID);
+								Game1.pMan.AddParticle(ParticleCatalog.WOOSH, newLoc, Rand.GetRandomVec3(face==1?200:-800,face==1?800:-200,-200,200,-1000,0), 1, 0, 0, ID);
 							}
 						} else {
 							for (int k=0;k<30;k++)
 							{
-								Game1.pMan.AddParticle(11, newLoc, Rand.GetRandomVec3(face==1?200:-800,face==1?800:-200,-200,200,400,1400), 1, 0, 0, ID);
+								Game1.pMan.AddParticle(ParticleCatalog.WOOSH, newLoc, Rand.GetRandomVec3(face==1?200:-800,face==1?800:-200,-200,200,400,1400), 1, 0, 0, ID);
 							}
 						}
 						break;
@@ -1661,12 +1661,12 @@ namespace CharlieWin.character
 						
 						for (int k=0;k<(1);k++)
 						{
-							Game1.pMan.AddParticle(8, newLoc, Rand.GetRandomVec3(300), 0, 0, c.creature, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SMASH, newLoc, Rand.GetRandomVec3(300), 0, 0, c.creature, ID);
 						}
 						for (int k=0;k<(6);k++)
 						{
 							Vector3 uu = Rand.GetRandomVec3(1200);
-							Game1.pMan.AddParticle(43, newLoc+uu*0.06f, uu, 0, 0, c.creature, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BLOODBIT, newLoc+uu*0.06f, uu, 0, 0, c.creature, ID);
 						}
 						break;
 					}
@@ -1678,12 +1678,12 @@ namespace CharlieWin.character
 						Game1.pMan.bodyPartMgr.AddBodyPart(c.monsterDef, c.texVar, 0, newLoc, Rand.GetRandomVec3(-50,50,0,0,scaleUp,scaleUp )+new Vector3(Rand.GetRandomFloat(0,800)*(face==0?1:-1),0,0), c.creature, face, c.lastHitBy, Rand.GetRandomFloat(-20,20), 20);
 						for (int k=0;k<(1);k++)
 						{
-							Game1.pMan.AddParticle(8, newLoc, Rand.GetRandomVec3(300), 0, 0, c.creature, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SMASH, newLoc, Rand.GetRandomVec3(300), 0, 0, c.creature, ID);
 						}
 						for (int k=0;k<(6);k++)
 						{
 							Vector3 uu = Rand.GetRandomVec3(1200);
-							Game1.pMan.AddParticle(43, newLoc+uu*0.06f, uu, 0, 0, c.creature, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BLOODBIT, newLoc+uu*0.06f, uu, 0, 0, c.creature, ID);
 						}
 						break;
 					}
@@ -1692,12 +1692,12 @@ namespace CharlieWin.character
 						Game1.pMan.bodyPartMgr.AddBodyPart(c.monsterDef, c.texVar, 1, newLoc, Rand.GetRandomVec3(-50,50,0,0,500,600 ), c.creature, face, -1, Rand.GetRandomFloat(-20,20), 20);
 						for (int k=0;k<(1);k++)
 						{
-							Game1.pMan.AddParticle(8, newLoc, Rand.GetRandomVec3(300), 0, 0, c.creature, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SMASH, newLoc, Rand.GetRandomVec3(300), 0, 0, c.creature, ID);
 						}
 						for (int k=0;k<(16);k++)
 						{
 							Vector3 uu = Rand.GetRandomVec3(1200);
-							Game1.pMan.AddParticle(43, newLoc+uu*0.06f, uu, 0, 0, c.creature, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BLOODBIT, newLoc+uu*0.06f, uu, 0, 0, c.creature, ID);
 						}
 						break;
 					}
@@ -1709,12 +1709,12 @@ namespace CharlieWin.character
 						Game1.pMan.bodyPartMgr.AddBodyPart(c.monsterDef, c.texVar, 0, newLoc, Rand.GetRandomVec3(-50,50,0,0,500+scaleUp,600+scaleUp ), c.creature, face, scaleUp == 1000 ? c.lastHitBy : -1, Rand.GetRandomFloat(-20,20), 20);
 						for (int k=0;k<(1);k++)
 						{
-							Game1.pMan.AddParticle(8, newLoc, Rand.GetRandomVec3(300), 0, 0, c.creature, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SMASH, newLoc, Rand.GetRandomVec3(300), 0, 0, c.creature, ID);
 						}
 						for (int k=0;k<(16);k++)
 						{
 							Vector3 uu = Rand.GetRandomVec3(1200);
-							Game1.pMan.AddParticle(43, newLoc+uu*0.06f, uu, 0, 0, c.creature, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BLOODBIT, newLoc+uu*0.06f, uu, 0, 0, c.creature, ID);
 						}
 						break;
 					}
@@ -1726,11 +1726,11 @@ namespace CharlieWin.character
 						Sound.PlaySnd(Sound.Category.FX, "guts" );
 						for (int k=0;k<blood;k++)
 						{
-							Game1.pMan.AddParticle(5, newLoc+new Vector3(0,-5,0), new Vector3(trajRot.X+Rand.GetRandomFloat(-20,20),0,trajRot.Y+Rand.GetRandomFloat(-20,20))*20, 0, 0, (Rand.CoinToss(0.33f) ? 3 : (Rand.CoinToss(0.5f) ? 7 : 8)), ID);
+							Game1.pMan.AddParticle(ParticleCatalog.WEAPON, newLoc+new Vector3(0,-5,0), new Vector3(trajRot.X+Rand.GetRandomFloat(-20,20),0,trajRot.Y+Rand.GetRandomFloat(-20,20))*20, 0, 0, (Rand.CoinToss(0.33f) ? 3 : (Rand.CoinToss(0.5f) ? 7 : 8)), ID);
 						}
 						for (int k=0;k<5;k++)
 						{
-							Game1.pMan.AddParticle(61, newLoc+new Vector3(0,5,0), new Vector3(trajRot.X, 0, trajRot.Y)*Rand.GetRandomFloat(0.5f,2), Rand.GetRandomFloat(1,5), 0, 0, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.SPLASH, newLoc+new Vector3(0,5,0), new Vector3(trajRot.X, 0, trajRot.Y)*Rand.GetRandomFloat(0.5f,2), Rand.GetRandomFloat(1,5), 0, 0, ID);
 						}
 						break;
 					}
@@ -1749,7 +1749,7 @@ namespace CharlieWin.character
 							Sound.PlaySnd(Sound.Category.FX, "crush");
 							for (int k=0;k<4;k++)
 							{
-								Game1.pMan.AddParticle(67, newLoc, Rand.GetRandomVec3(1500), 10, 0, (bloodType), ID);
+								Game1.pMan.AddParticle(ParticleCatalog.BRAIN_BLOOD, newLoc, Rand.GetRandomVec3(1500), 10, 0, (bloodType), ID);
 							}
 							FXDraw.SetBurst(ScrollManager.GetScreenLoc(newLoc,0)/ScrollManager.screenSize, 0.4f);
 							
@@ -1761,7 +1761,7 @@ namespace CharlieWin.character
 						} else {
 							for (int k=0;k<4;k++)
 							{
-								Game1.pMan.AddParticle(67, newLoc, Rand.GetRandomVec3(500), 2, 0, (bloodType), ID);
+								Game1.pMan.AddParticle(ParticleCatalog.BRAIN_BLOOD, newLoc, Rand.GetRandomVec3(500), 2, 0, (bloodType), ID);
 							}
 						}
 						break;
@@ -1778,29 +1778,29 @@ namespace CharlieWin.character
 						Game1.pMan.bodyPartMgr.AddBodyPart(c.monsterDef, c.texVar, 2, dismemberLoc, Rand.GetRandomVec3(-50,50,0,0,500,600 ), c.creature, face, -1, Rand.GetRandomFloat(-20,20), 8);
 						for (int k=0;k<2;k++)
 						{
-							Game1.pMan.AddParticle(10, dismemberLoc+new Vector3(-20+k*40,0,0), Rand.GetRandomVec3(-400,400,-50,50,300,1500), 0, 0, (159+k), ID);
+							Game1.pMan.AddParticle(ParticleCatalog.SMASH_BIT, dismemberLoc+new Vector3(-20+k*40,0,0), Rand.GetRandomVec3(-400,400,-50,50,300,1500), 0, 0, (159+k), ID);
 						}
 					
 						if (newLoc.Z < 50) { Game1.pMan.AddFloorBlood(new Vector2(newLoc.X, newLoc.Y), c.creature, 1); }
 						for (int k=0;k<4;k++)
 						{
-							Game1.pMan.AddParticle(67, newLoc, Rand.GetRandomVec3(500), 2, 0, (c.creature), ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BRAIN_BLOOD, newLoc, Rand.GetRandomVec3(500), 2, 0, (c.creature), ID);
 						}
 						for (int k=0;k<(16);k++)
 						{
 							Vector3 uu = Rand.GetRandomVec3(1200);
-							Game1.pMan.AddParticle(43, newLoc+uu*0.06f, uu, 0, 0, c.creature, ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BLOODBIT, newLoc+uu*0.06f, uu, 0, 0, c.creature, ID);
 						}
 						break;
 					}
 					case 79:
 					{
-						Game1.pMan.AddParticle(21, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*50*newScale.X+new Vector3((float)Math.Cos(c.sprayRot), (float)Math.Sin(c.sprayRot)*0.6f,0)*150, 0.5f+newScale.X, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.FIRE_SMASH, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*50*newScale.X+new Vector3((float)Math.Cos(c.sprayRot), (float)Math.Sin(c.sprayRot)*0.6f,0)*150, 0.5f+newScale.X, 0, 0, ID);
 						break;
 					}
 					case 85:
 					{
-						Game1.pMan.AddParticle(78, newLoc, new Vector3(trajRot.X+1, 0, trajRot.Y)*50*newScale.X+new Vector3((float)Math.Cos(c.sprayRot), (float)Math.Sin(c.sprayRot)*0.6f,0)*150 + Rand.GetRandomVec3(-250,250,150,200,-200,-150), 0.5f+newScale.X, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.BAAL_AFLAME, newLoc, new Vector3(trajRot.X+1, 0, trajRot.Y)*50*newScale.X+new Vector3((float)Math.Cos(c.sprayRot), (float)Math.Sin(c.sprayRot)*0.6f,0)*150 + Rand.GetRandomVec3(-250,250,150,200,-200,-150), 0.5f+newScale.X, 0, 0, ID);
 						break;
 					}
 					case 84:
@@ -1823,13 +1823,13 @@ namespace CharlieWin.character
 					}
 					case 97:
 					{
-						Game1.pMan.AddParticle(104, newLoc, new Vector3(), 0, 0, 0, c.ID);
+						Game1.pMan.AddParticle(ParticleCatalog.TEPES_NUKE, newLoc, new Vector3(), 0, 0, 0, c.ID);
 						break;
 					}
 					case 80:
 					{
 						Game1.camMgr.fxBrite[2].Set();
-						Game1.pMan.AddParticle(73, newLoc+Rand.GetRandomVec3(-25,25,0,25,0,25), new Vector3(trajRot.X, 0, trajRot.Y)*5+new Vector3((float)Math.Cos(c.sprayRot), (float)Math.Sin(c.sprayRot)*0.6f,0)*150, Rand.GetRandomFloat(0.45f,1)*newScale.X, 0, 0, ID);
+						Game1.pMan.AddParticle(ParticleCatalog.SOUL_FIRE, newLoc+Rand.GetRandomVec3(-25,25,0,25,0,25), new Vector3(trajRot.X, 0, trajRot.Y)*5+new Vector3((float)Math.Cos(c.sprayRot), (float)Math.Sin(c.sprayRot)*0.6f,0)*150, Rand.GetRandomFloat(0.45f,1)*newScale.X, 0, 0, ID);
 						break;
 					}
 					case 5:
@@ -1849,12 +1849,12 @@ namespace CharlieWin.character
 							case "biteride": bloodType = 0; break;
 						}
 						
-						Game1.pMan.AddParticle(6, newLoc+new Vector3(0,2,0), new Vector3(trajRot.X, 0, trajRot.Y)*50*newScale.X+new Vector3((float)Math.Cos(c.sprayRot), (float)Math.Sin(c.sprayRot)*0.6f,0)*150, 0, 0, (bloodType), ID);
+						Game1.pMan.AddParticle(ParticleCatalog.BLOOD_STREAM, newLoc+new Vector3(0,2,0), new Vector3(trajRot.X, 0, trajRot.Y)*50*newScale.X+new Vector3((float)Math.Cos(c.sprayRot), (float)Math.Sin(c.sprayRot)*0.6f,0)*150, 0, 0, (bloodType), ID);
 						if (Rand.CoinToss(0.5f))
 						{
-							Game1.pMan.AddParticle(43, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*40*newScale.X+Rand.GetRandomVec3(250), 0, 0, (bloodType), ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BLOODBIT, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*40*newScale.X+Rand.GetRandomVec3(250), 0, 0, (bloodType), ID);
 						} else {
-							Game1.pMan.AddParticle(4, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*40*newScale.X+Rand.GetRandomVec3(250), 0, 0, (bloodType), ID);
+							Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SPRAY, newLoc, new Vector3(trajRot.X, 0, trajRot.Y)*40*newScale.X+Rand.GetRandomVec3(250), 0, 0, (bloodType), ID);
 						}
 						break;
 					}
@@ -1862,7 +1862,7 @@ namespace CharlieWin.character
 					{
 						for (int k=0;k<4;k++)
 						{
-							Game1.pMan.AddParticle(11, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*Rand.GetRandomFloat(0,1), new Vector3(trajRot.X, 0, trajRot.Y)*40+Rand.GetRandomVec3(150), Rand.GetRandomFloat(0.5f,1), 0, 0, 0);
+							Game1.pMan.AddParticle(ParticleCatalog.WOOSH, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*Rand.GetRandomFloat(0,1), new Vector3(trajRot.X, 0, trajRot.Y)*40+Rand.GetRandomVec3(150), Rand.GetRandomFloat(0.5f,1), 0, 0, 0);
 						}
 						break;
 					}
@@ -1870,7 +1870,7 @@ namespace CharlieWin.character
 					{
 						for (int k=0;k<2;k++)
 						{
-							Game1.pMan.AddParticle(0, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*Rand.GetRandomFloat(0,6), new Vector3(trajRot.X, 0, trajRot.Y)*10+Rand.GetRandomVec3(150), Rand.GetRandomFloat(0.25f,1), 0, 0, 0);
+							Game1.pMan.AddParticle(ParticleCatalog.SMOKE, newLoc+new Vector3(trajRot.X, 0, trajRot.Y)*Rand.GetRandomFloat(0,6), new Vector3(trajRot.X, 0, trajRot.Y)*10+Rand.GetRandomVec3(150), Rand.GetRandomFloat(0.25f,1), 0, 0, 0);
 						}
 						break;
 					}

@@ -276,7 +276,7 @@ namespace CharlieWin.character
 
                 if (c.team == Character.Team.GoodGuys)
                 {
-                    if (c.cAnim.animName != "carhit") Game1.pMan.AddParticle(2, c.loc + new Vector3(c.carWidth, 0, Rand.GetRandomFloat(100, 200)), new Vector3(1, 0, 0), 0, 0, 18, c.ID);
+                    if (c.cAnim.animName != "carhit") Game1.pMan.AddParticle(ParticleCatalog.HIT, c.loc + new Vector3(c.carWidth, 0, Rand.GetRandomFloat(100, 200)), new Vector3(1, 0, 0), 0, 0, 18, c.ID);
                 }
             }
 
@@ -447,7 +447,7 @@ namespace CharlieWin.character
                     // second at any frame rate.
                     if ((int)(tempTime * 30.0f) != (int)(potatoTime * 30.0f))
                     {
-                        Game1.pMan.AddParticle(93, c.loc + Rand.GetRandomVec3(-60, 60, 5, 50, 10, 180), new Vector3(), Rand.GetRandomFloat(.1f, 1), 0, 0, c.ID);
+                        Game1.pMan.AddParticle(ParticleCatalog.TREASURE_GLINT, c.loc + Rand.GetRandomVec3(-60, 60, 5, 50, 10, 180), new Vector3(), Rand.GetRandomFloat(.1f, 1), 0, 0, c.ID);
                     }
                 }
 
@@ -1043,7 +1043,7 @@ namespace CharlieWin.character
 
                     if (thrown)
                     {
-                        Game1.pMan.AddParticle(2, c.loc + new Vector3((c.traj.X > 0 ? 1.0f : -1.0f) * 100.0f, 0, 0), 
+                        Game1.pMan.AddParticle(ParticleCatalog.HIT, c.loc + new Vector3((c.traj.X > 0 ? 1.0f : -1.0f) * 100.0f, 0, 0), 
                             new Vector3((c.traj.X > 0 ? 1.0f : -1.0f), 0, 0), 
                             0, 0, 46, c.ID);
                     }
@@ -1287,7 +1287,7 @@ namespace CharlieWin.character
 
                         for (int i = 0; i < 3; i++)
                         {
-                            Game1.pMan.AddParticle(0, c.loc, 
+                            Game1.pMan.AddParticle(ParticleCatalog.SMOKE, c.loc, 
                                 Rand.GetRandomVec3(-150, 150, -50, 50, 50, 100) + (groundSlideVec - groundSlideStart) * .5f, 
                                 Rand.GetRandomFloat(.5f,1), 0, 0, c.ID);
 
@@ -3636,7 +3636,7 @@ namespace CharlieWin.character
                         CharlieWin.draw.FXDraw.SetBurst(ScrollManager.GetScreenLoc(c.loc + new Vector3(0, 0, 40), 0) / ScrollManager.screenSize, 
                             Rand.GetRandomFloat(0, 0.1f));
 
-                        Game1.pMan.AddParticle(117, c.loc + Rand.GetRandomVec3(-100, 100, -70, 70, 0, 0), new Vector3(), 1, 0, c.defIdx, c.ID);
+                        Game1.pMan.AddParticle(ParticleCatalog.CHARGE_BIT, c.loc + Rand.GetRandomVec3(-100, 100, -70, 70, 0, 0), new Vector3(), 1, 0, c.defIdx, c.ID);
                     }
 
                     float overDriveVal = overDrive;
@@ -3657,7 +3657,7 @@ namespace CharlieWin.character
                     // the anim change.
                     c.traj.X = (c.face == 1 ? 1:-1) * 2000;
                     TryGroundSlide();
-                    Game1.pMan.AddParticle(0, c.loc + Rand.GetRandomVec3(-100,100, -50, 50, 0, 50),
+                    Game1.pMan.AddParticle(ParticleCatalog.SMOKE, c.loc + Rand.GetRandomVec3(-100,100, -50, 50, 0, 50),
                         Rand.GetRandomVec3(0, -c.traj.X*0.05f, -100, 100, 0, 400), Rand.GetRandomFloat(.1f, 2), 0, 0, c.ID);
 
                     if (groundSlideFrame > 0)
@@ -3691,7 +3691,7 @@ namespace CharlieWin.character
                     airJuggleCharge = 0;
                     c.slow = 0;
 
-                    Game1.pMan.AddParticle(118, c.loc + new Vector3(0, -5, 70), Rand.GetRandomVec3(-500, 500, -300, 300, 0, 0),
+                    Game1.pMan.AddParticle(ParticleCatalog.CHARGE_ARC, c.loc + new Vector3(0, -5, 70), Rand.GetRandomVec3(-500, 500, -300, 300, 0, 0),
                         Rand.GetRandomFloat(1, 5), 0, c.defIdx, c.ID);
                     break;
 
@@ -3934,7 +3934,7 @@ namespace CharlieWin.character
         {
             for (int i = 0; i < 10; i++)
             {
-                Game1.pMan.AddParticle(118, c.loc + new Vector3(0, -5, 70), Rand.GetRandomVec3(-500, 500, -300, 300, 0, 0),
+                Game1.pMan.AddParticle(ParticleCatalog.CHARGE_ARC, c.loc + new Vector3(0, -5, 70), Rand.GetRandomVec3(-500, 500, -300, 300, 0, 0),
                     Rand.GetRandomFloat(1, 10), 0, c.defIdx, c.ID);
             }
         }
@@ -4596,7 +4596,7 @@ namespace CharlieWin.character
         {
             if (val > 0)
             {
-                Game1.pMan.AddParticle(64, c.loc, new Vector3(), val, 0, flags, c.ID);
+                Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, c.loc, new Vector3(), val, 0, flags, c.ID);
             }
         }
 
@@ -5397,8 +5397,8 @@ namespace CharlieWin.character
                 Game1.pMan.AddFloorBlood(new Vector2(c.loc.X, c.loc.Y), c.creature, 1);
                 for (int i = 0; i < 4; i++)
                 {
-                    Game1.pMan.AddParticle(3, c.loc, Rand.GetRandomVec3(-500, 500, -500, 500, 500, 1300), 0, 0, 0, c.ID);
-                    Game1.pMan.AddParticle(4, c.loc, Rand.GetRandomVec3(-500, 500, -500, 500, 500, 1300), 0, 0, 0, c.ID);
+                    Game1.pMan.AddParticle(ParticleCatalog.BLOOD, c.loc, Rand.GetRandomVec3(-500, 500, -500, 500, 500, 1300), 0, 0, 0, c.ID);
+                    Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SPRAY, c.loc, Rand.GetRandomVec3(-500, 500, -500, 500, 500, 1300), 0, 0, 0, c.ID);
                 }
                 cAnim.SetAnimation("brainsmash");
                 QuakeManager.SetQuake(.4f);
@@ -5744,7 +5744,7 @@ namespace CharlieWin.character
                     }
                 }
 
-                Game1.pMan.AddParticle(29, c.loc, Rand.GetRandomVec3(-300, 300, -300, 300, 300, 900), n, 0, b, 0);
+                Game1.pMan.AddParticle(ParticleCatalog.MONEY, c.loc, Rand.GetRandomVec3(-300, 300, -300, 300, 300, 900), n, 0, b, 0);
                 loot += 1;
                 amass -= n;
             } while (amass > 0 && loot <= 4);
@@ -5780,7 +5780,7 @@ namespace CharlieWin.character
                     {
                         m = 0.25f;
                     }
-                    Game1.pMan.AddParticle(64, new Vector3(), new Vector3(), CharStats.GetLevelXPValue(pl, level) * m, 0, /* VAL */ 2, i);
+                    Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, new Vector3(), new Vector3(), CharStats.GetLevelXPValue(pl, level) * m, 0, /* VAL */ 2, i);
                 }
             }
         }
@@ -5833,17 +5833,17 @@ namespace CharlieWin.character
 
             if (Rand.CoinToss(freq))
             {
-                Game1.pMan.AddParticle(103, c.loc, new Vector3(), 0, 0, 0, 0);
+                Game1.pMan.AddParticle(ParticleCatalog.HEART, c.loc, new Vector3(), 0, 0, 0, 0);
             }
             else
                 if (Rand.CoinToss(0.025f) && Game1.Map().level >= 10)
                 {
-                    Game1.pMan.AddParticle(145, c.loc, new Vector3(), 0, 0, 0, 0);
+                    Game1.pMan.AddParticle(ParticleCatalog.BLACK_HEART, c.loc, new Vector3(), 0, 0, 0, 0);
                 }
                 else
                     if (Rand.CoinToss(0.1f) && Game1.Map().level >= 5)
                     {
-                        Game1.pMan.AddParticle(144, c.loc, new Vector3(), 0, 0, 0, 0);
+                        Game1.pMan.AddParticle(ParticleCatalog.BLUE_HEART, c.loc, new Vector3(), 0, 0, 0, 0);
                     }
         }
 
@@ -5911,7 +5911,7 @@ namespace CharlieWin.character
                                 Sound.PlaySpre(4);
                                 for (short q = 0; q < 4; q++)
                                 {
-                                    Game1.pMan.AddParticle(21, loc,
+                                    Game1.pMan.AddParticle(ParticleCatalog.FIRE_SMASH, loc,
                                         Rand.GetRandomVec3(300, 200, 200) + new Vector3((c.face - 0.5f) * 200, 0, 0), 1, 0, 0, c.ID);
                                 }
                                 Game1.character[owner].Debuff(1, a.attribSpecial[j].power, c.ID, at);
@@ -5920,21 +5920,21 @@ namespace CharlieWin.character
                                 Sound.PlaySpre(5);
                                 for (int q = 0; q < 8; q++)
                                 {
-                                    Game1.pMan.AddParticle(37, loc,
+                                    Game1.pMan.AddParticle(ParticleCatalog.POISON_SWING, loc,
                                         Rand.GetRandomVec3(500, 200, 200) + new Vector3((c.face - 0.5f) * 300, 0, 0), Rand.GetRandomFloat(1, 5), Rand.GetRandomFloat(0, 6.28f), 0, c.ID);
                                 }
                                 Game1.character[owner].Debuff(3, a.attribSpecial[j].power, c.ID, at);
                                 break;
                             case 6:
                                 Sound.PlaySnd(Sound.Category.FX, "zelem");
-                                Game1.pMan.AddParticle(31, loc, new Vector3(), 2, 0, 0, c.ID);
+                                Game1.pMan.AddParticle(ParticleCatalog.ZAP, loc, new Vector3(), 2, 0, 0, c.ID);
                                 Game1.character[owner].Debuff(2, a.attribSpecial[j].power, c.ID, at);
                                 break;
                             case 8:
                                 Sound.PlaySpre(3);
                                 for (int q = 0; q < 8; q++)
                                 {
-                                    Game1.pMan.AddParticle(36, loc,
+                                    Game1.pMan.AddParticle(ParticleCatalog.ACID_SWING, loc,
                                         Rand.GetRandomVec3(500, 200, 200) + new Vector3((c.face - 0.5f) * 300, 0, 0), Rand.GetRandomFloat(1, 5), Rand.GetRandomFloat(0, 6.28f), 0, c.ID);
                                 }
                                 Game1.character[owner].Debuff(4, a.attribSpecial[j].power, c.ID, at);
@@ -6023,7 +6023,7 @@ namespace CharlieWin.character
         /// </summary>
         internal void Splode()
         {
-            int a = Game1.pMan.AddParticle(79, c.loc + new Vector3(0, 0, 100), new Vector3(), 1, 0, 0, c.lastHitBy);
+            int a = Game1.pMan.AddParticle(ParticleCatalog.METEOR, c.loc + new Vector3(0, 0, 100), new Vector3(), 1, 0, 0, c.lastHitBy);
             if (a > -1)
             {
                 Game1.pMan.MakeExplode(c.loc + new Vector3(0, 0, 100));

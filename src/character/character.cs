@@ -770,7 +770,7 @@ namespace CharlieWin.character
 			val*=-2;
 			type=6;
 			Game1.pMan.AddParticle(
-			45,
+			CharlieWin.particles.ParticleCatalog.HEALTH,
 			loc+new Microsoft.Xna.Framework.Vector3(0,0,z)
 			+Rand.GetRandomVec3(-30,30,0,30,0,30),
 			default(Microsoft.Xna.Framework.Vector3),
@@ -783,7 +783,7 @@ namespace CharlieWin.character
 			val*=-2;
 			type=6;
 			Game1.pMan.AddParticle(
-			45,
+			CharlieWin.particles.ParticleCatalog.HEALTH,
 			loc+new Microsoft.Xna.Framework.Vector3(0,0,z)
 			+Rand.GetRandomVec3(-30,30,0,30,0,30),
 			default(Microsoft.Xna.Framework.Vector3),
@@ -1040,7 +1040,7 @@ namespace CharlieWin.character
 			if (val<0)
 			{type=6; val*=-1;}
 			if (!Game1.map.specialModeMgr.GetNoDamageNumbers())
-			Game1.pMan.AddParticle(35,
+			Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.HIT_MSG,
 			new Microsoft.Xna.Framework.Vector3(loc.X
 			+Rand.GetRandomFloat(-30f,30f)+w,loc.Y+50,
 			z+50),
