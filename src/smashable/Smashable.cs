@@ -223,7 +223,7 @@ namespace CharlieWin.smashable
                     // A temporary particle stands in for the prop in HitManager.CheckHit. It sits
                     // 80 units above the prop and carries the thrower as owner. It is removed
                     // again the same frame in every branch below.
-                    int p = Game1.pMan.AddParticle(5, loc + new Vector3(0f, 0f, 80f), traj, (float)0, (float)0, 58, thrown);
+                    int p = Game1.pMan.AddParticle(ParticleCatalog.WEAPON, loc + new Vector3(0f, 0f, 80f), traj, (float)0, (float)0, 58, thrown);
                     if (p > -1)
                     {
                         // Setting the probe particle's hp to THROWN_DISARMED is done before
@@ -341,7 +341,7 @@ namespace CharlieWin.smashable
                             // The explosion particle is thrown 3x as fast as the prop's horizontal
                             // speed. MakeExplodeHurt uses it only for the moment of the call, and
                             // it is then discarded.
-                            int p = Game1.pMan.AddParticle(2, loc + new Vector3(0f, 0f, 200f), new Vector3(traj.X * 3, 0f, 0f), (float)1, (float)1, 88, thrown);
+                            int p = Game1.pMan.AddParticle(ParticleCatalog.HIT, loc + new Vector3(0f, 0f, 200f), new Vector3(traj.X * 3, 0f, 0f), (float)1, (float)1, 88, thrown);
                             if (p > -1)
                             {
                                 HitManager.MakeExplodeHurt(Game1.character[thrown], Game1.pMan.particle[p], false, false);
@@ -349,7 +349,7 @@ namespace CharlieWin.smashable
                             }
 
                             //visualize the explosion
-                            Game1.pMan.AddParticle(9, loc, Vector3.Zero, 3f, 0f, 0, -1);
+                            Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, loc, Vector3.Zero, 3f, 0f, 0, -1);
                         }////if thrown
                     }////if need nuke
 
@@ -412,11 +412,11 @@ namespace CharlieWin.smashable
                             {
                                 if (Rand.CoinToss(0.7f))
                                 {
-                                    Game1.pMan.AddParticle(60, (loc + Rand.GetRandomVec3(-150, 150, 150, 350, 250, 300)), Rand.GetRandomVec3(-50, 50, -50, 50, 100, 200), Rand.GetRandomFloat(0.25f, 1f), Rand.GetRandomFloat(0f, 6.28f), 0, -1);
+                                    Game1.pMan.AddParticle(ParticleCatalog.ACID_MINI_CLOUD, (loc + Rand.GetRandomVec3(-150, 150, 150, 350, 250, 300)), Rand.GetRandomVec3(-50, 50, -50, 50, 100, 200), Rand.GetRandomFloat(0.25f, 1f), Rand.GetRandomFloat(0f, 6.28f), 0, -1);
                                 }
                                 else
                                 {
-                                    Game1.pMan.AddParticle(57, (loc + Rand.GetRandomVec3(-150, 150, 150, 350, 250, 300)), Rand.GetRandomVec3(-50, 50, -50, 50, 0, 100), Rand.GetRandomFloat(0.5f, 2f), Rand.GetRandomFloat(0f, 6.28f), 0, -1);
+                                    Game1.pMan.AddParticle(ParticleCatalog.ACID_CLOUD, (loc + Rand.GetRandomVec3(-150, 150, 150, 350, 250, 300)), Rand.GetRandomVec3(-50, 50, -50, 50, 0, 100), Rand.GetRandomFloat(0.5f, 2f), Rand.GetRandomFloat(0f, 6.28f), 0, -1);
                                 }
                             }
                             break;
@@ -472,11 +472,11 @@ namespace CharlieWin.smashable
                             break;
                         case 10:
                             if (hitFrame <= 0)
-                                Game1.pMan.AddParticle(21, loc + new Vector3(0f, 5f, 35f) + ((sDef.spawn[n].loc + Rand.GetRandomVec3(sDef.spawn[n].locRange.X, sDef.spawn[n].locRange.Y, sDef.spawn[n].locRange.Z)) * SCALE), (sDef.spawn[n].traj + Rand.GetRandomVec3(sDef.spawn[n].trajRange.X, sDef.spawn[n].trajRange.Y, sDef.spawn[n].trajRange.Z)) * SCALE, .1f, Rand.GetRandomFloat(0f, 6.28f), 0, -1);
+                                Game1.pMan.AddParticle(ParticleCatalog.FIRE_SMASH, loc + new Vector3(0f, 5f, 35f) + ((sDef.spawn[n].loc + Rand.GetRandomVec3(sDef.spawn[n].locRange.X, sDef.spawn[n].locRange.Y, sDef.spawn[n].locRange.Z)) * SCALE), (sDef.spawn[n].traj + Rand.GetRandomVec3(sDef.spawn[n].trajRange.X, sDef.spawn[n].trajRange.Y, sDef.spawn[n].trajRange.Z)) * SCALE, .1f, Rand.GetRandomFloat(0f, 6.28f), 0, -1);
                             break;
                         case 21:
                             if (hitFrame <= 0)
-                                Game1.pMan.AddParticle(1, (loc + ((sDef.spawn[n].loc + Rand.GetRandomVec3(-40, 40, 0, 80, -20, 20)))), (sDef.spawn[n].traj + Rand.GetRandomVec3(-30, 60, 0, 30, 0, 600)) * SCALE, Rand.GetRandomFloat(.1f, .5f), Rand.GetRandomFloat(0f, 6.28f), 0, -1);
+                                Game1.pMan.AddParticle(ParticleCatalog.FIRE, (loc + ((sDef.spawn[n].loc + Rand.GetRandomVec3(-40, 40, 0, 80, -20, 20)))), (sDef.spawn[n].traj + Rand.GetRandomVec3(-30, 60, 0, 30, 0, 600)) * SCALE, Rand.GetRandomFloat(.1f, .5f), Rand.GetRandomFloat(0f, 6.28f), 0, -1);
                             break;
                     }//switch
                 }//for int n...
@@ -648,7 +648,7 @@ namespace CharlieWin.smashable
                             bool charlieExplode = false;
                             c.traj.Z = 1000;
                             float newHp = CharStats.levelFac[Game1.Map().level] * 10;
-                            Game1.pMan.AddParticle(4, c.loc, Vector3.Zero, 10f, (float)0, 0, c.ID);
+                            Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SPRAY, c.loc, Vector3.Zero, 10f, (float)0, 0, c.ID);
                             // Ordinary enemies get double the buff. Above 1 hp they are pushed by
                             // their X distance to the prop's centre. At 1 hp or less they either
                             // blow apart, when their animation allows it, or drop to 0 hp and are
@@ -862,7 +862,7 @@ namespace CharlieWin.smashable
                         // Particles are spawned from Draw here, so this effect depends on draw
                         // rate and brite rather than Update.
                         Vector3 boom = loc + (sDef.spawn[n].loc + Rand.GetRandomVec3(sDef.spawn[n].locRange.X, sDef.spawn[n].locRange.Y, sDef.spawn[n].locRange.Z)) * SCALE * sizeMod;
-                        Game1.pMan.AddParticle(93, boom, Vector3.Zero, Rand.GetRandomFloat(0.1f, 1f), 0f, 0, 0);
+                        Game1.pMan.AddParticle(ParticleCatalog.TREASURE_GLINT, boom, Vector3.Zero, Rand.GetRandomFloat(0.1f, 1f), 0f, 0, 0);
 
                         float heightAboveGround = loc.Z - Game1.Map().GetGround(loc);
                         float tempBrightness = 1f;
@@ -1111,7 +1111,7 @@ namespace CharlieWin.smashable
                             {
                                 int p = -1;
                                 int gun = Game1.weapons.GetRandomGun();
-                                p = Game1.pMan.AddParticle(5, where, traj, (float)0, (float)0, gun, -1);
+                                p = Game1.pMan.AddParticle(ParticleCatalog.WEAPON, where, traj, (float)0, (float)0, gun, -1);
                                 if (p > -1)
                                 {
                                     Game1.pMan.particle[p].hp = Game1.weapons.catalog[gun].hp;
@@ -1124,7 +1124,7 @@ namespace CharlieWin.smashable
                             {
                                 int p = -1;
                                 int gun = Game1.weapons.GetRandomHardware();
-                                p = Game1.pMan.AddParticle(5, where, traj, (float)0, (float)0, gun, -1);
+                                p = Game1.pMan.AddParticle(ParticleCatalog.WEAPON, where, traj, (float)0, (float)0, gun, -1);
                                 if (p > -1)
                                 {
                                     Game1.pMan.particle[p].hp = Game1.weapons.catalog[gun].hp;
@@ -1139,7 +1139,7 @@ namespace CharlieWin.smashable
                                 {
                                     int p = -1;
                                     int gun = Rand.CoinToss(0.5f) ? Game1.weapons.GetRandomHardware() : Game1.weapons.GetRandomGun();
-                                    p = Game1.pMan.AddParticle(5, where, traj, (float)0, (float)0, gun, -1);
+                                    p = Game1.pMan.AddParticle(ParticleCatalog.WEAPON, where, traj, (float)0, (float)0, gun, -1);
                                     if (p > -1)
                                     {
                                         Game1.pMan.particle[p].hp = Game1.weapons.catalog[gun].hp;
@@ -1149,7 +1149,7 @@ namespace CharlieWin.smashable
                             }
                             break;
                         case 1:
-                            int t = Game1.pMan.AddParticle(5, where, traj, (float)0, sDef.spawn[n].rotation, sDef.spawn[n].idx, -1);
+                            int t = Game1.pMan.AddParticle(ParticleCatalog.WEAPON, where, traj, (float)0, sDef.spawn[n].rotation, sDef.spawn[n].idx, -1);
                             if (t > -1)
                             {
                                 Game1.pMan.particle[t].hp = Game1.weapons.catalog[sDef.spawn[n].idx].hp;
@@ -1159,17 +1159,17 @@ namespace CharlieWin.smashable
                         case 21:
                             for (int j = 0; j < 20; j++)
                             {
-                                Game1.pMan.AddParticle(21, loc + (sDef.spawn[n].loc + Rand.GetRandomVec3(-50, 50, 0, 50, 0, 50) + Rand.GetRandomVec3(sDef.spawn[n].locRange.X, sDef.spawn[n].locRange.Y, sDef.spawn[n].locRange.Z)) * SCALE, Rand.GetRandomVec3(-200, 200, 0, 0, -200, 200), Rand.GetRandomFloat(0.1f, 1f) * SCALE, 0f, 0, destroyer);
+                                Game1.pMan.AddParticle(ParticleCatalog.FIRE_SMASH, loc + (sDef.spawn[n].loc + Rand.GetRandomVec3(-50, 50, 0, 50, 0, 50) + Rand.GetRandomVec3(sDef.spawn[n].locRange.X, sDef.spawn[n].locRange.Y, sDef.spawn[n].locRange.Z)) * SCALE, Rand.GetRandomVec3(-200, 200, 0, 0, -200, 200), Rand.GetRandomFloat(0.1f, 1f) * SCALE, 0f, 0, destroyer);
                             }
                             break;
                         case 15:
                             for (int j = 0; j < 20; j++)
                             {
                                 Vector3 boom = loc + (sDef.spawn[n].loc + Rand.GetRandomVec3(sDef.spawn[n].locRange.X, sDef.spawn[n].locRange.Y, sDef.spawn[n].locRange.Z)) * SCALE;
-                                Game1.pMan.AddParticle(93, boom, Rand.GetRandomVec3(-100, 100, 0, 0, -100, 100), 1.6f, 0f, 0, destroyer);
+                                Game1.pMan.AddParticle(ParticleCatalog.TREASURE_GLINT, boom, Rand.GetRandomVec3(-100, 100, 0, 0, -100, 100), 1.6f, 0f, 0, destroyer);
                             }
                             //need extra one for extra big spark for damage
-                            Game1.pMan.AddParticle(93, (loc + (sDef.spawn[n].loc * SCALE)), Rand.GetRandomVec3(-100, 100, 0, 0, -100, 100), 5f, 0f, 0, destroyer);
+                            Game1.pMan.AddParticle(ParticleCatalog.TREASURE_GLINT, (loc + (sDef.spawn[n].loc * SCALE)), Rand.GetRandomVec3(-100, 100, 0, 0, -100, 100), 5f, 0f, 0, destroyer);
                             break;
                         case 16:
                             //don't spawn items if a player spawned it
@@ -1270,29 +1270,29 @@ namespace CharlieWin.smashable
                                         dollars = 0.1f;
                                     }
                                 }
-                                Game1.pMan.AddParticle(29, loc + sDef.spawn[n].loc, Rand.GetRandomVec3(-300, 300, -300, 300, 300, 900), dollars, 0f, item, 0);
+                                Game1.pMan.AddParticle(ParticleCatalog.MONEY, loc + sDef.spawn[n].loc, Rand.GetRandomVec3(-300, 300, -300, 300, 300, 900), dollars, 0f, item, 0);
                                 count++;
                                 amount -= dollars;
                             }
                             while ((amount > 0) && (count <= 4));
                             break;
                         case 2:
-                            Game1.pMan.AddParticle(21, where, traj, ((sDef.spawn[n].rotation * 2f + 1f)) * SCALE, 0, sDef.spawn[n].idx, destroyer);
+                            Game1.pMan.AddParticle(ParticleCatalog.FIRE_SMASH, where, traj, ((sDef.spawn[n].rotation * 2f + 1f)) * SCALE, 0, sDef.spawn[n].idx, destroyer);
                             break;
                         case 9:
                             hasHome = true;
-                            Game1.pMan.AddParticle(37, where, traj * 3f, ((sDef.spawn[n].rotation * 2f + 2f)) * SCALE, Trig.GetAngle(Vector2.Zero, new Vector2(traj.X, (traj.Y - traj.Z))), sDef.spawn[n].idx, destroyer);
+                            Game1.pMan.AddParticle(ParticleCatalog.POISON_SWING, where, traj * 3f, ((sDef.spawn[n].rotation * 2f + 2f)) * SCALE, Trig.GetAngle(Vector2.Zero, new Vector2(traj.X, (traj.Y - traj.Z))), sDef.spawn[n].idx, destroyer);
                             Game1.pMan.AddCamSplat(0, 4);
                             Game1.pMan.AddFloorBlood(new Vector2(loc.X, loc.Y) + Rand.GetRandomVec2(-100, 100, -80, 80), 4, 0);
                             break;
                         case 3:
-                            Game1.pMan.AddParticle(9, where, traj, ((sDef.spawn[n].rotation * 2f + 1f)) * SCALE, 0, sDef.spawn[n].idx, destroyer);
+                            Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, where, traj, ((sDef.spawn[n].rotation * 2f + 1f)) * SCALE, 0, sDef.spawn[n].idx, destroyer);
                             break;
                         case 5:
-                            Game1.pMan.AddParticle(12, where, traj, ((sDef.spawn[n].rotation * 2f + 1f)), 0f, sDef.spawn[n].idx, destroyer);
+                            Game1.pMan.AddParticle(ParticleCatalog.FIREBALL, where, traj, ((sDef.spawn[n].rotation * 2f + 1f)), 0f, sDef.spawn[n].idx, destroyer);
                             break;
                         case 0:
-                            Game1.pMan.AddParticle(10, where, traj, (float)0, sDef.spawn[n].rotation, sDef.spawn[n].idx, destroyer);
+                            Game1.pMan.AddParticle(ParticleCatalog.SMASH_BIT, where, traj, (float)0, sDef.spawn[n].rotation, sDef.spawn[n].idx, destroyer);
                             break;
                         case 6:
                             Sound.PlaySnd(Sound.Category.FX, "boom");
@@ -1310,7 +1310,7 @@ namespace CharlieWin.smashable
                             }
                             else
                             {
-                                int p = Game1.pMan.AddParticle(5, where, Vector3.Zero, (float)0, (float)0, Game1.weapons.GetWeapon("grenade"), -1);
+                                int p = Game1.pMan.AddParticle(ParticleCatalog.WEAPON, where, Vector3.Zero, (float)0, (float)0, Game1.weapons.GetWeapon("grenade"), -1);
                                 if (p > -1)
                                 {
                                     HitManager.MakeExplodeHurt(Game1.map.gameCharHazard, Game1.pMan.particle[p]);
@@ -1322,8 +1322,8 @@ namespace CharlieWin.smashable
                             Sound.PlaySnd(Sound.Category.FX, "boom");
                             Game1.pMan.MakeAcidBomb(where);
 
-                            Game1.pMan.AddParticle(56, new Vector3(where.X, where.Y, Game1.Map().GetGround(where)), Vector3.Zero, 1, 0f, 0, -1);//for hissing sound
-                            int p2 = Game1.pMan.AddParticle(5, where, Vector3.Zero, (float)0, (float)0, Game1.weapons.GetWeapon("grenade"), -1);
+                            Game1.pMan.AddParticle(ParticleCatalog.ACID_RAIN_FARM, new Vector3(where.X, where.Y, Game1.Map().GetGround(where)), Vector3.Zero, 1, 0f, 0, -1);//for hissing sound
+                            int p2 = Game1.pMan.AddParticle(ParticleCatalog.WEAPON, where, Vector3.Zero, (float)0, (float)0, Game1.weapons.GetWeapon("grenade"), -1);
                             if (p2 > -1)
                             {
                                 HitManager.MakeExplodeHurt(Game1.map.gameCharHazard, Game1.pMan.particle[p2], false, true);
@@ -1379,22 +1379,22 @@ namespace CharlieWin.smashable
                 // coin.
                 if (Rand.CoinToss(0.25f))
                 {
-                    Game1.pMan.AddParticle(29, loc + new Vector3(0f, 0f, 20f), Rand.GetRandomVec3(-50, 50, -50, 50, 300, 400), (float)0.05, (float)0, 0, 0);
+                    Game1.pMan.AddParticle(ParticleCatalog.MONEY, loc + new Vector3(0f, 0f, 20f), Rand.GetRandomVec3(-50, 50, -50, 50, 300, 400), (float)0.05, (float)0, 0, 0);
                     if (Rand.CoinToss(0.64f))
                     {
-                        Game1.pMan.AddParticle(29, loc + new Vector3(0f, 0f, 20f), Rand.GetRandomVec3(-50, 50, -50, 50, 300, 400), (float)0.1, (float)0, 8, 0);
+                        Game1.pMan.AddParticle(ParticleCatalog.MONEY, loc + new Vector3(0f, 0f, 20f), Rand.GetRandomVec3(-50, 50, -50, 50, 300, 400), (float)0.1, (float)0, 8, 0);
                     }
                     if (Rand.CoinToss(0.32f))
                     {
-                        Game1.pMan.AddParticle(29, loc + new Vector3(0f, 0f, 20f), Rand.GetRandomVec3(-50, 50, -50, 50, 300, 400), (float)0.25, (float)0, 9, 0);
+                        Game1.pMan.AddParticle(ParticleCatalog.MONEY, loc + new Vector3(0f, 0f, 20f), Rand.GetRandomVec3(-50, 50, -50, 50, 300, 400), (float)0.25, (float)0, 9, 0);
                     }
                     if (Rand.CoinToss(0.16f))
                     {
-                        Game1.pMan.AddParticle(29, loc + new Vector3(0f, 0f, 20f), Rand.GetRandomVec3(-50, 50, -50, 50, 300, 400), (float)1, (float)0, 3, 0);
+                        Game1.pMan.AddParticle(ParticleCatalog.MONEY, loc + new Vector3(0f, 0f, 20f), Rand.GetRandomVec3(-50, 50, -50, 50, 300, 400), (float)1, (float)0, 3, 0);
                     }
                     if (Rand.CoinToss(0.08f))
                     {
-                        Game1.pMan.AddParticle(29, (loc + new Vector3(0f, 0f, 20f)), Rand.GetRandomVec3(-50, 50, -50, 50, 300, 400), (float)5, (float)0, 4, 0);
+                        Game1.pMan.AddParticle(ParticleCatalog.MONEY, (loc + new Vector3(0f, 0f, 20f)), Rand.GetRandomVec3(-50, 50, -50, 50, 300, 400), (float)5, (float)0, 4, 0);
                     }
                 }
                 else if (Rand.CoinToss(0.1f))
@@ -1407,7 +1407,7 @@ namespace CharlieWin.smashable
                 }
                 else
                 {
-                    Game1.pMan.AddParticle(29, loc + new Vector3(0f, 0f, 20f), Rand.GetRandomVec3(-50, 50, -50, 50, 300, 400), (float)0.05, (float)0, 0, 0);
+                    Game1.pMan.AddParticle(ParticleCatalog.MONEY, loc + new Vector3(0f, 0f, 20f), Rand.GetRandomVec3(-50, 50, -50, 50, 300, 400), (float)0.05, (float)0, 0, 0);
                 }
             }
         }
