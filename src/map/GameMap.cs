@@ -24,6 +24,7 @@ using CharlieWin.player.squiddlus;
 using CharlieWin.map.back;
 using CharlieWin.map.entities;
 using CharlieWin.map.specialModes;
+using CharlieWin.particles;
 using CharlieXBLA.xdktools;
 
 namespace CharlieWin.map
@@ -283,7 +284,7 @@ namespace CharlieWin.map
 
 					if(importDef>-1)
 					{
-						int pIdx=Game1.pMan.AddParticle(5,new Vector3(
+						int pIdx=Game1.pMan.AddParticle(ParticleCatalog.WEAPON,new Vector3(
 								map[curMap].layer[1].seg[i].loc.X,
 								map[curMap].layer[1].seg[i].loc.Y,
 								0),Vector3.Zero,

@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 using CharlieWin.character;
 using CharlieWin.sfx;
+using CharlieWin.particles;
 
 namespace CharlieWin.map
 {
@@ -136,7 +137,7 @@ namespace CharlieWin.map
                     // The random factor of 1 to 2 widens the range, so the sewage speed scale ends
                     // up between 0.5 and 2.0.
                     time *= Rand.GetRandomFloat(1.0f, 2.0f);
-                    Game1.pMan.AddParticle(75, sewageBlast[i], new Vector3(-500, 500, 0) * time, 1, 0, 0, -1);
+                    Game1.pMan.AddParticle(ParticleCatalog.SEWAGE, sewageBlast[i], new Vector3(-500, 500, 0) * time, 1, 0, 0, -1);
 
                 }
             }
@@ -153,7 +154,7 @@ namespace CharlieWin.map
                         time = 1 - time;
                     }
                     time += 0.5f;
-                    Game1.pMan.AddParticle(77, steam[i], new Vector3(0, 500, 0) * time, 1, 0, 0, -1);
+                    Game1.pMan.AddParticle(ParticleCatalog.STEAM, steam[i], new Vector3(0, 500, 0) * time, 1, 0, 0, -1);
 
                 }
             }
@@ -168,14 +169,14 @@ namespace CharlieWin.map
                 {
                     // The random offset for left-hand hazards is X -50..0, and for right-hand ones
                     // 0..50. Sparks stay on the side of the hazard the fighter comes from.
-                    Game1.pMan.AddParticle(70, leftSpikes[i] + Rand.GetRandomVec3(-50, 0, -50, 50, -50, 50), new Vector3(), 0.1f, 0, 1, 0);
+                    Game1.pMan.AddParticle(ParticleCatalog.GLINT, leftSpikes[i] + Rand.GetRandomVec3(-50, 0, -50, 50, -50, 50), new Vector3(), 0.1f, 0, 1, 0);
                 }
             }
             for (int i = 0; i < rightSpikes.Count; i++)
             {
                 if ((int)(lastFrame * 3) != (int)(frame * 3) && (int)(frame * 4) % 10 == i % 10)
                 {
-                    Game1.pMan.AddParticle(70, rightSpikes[i] + Rand.GetRandomVec3(0, 50, -50, 50, -50, 50), new Vector3(), 0.1f, 0, 1, 0);
+                    Game1.pMan.AddParticle(ParticleCatalog.GLINT, rightSpikes[i] + Rand.GetRandomVec3(0, 50, -50, 50, -50, 50), new Vector3(), 0.1f, 0, 1, 0);
                 }
             }
 
@@ -183,14 +184,14 @@ namespace CharlieWin.map
             {
                 if ((int)(lastFrame * 3) != (int)(frame * 3) && (int)(frame * 5) % 10 == i % 10)
                 {
-                    Game1.pMan.AddParticle(70, leftHSpikes[i] + Rand.GetRandomVec3(-50, 0, -50, 50, -50, 50), new Vector3(), 0.1f, 0, 1, 0);
+                    Game1.pMan.AddParticle(ParticleCatalog.GLINT, leftHSpikes[i] + Rand.GetRandomVec3(-50, 0, -50, 50, -50, 50), new Vector3(), 0.1f, 0, 1, 0);
                 }
             }
             for (int i = 0; i < rightHSpikes.Count; i++)
             {
                 if ((int)(lastFrame * 3) != (int)(frame * 3) && (int)(frame * 4) % 10 == i % 10)
                 {
-                    Game1.pMan.AddParticle(70, rightHSpikes[i] + Rand.GetRandomVec3(0, 50, -50, 50, -50, 50), new Vector3(), 0.1f, 0, 1, 0);
+                    Game1.pMan.AddParticle(ParticleCatalog.GLINT, rightHSpikes[i] + Rand.GetRandomVec3(0, 50, -50, 50, -50, 50), new Vector3(), 0.1f, 0, 1, 0);
                 }
             }
 
@@ -198,14 +199,14 @@ namespace CharlieWin.map
             {
                 if ((int)(lastFrame * 3) != (int)(frame * 3) && (int)(frame * 5) % 10 == i % 10)
                 {
-                    Game1.pMan.AddParticle(31, leftZap[i] + Rand.GetRandomVec3(-50, 0, -50, 50, -50, 50), new Vector3(), 1, 0, 1, 0);
+                    Game1.pMan.AddParticle(ParticleCatalog.ZAP, leftZap[i] + Rand.GetRandomVec3(-50, 0, -50, 50, -50, 50), new Vector3(), 1, 0, 1, 0);
                 }
             }
             for (int i = 0; i < rightZap.Count; i++)
             {
                 if ((int)(lastFrame * 3) != (int)(frame * 3) && (int)(frame * 4) % 10 == i % 10)
                 {
-                    Game1.pMan.AddParticle(31, rightZap[i] + Rand.GetRandomVec3(0, 50, -50, 50, -50, 50), new Vector3(), 1, 0, 1, 0);
+                    Game1.pMan.AddParticle(ParticleCatalog.ZAP, rightZap[i] + Rand.GetRandomVec3(0, 50, -50, 50, -50, 50), new Vector3(), 1, 0, 1, 0);
                 }
             }
         }
@@ -281,9 +282,9 @@ namespace CharlieWin.map
             // applies the Z nudge above.
             if ((left || right) && c.cAnim.canWallSpiked)
             {
-                Game1.pMan.AddParticle(3, new Vector3(hitLoc.X, c.loc.Y + 5, hitLoc.Z),
+                Game1.pMan.AddParticle(ParticleCatalog.BLOOD, new Vector3(hitLoc.X, c.loc.Y + 5, hitLoc.Z),
                     new Vector3((left ? -1 : 1) * Rand.GetRandomFloat(100, 500), 0, 0), 2, 0, c.creature, c.ID);
-                Game1.pMan.AddParticle(4, new Vector3(hitLoc.X, c.loc.Y + 5, hitLoc.Z),
+                Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SPRAY, new Vector3(hitLoc.X, c.loc.Y + 5, hitLoc.Z),
                     new Vector3((left ? -1 : 1) * Rand.GetRandomFloat(100, 500), 0, 0), 2, 0, c.creature, c.ID);
                 c.Debuff(ClothesEdit.clothes.ClothesAttribs.AttribSpecial.WOUNDING, 100, c.lastHitBy, 1f);
                 // Blood lands 20 units out from the wall at the ground-projected point Y - Z.
@@ -380,9 +381,9 @@ namespace CharlieWin.map
             if ((left || right) && c.cAnim.canWallSpiked)
             {
                 // Unlike the other hazards, these particles pass 0 where the others pass creature.
-                Game1.pMan.AddParticle(3, new Vector3(hitLoc.X, c.loc.Y + 5, hitLoc.Z),
+                Game1.pMan.AddParticle(ParticleCatalog.BLOOD, new Vector3(hitLoc.X, c.loc.Y + 5, hitLoc.Z),
                     new Vector3((left ? -1 : 1) * Rand.GetRandomFloat(100, 500), 0, 0), 2, 0, 0, c.ID);
-                Game1.pMan.AddParticle(4, new Vector3(hitLoc.X, c.loc.Y + 5, hitLoc.Z),
+                Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SPRAY, new Vector3(hitLoc.X, c.loc.Y + 5, hitLoc.Z),
                     new Vector3((left ? -1 : 1) * Rand.GetRandomFloat(100, 500), 0, 0), 2, 0, 0, c.ID);
                 c.Debuff(ClothesEdit.clothes.ClothesAttribs.AttribSpecial.WOUNDING, 100, c.lastHitBy, 1f);
                 Sound.PlaySnd(Sound.Category.FX, "crunch");
@@ -468,9 +469,9 @@ namespace CharlieWin.map
 
             if ((left || right) && c.cAnim.canWallSpiked)
             {
-                Game1.pMan.AddParticle(3, new Vector3(hitLoc.X, c.loc.Y + 5, hitLoc.Z),
+                Game1.pMan.AddParticle(ParticleCatalog.BLOOD, new Vector3(hitLoc.X, c.loc.Y + 5, hitLoc.Z),
                     new Vector3((left ? -1 : 1) * Rand.GetRandomFloat(100, 500), 0, 0), 2, 0, c.creature, c.ID);
-                Game1.pMan.AddParticle(4, new Vector3(hitLoc.X, c.loc.Y + 5, hitLoc.Z),
+                Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SPRAY, new Vector3(hitLoc.X, c.loc.Y + 5, hitLoc.Z),
                     new Vector3((left ? -1 : 1) * Rand.GetRandomFloat(100, 500), 0, 0), 2, 0, c.creature, c.ID);
                 c.Debuff(ClothesEdit.clothes.ClothesAttribs.AttribSpecial.WOUNDING, 100, c.lastHitBy, 1f);
                 // A zap adds Stun on top of Bleed, and its blood lands 50 out rather than 20.

@@ -11,6 +11,7 @@ using CharlieWin.map.specialModes.mode;
 using CharlieWin.player;
 using CharlieWin.player.squiddlus;
 using CharlieWin.sfx;
+using CharlieWin.particles;
 
 namespace CharlieWin.map
 {
@@ -358,7 +359,7 @@ namespace CharlieWin.map
                             }
                             break;
                         case 131:
-                            Game1.pMan.AddParticle(94, new Vector3(scriptLine[line].param[1].GetiVal(), scriptLine[line].param[2].GetiVal(), 0) + new Vector3(0, 0, 200), new Vector3(), 0f, 0, CamSpot.catalog[scriptLine[line].param[0].GetSVal()] - 100, -1);
+                            Game1.pMan.AddParticle(ParticleCatalog.SNAPPABLE, new Vector3(scriptLine[line].param[1].GetiVal(), scriptLine[line].param[2].GetiVal(), 0) + new Vector3(0, 0, 200), new Vector3(), 0f, 0, CamSpot.catalog[scriptLine[line].param[0].GetSVal()] - 100, -1);
                             break;
                         case 93:
                             if (!Game1.player.CheckFlag(scriptLine[line].param[0].GetSVal()))

@@ -7,6 +7,7 @@ using System.Text;
 using CharlieWin.sfx;
 using MapEdit;
 using CharlieWin.text;
+using CharlieWin.particles;
 
 namespace CharlieWin.map
 {
@@ -60,7 +61,7 @@ namespace CharlieWin.map
                 result.Z = Game1.Map().GetGround(result) + 10f;
                 if (!Game1.Map().TestCol(result))
                 {
-                    Game1.pMan.AddParticle(103, result, new Vector3(), 0.0f, 0.0f, 0, -1);
+                    Game1.pMan.AddParticle(ParticleCatalog.HEART, result, new Vector3(), 0.0f, 0.0f, 0, -1);
                     ++num;
                 }
             }

@@ -7,6 +7,7 @@ using MapEdit;
 using CharlieWin.sfx;
 using SmashEdit.smashables;
 using CharlieWin.character;
+using CharlieWin.particles;
 
 namespace CharlieWin.map.entities
 {
@@ -163,7 +164,7 @@ namespace CharlieWin.map.entities
 							{
 								Game1.camMgr.fxBrite[2].Set();
 								Game1.pMan.AddParticle(
-										31,
+										ParticleCatalog.ZAP,
 										a.loc + Rand.GetRandomVec3(-80f, 80f, -50f, 50f, 50, 200),
 										Rand.GetRandomVec3(-1f, 1f, -1f, 1f, 0f, 1f) * 500f,
 										Rand.GetRandomFloat(0f, 2f),
@@ -171,7 +172,7 @@ namespace CharlieWin.map.entities
 										0,
 										-1);
 								Game1.pMan.AddParticle(
-										9,
+										ParticleCatalog.SMOKE_SMASH,
 										a.loc + Rand.GetRandomVec3(-80f, 80f, 0f, 50f, 200f, 250f),
 										Rand.GetRandomVec3(-.01f, .01f, -.01f, .01f, 0f, 1f) * 500f,
 										Rand.GetRandomFloat(0f, 2f),
@@ -192,7 +193,7 @@ namespace CharlieWin.map.entities
                             if (!Game1.Map().TestCol(v) && Game1.Map().GetGround(v) == a.loc.Z)
                             {
                                 Game1.pMan.AddParticle(
-                                    31,
+                                    ParticleCatalog.ZAP,
                                     v,
                                     Rand.GetRandomVec3(-1f, 1f, -1f, 1f, 0f, 1f) * 500f,
                                     Rand.GetRandomFloat(0f, 1f),
@@ -212,7 +213,7 @@ namespace CharlieWin.map.entities
                                 // sparks (X within 1000, Y from -400 to 500).
                                 if (c.exists && !c.ethereal && c.hp >= 0 && !c.buffs.lightning &&  c.state == Character.STATE_GROUND && dist.X > -1000 && dist.X < 1000 && dist.Y > -400 && dist.Y < 500 && dist.Z < 10)
                                     Game1.pMan.AddParticle(
-                                    50,
+                                    ParticleCatalog.GITZAP,
                                     c.loc + new Vector3(0, 0, 50),
                                     c.loc - a.loc,
                                     0,

@@ -19,7 +19,7 @@ public class SplashSprayMgr {
 			if (Game1.map.specialModeMgr.IsSharkShooter()) {
 				y -= 300;
 			}
-			Game1.pMan.AddParticle(62, new Vector3(MapEdit.ScrollManager.scroll.X, y, 0) +
+			Game1.pMan.AddParticle(CharlieWin.particles.ParticleCatalog.SHIPSPRAY, new Vector3(MapEdit.ScrollManager.scroll.X, y, 0) +
 					Rand.GetRandomVec3(-2000, 2000, -50, 50, 0, 0), Rand.GetRandomVec3(-100, 100, 0, 100, -100, 200) + new Vector3(-200, 0, 0), 5, 0, 0, 0);
 		}
 	}

@@ -1,4 +1,5 @@
 using CharlieWin.sfx;
+using CharlieWin.particles;
 
 using Microsoft.Xna.Framework;
 
@@ -63,7 +64,7 @@ namespace CharlieWin.map.specialModes.mode
                     {
                         // The pickup starts 1000 units above the chosen point and falls into
                         // place.
-                        int ID=Game1.pMan.AddParticle(5, vec3+new Vector3(0, 0, 1000), new Vector3(), 0, 0, Game1.weapons.GetWeapon("speargun"), -1);
+                        int ID=Game1.pMan.AddParticle(ParticleCatalog.WEAPON, vec3+new Vector3(0, 0, 1000), new Vector3(), 0, 0, Game1.weapons.GetWeapon("speargun"), -1);
                         if(ID>-1)
                             Game1.pMan.particle[ID].ammo=Game1.weapons.catalog[Game1.pMan.particle[ID].flags].ammo;
                     }

@@ -1,5 +1,6 @@
 using CharlieWin.debug;
 using CharlieWin.sfx;
+using CharlieWin.particles;
 
 using Microsoft.Xna.Framework;
 
@@ -69,7 +70,7 @@ namespace CharlieWin.map.specialModes.mode
                     Vector3 vec=Rand.GetRandomVec3(sX, sX+500, 500, 1150, 60, 60);
                     float ground=Game1.Map().GetGround(vec);
                     vec.Z=ground+60;
-                    Game1.pMan.AddParticle(146, vec, new Vector3(-800, 0, 0), 1, 0, 0, -1);
+                    Game1.pMan.AddParticle(ParticleCatalog.ATTACK_POD, vec, new Vector3(-800, 0, 0), 1, 0, 0, -1);
                 }
             }
             if(frame>10)

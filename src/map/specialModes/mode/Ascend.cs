@@ -4,6 +4,7 @@ using System;
 using Microsoft.Xna.Framework;
 
 using MapEdit;
+using CharlieWin.particles;
 
 namespace CharlieWin.map.specialModes.mode
 {
@@ -162,7 +163,7 @@ namespace CharlieWin.map.specialModes.mode
                     }
                     Game1.character[a].loc.X+=(destXY.X-Game1.character[a].loc.X)*Game1.frameTime*.5f;
                     Game1.character[a].loc.Y+=(destXY.Y-Game1.character[a].loc.Y)*Game1.frameTime*.5f;
-                    Game1.pMan.AddParticle(22, Game1.character[a].loc+Rand.GetRandomVec3(-100, 100, 1, 20, 0, 500), Rand.GetRandomVec3(-10, 10, 0, 0, 50, 10), 1, 0, 0, a);
+                    Game1.pMan.AddParticle(ParticleCatalog.SPARKLE, Game1.character[a].loc+Rand.GetRandomVec3(-100, 100, 1, 20, 0, 500), Rand.GetRandomVec3(-10, 10, 0, 0, 50, 10), 1, 0, 0, a);
                 }
             }
             for(int a=4; a<Game1.character.Length; a++)

@@ -6,6 +6,7 @@ using CharlieWin.sfx;
 using MapEdit;
 using MapEdit.map;
 using CharlieWin.map.specialModes;
+using CharlieWin.particles;
 
 namespace CharlieWin.map.specialModes.mode
 {
@@ -99,9 +100,9 @@ namespace CharlieWin.map.specialModes.mode
                         Vector3 tvec = new Vector3(0, 1000, 1000);
                         for (int i = 0; i < 2; i++)
                         {
-                            Game1.pMan.AddParticle(10, new Vector3(seg.loc.X, seg.loc.Y + 32 + (i * 64), 0) + tvec, Rand.GetRandomVec3(-500, 500, -500, 500, 0, 0), 5, 0, Rand.GetRandomInt(187, 189));
+                            Game1.pMan.AddParticle(ParticleCatalog.SMASH_BIT, new Vector3(seg.loc.X, seg.loc.Y + 32 + (i * 64), 0) + tvec, Rand.GetRandomVec3(-500, 500, -500, 500, 0, 0), 5, 0, Rand.GetRandomInt(187, 189));
                         }
-                        Game1.pMan.AddParticle(9, new Vector3(seg.loc.X, seg.loc.Y + 64, 0), Rand.GetRandomVec3(-50, 50, 0, 0, -50, 50), 5, 0, Rand.GetRandomInt(187, 189));
+                        Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, new Vector3(seg.loc.X, seg.loc.Y + 64, 0), Rand.GetRandomVec3(-50, 50, 0, 0, -50, 50), 5, 0, Rand.GetRandomInt(187, 189));
                         Game1.Map().layer[1].seg[n] = null;
                     }
                 }

@@ -3,6 +3,7 @@ using CharlieWin.sfx;
 using CharlieWin.text;
 using CharlieWin.character;
 using CharlieWin.map;
+using CharlieWin.particles;
 using System;
 using System.Text;
 using MapEdit;
@@ -483,7 +484,7 @@ public class Brooms : SpecialMode{
 				this.smokeFrame += this.broomSpeed * Game1.frameTime;
 				if (this.smokeFrame > 150){
 					this.smokeFrame -= 150;
-					Game1.pMan.AddParticle(62, new Vector3(ScrollManager.scroll.X, 1100, (1300 - this.elev) / 3.0f) + Rand.GetRandomVec3(-2000, 2000, -50, 50, 0, 0), Rand.GetRandomVec3(-100, 100, 0, 100, -100, 200) + new Vector3(-this.broomSpeed, 0, 0), 5.0f, 0.0f, 0, 0);
+					Game1.pMan.AddParticle(ParticleCatalog.SHIPSPRAY, new Vector3(ScrollManager.scroll.X, 1100, (1300 - this.elev) / 3.0f) + Rand.GetRandomVec3(-2000, 2000, -50, 50, 0, 0), Rand.GetRandomVec3(-100, 100, 0, 100, -100, 200) + new Vector3(-this.broomSpeed, 0, 0), 5.0f, 0.0f, 0, 0);
 				}
 			}
 		}

@@ -107,11 +107,11 @@ namespace CharlieWin.map.specialModes.mode
                     Vector3 makerLoc = new Vector3(7415f - 4192f, 913f, 469f);
                     for (int i = 0; i < 4; i++)
                     {
-                        Game1.pMan.AddParticle(8, makerLoc, Rand.GetRandomVec3(-1600f, 0f, -400f, 400f, -100f, 100f), Rand.GetRandomFloat(0.125f, 0.25f), 0, 0, 0);
+                        Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SMASH, makerLoc, Rand.GetRandomVec3(-1600f, 0f, -400f, 400f, -100f, 100f), Rand.GetRandomFloat(0.125f, 0.25f), 0, 0, 0);
                     }
                     for (int i = 0; i < 16; i++)
                     {
-                        Game1.pMan.AddParticle(43, makerLoc, Rand.GetRandomVec3(-1600f, 0f, -400f, 400f, -100f, 100f), Rand.GetRandomFloat(0.25f, 0.5f), 0, 0, 0);
+                        Game1.pMan.AddParticle(ParticleCatalog.BLOODBIT, makerLoc, Rand.GetRandomVec3(-1600f, 0f, -400f, 400f, -100f, 100f), Rand.GetRandomFloat(0.25f, 0.5f), 0, 0, 0);
                     }
                     int charID = map.bucket.Bucket.MakeMonster("burger", makerLoc + new Vector3(0f, 0f, -16f), "burger", false);
                     Sound.PlaySnd(Sound.Category.FX, "poweron");

@@ -1,6 +1,7 @@
 using Microsoft.Xna.Framework;
 using CharlieWin.draw;
 using CharlieWin.sfx;
+using CharlieWin.particles;
 
 namespace CharlieWin.map.specialModes.mode
 {
@@ -127,12 +128,12 @@ namespace CharlieWin.map.specialModes.mode
             if (frame > 5.25f && frame < 7f && (int)(old_frame * 30f) != (int)(frame * 30f)) // lightning strikes car
             {
                 float kewlOff = Rand.GetRandomFloat(0f, 2000f);
-                Game1.pMan.AddParticle(68, Game1.character[8].loc + new Vector3(500f - kewlOff, 500f, 0), new Vector3(-2000f + kewlOff, 0, 3000f) + Rand.GetRandomVec3(-1000, 600, 0, 0, 0, 600), 0, 0, 0, 0);
+                Game1.pMan.AddParticle(ParticleCatalog.CAR_CHUCKED, Game1.character[8].loc + new Vector3(500f - kewlOff, 500f, 0), new Vector3(-2000f + kewlOff, 0, 3000f) + Rand.GetRandomVec3(-1000, 600, 0, 0, 0, 600), 0, 0, 0, 0);
             }
 
             if (frame > 7f && frame < 9f && (int)(old_frame * 30f) != (int)(frame * 30f)) // lightning strikes around the streetss
             {
-                Game1.pMan.AddParticle(68, Rand.GetRandomVec3(2200, 3300, 2500, 2500, 3500, 3500), Rand.GetRandomVec3(-2000, 0, 0, 0, -3000, -2000), 0, 0, 0, 0);
+                Game1.pMan.AddParticle(ParticleCatalog.CAR_CHUCKED, Rand.GetRandomVec3(2200, 3300, 2500, 2500, 3500, 3500), Rand.GetRandomVec3(-2000, 0, 0, 0, -3000, -2000), 0, 0, 0, 0);
             }
 
             // kablammo--
@@ -159,7 +160,7 @@ namespace CharlieWin.map.specialModes.mode
                             Game1.sMan.smashable[i].loc.Y -= 5000;
                             Game1.sMan.smashable[i].hitFrame = 0.25f;
                             QuakeManager.SetQuake(0.5f);
-                            Game1.pMan.AddParticle(9, Game1.sMan.smashable[i].loc + new Vector3(0, 50, 100f), new Vector3(0, 0, 50), 10f, 0, 0, 0);
+                            Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, Game1.sMan.smashable[i].loc + new Vector3(0, 50, 100f), new Vector3(0, 0, 50), 10f, 0, 0, 0);
 
                             FXDraw.SetBurst(Rand.GetRandomVec2(0.49f, 0.51f, 0.59f, 0.61f), Rand.GetRandomFloat(0.4f, 0.5f));
                         }

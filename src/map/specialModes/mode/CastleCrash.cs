@@ -2,6 +2,7 @@ using Microsoft.Xna.Framework;
 using CharlieWin;
 using CharlieWin.character;
 using CharlieWin.sfx;
+using CharlieWin.particles;
 
 namespace CharlieWin.map.specialModes.mode
 {
@@ -136,7 +137,7 @@ namespace CharlieWin.map.specialModes.mode
 
                 for (int i = 0; i < 64; i++)
                 {
-                    Game1.pMan.AddParticle(41, new Vector3(10, 700, Rand.GetRandomFloat(1000, 1400)), Rand.GetRandomVec3(100, 1000, -300, 300, -500, 500), 0, 0, 0, 0);
+                    Game1.pMan.AddParticle(ParticleCatalog.STAINED_GLASS, new Vector3(10, 700, Rand.GetRandomFloat(1000, 1400)), Rand.GetRandomVec3(100, 1000, -300, 300, -500, 500), 0, 0, 0, 0);
                 }
 
                 for (int i = 0; i < 4; i++)
@@ -147,7 +148,7 @@ namespace CharlieWin.map.specialModes.mode
                         Game1.character[i].loc.Z = 1100;
                         // Each player drops a broom, followed by the weapon that matches their
                         // defIdx.
-                        Game1.pMan.AddParticle(5, Game1.character[i].loc, Game1.character[i].traj + Rand.GetRandomVec3(0, 500, 0, 0, -100, 100), 0f, -1, Game1.weapons.GetWeapon("broom"), -1);
+                        Game1.pMan.AddParticle(ParticleCatalog.WEAPON, Game1.character[i].loc, Game1.character[i].traj + Rand.GetRandomVec3(0, 500, 0, 0, -100, 100), 0f, -1, Game1.weapons.GetWeapon("broom"), -1);
 
                         int dex = -1;
                         // A defIdx outside 0 to 4 leaves wep at 0.
@@ -176,7 +177,7 @@ namespace CharlieWin.map.specialModes.mode
                                 break;
                         }
 
-                        dex = Game1.pMan.AddParticle(5, Game1.character[i].loc, Game1.character[i].traj + Rand.GetRandomVec3(0, 500, 0, 0, -100, 100), 0f, -1, wep, -1);
+                        dex = Game1.pMan.AddParticle(ParticleCatalog.WEAPON, Game1.character[i].loc, Game1.character[i].traj + Rand.GetRandomVec3(0, 500, 0, 0, -100, 100), 0f, -1, wep, -1);
                         // The dropped weapon gets full hp and ammo from the catalog. This is
                         // skipped when no particle slot was free.
                         if (dex > -1)

@@ -4,6 +4,7 @@ using CharlieWin;
 using CharlieWin.draw;
 using CharlieWin.map;
 using CharlieWin.text;
+using CharlieWin.particles;
 using Microsoft.Xna.Framework;
 
 namespace CharlieWin.map.specialModes.mode
@@ -347,9 +348,9 @@ namespace CharlieWin.map.specialModes.mode
 					// spawn rate does not depend on the frame rate.
 					if ( (int)(strikeFrame*60) != (int)(startStrikeFrame*60) && strikeFrame > 2 )
 					{
-						Game1.pMan.AddParticle(4,strikePos,Rand.GetRandomVec3(-2000,-50,-50,50,-10,400),Rand.GetRandomFloat(1,4),0,-1,-1);
-						Game1.pMan.AddParticle(43,strikePos,Rand.GetRandomVec3(-2000,-50,-50,50,-10,400),Rand.GetRandomFloat(1,4),0,-1,-1);
-						Game1.pMan.AddParticle(67,strikePos,Rand.GetRandomVec3(-4000,-50,-50,50,-10,400),Rand.GetRandomFloat(1,4),0,-1,-1);
+						Game1.pMan.AddParticle(ParticleCatalog.BLOOD_SPRAY,strikePos,Rand.GetRandomVec3(-2000,-50,-50,50,-10,400),Rand.GetRandomFloat(1,4),0,-1,-1);
+						Game1.pMan.AddParticle(ParticleCatalog.BLOODBIT,strikePos,Rand.GetRandomVec3(-2000,-50,-50,50,-10,400),Rand.GetRandomFloat(1,4),0,-1,-1);
+						Game1.pMan.AddParticle(ParticleCatalog.BRAIN_BLOOD,strikePos,Rand.GetRandomVec3(-4000,-50,-50,50,-10,400),Rand.GetRandomFloat(1,4),0,-1,-1);
 					}
 					
 					// Frame was reset to 0 by StrikeScythe, so this waits nine seconds after the

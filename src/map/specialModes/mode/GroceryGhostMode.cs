@@ -136,7 +136,7 @@ namespace CharlieWin.map.specialModes.mode
 				// scroll position.
 				if (((int)(oldFrame*20f) != (int)(frame*20f)))
 				{
-					int newP = Game1.pMan.AddParticle(72, Rand.GetRandomVec3(-800f,800f,-400f,400f,0f,0f) + new Vector3(MapEdit.ScrollManager.scroll.X, MapEdit.ScrollManager.scroll.Y,0f),Rand.GetRandomVec3(-400f,400f,-100f,100f,0f,1500f),0f,0f,0,-1);
+					int newP = Game1.pMan.AddParticle(ParticleCatalog.SOUL_SKULL, Rand.GetRandomVec3(-800f,800f,-400f,400f,0f,0f) + new Vector3(MapEdit.ScrollManager.scroll.X, MapEdit.ScrollManager.scroll.Y,0f),Rand.GetRandomVec3(-400f,400f,-100f,100f,0f,1500f),0f,0f,0,-1);
 					if (newP > -1)
 					{
 						Game1.pMan.particle[newP].frame = 0.5f;

@@ -206,7 +206,7 @@ namespace CharlieWin.map.specialModes.mode {
                     QuakeManager.SetQuake(0.5f);
                     Sound.PlaySnd(Sound.Category.FX, "explode");
                     for (int n = 0; n < 30; n++) {
-                        Game1.pMan.AddParticle(0, Game1.character[HOCKEY_IDX].loc + Rand.GetRandomVec3(-600,600,-300,300,0,0), new Vector3(), Rand.GetRandomFloat(3,5f), 0, 0, HOCKEY_IDX);
+                        Game1.pMan.AddParticle(ParticleCatalog.SMOKE, Game1.character[HOCKEY_IDX].loc + Rand.GetRandomVec3(-600,600,-300,300,0,0), new Vector3(), Rand.GetRandomFloat(3,5f), 0, 0, HOCKEY_IDX);
                     }
                 }
                 hockeyState = Game1.character[HOCKEY_IDX].state;

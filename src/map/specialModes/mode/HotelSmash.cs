@@ -8,6 +8,7 @@ using System;
 using System.Text;
 using CharlieWin.sfx;
 using CharlieWin.netplay;
+using CharlieWin.particles;
 
 namespace CharlieWin.map.specialModes.mode
 {
@@ -412,7 +413,7 @@ namespace CharlieWin.map.specialModes.mode
                 // duplicates. The host then flags weapons for a network send.
                 if (!tvFlung && !CharlieWin.netplay.NetSession.IsClient())
                 {
-                    Game1.pMan.AddParticle(5, new Vector3(3000, 1000, 1000), Vector3.Zero, 0, 0, TV_WEAP);
+                    Game1.pMan.AddParticle(ParticleCatalog.WEAPON, new Vector3(3000, 1000, 1000), Vector3.Zero, 0, 0, TV_WEAP);
                     if (CharlieWin.netplay.NetSession.IsHost())
                         Game1.pMan.needsNetSendWeapons = true;
                 }
@@ -625,7 +626,7 @@ namespace CharlieWin.map.specialModes.mode
                     if (frame > 3 && oldFrame3 <= 3)
                     {
                         for (int i = 0; i < 100; ++i)
-                            Game1.pMan.AddParticle(125, new Vector3(3000, 300, 1000) + Rand.GetRandomVec3(-500, 500, 0, 500, 100, 800), Rand.GetRandomVec3(-100, 100, 0, 100, -100, 0), 0, 0);
+                            Game1.pMan.AddParticle(ParticleCatalog.WINDOW_GLASS, new Vector3(3000, 300, 1000) + Rand.GetRandomVec3(-500, 500, 0, 500, 100, 800), Rand.GetRandomVec3(-100, 100, 0, 100, -100, 0), 0, 0);
                         Sound.PlaySnd(CharlieWin.sfx.Sound.Category.FX, "glassfall");
                     }
                     if (frame > 2 && oldFrame3 <= 2)
@@ -694,7 +695,7 @@ namespace CharlieWin.map.specialModes.mode
                                         for (int j = 0; j < 200; ++j)
                                         {
                                             Vector2 rand = Rand.GetRandomVec2(-0.6f, 0.95f, 0, 1.1f);
-                                            Game1.pMan.AddParticle(125, new Vector3(600, 640, 100) + new Vector3(rand.X, -rand.X, rand.Y) * 300, Rand.GetRandomVec3(0, 300, 100, -100, -100, 200), 1, 0);
+                                            Game1.pMan.AddParticle(ParticleCatalog.WINDOW_GLASS, new Vector3(600, 640, 100) + new Vector3(rand.X, -rand.X, rand.Y) * 300, Rand.GetRandomVec3(0, 300, 100, -100, -100, 200), 1, 0);
                                         }
                                         Game1.slowTime = 2;
                                         QuakeManager.SetQuake(0.2f);

@@ -5,6 +5,7 @@ using CharlieWin;
 using CharlieWin.character;
 using MapEdit.map;
 using CharlieWin.netplay;
+using CharlieWin.particles;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
@@ -433,11 +434,11 @@ namespace CharlieWin.map.specialModes.mode
                                     QuakeManager.SetQuake(2f);
                                     for(int C=0;C<50;C++)
                                     {
-                                        Game1.pMan.AddParticle(10,new Vector3(Game1.Map().layer[a].seg[B].loc.X,Game1.Map().layer[a].seg[B].loc.Y,200f)+Rand.GetRandomVec3(-300f,300f,-50f,50f,0f,0f),Rand.GetRandomVec3(-5000f,0f,-100f,100f,500f,3000f),1.0f,Rand.GetRandomFloat(0f,6.28f),Rand.GetRandomInt(152,154),-1);
+                                        Game1.pMan.AddParticle(ParticleCatalog.SMASH_BIT,new Vector3(Game1.Map().layer[a].seg[B].loc.X,Game1.Map().layer[a].seg[B].loc.Y,200f)+Rand.GetRandomVec3(-300f,300f,-50f,50f,0f,0f),Rand.GetRandomVec3(-5000f,0f,-100f,100f,500f,3000f),1.0f,Rand.GetRandomFloat(0f,6.28f),Rand.GetRandomInt(152,154),-1);
                                     }
                                     for(int C=0;C<30;C++)
                                     {
-                                        Game1.pMan.AddParticle(9,new Vector3(Game1.Map().layer[a].seg[B].loc.X,Game1.Map().layer[a].seg[B].loc.Y,200f)+Rand.GetRandomVec3(-300f,300f,-50f,50f,0f,0f),Rand.GetRandomVec3(-5000f,0f,-100f,100f,500f,3000f),5f,Rand.GetRandomFloat(0f,6.28f),0,-1);
+                                        Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH,new Vector3(Game1.Map().layer[a].seg[B].loc.X,Game1.Map().layer[a].seg[B].loc.Y,200f)+Rand.GetRandomVec3(-300f,300f,-50f,50f,0f,0f),Rand.GetRandomVec3(-5000f,0f,-100f,100f,500f,3000f),5f,Rand.GetRandomFloat(0f,6.28f),0,-1);
                                     }
                                 }
                                 break;

@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using CharlieWin.particles;
 
 namespace CharlieWin.map.specialModes.mode
 {
@@ -130,7 +131,7 @@ namespace CharlieWin.map.specialModes.mode
             if(frame>6f && lastFrame<=6f)
             {
                 CharlieWin.sfx.Sound.PlaySnd(CharlieWin.sfx.Sound.Category.FX,"throw");
-                Game1.pMan.AddParticle(63,new Vector3(3456f,838f,1000f),new Vector3(800f,0f,100f),0f,0f,0,0);
+                Game1.pMan.AddParticle(ParticleCatalog.WINEGLASS,new Vector3(3456f,838f,1000f),new Vector3(800f,0f,100f),0f,0f,0,0);
             }
             if(frame>7f && lastFrame<=7f)
             {

@@ -1,5 +1,6 @@
 using Microsoft.Xna.Framework;
 using CharlieWin.sfx;
+using CharlieWin.particles;
 
 namespace CharlieWin.map.specialModes.mode {
 	/// <summary>
@@ -28,7 +29,7 @@ namespace CharlieWin.map.specialModes.mode {
 			if (!quiet && prevFrame < 1 && frame >= 1) {
 				Sound.PlaySnd(Sound.Category.FX, "glass");
 				for (int i = 0; i < 100; i++) {
-					Game1.pMan.AddParticle(125, center + Rand.GetRandomVec3(-1, 1, -1, 1, 1, 1) * new Vector3(700, 400, 1000),
+					Game1.pMan.AddParticle(ParticleCatalog.WINDOW_GLASS, center + Rand.GetRandomVec3(-1, 1, -1, 1, 1, 1) * new Vector3(700, 400, 1000),
 						Rand.GetRandomVec3(-100, 100, -100, 100, 0, 100), Rand.GetRandomFloat(1, 2), 0, 0, -1);
 				}
 			}

@@ -2,6 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using CharlieWin;
 using CharlieWin.xdktools.achievements;
+using CharlieWin.particles;
 
 namespace CharlieWin.map.specialModes.mode
 {
@@ -202,7 +203,7 @@ namespace CharlieWin.map.specialModes.mode
 							size = 1f - size;
 						}
 						size = 0.5f - size;
-						Game1.pMan.AddParticle(31, new Vector3(Game1.character[i].loc.X, Game1.character[i].loc.Y, ((float)j + Rand.GetRandomFloat(0f, 1f)) * 100f), default(Vector3), size * 2f + 0.5f, 0f, 0, -1);
+						Game1.pMan.AddParticle(ParticleCatalog.ZAP, new Vector3(Game1.character[i].loc.X, Game1.character[i].loc.Y, ((float)j + Rand.GetRandomFloat(0f, 1f)) * 100f), default(Vector3), size * 2f + 0.5f, 0f, 0, -1);
 					}
 				}
 				bool orbExists = false;

@@ -7,6 +7,7 @@ using CharlieWin.character;
 using CharlieWin.netplay;
 using CharlieWin.sfx;
 using CharlieWin.map.bucket;
+using CharlieWin.particles;
 
 namespace CharlieWin.map.specialModes.mode
 {
@@ -316,12 +317,12 @@ namespace CharlieWin.map.specialModes.mode
 				// down from 1200.
 				Vector3 vLoc = new Vector3(realLoc.X, 1200f, 1200f-realLoc.Y);
 				for (int j=0; j<10; j++) {
-					Game1.pMan.AddParticle(11, vLoc, Rand.GetRandomVec3(-1f, 1f, 0f, 0f, -1f, 1f) * 700f + new Vector3(shootVec[i].X-80f, 0f, 600f-shootVec[i].Y) * 0.5f, Rand.GetRandomFloat(1f, 2f), 0f, 0, 0);
+					Game1.pMan.AddParticle(ParticleCatalog.WOOSH, vLoc, Rand.GetRandomVec3(-1f, 1f, 0f, 0f, -1f, 1f) * 700f + new Vector3(shootVec[i].X-80f, 0f, 600f-shootVec[i].Y) * 0.5f, Rand.GetRandomFloat(1f, 2f), 0f, 0, 0);
 				}
 				for (int j=0; j<2; j++) {
-					Game1.pMan.AddParticle(9, vLoc + Rand.GetRandomVec3(-1f, 1f, 0f, 0f, -1f, 1f) * 20f, Rand.GetRandomVec3(-1f, 1f, 0f, 0f, -1f, 1f) * 50f + new Vector3(shootVec[i].X-80f, 0f, 600f-shootVec[i].Y) * 0.1f, Rand.GetRandomFloat(0.1f, 2f), 0f, 0, 0);
+					Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, vLoc + Rand.GetRandomVec3(-1f, 1f, 0f, 0f, -1f, 1f) * 20f, Rand.GetRandomVec3(-1f, 1f, 0f, 0f, -1f, 1f) * 50f + new Vector3(shootVec[i].X-80f, 0f, 600f-shootVec[i].Y) * 0.1f, Rand.GetRandomFloat(0.1f, 2f), 0f, 0, 0);
 				}
-				Game1.pMan.AddParticle(2, vLoc, new Vector3(1f, 0f, 0f), 0f, 0f, 1, i);
+				Game1.pMan.AddParticle(ParticleCatalog.HIT, vLoc, new Vector3(1f, 0f, 0f), 0f, 0f, 1, i);
 
 				for (int j = 0; j < Game1.pMan.particle.Length; j++) {
 					if (!Game1.pMan.particle[j].exists) continue;
@@ -348,10 +349,10 @@ namespace CharlieWin.map.specialModes.mode
 			// stored plus one, so 0 means no piece.
 			for (int i=0; i<Game1.weapons.catalog[Game1.pMan.particle[w].flags].breakBit.Length; i++) {
 				if (Game1.weapons.catalog[Game1.pMan.particle[w].flags].breakBit[i] > 0) {
-					Game1.pMan.AddParticle(10, Game1.pMan.particle[w].loc, Rand.GetRandomVec3(-500f, 200f, -200f, 200f, 100f, 1100f), 0f, Rand.GetRandomFloat(0f, 6.28f), Game1.weapons.catalog[Game1.pMan.particle[w].flags].breakBit[i] - 1, Game1.pMan.particle[w].owner);
+					Game1.pMan.AddParticle(ParticleCatalog.SMASH_BIT, Game1.pMan.particle[w].loc, Rand.GetRandomVec3(-500f, 200f, -200f, 200f, 100f, 1100f), 0f, Rand.GetRandomFloat(0f, 6.28f), Game1.weapons.catalog[Game1.pMan.particle[w].flags].breakBit[i] - 1, Game1.pMan.particle[w].owner);
 				}
 			}
-			Game1.pMan.AddParticle(9, Game1.pMan.particle[w].loc, default(Vector3), 5f, Rand.GetRandomFloat(0f, 6.28f), 0, Game1.pMan.particle[w].owner);
+			Game1.pMan.AddParticle(ParticleCatalog.SMOKE_SMASH, Game1.pMan.particle[w].loc, default(Vector3), 5f, Rand.GetRandomFloat(0f, 6.28f), 0, Game1.pMan.particle[w].owner);
 			// Removed after the debris is spawned, since the debris reads this particle's loc and
 			// owner.
 			Game1.pMan.particle[w].exists = false;

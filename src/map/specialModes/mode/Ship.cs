@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using MonsterEdit.monsters;
 using CharlieWin.character;
+using CharlieWin.particles;
 using MapEdit;
 
 #endregion
@@ -211,7 +212,7 @@ public class Ship : SpecialMode
 								Game1.character[i].state = Character.STATE_GROUND;
 								Game1.character[i].cAnim.SetAnimation("hitland", true);
 								Game1.pMan.MakeSmokeRing(Game1.character[i].loc, 100);
-								Game1.pMan.AddParticle(10, Game1.character[i].loc + new Vector3(0, 0, 50),
+								Game1.pMan.AddParticle(ParticleCatalog.SMASH_BIT, Game1.character[i].loc + new Vector3(0, 0, 50),
 										Rand.GetRandomVec3(-500, 500, 0, 0, 500, 2000),
 										5, 1, 152);
 							}

@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Net;
 using CharlieWin.netplay;
 using CharlieWin.character;
+using CharlieWin.particles;
 
 namespace CharlieWin.map.specialModes.mode {
 	/// <summary>
@@ -163,7 +164,7 @@ namespace CharlieWin.map.specialModes.mode {
 				// The int(frame*60) test spawns spray about 60 times a second, whatever the frame
 				// rate.
 				if (Game1.character[i].state == 1 && Game1.character[i].traj.Z > 700 && (int)(prevFrame * 60) != (int)(frame * 60)) {
-					Game1.pMan.AddParticle(61, Game1.character[i].loc, Rand.GetRandomVec3(-300, 0, -50, 50, 0, 0), Rand.GetRandomFloat(0.1f, 2), 0, 0, i);
+					Game1.pMan.AddParticle(ParticleCatalog.SPLASH, Game1.character[i].loc, Rand.GetRandomVec3(-300, 0, -50, 50, 0, 0), Rand.GetRandomFloat(0.1f, 2), 0, 0, i);
 				}
 				// Until the zone has passed x=0, characters are dragged right by the scroll step,
 				// fading to zero between 400 and 800 past scrollLimX+800.
@@ -180,7 +181,7 @@ namespace CharlieWin.map.specialModes.mode {
 					if (Game1.character[i].hp >= 0 && Game1.character[i].loc.X > scrollLimX) {
 						Character c = Game1.character[i];
 						c.hp = -1;
-						Game1.pMan.AddParticle(10, c.loc + new Vector3(0, Game1.map.specialModeMgr.InclineDifY(c.loc.X), 50), Rand.GetRandomVec3(0, 2000, 0, 0, 500, 2000), 5, 1, 152, -1);
+						Game1.pMan.AddParticle(ParticleCatalog.SMASH_BIT, c.loc + new Vector3(0, Game1.map.specialModeMgr.InclineDifY(c.loc.X), 50), Rand.GetRandomVec3(0, 2000, 0, 0, 500, 2000), 5, 1, 152, -1);
 						c.cAnim.SetAnimation("jmid");
 						c.traj.Z = Rand.GetRandomFloat(700, 1000);
 						c.state = 1;

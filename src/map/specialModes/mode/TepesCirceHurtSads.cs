@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework.Net;
 using CharlieWin.netplay;
 using CharlieWin.character;
 using CharlieWin.sfx;
+using CharlieWin.particles;
 
 namespace CharlieWin.map.specialModes.mode {
 	//fight scene
@@ -106,7 +107,7 @@ namespace CharlieWin.map.specialModes.mode {
 						switch (Game1.character[circeIdx].cAnim.animName) { case "idle": case "run":
 							Game1.character[circeIdx].cAnim.SetAnimation("heal");
 							Game1.character[tepesIdx].hp = Game1.character[tepesIdx].GetMaxHP() * 0.55f;
-							Game1.pMan.AddParticle(92, new Vector3(), new Vector3(), 20, 0, -1, tepesIdx);
+							Game1.pMan.AddParticle(ParticleCatalog.EVIL_HEAL_AURA, new Vector3(), new Vector3(), 20, 0, -1, tepesIdx);
 							break;
 						}
 					}

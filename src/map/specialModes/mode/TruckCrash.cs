@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Input;
 using MapEdit.map;
 using MapEdit;
 using CharlieWin.character;
+using CharlieWin.particles;
 
 namespace CharlieWin.map.specialModes.mode
 {
@@ -74,7 +75,7 @@ namespace CharlieWin.map.specialModes.mode
             // second.
             if (((int)(oldFrame * 10) != (int)(frame * 10)))
             {
-                Game1.pMan.AddParticle(12, Rand.GetRandomVec3(0, 2000, 1000, 2000, 2000, 3000), Rand.GetRandomVec3(0, 500, 0, 0, -2000, 0), 1, 0, 0, 0);
+                Game1.pMan.AddParticle(ParticleCatalog.FIREBALL, Rand.GetRandomVec3(0, 2000, 1000, 2000, 2000, 3000), Rand.GetRandomVec3(0, 500, 0, 0, -2000, 0), 1, 0, 0, 0);
 
             }
 

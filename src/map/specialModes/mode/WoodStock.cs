@@ -7,6 +7,7 @@ using CharlieWin.netplay;
 using MapEdit.map;
 using MapEdit;
 using CharlieWin.character;
+using CharlieWin.particles;
 
 namespace CharlieWin.map.specialModes.mode
 {
@@ -235,7 +236,7 @@ namespace CharlieWin.map.specialModes.mode
                     {
                         if (Rand.CoinToss(0.2f))
                         {
-                            Game1.pMan.AddParticle(57, Game1.character[i].loc + Rand.GetRandomVec3(-50, 50, 0, 50, 100, 300),
+                            Game1.pMan.AddParticle(ParticleCatalog.ACID_CLOUD, Game1.character[i].loc + Rand.GetRandomVec3(-50, 50, 0, 50, 100, 300),
                                 Rand.GetRandomVec3(-10, 10, -10, 10, -10, 10), Rand.GetRandomFloat(1, 5), 0, 0, i);
                             Game1.character[i].Debuff(4, (int)Game1.character[i].GetMaxHP() , Game1.character[i].lastHitBy, 1);
                         }

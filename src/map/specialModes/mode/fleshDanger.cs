@@ -13,6 +13,7 @@ using CharlieWin;
 using CharlieWin.text;
 using CharlieWin.sfx;
 using CharlieWin.netplay;
+using CharlieWin.particles;
 using Microsoft.Xna.Framework.Net;
 
 namespace CharlieWin.map.specialModes.mode
@@ -92,7 +93,7 @@ namespace CharlieWin.map.specialModes.mode
 
                                     if (Game1.Map().GetGround(loc) <= 0 && !Game1.Map().TestCol(loc))
                                     {
-                                        Game1.pMan.AddParticle(138, loc, Vector3.Zero, 0, 0, -1, -1); break;
+                                        Game1.pMan.AddParticle(ParticleCatalog.FLESH_SPIKE, loc, Vector3.Zero, 0, 0, -1, -1); break;
                                     }
 
                                 }
@@ -109,7 +110,7 @@ namespace CharlieWin.map.specialModes.mode
                                     if (Game1.character[i].exists && Game1.character[i].loc.Z <= 0 &&
                                         Game1.character[i].state == 0)
                                     {
-                                        Game1.pMan.AddParticle(138, Game1.character[i].loc, Vector3.Zero, 0,0,-1,-1);
+                                        Game1.pMan.AddParticle(ParticleCatalog.FLESH_SPIKE, Game1.character[i].loc, Vector3.Zero, 0,0,-1,-1);
                                     }
                                 }
                             }
