@@ -7,6 +7,7 @@ using CharlieWin.magic.spells.tommy;
 using CharlieWin.magic.spells.charlie;
 using CharlieWin.magic.spells.rex;
 using CharlieWin.magic.spells.kelly;
+using CharlieWin.particles;
 
 namespace CharlieWin.magic.spells
 {
@@ -104,7 +105,7 @@ namespace CharlieWin.magic.spells.tommy
 
             // Z is zeroed so the saw starts at ground level whatever the caster's height.
             location.Z = 0;
-            Game1.pMan.AddParticle(53, location, new Vector3((face == 1) ? 500 : -500, 0, 0), 1, 0, 0, ID);
+            Game1.pMan.AddParticle(ParticleCatalog.ACID_SAW, location, new Vector3((face == 1) ? 500 : -500, 0, 0), 1, 0, 0, ID);
             
         }
     }
@@ -123,7 +124,7 @@ namespace CharlieWin.magic.spells.tommy
 
             // Z is zeroed so the saw starts at ground level.
             location.Z = 0;
-            Game1.pMan.AddParticle(14, location, new Vector3((face == 1) ? 500 : -500, 0, 0), 1, 0, 0, ID);
+            Game1.pMan.AddParticle(ParticleCatalog.SAW, location, new Vector3((face == 1) ? 500 : -500, 0, 0), 1, 0, 0, ID);
             
         }
     }
@@ -142,7 +143,7 @@ namespace CharlieWin.magic.spells.tommy
 
             // Z is zeroed so the saw starts at ground level.
             location.Z = 0;
-            Game1.pMan.AddParticle(14, location, new Vector3((face == 1) ? 500 : -500, 0, 0), 1, 0, 0, ID);
+            Game1.pMan.AddParticle(ParticleCatalog.SAW, location, new Vector3((face == 1) ? 500 : -500, 0, 0), 1, 0, 0, ID);
             
         }
     }
@@ -165,7 +166,7 @@ namespace CharlieWin.magic.spells.rex
         {
             for (int i = 0; i < 3; i++)
             {
-                Game1.pMan.AddParticle(54, location, Rand.GetRandomVec3((face == 1) ? 400 : -800, (face == 1) ? 800 : -400, -200, 200, 400, 1400), 0, 0, 0, ID); 
+                Game1.pMan.AddParticle(ParticleCatalog.BLADE_GARBAGE, location, Rand.GetRandomVec3((face == 1) ? 400 : -800, (face == 1) ? 800 : -400, -200, 200, 400, 1400), 0, 0, 0, ID); 
             }
         }
     }
@@ -183,14 +184,14 @@ namespace CharlieWin.magic.spells.rex
             {
                 for (int i = 0; i < 3; i++)
                 {
-                    Game1.pMan.AddParticle(13, location, Rand.GetRandomVec3((face == 1) ? 400 : -800, (face == 1) ? 800 : -400, -200, 200, -1400, 0), 0, 0, 0, ID);
+                    Game1.pMan.AddParticle(ParticleCatalog.GARBAGE, location, Rand.GetRandomVec3((face == 1) ? 400 : -800, (face == 1) ? 800 : -400, -200, 200, -1400, 0), 0, 0, 0, ID);
                 }
             }
             else
             {
                 for (int i = 0; i < 3; i++)
                 {
-                    Game1.pMan.AddParticle(13, location, Rand.GetRandomVec3((face == 1) ? 400 : -800, (face == 1) ? 800 : -400, -200, 200, 400, 1400), 0, 0, 0, ID);
+                    Game1.pMan.AddParticle(ParticleCatalog.GARBAGE, location, Rand.GetRandomVec3((face == 1) ? 400 : -800, (face == 1) ? 800 : -400, -200, 200, 400, 1400), 0, 0, 0, ID);
                 }
             }
         }
@@ -206,7 +207,7 @@ namespace CharlieWin.magic.spells.rex
         public override void ContinuousMagic(Vector3 location, int face, int ID)
         {
             int gun = Game1.weapons.GetRandomGun();
-            int id = Game1.pMan.AddParticle(5, location, Rand.GetRandomVec3((face == 1) ? 400 : -800, (face == 1) ? 800 : -400, -200, 200, 400, 1400), 0, 0, gun, ID);
+            int id = Game1.pMan.AddParticle(ParticleCatalog.WEAPON, location, Rand.GetRandomVec3((face == 1) ? 400 : -800, (face == 1) ? 800 : -400, -200, 200, 400, 1400), 0, 0, gun, ID);
             // AddParticle can return -1 when no particle is created, so hp and ammo are copied
             // only on success.
             if (id > -1)
@@ -227,7 +228,7 @@ namespace CharlieWin.magic.spells.rex
         public override void ContinuousMagic(Vector3 location, int face, int ID)
         {
             int gun = Game1.weapons.GetRandomHardware();
-            int id = Game1.pMan.AddParticle(5, location, Rand.GetRandomVec3((face == 1) ? 400 : -800, (face == 1) ? 800 : -400, -200, 200, 400, 1400), 0, 0, gun, ID);
+            int id = Game1.pMan.AddParticle(ParticleCatalog.WEAPON, location, Rand.GetRandomVec3((face == 1) ? 400 : -800, (face == 1) ? 800 : -400, -200, 200, 400, 1400), 0, 0, gun, ID);
             // Same -1 check. Only hp is copied for hardware, not ammo.
             if (id > -1) {
                 Game1.pMan.particle[id].hp = Game1.weapons.catalog[gun].hp;
@@ -250,7 +251,7 @@ namespace CharlieWin.magic.spells.lester
             // The freeze is aimed 500 units ahead of the caster at ground height.
             Vector3 l = location + new Vector3(((face == 1) ? 1 : -1), 0, 0) * 500;
             l.Z = Game1.Map().GetGround(l);
-            Game1.pMan.AddParticle(102, l + new Vector3(Rand.GetRandomFloat(-400, 400), 0, 500), new Vector3(), 1, 0, 0, ID);
+            Game1.pMan.AddParticle(ParticleCatalog.ICE_QUEEN, l + new Vector3(Rand.GetRandomFloat(-400, 400), 0, 500), new Vector3(), 1, 0, 0, ID);
         }
         public override void OneShotMagic(Vector3 location, int face, int ID)
         {
@@ -307,7 +308,7 @@ namespace CharlieWin.magic.spells.lester
             {
                 // Horizontal speed is 500 to 1500 in the facing direction. When grabbed, the Z
                 // speed drops by 300, so the flames go downward.
-                Game1.pMan.AddParticle(15, location, new Vector3(((face == 1) ? 500 : -500) * Rand.GetRandomFloat(1,3), Rand.GetRandomFloat(-100, 100), Rand.GetRandomFloat(-100, 100) + ((Game1.character[ID].grabbedBy > -1) ? -300 : 0)), 1, 0, 0, ID);
+                Game1.pMan.AddParticle(ParticleCatalog.GITFLAME, location, new Vector3(((face == 1) ? 500 : -500) * Rand.GetRandomFloat(1,3), Rand.GetRandomFloat(-100, 100), Rand.GetRandomFloat(-100, 100) + ((Game1.character[ID].grabbedBy > -1) ? -300 : 0)), 1, 0, 0, ID);
             }
         }
     }
@@ -323,7 +324,7 @@ namespace CharlieWin.magic.spells.lester
             int hNum = 9;
             for (int i = 0; i < hNum; i++)
             {
-                Game1.pMan.AddParticle(110, location, new Vector3(((face == 1) ? 500 : -500) * Rand.GetRandomFloat(1, 3), Rand.GetRandomFloat(-100, 100), Rand.GetRandomFloat(-100, 100) + ((Game1.character[ID].grabbedBy > -1) ? -300 : 0)), 1, 0, 0, ID);
+                Game1.pMan.AddParticle(ParticleCatalog.GITICE, location, new Vector3(((face == 1) ? 500 : -500) * Rand.GetRandomFloat(1, 3), Rand.GetRandomFloat(-100, 100), Rand.GetRandomFloat(-100, 100) + ((Game1.character[ID].grabbedBy > -1) ? -300 : 0)), 1, 0, 0, ID);
             }
         }
     }
@@ -339,7 +340,7 @@ namespace CharlieWin.magic.spells.lester
             int hNum = 9;
             for (int i = 0; i < hNum; i++)
             {
-                Game1.pMan.AddParticle(50, location, new Vector3(((face == 1) ? 500 : -500) * Rand.GetRandomFloat(1, 3), Rand.GetRandomFloat(-100, 100), Rand.GetRandomFloat(-100, 100)), 1, 0, 0, ID);
+                Game1.pMan.AddParticle(ParticleCatalog.GITZAP, location, new Vector3(((face == 1) ? 500 : -500) * Rand.GetRandomFloat(1, 3), Rand.GetRandomFloat(-100, 100), Rand.GetRandomFloat(-100, 100)), 1, 0, 0, ID);
             }
         }
     }
@@ -359,7 +360,7 @@ namespace CharlieWin.magic.spells.kelly
             // Six particles, each passed its index 0 to 5 as a parameter.
             for (int i = 0; i < 6; i++)
             {
-                Game1.pMan.AddParticle(100, location, new Vector3(), 0, 0, i, ID);
+                Game1.pMan.AddParticle(ParticleCatalog.SAFETY_PIN_SHIELD, location, new Vector3(), 0, 0, i, ID);
             }
         }
     }
@@ -372,7 +373,7 @@ namespace CharlieWin.magic.spells.kelly
         }
         public override void ContinuousMagic(Vector3 location, int face, int ID)
         {
-            Game1.pMan.AddParticle(16, location, new Vector3(((face == 1) ? 500 : -500) * Rand.GetRandomFloat(2, 2.1f), Rand.GetRandomFloat(-10,10), Rand.GetRandomFloat(-100, -80)), 1, 0, 0, ID);
+            Game1.pMan.AddParticle(ParticleCatalog.VOX, location, new Vector3(((face == 1) ? 500 : -500) * Rand.GetRandomFloat(2, 2.1f), Rand.GetRandomFloat(-10,10), Rand.GetRandomFloat(-100, -80)), 1, 0, 0, ID);
         }
     }
 }
@@ -391,7 +392,7 @@ namespace CharlieWin.magic.spells.common
             // Ground height is taken at the caster, before the 500-unit forward shift.
             location.Z = Game1.Map().GetGround(location);
             location += new Vector3(((face == 1) ? 1 : -1) * 500, 0, 0);
-            Game1.pMan.AddParticle(56, new Vector3(location.X, location.Y, location.Z), new Vector3(), 1, 0, 0, ID);
+            Game1.pMan.AddParticle(ParticleCatalog.ACID_RAIN_FARM, new Vector3(location.X, location.Y, location.Z), new Vector3(), 1, 0, 0, ID);
         }
     }
 
@@ -407,7 +408,7 @@ namespace CharlieWin.magic.spells.common
             // Ground height is taken at the caster, not at the shifted point.
             location.Z = Game1.Map().GetGround(location);
             location += new Vector3(((face == 1) ? 1 : -1) * 500, 0, 0);
-            Game1.pMan.AddParticle(84, new Vector3(location.X, location.Y, location.Z), new Vector3(), 1, 0, 0, ID);
+            Game1.pMan.AddParticle(ParticleCatalog.ACID_STORM_FARM, new Vector3(location.X, location.Y, location.Z), new Vector3(), 1, 0, 0, ID);
         }
     }
     public class Blizzard : Spell
@@ -422,7 +423,7 @@ namespace CharlieWin.magic.spells.common
             // Ground height is taken at the caster, not at the shifted point.
             location.Z = Game1.Map().GetGround(location);
             location += new Vector3(((face == 1) ? 1 : -1) * 500, 0, 0);
-            Game1.pMan.AddParticle(143, new Vector3(location.X, location.Y, location.Z), new Vector3(), 1, 0, 0, ID);
+            Game1.pMan.AddParticle(ParticleCatalog.BLIZZARD_FARM, new Vector3(location.X, location.Y, location.Z), new Vector3(), 1, 0, 0, ID);
         }
     }
     public class BrutalBuff : Spell
@@ -434,7 +435,7 @@ namespace CharlieWin.magic.spells.common
         }
         public override void OneShotMagic(Vector3 location, int face, int ID)
         {
-            Game1.pMan.AddParticle(52, location, new Vector3(((face == 1) ? 500 : -500) * Rand.GetRandomFloat(2, 2.1f), Rand.GetRandomFloat(-10, 10), Rand.GetRandomFloat(-100, -80)), 1, 0, 0, ID);
+            Game1.pMan.AddParticle(ParticleCatalog.STRENGTH_AURA, location, new Vector3(((face == 1) ? 500 : -500) * Rand.GetRandomFloat(2, 2.1f), Rand.GetRandomFloat(-10, 10), Rand.GetRandomFloat(-100, -80)), 1, 0, 0, ID);
         }
     }
     public class Charm : Spell

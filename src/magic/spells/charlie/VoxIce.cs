@@ -1,5 +1,6 @@
 using CharlieWin.character;
 using CharlieWin.magic;
+using CharlieWin.particles;
 
 using Microsoft.Xna.Framework;
 
@@ -17,7 +18,7 @@ namespace CharlieWin.magic.spells.charlie
 		public override void ContinuousMagic(Vector3 location,int face,int ID)
 		{
 			// This runs on every continuous tick, like VoxFire, with a different particle.
-			Game1.pMan.AddParticle(141,location,new Vector3((face==1? 500:-500)*Rand.GetRandomFloat(2,2.1f),Rand.GetRandomFloat(-10,10),Rand.GetRandomFloat(-100,-80)),1,0,0,ID);
+			Game1.pMan.AddParticle(ParticleCatalog.ICE_VOX,location,new Vector3((face==1? 500:-500)*Rand.GetRandomFloat(2,2.1f),Rand.GetRandomFloat(-10,10),Rand.GetRandomFloat(-100,-80)),1,0,0,ID);
 		}
 	}
 }

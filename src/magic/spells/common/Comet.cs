@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 
 using CharlieWin.character;
 using CharlieWin.magic;
+using CharlieWin.particles;
 
 namespace CharlieWin.magic.spells.common
 {
@@ -21,7 +22,7 @@ namespace CharlieWin.magic.spells.common
 			location.Z=Game1.Map().GetGround(location);
 			// The direction (±1,0,-1) is scaled per axis, giving (±400,0,-600): diagonal down and
 			// forward.
-			Game1.pMan.AddParticle(108,new Vector3(location.X,location.Y,location.Z)+new Vector3(0,0,1000),new Vector3(face==1?1:-1,0,-1)*new Vector3(400,0,600),1,0,0,ID);
+			Game1.pMan.AddParticle(ParticleCatalog.COMET,new Vector3(location.X,location.Y,location.Z)+new Vector3(0,0,1000),new Vector3(face==1?1:-1,0,-1)*new Vector3(400,0,600),1,0,0,ID);
 		}
 	}
 }

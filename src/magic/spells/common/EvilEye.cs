@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 using CharlieWin.character;
 using CharlieWin.sfx;
 using CharlieWin.magic;
+using CharlieWin.particles;
 
 namespace CharlieWin.magic.spells.common
 {
@@ -41,7 +42,7 @@ namespace CharlieWin.magic.spells.common
 					c.buffs.SetBuff(CharBuffs.DEBUFF_WOUND,Game1.character[ID].stats.GetAwesomeAttack());
 
 				Sound.PlaySnd(Sound.Category.FX,"counter");
-				Game1.pMan.AddParticle(102,c.loc+(new Vector3(Rand.GetRandomFloat(-400,400),0,500)),new Vector3(0,0,0),1,0,0,ID);
+				Game1.pMan.AddParticle(ParticleCatalog.ICE_QUEEN,c.loc+(new Vector3(Rand.GetRandomFloat(-400,400),0,500)),new Vector3(0,0,0),1,0,0,ID);
 				evil=true;
 			}
 			// Shake the screen only when a target was hit.

@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 
 using CharlieWin.character;
 using CharlieWin.magic;
+using CharlieWin.particles;
 
 namespace CharlieWin.magic.spells.common
 {
@@ -17,7 +18,7 @@ namespace CharlieWin.magic.spells.common
 		public override void OneShotMagic(Vector3 location,int face,int ID)
 		{
 			// Same particle as GunBag; the sixth argument 1 selects the variant.
-			Game1.pMan.AddParticle(91,location+new Vector3((face==1?1:-1)*300,0,0),new Vector3(),1,0,1,ID);
+			Game1.pMan.AddParticle(ParticleCatalog.MAGIC_BAG,location+new Vector3((face==1?1:-1)*300,0,0),new Vector3(),1,0,1,ID);
 		}
 	}
 }

@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 
 using CharlieWin.character;
 using CharlieWin.magic;
+using CharlieWin.particles;
 
 
 namespace CharlieWin.magic.spells.common
@@ -24,7 +25,7 @@ namespace CharlieWin.magic.spells.common
 		{
 			// The particle's strength scales with the caster's magic stat, and it is owned by the
 			// caster.
-			Game1.pMan.AddParticle(47,location,new Vector3((face==1? 500:-500)*Rand.GetRandomFloat(2,2.1f)*1,Rand.GetRandomFloat(-10,10),Rand.GetRandomFloat(-100,-80)),Game1.character[ID].stats.GetAwesomeMagic(),0,0,ID);
+			Game1.pMan.AddParticle(ParticleCatalog.HEAL_AURA,location,new Vector3((face==1? 500:-500)*Rand.GetRandomFloat(2,2.1f)*1,Rand.GetRandomFloat(-10,10),Rand.GetRandomFloat(-100,-80)),Game1.character[ID].stats.GetAwesomeMagic(),0,0,ID);
 		}
 	}
 }

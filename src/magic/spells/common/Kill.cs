@@ -2,6 +2,7 @@ using Microsoft.Xna.Framework;
 
 using CharlieWin.character;
 using CharlieWin.magic;
+using CharlieWin.particles;
 
 namespace CharlieWin.magic.spells.common
 {
@@ -56,11 +57,11 @@ namespace CharlieWin.magic.spells.common
 				Game1.camMgr.fxBrite[director.CamMgr.DARK_FIRE].Set();
 				// A hit gives 15 large, fast particles; a miss gives 11 small, slow ones.
 				for (int j=0;j<15;j++)
-					Game1.pMan.AddParticle(73,location,new Vector3((face==1? 500:-500)*Rand.GetRandomFloat(0,8),Rand.GetRandomFloat(-100,100),Rand.GetRandomFloat(-100,100)),Rand.GetRandomFloat(1,3),0,0,ID);
+					Game1.pMan.AddParticle(ParticleCatalog.SOUL_FIRE,location,new Vector3((face==1? 500:-500)*Rand.GetRandomFloat(0,8),Rand.GetRandomFloat(-100,100),Rand.GetRandomFloat(-100,100)),Rand.GetRandomFloat(1,3),0,0,ID);
 			}
 			else
 				for (int j=0;j<11;j++)
-					Game1.pMan.AddParticle(73,location,new Vector3((face==1? 500:-500)*Rand.GetRandomFloat(0,1),Rand.GetRandomFloat(-100,100),Rand.GetRandomFloat(-100,100)),Rand.GetRandomFloat(0.1f,0.2f),0,0,ID);
+					Game1.pMan.AddParticle(ParticleCatalog.SOUL_FIRE,location,new Vector3((face==1? 500:-500)*Rand.GetRandomFloat(0,1),Rand.GetRandomFloat(-100,100),Rand.GetRandomFloat(-100,100)),Rand.GetRandomFloat(0.1f,0.2f),0,0,ID);
 		}
 	}
 }

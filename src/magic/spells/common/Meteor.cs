@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 
 using CharlieWin.character;
 using CharlieWin.magic;
+using CharlieWin.particles;
 
 namespace CharlieWin.magic.spells.common
 {
@@ -18,7 +19,7 @@ namespace CharlieWin.magic.spells.common
 		{
 			// Same drop as Comet but with a different particle.
 			location.Z=Game1.Map().GetGround(location);
-			Game1.pMan.AddParticle(79,new Vector3(location.X,location.Y,location.Z)+new Vector3(0,0,1000),new Vector3(face==1?1:-1,0,-1)*new Vector3(400,0,600),1,0,0,ID);
+			Game1.pMan.AddParticle(ParticleCatalog.METEOR,new Vector3(location.X,location.Y,location.Z)+new Vector3(0,0,1000),new Vector3(face==1?1:-1,0,-1)*new Vector3(400,0,600),1,0,0,ID);
 		}
 	}
 }

@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 
 using CharlieWin.character;
 using CharlieWin.magic;
+using CharlieWin.particles;
 
 namespace CharlieWin.magic.spells.common
 {
@@ -17,7 +18,7 @@ namespace CharlieWin.magic.spells.common
 		public override void OneShotMagic(Vector3 location,int face,int ID)
 		{
 			// Same path as Cyclone, with a different particle and a higher cost.
-			Game1.pMan.AddParticle(96,location,new Vector3((face==1? 500:-500)*Rand.GetRandomFloat(2,2.1f),Rand.GetRandomFloat(-10,10),Rand.GetRandomFloat(-100,-80)),1,0,0,ID);
+			Game1.pMan.AddParticle(ParticleCatalog.POISON_CYCLONE,location,new Vector3((face==1? 500:-500)*Rand.GetRandomFloat(2,2.1f),Rand.GetRandomFloat(-10,10),Rand.GetRandomFloat(-100,-80)),1,0,0,ID);
 		}
 	}
 }

@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 
 using CharlieWin.character;
 using CharlieWin.magic;
+using CharlieWin.particles;
 
 namespace CharlieWin.magic.spells.common
 {
@@ -18,7 +19,7 @@ namespace CharlieWin.magic.spells.common
 		{
 			location.Z=Game1.Map().GetGround(location);
 			// Placed on the ground 500 units ahead, with no velocity.
-			Game1.pMan.AddParticle(98,new Vector3(location.X,location.Y,location.Z)+new Vector3((face==1? 1:-1)*500,0,0),new Vector3(),1,0,0,ID);
+			Game1.pMan.AddParticle(ParticleCatalog.QUAKE,new Vector3(location.X,location.Y,location.Z)+new Vector3((face==1? 1:-1)*500,0,0),new Vector3(),1,0,0,ID);
 		}
 	}
 }

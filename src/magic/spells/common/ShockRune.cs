@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 
 using CharlieWin.character;
 using CharlieWin.magic;
+using CharlieWin.particles;
 
 namespace CharlieWin.magic.spells.common
 {
@@ -19,7 +20,7 @@ namespace CharlieWin.magic.spells.common
 			// Offset first, so the ground height is read under the rune, not under the caster.
 			location+=new Vector3((face==1? 1:-1)*500,0,0);
 			location.Z=Game1.Map().GetGround(location);
-			Game1.pMan.AddParticle(97,new Vector3(location.X,location.Y,location.Z),new Vector3(face==1? 1:-1,0,-1)*new Vector3(400,0,600),1,0,0,ID);
+			Game1.pMan.AddParticle(ParticleCatalog.SHOCK_RUNE,new Vector3(location.X,location.Y,location.Z),new Vector3(face==1? 1:-1,0,-1)*new Vector3(400,0,600),1,0,0,ID);
 		}
 	}
 }

@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework;
 using CharlieWin.character;
 using CharlieWin.sfx;
 using CharlieWin.magic;
+using CharlieWin.particles;
 
 namespace CharlieWin.magic.spells.common
 {
@@ -21,8 +22,8 @@ namespace CharlieWin.magic.spells.common
 			// Z is set to 0 exactly, not to the ground height.
 			location.Z=0;
 			// Two particles share one horizontal velocity of ±500.
-			Game1.pMan.AddParticle(14,location,new Vector3((face==1? 500:-500),0,0),1,0,0,ID);
-			Game1.pMan.AddParticle(76,location,new Vector3((face==1? 500:-500),0,0),1,0,0,ID);
+			Game1.pMan.AddParticle(ParticleCatalog.SAW,location,new Vector3((face==1? 500:-500),0,0),1,0,0,ID);
+			Game1.pMan.AddParticle(ParticleCatalog.TRIPLE_SAW_FARM,location,new Vector3((face==1? 500:-500),0,0),1,0,0,ID);
 		}
 	}
 }
