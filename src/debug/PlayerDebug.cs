@@ -22,6 +22,7 @@ using CharlieWin.sfx;
 using CharlieWin.netplay;
 using CharlieWin.debug.debugCategory;
 using CharlieWin.debug;
+using CharlieWin.particles;
 using MapEdit;
 
 namespace CharlieWin.debug
@@ -319,7 +320,7 @@ namespace CharlieWin.debug
                             this.player.squiddlus.DoTest();
                             break;
                         case PlayerStuff.SPAWN_SNAPPABLE:
-                            Game1.pMan.AddParticle(94, player.loc + new Vector3(0, 0, 200), new Vector3(), 0f, 0f, Rand.GetRandomInt(0, 55));
+                            Game1.pMan.AddParticle(ParticleCatalog.SNAPPABLE, player.loc + new Vector3(0, 0, 200), new Vector3(), 0f, 0f, Rand.GetRandomInt(0, 55));
                             break;
                         case PlayerStuff.ALL_RELICS:
                             // Drops loot ids 0..54 except 2.
@@ -406,7 +407,7 @@ namespace CharlieWin.debug
                             break;
                         case PlayerStuff.MONEY: 
                             for (int i = 0; i < 100; i++)
-                                Game1.pMan.AddParticle(29, player.loc + new Vector3(0, 0, 1000), Rand.GetRandomVec3(500f), Rand.GetRandomInt(5, 20), 0, 3, 0);
+                                Game1.pMan.AddParticle(ParticleCatalog.MONEY, player.loc + new Vector3(0, 0, 1000), Rand.GetRandomVec3(500f), Rand.GetRandomInt(5, 20), 0, 3, 0);
                             break;
                         case PlayerStuff.SHOW_FLAGS: // Show Flags
                             showFlags = !showFlags;
@@ -482,7 +483,7 @@ namespace CharlieWin.debug
                             this.player.squiddlus.AddFollower(player, true, newFollowerCount2 - oFollowerCount2);
                             break;
                         case PlayerStuff.ADD_FOLLOWER: // Add Follower
-                            Game1.pMan.AddParticle(35, player.loc + new Vector3(0f, 10f, 100f), new Vector3(0f, 0f, 100f), 1f, 0f, 8, player.ID);
+                            Game1.pMan.AddParticle(ParticleCatalog.HIT_MSG, player.loc + new Vector3(0f, 10f, 100f), new Vector3(0f, 0f, 100f), 1f, 0f, 8, player.ID);
                             this.player.squiddlus.AddFollower(player, true, 1);
                             // Each squip roll has a 1% chance per current follower, so at 100 or
                             // more followers it always happens.
@@ -527,8 +528,8 @@ namespace CharlieWin.debug
                             }
                             break;
                         case PlayerStuff.SPAWN_HEART: // Hrt
-                            if (Rand.CoinToss(0.5f)) Game1.pMan.AddParticle(145, player.loc + new Vector3(200f, 0, 0), new Vector3(), 0f, 0f, 0, 0);
-                            else Game1.pMan.AddParticle(145, player.loc + new Vector3(200f, 0, 0), new Vector3(), 0f, 0f, 0, 0);
+                            if (Rand.CoinToss(0.5f)) Game1.pMan.AddParticle(ParticleCatalog.BLACK_HEART, player.loc + new Vector3(200f, 0, 0), new Vector3(), 0f, 0f, 0, 0);
+                            else Game1.pMan.AddParticle(ParticleCatalog.BLACK_HEART, player.loc + new Vector3(200f, 0, 0), new Vector3(), 0f, 0f, 0, 0);
                             break;
                         case PlayerStuff.SPAWN_ACID_BARREL:
                             for (int i = 0; i < Game1.sMan.smashable.Length; i++)
@@ -749,7 +750,7 @@ namespace CharlieWin.debug
                     int item = Game1.weapons.GetWeapon(spawnWeaponDebug.debugOptions[sel[category]].ToString());
                     if (item > -1)
                     {
-                        int p = Game1.pMan.AddParticle(5, player.loc + new Vector3(0f, 0f, 50f), new Vector3(), 0f, 0f, item);
+                        int p = Game1.pMan.AddParticle(ParticleCatalog.WEAPON, player.loc + new Vector3(0f, 0f, 50f), new Vector3(), 0f, 0f, item);
                         if (p > -1)
                             Game1.pMan.particle[p].hp = -1;
                     }

@@ -1,6 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Net;
+using CharlieWin.particles;
 namespace CharlieWin.loot {
     /// <summary>
     /// Item that is on the map.
@@ -248,7 +249,7 @@ namespace CharlieWin.loot {
             if (frame > 1) {
                 frame--;
                 if (Game1.pMan.totalParticles < 150)
-                    Game1.pMan.AddParticle(70, loc + Rand.GetRandomVec3(-50, 50, 30, 50, 30, 80), new Vector3(), Rand.GetRandomFloat(0.3f, 0.5f), 0, 0, 0);
+                    Game1.pMan.AddParticle(ParticleCatalog.GLINT, loc + Rand.GetRandomVec3(-50, 50, 30, 50, 30, 80), new Vector3(), Rand.GetRandomFloat(0.3f, 0.5f), 0, 0, 0);
             }
 
             if (spawnFrame < 1f) {

@@ -283,10 +283,10 @@ namespace CharlieWin.player.squiddlus
             {
                 CamSpotStruct c2 = c;
                 // Glows are placed 1000 up in both Y and Z from the spot.
-                Game1.pMan.AddParticle(93, new Vector3(c2.loc.X, c2.loc.Y + 1000, 1000), default(Vector3), 1.5f, 0, 0, -1);
+                Game1.pMan.AddParticle(ParticleCatalog.TREASURE_GLINT, new Vector3(c2.loc.X, c2.loc.Y + 1000, 1000), default(Vector3), 1.5f, 0, 0, -1);
                 for (int j = 0; j < 3; j++)
                 {
-                    int b = Game1.pMan.AddParticle(70, new Vector3(c2.loc.X, c2.loc.Y + 1000, 1000) + Rand.GetRandomVec3(-50, 50, 0, 0, -50, 50), default(Vector3), 2, 0, 0, -1);
+                    int b = Game1.pMan.AddParticle(ParticleCatalog.GLINT, new Vector3(c2.loc.X, c2.loc.Y + 1000, 1000) + Rand.GetRandomVec3(-50, 50, 0, 0, -50, 50), default(Vector3), 2, 0, 0, -1);
                     // AddParticle returns -1 when no particle was made; the random frame offset
                     // keeps the three sparkles out of step.
                     if (b > -1)

@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 using CharlieWin.character;
 using CharlieWin.sfx;
+using CharlieWin.particles;
 
 namespace CharlieWin.player.squiddlus
 {
@@ -220,10 +221,10 @@ namespace CharlieWin.player.squiddlus
                                     // Cash shown is 5 times the level factor of the map. Particle
                                     // type 64 with mode 4 means cash, and mode 2 means followers.
                                     float cashPartVal = CharlieWin.character.CharStats.levelFac[Game1.Map().level];
-                                    Game1.pMan.AddParticle(64, new Vector3(), new Vector3(), cashPartVal * 5, 0, 4, me.ID);
+                                    Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, new Vector3(), new Vector3(), cashPartVal * 5, 0, 4, me.ID);
                                     break;
                                 case 7: this.mode = MODE_SUCCESS_FOLLOWERS;
-                                    Game1.pMan.AddParticle(64, new Vector3(), new Vector3(), CharStats.GetLevelXPValue(0, Game1.Map().level), 0, 2, me.ID);
+                                    Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, new Vector3(), new Vector3(), CharStats.GetLevelXPValue(0, Game1.Map().level), 0, 2, me.ID);
                                     break;
                                 case -3: this.mode = MODE_SUCCESS_NO_ROOM;
                                     break;

@@ -267,7 +267,7 @@ namespace CharlieWin.player.squiddlus
                     if (oldLevel > 0)
                     {
                         this.p.tut.ShowLevUp();
-                        Game1.pMan.AddParticle(64, Vector3.Zero, Vector3.Zero, oldLevel - 1, 0f, 3, me.ID);
+                        Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, Vector3.Zero, Vector3.Zero, oldLevel - 1, 0f, 3, me.ID);
                     }
                 }
             }
