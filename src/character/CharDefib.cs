@@ -309,8 +309,8 @@ namespace CharlieWin.character
                         {
                             for (int i = 0; i < 32; i++)
                             {
-                                Game1.drawMgr.GetSpritesTexture().Draw(pos + new Vector2(-100, 0), Rand.GetRandomInt(47, 52), new Vector2(1, 1) * (0.7f + frame * 0.4f) * 2 * mag, Rand.GetRandomFloat(0, 6.2831855f), 1, 1, 1, 1);
-                                Game1.drawMgr.GetSpritesTexture().Draw(pos + new Vector2(100, 0), Rand.GetRandomInt(47, 52), new Vector2(1, 1) * (0.7f + frame * 0.4f) * 2 * mag, Rand.GetRandomFloat(0, 6.2831855f), 1, 1, 1, 1);
+                                Game1.drawMgr.GetSpritesTexture().Draw(pos + new Vector2(-100, 0), Rand.GetRandomInt(47, 52), new Vector2(1, 1) * (0.7f + frame * 0.4f) * 2 * mag, Rand.GetRandomFloat(0, MathHelper.TwoPi), 1, 1, 1, 1);
+                                Game1.drawMgr.GetSpritesTexture().Draw(pos + new Vector2(100, 0), Rand.GetRandomInt(47, 52), new Vector2(1, 1) * (0.7f + frame * 0.4f) * 2 * mag, Rand.GetRandomFloat(0, MathHelper.TwoPi), 1, 1, 1, 1);
                             }
 
 							melvelinPort.DrawButtonAttrib(melvelinPort.InputAction.Move_UP, pos + new Vector2(-100, frame * -10), Color.Black, 0, new Vector2(64, 64), 0.7f * mag, SpriteEffects.None, 1);
@@ -333,8 +333,8 @@ namespace CharlieWin.character
                         {
                             for (int i = 0; i < 32; i++)
                             {
-                                Game1.drawMgr.GetSpritesTexture().Draw(pos + new Vector2(-100, 0), Rand.GetRandomInt(47, 52), new Vector2(1, 1) * (0.7f + frame * 0.4f) * 2 * mag, Rand.GetRandomFloat(0, 6.2831855f), 1, 1, 1, 1);
-                                Game1.drawMgr.GetSpritesTexture().Draw(pos + new Vector2(100, 0), Rand.GetRandomInt(47, 52), new Vector2(1, 1) * (0.7f + frame * 0.4f) * 2 * mag, Rand.GetRandomFloat(0, 6.2831855f), 1, 1, 1, 1);
+                                Game1.drawMgr.GetSpritesTexture().Draw(pos + new Vector2(-100, 0), Rand.GetRandomInt(47, 52), new Vector2(1, 1) * (0.7f + frame * 0.4f) * 2 * mag, Rand.GetRandomFloat(0, MathHelper.TwoPi), 1, 1, 1, 1);
+                                Game1.drawMgr.GetSpritesTexture().Draw(pos + new Vector2(100, 0), Rand.GetRandomInt(47, 52), new Vector2(1, 1) * (0.7f + frame * 0.4f) * 2 * mag, Rand.GetRandomFloat(0, MathHelper.TwoPi), 1, 1, 1, 1);
                             }
 
 							melvelinPort.DrawButtonAttrib(melvelinPort.InputAction.Move_DOWN, pos + new Vector2(-100, frame * -10), Color.Black, 0, new Vector2(64, 64), 0.7f * mag, SpriteEffects.None, 1);
@@ -357,8 +357,8 @@ namespace CharlieWin.character
                     {
                         for (int i = 0; i < 32; i++)
                         {
-                            Game1.drawMgr.GetSpritesTexture().Draw(pos + new Vector2(-100, 0), Rand.GetRandomInt(47, 52), new Vector2(1, 1) * (0.7f + frame * 0.4f) * 2 * mag, Rand.GetRandomFloat(0, 6.2831855f), 1, 1, 1, 1);
-                            Game1.drawMgr.GetSpritesTexture().Draw(pos + new Vector2(100, 0), Rand.GetRandomInt(47, 52), new Vector2(1, 1) * (0.7f + frame * 0.4f) * 2 * mag, Rand.GetRandomFloat(0, 6.2831855f), 1, 1, 1, 1);
+                            Game1.drawMgr.GetSpritesTexture().Draw(pos + new Vector2(-100, 0), Rand.GetRandomInt(47, 52), new Vector2(1, 1) * (0.7f + frame * 0.4f) * 2 * mag, Rand.GetRandomFloat(0, MathHelper.TwoPi), 1, 1, 1, 1);
+                            Game1.drawMgr.GetSpritesTexture().Draw(pos + new Vector2(100, 0), Rand.GetRandomInt(47, 52), new Vector2(1, 1) * (0.7f + frame * 0.4f) * 2 * mag, Rand.GetRandomFloat(0, MathHelper.TwoPi), 1, 1, 1, 1);
                         }
 
 						melvelinPort.DrawButtonAttrib(melvelinPort.InputAction.DefibLeft, pos + new Vector2(-100, frame * -10), Color.Black, 0, new Vector2(64, 64), (0.7f + frame * 0.1f) * mag, SpriteEffects.None, 1);

@@ -1201,7 +1201,7 @@ namespace CharlieWin.character
 						{
 							// The 20 spokes cover a full circle. Y is scaled by 0.6 so the ring
 							// looks flat in depth.
-							float a = k/20f*6.2831855f;
+							float a = k/20f*MathHelper.TwoPi;
 							Game1.pMan.AddParticle(ParticleCatalog.LONG_ZAP, newLoc, new Vector3((float)Math.Cos(a)*1, (float)Math.Sin(a)*0.6f, 0)*Rand.GetRandomFloat(500,2500), Rand.GetRandomFloat(1,3), 0, 0, c.ID);
 						}
 						break;
@@ -1294,7 +1294,7 @@ namespace CharlieWin.character
 						}
 						for (int k=0;k<20;k++)
 						{
-							float a = k/20f*6.2831855f;
+							float a = k/20f*MathHelper.TwoPi;
 							Vector3 dir = new Vector3((float)Math.Cos(a)*1, (float)Math.Sin(a)*0.6f, 0);
 							Game1.pMan.AddParticle(ParticleCatalog.ICE_SMASH, newLoc+dir*Rand.GetRandomFloat(200,300), dir*Rand.GetRandomFloat(0,500), Rand.GetRandomFloat(1,4), 0, 0, c.ID);
 						}

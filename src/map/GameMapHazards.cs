@@ -625,7 +625,7 @@ namespace CharlieWin.map
                 float p = (l - MapEdit.ScrollManager.screenSize / 2).LengthSquared();
                 p /= 300000;
                 Game1.drawMgr.GetSpritesTexture().Draw(l, Rand.GetRandomInt(9, 14),
-                    new Vector2(1, 1) * Rand.GetRandomFloat(0.01f, 0.1f), Rand.GetRandomFloat(0, 2 * 3.1415927f), 0, 0, 0, alpha * p);
+                    new Vector2(1, 1) * Rand.GetRandomFloat(0.01f, 0.1f), Rand.GetRandomFloat(0, 2 * MathHelper.Pi), 0, 0, 0, alpha * p);
             }
         }
     }

@@ -37,7 +37,7 @@ namespace MapEdit.glows
          this.size = size;
          this.angle = angle;
          while ( angle < 0 )
-         { angle += 6.2831855f; }
+         { angle += MathHelper.TwoPi; }
       }
 
       /// <summary>

@@ -601,7 +601,7 @@ namespace MapEdit.map
                                         // over 0.5 is raised, so at m=0.75 it becomes 1.5, and the
                                         // colour and alpha are then capped when the Color is
                                         // built.
-                                        float m = j * 37f + delta / 6.2831855f * 20f;
+                                        float m = j * 37f + delta / MathHelper.TwoPi * 20f;
                                         m /= 100f;
                                         m -= (int)m;
                                         if (m > 0.5f) m = 1f - m;
@@ -619,7 +619,7 @@ namespace MapEdit.map
                                         rotation = pos.X / 1000f;
                                         break;
                                     case 21:
-                                        float y = delta / 3.1415927f + j / 4f;
+                                        float y = delta / MathHelper.Pi + j / 4f;
                                         y -= (int)y;
                                         pos.X += y * 100f;
                                         colorTint = (y < 0.5f) ? new Color(1f, 1f, 1f, y * 2f * alpha) : new Color(1f, 1f, 1f, (1f - y) * 2f * alpha);
@@ -640,13 +640,13 @@ namespace MapEdit.map
                                         pos = ScrollManager.GetScreenLoc(s.loc + new Vector2((float)Math.Cos(delta * 2f + j), (float)Math.Sin(delta * 2f + j)) * new Vector2(20f, 2f), s.depth);
                                         break;
                                     case 63:
-                                        float z = j / 5f + delta*2f / 6.2831855f;
+                                        float z = j / 5f + delta*2f / MathHelper.TwoPi;
                                         z -= (int)z;
                                         rotation += z;
                                         colorTint = new Color(1f, 1f, 1f, 2f*(z < 0.5f ? z : 1f - z)*alpha);
                                         break;
                                     case 64:
-                                        float q = j / 5f + delta * 2f / 6.2831855f;
+                                        float q = j / 5f + delta * 2f / MathHelper.TwoPi;
                                         q -= (int)q;
                                         pos = ScrollManager.GetScreenLoc(s.loc + new Vector2(0f, q)*500f, s.depth);
                                         colorTint = new Color(1f, 1f, 1f, 2f * (q < 0.5f ? q : 1f - q)*alpha);
@@ -925,9 +925,9 @@ namespace MapEdit.map
                             r *= bMax * 0.5f;
                             g *= bMax * 0.5f;
                             b *= bMax * 0.5f;
-                            while (seg.rotation < 0f) seg.rotation += 6.2831855f;
+                            while (seg.rotation < 0f) seg.rotation += MathHelper.TwoPi;
                             float rr = seg.rotation;
-                            rr += 6.2831855f;
+                            rr += MathHelper.TwoPi;
                             rr += (float)Math.Cos(delta + seg.rotation) * 0.2f;
                             glowMgr.Add(type, ScrollManager.GetScreenLoc(seg.loc, seg.depth), r, g, b, depth, rr);
                             break;

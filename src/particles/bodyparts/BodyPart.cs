@@ -355,9 +355,9 @@ namespace CharlieWin.particles.bodyparts {
 				rotation+=rDir*frameInc;
 				// Keeps rotation in [0, 2π) for the landing-angle test below.
 				while(rotation>6.2831855)
-					rotation-=6.2831855f;
+					rotation-=MathHelper.TwoPi;
 				while(rotation<0)
-					rotation+=6.2831855f;
+					rotation+=MathHelper.TwoPi;
 				traj.Z-=frameInc*2500*Game1.map.gravity;
 				// Landing height above ground: 50 for heads, 20 for brains, and for arms 16 plus
 				// |sin(rotation)|*50, so a sideways arm touches down sooner.

@@ -12,7 +12,7 @@ namespace CharlieWin.particles.particles
 			p.loc = loc;
 			p.traj = traj;
 			p.size = size;
-			p.rotation = Rand.GetRandomFloat(0f, 6.2831855f);
+			p.rotation = Rand.GetRandomFloat(0f, MathHelper.TwoPi);
 			p.flags = Rand.GetRandomInt(9, 14);
 			p.owner = owner;
 			p.frame = Rand.GetRandomFloat(1f, 2f);

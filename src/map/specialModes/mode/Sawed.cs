@@ -448,7 +448,7 @@ namespace CharlieWin.map.specialModes.mode
 							}
 							else
 							{
-								baseAngle = 3.1415927f;
+								baseAngle = MathHelper.Pi;
 								center += new Vector2(-50f, -160f) * MapEdit.ScrollManager.cannedDepth[0];
 							}
 						}
@@ -530,9 +530,9 @@ namespace CharlieWin.map.specialModes.mode
 					this.speed = 5f;
 				}
 				this.prog += this.speed * Game1.frameTime;
-				if (this.prog > 6.2831855f)
+				if (this.prog > MathHelper.TwoPi)
 				{
-					this.prog -= 6.2831855f;
+					this.prog -= MathHelper.TwoPi;
 				}
 				if (this.failFrame > 0f)
 				{

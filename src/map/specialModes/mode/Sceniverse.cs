@@ -187,7 +187,7 @@ namespace CharlieWin.map.specialModes.mode
 					// then converted to radians.
 					float angle = (float)i / 5f;
 					angle += base.frame * 0.1f;
-					angle *= 6.2831855f;
+					angle *= MathHelper.TwoPi;
 					// HP is refilled every frame so stray hits can never take the band out of the
 					// scene.
 					Game1.character[i].hp = Game1.character[i].GetMaxHP();

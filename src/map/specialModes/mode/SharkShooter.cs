@@ -218,7 +218,7 @@ namespace CharlieWin.map.specialModes.mode
 						Game1.drawMgr.GetSpritesTexture().Draw(shootVec[i], 25, new Vector2(1f, 1f) * 0.2f, 0f, r, g, b, 1f);
 						Game1.drawMgr.GetSpritesTexture().Draw(shootVec[i], 25, new Vector2(1f, 1f) * 0.2f, 1.5707964f, r, g, b, 1f);
 						Game1.drawMgr.GetSpritesTexture().Draw(shootVec[i] + new Vector2(0, -t), 25, new Vector2(scaleX, 1f) * 0.2f, 0f, r, g, b, 0.4f);
-						Game1.drawMgr.GetSpritesTexture().Draw(shootVec[i] + new Vector2(0, t), 25, new Vector2(scaleX, 1f) * 0.2f, 3.1415927f, r, g, b, 0.4f);
+						Game1.drawMgr.GetSpritesTexture().Draw(shootVec[i] + new Vector2(0, t), 25, new Vector2(scaleX, 1f) * 0.2f, MathHelper.Pi, r, g, b, 0.4f);
 						Game1.drawMgr.GetSpritesTexture().Draw(shootVec[i] + new Vector2(-t, 0), 25, new Vector2(scaleX, 1f) * 0.2f, 1.5707964f, r, g, b, 0.4f);
 						Game1.drawMgr.GetSpritesTexture().Draw(shootVec[i] + new Vector2(t, 0), 25, new Vector2(scaleX, 1f) * 0.2f, -1.5707964f, r, g, b, 0.4f);
 					}
@@ -414,7 +414,7 @@ namespace CharlieWin.map.specialModes.mode
 						// Linear path from the start point to the riding spot over two seconds,
 						// with a sine arc that peaks 600 higher at the midpoint.
 						Game1.character[i].loc = (dLoc[i] - this.charOrigVec[i]) * (this.frame / 2f) + this.charOrigVec[i];
-						Game1.character[i].loc.Z = Game1.character[i].loc.Z + ((float)Math.Sin((double)(frame / 2f * 3.14159274f)) * 600f);
+						Game1.character[i].loc.Z = Game1.character[i].loc.Z + ((float)Math.Sin((double)(frame / 2f * MathHelper.Pi)) * 600f);
 					}
 				}
 				// On landing, state 0 is what allows shooting in SetKeys.
@@ -565,7 +565,7 @@ namespace CharlieWin.map.specialModes.mode
 				for (int j = 0; j < 4; j++) {
 					if (Game1.character[j].exists) {
 						Game1.character[j].loc = (dLoc[j] - this.charOrigVec[j]) * (outProgress / 2f) + this.charOrigVec[j];
-						Game1.character[j].loc.Z = Game1.character[j].loc.Z + ((float)Math.Sin((double)(outProgress / 2f * 3.14159274f)) * 600f);
+						Game1.character[j].loc.Z = Game1.character[j].loc.Z + ((float)Math.Sin((double)(outProgress / 2f * MathHelper.Pi)) * 600f);
 					}
 				}
 				break;
