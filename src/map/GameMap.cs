@@ -504,27 +504,27 @@ namespace CharlieWin.map
 								}
 								else if(map[curMap].layer[1].seg[i].monsterDef=="inker2")
 								{
-									Game1.actorMgr.actor[actorSlot].ink=2;;
+									Game1.actorMgr.actor[actorSlot].ink=2;
 								}
 								else if(map[curMap].layer[1].seg[i].monsterDef=="inker3")
 								{
-									Game1.actorMgr.actor[actorSlot].ink=3;;
+									Game1.actorMgr.actor[actorSlot].ink=3;
 								}
 								else if(map[curMap].layer[1].seg[i].monsterDef=="inker4")
 								{
-									Game1.actorMgr.actor[actorSlot].ink=4;;
+									Game1.actorMgr.actor[actorSlot].ink=4;
 								}
 								else if(map[curMap].layer[1].seg[i].monsterDef=="inker5")
 								{
-									Game1.actorMgr.actor[actorSlot].ink=5;;
+									Game1.actorMgr.actor[actorSlot].ink=5;
 								}
 								else if(map[curMap].layer[1].seg[i].monsterDef=="inker6")
 								{
-									Game1.actorMgr.actor[actorSlot].ink=6;;
+									Game1.actorMgr.actor[actorSlot].ink=6;
 								}
 								else if(map[curMap].layer[1].seg[i].monsterDef=="inker7")
 								{
-									Game1.actorMgr.actor[actorSlot].ink=7;;
+									Game1.actorMgr.actor[actorSlot].ink=7;
 								}
 
 								Game1.actorMgr.actor[actorSlot].food=null;

@@ -805,7 +805,7 @@ namespace CharlieWin.menu.levels
             CharlieWin.character.Character c = Game1.character[cIdx];
             Player player =  Game1.gamerPlayerMap.GetPlayer(c);
 
-            FileIniDataParser ffp = new FileIniDataParser(); ;
+            FileIniDataParser ffp = new FileIniDataParser();
             // The config file is read from disk on every call, relative to the working directory.
             // Band and class names come from its [BandNames] and [BonusBandNames_*] sections.
             IniData ix = ffp.ReadFile("Revamp_Configuration.ini");

@@ -60,17 +60,17 @@ namespace CharlieWin.particles.particles
 			{
 				// Spot rate scales down with particle load: a spot per 0.02s of life under 300
 				// particles, per 0.1s under 600, and per 0.1s at a 20% chance above that.
-				if ((int)(p.frame*50) != (int)(oldFrame*50)) Game1.pMan.AddParticle( ParticleCatalog.BLOOD_STREAM, p.loc, Rand.GetRandomVec3(40), 0, 0, p.ammo, p.owner ); ;
+				if ((int)(p.frame*50) != (int)(oldFrame*50)) Game1.pMan.AddParticle( ParticleCatalog.BLOOD_STREAM, p.loc, Rand.GetRandomVec3(40), 0, 0, p.ammo, p.owner );
 			}
 			else if (Game1.pMan.totalParticles<600)
 			{
-				if ((int)(p.frame*10) != (int)(oldFrame*10)) Game1.pMan.AddParticle( ParticleCatalog.BLOOD_STREAM, p.loc, Rand.GetRandomVec3(40), 0, 0, p.ammo, p.owner ); ;
+				if ((int)(p.frame*10) != (int)(oldFrame*10)) Game1.pMan.AddParticle( ParticleCatalog.BLOOD_STREAM, p.loc, Rand.GetRandomVec3(40), 0, 0, p.ammo, p.owner );
 			}
 			else
 			{
 				if ((int)(p.frame*10) != (int)(oldFrame*10))
 				{
-					if (Rand.CoinToss(0.2f)) Game1.pMan.AddParticle( ParticleCatalog.BLOOD_STREAM, p.loc, Rand.GetRandomVec3(40), 0, 0, p.ammo, p.owner ); ;
+					if (Rand.CoinToss(0.2f)) Game1.pMan.AddParticle( ParticleCatalog.BLOOD_STREAM, p.loc, Rand.GetRandomVec3(40), 0, 0, p.ammo, p.owner );
 				}
 
 			}

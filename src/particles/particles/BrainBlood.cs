@@ -71,7 +71,7 @@ namespace CharlieWin.particles.particles
 			//Spin.
 			p.rotation+=p.rDir*frameTime;
 
-			if (p.frame<=0) p.exists=false; ;//Dissipate.
+			if (p.frame<=0) p.exists=false;//Dissipate.
 
 
 			// Halving speed every frame below 0.2 life makes the chunk stop almost in place.

@@ -25,7 +25,7 @@ namespace CharlieWin.particles.particles
         public override void Update(Particle p)
         {
             p.frame -= Game1.frameTime;
-            if (p.frame <= 0) p.exists = false; ;
+            if (p.frame <= 0) p.exists = false;
         }
 
 

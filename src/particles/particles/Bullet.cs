@@ -33,7 +33,7 @@ namespace CharlieWin.particles.particles
 			base.Update (p);
 
 			// The hit test runs after the base move so it checks the bullet's new position.
-			if(HitManager.CheckHit (p))p.exists=false;; //Something might've hit something.
+			if(HitManager.CheckHit (p))p.exists=false; //Something might've hit something.
 
 			float frame= p.frame;
 						

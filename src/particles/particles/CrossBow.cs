@@ -20,7 +20,7 @@ namespace CharlieWin.particles.particles
 
             p.flags = flags;
             p.owner = owner;
-            p.frame = 5.0f; ;//time.
+            p.frame = 5.0f;//time.
 
             p.rDir = Rand.GetRandomFloat(-1.00f, 1.00f) * 10;
 

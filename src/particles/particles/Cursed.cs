@@ -41,7 +41,7 @@ namespace CharlieWin.particles.particles
 
             p.frame -= frameTime;
 
-            if (p.frame <= 0) p.exists = false; ;//Dissipate.
+            if (p.frame <= 0) p.exists = false;//Dissipate.
 
 
         }

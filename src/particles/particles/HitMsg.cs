@@ -130,7 +130,7 @@ namespace CharlieWin.particles.particles {
 						default:
 							if (p.traj.Z < -300){
 								p.loc.Z = ground+1;
-								p.traj /= 2;;
+								p.traj /= 2;
 								p.traj.Z = -p.traj.Z;
 							} else {
 								p.loc.Z = ground;

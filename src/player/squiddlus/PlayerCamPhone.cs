@@ -147,7 +147,7 @@ namespace CharlieWin.player.squiddlus
                             // about 0.01 s. The shot point is taken at the same time.
                             this.alpha = 0.91f;
                             this.frame = 0;
-                            realPictureVec = MapEdit.ScrollManager.GetRealLoc(this.shootVec, MapEdit.ScrollManager.cannedDepth[0]); ;
+                            realPictureVec = MapEdit.ScrollManager.GetRealLoc(this.shootVec, MapEdit.ScrollManager.cannedDepth[0]);
                         }
                         break;
                     case MODE_SNAP:
