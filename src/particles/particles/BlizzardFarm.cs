@@ -65,7 +65,7 @@ namespace CharlieWin.particles.particles
 							Vector3 diff = Game1.character[b].loc - myLoc;
 							// Box of 800 by 600 around the centre.
 							if(diff.X > -400 && diff.X < 400 && diff.Y > -300 && diff.Y < 300) {
-								Game1.character[b].Debuff((int)ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_ICE, 5, p.owner, 1);
+								Game1.character[b].Debuff(ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_ICE, 5, p.owner, 1);
 
 							}
 						}
@@ -74,7 +74,7 @@ namespace CharlieWin.particles.particles
 					for(int b = 0; b < Game1.character.Length; b++){
 						Vector3 diff = Game1.character[b].loc - myLoc;
 						if(diff.X > -400 && diff.X < 400 && diff.Y > -300 && diff.Y < 300) {
-							Game1.character[b].Debuff((int)ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_ICE, 5, p.owner, 1);
+							Game1.character[b].Debuff(ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_ICE, 5, p.owner, 1);
 
 						}
 					}

@@ -12,7 +12,7 @@ namespace CharlieWin.particles.particles
 		public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
 		{
 			// Water hits make no blood; returning before base.Init leaves the particle not live.
-			if(flags == (int)MonsterEdit.monsters.MonsterDef.CREATURE_POTATO) return;
+			if(flags == MonsterEdit.monsters.MonsterDef.CREATURE_POTATO) return;
 
 			p.loc = loc;
 			p.traj = traj;
@@ -28,7 +28,7 @@ namespace CharlieWin.particles.particles
 			p.ammo = flags;
 
 			// The blood setting replaces every colour with the jelly colour.
-			if(Game1.settings.bloodType == 1) p.ammo = (int)MonsterEdit.monsters.MonsterDef.CREATURE_INSECT;
+			if(Game1.settings.bloodType == 1) p.ammo = MonsterEdit.monsters.MonsterDef.CREATURE_INSECT;
 
 			p.flags = Rand.GetRandomInt(2, 9);
 			p.owner = owner;
@@ -84,17 +84,17 @@ namespace CharlieWin.particles.particles
 			float g = 1f;
 			float b = 1f;
 			switch(p.ammo){
-			case (int)MonsterEdit.monsters.MonsterDef.CREATURE_INSECT:
+			case MonsterEdit.monsters.MonsterDef.CREATURE_INSECT:
 				r = 1;
 				b = 1;
 				g = 0.5f;
 				break;
-			case (int)MonsterEdit.monsters.MonsterDef.CREATURE_DEMON:
+			case MonsterEdit.monsters.MonsterDef.CREATURE_DEMON:
 				r = 1;
 				g = 1;
 				b = 1;
 				break;
-			case (int)MonsterEdit.monsters.MonsterDef.CREATURE_MECH:
+			case MonsterEdit.monsters.MonsterDef.CREATURE_MECH:
 				r = 0.1f;
 				g = 0.1f;
 				b = 0.1f;

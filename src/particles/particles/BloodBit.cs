@@ -11,7 +11,7 @@ namespace CharlieWin.particles.particles
 	{
 		public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
 		{
-			if(flags == (int)MonsterEdit.monsters.MonsterDef.CREATURE_POTATO) return;
+			if(flags == MonsterEdit.monsters.MonsterDef.CREATURE_POTATO) return;
 
 			p.loc = loc;
 			p.traj = traj;
@@ -19,7 +19,7 @@ namespace CharlieWin.particles.particles
 			p.rotation = Rand.GetRandomFloat(0f, 6.28f);
 			p.ammo = flags;
 
-			if(Game1.settings.bloodType == 1) p.ammo = (int)MonsterEdit.monsters.MonsterDef.CREATURE_INSECT;
+			if(Game1.settings.bloodType == 1) p.ammo = MonsterEdit.monsters.MonsterDef.CREATURE_INSECT;
 
 			p.flags = Rand.GetRandomInt(138, 142);
 			p.owner = owner;
@@ -79,17 +79,17 @@ namespace CharlieWin.particles.particles
 			float g = 0f;
 			float b = 0f;
 			switch(p.ammo){
-			case (int)MonsterEdit.monsters.MonsterDef.CREATURE_INSECT:
+			case MonsterEdit.monsters.MonsterDef.CREATURE_INSECT:
 				r = 0;
 				b = 0;
 				g = 0;
 				break;
-			case (int)MonsterEdit.monsters.MonsterDef.CREATURE_DEMON:
+			case MonsterEdit.monsters.MonsterDef.CREATURE_DEMON:
 				r = 0;
 				g = 0;
 				b = 0;
 				break;
-			case (int)MonsterEdit.monsters.MonsterDef.CREATURE_MECH:
+			case MonsterEdit.monsters.MonsterDef.CREATURE_MECH:
 				r = 1f;
 				g = 1f;
 				b = 1f;

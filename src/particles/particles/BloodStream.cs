@@ -11,7 +11,7 @@ namespace CharlieWin.particles.particles
 	{
 		public override void Init(Particle p, Vector3 loc, Vector3 traj, float size, float rotation, int flags, int owner)
 		{
-			if(flags == (int)MonsterEdit.monsters.MonsterDef.CREATURE_POTATO) return;
+			if(flags == MonsterEdit.monsters.MonsterDef.CREATURE_POTATO) return;
 
 			p.loc = loc;
 			p.traj = traj;
@@ -20,12 +20,12 @@ namespace CharlieWin.particles.particles
 			p.flags = Rand.GetRandomInt(2, 9);
 			p.ammo = flags;
 
-			if(Game1.settings.bloodType == 1) p.ammo = (int)MonsterEdit.monsters.MonsterDef.CREATURE_INSECT;
+			if(Game1.settings.bloodType == 1) p.ammo = MonsterEdit.monsters.MonsterDef.CREATURE_INSECT;
 
 			p.owner = owner;
 			p.frame = Rand.GetRandomFloat(1, 2);
 			p.draw = 3;
-			if(p.ammo == (int)MonsterEdit.monsters.MonsterDef.CREATURE_MECH) p.draw = 1;
+			if(p.ammo == MonsterEdit.monsters.MonsterDef.CREATURE_MECH) p.draw = 1;
 			base.Init(p, loc, traj, size, rotation, flags, owner);
 		}
 		public override void Update(Particle p)
@@ -94,17 +94,17 @@ namespace CharlieWin.particles.particles
 			float g = 1f;
 			float b = 1f;
 			switch(p.ammo){
-			case (int)MonsterEdit.monsters.MonsterDef.CREATURE_INSECT:
+			case MonsterEdit.monsters.MonsterDef.CREATURE_INSECT:
 				r = 1;
 				b = 1;
 				g = 0.1f;
 				break;
-			case (int)MonsterEdit.monsters.MonsterDef.CREATURE_DEMON:
+			case MonsterEdit.monsters.MonsterDef.CREATURE_DEMON:
 				r = 1;
 				g = 1;
 				b = 1;
 				break;
-			case (int)MonsterEdit.monsters.MonsterDef.CREATURE_MECH:
+			case MonsterEdit.monsters.MonsterDef.CREATURE_MECH:
 				r = 1f;
 				g = 1f;
 				b = 0.1f;

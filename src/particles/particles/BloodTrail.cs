@@ -14,14 +14,14 @@ namespace CharlieWin.particles.particles
 			p.loc=loc;
 			p.traj=traj;
 			p.size=Rand.GetRandomFloat(1.0f, 2.0f);
-			p.rotation=(float)Rand.GetRandomFloat(0.0f, MathHelper.Pi*2.0f);
+			p.rotation=Rand.GetRandomFloat(0.0f, MathHelper.Pi*2.0f);
 
 			p.flags = Rand.GetRandomInt(2,9);
 			// The incoming flags value carries the blood colour, kept in ammo so the spawned floor
 			// spots inherit it.
 			p.ammo = flags;
 
-			if (Game1.settings.bloodType==1) p.ammo=(int)MonsterEdit.monsters.MonsterDef.CREATURE_INSECT;
+			if (Game1.settings.bloodType==1) p.ammo=MonsterEdit.monsters.MonsterDef.CREATURE_INSECT;
 
 			p.owner=owner;
 			p.frame=Rand.GetRandomFloat(0.5f, 3f);

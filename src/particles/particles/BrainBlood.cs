@@ -11,7 +11,7 @@ namespace CharlieWin.particles.particles
 		{
 			// Yellow blood is ignored entirely, so the particle is left uninitialised by this
 			// class.
-			if (flags!=(int)MonsterEdit.monsters.MonsterDef.CREATURE_POTATO)
+			if (flags!=MonsterEdit.monsters.MonsterDef.CREATURE_POTATO)
 			{
 				p.loc=loc;
 				p.traj=traj;
@@ -20,14 +20,14 @@ namespace CharlieWin.particles.particles
 				p.flags = Rand.GetRandomInt(2,9);
 				p.ammo = flags;
 
-				if (Game1.settings.bloodType==1) p.ammo=(int)MonsterEdit.monsters.MonsterDef.CREATURE_INSECT;
+				if (Game1.settings.bloodType==1) p.ammo=MonsterEdit.monsters.MonsterDef.CREATURE_INSECT;
 
 				p.owner=owner;
 				p.frame=Rand.GetRandomFloat(0.3f, 0.5f);
 				p.draw=3;
 
 				// Electronic blood uses draw layer 1 instead of 3.
-				if (p.ammo==(int)MonsterEdit.monsters.MonsterDef.CREATURE_MECH) p.draw=1;
+				if (p.ammo==MonsterEdit.monsters.MonsterDef.CREATURE_MECH) p.draw=1;
 
 				// The on-screen angle of the trajectory is measured from where the world origin
 				// projects, so the sprite points along its screen motion.
@@ -77,9 +77,9 @@ namespace CharlieWin.particles.particles
 			// Halving speed every frame below 0.2 life makes the chunk stop almost in place.
 			if (p.frame<0.2f)
 			{
-				p.traj.X*=(float)0.50f;
-				p.traj.Y*=(float)0.50f;
-				p.traj.Z*=(float)0.50f;
+				p.traj.X*=0.50f;
+				p.traj.Y*=0.50f;
+				p.traj.Z*=0.50f;
 			}
 
 			//Floor blood.
@@ -100,19 +100,19 @@ namespace CharlieWin.particles.particles
 
 			switch(p.ammo)
 			{
-				case (int)MonsterEdit.monsters.MonsterDef.CREATURE_INSECT:
+				case MonsterEdit.monsters.MonsterDef.CREATURE_INSECT:
 					red=1.0f;
 					blue=1.0f;
 					green=0.2f;
 					break;
 					
-				case (int)MonsterEdit.monsters.MonsterDef.CREATURE_DEMON:
+				case MonsterEdit.monsters.MonsterDef.CREATURE_DEMON:
 					red=1.0f;
 					green=1.0f;
 					blue=1.0f;
 					break;
 
-				case (int)MonsterEdit.monsters.MonsterDef.CREATURE_MECH:
+				case MonsterEdit.monsters.MonsterDef.CREATURE_MECH:
 					red=1.0f;
 					green=1.0f;
 					blue=0.1f;
@@ -120,7 +120,7 @@ namespace CharlieWin.particles.particles
 			}
 			// Size grows as life runs out, while alpha is life times 8, so it stays opaque until
 			// life drops under 0.125.
-			DrawFromTexture(p.loc, p.flags, new Microsoft.Xna.Framework.Vector2(1.0f,1.0f)*size*(1.0f-p.frame), p.rotation, red, green, blue, (float)p.frame*8f);
+			DrawFromTexture(p.loc, p.flags, new Microsoft.Xna.Framework.Vector2(1.0f,1.0f)*size*(1.0f-p.frame), p.rotation, red, green, blue, p.frame*8f);
 		}
 
 

@@ -33,7 +33,7 @@ namespace CharlieWin.particles.particles
         {
             // The sprite index is re-rolled every draw, so the stream flickers between frames 52
             // to 55 (upper bound excluded if GetRandomInt is exclusive).
-            p.flags = (int)Rand.GetRandomInt(52, 56);
+            p.flags = Rand.GetRandomInt(52, 56);
 
             // Four stacked draws with random thickness give a jittery beam; alpha caps at 0.3 and
             // fades over the last 0.06s.

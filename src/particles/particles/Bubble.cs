@@ -13,7 +13,7 @@ namespace CharlieWin.particles.particles
             p.traj = traj;
             p.size = size;
 
-            p.flags = (int)Rand.GetRandomInt((int)ParticleSprites.bubble, (int)ParticleSprites.bubble + 2);
+            p.flags = Rand.GetRandomInt((int)ParticleSprites.bubble, (int)ParticleSprites.bubble + 2);
             p.owner = owner;
             p.frame = 0.8f;
             p.draw = 0;

@@ -43,7 +43,7 @@ namespace CharlieWin.particles.particles
 		{
 			// The streak sprite is flipped to face the direction of travel and re-rolled each draw
 			// for flicker.
-			DrawFromTexture((Microsoft.Xna.Framework.Vector3)p.loc, Rand.GetRandomInt(47, 52), 
+			DrawFromTexture(p.loc, Rand.GetRandomInt(47, 52), 
 				new Microsoft.Xna.Framework.Vector2(2.0f,0.2f), 0, 1,1,1, 1,
 				(p.traj.X>0 ? Microsoft.Xna.Framework.Graphics.SpriteEffects.FlipHorizontally : Microsoft.Xna.Framework.Graphics.SpriteEffects.None)
 			);

@@ -14,7 +14,7 @@ namespace CharlieWin.particles.particles
 			p.traj=traj;
 			p.size=size;
 
-			p.rotation=(float)Rand.GetRandomFloat(0f, MathHelper.Pi*2.0f);
+			p.rotation=Rand.GetRandomFloat(0f, MathHelper.Pi*2.0f);
 			p.flags=Rand.GetRandomInt(31,33);
 			p.owner=owner;
 			p.frame=5.0f;//time.

@@ -19,7 +19,7 @@ namespace CharlieWin.particles.particles
 
 			p.flags=flags;
 
-		    p.rotation = (float)Rand.GetRandomFloat(0.0f, (float)(Math.PI*2));
+		    p.rotation = Rand.GetRandomFloat(0.0f, (float)(Math.PI*2));
 
             // The trajectory is reset to zero so the flash stays where it spawned.
             p.traj = new Microsoft.Xna.Framework.Vector3();

@@ -86,7 +86,7 @@ namespace CharlieWin.particles.particles
 			SpriteTools.sprite.Draw(Game1.drawMgr.GetSpritesTexture().GetTexture(),
 				ScrollManager.GetScreenLoc(p.loc, 0), 
 				new Microsoft.Xna.Framework.Rectangle( spark.srcRect.X , spark.srcRect.Y, 
-					spark.srcRect.Width , (int)(spark.srcRect.Height/2)
+					spark.srcRect.Width , spark.srcRect.Height/2
 
 				), 
 				new Microsoft.Xna.Framework.Color(red, green, blue, matte*(p.frame>1 ? (2.0f-p.frame): 1.0f))

@@ -20,7 +20,7 @@ namespace CharlieWin.particles.particles
            
             p.frame = 1.0f;
 
-            p.rotation = (float)Rand.GetRandomFloat(-0.5f, 0.5f);
+            p.rotation = Rand.GetRandomFloat(-0.5f, 0.5f);
 
             base.Init(p, loc, traj, size, rotation, flags, owner);
         }
@@ -44,7 +44,7 @@ namespace CharlieWin.particles.particles
 				float matte=p.frame;
 				if (matte<0.5f) matte=0.5f;
 
-				DrawFromTexture((Microsoft.Xna.Framework.Vector3)p.loc, (int)ParticleSprites.SparkGlow, new Microsoft.Xna.Framework.Vector2(1,1)*fadeUp*1.5f, 0, matte, 0, 0, p.frame*10);
+				DrawFromTexture(p.loc, (int)ParticleSprites.SparkGlow, new Microsoft.Xna.Framework.Vector2(1,1)*fadeUp*1.5f, 0, matte, 0, 0, p.frame*10);
 
 				Microsoft.Xna.Framework.Vector3 drawLoc=p.loc;
 				// The icon shakes randomly in X and Z, by up to 8 units, only during that first
@@ -52,7 +52,7 @@ namespace CharlieWin.particles.particles
 				if (p.frame>0.8f) drawLoc+=Rand.GetRandomVec3(-1f, 1f, 0,0, -1.0f,1.0f)*(1-p.frame)*40;
 				// Colour and alpha are life times 20, so the icon stays saturated until life is
 				// under 0.05.
-				DrawFromTexture((Microsoft.Xna.Framework.Vector3)drawLoc, (int)ParticleSprites.crit, new Microsoft.Xna.Framework.Vector2(thing, thing), p.rotation, p.frame*20,p.frame*20,p.frame*20,  p.frame*20);
+				DrawFromTexture(drawLoc, (int)ParticleSprites.crit, new Microsoft.Xna.Framework.Vector2(thing, thing), p.rotation, p.frame*20,p.frame*20,p.frame*20,  p.frame*20);
 			}
         }
 

@@ -16,7 +16,7 @@ namespace CharlieWin.particles.particles
             p.traj = traj;
             p.size = size;
 
-			p.rotation = (float)Rand.GetRandomFloat(0.0f, MathHelper.Pi*2.0f);
+			p.rotation = Rand.GetRandomFloat(0.0f, MathHelper.Pi*2.0f);
 
             p.flags = flags;
             p.owner = owner;
@@ -55,7 +55,7 @@ namespace CharlieWin.particles.particles
 
             // A negative flags means no weapon, so the catalog is not indexed.
             if (p.flags>-1 && Game1.weapons.catalog[p.flags].attackType == WeaponEdit.weapons.Weapon.ATTACK_PENETRATING && Game1.map.specialModeMgr.IsAgua())
-                Game1.pMan.AddParticle(ParticleCatalog.SPLASH, p.loc, (Microsoft.Xna.Framework.Vector3)Rand.GetRandomVec3(-10, 10, 0,0,0, 200), 2f, 0, 0, p.owner);
+                Game1.pMan.AddParticle(ParticleCatalog.SPLASH, p.loc, Rand.GetRandomVec3(-10, 10, 0,0,0, 200), 2f, 0, 0, p.owner);
 
             if (p.owner > -1)
             {

@@ -19,7 +19,7 @@ namespace CharlieWin.particles.particles
             p.draw = 3;
 
 
-            p.flags = (int)Rand.GetRandomInt((int)ParticleSprites.CursedStationary, (int)ParticleSprites.CursedMove);
+            p.flags = Rand.GetRandomInt((int)ParticleSprites.CursedStationary, (int)ParticleSprites.CursedMove);
 
             base.Init(p, loc, traj, size, rotation, flags, owner);
         }

@@ -76,7 +76,7 @@ public class HitPoint
 		}
 		if (owner == null)
 		{
-			if (p.loc.X > targ.loc.X - (float)targ.width && p.loc.Y > targ.loc.Y - 30f && p.loc.X < targ.loc.X + (float)targ.width && p.loc.Y < targ.loc.Y + 30f && p.loc.Z > targ.loc.Z && p.loc.Z < targ.loc.Z + (float)targ.height)
+			if (p.loc.X > targ.loc.X - targ.width && p.loc.Y > targ.loc.Y - 30f && p.loc.X < targ.loc.X + targ.width && p.loc.Y < targ.loc.Y + 30f && p.loc.Z > targ.loc.Z && p.loc.Z < targ.loc.Z + targ.height)
 			{
 				return true;
 			}

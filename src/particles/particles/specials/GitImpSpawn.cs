@@ -54,7 +54,7 @@ namespace CharlieWin.particles.particles.specials
                             Vector3 newLoc = p.loc;
                             newLoc.Z = z;
                             Game1.character[ i ].Init( newLoc, -1, "punkimp", character.Character.Team.GoodGuys );
-                            Game1.character[ i ].state = ( int )character.Character.STATE_GROUND;
+                            Game1.character[ i ].state = character.Character.STATE_GROUND;
                             Game1.character[ i ].cAnim.SetAnimation( "firespawn", true );
                             Game1.character[ i ].MinionInit( p.owner, true );
                             p.exists = false;
