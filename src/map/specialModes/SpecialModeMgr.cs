@@ -195,8 +195,8 @@ namespace CharlieWin.map.specialModes
         /// </summary>
         public void Outit(int mode)
         {
-            catalog.mode[(int)mode].Outit();
-            this.mode = (int)mode;
+            catalog.mode[mode].Outit();
+            this.mode = mode;
         }
 
         internal void Kill()
@@ -839,7 +839,7 @@ namespace CharlieWin.map.specialModes
             {
                 for (int yyy = 0; yyy < 10; yyy++)
                 {
-                    if ((int)map.col[xxx, yyy] == 2)
+                    if (map.col[xxx, yyy] == 2)
                     {
                         map.col[xxx, yyy] = 0;
                     }
@@ -1027,8 +1027,8 @@ namespace CharlieWin.map.specialModes
             if (modeFrom != mode)
             {
                 if(modeFrom != -1)
-                    catalog.mode[(int)modeFrom].Init();
-                mode = (int)modeFrom;
+                    catalog.mode[modeFrom].Init();
+                mode = modeFrom;
             }
             if (modeFrom != -1)
                 catalog.mode[mode].ClientNetReceive(reader);

@@ -86,7 +86,7 @@ namespace CharlieWin.map.specialModes.guitar
 
             // currentTime / 30 * bpm converts time to beats; at bpm 120, currentTime 15 gives beat
             // 60.
-            float beatTime = (((float)gMgr.currentTime) / 30.0f) * gMgr.bpm;
+            float beatTime = ((gMgr.currentTime) / 30.0f) * gMgr.bpm;
             float beatOffset = 1.9f;
             // Misses lag 1.9 beats behind the song, so a note only counts as missed once the
             // latest PlayNote window (-1.9) has also passed.
@@ -130,7 +130,7 @@ namespace CharlieWin.map.specialModes.guitar
         /// </summary>
         private void PlayNote(Node.Event note, GuitarMgr gMgr)
         {
-            float beatTime = (((float)gMgr.currentTime) / 30.0f) * gMgr.bpm;
+            float beatTime = ((gMgr.currentTime) / 30.0f) * gMgr.bpm;
             bool success = false;
 
             if (TryPick(note, gMgr, beatTime - 1.9f, ID))
@@ -215,7 +215,7 @@ namespace CharlieWin.map.specialModes.guitar
             int row = RowFromChar(Game1.character[ID]);
             difficulty = d;
 
-            float beatTime = (((float)gMgr.currentTime) / 30.0f) * gMgr.bpm;
+            float beatTime = ((gMgr.currentTime) / 30.0f) * gMgr.bpm;
 
             for (int iNode = 0; iNode < gMgr.eventRows[row].Count; iNode++)
             {

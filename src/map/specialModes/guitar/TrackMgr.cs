@@ -156,7 +156,7 @@ namespace CharlieWin.map.specialModes.guitar
 
                 // Captured before Update so beat and pose crossings can be detected against this
                 // frame's time.
-                float prevBeatTime = (((float)guitarMgr.currentTime)*cheeseFactor / 30.0f) * guitarMgr.bpm;
+                float prevBeatTime = ((guitarMgr.currentTime)*cheeseFactor / 30.0f) * guitarMgr.bpm;
 
                 cheeseFactor = 1.0f;
                 guitarMgr.Update();
@@ -175,7 +175,7 @@ namespace CharlieWin.map.specialModes.guitar
                     }
                 }
 
-                float beatTime = (((float)guitarMgr.currentTime) / 30.0f) * guitarMgr.bpm;
+                float beatTime = ((guitarMgr.currentTime) / 30.0f) * guitarMgr.bpm;
 
 				this.curBeat = (int)beatTime;
 

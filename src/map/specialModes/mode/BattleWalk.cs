@@ -830,7 +830,7 @@ namespace CharlieWin.map.specialModes.mode
 				{
 					twist = 1f;
 				}
-				while (y < (float)loc.Y)
+				while (y < loc.Y)
 				{
 					Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(new Vector3(loc.X, y, loc.Z) + new Vector3(0f, 0f, 100f)), 39, MapEdit.ScrollManager.cannedDepth[0] * new Vector2(0.1f, 1f), ((count % 2 == 0) ? 1f : (-1f)) * twist, 0.4f, 0.3f, 0.2f, 1f);
 					y += 50f;
@@ -848,12 +848,12 @@ namespace CharlieWin.map.specialModes.mode
 				{
 					y = scrollLimLocY + 1350f;
 				}
-				while (y < (float)loc.Y)
+				while (y < loc.Y)
 				{
 					float x = 1f;
 					// The last 50 units above the player narrow to zero width so the rope ends at
 					// the hands.
-					if (y > (float)loc.Y - 50f)
+					if (y > loc.Y - 50f)
 					{
 						x = 1f - (y - (loc.Y - 50f)) / 50f;
 					}
@@ -931,9 +931,9 @@ namespace CharlieWin.map.specialModes.mode
 				{
 					origVec.X += screenLoc.X / MapEdit.ScrollManager.cannedDepth[0];
 				}
-				if (screenLoc2.X < (float)MapEdit.ScrollManager.screenSize.X)
+				if (screenLoc2.X < MapEdit.ScrollManager.screenSize.X)
 				{
-					origVec.X -= ((float)MapEdit.ScrollManager.screenSize.X - screenLoc2.X) / MapEdit.ScrollManager.cannedDepth[0];
+					origVec.X -= (MapEdit.ScrollManager.screenSize.X - screenLoc2.X) / MapEdit.ScrollManager.cannedDepth[0];
 				}
 			}
 		}

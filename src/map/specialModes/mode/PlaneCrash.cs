@@ -339,25 +339,25 @@ namespace CharlieWin.map.specialModes.mode
                 {
                     Game1.character[CHAR_MORTIMER].cAnim.SetAnimation("hurtrun");
                     Game1.character[CHAR_MORTIMER].traj.X = 300;
-                    Game1.character[CHAR_MORTIMER].face = (int)Character.FACE_RIGHT;
+                    Game1.character[CHAR_MORTIMER].face = Character.FACE_RIGHT;
                 }
                 if (frame > 15)
                 {
                     Game1.character[CHAR_CIRCE].cAnim.SetAnimation("hurtrun");
                     Game1.character[CHAR_CIRCE].traj.X = 300;
-                    Game1.character[CHAR_CIRCE].face = (int)Character.FACE_RIGHT;
+                    Game1.character[CHAR_CIRCE].face = Character.FACE_RIGHT;
                 }
                 if (frame > 15.33f)
                 {
                     Game1.character[CHAR_TEPES].cAnim.SetAnimation("hurtrun");
                     Game1.character[CHAR_TEPES].traj.X = 300;
-                    Game1.character[CHAR_TEPES].face = (int)Character.FACE_RIGHT;
+                    Game1.character[CHAR_TEPES].face = Character.FACE_RIGHT;
                 }
                 if (frame > 15.75f)
                 {
                     Game1.character[CHAR_BAAL].cAnim.SetAnimation("hurtrun");
                     Game1.character[CHAR_BAAL].traj.X = 300;
-                    Game1.character[CHAR_BAAL].face = (int)Character.FACE_RIGHT;
+                    Game1.character[CHAR_BAAL].face = Character.FACE_RIGHT;
                 }
 
 
