@@ -1289,7 +1289,7 @@ namespace CharlieWin.text
                 	return;
 			}
 			
-			char c2 = (char) ('$');
+			char c2 = '$';
 			Rectangle letter2 = new Rectangle(((c2 - 32) % 8) * 64, ((c2 - 32) / 8) * 64, 60 , 64);
 			loc.X -= GetLength(c2) * size.X;
 			SpriteTools.sprite.Draw(texture, loc
@@ -1344,7 +1344,7 @@ namespace CharlieWin.text
 			// StatUp 11 leaves out the '%'.
 			if (statUp != 11)
 			{
-				char c = (char) ('%');
+				char c = '%';
 				Rectangle letter = new Rectangle(((c - 32) % 8) * 64, ((c - 32) / 8) * 64, 60, 64);
 				SpriteTools.sprite.Draw(texture, loc + new Vector2(4f, 0f) * size.X
                                         , letter
@@ -1370,7 +1370,7 @@ namespace CharlieWin.text
 			if (statUp == 11 || statUp == 12)
 			{
 				// This branch is only reached with 11 or 12, so the sign is always '+'.
-				char c = (char) (statUp > 0 ? '+' : '-');
+				char c = statUp > 0 ? '+' : '-';
 				Rectangle letter = new Rectangle(((c - 32) % 8) * 64, ((c - 32) / 8) * 64, 60, 64);
 				loc.X -= GetLength(c) * size.X * 1.25f;
 				SpriteTools.sprite.Draw(texture, loc
@@ -1431,7 +1431,7 @@ namespace CharlieWin.text
 			// The first pass draws mc and the second draws bc. Both are placed after the digits,
 			// starting 4 units in.
 			char mc = largeSize ? 'M' : 'k';
-			char bc = (char) (largeSize ? 'B' : 'b');
+			char bc = largeSize ? 'B' : 'b';
 			float offst = 4;
 			
 			for (int loop = 0; loop < 2; ++loop)

@@ -60,22 +60,22 @@ namespace CharlieWin.menu.levels {
  
 				case CONTROLS:
                     Game1.menu.DoLevelTrans(Menu.LEVEL_CONTROLS);
-					((Controls)Game1.menu.level[(Int32)Menu.LEVEL_CONTROLS]).Init();
+					((Controls)Game1.menu.level[Menu.LEVEL_CONTROLS]).Init();
 					break;
  
 				case CONTROLS_MOUSE:
                     Game1.menu.DoLevelTrans(Menu.LEVEL_CONTROLS_MOUSE);
-					((MouseControls)Game1.menu.level[(Int32)Menu.LEVEL_CONTROLS_MOUSE]).Init();
+					((MouseControls)Game1.menu.level[Menu.LEVEL_CONTROLS_MOUSE]).Init();
 					break;
  
 				case SETTINGS:
                     Game1.menu.DoLevelTrans(Menu.LEVEL_SETTINGS);
-					((Settings)Game1.menu.level[(Int32)Menu.LEVEL_SETTINGS]).Init();
+					((Settings)Game1.menu.level[Menu.LEVEL_SETTINGS]).Init();
 					break;
  
 				// Unlike the other entries, Credits is initialised before the transition starts.
 				case CREDITS:
-					((Credits)Game1.menu.level[(Int32)Menu.LEVEL_CREDITS]).Init();
+					((Credits)Game1.menu.level[Menu.LEVEL_CREDITS]).Init();
                     Game1.menu.DoLevelTrans(Menu.LEVEL_CREDITS);
 					break;
  

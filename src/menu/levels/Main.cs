@@ -60,17 +60,17 @@ namespace CharlieWin.menu.levels {
             // play, exit and configuration open. It throws if the key is missing or its value is
             // not a boolean.
             if (Boolean.Parse(data["Gameplay"]["PaxDemoMode"])) {
-                item[(Int32)XBOX_LIVE_GAME].locked = true;
-                item[(Int32)ACHIEVEMENTS].locked = true;
-                item[(Int32)LEADERBOARDS].locked = true;
-                item[(Int32)HELP_AND_OPTIONS].locked = true;
+                item[XBOX_LIVE_GAME].locked = true;
+                item[ACHIEVEMENTS].locked = true;
+                item[LEADERBOARDS].locked = true;
+                item[HELP_AND_OPTIONS].locked = true;
             } 
 
 			if(trialMenu) {
-				item[(Int32)XBOX_LIVE_GAME].locked = true;
+				item[XBOX_LIVE_GAME].locked = true;
     			// In trial mode online play stays clickable while locked, so picking it goes to
     			// LockedSelect instead of Select.
-    			item[(Int32)XBOX_LIVE_GAME].lockedClickable = true;
+    			item[XBOX_LIVE_GAME].lockedClickable = true;
 			}
 		}
  
@@ -163,7 +163,7 @@ namespace CharlieWin.menu.levels {
  
 				case HELP_AND_OPTIONS:
 					Game1.menu.DoLevelTrans(Menu.LEVEL_HELP_AND_OPTIONS);
-                    ((HelpAndOptions)Game1.menu.level[(Int32)Menu.LEVEL_HELP_AND_OPTIONS]).Init();
+                    ((HelpAndOptions)Game1.menu.level[Menu.LEVEL_HELP_AND_OPTIONS]).Init();
 				break;
  
 				case DLC_OR_QUIT:

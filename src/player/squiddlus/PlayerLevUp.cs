@@ -798,7 +798,7 @@ namespace CharlieWin.player.squiddlus
             // so they share that entry's text too.
             int xTitle = 69 + GetIdxFromUnlock(me.defIdx, unlockOption[cursor]);
 
-            titleStr = (StringBuilder)EmailBank.emails[xTitle].title;
+            titleStr = EmailBank.emails[xTitle].title;
             // Wraps the body at 17, which is the width this panel's text uses. The number of lines
             // it produces drives the scroll limit in Update.
             string[] xStr = PlayerSquip.EmailWordWrap(EmailBank.emails[xTitle].body, 17);
@@ -1087,10 +1087,10 @@ namespace CharlieWin.player.squiddlus
                 // size), then skillPoints as an Int32. Read must consume exactly the same
                 // sequence, so any change to the array length has to be made in both places at
                 // once.
-                writer.Write((bool)unlock[i]);
+                writer.Write(unlock[i]);
             }
             // Skill points!
-            writer.Write((int)skillPoints);
+            writer.Write(skillPoints);
         }
 
         /// <summary>
@@ -1168,16 +1168,16 @@ namespace CharlieWin.player.squiddlus
                     // Confirm
                     if (cursor == i && skillPoints > 0)
                     {
-                        CharlieWin.text.Text.DrawText(A_CONFIRM as StringBuilder, xPos + new Vector2(20, 35), Color.White,
+                        CharlieWin.text.Text.DrawText(A_CONFIRM, xPos + new Vector2(20, 35), Color.White,
                             0.6f, 0);
                     }
 
                     // Texts
-                    CharlieWin.text.Text.DrawText(titleStr as StringBuilder,
+                    CharlieWin.text.Text.DrawText(titleStr,
                     new Vector2(11, 220) + xYScroll, Color.White, 0.85f, 0, 180);
                     for (int j = 0; j < bodyStr.Length; j++)
                     {
-                        CharlieWin.text.Text.DrawText(bodyStr[j] as StringBuilder,
+                        CharlieWin.text.Text.DrawText(bodyStr[j],
                         new Vector2(11, 250 + j * 30) + xYScroll, new Color(0.1f, 0.6f, 0.9f), 0.6f, 0, 180);
                     }
                 }
@@ -1193,7 +1193,7 @@ namespace CharlieWin.player.squiddlus
                     // to 22, the "5+" entry.
                     int xSkillText = skillPoints + 16;
                     if (xSkillText > 22) { xSkillText = 22; }
-                    CharlieWin.text.Text.DrawText(strs[xSkillText] as StringBuilder,
+                    CharlieWin.text.Text.DrawText(strs[xSkillText],
                         new Vector2(10, xInvY + 20), Color.White, 0.55f, 0, 180);
                 }
             }
@@ -1225,13 +1225,13 @@ namespace CharlieWin.player.squiddlus
                     // Cursor confirm
                     if (cursor == i && xCanPoints == true)
                     {
-                        CharlieWin.text.Text.DrawText(A_CONFIRM as StringBuilder, xPos + new Vector2(6, 21), Color.White,
+                        CharlieWin.text.Text.DrawText(A_CONFIRM, xPos + new Vector2(6, 21), Color.White,
                             0.6f, 0);
                     }
                     // Texts
                     for (int j = 0; j < 2; j++)
                     {
-                        CharlieWin.text.Text.DrawText(strs[13 + ((i == 1 || i == 2) ? 3 - i : i)] as StringBuilder,
+                        CharlieWin.text.Text.DrawText(strs[13 + ((i == 1 || i == 2) ? 3 - i : i)],
                             xPos + new Vector2(42 + j, -26), new Color(xCCColor, xShadeColor, xQShadeColor), 0.5f,
                             0);
                         // A stat at the cap is drawn in green. The percentage shown is the stat
@@ -1340,7 +1340,7 @@ namespace CharlieWin.player.squiddlus
                             Vector2.One * 0.7f, 0, xCCShade, xShade, xQShade, 1);
 
                         // Texts
-                        CharlieWin.text.Text.DrawText(EmailBank.emails[xIdx + 69].title as StringBuilder,
+                        CharlieWin.text.Text.DrawText(EmailBank.emails[xIdx + 69].title,
                             new Vector2(0, j) * new Vector2(41, 75) * 2 +
                             new Vector2(32, 60 + 200) * 2 + xYScroll + new Vector2(-44, 68), Color.White, 0.75f, 0, 160);
                         j++;
@@ -1361,9 +1361,9 @@ namespace CharlieWin.player.squiddlus
                     // Caps at 43, the "29+" entry. Example: 35 points gives 37 + 11 = 48, clamped
                     // to 43.
                     if (xSkillText > 11) { xSkillText += 11; if (xSkillText > 43) { xSkillText = 43; } }
-                    CharlieWin.text.Text.DrawText(strs[xSkillText] as StringBuilder,
+                    CharlieWin.text.Text.DrawText(strs[xSkillText],
                         new Vector2(10, xInvY + 20), Color.White, 0.55f, 0);
-                    CharlieWin.text.Text.DrawText(strs[2] as StringBuilder,
+                    CharlieWin.text.Text.DrawText(strs[2],
                         new Vector2(10, xInvY + 45), Color.White, 0.55f, 0);
                 }
             }
