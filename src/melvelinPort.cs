@@ -813,11 +813,11 @@ public static class melvelinPort
 			// A click seen only through ClickedEXT since the last poll still counts as down for
 			// one frame. clickEvents index 1 is middle and 2 is right, while mouse[] uses 1 for
 			// right and 2 for middle.
-			ButtonState newLeft = (ButtonState)(nextMouse.LeftButton | clickEvents[0]);
-			ButtonState newMiddle = (ButtonState)(nextMouse.MiddleButton | clickEvents[ 1]);
-			ButtonState newRight = (ButtonState)(nextMouse.RightButton | clickEvents[ 2]);
-			ButtonState newX1 = (ButtonState)(nextMouse.XButton1 | clickEvents[ 3]);
-			ButtonState newX2 = (ButtonState)(nextMouse.XButton2 | clickEvents[ 4]);
+			ButtonState newLeft = nextMouse.LeftButton | clickEvents[0];
+			ButtonState newMiddle = nextMouse.MiddleButton | clickEvents[ 1];
+			ButtonState newRight = nextMouse.RightButton | clickEvents[ 2];
+			ButtonState newX1 = nextMouse.XButton1 | clickEvents[ 3];
+			ButtonState newX2 = nextMouse.XButton2 | clickEvents[ 4];
 			// Consumed, so each event counts for exactly one poll.
 			clickEvents[0] = ButtonState.Released;
 			clickEvents[1] = ButtonState.Released;

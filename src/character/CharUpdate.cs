@@ -3642,7 +3642,7 @@ namespace CharlieWin.character
                     float overDriveVal = overDrive;
                     if (c.charKeys.chargeVal * 0.7f > overDrive)
                     {
-                        overDrive = (float)c.charKeys.chargeVal * 0.7f * c.stats.relics.GetOverdriveSpeed();
+                        overDrive = c.charKeys.chargeVal * 0.7f * c.stats.relics.GetOverdriveSpeed();
                     }
                     if (overDrive >= 1 && overDriveVal < 1)
                     {

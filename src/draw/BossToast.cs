@@ -87,7 +87,7 @@ namespace CharlieWin.draw
 
             ToastMap toastMap = toastMgr.toasts[toastStr];
 
-            Vector2 loc = Game1.map.specialModeMgr.catalog.mode[(int)map.specialModes.SpecialModeCatalog.MODE_BOSSTOAST].destVec;
+            Vector2 loc = Game1.map.specialModeMgr.catalog.mode[map.specialModes.SpecialModeCatalog.MODE_BOSSTOAST].destVec;
             // Until Prepare has captured the scene there is nothing to draw, so this frame is
             // skipped.
             if (needsShot)
@@ -278,7 +278,7 @@ namespace CharlieWin.draw
             if (frame <= 0f)
             {
                 // When the splash ends, the boss toast special mode is handed an 8 second timer.
-                Game1.map.specialModeMgr.catalog.mode[(int)map.specialModes.SpecialModeCatalog.MODE_BOSSTOAST].frame = 8f;
+                Game1.map.specialModeMgr.catalog.mode[map.specialModes.SpecialModeCatalog.MODE_BOSSTOAST].frame = 8f;
             }
 
         }

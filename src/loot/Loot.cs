@@ -123,14 +123,14 @@ namespace CharlieWin.loot {
                 // The misc item's def is written before its extra data so the reader can pick the
                 // catalog entry that reads the rest.
                 netplay.NetPacker.WriteByte(writer, 4);
-                writer.Write((int)this.miscItem.def);
-                writer.Write((int)this.miscItem.flags);
+                writer.Write(this.miscItem.def);
+                writer.Write(this.miscItem.flags);
                 loot.miscItems.MiscItemCatalog.itemDef[this.miscItem.def].Write(writer, this.miscItem);
             }
             else
                         if (this.relic > -1) {
                 netplay.NetPacker.WriteByte(writer, 3);
-                writer.Write((int)this.relic); }
+                writer.Write(this.relic); }
             else
                 netplay.NetPacker.WriteByte(writer, 0);
 

@@ -36,7 +36,7 @@ namespace CharlieWin.netplay {
 		}
 		
 		private byte boolToByte(bool val, int p) {
-			byte b=(byte)(val?ONE:ZERO);
+			byte b=val?ONE:ZERO;
 			return (byte)(b*place[p]);
 		}
 }}
