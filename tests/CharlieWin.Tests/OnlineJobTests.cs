@@ -327,6 +327,8 @@ namespace CharlieWin.Tests
                 Play(host, () => Game1.lootMgr.loot[5].exists);
                 PacketReader reader = new PacketReader();
                 while (host.LocalGamers[0].IsDataAvailable) host.LocalGamers[0].ReceiveData(reader, out _);
+                // The press counts once the hero, standing, has the loot as its pickup target.
+                Play(host, () => me.pickup.pickup == 5);
                 game.Press("space");
                 bool asked = false;
                 Play(host, () =>
