@@ -24,41 +24,41 @@ namespace CharlieWin.particles.particles
 
 		public override void Update(Particle p)
 		{
-			float num = Game1.frameTime;
+			float frameTime = Game1.frameTime;
 			// Crowding cuts life: up to three extra decay steps at over 50, 100 and 150 particles.
 			if (Game1.pMan.totalParticles > 150)
 			{
-				p.frame -= num;
+				p.frame -= frameTime;
 			}
 			if (Game1.pMan.totalParticles > 100)
 			{
-				p.frame -= num;
+				p.frame -= frameTime;
 			}
 			if (Game1.pMan.totalParticles > 50)
 			{
-				p.frame -= num;
+				p.frame -= frameTime;
 			}
-			num = Particle.AdjustFrameTime(num, p);
-			p.rotation += num * p.rDir;
+			frameTime = Particle.AdjustFrameTime(frameTime, p);
+			p.rotation += frameTime * p.rDir;
 			float frame = p.frame;
-			p.frame -= num;
+			p.frame -= frameTime;
 			// Shark shooter mode uses lighter gravity, 900 instead of 1900.
 			if (Game1.map.specialModeMgr.IsSharkShooter())
 			{
-				p.traj.Z -= num * 900f;
+				p.traj.Z -= frameTime * 900f;
 			}
 			else
 			{
-				p.traj.Z -= num * 1900f;
+				p.traj.Z -= frameTime * 1900f;
 			}
-			p.traj.X -= num * 200f;
+			p.traj.X -= frameTime * 200f;
 			// Removed on dropping below height 5; it never lands.
 			if (p.loc.Z < 5f)
 			{
 				p.exists = false;
 				return;
 			}
-			p.loc += p.traj * num;
+			p.loc += p.traj * frameTime;
 			if (p.frame <= 0f)
 			{
 				p.exists = false;
@@ -67,20 +67,20 @@ namespace CharlieWin.particles.particles
 
 		public override void Draw(Particle p, float brite)
 		{
-			float num = 1f;
+			float alpha = 1f;
 			// Falling below height 50 fades alpha with height, e.g. 25 gives half.
 			if (p.traj.Z < 0f && p.loc.Z < 50f)
 			{
-				num = p.loc.Z / 50f;
+				alpha = p.loc.Z / 50f;
 			}
 			// The spin rate picks a blue tint or the scene brightness, so tint stays fixed per
 			// drop.
 			if ((int)(p.rDir * 5f) % 2 == 0)
 			{
-				Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), p.flags, new Vector2(1f, 1f) * p.size * MapEdit.ScrollManager.cannedDepth[0], p.rotation, 0.6f, 0.8f, 1f, 0.2f * num);
+				Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), p.flags, new Vector2(1f, 1f) * p.size * MapEdit.ScrollManager.cannedDepth[0], p.rotation, 0.6f, 0.8f, 1f, 0.2f * alpha);
 				return;
 			}
-			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), p.flags, new Vector2(1f, 1f) * p.size * MapEdit.ScrollManager.cannedDepth[0], p.rotation, brite * 0.9f, brite, brite, 0.2f * num);
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), p.flags, new Vector2(1f, 1f) * p.size * MapEdit.ScrollManager.cannedDepth[0], p.rotation, brite * 0.9f, brite, brite, 0.2f * alpha);
 		}
 	}
 }
