@@ -40,7 +40,6 @@ namespace CharlieWin.particles.particles
 			}
 			frameTime = Particle.AdjustFrameTime(frameTime, p);
 			p.rotation += frameTime * p.rDir;
-			float frame = p.frame;
 			p.frame -= frameTime;
 			// Shark shooter mode uses lighter gravity, 900 instead of 1900.
 			if (Game1.map.specialModeMgr.IsSharkShooter())
