@@ -47,10 +47,10 @@ namespace CharlieWin.particles.particles.glows
 				{
 					continue;
 				}
-				Vector3 vector = Game1.character[i].loc - p.loc;
+				Vector3 toChar = Game1.character[i].loc - p.loc;
 				// Touch box is 160 wide on X and Y, and reaches 200 below and 100 above the relic
 				// on Z.
-				if (!((double)vector.X < 80.0) || !((double)vector.X > -80.0) || !((double)vector.Y < 80.0) || !((double)vector.Y > -80.0) || !((double)vector.Z > -200.0) || !((double)vector.Z < 100.0))
+				if (!((double)toChar.X < 80.0) || !((double)toChar.X > -80.0) || !((double)toChar.Y < 80.0) || !((double)toChar.Y > -80.0) || !((double)toChar.Z > -200.0) || !((double)toChar.Z < 100.0))
 				{
 					continue;
 				}
@@ -69,30 +69,30 @@ namespace CharlieWin.particles.particles.glows
 		}
 		public override void Draw(Particle p, float brite)
 		{
-			float num = 1f;
+			float fade = 1f;
 			// Fades in over the first unit of frame and out over the last, after touch.
 			if ((double)p.frame > 29.0)
 			{
-				num = 30f - p.frame;
+				fade = 30f - p.frame;
 			}
 			if ((double)p.frame < 1.0)
 			{
-				num = p.frame;
+				fade = p.frame;
 			}
 			Vector2 screenLoc = ScrollManager.GetScreenLoc(p.loc + new Vector3(0f, 0f, (float)Math.Cos(p.frame) * 20f));
 			for (int i = 0; i < 16; i++)
 			{
-				Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 14, new Vector2(3f, 0.1f) * ScrollManager.cannedDepth[0] * p.size * new Vector2((float)Math.Cos(p.frame * 4f + (float)i) * 0.5f + 1.25f, 1f), p.rotation + p.frame * 0.5f + (float)i / 16f * (float)Math.PI, 0.4f, 0.5f, 1f, num * 0.4f);
+				Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 14, new Vector2(3f, 0.1f) * ScrollManager.cannedDepth[0] * p.size * new Vector2((float)Math.Cos(p.frame * 4f + (float)i) * 0.5f + 1.25f, 1f), p.rotation + p.frame * 0.5f + (float)i / 16f * (float)Math.PI, 0.4f, 0.5f, 1f, fade * 0.4f);
 			}
-			Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 14, new Vector2(1f, 1f) * ScrollManager.cannedDepth[0] * p.size * 2f, p.rotation + p.frame * 2f, 1f, 0.5f, 0.4f, num * 0.7f);
-			Game1.map.glowMgr.Add(1, screenLoc, 0.1f * num, 0.2f * num, 0.1f * num, 1f);
-			Game1.map.glowMgr.Add(0, ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc))), 0.3f * num, 0.3f * num, 0.3f * num, 0.4f);
-			Game1.lensFlareDraw.AddLensFlare(screenLoc, 1f * num, 1f * num, 1f * num, 1f);
+			Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 14, new Vector2(1f, 1f) * ScrollManager.cannedDepth[0] * p.size * 2f, p.rotation + p.frame * 2f, 1f, 0.5f, 0.4f, fade * 0.7f);
+			Game1.map.glowMgr.Add(1, screenLoc, 0.1f * fade, 0.2f * fade, 0.1f * fade, 1f);
+			Game1.map.glowMgr.Add(0, ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc))), 0.3f * fade, 0.3f * fade, 0.3f * fade, 0.4f);
+			Game1.lensFlareDraw.AddLensFlare(screenLoc, 1f * fade, 1f * fade, 1f * fade, 1f);
 			// Relic is drawn with alpha blending, then the additive batch is restored for later
 			// particles.
 			SpriteTools.End();
 			SpriteTools.BeginAlpha();
-			RelicMgr.DrawRelic(screenLoc, ScrollManager.cannedDepth[0] * 1f * num, p.flags);
+			RelicMgr.DrawRelic(screenLoc, ScrollManager.cannedDepth[0] * 1f * fade, p.flags);
 			SpriteTools.End();
 			SpriteTools.BeginAdditive();
 		}
