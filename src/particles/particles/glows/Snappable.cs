@@ -85,8 +85,8 @@ namespace CharlieWin.particles.particles.glows
 				Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 14, new Vector2(3f, 0.1f) * ScrollManager.cannedDepth[0] * p.size * new Vector2((float)Math.Cos(p.frame * 4f + (float)i) * 0.5f + 1.25f, 1f), p.rotation + p.frame * 0.5f + (float)i / 16f * (float)Math.PI, 0.4f, 0.5f, 1f, fade * 0.4f);
 			}
 			Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 14, new Vector2(1f, 1f) * ScrollManager.cannedDepth[0] * p.size * 2f, p.rotation + p.frame * 2f, 1f, 0.5f, 0.4f, fade * 0.7f);
-			Game1.map.glowMgr.Add(1, screenLoc, 0.1f * fade, 0.2f * fade, 0.1f * fade, 1f);
-			Game1.map.glowMgr.Add(0, ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc))), 0.3f * fade, 0.3f * fade, 0.3f * fade, 0.4f);
+			Game1.map.glowMgr.Add(MapEdit.glows.GlowMgr.GLOW_NORMAL, screenLoc, 0.1f * fade, 0.2f * fade, 0.1f * fade, 1f);
+			Game1.map.glowMgr.Add(MapEdit.glows.GlowMgr.GLOW_FLOOR, ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc))), 0.3f * fade, 0.3f * fade, 0.3f * fade, 0.4f);
 			Game1.lensFlareDraw.AddLensFlare(screenLoc, 1f * fade, 1f * fade, 1f * fade, 1f);
 			// Relic is drawn with alpha blending, then the additive batch is restored for later
 			// particles.
