@@ -24,13 +24,13 @@ namespace CharlieWin.particles.particles
 
 		public override void Update(Particle p)
 		{
-			float num = Game1.frameTime;
+			float frameTime = Game1.frameTime;
 			// Highway drift uses the raw frame time, before the per-particle adjustment.
 			p.loc.X -= Game1.map.specialModeMgr.HighwaySpeed() * Game1.frameTime;
-			num = Particle.AdjustFrameTime(num, p);
-			p.rotation += num * p.rDir;
-			float frame = p.frame;
-			p.frame -= num;
+			frameTime = Particle.AdjustFrameTime(frameTime, p);
+			p.rotation += frameTime * p.rDir;
+			float prevFrame = p.frame;
+			p.frame -= frameTime;
 			// In hotel mode lifetime never drops below 0.5, so these bits stay forever and keep
 			// blinking.
 			if (p.frame < 0.5f && Game1.map.specialModeMgr.IsHotelMode())
@@ -43,14 +43,14 @@ namespace CharlieWin.particles.particles
 				{
 					p.traj.X = (p.traj.Y = 0f);
 				}
-				p.traj.Z -= num * 2500f * Game1.map.gravity;
-				int i = p.flags;
+				p.traj.Z -= frameTime * 2500f * Game1.map.gravity;
+				int cell = p.flags;
 				// These five cells cap their fall at -400 and, on about 60% of half-second ticks,
 				// jump sideways with a new size and rotation, giving a fluttering fall.
-				if ((i == 23 || i == 24 || i == 25 || i == 308 || i == 309) && p.traj.Z < -400f)
+				if ((cell == 23 || cell == 24 || cell == 25 || cell == 308 || cell == 309) && p.traj.Z < -400f)
 				{
 					p.traj.Z = -400f;
-					if ((int)(p.frame * 2f) != (int)(frame * 2f) && Rand.CoinToss(0.6f))
+					if ((int)(p.frame * 2f) != (int)(prevFrame * 2f) && Rand.CoinToss(0.6f))
 					{
 						p.traj.X = Rand.GetRandomFloat(-600f, 600f);
 						p.size = Rand.GetRandomFloat(-1f, 1f);
@@ -75,7 +75,7 @@ namespace CharlieWin.particles.particles
 			{
 				p.traj = default(Vector3);
 			}
-			p.loc += p.traj * num;
+			p.loc += p.traj * frameTime;
 			if (p.frame <= 0f)
 			{
 				p.exists = false;
@@ -84,15 +84,15 @@ namespace CharlieWin.particles.particles
 
 		public override void Draw(Particle p, float brite)
 		{
-			int num = p.flags;
+			int cell = p.flags;
 			float rotation = 0f;
-			if (num < 0)
+			if (cell < 0)
 			{
 				return;
 			}
 			try
 			{
-				_ = Game1.drawMgr.GetSmashbitsTexture().cell[num];
+				_ = Game1.drawMgr.GetSmashbitsTexture().cell[cell];
 			}
 			catch
 			{
@@ -110,7 +110,7 @@ namespace CharlieWin.particles.particles
 				{
 					rotation = 0f;
 				}
-				Game1.drawMgr.GetSmashbitsTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), num, new Vector2(1f, 1f) * 0.8f * MapEdit.ScrollManager.cannedDepth[0], rotation, brite, brite, brite);
+				Game1.drawMgr.GetSmashbitsTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), cell, new Vector2(1f, 1f) * 0.8f * MapEdit.ScrollManager.cannedDepth[0], rotation, brite, brite, brite);
 			}
 		}
 	}
