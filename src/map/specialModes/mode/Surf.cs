@@ -116,9 +116,9 @@ namespace CharlieWin.map.specialModes.mode {
 				Game1.character[4].state = 1;
 			}
 			if (frame > 10 && prevFrame <= 10) Game1.character[4].exists = false;
-			bool flag = false;
-			if (Game1.map.mapScript.flags.Contains("bucketdone")) flag = true;
-			float a, b; Vector2 vel, vecG;
+			bool bucketDone = false;
+			if (Game1.map.mapScript.flags.Contains("bucketdone")) bucketDone = true;
+			float a, backSpeed; Vector2 vel, vecG;
 			// For the first 0.2 s, anyone standing is launched into the surf pose; surfFrame caps
 			// at 1 so this block stops running.
 			if (surfFrame < 1) {
@@ -142,16 +142,16 @@ namespace CharlieWin.map.specialModes.mode {
 				if (surfSpeed < surfSpeedGoal) surfSpeed = surfSpeedGoal;
 			}
 			a = surfSpeed;
-			// b is the part of a fixed 800 total speed that is not being scrolled; rocks and signs
+			// backSpeed is the part of a fixed 800 total speed that is not being scrolled; rocks and signs
 			// move by it in the opposite direction.
-			b = 800 - surfSpeed;
+			backSpeed = 800 - surfSpeed;
 			// Scroll runs along the slope direction (2.41, 1); e.g. at speed 500 and 1/60 s, vel
 			// is about (20.1, 8.3).
 			vel = Game1.frameTime * a * new Vector2(2.41f, 1);
-			vecG = Game1.frameTime * b * new Vector2(2.41f, 1) * -1;
+			vecG = Game1.frameTime * backSpeed * new Vector2(2.41f, 1) * -1;
 			// Smashables only scroll once the "bucketdone" flag is set, matching the zone segment,
 			// which also only moves then.
-			if (flag) for (int i = 0; i < Game1.sMan.smashable.Length; i++) {
+			if (bucketDone) for (int i = 0; i < Game1.sMan.smashable.Length; i++) {
 				if (Game1.sMan.smashable[i].exists) Game1.sMan.smashable[i].loc -= new Vector3(vel.X, vel.Y, 0);
 			}
 			for (int i = 0; i < Game1.character.Length; i++) { //keep characters at left side of screen
@@ -256,7 +256,7 @@ namespace CharlieWin.map.specialModes.mode {
 								// "bucketdone".
 								continue;
 							case 47: //zone
-								if (flag) {
+								if (bucketDone) {
 									seg.loc -= vel;
 									scrollLimX = seg.loc.X;
 									// When the zone segment reaches x<=0, the outro starts.
@@ -275,7 +275,7 @@ namespace CharlieWin.map.specialModes.mode {
 								if (seg.loc.X > 3000) seg.loc -= 1500 * new Vector2(2.41f, 1);
 								continue;
 							default:
-								if (iLayer == 1 && !flag && (deadZone || tex.cell[seg.idx].flags == 24)) break;
+								if (iLayer == 1 && !bucketDone && (deadZone || tex.cell[seg.idx].flags == 24)) break;
 								seg.loc -= vel;
 								break;
 						}
