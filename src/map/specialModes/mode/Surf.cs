@@ -118,7 +118,7 @@ namespace CharlieWin.map.specialModes.mode {
 			if (frame > 10 && prevFrame <= 10) Game1.character[4].exists = false;
 			bool bucketDone = false;
 			if (Game1.map.mapScript.flags.Contains("bucketdone")) bucketDone = true;
-			float a, backSpeed; Vector2 vel, vecG;
+			float backSpeed; Vector2 vel, vecG;
 			// For the first 0.2 s, anyone standing is launched into the surf pose; surfFrame caps
 			// at 1 so this block stops running.
 			if (surfFrame < 1) {
@@ -141,13 +141,12 @@ namespace CharlieWin.map.specialModes.mode {
 				surfSpeed -= Game1.frameTime * 700;
 				if (surfSpeed < surfSpeedGoal) surfSpeed = surfSpeedGoal;
 			}
-			a = surfSpeed;
 			// backSpeed is the part of a fixed 800 total speed that is not being scrolled; rocks and signs
 			// move by it in the opposite direction.
 			backSpeed = 800 - surfSpeed;
 			// Scroll runs along the slope direction (2.41, 1); e.g. at speed 500 and 1/60 s, vel
 			// is about (20.1, 8.3).
-			vel = Game1.frameTime * a * new Vector2(2.41f, 1);
+			vel = Game1.frameTime * surfSpeed * new Vector2(2.41f, 1);
 			vecG = Game1.frameTime * backSpeed * new Vector2(2.41f, 1) * -1;
 			// Smashables only scroll once the "bucketdone" flag is set, matching the zone segment,
 			// which also only moves then.
