@@ -222,7 +222,7 @@ namespace CharlieWin.map.specialModes.mode {
 				for (int i = 0; i < Game1.pMan.particle.Length; i++) {
 					if (Game1.pMan.particle[i].exists) {
 						switch (Game1.pMan.particle[i].type) {
-							case 5:
+							case ParticleCatalog.WEAPON:
 								break;
 							default:
 								Game1.pMan.particle[i].loc -= new Vector3(vel.X, vel.Y, 0);
