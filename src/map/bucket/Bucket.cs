@@ -113,8 +113,7 @@ namespace CharlieWin.map.bucket
 			bool canAdd;
 			if (throttle)
 			{
-				int mode = throttleMode;
-				switch (mode)
+				switch (throttleMode)
 				{
 				// Mode 2 counts down in every frame, not only on the 0.1–0.2 s refresh ticks, and
 				// returns to mode 0 once it runs out.
