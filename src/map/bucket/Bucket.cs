@@ -117,11 +117,11 @@ namespace CharlieWin.map.bucket
 				{
 				// Mode 2 counts down in every frame, not only on the 0.1–0.2 s refresh ticks, and
 				// returns to mode 0 once it runs out.
-				case 2:
+				case THROTTLE_WAIT_WHILE_EMPTY:
 					throttleFrame -= Game1.frameTime;
 					if (throttleFrame < 0f)
 					{
-						throttleMode = 0;
+						throttleMode = THROTTLE_ADD_MONSTERS;
 					}
 					break;
 				}
@@ -188,23 +188,23 @@ namespace CharlieWin.map.bucket
 				// only inducers remain. Mode 2 then holds for a further 10–15 s.
 				switch (throttleMode)
 				{
-				case 0:
+				case THROTTLE_ADD_MONSTERS:
 					// Dolls don't take up screen slots.
 					if (activeCount - dollCount >= maxInScreen)
 					{
-						throttleMode = 1;
+						throttleMode = THROTTLE_RUN_OUT_OF_MONSTERS;
 						canAdd = false;
 					}
 					break;
-				case 1:
+				case THROTTLE_RUN_OUT_OF_MONSTERS:
 					canAdd = false;
 					if (!hasOrdinary)
 					{
-						throttleMode = 2;
+						throttleMode = THROTTLE_WAIT_WHILE_EMPTY;
 						throttleFrame = Rand.GetRandomFloat(10f, 15f);
 					}
 					break;
-				case 2:
+				case THROTTLE_WAIT_WHILE_EMPTY:
 					canAdd = false;
 					break;
 				}
