@@ -213,15 +213,15 @@ namespace CharlieWin.map.bucket
 			{
 				return;
 			}
-			int randomInt = Rand.GetRandomInt(0, totalTypes);
-			if (Game1.monsterMgr.GetMonsterDef(type[randomInt]).flags == 4)
+			int typeIdx = Rand.GetRandomInt(0, totalTypes);
+			if (Game1.monsterMgr.GetMonsterDef(type[typeIdx]).flags == 4)
 			{
 				// No more than one foe of this flagged kind should be present, or none in broom
 				// mode. When over the limit the next type is tried, which may have the same flag.
 				int limit = ((!Game1.map.specialModeMgr.IsBrooms()) ? 1 : 0);
 				if (limitedCount > limit)
 				{
-					randomInt = (randomInt + 1) % totalTypes;
+					typeIdx = (typeIdx + 1) % totalTypes;
 				}
 			}
 			int idx = -1;
@@ -232,7 +232,7 @@ namespace CharlieWin.map.bucket
 			}
 			else
 			{
-				idx = MakeMonster(type[randomInt], dropIn);
+				idx = MakeMonster(type[typeIdx], dropIn);
 			}
 			// In soft buckets an off-screen spawn is moved to a random X across the map, about
 			// 1280 units per map x-unit. If it is still off screen and the ground is clear 5
