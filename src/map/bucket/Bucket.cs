@@ -295,14 +295,14 @@ namespace CharlieWin.map.bucket
 			Vector2 rightEdge = MapEdit.ScrollManager.GetRealLoc(new Vector2(MapEdit.ScrollManager.screenSize.X + 50f, 0f));
 			Vector3 spawnLoc = default(Vector3);
 			spawnLoc = ((Rand.CoinToss(0.5f) && leftEdge.X > 50f && !forceRight) ? Rand.GetRandomVec3(leftEdge.X, leftEdge.X, 700f, 1000f, 0f, 0f) : Rand.GetRandomVec3(rightEdge.X, rightEdge.X, 700f, 1000f, 0f, 0f));
-			if (Game1.map.specialModeMgr.mode == 70)
+			if (Game1.map.specialModeMgr.mode == specialModes.SpecialModeCatalog.MODE_ONE_MODE)
 			{
 				dropIn = true;
 			}
 			if (dropIn)
 			{
 				spawnLoc = Rand.GetRandomVec3(leftEdge.X, rightEdge.X, 700f, 1000f, 2000f, 2000f);
-				if (Game1.map.specialModeMgr.mode == 70)
+				if (Game1.map.specialModeMgr.mode == specialModes.SpecialModeCatalog.MODE_ONE_MODE)
 				{
 					spawnLoc.X = Rand.GetRandomFloat(leftEdge.X, leftEdge.X + 400f);
 				}
