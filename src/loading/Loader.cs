@@ -126,8 +126,8 @@ namespace CharlieWin.loading
 			// master.zcm begins with an Int32 count followed by that many serialized XTexture
 			// records.
 			BinaryReader binaryReader = new BinaryReader(File.Open("gfx/master.zcm", FileMode.Open, FileAccess.Read));
-			int num = binaryReader.ReadInt32();
-			for (int i = 0; i < num; i++)
+			int sheetCount = binaryReader.ReadInt32();
+			for (int i = 0; i < sheetCount; i++)
 			{
                 // Each sheet gets its own ContentManager, so sheets can be loaded and unloaded
                 // independently of the shared Content.
@@ -302,14 +302,14 @@ namespace CharlieWin.loading
 
 		public void Draw()
 		{
-			float num = 1f;
+			float alpha = 1f;
 			if (loadFrame < 1f)
 			{
-				num = loadFrame;
+				alpha = loadFrame;
 			}
 			if (isLoaded)
 			{
-				num = 1f - loadOutFrame;
+				alpha = 1f - loadOutFrame;
 			}
 			SpriteTools.BeginAlpha();
             // needMainPlayerFrame starts at -1 and nothing here raises it, so this branch stays
@@ -320,11 +320,11 @@ namespace CharlieWin.loading
                 {
                     // Fades up then down over the 0 to 1 range, for example 0.75 gives an alpha of
                     // 0.5.
-                    num = (1f - needMainPlayerFrame) * 2;
+                    alpha = (1f - needMainPlayerFrame) * 2;
                 }
                 else
                 {
-                    num = needMainPlayerFrame * 2;
+                    alpha = needMainPlayerFrame * 2;
                 }
                 DrawRoms();
             }else
@@ -334,13 +334,13 @@ namespace CharlieWin.loading
 				// out over the final 0.5.
 				if (loadFrame < 3f)
 				{
-					num = GetLoadFrameAlpha(loadFrame);
-					SpriteTools.sprite.Draw(Game1.skaLogoTex, ScrollManager.screenSize / 2f, new Rectangle?(new Rectangle(0, 0, 400, 268)), new Color(new Vector4(1f, num, num, num)), 0f, new Vector2(200f, 134f), 1f, SpriteEffects.None, 1f);
+					alpha = GetLoadFrameAlpha(loadFrame);
+					SpriteTools.sprite.Draw(Game1.skaLogoTex, ScrollManager.screenSize / 2f, new Rectangle?(new Rectangle(0, 0, 400, 268)), new Color(new Vector4(1f, alpha, alpha, alpha)), 0f, new Vector2(200f, 134f), 1f, SpriteEffects.None, 1f);
 				}
 				else if (loadFrame < 6f)
 				{
-					num = GetLoadFrameAlpha(loadFrame - 3f);
-					SpriteTools.sprite.Draw(Game1.trrLogoTex, ScrollManager.screenSize / 2f, new Rectangle?(new Rectangle(0, 0, 552, 600)), new Color(new Vector4(1f, num, num, num)), 0f, new Vector2(276f, 300f), 1f, SpriteEffects.None, 1f);
+					alpha = GetLoadFrameAlpha(loadFrame - 3f);
+					SpriteTools.sprite.Draw(Game1.trrLogoTex, ScrollManager.screenSize / 2f, new Rectangle?(new Rectangle(0, 0, 552, 600)), new Color(new Vector4(1f, alpha, alpha, alpha)), 0f, new Vector2(276f, 300f), 1f, SpriteEffects.None, 1f);
 				}
                 else if (loadFrame < 14)
                 {
@@ -351,27 +351,27 @@ namespace CharlieWin.loading
                 }
                 else if (loadFrame < 19)
                 {
-                    num = 1f;
+                    alpha = 1f;
                     // The notice fades in from 14 to 14.5 and out from 18.5 to 19, for example
                     // 18.75 gives an alpha of 0.5.
                     if (loadFrame < 14.5f)
-                        num = (loadFrame - 14f) * 2f;
+                        alpha = (loadFrame - 14f) * 2f;
                     if (loadFrame > 18.5f)
-                        num = (19f - loadFrame) * 2f;
+                        alpha = (19f - loadFrame) * 2f;
 
                  
                     for (int i = 0; i < 5; i++)
                     {
                         // Lines sit 35 pixels apart, with an extra 30 pixel gap after the second
                         // line.
-                        Text.DrawText(autoSaveStr[i], ScrollManager.screenSize / 2 + new Vector2(0, -200 + i * 35 + (i > 1 ? 30 : 0)), new Color(1, num, num, num), 0.9f, 1);
+                        Text.DrawText(autoSaveStr[i], ScrollManager.screenSize / 2 + new Vector2(0, -200 + i * 35 + (i > 1 ? 30 : 0)), new Color(1, alpha, alpha, alpha), 0.9f, 1);
                     }
                      
                     if (Game1.textures["sprites"].IsContentLoaded())
                     {
                         // Sprite 157 rotates at twice the clock rate and is drawn only once its
                         // sheet is loaded.
-                        Game1.textures["sprites"].Draw(ScrollManager.screenSize / 2 + new Vector2(0, 100), 157, new Vector2(1, 1) * 0.9f, loadFrame * 2,1,num,num,num);
+                        Game1.textures["sprites"].Draw(ScrollManager.screenSize / 2 + new Vector2(0, 100), 157, new Vector2(1, 1) * 0.9f, loadFrame * 2,1,alpha,alpha,alpha);
                     }
                 }
 				// Background loading is drawn only after loadFrame passes 19, which is 17 plus 2.
