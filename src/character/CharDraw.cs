@@ -816,9 +816,9 @@ namespace CharlieWin.character{
                             if (w < RELIC_BASE)
                             {
                                 //swishes
-                                for (int num = 0; num < Game1.weapons.catalog[w].swish.Length; num++)
+                                for (int swishIdx = 0; swishIdx < Game1.weapons.catalog[w].swish.Length; swishIdx++)
                                 {
-                                    if (Game1.weapons.catalog[w].swish[num].exists)
+                                    if (Game1.weapons.catalog[w].swish[swishIdx].exists)
                                     {
                                         XTexture weapsTex = (Game1.drawMgr.GetWeaponsTexture());
                                         tex = weapsTex.GetTexture();
@@ -830,12 +830,12 @@ namespace CharlieWin.character{
                                         if (!doFlip)//flippin it
                                             origin.X = dest.Width - origin.X;
                                         SpriteTools.sprite.Draw(tex, drawFrameLoc, dest, new Color(
-                                                Game1.weapons.catalog[w].swish[num].r * brite,
-                                                Game1.weapons.catalog[w].swish[num].g * brite,
-                                                Game1.weapons.catalog[w].swish[num].b * brite,
-                                                Game1.weapons.catalog[w].swish[num].a), rotation,
+                                                Game1.weapons.catalog[w].swish[swishIdx].r * brite,
+                                                Game1.weapons.catalog[w].swish[swishIdx].g * brite,
+                                                Game1.weapons.catalog[w].swish[swishIdx].b * brite,
+                                                Game1.weapons.catalog[w].swish[swishIdx].a), rotation,
                                                 origin,
-                                                drawFrameScaling * Game1.weapons.catalog[w].swish[num].scale, doFlip ? SpriteEffects.None : SpriteEffects.FlipHorizontally, 1f);
+                                                drawFrameScaling * Game1.weapons.catalog[w].swish[swishIdx].scale, doFlip ? SpriteEffects.None : SpriteEffects.FlipHorizontally, 1f);
                                     }
                                 }
                             }
@@ -1845,10 +1845,10 @@ namespace CharlieWin.character{
                     rot -= 6.28f;
 
                 rot /= 6.28f;
-                for (int num = 0; num < 2; num++)
+                for (int ring = 0; ring < 2; ring++)
                 {
                     float a = rot;
-                    a += ((float)num) * 0.5f;
+                    a += ((float)ring) * 0.5f;
                     while (a > 1)
                     {
                         a--;
@@ -1883,7 +1883,7 @@ namespace CharlieWin.character{
 
                     if (c.buffs.doub)
                         Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.GetScreenLoc(new Vector3(c.loc.X, c.loc.Y, gc), 0),
-                       (num == 0) ? 34 : 89, new Vector2(1, 1) * ScrollManager.cannedDepth[0] * (1 + a) * 0.8f, 0,
+                       (ring == 0) ? 34 : 89, new Vector2(1, 1) * ScrollManager.cannedDepth[0] * (1 + a) * 0.8f, 0,
                        0.1f * brite,
                        (0.9f) * brite - a,
                        1 * brite, 1);
