@@ -139,11 +139,11 @@ namespace CharlieWin.character{
 
             if (Game1.map.specialModeMgr.IsFunleashed() && c.ID >= 4 && c.ID < 8 && brite > 0f)
             {
-                ( Game1.map.specialModeMgr.catalog.mode[11] as Funleashed).DrawLeash(c);
+                ( Game1.map.specialModeMgr.catalog.mode[map.specialModes.SpecialModeCatalog.MODE_FUNLEASHED] as Funleashed).DrawLeash(c);
             }
             if (Game1.map.specialModeMgr.IsBirdemic() && c.ID < 4 && brite > 0f)
             {
-                (Game1.map.specialModeMgr.catalog.mode[13] as map.specialModes.mode.Birdemic).DrawRope(c);
+                (Game1.map.specialModeMgr.catalog.mode[map.specialModes.SpecialModeCatalog.MODE_BIRDEMIC] as map.specialModes.mode.Birdemic).DrawRope(c);
             }
 
             Vector2 drawLoc = ScrollManager.GetScreenLoc(loc,0);
@@ -576,11 +576,11 @@ namespace CharlieWin.character{
                     Vector3 dif = new Vector3(drawFrameLoc.X - drawLoc.X, drawFrameLoc.Y - drawLoc.Y, -80) / ScrollManager.cannedDepth[0];
                     if (frame.part[z].idx - 1000 == 89)
                     {
-                        map.specialModes.mode.Birdemic.DrawRopeActual(c.loc + dif, 32f / 60f + (c.loc.Z - Game1.Map().GetGround(c.loc)) * 0.0015f, ((map.specialModes.mode.Birdemic)Game1.map.specialModeMgr.catalog.mode[13]).scrollLimLocY);
+                        map.specialModes.mode.Birdemic.DrawRopeActual(c.loc + dif, 32f / 60f + (c.loc.Z - Game1.Map().GetGround(c.loc)) * 0.0015f, ((map.specialModes.mode.Birdemic)Game1.map.specialModeMgr.catalog.mode[map.specialModes.SpecialModeCatalog.MODE_BIRDEMIC]).scrollLimLocY);
                     }
                     else
                     {
-                        map.specialModes.mode.Birdemic.DrawRopeActual(c.loc + dif, 1f, ((map.specialModes.mode.Birdemic)Game1.map.specialModeMgr.catalog.mode[13]).scrollLimLocY);
+                        map.specialModes.mode.Birdemic.DrawRopeActual(c.loc + dif, 1f, ((map.specialModes.mode.Birdemic)Game1.map.specialModeMgr.catalog.mode[map.specialModes.SpecialModeCatalog.MODE_BIRDEMIC]).scrollLimLocY);
                     }
 
                     tex = null;
@@ -958,7 +958,7 @@ namespace CharlieWin.character{
                             Vector2 dif = drawFrameLoc - drawLoc;
                             dif /= ScrollManager.cannedDepth[0];
 
-                            ((map.specialModes.mode.OneMode)Game1.map.specialModeMgr.catalog.mode[70]).
+                            ((map.specialModes.mode.OneMode)Game1.map.specialModeMgr.catalog.mode[map.specialModes.SpecialModeCatalog.MODE_ONE_MODE]).
                                 SetGoalArmsOff(dif);
                         }
                     }
@@ -997,7 +997,7 @@ namespace CharlieWin.character{
                     {
                         float driftAmount = 0f;
 
-                        float f2 = Game1.map.specialModeMgr.catalog.mode[61].frame;
+                        float f2 = Game1.map.specialModeMgr.catalog.mode[map.specialModes.SpecialModeCatalog.MODE_OTHELLO].frame;
                         if (Game1.map.specialModeMgr.GetOthello() == 1)
                         {
                             if (f2 < 1)
