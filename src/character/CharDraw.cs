@@ -874,7 +874,7 @@ namespace CharlieWin.character{
                 }
                 else if (frame.part[z].idx < 256)
                 {//goobones
-                    int t = frame.part[z].idx - 192;
+                    int boneCell = frame.part[z].idx - 192;
 
                     if (bones == GOOBONES)
                     {
@@ -882,8 +882,8 @@ namespace CharlieWin.character{
                         {
                             XTexture myT = Game1.textures["goobones"];
                             tex = myT.GetTexture();
-                            dest = myT.GetSpriteRect(t);
-                            origin = myT.GetSpriteOrigin(t);
+                            dest = myT.GetSpriteRect(boneCell);
+                            origin = myT.GetSpriteOrigin(boneCell);
                             origin.X -= dest.X;
                             origin.Y -= dest.Y;
 
@@ -901,8 +901,8 @@ namespace CharlieWin.character{
                         {
                             XTexture myT = Game1.textures["blackbones"];
                             tex = myT.GetTexture();
-                            dest = myT.GetSpriteRect(t);
-                            origin = myT.GetSpriteOrigin(t);
+                            dest = myT.GetSpriteRect(boneCell);
+                            origin = myT.GetSpriteOrigin(boneCell);
                             origin.X -= dest.X;
                             origin.Y -= dest.Y;
 
@@ -997,15 +997,15 @@ namespace CharlieWin.character{
                     {
                         float driftAmount = 0f;
 
-                        float f2 = Game1.map.specialModeMgr.catalog.mode[map.specialModes.SpecialModeCatalog.MODE_OTHELLO].frame;
+                        float othelloFrame = Game1.map.specialModeMgr.catalog.mode[map.specialModes.SpecialModeCatalog.MODE_OTHELLO].frame;
                         if (Game1.map.specialModeMgr.GetOthello() == 1)
                         {
-                            if (f2 < 1)
-                                driftAmount = 1 - f2;
+                            if (othelloFrame < 1)
+                                driftAmount = 1 - othelloFrame;
                         }
                         else
                         {
-                            driftAmount = f2;
+                            driftAmount = othelloFrame;
                             if (driftAmount > 1)
                                 driftAmount = 1;
                         }
