@@ -18,7 +18,7 @@ namespace CharlieWin.map.specialModes.mode {
 		float scrollLimX;
 		internal override bool GetFriendlyFireBlock() { return true; }
 		public override void Init() {
-			mode = 2;
+			mode = MODE_NORMAL;
 			frame = 0;
 			surfFrame = 0;
 			surfSpeed = 0;
@@ -28,12 +28,12 @@ namespace CharlieWin.map.specialModes.mode {
 			base.Init();
 		}
 		internal override bool GetClientCanSmash() { return true; }
-		internal override bool GetHideHUD() { if (mode == 1) return true; else if (mode == 2 && frame < 10) return true; return false; }
-		internal override bool GetCinemaBars() { if (mode == 2 && frame < 10) return true; else if (mode == 1) return true; return false; }
+		internal override bool GetHideHUD() { if (mode == MODE_OUT) return true; else if (mode == MODE_NORMAL && frame < 10) return true; return false; }
+		internal override bool GetCinemaBars() { if (mode == MODE_NORMAL && frame < 10) return true; else if (mode == MODE_OUT) return true; return false; }
 		internal override void DrawBack() { Game1.map.mapBack.Draw(1, 1); }
-		public override void Outit() { mode = 1; frame = 0; base.Outit(); }
+		public override void Outit() { mode = MODE_OUT; frame = 0; base.Outit(); }
 		internal override bool CanJoin() { return false; }
-		public override int GetCharMove(int ID) { if (mode == 0 || mode == 1) return 1; return 0; }
+		public override int GetCharMove(int ID) { if (mode == MODE_IN || mode == MODE_OUT) return CHAR_MOVE_RIGHT; return CHAR_MOVE_NONE; }
 		/// <summary>
 		/// Camera pans from the current view to (800,-1000) at zoom -13 over frames 3-5, holds
 		/// until 8, then eases back by 10.
@@ -78,7 +78,7 @@ namespace CharlieWin.map.specialModes.mode {
 			base.ClientNetReceive(reader);
 		}
 		internal override void DrawFore() {
-			if (mode == 1 && frame > 1) {
+			if (mode == MODE_OUT && frame > 1) {
 				SpriteTools.BeginAdditive();
 				// Additive white fade: alpha rises from 0 at frame 1 to 1 at frame 3, which is
 				// when EndMap runs.
@@ -320,7 +320,7 @@ namespace CharlieWin.map.specialModes.mode {
 			// "surfwin" is set once, on the frame scrollLimX crosses below 0.
 			if (scrollLimX < 0 && prevScrollLimX >= 0) Game1.map.mapScript.SetFlag("surfwin");
 			switch (mode) {
-				case 1:
+				case MODE_OUT:
 					if (frame > 1 && prevFrame <= 1) Game1.slowTime = 1f;
 					if (frame > 3) {
 						// frame is clamped at 3 so the white fade stays fully opaque while the
