@@ -200,7 +200,7 @@ namespace CharlieWin.map.specialModes.mode {
 				MapEdit.map.Seg seg = Game1.Map().layer[1].seg[iLaySeg];
 				// Flag 24 segments are launch ramps: grounded or low, not yet launched characters
 				// inside one are sent flying.
-				if (seg == null || Game1.textures[seg.texture].cell[seg.idx].flags != 24) continue;
+				if (seg == null || Game1.textures[seg.texture].cell[seg.idx].flags != SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_RAMP) continue;
 				for (int iChar = 0; iChar < Game1.character.Length; iChar++) {
 					Character c = Game1.character[iChar];
 					if (c.exists && (c.state == 0 || (c.loc.Z < 200 && c.traj.Z < 2000))) {
@@ -248,13 +248,13 @@ namespace CharlieWin.map.specialModes.mode {
 						if (seg == null) continue;
 						SheetEdit.TextureSheet.XTexture tex = Game1.textures[seg.texture];
 						switch (tex.cell[seg.idx].flags) { //segAction
-							case 46:
+							case SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_FLAG_SCROLL:
 								deadZone = true;
 								// A flag 46 segment marks the later segments of this layer as a
 								// dead zone; ramps and dead-zone pieces on layer 1 stay put until
 								// "bucketdone".
 								continue;
-							case 47: //zone
+							case SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_SCROLL_LIM: //zone
 								if (bucketDone) {
 									seg.loc -= vel;
 									scrollLimX = seg.loc.X;
@@ -274,16 +274,16 @@ namespace CharlieWin.map.specialModes.mode {
 								if (seg.loc.X > 3000) seg.loc -= 1500 * new Vector2(2.41f, 1);
 								continue;
 							default:
-								if (iLayer == 1 && !bucketDone && (deadZone || tex.cell[seg.idx].flags == 24)) break;
+								if (iLayer == 1 && !bucketDone && (deadZone || tex.cell[seg.idx].flags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_RAMP)) break;
 								seg.loc -= vel;
 								break;
 						}
 						// Only segments between a flag 25 and a flag 26 marker wrap forward once
 						// past x=-1000; layer 0 loops 2000 units, others 1500.
-						if (!linkedToPrev && tex.cell[seg.idx].flags == 25) linkedToPrev = true; //clsLink
+						if (!linkedToPrev && tex.cell[seg.idx].flags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_SCROLLING) linkedToPrev = true; //clsLink
 						if (!linkedToPrev) continue;
-						if (tex.cell[seg.idx].flags == 26) linkedToPrev = false; //clsNoLink
-						if (seg.loc.X < -1000 && tex.cell[seg.idx].flags != 24) {
+						if (tex.cell[seg.idx].flags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_NOSCROLLING) linkedToPrev = false; //clsNoLink
+						if (seg.loc.X < -1000 && tex.cell[seg.idx].flags != SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_RAMP) {
 							if (iLayer == 0) seg.loc += 2000 * new Vector2(2.41f, 1);
 							else seg.loc += 1500 * new Vector2(2.41f, 1);
 						}
@@ -301,7 +301,7 @@ namespace CharlieWin.map.specialModes.mode {
 						SheetEdit.TextureSheet.XTexture tex = Game1.textures[seg.texture];
 						int flags = tex.cell[seg.idx].flags;
 						switch (flags) {
-							case 47: //zone
+							case SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_SCROLL_LIM: //zone
 								scrollLimX = seg.loc.X;
 								break;
 							case 62: //sign
