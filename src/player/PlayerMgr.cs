@@ -1203,7 +1203,7 @@ namespace CharlieWin.player
         /// </summary>
         private void NewPlayerClick(Player p, bool inGame)
         {
-            int a = -1;
+            int charSlot = -1;
 
             if (CharlieWin.netplay.NetSession.IsNetMode())
             {
@@ -1213,7 +1213,7 @@ namespace CharlieWin.player
                     CharlieWin.character.Character ply = Game1.gamerPlayerMap.GetLocalPlayerGamer(p);
                     if (ply != null)
                     {
-                        a = ply.ID;
+                        charSlot = ply.ID;
                     }
                 }
                 else
@@ -1221,21 +1221,21 @@ namespace CharlieWin.player
                     CharlieWin.character.Character ply = Game1.gamerPlayerMap.GetLocalPlayerGamer(p);
                     if (ply != null)
                     {
-                        a = ply.ID;
+                        charSlot = ply.ID;
                     }
                 }
             }
             else
             {
-                a = Game1.gamerPlayerMap.GetAvailable();
+                charSlot = Game1.gamerPlayerMap.GetAvailable();
             }
 
-            if (a > -1)
+            if (charSlot > -1)
             {
                 p.state = 2;
-                Game1.gamerPlayerMap.charID[a].playerID = p.ID;
-                Game1.gamerPlayerMap.charID[a].local = true;
-                Game1.gamerPlayerMap.charID[a].active = true;
+                Game1.gamerPlayerMap.charID[charSlot].playerID = p.ID;
+                Game1.gamerPlayerMap.charID[charSlot].local = true;
+                Game1.gamerPlayerMap.charID[charSlot].active = true;
 
                 if (inGame)
                 {
