@@ -57,14 +57,14 @@ namespace CharlieWin.map.specialModes.mode
 		{
 			// The panel fades out as scroll X goes from 4400 to 5400: (5400-4400)/1000 gives full
 			// opacity, and the value is clamped to the range 0 to 1.
-			float val = (5400f - MapEdit.ScrollManager.scroll.X) / 1000f;
-			if (val > 1f)
+			float panelAlpha = (5400f - MapEdit.ScrollManager.scroll.X) / 1000f;
+			if (panelAlpha > 1f)
 			{
-				val = 1f;
+				panelAlpha = 1f;
 			}
-			if (val < 0f)
+			if (panelAlpha < 0f)
 			{
-				val = 0f;
+				panelAlpha = 0f;
 			}
 			if (mode == 0)
 			{
@@ -102,11 +102,11 @@ namespace CharlieWin.map.specialModes.mode
 					{
 						fadeIn = 1f;
 					}
-					Vector2 vector = MapEdit.ScrollManager.screenSize / 2f;
-					vector.Y = 100f;
-					vector.X += (i - 2) * 100f;
-					Game1.drawMgr.GetSpritesTexture().Draw(vector, 14, new Vector2(1f, 1f), 0f, 1f, 1f, 1f, fadeIn * val);
-					loot.RelicMgr.DrawRelic(vector, 1f, relicIdx, fadeIn * val);
+					Vector2 relicLoc = MapEdit.ScrollManager.screenSize / 2f;
+					relicLoc.Y = 100f;
+					relicLoc.X += (i - 2) * 100f;
+					Game1.drawMgr.GetSpritesTexture().Draw(relicLoc, 14, new Vector2(1f, 1f), 0f, 1f, 1f, 1f, fadeIn * panelAlpha);
+					loot.RelicMgr.DrawRelic(relicLoc, 1f, relicIdx, fadeIn * panelAlpha);
 					bool owned = false;
 					// A relic counts as held if any existing player among the four owns it.
 					for (int j = 0; j < 4; j++)
@@ -127,8 +127,8 @@ namespace CharlieWin.map.specialModes.mode
 						{
 							checkAlpha = 1f;
 						}
-						Game1.drawMgr.GetSpritesTexture().Draw(vector + new Vector2(0f, 48f), 14, new Vector2(1f, 1f) * 0.4f, 0f, 1f, 1f, 1f, checkAlpha * val);
-						Game1.drawMgr.GetSpritesTexture().Draw(vector + new Vector2(0f, 48f), 108, new Vector2(1f, 1f) * 0.4f, 0f, 1f, 1f, 1f, checkAlpha * val);
+						Game1.drawMgr.GetSpritesTexture().Draw(relicLoc + new Vector2(0f, 48f), 14, new Vector2(1f, 1f) * 0.4f, 0f, 1f, 1f, 1f, checkAlpha * panelAlpha);
+						Game1.drawMgr.GetSpritesTexture().Draw(relicLoc + new Vector2(0f, 48f), 108, new Vector2(1f, 1f) * 0.4f, 0f, 1f, 1f, 1f, checkAlpha * panelAlpha);
 						continue;
 					}
 					float crossAlpha = age - 0.5f;
@@ -138,7 +138,7 @@ namespace CharlieWin.map.specialModes.mode
 						{
 							crossAlpha = 1f;
 						}
-						Game1.drawMgr.GetSpritesTexture().Draw(vector, 107, new Vector2(1f, 1f), 0f, 1f, 1f, 1f, crossAlpha * val);
+						Game1.drawMgr.GetSpritesTexture().Draw(relicLoc, 107, new Vector2(1f, 1f), 0f, 1f, 1f, 1f, crossAlpha * panelAlpha);
 					}
 				}
 				SpriteTools.End();
@@ -272,8 +272,8 @@ namespace CharlieWin.map.specialModes.mode
 			// same box.
 			if (Game1.character[c.ID + 4].exists && inReady[c.ID] <= 0f)
 			{
-				Vector3 vector = c.loc - Game1.character[c.ID + 4].loc;
-				if ((double)vector.X > -100.0 && (double)vector.X < 100.0 && (double)vector.Y < 50.0 && (double)vector.Y > -50.0)
+				Vector3 toCrossbow = c.loc - Game1.character[c.ID + 4].loc;
+				if ((double)toCrossbow.X > -100.0 && (double)toCrossbow.X < 100.0 && (double)toCrossbow.Y < 50.0 && (double)toCrossbow.Y > -50.0)
 				{
 					return MapEdit.ScrollManager.GetScreenLoc(Game1.character[c.ID + 4].loc);
 				}
@@ -333,7 +333,7 @@ namespace CharlieWin.map.specialModes.mode
 			// 47 is taken as the offset. Segments inside a 25 to 26 loop span move back by that
 			// offset, and all other segments drop 4000 below view.
 			MapEdit.map.Map map = Game1.map.Map();
-			float val = 0f;
+			float scrollLimY = 0f;
 			Game1.map.specialModeMgr.ClearPits();
 			for (int i = 0; i < 3; i++)
 			{
@@ -343,36 +343,36 @@ namespace CharlieWin.map.specialModes.mode
 					MapEdit.map.Seg seg = layer.seg[j];
 					if (seg != null && Game1.textures[seg.texture].cell[seg.idx].flags == 47)
 					{
-						val = seg.loc.Y;
+						scrollLimY = seg.loc.Y;
 					}
 				}
 			}
 			for (int k = 0; k < 3; k++)
 			{
-				MapEdit.map.Layer layer2 = map.layer[k];
+				MapEdit.map.Layer layer = map.layer[k];
 				bool inLoop = false;
-				for (int l = 0; l < layer2.seg.Length; l++)
+				for (int l = 0; l < layer.seg.Length; l++)
 				{
-					MapEdit.map.Seg seg2 = layer2.seg[l];
-					if (seg2 == null)
+					MapEdit.map.Seg seg = layer.seg[l];
+					if (seg == null)
 					{
 						continue;
 					}
-					if (Game1.textures[seg2.texture].cell[seg2.idx].flags == 25)
+					if (Game1.textures[seg.texture].cell[seg.idx].flags == 25)
 					{
 						inLoop = true;
 					}
-					else if (Game1.textures[seg2.texture].cell[seg2.idx].flags == 26)
+					else if (Game1.textures[seg.texture].cell[seg.idx].flags == 26)
 					{
 						inLoop = false;
 					}
 					if (inLoop)
 					{
-						seg2.loc.Y -= val;
+						seg.loc.Y -= scrollLimY;
 					}
 					else
 					{
-						seg2.loc.Y += 4000f;
+						seg.loc.Y += 4000f;
 					}
 				}
 			}
@@ -470,27 +470,27 @@ namespace CharlieWin.map.specialModes.mode
 				if (scrollFlag)
 				{
 					xbowSpeedGoal = 1800f;
-					float val = 1100f;
+					float targetY = 1100f;
 					for (int i = 0; i < 4; i++)
 					{
 						if (!Game1.character[i].exists)
 						{
 							continue;
 						}
-						if (Game1.character[i].loc.Y < val)
+						if (Game1.character[i].loc.Y < targetY)
 						{
 							Game1.character[i].loc.Y += Game1.frameTime * 500f;
-							if (Game1.character[i].loc.Y > val)
+							if (Game1.character[i].loc.Y > targetY)
 							{
-								Game1.character[i].loc.Y = val;
+								Game1.character[i].loc.Y = targetY;
 							}
 						}
-						if (Game1.character[i].loc.Y > val)
+						if (Game1.character[i].loc.Y > targetY)
 						{
 							Game1.character[i].loc.Y -= Game1.frameTime * 500f;
-							if (Game1.character[i].loc.Y < val)
+							if (Game1.character[i].loc.Y < targetY)
 							{
-								Game1.character[i].loc.Y = val;
+								Game1.character[i].loc.Y = targetY;
 							}
 						}
 					}
@@ -600,12 +600,12 @@ namespace CharlieWin.map.specialModes.mode
 				{
 					for (int layerIdx = 0; layerIdx < 3; layerIdx++)
 					{
-						MapEdit.map.Layer layer2 = map.layer[layerIdx];
-						for (int segIdx = 0; segIdx < layer2.seg.Length; segIdx++)
+						MapEdit.map.Layer layer = map.layer[layerIdx];
+						for (int segIdx = 0; segIdx < layer.seg.Length; segIdx++)
 						{
-							if (layer2.seg[segIdx] != null)
+							if (layer.seg[segIdx] != null)
 							{
-								layer2.seg[segIdx].loc.Y -= scrollLimLocY;
+								layer.seg[segIdx].loc.Y -= scrollLimLocY;
 							}
 						}
 					}
@@ -653,8 +653,8 @@ namespace CharlieWin.map.specialModes.mode
 					if (inReady[i] <= 0f)
 					{
 						allReady = false;
-						Vector3 vector = Game1.character[i].loc - Game1.character[i + 4].loc;
-						if ((double)vector.X > -100.0 && (double)vector.X < 100.0 && (double)vector.Y < 50.0 && (double)vector.Y > -50.0 && Game1.character[i].charKeys.keyAttack && Game1.character[i].charTeamup.state == 0 && Game1.character[i].state == 0)
+						Vector3 toCrossbow = Game1.character[i].loc - Game1.character[i + 4].loc;
+						if ((double)toCrossbow.X > -100.0 && (double)toCrossbow.X < 100.0 && (double)toCrossbow.Y < 50.0 && (double)toCrossbow.Y > -50.0 && Game1.character[i].charKeys.keyAttack && Game1.character[i].charTeamup.state == 0 && Game1.character[i].state == 0)
 						{
 							Game1.character[i].loc = Game1.character[i + 4].loc;
 							Game1.character[i].face = 1;
@@ -850,14 +850,14 @@ namespace CharlieWin.map.specialModes.mode
 				}
 				while (y < loc.Y)
 				{
-					float x = 1f;
+					float width = 1f;
 					// The last 50 units above the player narrow to zero width so the rope ends at
 					// the hands.
 					if (y > loc.Y - 50f)
 					{
-						x = 1f - (y - (loc.Y - 50f)) / 50f;
+						width = 1f - (y - (loc.Y - 50f)) / 50f;
 					}
-					Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(new Vector3(loc.X, y, loc.Z) + new Vector3(0f, 0f, 100f)), 39, MapEdit.ScrollManager.cannedDepth[0] * new Vector2(0.1f, x), 0f, 0.4f, 0.3f, 0.2f, 1f);
+					Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(new Vector3(loc.X, y, loc.Z) + new Vector3(0f, 0f, 100f)), 39, MapEdit.ScrollManager.cannedDepth[0] * new Vector2(0.1f, width), 0f, 0.4f, 0.3f, 0.2f, 1f);
 					y += 50f;
 				}
 			}
@@ -922,18 +922,18 @@ namespace CharlieWin.map.specialModes.mode
 				// Scroll is swapped in for a moment only so GetScreenLoc can measure the map edges
 				// from the return point; the next lines put the live value back.
 				MapEdit.ScrollManager.scroll = origVec;
-				float val = (float)Game1.Map().xSize * 1280f;
-				float val2 = 0f;
-				Vector2 screenLoc = MapEdit.ScrollManager.GetScreenLoc(new Vector2(val2, 0f - Game1.map.specialModeMgr.GetCeilingHeight()));
-				Vector2 screenLoc2 = MapEdit.ScrollManager.GetScreenLoc(new Vector2(val, Game1.Map().ySize * 1280));
+				float mapRight = (float)Game1.Map().xSize * 1280f;
+				float mapLeft = 0f;
+				Vector2 leftEdgeLoc = MapEdit.ScrollManager.GetScreenLoc(new Vector2(mapLeft, 0f - Game1.map.specialModeMgr.GetCeilingHeight()));
+				Vector2 rightEdgeLoc = MapEdit.ScrollManager.GetScreenLoc(new Vector2(mapRight, Game1.Map().ySize * 1280));
 				MapEdit.ScrollManager.scroll = scroll;
-				if (screenLoc.X > 0f)
+				if (leftEdgeLoc.X > 0f)
 				{
-					origVec.X += screenLoc.X / MapEdit.ScrollManager.cannedDepth[0];
+					origVec.X += leftEdgeLoc.X / MapEdit.ScrollManager.cannedDepth[0];
 				}
-				if (screenLoc2.X < MapEdit.ScrollManager.screenSize.X)
+				if (rightEdgeLoc.X < MapEdit.ScrollManager.screenSize.X)
 				{
-					origVec.X -= (MapEdit.ScrollManager.screenSize.X - screenLoc2.X) / MapEdit.ScrollManager.cannedDepth[0];
+					origVec.X -= (MapEdit.ScrollManager.screenSize.X - rightEdgeLoc.X) / MapEdit.ScrollManager.cannedDepth[0];
 				}
 			}
 		}
