@@ -6,7 +6,7 @@ namespace CharlieWin.map.specialModes.mode
 	{
 		public override void Init()
 		{
-			mode = 3;
+			mode = MODE_PRE;
 			frame = 0.0f;
 			base.Init();
 		}
@@ -15,18 +15,18 @@ namespace CharlieWin.map.specialModes.mode
 		{
 			switch (mode)
 			{
-			case 3:
+			case MODE_PRE:
 				frame += Game1.frameTime;
 				Vector2 scroll = MapEdit.ScrollManager.scroll;
 				// The showing starts only after at least 3 seconds and once scroll has passed
 				// 1000; frame restarts at 0 so the fades are timed from that point.
 				if (scroll.X > 1000f && frame > 3f)
 				{
-					mode = 0;
+					mode = MODE_IN;
 					frame = 0.0f;
 				}
 				break;
-			case 0:
+			case MODE_IN:
 				frame += Game1.frameTime;
 				break;
 			}
@@ -66,7 +66,7 @@ namespace CharlieWin.map.specialModes.mode
 			{
 				panelAlpha = 0f;
 			}
-			if (mode == 0)
+			if (mode == MODE_IN)
 			{
 				SpriteTools.BeginAlpha();
 				for (int i = 0; i < 5; i++)
@@ -197,7 +197,7 @@ namespace CharlieWin.map.specialModes.mode
 			ClearPlusFours();
 			// A client calls TransIn only when mode first changes to 2 on this packet, so its
 			// local setup runs once, the same as on the host.
-			if (mode == 2 && prevMode != 2)
+			if (mode == MODE_NORMAL && prevMode != MODE_NORMAL)
 			{
 				TransIn();
 			}
@@ -216,7 +216,7 @@ namespace CharlieWin.map.specialModes.mode
 
 		public override bool CanShowInv(int ID)
 		{
-			if (mode == 3 && inReady[ID] <= 0f)
+			if (mode == MODE_PRE && inReady[ID] <= 0f)
 			{
 				return true;
 			}
@@ -233,7 +233,7 @@ namespace CharlieWin.map.specialModes.mode
 			xbowActive = false;
 			xLim = 4000f;
 			frame = 3f;
-			mode = 3;
+			mode = MODE_PRE;
 			scrollLimLocY = -5000f;
 			xbowElev = 0f;
 			for (int i = 0; i < 4; i++)
@@ -254,7 +254,7 @@ namespace CharlieWin.map.specialModes.mode
 		public override void Outit()
 		{
 			frame = 3f;
-			mode = 1;
+			mode = MODE_OUT;
 			xbowActive = true;
 			xbowSpeed = 0f;
 			xbowSpeedGoal = 0f;
@@ -283,19 +283,19 @@ namespace CharlieWin.map.specialModes.mode
 
 		public override int GetCharMove(int ID)
 		{
-			if (mode == 3 && ID > -1 && ID < 4 && inReady[ID] > 0f)
+			if (mode == MODE_PRE && ID > -1 && ID < 4 && inReady[ID] > 0f)
 			{
-				return 3;
+				return CHAR_MOVE_LOCK;
 			}
-			if (mode == 0 || mode == 1)
+			if (mode == MODE_IN || mode == MODE_OUT)
 			{
-				return 1;
+				return CHAR_MOVE_RIGHT;
 			}
-			if (mode == 2 && Game1.map.mapScript.scrollFlag)
+			if (mode == MODE_NORMAL && Game1.map.mapScript.scrollFlag)
 			{
-				return 3;
+				return CHAR_MOVE_LOCK;
 			}
-			return 0;
+			return CHAR_MOVE_NONE;
 		}
 
 		internal override bool LootDropOk()
@@ -310,7 +310,7 @@ namespace CharlieWin.map.specialModes.mode
 
 		public override bool IsAnimatedInvUse()
 		{
-			if (mode == 3)
+			if (mode == MODE_PRE)
 			{
 				return true;
 			}
@@ -384,7 +384,7 @@ namespace CharlieWin.map.specialModes.mode
 			{
 				return;
 			}
-			if (mode == 3)
+			if (mode == MODE_PRE)
 			{
 				for (int i = 0; i < 4; i++)
 				{
@@ -614,7 +614,7 @@ namespace CharlieWin.map.specialModes.mode
 			}
 			switch (mode)
 			{
-			case 3:
+			case MODE_PRE:
 			{
 				FixDeadChars();
 				frame += Game1.frameTime;
@@ -681,7 +681,7 @@ namespace CharlieWin.map.specialModes.mode
 				}
 				break;
 			}
-			case 0:
+			case MODE_IN:
 			{
 				frame -= Game1.frameTime * 2f;
 				float offset = frame * 150f;
@@ -714,13 +714,13 @@ namespace CharlieWin.map.specialModes.mode
 						Game1.character[i].cAnim.SetAnimation("xbowin", true);
 					}
 				}
-				mode = 2;
+				mode = MODE_NORMAL;
 				xbowSpeedGoal = 600f;
 				xbowSpeed = 0f;
 				frame = 0f;
 				break;
 			}
-			case 2:
+			case MODE_NORMAL:
 				if (!xbowActive)
 				{
 					frame += Game1.frameTime;
@@ -780,7 +780,7 @@ namespace CharlieWin.map.specialModes.mode
 					Game1.character[i].weapon = -1;
 				}
 			}
-			mode = 2;
+			mode = MODE_NORMAL;
 			xbowSpeedGoal = 600f;
 			xbowSpeed = 0f;
 			frame = 0f;
@@ -796,7 +796,7 @@ namespace CharlieWin.map.specialModes.mode
 			xbowSpeed = speed;
 			xbowSpeedGoal = goal;
 			xbowActive = true;
-			mode = 2;
+			mode = MODE_NORMAL;
 		}
 
 		internal float GetElev()
@@ -806,7 +806,7 @@ namespace CharlieWin.map.specialModes.mode
 
 		internal void DrawRope(CharlieWin.character.Character c)
 		{
-			if (!(c.hp < 0f) && mode == 2)
+			if (!(c.hp < 0f) && mode == MODE_NORMAL)
 			{
 				DrawRopeActual(c.loc, frame, scrollLimLocY);
 			}
@@ -1048,7 +1048,7 @@ namespace CharlieWin.map.specialModes.mode
 
 		public override int GetCharMove(int ID)
 		{
-			return 3;
+			return CHAR_MOVE_LOCK;
 		}
 	}
 	public class BoatIn : SpecialMode
@@ -1084,7 +1084,7 @@ namespace CharlieWin.map.specialModes.mode
 
 		public override int GetCharMove(int ID)
 		{
-			return 3;
+			return CHAR_MOVE_LOCK;
 		}
 
 		internal override bool GetHideCharMarkers()
