@@ -518,7 +518,7 @@ namespace CharlieWin.map.specialModes.mode
 									continue;
 								}
 								int type = Game1.pMan.particle[k].type;
-								if (type == 5)
+								if (type == CharlieWin.particles.ParticleCatalog.WEAPON)
 								{
 									Game1.pMan.particle[k].loc.Y += Game1.frameTime * xbowSpeed;
 									if (Game1.pMan.particle[k].loc.Y > 2000f)
@@ -943,8 +943,8 @@ namespace CharlieWin.map.specialModes.mode
 			// The target is copied into catalog slot 10 on every scroll update, so that mode
 			// starts from the same target this cutscene uses, including values taken from the
 			// network.
-			Game1.map.specialModeMgr.catalog.mode[10].destVec = destVec;
-			Game1.map.specialModeMgr.catalog.mode[10].destZoom = destZoom;
+			Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST].destVec = destVec;
+			Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST].destZoom = destZoom;
 			if (frame < 2f)
 			{
 				// The camera eases from the stored start to the target over frames 0 to 2, holds
