@@ -341,7 +341,7 @@ namespace CharlieWin.map.specialModes.mode
 				for (int j = 0; j < layer.seg.Length; j++)
 				{
 					MapEdit.map.Seg seg = layer.seg[j];
-					if (seg != null && Game1.textures[seg.texture].cell[seg.idx].flags == 47)
+					if (seg != null && Game1.textures[seg.texture].cell[seg.idx].flags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_SCROLL_LIM)
 					{
 						scrollLimY = seg.loc.Y;
 					}
@@ -358,11 +358,11 @@ namespace CharlieWin.map.specialModes.mode
 					{
 						continue;
 					}
-					if (Game1.textures[seg.texture].cell[seg.idx].flags == 25)
+					if (Game1.textures[seg.texture].cell[seg.idx].flags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_SCROLLING)
 					{
 						inLoop = true;
 					}
-					else if (Game1.textures[seg.texture].cell[seg.idx].flags == 26)
+					else if (Game1.textures[seg.texture].cell[seg.idx].flags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_NOSCROLLING)
 					{
 						inLoop = false;
 					}
@@ -564,17 +564,17 @@ namespace CharlieWin.map.specialModes.mode
 								// Without the scroll flag, segments after the first one flagged 46
 								// in a layer stop moving. Inside a 25 to 26 span, segments past Y
 								// 2500 wrap up by 3000, which makes the span repeat endlessly.
-								if (Game1.textures[seg.texture].cell[seg.idx].flags == 46 && !scrollFlag)
+								if (Game1.textures[seg.texture].cell[seg.idx].flags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_FLAG_SCROLL && !scrollFlag)
 								{
 									scrolling = false;
 								}
-								if (!inLoop && Game1.textures[seg.texture].cell[seg.idx].flags == 25)
+								if (!inLoop && Game1.textures[seg.texture].cell[seg.idx].flags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_SCROLLING)
 								{
 									inLoop = true;
 								}
 								if (inLoop)
 								{
-									if (Game1.textures[seg.texture].cell[seg.idx].flags == 26)
+									if (Game1.textures[seg.texture].cell[seg.idx].flags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_NOSCROLLING)
 									{
 										inLoop = false;
 									}
@@ -584,7 +584,7 @@ namespace CharlieWin.map.specialModes.mode
 									}
 								}
 							}
-							if (Game1.textures[seg.texture].cell[seg.idx].flags == 47)
+							if (Game1.textures[seg.texture].cell[seg.idx].flags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_SCROLL_LIM)
 							{
 								scrollLimLocY = seg.loc.Y;
 							}
@@ -1063,7 +1063,7 @@ namespace CharlieWin.map.specialModes.mode
 			for (int i = 0; i < layer.seg.Length; i++)
 			{
 				MapEdit.map.Seg seg = layer.seg[i];
-				if (seg != null && Game1.textures[seg.texture].cell[seg.idx].flags == 61)
+				if (seg != null && Game1.textures[seg.texture].cell[seg.idx].flags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_MOAT)
 				{
 					// The last segment whose cell flag is 61 is the one used; bIdx keeps its slot
 					// so Update can find it again. If no segment has that flag, bIdx stays 0 and
