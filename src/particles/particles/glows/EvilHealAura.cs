@@ -22,14 +22,14 @@ namespace CharlieWin.particles.particles.glows{
         /// </summary>
         /// <param name="p"></param>
 		public override void Update(Particle p){
-			float frame = p.frame;
+			float prevFrame = p.frame;
 			base.Update(p);
 			// Work runs only when the frame value crosses a half step, about twice per frame unit,
 			// not every update.
-			if ((int)(p.frame * 2f) == (int)(frame * 2f)){
+			if ((int)(p.frame * 2f) == (int)(prevFrame * 2f)){
 				return;
 			}
-			int num;
+			int target;
 			// Owner -1 means all enemy slots from 4 up; healing size is random 4 to 5 times the
 			// aura's size.
 			if (p.owner == -1){   
@@ -41,15 +41,15 @@ namespace CharlieWin.particles.particles.glows{
 				}
 			}
 			else {
-				num = p.owner;
-				if (Game1.character[num].exists){
-					Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, Game1.character[num].loc, default(Microsoft.Xna.Framework.Vector3), Rand.GetRandomFloat(4.0f, 5.0f) * p.size, 0f, 0, num);
+				target = p.owner;
+				if (Game1.character[target].exists){
+					Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, Game1.character[target].loc, default(Microsoft.Xna.Framework.Vector3), Rand.GetRandomFloat(4.0f, 5.0f) * p.size, 0f, 0, target);
 					// Clamps hp to max after the heal particle is queued; the clamp runs before
 					// that particle applies its healing.
-					if (Game1.character[num].hp > Game1.character[num].GetMaxHP()){
-						Game1.character[num].hp = Game1.character[num].GetMaxHP();
+					if (Game1.character[target].hp > Game1.character[target].GetMaxHP()){
+						Game1.character[target].hp = Game1.character[target].GetMaxHP();
 					}
-                    Game1.pMan.AddParticle(ParticleCatalog.HEALTH, Game1.character[num].loc + Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), Rand.GetRandomFloat(0.5f, 1f), 0f, 0, num);
+                    Game1.pMan.AddParticle(ParticleCatalog.HEALTH, Game1.character[target].loc + Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), Rand.GetRandomFloat(0.5f, 1f), 0f, 0, target);
 				}
 			}
 		}

@@ -22,13 +22,13 @@ namespace CharlieWin.particles.particles.glows{
 		/// </summary>
 		/// <param name="p"></param>
 		public override void Update(Particle p){
-			float frame = p.frame;
+			float prevFrame = p.frame;
 			base.Update(p);
 			// Only acts when frame crosses a half step, so a frame of 5 gives about ten pulses.
-			if ((int)(p.frame * 2f) == (int)(frame * 2f)){
+			if ((int)(p.frame * 2f) == (int)(prevFrame * 2f)){
 				return;
 			}
-			int num;
+			int target;
 			if (p.owner == -1){
 				for (int i = 0; i < 4; i++){
 					if (Game1.character[i].exists){
@@ -40,15 +40,15 @@ namespace CharlieWin.particles.particles.glows{
 				}
 			}
 			else {
-				num = p.owner;
-				if (Game1.character[num].exists){
-					Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, Game1.character[num].loc, default(Microsoft.Xna.Framework.Vector3), Game1.character[num].GetMaxHP() * 0.02f, 0f, 0, num);
+				target = p.owner;
+				if (Game1.character[target].exists){
+					Game1.pMan.AddParticle(ParticleCatalog.DEFERRED, Game1.character[target].loc, default(Microsoft.Xna.Framework.Vector3), Game1.character[target].GetMaxHP() * 0.02f, 0f, 0, target);
 					// Clamps hp before the new pulse lands, so it only removes overflow from
 					// earlier pulses.
-					if (Game1.character[num].hp > Game1.character[num].GetMaxHP()){
-						Game1.character[num].hp = Game1.character[num].GetMaxHP();
+					if (Game1.character[target].hp > Game1.character[target].GetMaxHP()){
+						Game1.character[target].hp = Game1.character[target].GetMaxHP();
 					}
-					Game1.pMan.AddParticle(ParticleCatalog.HEALTH, Game1.character[num].loc + Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), Rand.GetRandomFloat(0.5f, 1f), 0f, 0, num);
+					Game1.pMan.AddParticle(ParticleCatalog.HEALTH, Game1.character[target].loc + Rand.GetRandomVec3(-100f, 100f, 1f, 100f, 5f, 500f), Rand.GetRandomVec3(-10f, 10f, 0f, 10f, 100f, 300f), Rand.GetRandomFloat(0.5f, 1f), 0f, 0, target);
 				}
 			}
 		}
