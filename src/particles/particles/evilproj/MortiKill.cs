@@ -53,31 +53,31 @@ namespace CharlieWin.particles.particles.evilproj
 			if (!((double)p.frame > 3.0))
 			{
 				// Alpha rises from 0 at frame 3 to 2.5 at frame 1 and 3.75 at frame 0.
-				float num = (3f - p.frame) * 1.25f;
-				Vector3 vector = p.loc + new Vector3(0f, 0f, 350f);
+				float alpha = (3f - p.frame) * 1.25f;
+				Vector3 drawLoc = p.loc + new Vector3(0f, 0f, 350f);
 				// Shake grows to 30 units in the final unit of life.
 				if ((double)p.frame < 1.0)
 				{
-					vector.X += Rand.GetRandomFloat(-1f, 1f) * (1f - p.frame) * 30f;
-					vector.Y += Rand.GetRandomFloat(-1f, 1f) * (1f - p.frame) * 30f;
+					drawLoc.X += Rand.GetRandomFloat(-1f, 1f) * (1f - p.frame) * 30f;
+					drawLoc.Y += Rand.GetRandomFloat(-1f, 1f) * (1f - p.frame) * 30f;
 				}
-				int flags = 92;
+				int sprite = 92;
 				// Cycles sprites 92, 93, 94, 93 every tenth of frame.
 				switch ((int)(p.frame * 10f) % 4)
 				{
 				case 0:
-					flags = 92;
+					sprite = 92;
 					break;
 				case 1:
 				case 3:
-					flags = 93;
+					sprite = 93;
 					break;
 				case 2:
-					flags = 94;
+					sprite = 94;
 					break;
 				}
-				DrawFromTexture(vector, flags, new Vector2(1f, 1f) * 0.75f, 0f, 1f, 1f, 1f, num, ((double)p.traj.X > 0.0) ? SpriteEffects.FlipHorizontally : SpriteEffects.None);
-				DrawFromTexture(vector, flags, new Vector2(1f, 1f) * 1.5f, 0f, 0f, 1f, 1f, num, ((double)p.traj.X > 0.0) ? SpriteEffects.FlipHorizontally : SpriteEffects.None);
+				DrawFromTexture(drawLoc, sprite, new Vector2(1f, 1f) * 0.75f, 0f, 1f, 1f, 1f, alpha, ((double)p.traj.X > 0.0) ? SpriteEffects.FlipHorizontally : SpriteEffects.None);
+				DrawFromTexture(drawLoc, sprite, new Vector2(1f, 1f) * 1.5f, 0f, 0f, 1f, 1f, alpha, ((double)p.traj.X > 0.0) ? SpriteEffects.FlipHorizontally : SpriteEffects.None);
 				Game1.map.glowMgr.Add(0, MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc)), 1f), 0.2f, 0.07f, 0.2f, 0.4f);
 				base.Draw(p, brite);
 			}

@@ -40,7 +40,7 @@ namespace CharlieWin.particles.particles.specials
             if( ( int )( p.frame * 2 ) == ( int )( oldFrame * 2 ) )
                 return;
             
-            int num = 0;
+            int weaponId = 0;
 
             // Rotation here drives the coin squash in Draw and runs back down to zero after each
             // throw.
@@ -49,25 +49,25 @@ namespace CharlieWin.particles.particles.specials
             {
                 
                 case GUNS:
-                    num = Game1.weapons.GetRandomGun();
+                    weaponId = Game1.weapons.GetRandomGun();
                     break;
                     
                 case HARDWARE:
-                    num = Game1.weapons.GetRandomHardware();
+                    weaponId = Game1.weapons.GetRandomHardware();
                     break;
                     
             }
             
             int part = Game1.pMan.AddParticle( ParticleCatalog.WEAPON, p.loc,
-                 Rand.GetRandomVec3( -200, 200, -200, 200, 400, 1400 ), 0, 0, num, p.owner );
+                 Rand.GetRandomVec3( -200, 200, -200, 200, 400, 1400 ), 0, 0, weaponId, p.owner );
             
             // A negative index means no particle slot was free, so there is nothing to copy hp and
             // ammo into.
             if( part < 0 )
                 return;
             
-            Game1.pMan.particle[ part ].hp = Game1.weapons.catalog[ num ].hp;
-            Game1.pMan.particle[ part ].ammo = Game1.weapons.catalog[ num ].ammo;
+            Game1.pMan.particle[ part ].hp = Game1.weapons.catalog[ weaponId ].hp;
+            Game1.pMan.particle[ part ].ammo = Game1.weapons.catalog[ weaponId ].ammo;
         }
         
         public override void Draw( Particle p, float brite )
