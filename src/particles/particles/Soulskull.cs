@@ -24,7 +24,7 @@ namespace CharlieWin.particles.particles
 
 		public override void Update(Particle p)
 		{
-			float frame = p.frame;
+			float prevFrame = p.frame;
 			p.rotation += Game1.frameTime;
 			// Base update does the movement and life countdown.
 			base.Update(p);
@@ -38,7 +38,7 @@ namespace CharlieWin.particles.particles
 			}
 			// Every 1/50 of life it trails one type-73 particle, either around it or behind its
 			// path.
-			if (!((int)(frame * 50f) == (int)(p.frame * 50f)))
+			if (!((int)(prevFrame * 50f) == (int)(p.frame * 50f)))
 			{
 				if (Rand.CoinToss(0.5f))
 				{
@@ -51,25 +51,25 @@ namespace CharlieWin.particles.particles
 
 		public override void Draw(Particle p, float brite)
 		{
-			int flag = 92;
+			int sprite = 92;
 			// Animation cycles 92, 93, 94, 93 at ten steps per unit of life.
 			switch ((int)(p.frame * 10f) % 4)
 			{
 			case 0:
-				flag = 92;
+				sprite = 92;
 				break;
 			case 1:
-				flag = 93;
+				sprite = 93;
 				break;
 			case 2:
-				flag = 94;
+				sprite = 94;
 				break;
 			case 3:
-				flag = 93;
+				sprite = 93;
 				break;
 			}
 			// Faces the way it travels by flipping when moving right.
-			DrawFromTexture(p.loc, flag, new Vector2(1f, 1f), 0f, 0.15f, 1f, 0.15f, 1f, (p.traj.X > 0f) ? SpriteEffects.FlipHorizontally : SpriteEffects.None);
+			DrawFromTexture(p.loc, sprite, new Vector2(1f, 1f), 0f, 0.15f, 1f, 0.15f, 1f, (p.traj.X > 0f) ? SpriteEffects.FlipHorizontally : SpriteEffects.None);
 			Game1.map.glowMgr.Add(0, ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, 0f), 1f), 0.1f, 0.01f, 0.1f, 0.4f * p.size);
 			Game1.map.glowMgr.Add(1, ScrollManager.GetScreenLoc(p.loc, 1f), 0.1f, 0.01f, 0.1f, 0.3f * p.size);
 		}
