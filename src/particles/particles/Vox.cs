@@ -38,18 +38,18 @@ namespace CharlieWin.particles.particles
 
 		public override void Draw(Particle p, float brite)
 		{
-			float num = 1f;
+			float alpha = 1f;
 			// Fades in over the first 0.1 second and out over the last 0.1, peaking at 0.6 alpha.
 			if (p.frame > 0.4f)
 			{
-				num = (0.5f - p.frame) * 10f;
+				alpha = (0.5f - p.frame) * 10f;
 			}
 			if (p.frame < 0.1f)
 			{
-				num = p.frame * 10f;
+				alpha = p.frame * 10f;
 			}
-			num *= 0.6f;
-			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), p.flags, new Vector2(1f, 1f) * p.size * (0.5f - p.frame) * 3f * MapEdit.ScrollManager.cannedDepth[0], p.rotation + 3.14f, 1f, 1f, 1f, num);
+			alpha *= 0.6f;
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), p.flags, new Vector2(1f, 1f) * p.size * (0.5f - p.frame) * 3f * MapEdit.ScrollManager.cannedDepth[0], p.rotation + 3.14f, 1f, 1f, 1f, alpha);
 		}
 	}
 }

@@ -24,17 +24,17 @@ namespace CharlieWin.particles.particles.glows{
 		}
 		
 		public override void Draw(Particle p, float brite){
-			float num = 1f;
+			float alpha = 1f;
 			// Alpha rises to 1 at frame 0.25 and falls to 0 at either end, a triangle over the 0.5
 			// life.
 			if (p.frame < 0.25f){
-				num = p.frame * 4f;
+				alpha = p.frame * 4f;
 			}
 			else {
-				num = (0.5f - p.frame) * 4f;
+				alpha = (0.5f - p.frame) * 4f;
 			}
-			Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.GetScreenLoc(p.loc, 0), 14, new Microsoft.Xna.Framework.Vector2(1f, 0.1f) * ScrollManager.cannedDepth[0], p.rotation + p.frame * 2.0f, 1f, 1f, 1f, num);
-			Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.GetScreenLoc(p.loc, 0), 14, new Microsoft.Xna.Framework.Vector2(0.1f, 1f) * ScrollManager.cannedDepth[0], p.rotation + p.frame * 2.0f, 1f, 1f, 1f, num);
+			Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.GetScreenLoc(p.loc, 0), 14, new Microsoft.Xna.Framework.Vector2(1f, 0.1f) * ScrollManager.cannedDepth[0], p.rotation + p.frame * 2.0f, 1f, 1f, 1f, alpha);
+			Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.GetScreenLoc(p.loc, 0), 14, new Microsoft.Xna.Framework.Vector2(0.1f, 1f) * ScrollManager.cannedDepth[0], p.rotation + p.frame * 2.0f, 1f, 1f, 1f, alpha);
 		}
 	}
 }
