@@ -39,16 +39,16 @@ namespace CharlieWin.map.specialModes.mode
             if (MapEdit.ScrollManager.scroll.X < x1 &&
                 MapEdit.ScrollManager.scroll.X > x2)
             {
-                float num = MapEdit.ScrollManager.scroll.X;
+                float scrollX = MapEdit.ScrollManager.scroll.X;
                 float mul = 0;
-                if (num > x2 && num <= mid)
+                if (scrollX > x2 && scrollX <= mid)
                 {
-                    mul = (num - x2) / (mid - x2);
+                    mul = (scrollX - x2) / (mid - x2);
                 }
 
-                if (num < x1 && num >= mid)
+                if (scrollX < x1 && scrollX >= mid)
                 {
-                    mul = (x1 - num) / (x1 - mid);
+                    mul = (x1 - scrollX) / (x1 - mid);
                 }
                 if (mul > 0.6f)
                 {
