@@ -39,7 +39,7 @@ namespace CharlieWin.player
             levup = new PlayerLevUp(p);
 
             // Only five slots exist per band, so roster 7 uses slot 2 the same as roster 2.
-            int rosterUpdate = rosterID % 5;
+            int rosterSlot = rosterID % 5;
 
             // Health starts at the maximum of the freshly made stats, before any clothes are
             // added.
@@ -47,7 +47,7 @@ namespace CharlieWin.player
             switch (bandID)
             {
                 case 0: //manics
-                    switch (rosterUpdate)
+                    switch (rosterSlot)
                     {
                         case 0:
                             AddClothes("Charlie's Jacket");
@@ -73,7 +73,7 @@ namespace CharlieWin.player
                     }
                     break;
                 case 1: //button up
-                    switch (rosterUpdate)
+                    switch (rosterSlot)
                     {
                         case 0:
                             AddClothes("Charlie's Button Up");
@@ -98,7 +98,7 @@ namespace CharlieWin.player
                     }
                     break;
                 case 2: //collar
-                    switch (rosterUpdate)
+                    switch (rosterSlot)
                     {
                         case 0:
                             AddClothes("Charlie's T-Shirt");
@@ -123,7 +123,7 @@ namespace CharlieWin.player
                     }
                     break;
                 case 3: //chaos
-                    switch (rosterUpdate)
+                    switch (rosterSlot)
                     {
                         // In this band only slot 2 gets a starting item, and it goes in clothes
                         // slot 1 rather than slot 0.
