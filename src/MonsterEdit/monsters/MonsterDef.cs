@@ -231,14 +231,14 @@ namespace MonsterEdit.monsters {
             // highest accepted number. With "orc", "orc2" and "orc3" all type 5, texVars is 3.
             tex = new List<string>();
             tex.Add(texture);
-            int num = 1;
+            int variant = 1;
             texVars = 1;
             while(true) {
-                num++;
-                if(textures.ContainsKey(texture + num.ToString())) {
-                    if(textures[texture + num.ToString()].type == 5) {
-                        tex.Add(texture + num.ToString());
-                        texVars = num;
+                variant++;
+                if(textures.ContainsKey(texture + variant.ToString())) {
+                    if(textures[texture + variant.ToString()].type == 5) {
+                        tex.Add(texture + variant.ToString());
+                        texVars = variant;
                     }
                 } else break;
             }
