@@ -435,7 +435,7 @@ namespace CharlieWin
 		/// <summary>
 		/// The popup lasts 0.6 s, counted down from SetInvLimit. Scale ramps 0→1 over the first 0.1
 		/// s (frame 0.6→0.5) and 1→0 over the last 0.1 s. The sine term adds overshoot: at ramp =
-		/// 0.5, s ≈ 0.5 + 0.7 = 1.2.
+		/// 0.5, scale ≈ 0.5 + 0.7 = 1.2.
 		/// </summary>
 		private void DrawInvLimit(Character me)
 		{
@@ -448,19 +448,19 @@ namespace CharlieWin
 			{
 				ramp = (0.6f - invLimitFrame) * 10f;
 			}
-			float s = ramp + (float)Math.Sin(ramp * 3.14f) * 0.7f;
+			float scale = ramp + (float)Math.Sin(ramp * 3.14f) * 0.7f;
 			Vector2 screenLoc = MapEdit.ScrollManager.GetScreenLoc(me.loc, 0);
 			screenLoc.Y -= 100f;
-			Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 14, new Vector2(3f, 3f) * s * 0.5f, 0f, 0f, 0f, 0f, s);
-			Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 155, new Vector2(1f, 1f) * s * 0.5f, 0f, 1f, 1f, 1f, s);
+			Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 14, new Vector2(3f, 3f) * scale * 0.5f, 0f, 0f, 0f, 0f, scale);
+			Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 155, new Vector2(1f, 1f) * scale * 0.5f, 0f, 1f, 1f, 1f, scale);
 			// Drawn between the backing sprites and the count text, so an "X" fired during the
 			// popup sits under the label.
 			if (cantBringupInvFrame > 0f)
 			{
 				DrawCantBringUpX(me);
 			}
-			Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 14, new Vector2(3f, 1f) * s * 0.7f, 0f, 0f, 0f, 0f, s);
-			Text.DrawText(invLimStr, screenLoc, Color.White, s * 0.5f, 1);
+			Game1.drawMgr.GetSpritesTexture().Draw(screenLoc, 14, new Vector2(3f, 1f) * scale * 0.7f, 0f, 0f, 0f, 0f, scale);
+			Text.DrawText(invLimStr, screenLoc, Color.White, scale * 0.5f, 1);
 		}
 
 		private void DrawCantBringUpX(Character me)
@@ -474,8 +474,8 @@ namespace CharlieWin
 			{
 				ramp = (0.6f - cantBringupInvFrame) * 10f;
 			}
-			float s = ramp + (float)Math.Sin(ramp * 3.14f) * 0.7f;
-			SpriteTools.sprite.Draw(Game1.attribsTex, MapEdit.ScrollManager.GetScreenLoc(me.loc, 0) + new Vector2(0f, -100f), new Rectangle(1024, 0, 128, 128), Color.White, 0f, new Vector2(64f, 64f), s * 0.95f, SpriteEffects.None, 1f);
+			float scale = ramp + (float)Math.Sin(ramp * 3.14f) * 0.7f;
+			SpriteTools.sprite.Draw(Game1.attribsTex, MapEdit.ScrollManager.GetScreenLoc(me.loc, 0) + new Vector2(0f, -100f), new Rectangle(1024, 0, 128, 128), Color.White, 0f, new Vector2(64f, 64f), scale * 0.95f, SpriteEffects.None, 1f);
 		}
 
 		/// <summary>
