@@ -1605,7 +1605,7 @@ namespace CharlieWin.map
         /// Mode 10 is started only if it is not already active, so a running boss mode is not
         /// restarted. A client also calls the mode's own Init directly before the boss is made.
         /// </summary>
-        void DoBoss(string p)
+        void DoBoss(string boss)
         {
             if (Game1.map.specialModeMgr.mode != 10)
             {
@@ -1616,18 +1616,18 @@ namespace CharlieWin.map
                 Game1.map.specialModeMgr.catalog.mode[10].Init();
             }
             CharlieWin.map.specialModes.mode.BossToast toastMode = (CharlieWin.map.specialModes.mode.BossToast)Game1.map.specialModeMgr.catalog.mode[10];
-            toastMode.MakeBoss(p);
+            toastMode.MakeBoss(boss);
         }
 
         /// <summary>
         /// Same as EndLevel but also forces transition state 10 from frame 0, used for the
         /// end-with-fade command.
         /// </summary>
-        void WEndLevel(string p)
+        void WEndLevel(string endMap)
         {
             Game1.map.xLim = -1;
             levelEnded = true;
-            Game1.map.transMgr.DoTrans(p);
+            Game1.map.transMgr.DoTrans(endMap);
             Game1.map.transMgr.trans = 10;
             Game1.map.transMgr.transFrame = 0;
         }
@@ -1768,11 +1768,11 @@ namespace CharlieWin.map
 
         /// <summary>
         /// Searches forward only, starting at the line after the current one, for a command 92
-        /// whose first parameter equals p. There is no backward jump. If no tag matches, the index
+        /// whose first parameter equals tag. There is no backward jump. If no tag matches, the index
         /// runs past the array, the exception stops the search, and reading is cleared. The line++
         /// in Update then finds line past the end and stops the loop.
         /// </summary>
-        public void Gototag(string p)
+        public void Gototag(string tag)
         {
             while (true)
             {
@@ -1781,7 +1781,7 @@ namespace CharlieWin.map
                 {
                     if (scriptLine[line].command == 92)
                     {
-                        if (scriptLine[line].param[0].GetSVal() == p)
+                        if (scriptLine[line].param[0].GetSVal() == tag)
                         { break; }
                     }
                 }
