@@ -7,6 +7,7 @@ using CharlieWin.character;
 using CharlieWin.map.script;
 using CharlieWin.map.bucket;
 using CharlieWin.netplay;
+using CharlieWin.map.specialModes;
 using CharlieWin.map.specialModes.mode;
 using CharlieWin.player;
 using CharlieWin.player.squiddlus;
@@ -381,20 +382,20 @@ namespace CharlieWin.map
                             }
                             break;
                         case 198: //iceworld
-                            Game1.map.specialModeMgr.Init(61);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_OTHELLO);
                             break;
                         case 211: //nomercy
-                            Game1.map.specialModeMgr.Init(90);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CHARLIE_CREEP);
                             break;
                         case 201: //set grad mode - soundwave battle
-                            Club clubMode = (Club)Game1.map.specialModeMgr.catalog.mode[47];
+                            Club clubMode = (Club)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_CLUB];
                             clubMode.SetGrad();
                             break;
                         case 200: //animalzoo
-                            Game1.map.specialModeMgr.Init(81);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_PLANE_CRASH);
                             break;
                         case 163: //ringmode
-                            RingMode ringMode = (RingMode)Game1.map.specialModeMgr.catalog.mode[45];
+                            RingMode ringMode = (RingMode)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_RING_MODE];
                             ringMode.outMap = scriptLine[line].param[0].GetSVal();
                             break;
                         case 170: //softclear
@@ -522,39 +523,39 @@ namespace CharlieWin.map
                             }
                             break;
                         case 194: //jellypatch
-                            Game1.map.specialModeMgr.Init(76);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BAD_CREDITS_START);
                             break;
                         case 196: //acidlake
-                            Game1.map.specialModeMgr.Init(78);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_GOOD_CREDITS_START);
                             break;
                         case 195: //internet
-                            Game1.map.specialModeMgr.Init(77);
-                            CharlieWin.map.specialModes.mode.Internet internetMode = (CharlieWin.map.specialModes.mode.Internet)Game1.map.specialModeMgr.catalog.mode[77];
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_INTERNET);
+                            CharlieWin.map.specialModes.mode.Internet internetMode = (CharlieWin.map.specialModes.mode.Internet)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_INTERNET];
                             internetMode.SetPlaythrough(scriptLine[line].param[0].GetiVal());
                             break;
                         case 9: //killbucket
                             KillBucket();
                             break;
                         case 172: //bucketplat
-                            Game1.map.specialModeMgr.Init(64);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SIGNATURES);
                             break;
                         case 174: //bucketrun1
-                            Game1.map.specialModeMgr.Init(64);
-                            Game1.map.specialModeMgr.catalog.mode[64].destVec = new Vector2(5982f, 565f);
-                            CharlieWin.map.specialModes.mode.Signatures signMode = (CharlieWin.map.specialModes.mode.Signatures)Game1.map.specialModeMgr.catalog.mode[64];
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SIGNATURES);
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_SIGNATURES].destVec = new Vector2(5982f, 565f);
+                            CharlieWin.map.specialModes.mode.Signatures signMode = (CharlieWin.map.specialModes.mode.Signatures)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_SIGNATURES];
                             signMode.signatureMode = 1;
                             break;
                         case 176: //bucketrun2
-                            Game1.map.specialModeMgr.Init(64);
-                            Game1.map.specialModeMgr.catalog.mode[64].destVec = new Vector2(3204, 620);
-                            signMode = (CharlieWin.map.specialModes.mode.Signatures)Game1.map.specialModeMgr.catalog.mode[64];
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SIGNATURES);
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_SIGNATURES].destVec = new Vector2(3204, 620);
+                            signMode = (CharlieWin.map.specialModes.mode.Signatures)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_SIGNATURES];
                             signMode.signatureMode = 2;
                             break;
                         case 173: //bucketrun3
-                            Game1.map.specialModeMgr.Init(65);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_AGUA);
                             break;
                         case 166: //highway2
-                            Highway highwayAuxMode = (Highway)Game1.map.specialModeMgr.catalog.mode[0];
+                            Highway highwayAuxMode = (Highway)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_HIGHWAY];
                             highwayAuxMode.InitAux();
                             break;
                         case 164: //platforms
@@ -617,49 +618,49 @@ namespace CharlieWin.map
                             }
                             break;
                         case 29: //bc slide begin
-                            Game1.map.specialModeMgr.Init(12);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CRASH);
                             break;
                         case 167: //platform+switch link
                             Game1.map.platformMgr.platform[scriptLine[line].param[0].GetiVal()].SetSwitchLink(scriptLine[line].param[1].GetiVal());
                             break;
                         case 38: //itchya
-                            Game1.map.specialModeMgr.Init(17);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SHIP);
                             break;
                         case 39: //fonts
-                            Game1.map.specialModeMgr.Init(18);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SHIP_GO);
                             break;
                         case 74: //ti fast
                             Game1.map.specialModeMgr.FastForward();
                             break;
                         case 101: //ti jump
-                            Game1.map.specialModeMgr.Init(31);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_GROCERY_FRONT_MODE);
                             break;
                         case 180: //garage b
-                            Game1.map.specialModeMgr.Init(63);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_HOTEL_SMASH);
                             break;
                         case 181: //garage a
-                            Game1.map.specialModeMgr.Init(62);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_EVIL_MODE);
                             break;
                         case 113:
-                            Game1.map.specialModeMgr.Init(38);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CAR_KILLERS);
                             break;
                         case 114:
-                            Game1.map.specialModeMgr.Init(39);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_RUNNING_MEN);
                             break;
                         case 42:
-                            Game1.map.specialModeMgr.Init(19);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_MORTIMODE);
                             break;
                         case 147:
-                            Game1.map.specialModeMgr.Init(48);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_RUNNING_RIOT);
                             break;
                         case 205:
-                            Game1.map.specialModeMgr.Init(85);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_AGUA_POISON_SPORES);
                             break;
                         case 148:
                             Game1.map.specialModeMgr.Kill();
                             break;
                         case 54: //funleashed ambient
-                            Game1.map.specialModeMgr.Init(24);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CARNADO);
                             break;
                         case 97: //start thunder
                             Game1.Map().weatherMgr.thunderMgr.Activate();
@@ -668,23 +669,23 @@ namespace CharlieWin.map
                             Game1.Map().weatherMgr.thunderMgr.active = false;
                             break;
                         case 124:
-                            Game1.map.specialModeMgr.Init(41);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_WITCH_CIRCLE);
                             break;
                         case 134:
-                            Game1.map.specialModeMgr.Init(43);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BURGER_MAKE);
                             break;
                         case 210:
-                            Game1.map.specialModeMgr.Init(89);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_ALTAR_CULT);
                             break;
                         case 191:
-                            Game1.map.specialModeMgr.Init(72);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BATTLE_SHOWDOWN);
                             break;
                         case 203:
-                            Game1.map.specialModeMgr.Init(83);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_HOME_HALL);
                             break;
                         case 204:
-                            Game1.map.specialModeMgr.Init(84);
-                            CharlieWin.map.specialModes.mode.Home homeMode = (CharlieWin.map.specialModes.mode.Home)Game1.map.specialModeMgr.catalog.mode[84];
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_HOME);
+                            CharlieWin.map.specialModes.mode.Home homeMode = (CharlieWin.map.specialModes.mode.Home)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_HOME];
                             homeMode.SetOwner(scriptLine[line].param[0].GetiVal());
                             break;
                         case 67: //kill actors
@@ -799,10 +800,10 @@ namespace CharlieWin.map
                             }
                             break;
                         case 24: //fadein
-                            Game1.map.specialModeMgr.Init(8);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SKATE);
                             break;
                         case 27: //fadeout
-                            Game1.map.specialModeMgr.Init(11);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_FUNLEASHED);
                             break;
                         case 155: //freetats
                             // Blocks while any player slot from 0 to 3 still needs a free tattoo.
@@ -856,7 +857,7 @@ namespace CharlieWin.map
                             }
                             break;
                         case 152:
-                            Game1.map.specialModeMgr.Init(51);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SHAMEREVEAL);
                             break;
                         case 138: //waitpostquest
                             // Holds the script until the post-quest screen is no longer active,
@@ -888,10 +889,10 @@ namespace CharlieWin.map
                             }
                             break;
                         case 141: //fader
-                            Game1.map.specialModeMgr.Init(45);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_RING_MODE);
                             break;
                         case 142: //faderx
-                            Game1.map.specialModeMgr.Init(46);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CIRCE);
                             break;
                         // Passes once the screen x of xLim is within screen width plus 200 pixels.
                         // For example, with a 1280 pixel screen it passes when xLim would be drawn
@@ -991,13 +992,13 @@ namespace CharlieWin.map
                             }
                             break;
                         case 107: //funleashedcoin
-                            Game1.map.specialModeMgr.Init(33);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BOAT_START);
                             break;
                         case 109: //funleashedriders
-                            Game1.map.specialModeMgr.Init(35);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BOAT_IN);
                             break;
                         case 108: //funleashedfirealarm
-                            Game1.map.specialModeMgr.Init(34);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BOAT_RIDE);
                             break;
                         case 10: //slowtime
                             // Only the host or an offline game sets slowTime. Clients receive it
@@ -1036,23 +1037,23 @@ namespace CharlieWin.map
                             {
                                 Game1.character[dropMon].cAnim.SetAnimation("dropspawn");
                             }
-                            Game1.map.specialModeMgr.Init(14);
-                            Game1.map.specialModeMgr.catalog.mode[14].destVec.X = scriptLine[line].param[1].GetiVal();
-                            Game1.map.specialModeMgr.catalog.mode[14].destVec.Y = scriptLine[line].param[2].GetiVal() - 300;
-                            Game1.map.specialModeMgr.catalog.mode[14].destZoom = -10;
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_ACTIVATOR);
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destVec.X = scriptLine[line].param[1].GetiVal();
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destVec.Y = scriptLine[line].param[2].GetiVal() - 300;
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destZoom = -10;
 
-                            Game1.map.specialModeMgr.catalog.mode[10].destVec = Game1.map.specialModeMgr.catalog.mode[14].destVec;
-                            Game1.map.specialModeMgr.catalog.mode[10].destZoom = Game1.map.specialModeMgr.catalog.mode[14].destZoom;
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST].destVec = Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destVec;
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST].destZoom = Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destZoom;
                             break;
                         case 102: //hopin
                             Game1.map.transMgr.hopIn = true;
                             break;
                         case 100: //hopout
-                            Game1.map.specialModeMgr.Init(29);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BRIDGE_FALL);
                             break;
                         case 178: //hopout-moat
-                            Game1.map.specialModeMgr.Init(29);
-                            CharlieWin.map.specialModes.mode.BridgeFall bfMode = (CharlieWin.map.specialModes.mode.BridgeFall)Game1.map.specialModeMgr.catalog.mode[29];
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BRIDGE_FALL);
+                            CharlieWin.map.specialModes.mode.BridgeFall bfMode = (CharlieWin.map.specialModes.mode.BridgeFall)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BRIDGE_FALL];
                             bfMode.SetMoatTrap();
                             break;
                         case 31: //boss
@@ -1066,13 +1067,13 @@ namespace CharlieWin.map
                             }
                             break;
                         case 187: //toast club
-                            CharlieWin.map.specialModes.mode.BossToast bossToastMode = (CharlieWin.map.specialModes.mode.BossToast)Game1.map.specialModeMgr.catalog.mode[10];
+                            CharlieWin.map.specialModes.mode.BossToast bossToastMode = (CharlieWin.map.specialModes.mode.BossToast)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST];
                             bossToastMode.SetClubMode();
                             // Only sets a variant on the boss toast mode. It does not start the
                             // mode.
                             break;
                         case 190: //toast agua
-                            bossToastMode = (CharlieWin.map.specialModes.mode.BossToast)Game1.map.specialModeMgr.catalog.mode[10];
+                            bossToastMode = (CharlieWin.map.specialModes.mode.BossToast)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST];
                             bossToastMode.SetAguaMode();
                             break;
                         case 22: //skateinit
@@ -1101,16 +1102,16 @@ namespace CharlieWin.map
                             Game1.map.specialModeMgr.SetHighway(1200, 1600);
                             break;
                         case 17: //boldsprite
-                            Game1.map.specialModeMgr.Init(3);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_ASCEND);
                             break;
                         case 144: //movefader
-                            Game1.map.specialModeMgr.Init(47);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CLUB);
                             break;
                         case 149: //movefader 2
-                            Game1.map.specialModeMgr.Init(49);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_WOODSTOCK);
                             break;
                         case 145: //movefader out
-                            Game1.map.specialModeMgr.Outit(47);
+                            Game1.map.specialModeMgr.Outit(SpecialModeCatalog.MODE_CLUB);
                             break;
                         case 146:
                             for (int i = 0; i < Game1.actorMgr.actor.Length; i++)
@@ -1127,19 +1128,19 @@ namespace CharlieWin.map
                             }
                             break;
                         case 18:
-                            Game1.map.specialModeMgr.Init(6);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BROOMS);
                             break;
                         case 110: //fadeup
-                            Game1.map.specialModeMgr.Init(36);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_GROCERY_LIGHTS);
                             break;
                         case 112: //fadedown
-                            Game1.map.specialModeMgr.Init(37);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CART_KILLERS);
                             break;
                         case 111: //fadeoff
-                            Game1.map.specialModeMgr.catalog.mode[36].Outit();
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_GROCERY_LIGHTS].Outit();
                             break;
                         case 20: //itudd
-                            Game1.map.specialModeMgr.Init(7);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SHOPPINGCART);
                             break;
                         case 34: //disableshops
                             Game1.map.shopsEnabled = false;
@@ -1178,13 +1179,13 @@ namespace CharlieWin.map
                             Game1.map.Map().weatherMgr.rainMgr.active = false;
                             break;
                         case 13:
-                            Game1.map.specialModeMgr.Outit(0);
+                            Game1.map.specialModeMgr.Outit(SpecialModeCatalog.MODE_HIGHWAY);
                             break;
                         case 49: //migrate1
-                            Game1.map.specialModeMgr.Init(21);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_MASHUPMODE);
                             break;
                         case 51: //end migrate
-                            Game1.map.specialModeMgr.Init(23);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_TRAPDOOR);
                             break;
                         case 53:
                             for (int i = 0; i < Game1.sMan.smashable.Length; i++)
@@ -1201,26 +1202,26 @@ namespace CharlieWin.map
                             }
                             break;
                         case 60:
-                            Game1.map.specialModeMgr.Init(25);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SHARKSHOOTER);
                             break;
                         case 99: //bounceoff
-                            Game1.map.specialModeMgr.Init(28);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SINGER_SLAM);
                             break;
                         case 206: //nodestack
-                            Game1.map.specialModeMgr.Init(86);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SHOCKER);
                             break;
                         case 30: //swipe initial
-                            Game1.map.specialModeMgr.Init(13);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BIRDEMIC);
                             Game1.map.background = 0;
                             break;
                         case 207: //subway
-                            Game1.map.specialModeMgr.Init(87);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BOAT_BEAT);
                             break;
                         case 208: //badlucksam
-                            Game1.map.specialModeMgr.Init(88);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_GORE_SADS);
                             break;
                         case 202: //icecastle
-                            Game1.map.specialModeMgr.Init(82);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BATTLE_WALK);
                             break;
                         case 95:
                             // Starts at 4 so player slots are never touched. Bosses and minibosses
@@ -1256,7 +1257,7 @@ namespace CharlieWin.map
                             }
                             break;
                         case 128:
-                            Game1.map.specialModeMgr.Init(42);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_GHOST_KILL);
                             break;
                         case 94: //end level w fade
                             if (NetSession.IsHost())
@@ -1281,64 +1282,64 @@ namespace CharlieWin.map
                             Game1.map.specialModeMgr.SetHighway(600, 800);
                             break;
                         case 12:
-                            Game1.map.specialModeMgr.Init(0);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_HIGHWAY);
                             break;
                         case 153: //waterpits
                             Game1.Map().waterpits = true;
                             break;
                         case 89:
-                            Game1.map.specialModeMgr.Init(14);
-                            Game1.map.specialModeMgr.catalog.mode[14].destVec.X = scriptLine[line].param[0].GetiVal();
-                            Game1.map.specialModeMgr.catalog.mode[14].destVec.Y = scriptLine[line].param[1].GetiVal();
-                            Game1.map.specialModeMgr.catalog.mode[14].destZoom = -10;
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_ACTIVATOR);
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destVec.X = scriptLine[line].param[0].GetiVal();
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destVec.Y = scriptLine[line].param[1].GetiVal();
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destZoom = -10;
                             break;
                         case 40:
-                            ((Brooms)Game1.map.specialModeMgr.catalog.mode[6]).BroomDown();
+                            ((Brooms)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BROOMS]).BroomDown();
                             break;
                         case 41: //begin bc roll mode 3
-                            ((Brooms)Game1.map.specialModeMgr.catalog.mode[6]).BroomUp();
+                            ((Brooms)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BROOMS]).BroomUp();
                             break;
                         case 156:
-                            Game1.map.specialModeMgr.Init(54);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_HOCKEY_THUG);
                             break;
                         case 160: //randomnode
-                            Game1.map.specialModeMgr.Init(57);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_GROCERY_GHOST);
                             break;
                         case 157: //zoompan reverse
-                            Game1.map.specialModeMgr.Init(55);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_HELLO_DOLLS);
                             break;
                         case 158:
-                            Game1.map.specialModeMgr.Init(56);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_MID_DOLLS);
                             break;
                         case 189:
-                            Game1.map.specialModeMgr.Init(71);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_FLESH_DANGER);
                             break;
                         case 188:
-                            Game1.map.specialModeMgr.Init(70);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_ONE_MODE);
                             break;
                         case 161:
-                            Game1.map.specialModeMgr.Init(58);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_GROCERY_SACRIFICE);
                             break;
                         case 162:
-                            Game1.map.specialModeMgr.Init(59);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_TEPES_CIRCE_HURT_SADS);
                             break;
                         case 175:
-                            Game1.map.specialModeMgr.Init(66);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_WRETCH);
                             break;
                         case 177:
-                            Game1.map.specialModeMgr.Init(67);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_MOAT_CRASH);
                             break;
                         case 197:
-                            Game1.map.specialModeMgr.Init(79);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CHAIN_SONG);
                             break;
                         case 33: //tinyzoom
-                            Game1.map.specialModeMgr.Init(14);
-                            Game1.map.specialModeMgr.catalog.mode[14].destVec.X = scriptLine[line].param[0].GetiVal();
-                            Game1.map.specialModeMgr.catalog.mode[14].destVec.Y = MapEdit.ScrollManager.scroll.Y;
-                            Game1.map.specialModeMgr.catalog.mode[14].destZoom = -10;
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_ACTIVATOR);
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destVec.X = scriptLine[line].param[0].GetiVal();
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destVec.Y = MapEdit.ScrollManager.scroll.Y;
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destZoom = -10;
                             break;
                         case 121: //selector create
-                            Game1.map.specialModeMgr.Init(40);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CHURCH_KILLER);
                             break;
                         case 115:
                             PlayerEmail.SendEmail(scriptLine[line].param[0].GetSVal());
@@ -1359,19 +1360,19 @@ namespace CharlieWin.map
                             PlayerEmail.SendEmail(scriptLine[line].param[0].GetSVal(), 4);
                             break;
                         case 135:
-                            Game1.map.specialModeMgr.Init(44);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BURGER_DIE);
                             break;
                         case 182: //act link
                             Game1.map.actorLinkMgr.SetLink(scriptLine[line].param[0].GetiVal(), scriptLine[line].param[1].GetiVal());
                             break;
                         case 179:
-                            Game1.map.specialModeMgr.Init(68);
-                            SWATDrop swDrop = (SWATDrop)Game1.map.specialModeMgr.catalog.mode[68];
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SWAT_DROP);
+                            SWATDrop swDrop = (SWATDrop)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_SWAT_DROP];
                             swDrop.SetStuff(scriptLine[line].param[0].GetSVal(), scriptLine[line].param[1].GetiVal(), scriptLine[line].param[2].GetiVal(), false);
                             break;
                         case 183:
-                            Game1.map.specialModeMgr.Init(68);
-                            swDrop = (SWATDrop)Game1.map.specialModeMgr.catalog.mode[68];
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SWAT_DROP);
+                            swDrop = (SWATDrop)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_SWAT_DROP];
                             swDrop.SetStuff(scriptLine[line].param[0].GetSVal(), scriptLine[line].param[1].GetiVal(), scriptLine[line].param[2].GetiVal(), true);
                             break;
                         case 65: //if mid
@@ -1469,19 +1470,19 @@ namespace CharlieWin.map
                             }
                             break;
                         case 151: //dcdemo
-                            Game1.map.specialModeMgr.Init(50);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_TRIPSTART);
                             break;
                         case 43:
-                            Game1.map.specialModeMgr.Init(20);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CABINMODE);
                             break;
                         case 36: //start new water
-                            Game1.map.specialModeMgr.Init(15);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_MOAT);
                             break;
                         case 37: //start lava
-                            Game1.map.specialModeMgr.Init(16);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SURF);
                             break;
                         case 171: //dirt up
-                            Game1.map.specialModeMgr.Init(60);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_MALLENTRANCE);
                             break;
                         case 32:
                             // Blocks until transMgr.trans is 0, meaning no transition is running.
@@ -1490,13 +1491,13 @@ namespace CharlieWin.map
                             if (Game1.map.transMgr.trans == 0) { line++; breakOut = false; }
                             break;
                         case 154:
-                            Game1.map.specialModeMgr.Init(52);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_LIVEDEVILENTRANCE);
                             break;
                         case 193:
-                            Game1.map.specialModeMgr.Init(75);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_EPIC_HELL_IN);
                             break;
                         case 104:
-                            Game1.map.specialModeMgr.Init(32);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_MOTHER_CHOMP);
                             break;
                         case 103:
                             // The cutoff is the map width in 1280-unit columns. For example, xSize
@@ -1530,11 +1531,11 @@ namespace CharlieWin.map
                             reading = false;
                             break;
                         case 185: //fadeoff + helpmeout
-                            Game1.map.specialModeMgr.Init(47);
+                            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CLUB);
                             // Mode 47 is started and then jumped straight to sub-mode 2 at frame
                             // 1.
-                            Game1.map.specialModeMgr.catalog.mode[47].mode = 2;
-                            Game1.map.specialModeMgr.catalog.mode[47].frame = 1f;
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_CLUB].mode = 2;
+                            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_CLUB].frame = 1f;
                             break;
                     }
 
@@ -1554,13 +1555,13 @@ namespace CharlieWin.map
         void BirdemicFastforward()
         {
             // Fast-forwards mode 13 directly through the catalog, without initialising it first.
-            Game1.map.specialModeMgr.catalog.mode[13].FastForward();
+            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BIRDEMIC].FastForward();
 
         }
 
         void FunleashedFastForward()
         {
-            Game1.map.specialModeMgr.catalog.mode[11].FastForward();
+            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_FUNLEASHED].FastForward();
         }
 
         /// <summary>
@@ -1568,8 +1569,8 @@ namespace CharlieWin.map
         /// </summary>
         void OpenHellLink()
         {
-            Game1.map.specialModeMgr.Init(73);
-            Game1.map.specialModeMgr.catalog.mode[73].FastForward();
+            Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SMOCKULA_DIE);
+            Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_SMOCKULA_DIE].FastForward();
         }
 
         /// <summary>
@@ -1607,15 +1608,15 @@ namespace CharlieWin.map
         /// </summary>
         void DoBoss(string boss)
         {
-            if (Game1.map.specialModeMgr.mode != 10)
+            if (Game1.map.specialModeMgr.mode != SpecialModeCatalog.MODE_BOSSTOAST)
             {
-                Game1.map.specialModeMgr.Init(10);
+                Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BOSSTOAST);
             }
             if (NetSession.IsClient())
             {
-                Game1.map.specialModeMgr.catalog.mode[10].Init();
+                Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST].Init();
             }
-            CharlieWin.map.specialModes.mode.BossToast toastMode = (CharlieWin.map.specialModes.mode.BossToast)Game1.map.specialModeMgr.catalog.mode[10];
+            CharlieWin.map.specialModes.mode.BossToast toastMode = (CharlieWin.map.specialModes.mode.BossToast)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST];
             toastMode.MakeBoss(boss);
         }
 
