@@ -299,22 +299,22 @@ namespace CharlieWin.map
                 {
                     switch (scriptLine[line].command)
                     {
-                        case 0: //bucket
+                        case ScriptLine.COMMAND_MAKE_BUCKET: //bucket
                             // Both bucket commands replace any current bucket. 168 differs only in
                             // its last argument, which makes the bucket soft, so
                             // BucketActiveNoTrans does not count it.
                             bucket = new Bucket(scriptLine[line].param[0].GetiVal(), scriptLine[line].param[1].GetiVal(), false);
                             break;
-                        case 168:
+                        case ScriptLine.COMMAND_SOFT_BUCKET:
                             bucket = new Bucket(scriptLine[line].param[0].GetiVal(), scriptLine[line].param[1].GetiVal(), true);
                             break;
-                        case 1: //add
+                        case ScriptLine.COMMAND_ADD_BUCKET: //add
                             if (bucket != null)
                             {
                                 bucket.Add(scriptLine[line].param[0].GetSVal());
                             }
                             break;
-                        case 132: //flagg
+                        case ScriptLine.COMMAND_SET_GLOBAL_FLAG: //flagg
                             Game1.player.SetFlags(scriptLine[line].param[0].GetSVal());
                             // Player-level flags are set on every machine running this line. Only
                             // the host queues them in globalFlagsToSend, capped at 250. That list
@@ -327,25 +327,25 @@ namespace CharlieWin.map
                                 }
                             }
                             break;
-                        case 209: //if any song unlocked - gototag
+                        case ScriptLine.COMMAND_IF_BAND_UNLOCKED_GOTO: //if any song unlocked - gototag
                             if (Game1.player.CheckAnyBandUnlocked(GameStateManager.playthrough))
                             {
                                 Gototag(scriptLine[line].param[0].GetSVal());
                             }
                             break;
-                        case 91:
+                        case ScriptLine.COMMAND_IFGLOBALTRUEGOTO:
                             if (Game1.player.CheckFlag(scriptLine[line].param[0].GetSVal()))
                             {
                                 Gototag(scriptLine[line].param[1].GetSVal());
                             }
                             break;
-                        case 169: //if any flag - gototag
+                        case ScriptLine.COMMAND_IFANYGLOBALTRUEGOTO: //if any flag - gototag
                             if (Game1.player.CheckAnyFlag(scriptLine[line].param[0].GetSVal()))
                             {
                                 Gototag(scriptLine[line].param[1].GetSVal());
                             }
                             break;
-                        case 130:
+                        case ScriptLine.COMMAND_CRATE:
                             // Uses the first free smashable only. It starts 1000 units up in z
                             // with no trajectory, so it falls into place at the given x, y.
                             for (int i = 0; i < Game1.sMan.smashable.Length; i++)
@@ -359,16 +359,16 @@ namespace CharlieWin.map
                                 }
                             }
                             break;
-                        case 131:
+                        case ScriptLine.COMMAND_SNAPPABLE:
                             Game1.pMan.AddParticle(ParticleCatalog.SNAPPABLE, new Vector3(scriptLine[line].param[1].GetiVal(), scriptLine[line].param[2].GetiVal(), 0) + new Vector3(0, 0, 200), new Vector3(), 0f, 0, CamSpot.catalog[scriptLine[line].param[0].GetSVal()] - 100, -1);
                             break;
-                        case 93:
+                        case ScriptLine.COMMAND_IFGLOBALFALSEGOTO:
                             if (!Game1.player.CheckFlag(scriptLine[line].param[0].GetSVal()))
                             {
                                 Gototag(scriptLine[line].param[1].GetSVal());
                             }
                             break;
-                        case 90: //emptyslot
+                        case ScriptLine.COMMAND_RMONSTER: //emptyslot
                             // While the special mode blocks buckets, the command retries every
                             // frame instead of being skipped, so the monster still appears later.
                             if (Game1.map.specialModeMgr.GetBucketBlocked())
@@ -381,30 +381,30 @@ namespace CharlieWin.map
                                 Bucket.MakeMonster(scriptLine[line].param[0].GetSVal());
                             }
                             break;
-                        case 198: //iceworld
+                        case ScriptLine.COMMAND_PHANTOM_BOSS: //iceworld
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_OTHELLO);
                             break;
-                        case 211: //nomercy
+                        case ScriptLine.COMMAND_CHARLIE_CREEP: //nomercy
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CHARLIE_CREEP);
                             break;
-                        case 201: //set grad mode - soundwave battle
+                        case ScriptLine.COMMAND_BLOOD_GRAD: //set grad mode - soundwave battle
                             Club clubMode = (Club)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_CLUB];
                             clubMode.SetGrad();
                             break;
-                        case 200: //animalzoo
+                        case ScriptLine.COMMAND_PLANE_CRASH: //animalzoo
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_PLANE_CRASH);
                             break;
-                        case 163: //ringmode
+                        case ScriptLine.COMMAND_SET_RING_HALL: //ringmode
                             RingMode ringMode = (RingMode)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_RING_MODE];
                             ringMode.outMap = scriptLine[line].param[0].GetSVal();
                             break;
-                        case 170: //softclear
+                        case ScriptLine.COMMAND_SETSOFTBUCKETCLEARGOTO: //softclear
                             if (bucket != null)
                             {
                                 bucket.softClearGoto = scriptLine[line].param[0].GetSVal();
                             }
                             break;
-                        case 159: //devour
+                        case ScriptLine.COMMAND_DEVOURERS: //devour
                             // Spawns two characters of the same definition in free slots from 10
                             // upward. The first is placed at x - 100, y - 10 facing 1, and the
                             // second at x + 100, y + 10 facing 0. The inner break only ends the
@@ -436,7 +436,7 @@ namespace CharlieWin.map
                                 }
                             }
                             break;
-                        case 122:
+                        case ScriptLine.COMMAND_RANDMONSTER:
                             if (Game1.map.specialModeMgr.GetBucketBlocked())
                             {
                                 line--;
@@ -463,7 +463,7 @@ namespace CharlieWin.map
                                 }
                             }
                             break;
-                        case 106: //makemonster
+                        case ScriptLine.COMMAND_NPC: //makemonster
                             int addedMonster = Bucket.MakeMonster(scriptLine[line].param[0].GetSVal());
                             if (addedMonster > -1)
                             {
@@ -472,7 +472,7 @@ namespace CharlieWin.map
                                 Game1.character[addedMonster].team = Character.Team.GoodGuys;
                             }
                             break;
-                        case 123: //makerandmonster
+                        case ScriptLine.COMMAND_RANDBUCKET: //makerandmonster
                             // Even when the 25% roll succeeds, nothing is added without an active
                             // bucket.
                             if (Rand.CoinToss(.25f) && bucket != null)
@@ -480,7 +480,7 @@ namespace CharlieWin.map
                                 bucket.Add(scriptLine[line].param[0].GetSVal());
                             }
                             break;
-                        case 3: //endbucket
+                        case ScriptLine.COMMAND_BUCKET_WAIT: //endbucket
                             // Blocks until the bucket has finished. If there is no bucket, the
                             // command passes at once. Either way bucket is cleared when the script
                             // moves on.
@@ -502,13 +502,13 @@ namespace CharlieWin.map
                                 breakOut = false;
                             }
                             break;
-                        case 133: //dropinmode
+                        case ScriptLine.COMMAND_SET_BUCKET_DROP: //dropinmode
                             if (bucket != null)
                             {
                                 bucket.dropIn = true;
                             }
                             break;
-                        case 4: //end
+                        case ScriptLine.COMMAND_END_LEVEL: //end
                             // Pattern for commands the host owns. The host queues this line index
                             // for clients. The host or an offline game runs the effect now. A
                             // client skips it here and runs it only when ReadNetCommand receives
@@ -522,43 +522,43 @@ namespace CharlieWin.map
                                 EndLevel(scriptLine[line].param[0].GetSVal());
                             }
                             break;
-                        case 194: //jellypatch
+                        case ScriptLine.COMMAND_BAD_CREDITS: //jellypatch
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BAD_CREDITS_START);
                             break;
-                        case 196: //acidlake
+                        case ScriptLine.COMMAND_GOOD_CREDITS: //acidlake
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_GOOD_CREDITS_START);
                             break;
-                        case 195: //internet
+                        case ScriptLine.COMMAND_PLAYTHROUGH: //internet
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_INTERNET);
                             CharlieWin.map.specialModes.mode.Internet internetMode = (CharlieWin.map.specialModes.mode.Internet)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_INTERNET];
                             internetMode.SetPlaythrough(scriptLine[line].param[0].GetiVal());
                             break;
-                        case 9: //killbucket
+                        case ScriptLine.COMMAND_KILL_BUCKET: //killbucket
                             KillBucket();
                             break;
-                        case 172: //bucketplat
+                        case ScriptLine.COMMAND_SIGNATURES: //bucketplat
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SIGNATURES);
                             break;
-                        case 174: //bucketrun1
+                        case ScriptLine.COMMAND_SIGNATURES2: //bucketrun1
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SIGNATURES);
                             Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_SIGNATURES].destVec = new Vector2(5982f, 565f);
                             CharlieWin.map.specialModes.mode.Signatures signMode = (CharlieWin.map.specialModes.mode.Signatures)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_SIGNATURES];
                             signMode.signatureMode = 1;
                             break;
-                        case 176: //bucketrun2
+                        case ScriptLine.COMMAND_SIGNATURES3: //bucketrun2
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SIGNATURES);
                             Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_SIGNATURES].destVec = new Vector2(3204, 620);
                             signMode = (CharlieWin.map.specialModes.mode.Signatures)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_SIGNATURES];
                             signMode.signatureMode = 2;
                             break;
-                        case 173: //bucketrun3
+                        case ScriptLine.COMMAND_AGUA: //bucketrun3
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_AGUA);
                             break;
-                        case 166: //highway2
+                        case ScriptLine.COMMAND_GO_HIGHWAY_2: //highway2
                             Highway highwayAuxMode = (Highway)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_HIGHWAY];
                             highwayAuxMode.InitAux();
                             break;
-                        case 164: //platforms
+                        case ScriptLine.COMMAND_INIT_PLATFORM: //platforms
                             MapEdit.map.Layer mLayer = Game1.Map().layer[1];
                             int mSeg = -1;
                             // Takes the first layer-1 segment whose cell flags are 79 and that
@@ -604,10 +604,10 @@ namespace CharlieWin.map
                                 }
                             }
                             break;
-                        case 165: //platform node
+                        case ScriptLine.COMMAND_SET_PLATFORM_NODE: //platform node
                             Game1.map.platformMgr.SetPlatformNode(scriptLine[line].param[0].GetiVal(), scriptLine[line].param[1].GetiVal(), new Vector3(scriptLine[line].param[2].GetiVal(), scriptLine[line].param[3].GetiVal(), scriptLine[line].param[4].GetiVal()));
                             break;
-                        case 73: //birdemic fast forward
+                        case ScriptLine.COMMAND_BIRDEMIC_FASTFOWARD: //birdemic fast forward
                             if (NetSession.IsHost())
                             {
                                 AddCommandToSend(line);
@@ -617,78 +617,78 @@ namespace CharlieWin.map
                                 BirdemicFastforward();
                             }
                             break;
-                        case 29: //bc slide begin
+                        case ScriptLine.COMMAND_CASTLE_CRASH: //bc slide begin
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CRASH);
                             break;
-                        case 167: //platform+switch link
+                        case ScriptLine.COMMAND_PLATFORM_SWITCH_LINK: //platform+switch link
                             Game1.map.platformMgr.platform[scriptLine[line].param[0].GetiVal()].SetSwitchLink(scriptLine[line].param[1].GetiVal());
                             break;
-                        case 38: //itchya
+                        case ScriptLine.COMMAND_SHIP: //itchya
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SHIP);
                             break;
-                        case 39: //fonts
+                        case ScriptLine.COMMAND_SHIPGO: //fonts
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SHIP_GO);
                             break;
-                        case 74: //ti fast
+                        case ScriptLine.COMMAND_FASTFORWARD: //ti fast
                             Game1.map.specialModeMgr.FastForward();
                             break;
-                        case 101: //ti jump
+                        case ScriptLine.COMMAND_GROCERY_FRONT_MODE: //ti jump
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_GROCERY_FRONT_MODE);
                             break;
-                        case 180: //garage b
+                        case ScriptLine.COMMAND_HOTEL_SMASH: //garage b
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_HOTEL_SMASH);
                             break;
-                        case 181: //garage a
+                        case ScriptLine.COMMAND_EVIL_STREET: //garage a
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_EVIL_MODE);
                             break;
-                        case 113:
+                        case ScriptLine.COMMAND_CAR_CRASH_1:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CAR_KILLERS);
                             break;
-                        case 114:
+                        case ScriptLine.COMMAND_RUNNING_MEN:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_RUNNING_MEN);
                             break;
-                        case 42:
+                        case ScriptLine.COMMAND_MORTIMODE:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_MORTIMODE);
                             break;
-                        case 147:
+                        case ScriptLine.COMMAND_RUNNING_RIOT:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_RUNNING_RIOT);
                             break;
-                        case 205:
+                        case ScriptLine.COMMAND_AQUA_POISON_SPHERES:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_AGUA_POISON_SPORES);
                             break;
-                        case 148:
+                        case ScriptLine.COMMAND_KILL_RIOT:
                             Game1.map.specialModeMgr.Kill();
                             break;
-                        case 54: //funleashed ambient
+                        case ScriptLine.COMMAND_CARNADO: //funleashed ambient
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CARNADO);
                             break;
-                        case 97: //start thunder
+                        case ScriptLine.COMMAND_THUNDER: //start thunder
                             Game1.Map().weatherMgr.thunderMgr.Activate();
                             break;
-                        case 98: //end thunder
+                        case ScriptLine.COMMAND_THUNDER_OFF: //end thunder
                             Game1.Map().weatherMgr.thunderMgr.active = false;
                             break;
-                        case 124:
+                        case ScriptLine.COMMAND_WITCH_CIRCLE:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_WITCH_CIRCLE);
                             break;
-                        case 134:
+                        case ScriptLine.COMMAND_BURGER_MAKE:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BURGER_MAKE);
                             break;
-                        case 210:
+                        case ScriptLine.COMMAND_ALTAR_CULT:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_ALTAR_CULT);
                             break;
-                        case 191:
+                        case ScriptLine.COMMAND_BATTLE_SHOWDOWN:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BATTLE_SHOWDOWN);
                             break;
-                        case 203:
+                        case ScriptLine.COMMAND_HOME_HALL:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_HOME_HALL);
                             break;
-                        case 204:
+                        case ScriptLine.COMMAND_HOME:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_HOME);
                             CharlieWin.map.specialModes.mode.Home homeMode = (CharlieWin.map.specialModes.mode.Home)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_HOME];
                             homeMode.SetOwner(scriptLine[line].param[0].GetiVal());
                             break;
-                        case 67: //kill actors
+                        case ScriptLine.COMMAND_KILL_ACTORS: //kill actors
                             if (NetSession.IsHost())
                             {
                                 AddCommandToSend(line);
@@ -698,13 +698,13 @@ namespace CharlieWin.map
                                 KillActors();
                             }
                             break;
-                        case 68: //set clear
+                        case ScriptLine.COMMAND_SET_CLEAR: //set clear
                             Game1.map.SetClear();
                             break;
-                        case 184: //tsw
+                        case ScriptLine.COMMAND_SWITCH_TIME_OFF: //tsw
                             Game1.map.actorLinkMgr.SetSwitchTimeOff(scriptLine[line].param[0].GetiVal());
                             break;
-                        case 21: //godzilla truck
+                        case ScriptLine.COMMAND_TRUCK_CHASE: //godzilla truck
                             // Slot 4 is written directly, replacing whatever character is there.
                             int tommy = 4;
                             Game1.character[tommy].Init(new Vector3(200, 1000, 0), -1, "truck", Character.Team.BadGuys);
@@ -714,7 +714,7 @@ namespace CharlieWin.map
                             Game1.character[tommy].godzillaInFrame = 1;
                             Game1.character[tommy].godzillaDieFrame = 0;
                             break;
-                        case 19: //bc god
+                        case ScriptLine.COMMAND_SASQUATCH: //bc god
                             int sasq = Bucket.MakeMonster("sasquatch", new Vector3(250, 1100, 0), "sasquatch");
                             if (sasq > -1)
                             {
@@ -723,54 +723,54 @@ namespace CharlieWin.map
                                 Game1.map.specialModeMgr.SetReverseBrooms();
                             }
                             break;
-                        case 85: //ceiling
+                        case ScriptLine.COMMAND_CEILING: //ceiling
                             Game1.map.Map().ceiling = scriptLine[line].param[0].GetiVal();
                             break;
-                        case 26: //set background
+                        case ScriptLine.COMMAND_BACKGROUND: //set background
                             Game1.map.background = scriptLine[line].param[0].GetiVal();
                             break;
-                        case 16: //raining
+                        case ScriptLine.COMMAND_RAIN: //raining
                             Game1.Map().weatherMgr.rainMgr.active = true;
                             Game1.Map().weatherMgr.rainMgr.drips = false;
                             break;
-                        case 86: //dripping
+                        case ScriptLine.COMMAND_DRIPS: //dripping
                             Game1.Map().weatherMgr.rainMgr.active = true;
                             Game1.Map().weatherMgr.rainMgr.drips = true;
                             break;
-                        case 56: //glows on
+                        case ScriptLine.COMMAND_GLOWS: //glows on
                             Game1.Map().weatherMgr.glowsMgr.active = true;
                             break;
-                        case 58: //glows off
+                        case ScriptLine.COMMAND_GLOWSOFF: //glows off
                             Game1.Map().weatherMgr.glowsMgr.active = false;
                             break;
-                        case 77: //setspot
+                        case ScriptLine.COMMAND_CAM_CLOTHES: //setspot
                             CamSpot.SetSpot(0, new Vector2(scriptLine[line].param[0].GetiVal(), scriptLine[line].param[1].GetiVal()));
                             break;
-                        case 78:
+                        case ScriptLine.COMMAND_CAM_HAT:
                             CamSpot.SetSpot(1, new Vector2(scriptLine[line].param[0].GetiVal(), scriptLine[line].param[1].GetiVal()));
                             break;
-                        case 79:
+                        case ScriptLine.COMMAND_CAM_GLOVES:
                             CamSpot.SetSpot(2, new Vector2(scriptLine[line].param[0].GetiVal(), scriptLine[line].param[1].GetiVal()));
                             break;
-                        case 80:
+                        case ScriptLine.COMMAND_CAM_ECLOTHES:
                             CamSpot.SetSpot(3, new Vector2(scriptLine[line].param[0].GetiVal(), scriptLine[line].param[1].GetiVal()));
                             break;
-                        case 81:
+                        case ScriptLine.COMMAND_CAM_EHAT:
                             CamSpot.SetSpot(4, new Vector2(scriptLine[line].param[0].GetiVal(), scriptLine[line].param[1].GetiVal()));
                             break;
-                        case 82:
+                        case ScriptLine.COMMAND_CAM_EGLOVES:
                             CamSpot.SetSpot(5, new Vector2(scriptLine[line].param[0].GetiVal(), scriptLine[line].param[1].GetiVal()));
                             break;
-                        case 83:
+                        case ScriptLine.COMMAND_CAM_CASH:
                             CamSpot.SetSpot(6, new Vector2(scriptLine[line].param[0].GetiVal(), scriptLine[line].param[1].GetiVal()));
                             break;
-                        case 84:
+                        case ScriptLine.COMMAND_CAM_FOLLOWERS:
                             CamSpot.SetSpot(7, new Vector2(scriptLine[line].param[0].GetiVal(), scriptLine[line].param[1].GetiVal()));
                             break;
-                        case 76: //setspotdef
+                        case ScriptLine.COMMAND_CAMSPOT: //setspotdef
                             CamSpot.SetSpot(scriptLine[line].param[0].GetSVal(), new Vector2(scriptLine[line].param[1].GetiVal(), scriptLine[line].param[2].GetiVal()));
                             break;
-                        case 75: //sea god
+                        case ScriptLine.COMMAND_SEAMONSTER: //sea god
                             int seaMonster = Bucket.MakeMonster("seamonster", new Vector3(5250, 1100, 0), "seamonster");
                             if (seaMonster > -1)
                             {
@@ -778,14 +778,14 @@ namespace CharlieWin.map
                                 Game1.character[seaMonster].face = 0;
                             }
                             break;
-                        case 7: //wait
+                        case ScriptLine.COMMAND_WAIT: //wait
                             // The integer parameter is counted down by Game1.realTime. breakOut
                             // stops this frame, and the line++ below means the next line runs once
                             // the timer has expired.
                             wait = scriptLine[line].param[0].GetiVal();
                             breakOut = true;
                             break;
-                        case 8: //waitforfl
+                        case ScriptLine.COMMAND_FLAG_WAIT: //waitforfl
                             // line has already been stepped back, so the wait command itself is at
                             // line + 1. The flag is checked in the local list, which clients fill
                             // from host packets. When the flag is present, the current bucket is
@@ -799,13 +799,13 @@ namespace CharlieWin.map
                                 breakOut = false;
                             }
                             break;
-                        case 24: //fadein
+                        case ScriptLine.COMMAND_END_SKATE_DEF: //fadein
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SKATE);
                             break;
-                        case 27: //fadeout
+                        case ScriptLine.COMMAND_FUNLEASHED: //fadeout
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_FUNLEASHED);
                             break;
-                        case 155: //freetats
+                        case ScriptLine.COMMAND_TATWAIT: //freetats
                             // Blocks while any player slot from 0 to 3 still needs a free tattoo.
                             // freeTats stays on while waiting. Empty slots do not block.
                             line--;
@@ -829,18 +829,18 @@ namespace CharlieWin.map
                                 breakOut = false;
                             }
                             break;
-                        case 139: //waitleftx
+                        case ScriptLine.COMMAND_CUE_LEFT: //waitleftx
                             Game1.map.waitingForLeftX = true;
                             Game1.map.waitingForRightX = false;
                             break;
-                        case 140: //waitrightx
+                        case ScriptLine.COMMAND_CUE_RIGHT: //waitrightx
                             Game1.map.waitingForRightX = true;
                             Game1.map.waitingForLeftX = false;
                             break;
-                        case 136: //allowtransleft
+                        case ScriptLine.COMMAND_KILL_LEFT_EXIT: //allowtransleft
                             Game1.map.transMgr.canTransLeft = false;
                             break;
-                        case 137: //postquest
+                        case ScriptLine.COMMAND_POST_SCREEN: //postquest
                             if (NetSession.IsHost())
                             {
                                 AddCommandToSend(line);
@@ -850,16 +850,16 @@ namespace CharlieWin.map
                                 Game1.map.postScreen.Init(0);
                             }
                             break;
-                        case 150:
+                        case ScriptLine.COMMAND_OUTIT:
                             if (Game1.map.specialModeMgr.mode > -1)
                             {
                                 Game1.map.specialModeMgr.catalog.mode[Game1.map.specialModeMgr.mode].Outit();
                             }
                             break;
-                        case 152:
+                        case ScriptLine.COMMAND_SHAMEREVEAL:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SHAMEREVEAL);
                             break;
-                        case 138: //waitpostquest
+                        case ScriptLine.COMMAND_POST_WAIT: //waitpostquest
                             // Holds the script until the post-quest screen is no longer active,
                             // then drops the bucket and continues.
                             line--;
@@ -871,7 +871,7 @@ namespace CharlieWin.map
                                 breakOut = false;
                             }
                             break;
-                        case 126: //waitnodummysmashables
+                        case ScriptLine.COMMAND_SMASH_KILL_WAIT: //waitnodummysmashables
                             // Blocks while any smashable exists at all, not only dummy ones.
                             bool foundSmash = false;
                             for (int i = 0; i < Game1.sMan.smashable.Length; i++)
@@ -888,16 +888,16 @@ namespace CharlieWin.map
                                 breakOut = true;
                             }
                             break;
-                        case 141: //fader
+                        case ScriptLine.COMMAND_RING_MODE: //fader
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_RING_MODE);
                             break;
-                        case 142: //faderx
+                        case ScriptLine.COMMAND_CIRCE_MODE: //faderx
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CIRCE);
                             break;
                         // Passes once the screen x of xLim is within screen width plus 200 pixels.
                         // For example, with a 1280 pixel screen it passes when xLim would be drawn
                         // at x 1480 or less. While blocked, waitingForRightX stays set.
-                        case 5: //waitx
+                        case ScriptLine.COMMAND_XHOLD: //waitx
                             Game1.map.xLim = scriptLine[line].param[0].GetiVal();
                             MapEdit.ScrollManager.GetScreenLoc(new Vector2(Game1.map.xLim, 0f), 1f);
                             Game1.map.waitingForRightX = true;
@@ -913,7 +913,7 @@ namespace CharlieWin.map
                                 breakOut = true;
                             }
                             break;
-                        case 55: //waitxany
+                        case ScriptLine.COMMAND_QUIETXHOLD: //waitxany
                             // Same test as waitx, but waitingForRightX is left off while waiting.
                             Game1.map.xLim = scriptLine[line].param[0].GetiVal();
                             MapEdit.ScrollManager.GetScreenLoc(new Vector2(Game1.map.xLim, 0f), 1f);
@@ -929,15 +929,15 @@ namespace CharlieWin.map
                                 breakOut = true;
                             }
                             break;
-                        case 61: //canleft
+                        case ScriptLine.COMMAND_LEFT_EXIT: //canleft
                             Game1.map.transMgr.canTransLeft = true;
                             Game1.map.transMgr.leftExitMap = scriptLine[line].param[0].GetSVal();
                             break;
-                        case 62: //blackleft
+                        case ScriptLine.COMMAND_LEFT_MID_EXIT: //blackleft
                             Game1.map.transMgr.blackTransLeft = true;
                             Game1.map.transMgr.leftExitMap = scriptLine[line].param[0].GetSVal();
                             break;
-                        case 15: //walk
+                        case ScriptLine.COMMAND_XIT: //walk
                             // Blocks until a player in slots 0 to 3 reaches the right walk
                             // trigger. The trigger counts only while the special mode allows a
                             // transition and no transition is running. When transitions are
@@ -981,7 +981,7 @@ namespace CharlieWin.map
                                 breakOut = true;
                             }
                             break;
-                        case 105: //funleashed fast forward
+                        case ScriptLine.COMMAND_FUNLEASHEDFASTFORWARD: //funleashed fast forward
                             if (NetSession.IsHost())
                             {
                                 AddCommandToSend(line);
@@ -991,16 +991,16 @@ namespace CharlieWin.map
                                 FunleashedFastForward();
                             }
                             break;
-                        case 107: //funleashedcoin
+                        case ScriptLine.COMMAND_BOAT_START: //funleashedcoin
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BOAT_START);
                             break;
-                        case 109: //funleashedriders
+                        case ScriptLine.COMMAND_BOAT_IN: //funleashedriders
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BOAT_IN);
                             break;
-                        case 108: //funleashedfirealarm
+                        case ScriptLine.COMMAND_BOAT_RIDE: //funleashedfirealarm
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BOAT_RIDE);
                             break;
-                        case 10: //slowtime
+                        case ScriptLine.COMMAND_SLOW: //slowtime
                             // Only the host or an offline game sets slowTime. Clients receive it
                             // in every update packet instead.
                             if (!NetSession.IsClient())
@@ -1008,7 +1008,7 @@ namespace CharlieWin.map
                                 Game1.slowTime = scriptLine[line].param[0].GetiVal();
                             }
                             break;
-                        case 127: //ghost
+                        case ScriptLine.COMMAND_GHOST: //ghost
                             int ghost = Bucket.MakeMonster("ghost", new Vector3(scriptLine[line].param[0].GetiVal(), scriptLine[line].param[1].GetiVal(), 0), "");
                             if (ghost > -1)
                             {
@@ -1021,13 +1021,13 @@ namespace CharlieWin.map
                                 Game1.character[ghost].charAI.Update();
                             }
                             break;
-                        case 57: //leaves on
+                        case ScriptLine.COMMAND_LEAVES: //leaves on
                             Game1.Map().weatherMgr.leavesMgr.active = true;
                             break;
-                        case 59: //leaves off
+                        case ScriptLine.COMMAND_LEAVESOFF: //leaves off
                             Game1.Map().weatherMgr.leavesMgr.active = false;
                             break;
-                        case 125: //drop in monster
+                        case ScriptLine.COMMAND_DROPSPAWN: //drop in monster
                             // Spawns the monster and then zooms mode 14 on a point 300 above it.
                             // The same target is copied into mode 10 afterwards, so the boss toast
                             // mode shares this camera target. The copy must come after mode 14 is
@@ -1045,18 +1045,18 @@ namespace CharlieWin.map
                             Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST].destVec = Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destVec;
                             Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST].destZoom = Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destZoom;
                             break;
-                        case 102: //hopin
+                        case ScriptLine.COMMAND_HOP_IN: //hopin
                             Game1.map.transMgr.hopIn = true;
                             break;
-                        case 100: //hopout
+                        case ScriptLine.COMMAND_BRIDGE_FALL: //hopout
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BRIDGE_FALL);
                             break;
-                        case 178: //hopout-moat
+                        case ScriptLine.COMMAND_BRIDGE_FALL_2: //hopout-moat
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BRIDGE_FALL);
                             CharlieWin.map.specialModes.mode.BridgeFall bfMode = (CharlieWin.map.specialModes.mode.BridgeFall)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BRIDGE_FALL];
                             bfMode.SetMoatTrap();
                             break;
-                        case 31: //boss
+                        case ScriptLine.COMMAND_BOSS: //boss
                             if (NetSession.IsHost())
                             {
                                 AddCommandToSend(line);
@@ -1066,29 +1066,29 @@ namespace CharlieWin.map
                                 DoBoss(scriptLine[line].param[0].GetSVal());
                             }
                             break;
-                        case 187: //toast club
+                        case ScriptLine.COMMAND_BOSS_CLUB: //toast club
                             CharlieWin.map.specialModes.mode.BossToast bossToastMode = (CharlieWin.map.specialModes.mode.BossToast)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST];
                             bossToastMode.SetClubMode();
                             // Only sets a variant on the boss toast mode. It does not start the
                             // mode.
                             break;
-                        case 190: //toast agua
+                        case ScriptLine.COMMAND_BOSS_AGUA: //toast agua
                             bossToastMode = (CharlieWin.map.specialModes.mode.BossToast)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BOSSTOAST];
                             bossToastMode.SetAguaMode();
                             break;
-                        case 22: //skateinit
+                        case ScriptLine.COMMAND_START_SKATE_DEF: //skateinit
                             Game1.Map().sequenceMgr.skate = new MapEdit.map.sequence.SkateSequence();
                             break;
-                        case 23: //skatenode
+                        case ScriptLine.COMMAND_SKATE: //skatenode
                             if (Game1.Map().sequenceMgr.skate != null)
                             {
                                 Game1.Map().sequenceMgr.skate.AddNode(scriptLine[line].param[0].GetSVal(), scriptLine[line].param[1].GetSVal(), scriptLine[line].param[2].GetSVal(), scriptLine[line].param[3].GetSVal(), scriptLine[line].param[4].GetSVal());
                             }
                             break;
-                        case 6: //makemonster x y def
+                        case ScriptLine.COMMAND_MONSTER: //makemonster x y def
                             Bucket.MakeMonster(scriptLine[line].param[0].GetSVal(), new Vector3(scriptLine[line].param[1].GetiVal(), scriptLine[line].param[2].GetiVal(), 0), scriptLine[line].param[3].GetSVal());
                             break;
-                        case 45: //popin
+                        case ScriptLine.COMMAND_POPIN: //popin
                             if (NetSession.IsHost())
                             {
                                 AddCommandToSend(line);
@@ -1098,22 +1098,22 @@ namespace CharlieWin.map
                                 PopIn(scriptLine[line].param[0].GetSVal(), scriptLine[line].param[1].GetiVal(), scriptLine[line].param[2].GetiVal());
                             }
                             break;
-                        case 14: //highway
+                        case ScriptLine.COMMAND_SUPER_HIGHWAY: //highway
                             Game1.map.specialModeMgr.SetHighway(1200, 1600);
                             break;
-                        case 17: //boldsprite
+                        case ScriptLine.COMMAND_ASCEND: //boldsprite
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_ASCEND);
                             break;
-                        case 144: //movefader
+                        case ScriptLine.COMMAND_CLUB: //movefader
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CLUB);
                             break;
-                        case 149: //movefader 2
+                        case ScriptLine.COMMAND_WOODSTOCK: //movefader 2
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_WOODSTOCK);
                             break;
-                        case 145: //movefader out
+                        case ScriptLine.COMMAND_CLUB_OUT: //movefader out
                             Game1.map.specialModeMgr.Outit(SpecialModeCatalog.MODE_CLUB);
                             break;
-                        case 146:
+                        case ScriptLine.COMMAND_DECLUB:
                             for (int i = 0; i < Game1.actorMgr.actor.Length; i++)
                             {
                                 Game1.actorMgr.actor[i].exists = false;
@@ -1127,25 +1127,25 @@ namespace CharlieWin.map
                                 }
                             }
                             break;
-                        case 18:
+                        case ScriptLine.COMMAND_GET_IN_BROOMS:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BROOMS);
                             break;
-                        case 110: //fadeup
+                        case ScriptLine.COMMAND_GROCERY_LIGHTS: //fadeup
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_GROCERY_LIGHTS);
                             break;
-                        case 112: //fadedown
+                        case ScriptLine.COMMAND_GROCERY_CART_KILLERS: //fadedown
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CART_KILLERS);
                             break;
-                        case 111: //fadeoff
+                        case ScriptLine.COMMAND_GROCERY_LIGHTS_ON: //fadeoff
                             Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_GROCERY_LIGHTS].Outit();
                             break;
-                        case 20: //itudd
+                        case ScriptLine.COMMAND_GET_IN_CARTS: //itudd
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SHOPPINGCART);
                             break;
-                        case 34: //disableshops
+                        case ScriptLine.COMMAND_SHOPS_OFF: //disableshops
                             Game1.map.shopsEnabled = false;
                             break;
-                        case 35: //enableshops
+                        case ScriptLine.COMMAND_SHOPS_ON: //enableshops
                             if (NetSession.IsHost())
                             {
                                 AddCommandToSend(line);
@@ -1155,7 +1155,7 @@ namespace CharlieWin.map
                                 ShopsOn();
                             }
                             break;
-                        case 129: //swapspritesheet
+                        case ScriptLine.COMMAND_ALTLEVEL_SEG: //swapspritesheet
                             int layerSeg = scriptLine[line].param[0].GetiVal();
                             // Indexes outside altMapSeg are ignored.
                             if (layerSeg > -1 && layerSeg < Game1.map.altMapSeg.Length)
@@ -1163,31 +1163,31 @@ namespace CharlieWin.map
                                 Game1.map.altMapSeg[layerSeg] = scriptLine[line].param[1].GetSVal();
                             }
                             break;
-                        case 52: //altmap
+                        case ScriptLine.COMMAND_ALTLEVEL: //altmap
                             Game1.map.altMap = scriptLine[line].param[0].GetSVal();
                             break;
-                        case 44: case 46: //music
+                        case ScriptLine.COMMAND_MUSIC: case ScriptLine.COMMAND_SETMUSIC: //music
                             Music.SetMusic(scriptLine[line].param[0].GetSVal());
                             break;
-                        case 50:
+                        case ScriptLine.COMMAND_NOMUSIC:
                             Music.SetMusic(-1);
                             break;
-                        case 47:
+                        case ScriptLine.COMMAND_MUSICOFF:
                             Music.SetMusic(-1);
                             break;
-                        case 48:
+                        case ScriptLine.COMMAND_RAINOFF:
                             Game1.map.Map().weatherMgr.rainMgr.active = false;
                             break;
-                        case 13:
+                        case ScriptLine.COMMAND_GET_OUT_CARS:
                             Game1.map.specialModeMgr.Outit(SpecialModeCatalog.MODE_HIGHWAY);
                             break;
-                        case 49: //migrate1
+                        case ScriptLine.COMMAND_MASHUPMODE: //migrate1
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_MASHUPMODE);
                             break;
-                        case 51: //end migrate
+                        case ScriptLine.COMMAND_TRAPDOOR: //end migrate
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_TRAPDOOR);
                             break;
-                        case 53:
+                        case ScriptLine.COMMAND_HIDECARS:
                             for (int i = 0; i < Game1.sMan.smashable.Length; i++)
                             {
                                 if (Game1.sMan.smashable[i].exists)
@@ -1201,29 +1201,29 @@ namespace CharlieWin.map
                                 }
                             }
                             break;
-                        case 60:
+                        case ScriptLine.COMMAND_SHARKSHOOTER:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SHARKSHOOTER);
                             break;
-                        case 99: //bounceoff
+                        case ScriptLine.COMMAND_SINGER_SLAM: //bounceoff
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SINGER_SLAM);
                             break;
-                        case 206: //nodestack
+                        case ScriptLine.COMMAND_SHOCKER: //nodestack
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SHOCKER);
                             break;
-                        case 30: //swipe initial
+                        case ScriptLine.COMMAND_BIRDEMIC: //swipe initial
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BIRDEMIC);
                             Game1.map.background = 0;
                             break;
-                        case 207: //subway
+                        case ScriptLine.COMMAND_BOAT_BEAT: //subway
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BOAT_BEAT);
                             break;
-                        case 208: //badlucksam
+                        case ScriptLine.COMMAND_GORE_SADS: //badlucksam
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_GORE_SADS);
                             break;
-                        case 202: //icecastle
+                        case ScriptLine.COMMAND_BATTLE_WALK: //icecastle
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BATTLE_WALK);
                             break;
-                        case 95:
+                        case ScriptLine.COMMAND_DEFEATED_ESCAPE:
                             // Starts at 4 so player slots are never touched. Bosses and minibosses
                             // are refilled to max hp, become ethereal and enter escape mode 1.
                             for (int i = 4; i < Game1.character.Length; i++)
@@ -1240,7 +1240,7 @@ namespace CharlieWin.map
                                 }
                             }
                             break;
-                        case 96:
+                        case ScriptLine.COMMAND_DEFEATED_LIE:
                             // Like 95, but only for bosses, using escape mode 2.
                             for (int i = 4; i < Game1.character.Length; i++)
                             {
@@ -1256,10 +1256,10 @@ namespace CharlieWin.map
                                 }
                             }
                             break;
-                        case 128:
+                        case ScriptLine.COMMAND_GHOST_KILL:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_GHOST_KILL);
                             break;
-                        case 94: //end level w fade
+                        case ScriptLine.COMMAND_W_END_LEVEL: //end level w fade
                             if (NetSession.IsHost())
                             {
                                 AddCommandToSend(line);
@@ -1269,113 +1269,113 @@ namespace CharlieWin.map
                                 WEndLevel(scriptLine[line].param[0].GetSVal());
                             }
                             break;
-                        case 2:
+                        case ScriptLine.COMMAND_X_LIM:
                             Game1.map.xLim = scriptLine[line].param[0].GetiVal();
                             break;
-                        case 87:
+                        case ScriptLine.COMMAND_LEFTYCHANGE:
                             Game1.map.transMgr.leftYChange = -scriptLine[line].param[0].GetiVal();
                             break;
-                        case 88:
+                        case ScriptLine.COMMAND_RIGHTYCHANGE:
                             Game1.map.transMgr.rightYChange = -scriptLine[line].param[0].GetiVal();
                             break;
-                        case 11:
+                        case ScriptLine.COMMAND_HIGHWAY:
                             Game1.map.specialModeMgr.SetHighway(600, 800);
                             break;
-                        case 12:
+                        case ScriptLine.COMMAND_GET_IN_CARS:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_HIGHWAY);
                             break;
-                        case 153: //waterpits
+                        case ScriptLine.COMMAND_WATERPITS: //waterpits
                             Game1.Map().waterpits = true;
                             break;
-                        case 89:
+                        case ScriptLine.COMMAND_ACTIVATEXY:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_ACTIVATOR);
                             Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destVec.X = scriptLine[line].param[0].GetiVal();
                             Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destVec.Y = scriptLine[line].param[1].GetiVal();
                             Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destZoom = -10;
                             break;
-                        case 40:
+                        case ScriptLine.COMMAND_BROOMDOWN:
                             ((Brooms)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BROOMS]).BroomDown();
                             break;
-                        case 41: //begin bc roll mode 3
+                        case ScriptLine.COMMAND_BROOMUP: //begin bc roll mode 3
                             ((Brooms)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_BROOMS]).BroomUp();
                             break;
-                        case 156:
+                        case ScriptLine.COMMAND_HOCKEYTHUG:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_HOCKEY_THUG);
                             break;
-                        case 160: //randomnode
+                        case ScriptLine.COMMAND_GROCERY_GHOST: //randomnode
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_GROCERY_GHOST);
                             break;
-                        case 157: //zoompan reverse
+                        case ScriptLine.COMMAND_HELLO_DOLLS: //zoompan reverse
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_HELLO_DOLLS);
                             break;
-                        case 158:
+                        case ScriptLine.COMMAND_MID_DOLLS:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_MID_DOLLS);
                             break;
-                        case 189:
+                        case ScriptLine.COMMAND_FLESH_DANGER:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_FLESH_DANGER);
                             break;
-                        case 188:
+                        case ScriptLine.COMMAND_ONE_MODE:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_ONE_MODE);
                             break;
-                        case 161:
+                        case ScriptLine.COMMAND_GROCERY_SACRIFICE:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_GROCERY_SACRIFICE);
                             break;
-                        case 162:
+                        case ScriptLine.COMMAND_TEPES_CIRCE_HURT_SADS:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_TEPES_CIRCE_HURT_SADS);
                             break;
-                        case 175:
+                        case ScriptLine.COMMAND_WRETCH_MODE:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_WRETCH);
                             break;
-                        case 177:
+                        case ScriptLine.COMMAND_MOATCRASH:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_MOAT_CRASH);
                             break;
-                        case 197:
+                        case ScriptLine.COMMAND_CHAIN_SONG:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CHAIN_SONG);
                             break;
-                        case 33: //tinyzoom
+                        case ScriptLine.COMMAND_ACTIVATOR: //tinyzoom
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_ACTIVATOR);
                             Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destVec.X = scriptLine[line].param[0].GetiVal();
                             Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destVec.Y = MapEdit.ScrollManager.scroll.Y;
                             Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_ACTIVATOR].destZoom = -10;
                             break;
-                        case 121: //selector create
+                        case ScriptLine.COMMAND_CHURCH_KILLER: //selector create
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CHURCH_KILLER);
                             break;
-                        case 115:
+                        case ScriptLine.COMMAND_EMAIL:
                             PlayerEmail.SendEmail(scriptLine[line].param[0].GetSVal());
                             break;
-                        case 116:
+                        case ScriptLine.COMMAND_EMAIL_CHARLIE:
                             PlayerEmail.SendEmail(scriptLine[line].param[0].GetSVal(), 0);
                             break;
-                        case 117:
+                        case ScriptLine.COMMAND_EMAIL_LESTER:
                             PlayerEmail.SendEmail(scriptLine[line].param[0].GetSVal(), 1);
                             break;
-                        case 118:
+                        case ScriptLine.COMMAND_EMAIL_TOMMY:
                             PlayerEmail.SendEmail(scriptLine[line].param[0].GetSVal(), 2);
                             break;
-                        case 119:
+                        case ScriptLine.COMMAND_EMAIL_REX:
                             PlayerEmail.SendEmail(scriptLine[line].param[0].GetSVal(), 3);
                             break;
-                        case 120:
+                        case ScriptLine.COMMAND_EMAIL_KELLY:
                             PlayerEmail.SendEmail(scriptLine[line].param[0].GetSVal(), 4);
                             break;
-                        case 135:
+                        case ScriptLine.COMMAND_BURGER_DIE:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_BURGER_DIE);
                             break;
-                        case 182: //act link
+                        case ScriptLine.COMMAND_ZAP_LINK: //act link
                             Game1.map.actorLinkMgr.SetLink(scriptLine[line].param[0].GetiVal(), scriptLine[line].param[1].GetiVal());
                             break;
-                        case 179:
+                        case ScriptLine.COMMAND_SWAT_DROP:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SWAT_DROP);
                             SWATDrop swDrop = (SWATDrop)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_SWAT_DROP];
                             swDrop.SetStuff(scriptLine[line].param[0].GetSVal(), scriptLine[line].param[1].GetiVal(), scriptLine[line].param[2].GetiVal(), false);
                             break;
-                        case 183:
+                        case ScriptLine.COMMAND_QUIET_SWAT_DROP:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SWAT_DROP);
                             swDrop = (SWATDrop)Game1.map.specialModeMgr.catalog.mode[SpecialModeCatalog.MODE_SWAT_DROP];
                             swDrop.SetStuff(scriptLine[line].param[0].GetSVal(), scriptLine[line].param[1].GetiVal(), scriptLine[line].param[2].GetiVal(), true);
                             break;
-                        case 65: //if mid
+                        case ScriptLine.COMMAND_MID_CHECK: //if mid
                             if (flags.Contains("mid"))
                             {
                                 // The skip lands on the first 66 it finds, so these blocks cannot
@@ -1387,7 +1387,7 @@ namespace CharlieWin.map
                                 {
                                     try
                                     {
-                                        if (scriptLine[line].command == 66)
+                                        if (scriptLine[line].command == ScriptLine.COMMAND_MID_END)
                                         { break; }
                                         line++;
                                     }
@@ -1399,7 +1399,7 @@ namespace CharlieWin.map
                                 }
                             }
                             break;
-                        case 63: //left exists
+                        case ScriptLine.COMMAND_LEFT_CHECK: //left exists
                             if (flags.Contains("left"))
                             {
                                 // Same skip pattern as "if mid": it jumps to the first 64 after
@@ -1409,7 +1409,7 @@ namespace CharlieWin.map
                                 {
                                     try
                                     {
-                                        if (scriptLine[line].command == 64)
+                                        if (scriptLine[line].command == ScriptLine.COMMAND_LEFT_END)
                                         { break; }
                                         line++;
                                     }
@@ -1421,7 +1421,7 @@ namespace CharlieWin.map
                                 }
                             }
                             break;
-                        case 69: //allclear
+                        case ScriptLine.COMMAND_CLEAR_CHECK: //allclear
                             if (Game1.map.CheckClear())
                             {
                                 // When the map is already clear, everything up to the first
@@ -1431,7 +1431,7 @@ namespace CharlieWin.map
                                 {
                                     try
                                     {
-                                        if (scriptLine[line].command == 70)
+                                        if (scriptLine[line].command == ScriptLine.COMMAND_CLEAR_END)
                                         { break; }
                                         line++;
                                     }
@@ -1443,10 +1443,10 @@ namespace CharlieWin.map
                                 }
                             }
                             break;
-                        case 212: //barrelfix
+                        case ScriptLine.COMMAND_BARREL_FIX: //barrelfix
                             Game1.map.barrelFix = true;
                             break;
-                        case 192:
+                        case ScriptLine.COMMAND_OPEN_HELL_LINK:
                             if (NetSession.IsHost())
                             {
                                 AddCommandToSend(line);
@@ -1456,7 +1456,7 @@ namespace CharlieWin.map
                                 OpenHellLink();
                             }
                             break;
-                        case 28: //setflag
+                        case ScriptLine.COMMAND_SET_FLAG: //setflag
                             // SetFlag already ignores clients and duplicates. The scroll check
                             // adds the same client test so that scrollFlag is set only where the
                             // flag is actually set.
@@ -1469,37 +1469,37 @@ namespace CharlieWin.map
                                 }
                             }
                             break;
-                        case 151: //dcdemo
+                        case ScriptLine.COMMAND_TRIPSTART: //dcdemo
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_TRIPSTART);
                             break;
-                        case 43:
+                        case ScriptLine.COMMAND_CABINMODE:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CABINMODE);
                             break;
-                        case 36: //start new water
+                        case ScriptLine.COMMAND_MOAT: //start new water
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_MOAT);
                             break;
-                        case 37: //start lava
+                        case ScriptLine.COMMAND_SURF: //start lava
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_SURF);
                             break;
-                        case 171: //dirt up
+                        case ScriptLine.COMMAND_MALL_ENTRANCE: //dirt up
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_MALLENTRANCE);
                             break;
-                        case 32:
+                        case ScriptLine.COMMAND_TRANS_WAIT:
                             // Blocks until transMgr.trans is 0, meaning no transition is running.
                             line--;
                             breakOut = true;
                             if (Game1.map.transMgr.trans == 0) { line++; breakOut = false; }
                             break;
-                        case 154:
+                        case ScriptLine.COMMAND_LIVEDEVILENTRANCE:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_LIVEDEVILENTRANCE);
                             break;
-                        case 193:
+                        case ScriptLine.COMMAND_EPIC_HELL_IN:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_EPIC_HELL_IN);
                             break;
-                        case 104:
+                        case ScriptLine.COMMAND_MOTHER_CHOMP:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_MOTHER_CHOMP);
                             break;
-                        case 103:
+                        case ScriptLine.COMMAND_KILL_ALL_SMASHABLES:
                             // The cutoff is the map width in 1280-unit columns. For example, xSize
                             // 6 gives 7680, and every smashable left of that is removed.
                             float levelEnd = Game1.Map().xSize * 1280f;
@@ -1511,7 +1511,7 @@ namespace CharlieWin.map
                                 }
                             }
                             break;
-                        case 72: case 143:
+                        case ScriptLine.COMMAND_KILL_SMASHABLES: case ScriptLine.COMMAND_KILL_BARRICADES:
                             // Like 103, but only smashables with hp of 100 or more are removed.
                             levelEnd = Game1.Map().xSize * 1280f;
                             for (int i = 0; i < Game1.sMan.smashable.Length; i++)
@@ -1525,12 +1525,12 @@ namespace CharlieWin.map
                                 }
                             }
                             break;
-                        case 71:
+                        case ScriptLine.COMMAND_END:
                             // Stops the script for good. reading stays false until the next Parse.
                             breakOut = true;
                             reading = false;
                             break;
-                        case 185: //fadeoff + helpmeout
+                        case ScriptLine.COMMAND_BLOOD_CLUB: //fadeoff + helpmeout
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_CLUB);
                             // Mode 47 is started and then jumped straight to sub-mode 2 at frame
                             // 1.
@@ -1644,34 +1644,34 @@ namespace CharlieWin.map
             {
                 switch (scriptLine[cmdIdx].command)
                 {
-                    case 67: //kill actors
+                    case ScriptLine.COMMAND_KILL_ACTORS: //kill actors
                         KillActors();
                         break;
-                    case 94: //end level w fade
+                    case ScriptLine.COMMAND_W_END_LEVEL: //end level w fade
                         WEndLevel(scriptLine[cmdIdx].param[0].GetSVal());
                         break;
-                    case 137: //postquest
+                    case ScriptLine.COMMAND_POST_SCREEN: //postquest
                         Game1.map.postScreen.Init(0);
                         break;
-                    case 31: //boss
+                    case ScriptLine.COMMAND_BOSS: //boss
                         DoBoss(scriptLine[cmdIdx].param[0].GetSVal());
                         break;
-                    case 35:
+                    case ScriptLine.COMMAND_SHOPS_ON:
                         ShopsOn();
                         break;
-                    case 45:
+                    case ScriptLine.COMMAND_POPIN:
                         PopIn(scriptLine[cmdIdx].param[0].GetSVal(), scriptLine[cmdIdx].param[1].GetiVal(), scriptLine[cmdIdx].param[2].GetiVal());
                         break;
-                    case 4: //end
+                    case ScriptLine.COMMAND_END_LEVEL: //end
                         EndLevel(scriptLine[cmdIdx].param[0].GetSVal());
                         break;
-                    case 105: //funleashed fast forward
+                    case ScriptLine.COMMAND_FUNLEASHEDFASTFORWARD: //funleashed fast forward
                         FunleashedFastForward();
                         break;
-                    case 73: //birdemic fast forward
+                    case ScriptLine.COMMAND_BIRDEMIC_FASTFOWARD: //birdemic fast forward
                         BirdemicFastforward();
                         break;
-                    case 192:
+                    case ScriptLine.COMMAND_OPEN_HELL_LINK:
                         OpenHellLink();
                         break;
                 }
@@ -1717,7 +1717,7 @@ namespace CharlieWin.map
             for (int i = 0; i < scriptLine.Length; i++)
             {
                 int cmd = scriptLine[i].command;
-                if (cmd == 23) //skatenode
+                if (cmd == ScriptLine.COMMAND_SKATE) //skatenode
                 {
                     if (Game1.Map().sequenceMgr.skate != null)
                     {
@@ -1780,7 +1780,7 @@ namespace CharlieWin.map
                 line++;
                 try
                 {
-                    if (scriptLine[line].command == 92)
+                    if (scriptLine[line].command == ScriptLine.TAG)
                     {
                         if (scriptLine[line].param[0].GetSVal() == tag)
                         { break; }
@@ -1804,7 +1804,7 @@ namespace CharlieWin.map
             {
                 if (scriptLine[i] != null)
                 {
-                    if (scriptLine[i].command == 4) //end marker
+                    if (scriptLine[i].command == ScriptLine.COMMAND_END_LEVEL) //end marker
                     {
                         Game1.map.xLim = -1;
                         levelEnded = true;
