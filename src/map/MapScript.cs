@@ -570,7 +570,7 @@ namespace CharlieWin.map
                                 if (mLayer.seg[i] == null)
                                 { continue; }
                                 int cellFlags = Game1.textures[mLayer.seg[i].texture].cell[mLayer.seg[i].idx].flags;
-                                if (cellFlags == 79)
+                                if (cellFlags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_PLAT)
                                 {
                                     bool alreadyUsed = false;
                                     for (int j = 0; j < 4; j++)
@@ -847,7 +847,7 @@ namespace CharlieWin.map
                             }
                             if (!NetSession.IsClient())
                             {
-                                Game1.map.postScreen.Init(0);
+                                Game1.map.postScreen.Init(PostScreen.MODE_POST);
                             }
                             break;
                         case ScriptLine.COMMAND_OUTIT:
@@ -948,7 +948,7 @@ namespace CharlieWin.map
                             Game1.map.xLim = -1;
                             if (Game1.map.specialModeMgr.GetCanTransition())
                             {
-                                if (Game1.map.transMgr.trans == 0)
+                                if (Game1.map.transMgr.trans == TransitionMgr.TRANS_NONE)
                                 {
                                     for (int i = 0; i < 4; i++)
                                     {
@@ -1012,12 +1012,12 @@ namespace CharlieWin.map
                             int ghost = Bucket.MakeMonster("ghost", new Vector3(scriptLine[line].param[0].GetiVal(), scriptLine[line].param[1].GetiVal(), 0), "");
                             if (ghost > -1)
                             {
-                                Game1.character[ghost].charAI.aiDef = 21;
+                                Game1.character[ghost].charAI.aiDef = CharlieWin.ai.AICatalog.AIDEF_GHOST;
                                 Game1.character[ghost].charAI.vtarg.X = Game1.character[ghost].loc.X;
                                 Game1.character[ghost].charAI.vtarg.Y = Game1.character[ghost].loc.Y;
                                 Game1.character[ghost].charAI.auxTarg.X = scriptLine[line].param[2].GetiVal();
                                 Game1.character[ghost].charAI.auxTarg.Y = scriptLine[line].param[3].GetiVal();
-                                Game1.character[ghost].charAI.job = 29;
+                                Game1.character[ghost].charAI.job = CharlieWin.ai.AI.JOB_GHOST_TO_AND_FRO;
                                 Game1.character[ghost].charAI.Update();
                             }
                             break;
@@ -1121,7 +1121,7 @@ namespace CharlieWin.map
                             for (int i = 0; i < Game1.Map().layer[2].seg.Length; i++)
                             {
                                 MapEdit.map.Seg seg = Game1.Map().layer[2].seg[i];
-                                if (seg != null && Game1.textures[seg.texture].cell[seg.idx].flags == 48)
+                                if (seg != null && Game1.textures[seg.texture].cell[seg.idx].flags == SheetEdit.TextureSheet.XSpriteFlags.MAP_FLAGS_CROWD)
                                 {
                                     Game1.Map().layer[2].seg[i] = null;
                                 }
@@ -1488,7 +1488,7 @@ namespace CharlieWin.map
                             // Blocks until transMgr.trans is 0, meaning no transition is running.
                             line--;
                             breakOut = true;
-                            if (Game1.map.transMgr.trans == 0) { line++; breakOut = false; }
+                            if (Game1.map.transMgr.trans == TransitionMgr.TRANS_NONE) { line++; breakOut = false; }
                             break;
                         case ScriptLine.COMMAND_LIVEDEVILENTRANCE:
                             Game1.map.specialModeMgr.Init(SpecialModeCatalog.MODE_LIVEDEVILENTRANCE);
@@ -1629,7 +1629,7 @@ namespace CharlieWin.map
             Game1.map.xLim = -1;
             levelEnded = true;
             Game1.map.transMgr.DoTrans(endMap);
-            Game1.map.transMgr.trans = 10;
+            Game1.map.transMgr.trans = TransitionMgr.TRANS_WHITE_OUT;
             Game1.map.transMgr.transFrame = 0;
         }
 
@@ -1651,7 +1651,7 @@ namespace CharlieWin.map
                         WEndLevel(scriptLine[cmdIdx].param[0].GetSVal());
                         break;
                     case ScriptLine.COMMAND_POST_SCREEN: //postquest
-                        Game1.map.postScreen.Init(0);
+                        Game1.map.postScreen.Init(PostScreen.MODE_POST);
                         break;
                     case ScriptLine.COMMAND_BOSS: //boss
                         DoBoss(scriptLine[cmdIdx].param[0].GetSVal());
@@ -1754,14 +1754,14 @@ namespace CharlieWin.map
                     if (Game1.character[i].giant)
                     {
                         Game1.character[i].cAnim.SetAnimation("die");
-                        Game1.character[i].state = 0;
+                        Game1.character[i].state = Character.STATE_GROUND;
                         Game1.character[i].loc.Z = Game1.Map().GetGround(Game1.character[i].loc);
                     }
                     else
                     {
                         Game1.character[i].traj.Z = 1000;
                         Game1.character[i].cAnim.SetAnimation("jhit");
-                        Game1.character[i].state = 1;
+                        Game1.character[i].state = Character.STATE_AIR;
                     }
                 }
             }
@@ -1809,7 +1809,7 @@ namespace CharlieWin.map
                         Game1.map.xLim = -1;
                         levelEnded = true;
                         Game1.map.transMgr.DoTrans(scriptLine[i].param[0].GetSVal());
-                        Game1.map.transMgr.trans = 3;
+                        Game1.map.transMgr.trans = TransitionMgr.TRANS_BLACK_OUT;
                     }
                 }
             }
