@@ -70,8 +70,8 @@ namespace CharlieWin.particles.particles
 			}
 			// Faces the way it travels by flipping when moving right.
 			DrawFromTexture(p.loc, sprite, new Vector2(1f, 1f), 0f, 0.15f, 1f, 0.15f, 1f, (p.traj.X > 0f) ? SpriteEffects.FlipHorizontally : SpriteEffects.None);
-			Game1.map.glowMgr.Add(0, ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, 0f), 1f), 0.1f, 0.01f, 0.1f, 0.4f * p.size);
-			Game1.map.glowMgr.Add(1, ScrollManager.GetScreenLoc(p.loc, 1f), 0.1f, 0.01f, 0.1f, 0.3f * p.size);
+			Game1.map.glowMgr.Add(MapEdit.glows.GlowMgr.GLOW_FLOOR, ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, 0f), 1f), 0.1f, 0.01f, 0.1f, 0.4f * p.size);
+			Game1.map.glowMgr.Add(MapEdit.glows.GlowMgr.GLOW_NORMAL, ScrollManager.GetScreenLoc(p.loc, 1f), 0.1f, 0.01f, 0.1f, 0.3f * p.size);
 		}
 	}
 }

@@ -78,7 +78,7 @@ namespace CharlieWin.particles.particles.evilproj
 				}
 				DrawFromTexture(drawLoc, sprite, new Vector2(1f, 1f) * 0.75f, 0f, 1f, 1f, 1f, alpha, ((double)p.traj.X > 0.0) ? SpriteEffects.FlipHorizontally : SpriteEffects.None);
 				DrawFromTexture(drawLoc, sprite, new Vector2(1f, 1f) * 1.5f, 0f, 0f, 1f, 1f, alpha, ((double)p.traj.X > 0.0) ? SpriteEffects.FlipHorizontally : SpriteEffects.None);
-				Game1.map.glowMgr.Add(0, MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc)), 1f), 0.2f, 0.07f, 0.2f, 0.4f);
+				Game1.map.glowMgr.Add(MapEdit.glows.GlowMgr.GLOW_FLOOR, MapEdit.ScrollManager.GetScreenLoc(new Vector3(p.loc.X, p.loc.Y, Game1.Map().GetGround(p.loc)), 1f), 0.2f, 0.07f, 0.2f, 0.4f);
 				base.Draw(p, brite);
 			}
 		}
