@@ -57,11 +57,11 @@ namespace CharlieWin.particles.particles.specials
                     
                 // A throwaway fire particle lands the hit through the normal hit check and is
                 // removed right after.
-                int num = Game1.pMan.AddParticle( ParticleCatalog.GITFLAME, Game1.character[I].loc + new Vector3( 0, 0, 50 ), new Vector3( Rand.CoinToss( 0.5f ) ? 100 : -100, 0, 0), 1, 0, 0, p.owner );
-	            if( num > -1 )
+                int hitIdx = Game1.pMan.AddParticle( ParticleCatalog.GITFLAME, Game1.character[I].loc + new Vector3( 0, 0, 50 ), new Vector3( Rand.CoinToss( 0.5f ) ? 100 : -100, 0, 0), 1, 0, 0, p.owner );
+	            if( hitIdx > -1 )
 	            {
-		            HitManager.CheckHit( Game1.pMan.particle[ num ] );
-		            Game1.pMan.particle[ num ].exists = false;
+		            HitManager.CheckHit( Game1.pMan.particle[ hitIdx ] );
+		            Game1.pMan.particle[ hitIdx ].exists = false;
 	            }
 	            
 	            Game1.character[I].Debuff( ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_FIRE, 10, p.owner, Game1.character[ p.owner ].stats.GetAwesomeAttack() * 20 );

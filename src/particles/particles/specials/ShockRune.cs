@@ -56,11 +56,11 @@ namespace CharlieWin.particles.particles.specials
                     
                 // A throwaway shock particle lands the hit through the normal hit check and is
                 // removed right after.
-                int num = Game1.pMan.AddParticle( ParticleCatalog.GITZAP, Game1.character[I].loc + new Vector3( 0, 0, 50 ), new Vector3( Rand.CoinToss( 0.5f ) ? 100 : -100, 0, 0), 1, 0, 0, p.owner );
-	            if( num > -1 )
+                int hitIdx = Game1.pMan.AddParticle( ParticleCatalog.GITZAP, Game1.character[I].loc + new Vector3( 0, 0, 50 ), new Vector3( Rand.CoinToss( 0.5f ) ? 100 : -100, 0, 0), 1, 0, 0, p.owner );
+	            if( hitIdx > -1 )
 	            {
-		            HitManager.CheckHit( Game1.pMan.particle[ num ] );
-		            Game1.pMan.particle[ num ].exists = false;
+		            HitManager.CheckHit( Game1.pMan.particle[ hitIdx ] );
+		            Game1.pMan.particle[ hitIdx ].exists = false;
 	            }
 
 	            Game1.character[I].Debuff( ClothesEdit.clothes.ClothesAttribs.AttribSpecial.ATTACK_THUNDER, 10, p.owner, Game1.character[ p.owner ].stats.GetAwesomeAttack() * 20 );
@@ -128,25 +128,25 @@ namespace CharlieWin.particles.particles.specials
             }
             
             // The glow stays steady until the last second and then fades with frame.
-            float f2 = p.frame;
+            float glowBr = p.frame;
             
-            if( f2 > 1 )
-                f2 = 1;
+            if( glowBr > 1 )
+                glowBr = 1;
                 
-            f2 *= 0.2f;
+            glowBr *= 0.2f;
             
             Game1.map.glowMgr.Add( MapEdit.glows.GlowMgr.GLOW_FLOOR, 
                 ScrollManager.GetScreenLoc( new Vector3( p.loc.X, p.loc.Y, Game1.Map().GetGround( p.loc ) ), 1 ), 
-                0.3f * f2, 
-                0.5f * f2, 
-                1f * f2, 
+                0.3f * glowBr, 
+                0.5f * glowBr, 
+                1f * glowBr, 
                 0.60f, -1 );
             
             Game1.map.glowMgr.Add( MapEdit.glows.GlowMgr.GLOW_NORMAL, 
                 ScrollManager.GetScreenLoc( p.loc, 1 ), 
-                0.3f * f2, 
-                0.5f * f2, 
-                1f * f2, 
+                0.3f * glowBr, 
+                0.5f * glowBr, 
+                1f * glowBr, 
                 0.40f, -1 );
         }
         
