@@ -28,15 +28,15 @@ namespace CharlieWin.particles.particles.glows{
 		}
 		
 		public override void Draw(Particle p, float brite){
-			float num = 1f;
+			float alpha = 1f;
 			// Same triangle fade as Glint: full alpha at frame 0.25, zero at 0 and 0.5.
 			if (p.frame < 0.25f){
-				num = p.frame * 4f;
+				alpha = p.frame * 4f;
 			}
 			else {
-				num = (0.5f - p.frame) * 4f;
+				alpha = (0.5f - p.frame) * 4f;
 			}
-			Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.GetScreenLoc(p.loc, 0), p.flags, new Microsoft.Xna.Framework.Vector2(1f, 1f) * ScrollManager.cannedDepth[0] * (float)((double)p.size / 1.0), p.rotation, 1f, 0f, 0f, num);
+			Game1.drawMgr.GetSpritesTexture().Draw(ScrollManager.GetScreenLoc(p.loc, 0), p.flags, new Microsoft.Xna.Framework.Vector2(1f, 1f) * ScrollManager.cannedDepth[0] * (float)((double)p.size / 1.0), p.rotation, 1f, 0f, 0f, alpha);
 		}
 	}
 }

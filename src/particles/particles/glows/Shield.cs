@@ -30,10 +30,10 @@ namespace CharlieWin.particles.particles.glows
 		}
 		public override void Draw(Particle p, float brite)
 		{
-			float num = 1f;
+			float alpha = 1f;
 			// Triangle fade: frame 0.4 gives (0.5-0.4)*4 = 0.4, frame 0.1 gives 0.4.
-			num = ((!((double)p.frame < 0.25)) ? ((0.5f - p.frame) * 4f) : (p.frame * 4f));
-			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc, 0), p.flags, new Vector2(1f, 1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation, 0.1f, 0.2f, 1f, num);
+			alpha = ((!((double)p.frame < 0.25)) ? ((0.5f - p.frame) * 4f) : (p.frame * 4f));
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc, 0), p.flags, new Vector2(1f, 1f) * MapEdit.ScrollManager.cannedDepth[0] * p.size, p.rotation, 0.1f, 0.2f, 1f, alpha);
 		}
 	}
 }

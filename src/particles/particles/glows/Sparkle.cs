@@ -28,9 +28,9 @@ namespace CharlieWin.particles.particles.glows
 		}
 		public override void Draw(Particle p, float brite)
 		{
-			float num = 1f;
-			num = ((!((double)p.frame < 0.25)) ? ((0.5f - p.frame) * 4f) : (p.frame * 4f));
-			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(0.1f, 0.1f) * MapEdit.ScrollManager.cannedDepth[0], 0f, 1f, 1f, 1f, num);
+			float alpha = 1f;
+			alpha = ((!((double)p.frame < 0.25)) ? ((0.5f - p.frame) * 4f) : (p.frame * 4f));
+			Game1.drawMgr.GetSpritesTexture().Draw(MapEdit.ScrollManager.GetScreenLoc(p.loc), 14, new Vector2(0.1f, 0.1f) * MapEdit.ScrollManager.cannedDepth[0], 0f, 1f, 1f, 1f, alpha);
 		}
 	}
 }
