@@ -53,16 +53,16 @@ namespace CharlieWin.particles.particles
 		{
 			// This fade value is computed but the draw below uses a fixed alpha from remaining
 			// life.
-			float num = 1f;
+			float fade = 1f;
 			if (p.frame > 0.4f)
 			{
-				num = (0.5f - p.frame) * 10f;
+				fade = (0.5f - p.frame) * 10f;
 			}
 			if (p.frame < 0.1f)
 			{
-				num = p.frame * 10f;
+				fade = p.frame * 10f;
 			}
-			num *= 0.6f;
+			fade *= 0.6f;
 			DrawFromTexture(p.loc, p.flags, new Vector2(1f, 0.9f) * p.size, p.rotation, 0.45f, 0.45f, 0.45f, p.frame * 3f);
 		}
 	}

@@ -53,7 +53,7 @@ namespace CharlieWin.particles.particles
 
 		public override void Draw(Particle p, float brite)
 		{
-			int flag = p.flags;
+			int tint = p.flags;
 			float rotation = 0f;
 			// Blinks on odd 1/60 steps in its last half second.
 			if (!(p.frame < 0.5f) || (int)(p.frame * 60f) % 2 != 0)
@@ -61,7 +61,7 @@ namespace CharlieWin.particles.particles
 				float red = 1f;
 				float green = 0.2f;
 				float blue = 0.2f;
-				if (flag == 1)
+				if (tint == 1)
 				{
 					red = 0.2f;
 					green = 1f;
