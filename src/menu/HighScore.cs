@@ -141,12 +141,12 @@ namespace CharlieWin.menu
         public static void AddScore(int n1, int n2, int n3, long score)
         {
             int index = 9;
-            int index2 = 9;
+            int slot = 9;
 
-            while (index2 >= 0 && score >= highScore[index2].score)
+            while (slot >= 0 && score >= highScore[slot].score)
             {
-                index = index2;
-                index2--;
+                index = slot;
+                slot--;
             }
 
             // The loop copies from the bottom up, so each entry is copied before it is
