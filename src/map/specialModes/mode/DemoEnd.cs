@@ -54,11 +54,11 @@ namespace CharlieWin.map.specialModes.mode
 				SpriteTools.sprite.Draw(Game1.nullTex, new Rectangle(0, 0, (int)MapEdit.ScrollManager.screenSize.X, (int)MapEdit.ScrollManager.screenSize.Y), new Color(0f, 0f, 0f, (frame - 1f) * 0.25f));
 				for (int i = 0; i < stuff.Length; i++)
 				{
-					float num = frame - 5f - i * 2;
-					if (num > 0f)
+					float lineAge = frame - 5f - i * 2;
+					if (lineAge > 0f)
 					{
-						// Text is fully opaque 0.2 s after it appears (num times 5).
-						Text.DrawText(stuff[i], MapEdit.ScrollManager.screenSize / 2f + new Vector2(0f, -100f) + new Vector2(0f, i * 60), new Color(1f, 1f, 1f, num * 5f), 1f, 1);
+						// Text is fully opaque 0.2 s after it appears (lineAge times 5).
+						Text.DrawText(stuff[i], MapEdit.ScrollManager.screenSize / 2f + new Vector2(0f, -100f) + new Vector2(0f, i * 60), new Color(1f, 1f, 1f, lineAge * 5f), 1f, 1);
 					}
 				}
 				SpriteTools.End();

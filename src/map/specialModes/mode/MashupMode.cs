@@ -88,10 +88,10 @@ namespace CharlieWin.map.specialModes.mode
             {
                 // Each line fades in one second after its own start: line 0 at 25, line 1 at 27,
                 // line 2 at 29. Each line sits 60 px below the one before it.
-                float num=frame-25-(a*2);
-                if(num>0f)
+                float alpha=frame-25-(a*2);
+                if(alpha>0f)
                 {
-                    text.Text.DrawText(stuff[a],MapEdit.ScrollManager.screenSize/2f+new Vector2(0f,-100f)+new Vector2(0f,a*60f),new Color(1f,1f,1f,num),1f,1); 
+                    text.Text.DrawText(stuff[a],MapEdit.ScrollManager.screenSize/2f+new Vector2(0f,-100f)+new Vector2(0f,a*60f),new Color(1f,1f,1f,alpha),1f,1); 
                 }
             }
             
