@@ -50,19 +50,19 @@ namespace CharlieWin.map
                 return;
             Vector2 at1 = ScrollManager.GetRealLoc(new Vector2(), 0);
             Vector2 at2 = ScrollManager.GetRealLoc(ScrollManager.screenSize, 0);
-            int num = 0;
+            int drops = 0;
             // At most 25 random tries, so a screen full of collision cannot loop forever; since
-            // num is checked before each try, up to five drops can land.
-            for (int index = 0; index < 25 && num <= 4; ++index)
+            // drops is checked before each try, up to five drops can land.
+            for (int index = 0; index < 25 && drops <= 4; ++index)
             {
-                Vector3 result = Rand.GetRandomVec3(at1.X, at2.X, at1.Y, at2.Y, 0.0f, 0.0f);
+                Vector3 dropLoc = Rand.GetRandomVec3(at1.X, at2.X, at1.Y, at2.Y, 0.0f, 0.0f);
                 // Lift each drop 10 units above the ground under its random point before the
                 // collision test.
-                result.Z = Game1.Map().GetGround(result) + 10f;
-                if (!Game1.Map().TestCol(result))
+                dropLoc.Z = Game1.Map().GetGround(dropLoc) + 10f;
+                if (!Game1.Map().TestCol(dropLoc))
                 {
-                    Game1.pMan.AddParticle(ParticleCatalog.HEART, result, new Vector3(), 0.0f, 0.0f, 0, -1);
-                    ++num;
+                    Game1.pMan.AddParticle(ParticleCatalog.HEART, dropLoc, new Vector3(), 0.0f, 0.0f, 0, -1);
+                    ++drops;
                 }
             }
         }
