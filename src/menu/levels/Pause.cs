@@ -59,12 +59,12 @@ namespace CharlieWin.menu.levels
             item[6] = new MenuItem(6,                 CharlieText.exitgame);
 
             // Drop out (slot 3) needs at least two of the four local player slots in state 3.
-            int num = 0;
+            int playingCount = 0;
             for (int i = 0; i < 4; i++)
                 if (Game1.player.GetLocalPlayer(i).state == 3)
-                    num++;
+                    playingCount++;
             
-            if (num < 2)
+            if (playingCount < 2)
                 item[3].locked = true;
 
             // Any online session, host or client, locks drop out whatever the local count.
