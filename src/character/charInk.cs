@@ -108,14 +108,14 @@ namespace CharlieWin.character
                         if (p.state == 3)
                         {
                             p.achievements.achievement[8].Unlock(false);
-                            bool flag = true;
+                            bool allTattoos = true;
                             // Tattoo slots 0 to 6 all owned unlocks the collect-all achievement.
                             for (int i = 0; i < 7; i++)
                             {
                                 if (!c.stats.GetTattoo(i))
-                                    flag = false;
+                                    allTattoos = false;
                             }
-                            if (flag)
+                            if (allTattoos)
                                 p.achievements.achievement[9].Unlock(false);
                         }
 

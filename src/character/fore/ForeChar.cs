@@ -170,25 +170,25 @@ namespace CharlieWin.character.fore
                     position.X -= elPos.X * scl * 2f;
                 }
                 if (next > -1) {
-                    xCharEdit.Character.Frame next2 = cDef.GetFrame(next);
-                    if (xCharEdit.Character.Frame.CanLerp(frm, next2, i)) {
+                    xCharEdit.Character.Frame nextFrm = cDef.GetFrame(next);
+                    if (xCharEdit.Character.Frame.CanLerp(frm, nextFrm, i)) {
                         xCharEdit.Character.Animation curAnim = cDef.GetAnimation(anim);
                         // Blend fraction from 0 to 1 across the current key. Example: cFrame 3
                         // with duration 6 gives 0.5.
                         float lerp = cFrame / curAnim.keyFrame[key].duration;
                         Vector2 loc = frm.part[i].location;
-                        Vector2 loc2 = next2.part[i].location;
+                        Vector2 loc2 = nextFrm.part[i].location;
                         float r1 = frm.part[i].rotation;
-                        float r2 = next2.part[i].rotation;
+                        float r2 = nextFrm.part[i].rotation;
                         if (elFace == FACE_LEFT) {
                             r1 = -r1;
                             r2 = -r2;
                             loc.X -= frm.part[i].location.X * 2f;
-                            loc2.X -= next2.part[i].location.X * 2f;
+                            loc2.X -= nextFrm.part[i].location.X * 2f;
                         }
                         position = xCharEdit.Character.Frame.LerpLoc(loc, loc2, lerp) * scl + screenLoc;
                         rotation = xCharEdit.Character.Frame.LerpRotation(r1, r2, lerp);
-                        scaling = xCharEdit.Character.Frame.LerpScale(frm.part[i].scaling, next2.part[i].scaling, lerp) * scl;
+                        scaling = xCharEdit.Character.Frame.LerpScale(frm.part[i].scaling, nextFrm.part[i].scaling, lerp) * scl;
                     }
                 }
                 Color color = new Color(brite, brite, brite, bright);
