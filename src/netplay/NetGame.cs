@@ -786,20 +786,20 @@ namespace CharlieWin.netplay
                                 break;
                             case DATA_PICKUP_CONFIRMATION:
                                 int pickupConf = NetPacker.ReadByte(reader);
-                                Loot factor = new Loot();
-                                factor.NetRead(reader);
+                                Loot confirmedLoot = new Loot();
+                                confirmedLoot.NetRead(reader);
                                 if (!IsCharIdx(pickupConf))
                                 {
                                     break;
                                 }
                                 Player winnar = Game1.player.GetLocalPlayer(Game1.gamerPlayerMap.GetCharPlayerID(pickupConf));
                                 Character winnarChar = Game1.character[pickupConf];
-                                winnar.pickup.TryNetPickup(winnarChar, factor);
+                                winnar.pickup.TryNetPickup(winnarChar, confirmedLoot);
                                 break;
                             case DATA_CLIENT_CREATE_LOOT:
-                                Loot factor2 = new Loot();
-                                factor2.NetRead(reader);
-                                Game1.lootMgr.AddLoot(factor2.loc, factor2.traj, factor2.clothes, factor2.food, factor2.miscItem, factor2.relic);
+                                Loot createdLoot = new Loot();
+                                createdLoot.NetRead(reader);
+                                Game1.lootMgr.AddLoot(createdLoot.loc, createdLoot.traj, createdLoot.clothes, createdLoot.food, createdLoot.miscItem, createdLoot.relic);
                                 Game1.lootMgr.hostSendLootStatus = true;
                                 break;
                             case DATA_CLIENT_ALT_MAP:
@@ -1534,10 +1534,10 @@ namespace CharlieWin.netplay
 
         private void ReadState(PacketReader reader, byte sender)
         {
-            NetBool list = boolPool[0];
-            list.Read(reader);
-            bool pause = list.val[0];
-            bool fFire = list.val[1];
+            NetBool stateBools = boolPool[0];
+            stateBools.Read(reader);
+            bool pause = stateBools.val[0];
+            bool fFire = stateBools.val[1];
 
             if (!NetSession.IsHost())
             {
@@ -1560,10 +1560,10 @@ namespace CharlieWin.netplay
 
         private void WriteState(PacketWriter writer)
         {
-            NetBool list = boolPool[0];
-            list.val[0] = NetSession.IsHost() && GameStateManager.pause && GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING;
-            list.val[1] = Game1.settings.friendlyFire;
-            list.Write(writer);
+            NetBool stateBools = boolPool[0];
+            stateBools.val[0] = NetSession.IsHost() && GameStateManager.pause && GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING;
+            stateBools.val[1] = Game1.settings.friendlyFire;
+            stateBools.Write(writer);
         }
 
         private int UpdateSendtotal(int sendTotal)
