@@ -1125,18 +1125,18 @@ public static class melvelinPort
 		Buttons btnBind;
 		if (isKeyboard[player])
 		{
-			Boolean action1;
+			Boolean pressed;
 			if (CurrentActionSet() != ActionSet.PlayingInGame)
 			{
-				action1 = keyboard.IsKeyDown(kbMenuBindings[(int) action]);
+				pressed = keyboard.IsKeyDown(kbMenuBindings[(int) action]);
 			}
 			else
 			{
 				int mouseBind = mBindings[(int) action];
-				action1 = (	keyboard.IsKeyDown(kbBindings[(int) action]) ||
+				pressed = (	keyboard.IsKeyDown(kbBindings[(int) action]) ||
 							(mouseBind > -1 && mouse[mouseBind] > 0)	);
 			}
-			return action1 ? 1 : 0;
+			return pressed ? 1 : 0;
 		}
 		else
 		{
@@ -1161,23 +1161,23 @@ public static class melvelinPort
 	{
 		if (isKeyboard[player])
 		{
-			Keys[] kbBindings2 = CurrentActionSet() == ActionSet.PlayingInGame
+			Keys[] activeBindings = CurrentActionSet() == ActionSet.PlayingInGame
 				? kbBindings
 				: kbMenuBindings;
 			Keys up, down, left, right;
 			if (action == InputAction.Move)
 			{
-				up = kbBindings2[(int) InputAction.Move_UP];
-				down = kbBindings2[(int) InputAction.Move_DOWN];
-				left = kbBindings2[(int) InputAction.Move_LEFT];
-				right = kbBindings2[(int) InputAction.Move_RIGHT];
+				up = activeBindings[(int) InputAction.Move_UP];
+				down = activeBindings[(int) InputAction.Move_DOWN];
+				left = activeBindings[(int) InputAction.Move_LEFT];
+				right = activeBindings[(int) InputAction.Move_RIGHT];
 			}
 			else if (action == InputAction.Look)
 			{
-				up = kbBindings2[(int) InputAction.Look_UP];
-				down = kbBindings2[(int) InputAction.Look_DOWN];
-				left = kbBindings2[(int) InputAction.Look_LEFT];
-				right = kbBindings2[(int) InputAction.Look_RIGHT];
+				up = activeBindings[(int) InputAction.Look_UP];
+				down = activeBindings[(int) InputAction.Look_DOWN];
+				left = activeBindings[(int) InputAction.Look_LEFT];
+				right = activeBindings[(int) InputAction.Look_RIGHT];
 			}
 			else
 			{
