@@ -182,13 +182,13 @@ namespace CharlieWin.smashable
             {
                 // X moves first and is tested alone, so a wall blocks only horizontal travel. Y
                 // and Z are then applied even when X was reverted.
-                Vector3 temp = loc;
+                Vector3 prevLoc = loc;
                 loc.X += (traj.X * Game1.frameTime);
 
                 ///if hit X we don't move on X
                 if (traj.X > 0 && Game1.Map().TestCol(loc + new Vector3(Game1.sMan.catalog.smash[def].size.X / 2, 0f, 0f)))
                 {
-                    loc.X = temp.X;
+                    loc.X = prevLoc.X;
                     ///if we're next to a wall, don't move at all, otherwise we can land in a wall
                     if (Game1.Map().TestCol(loc + new Vector3(Game1.sMan.catalog.smash[def].size.X / 2, 0f, 0f)))
                     {
@@ -199,7 +199,7 @@ namespace CharlieWin.smashable
                 }
                 if (traj.X < 0 && Game1.Map().TestCol(loc + new Vector3(-Game1.sMan.catalog.smash[def].size.X / 2, 0f, 0f)))
                 {
-                    loc.X = temp.X;
+                    loc.X = prevLoc.X;
                     ///if we're next to a wall, don't move at all, otherwise we can land in a wall
                     if (Game1.Map().TestCol(loc + new Vector3(-Game1.sMan.catalog.smash[def].size.X / 2, 0f, 0f)))
                     {
@@ -893,10 +893,10 @@ namespace CharlieWin.smashable
                         for (int i = 0; i < 4; i++)
                         {
                             Vector2 angle = new Vector2((float)Math.Cos(i * 1.57f + frame * 6.28f * 2f), (float)Math.Sin(i * 1.57f + frame * 6.28f * 2f));
-                            Vector2 temp = second + angle * new Vector2(400, 100) * ScrollManager.GetSize(1f);
-                            Game1.map.glowMgr.Add(1, temp, (i % 2 == 0) ? 0.2f : 0f, 0f, (i % 2 == 1) ? 0.2f : 0f, 1f, -1f);
-                            temp = first + angle * new Vector2(600, 150) * ScrollManager.cannedDepth[0];
-                            Game1.map.glowMgr.Add(0, temp, (i % 2 == 0) ? 0.1f : 0f, 0f, (i % 2 == 1) ? 0.1f : 0f, 1f, -1f);
+                            Vector2 glowLoc = second + angle * new Vector2(400, 100) * ScrollManager.GetSize(1f);
+                            Game1.map.glowMgr.Add(1, glowLoc, (i % 2 == 0) ? 0.2f : 0f, 0f, (i % 2 == 1) ? 0.2f : 0f, 1f, -1f);
+                            glowLoc = first + angle * new Vector2(600, 150) * ScrollManager.cannedDepth[0];
+                            Game1.map.glowMgr.Add(0, glowLoc, (i % 2 == 0) ? 0.1f : 0f, 0f, (i % 2 == 1) ? 0.1f : 0f, 1f, -1f);
                         }
                         //lens flare over Eye
                         float slowFrame = (float)Math.Cos(frame * 6.28f * 2f);
