@@ -27,7 +27,6 @@ namespace CharlieWin.particles.particles
 			float frameTime = Game1.frameTime;
 			frameTime = Particle.AdjustFrameTime(frameTime, p);
 			p.rotation += frameTime * p.rDir;
-			float frame = p.frame;
 			p.frame -= frameTime;
 			if (!p.grounded)
 			{
