@@ -192,7 +192,7 @@ namespace CharlieWin.character.fore
                     }
                 }
                 Color color = new Color(brite, brite, brite, bright);
-                Microsoft.Xna.Framework.Graphics.Texture2D texture2D = null;
+                Microsoft.Xna.Framework.Graphics.Texture2D partTex = null;
                 Rectangle spriteRect = new Rectangle();
                 Vector2 spriteOrigin = new Vector2();
                 // The condition "bright < 1f" is never true here because bright is fixed at 1, so
@@ -201,12 +201,12 @@ namespace CharlieWin.character.fore
                     // Part indices 64 to 255 draw nothing. Indices 256 and up are moved down by
                     // 256 before the sprite lookup.
                     if (frm.part[i].idx >= 64 && frm.part[i].idx < 256) {
-                        texture2D = null;
+                        partTex = null;
                         if (frm.part[i].idx >= 192) {
-                            texture2D = null;
+                            partTex = null;
                         }
                     } else if (textures.ContainsKey(mDef.tex[texVar])) {
-                        texture2D = textures[mDef.tex[texVar]].GetTexture();
+                        partTex = textures[mDef.tex[texVar]].GetTexture();
                         spriteRect = textures[mDef.tex[texVar]].GetSpriteRect(frm.part[i].idx < 64 ? frm.part[i].idx : frm.part[i].idx - 256);
                         spriteOrigin = textures[mDef.tex[texVar]].GetSpriteOrigin(frm.part[i].idx < 64 ? frm.part[i].idx : frm.part[i].idx - 256);
                         spriteOrigin.X -= spriteRect.X;
@@ -216,10 +216,10 @@ namespace CharlieWin.character.fore
                         // below.
                         if (!flipit) spriteOrigin.X = spriteRect.Width - spriteOrigin.X;
                     } else {
-                        texture2D = null;
+                        partTex = null;
                     }
-                    if (texture2D != null) {
-                        SpriteTools.sprite.Draw(texture2D, position, spriteRect, color, rotation, spriteOrigin, scaling, flipit ? Microsoft.Xna.Framework.Graphics.SpriteEffects.None : Microsoft.Xna.Framework.Graphics.SpriteEffects.FlipHorizontally, 1f);
+                    if (partTex != null) {
+                        SpriteTools.sprite.Draw(partTex, position, spriteRect, color, rotation, spriteOrigin, scaling, flipit ? Microsoft.Xna.Framework.Graphics.SpriteEffects.None : Microsoft.Xna.Framework.Graphics.SpriteEffects.FlipHorizontally, 1f);
                     }
                 }
             }
