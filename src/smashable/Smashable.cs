@@ -432,12 +432,12 @@ namespace CharlieWin.smashable
 
                             float fireSize = SCALE * SCALE;
                             float sizeMod = 1f;
-                            int fire = 21;
+                            int fire = ParticleCatalog.FIRE_SMASH;
                             // Type 3 uses particle 9 at SCALE size, while type 2 uses particle 21
                             // at SCALE². Only type 2 does burn damage below.
                             if (sDef.spawn[n].type == 3)
                             {
-                                fire = 9;
+                                fire = ParticleCatalog.SMOKE_SMASH;
                                 fireSize = SCALE;
                                 sizeMod = 1f;
                             }
