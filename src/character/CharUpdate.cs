@@ -692,7 +692,7 @@ namespace CharlieWin.character
                         Game1.map.specialModeMgr.SetShooter(c.ID, charKeys, 25);
                     }
 
-                    if (c.charAI.job == 29)
+                    if (c.charAI.job == AI.JOB_GHOST_TO_AND_FRO)
                     {
                         AICatalog.catalog[21].Update(c.charAI);
                     }
@@ -702,7 +702,7 @@ namespace CharlieWin.character
                     // A local AI runs only when the mode allows AI, though job 27 bypasses that
                     // block. A character that has not yet been aggroed, or is eye-frozen, stands
                     // still.
-                    if (!Game1.map.specialModeMgr.GetAIBlocked() || (c.charAI.job == 27))
+                    if (!Game1.map.specialModeMgr.GetAIBlocked() || (c.charAI.job == AI.JOB_RUNNING_MAN))
                     {
                         if (c.buffs.eyeFrozen || !c.aggrod)
                         {

@@ -1806,7 +1806,7 @@ namespace CharlieWin.character
 			charAI.job=CharlieWin.netplay.NetPacker.ReadSByte(reader);
 			charAI.targ=CharlieWin.netplay.NetPacker.ReadSByte(reader);
 			charAI.vtarg=CharlieWin.netplay.NetPacker.ReadVec2(reader);
-			if (charAI.job==29)
+			if (charAI.job==CharlieWin.ai.AI.JOB_GHOST_TO_AND_FRO)
 			{//swapper
 				charAI.auxTarg=CharlieWin.netplay.NetPacker.ReadVec2(reader);
 				charAI.jobFrame=reader.ReadSingle();
@@ -1952,7 +1952,7 @@ namespace CharlieWin.character
 			CharlieWin.netplay.NetPacker.WriteSByte(writer,charAI.job);
 			CharlieWin.netplay.NetPacker.WriteSByte(writer,charAI.targ);
 			CharlieWin.netplay.NetPacker.WriteVec2(writer,charAI.vtarg);
-			if (charAI.job==29)//swapper
+			if (charAI.job==CharlieWin.ai.AI.JOB_GHOST_TO_AND_FRO)//swapper
 			{
 				CharlieWin.netplay.NetPacker.WriteVec2(writer,charAI.auxTarg);
 				writer.Write(charAI.jobFrame);

@@ -116,11 +116,11 @@ namespace CharlieWin.ai.ais
             {
                 switch (charAI.job)
                 {
-                    case 22:
+                    case JOB_BE_A_BOAT:
                         // SetJob may leave the job unchanged, so the result is read back from
                         // charAI.job before the X target is set.
                         SetJob(charAI, JOB_RANDOM_WALK, 5);
-                        if (charAI.job == 4)
+                        if (charAI.job == JOB_RANDOM_WALK)
                         {
                             charAI.vtarg.X = Rand.GetRandomFloat(2000, 2100);
                         }
@@ -186,7 +186,7 @@ namespace CharlieWin.ai.ais
             }
             // If something switches this character to job 1, the expired frame counter makes it go
             // back to job 4 on the next update.
-            if(charAI.job == 1)
+            if(charAI.job == JOB_WALK_ATTACK)
                 charAI.jobFrame = -1;
             Game1.character[charAI.ID].activated = false;
             // Clamped each frame, so healing above 100 is trimmed on the next update.
@@ -251,7 +251,7 @@ namespace CharlieWin.ai.ais
                     SetJob(charAI, JOB_RANDOM_WALK, Rand.GetRandomFloat(3, 5));
                     // If job 4 was refused, fall back to a 0.1 s job 0 so a new roll happens
                     // almost at once.
-                    if (charAI.job != 4)
+                    if (charAI.job != JOB_RANDOM_WALK)
                     {
                         SetJob(charAI, JOB_IDLE,0.1f);
                     }
@@ -446,7 +446,7 @@ namespace CharlieWin.ai.ais
             {
                 switch (charAI.job)
                 {
-                    case 29:
+                    case JOB_GHOST_TO_AND_FRO:
                         // Timer grows with distance: 600 units away gives 600/300 = 2, doubled to
                         // 4, plus 2, for 6 s. Distance zero still gives 2 s.
                         charAI.jobFrame = ((charAI.vtarg - charAI.auxTarg).Length()) / 300;
@@ -454,7 +454,7 @@ namespace CharlieWin.ai.ais
                         charAI.jobFrame += 2;
                         break;
 
-                    case 30:
+                    case JOB_GHOST_WAIT:
                         // Job 30 turns into job 29 with the same distance-based timer.
                         charAI.job = 29;
                         charAI.jobFrame = ((charAI.vtarg - charAI.auxTarg).Length()) / 300;
@@ -1314,9 +1314,9 @@ namespace CharlieWin.ai.ais
             {
                 switch (charAI.job)
                 {
-                    case 13:
+                    case JOB_BE_A_TRUCK:
                         SetJob(charAI, JOB_RANDOM_WALK, 5);
-                        if (charAI.job == 4)
+                        if (charAI.job == JOB_RANDOM_WALK)
                         {
                             // Only set when SetJob actually moved the AI to job 4.
                             charAI.vtarg.X = Rand.GetRandomFloat(150, 250);
@@ -1406,7 +1406,7 @@ namespace CharlieWin.ai.ais
                             SetJob(charAI, JOB_FIND_WEAPON_GUN, Rand.GetRandomFloat(3, 5));
                         }
 
-                        if (charAI.job != 9)
+                        if (charAI.job != JOB_FIND_WEAPON_GUN)
                         {
                             if (Game1.character[charAI.ID].canPickupBat == true)
                             {
@@ -1425,7 +1425,7 @@ namespace CharlieWin.ai.ais
                         // With more than one hero, the 2 s in the call is replaced by 2 to 5 s,
                         // but only if job 1 was actually taken.
                         SetJob(charAI, JOB_WALK_ATTACK, 2);
-                        if (charAI.job == 1)
+                        if (charAI.job == JOB_WALK_ATTACK)
                             charAI.jobFrame = Rand.GetRandomFloat(2, 5);
                     }
                     else

@@ -355,8 +355,8 @@ namespace CharlieWin.map.specialModes.mode
                         Game1.character[i + 4].charAI.aiDef = HARD;
                     Game1.character[i + 4].charAI.nuclearOption = 10;
                     int job = Game1.character[i + 4].charAI.job;
-                    if (job != 0 &&
-                        job != 4)
+                    if (job != AI.JOB_IDLE &&
+                        job != AI.JOB_RANDOM_WALK)
                     {
                         AICatalog.catalog[1].SetJob(Game1.character[i + 4].charAI, AI.JOB_RANDOM_WALK, 10);
                     }
