@@ -218,7 +218,7 @@ namespace CharlieWin.particles
 
 			// Most particles test smashables first. Type 2 with flags 27 or 110 is excluded from
 			// this test.
-			if ( p.type != 2 || (p.flags != 27 && p.flags != 110 ) )
+			if ( p.type != ParticleCatalog.HIT || (p.flags != 27 && p.flags != 110 ) )
 			{
                 ret = HitSmash.CheckHit(p, owner);
 				// If the smashable hit consumed the particle, stop before touching any character.
@@ -235,7 +235,7 @@ namespace CharlieWin.particles
 				checkSmash = true;			
 			}
 			
-			if ( p.type == 2 ) {
+			if ( p.type == ParticleCatalog.HIT ) {
 				if ( p.flags == 46 ) {
 					checkSmash = false;
 				}			
@@ -436,7 +436,7 @@ namespace CharlieWin.particles
 					// list of such particle types and type-2 flags. Flags 105 only counts against
 					// grabbable targets.
 					switch ( p.type ) {
-					case 2:
+					case ParticleCatalog.HIT:
 						switch ( p.flags ) {
 							case 1:
 							case 2:
@@ -463,35 +463,35 @@ namespace CharlieWin.particles
 								break;
 						}
 						break;
-					case 5:
-					case 13:
-					case 14:
-					case 15:
-					case 16:
-					case 24:
-					case 25:
-					case 28:
-					case 44:
-					case 50:
-					case 53:
-					case 54:
-					case 58:
-					case 66:
-					case 69:
-					case 90:	
-					case 95:				
-					case 96:		
-					case 100:		
-					case 110:		
-					case 111:		
-					case 116:		
-					case 121:		
-					case 123:		
-					case 135:		
-					case 138:		
-					case 141:		
-					case 142:
-                    case 148:						
+					case ParticleCatalog.WEAPON:
+					case ParticleCatalog.GARBAGE:
+					case ParticleCatalog.SAW:
+					case ParticleCatalog.GITFLAME:
+					case ParticleCatalog.VOX:
+					case ParticleCatalog.BULLET:
+					case ParticleCatalog.MINIBULLET:
+					case ParticleCatalog.ROCKET:
+					case ParticleCatalog.POISON_VOX:
+					case ParticleCatalog.GITZAP:
+					case ParticleCatalog.ACID_SAW:
+					case ParticleCatalog.BLADE_GARBAGE:
+					case ParticleCatalog.CYCLONE:
+					case ParticleCatalog.GIT_ACID_ZAP:
+					case ParticleCatalog.SHOTTY_BULLET:
+					case ParticleCatalog.ACID_RAIN_ZAP:	
+					case ParticleCatalog.FLAMETHROWER:				
+					case ParticleCatalog.POISON_CYCLONE:		
+					case ParticleCatalog.SAFETY_PIN_SHIELD:		
+					case ParticleCatalog.GITICE:		
+					case ParticleCatalog.FIRE_VOX:		
+					case ParticleCatalog.POISON_BLADE:		
+					case ParticleCatalog.CROSSBOW:		
+					case ParticleCatalog.NAIL:		
+					case ParticleCatalog.SPINE_SPIKE:		
+					case ParticleCatalog.FLESH_SPIKE:		
+					case ParticleCatalog.ICE_VOX:		
+					case ParticleCatalog.LEECH_VOX:
+                    case ParticleCatalog.FLARE:						
 						pain = true;
 						break;
 					}
@@ -504,7 +504,7 @@ namespace CharlieWin.particles
 					// Players can only be forced through a block by grabs on grabbable players, by
 					// flags 101, or by flags 105.
 					switch ( p.type ) {
-						case 2:
+						case ParticleCatalog.HIT:
 							switch ( p.flags ) {					
 							case 27:
 							case 76:
@@ -599,7 +599,7 @@ namespace CharlieWin.particles
 												
 						if ( p.owner > -1 ) {
 							// A thrown shock hit that gets blocked clears the owner's thrown flag.
-							if ( p.type == 2 && p.flags == 46 ) {
+							if ( p.type == ParticleCatalog.HIT && p.flags == 46 ) {
 								if ( Game1.character[ p.owner ].charUpdate.thrown == true ) {
 									Game1.character[ p.owner ].charUpdate.thrown = false;
 								}
@@ -647,7 +647,7 @@ namespace CharlieWin.particles
 						if ( targ.charKeys.KeyCounter () ) {
 							targ.charUpdate.SetupCounter ( p.owner, p.loc );
 						}
-					} else if ( p.type == 2 && (p.flags == 27 || p.flags == 110 || ( p.flags == 76 && grabbable ) || ( p.flags == 87 && grabbable )
+					} else if ( p.type == ParticleCatalog.HIT && (p.flags == 27 || p.flags == 110 || ( p.flags == 76 && grabbable ) || ( p.flags == 87 && grabbable )
 					|| ( p.flags == 47 && grabbable && targ.state == owner.state ) ) ) {
 						// A grab only starts when the owner is not already holding someone. Every
 						// failed attempt falls through to missedGrab, which plays a recoil after
@@ -740,7 +740,7 @@ namespace CharlieWin.particles
 								missedGrab = true;								
 							}							
 						}						
-					} else if ( p.type == 2 && p.flags == 101 ) {
+					} else if ( p.type == ParticleCatalog.HIT && p.flags == 101 ) {
 						// Bites reverse the grab roles. The target holds the biting owner, so the
 						// throw-off fields are reset on the target, and the target gets a random
 						// button from 0 to 3.
@@ -770,7 +770,7 @@ namespace CharlieWin.particles
 						} else {
 							missedGrab = true;																		
 						}
-					} else if ( p.type == 2 && p.flags == 105 && targ.grabbable == true && targ.ID < Character.PLAYER_MAX ) {
+					} else if ( p.type == ParticleCatalog.HIT && p.flags == 105 && targ.grabbable == true && targ.ID < Character.PLAYER_MAX ) {
 						if ( owner.grabbing >= 0 ) {
 							// can't grab right now
 						} else if ( targ.ID < Character.PLAYER_MAX && targ.grabbedBy == -1 && targ.grabbing == -1 && !Game1.map.specialModeMgr.IsHighway () ) {
@@ -824,7 +824,7 @@ namespace CharlieWin.particles
 								targ.charVox.Hit ();
 							}
 							if ( targ.giant == true && targ.GetBigTough () == true ) {
-								if ( p.type == 2 && p.flags == 46 ) {
+								if ( p.type == ParticleCatalog.HIT && p.flags == 46 ) {
 									targ.cAnim.SetAnimation ( "jmid", true );
 								}
 							} else if ( Game1.map.specialModeMgr.IsBrooms () && targ.GetBigTough () == true ) {
@@ -878,8 +878,8 @@ namespace CharlieWin.particles
 
 						// Heavy projectiles skip the shared knockback when TrySplode succeeds.
 						// Big-tough targets are never knocked back by them.
-						if ( p.type == 24 || p.type == 25 || p.type == 121 || p.type == 123 
-						|| p.type == 148 || p.type == 28 || p.type == 69 ) {
+						if ( p.type == ParticleCatalog.BULLET || p.type == ParticleCatalog.MINIBULLET || p.type == ParticleCatalog.CROSSBOW || p.type == ParticleCatalog.NAIL 
+						|| p.type == ParticleCatalog.FLARE || p.type == ParticleCatalog.ROCKET || p.type == ParticleCatalog.SHOTTY_BULLET ) {
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "chunk" );							
 							if ( targ.GetBigTough () == false ) {
@@ -888,15 +888,15 @@ namespace CharlieWin.particles
 									targ.slow = 0.2f;
 								} 
 							}
-							if ( p.type == 25 ) {
+							if ( p.type == ParticleCatalog.MINIBULLET ) {
 								bType = HitManager.BLOOD_SMOKE;							
 							} else {
 								bType = HitManager.BLOOD_SMOKE;							
 							}							
 							
-							if ( p.type == 121 || p.type == 123 ) {
+							if ( p.type == ParticleCatalog.CROSSBOW || p.type == ParticleCatalog.NAIL ) {
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), 5, p.loc.Z );							
-							}else if ( p.type == 148 ) {
+							}else if ( p.type == ParticleCatalog.FLARE ) {
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), 1, p.loc.Z );							
 							} else {
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), 0, p.loc.Z );							
@@ -906,10 +906,10 @@ namespace CharlieWin.particles
 							targ.Debuff ( 1, 5, owner.ID, owner.stats.GetAwesomeAttack () );
 							}
 
-							if ( p.type == 148 ) {
+							if ( p.type == ParticleCatalog.FLARE ) {
 								targ.Debuff ( 1, 5, owner.ID, owner.stats.GetAwesomeAttack () );
 							}							
-						} else if ( p.type == 50 || p.type == 90 ) {
+						} else if ( p.type == ParticleCatalog.GITZAP || p.type == ParticleCatalog.ACID_RAIN_ZAP ) {
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");					
 							for ( int b = 0; b < 3; b ++ )
 							{
@@ -923,7 +923,7 @@ namespace CharlieWin.particles
 							bType = HitManager.BLOOD_SMALL;
 							QuakeManager.SetQuake ( 0.1f );
 							targ.slow = owner.slow = 0.2f;							
-						} else if ( p.type == 66 ) {
+						} else if ( p.type == ParticleCatalog.GIT_ACID_ZAP ) {
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");					
 							for ( int b = 0; b < 3; b ++ )
 							{
@@ -938,7 +938,7 @@ namespace CharlieWin.particles
 							bType = HitManager.BLOOD_SMALL;
 							QuakeManager.SetQuake ( 0.1f );							
 							targ.slow = owner.slow = 0.2f;														
-						} else if ( p.type == 100 ) {
+						} else if ( p.type == ParticleCatalog.SAFETY_PIN_SHIELD ) {
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");					
 							for ( int b = 0; b < 3; b ++ )
 							{
@@ -952,7 +952,7 @@ namespace CharlieWin.particles
 							bType = HitManager.BLOOD_SMALL;
 							QuakeManager.SetQuake ( 0.1f );							
 							targ.slow = owner.slow = 0.2f;							
-						} else if ( p.type == 15 || p.type == 17 || p.type == 95 ) {
+						} else if ( p.type == ParticleCatalog.GITFLAME || p.type == ParticleCatalog.BAALFIRE || p.type == ParticleCatalog.FLAMETHROWER ) {
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");					
 							for ( int b = 0; b < 3; b ++ )
 							{
@@ -960,10 +960,10 @@ namespace CharlieWin.particles
 							}							
 							KnockIntoAir ( targ, p, tX * 8, Rand.GetRandomFloat ( 500, 1000 ) );
 							bType = HitManager.BLOOD_SMALL;
-							targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), p.type != 50 ? 1 : 2, p.loc.Z );
+							targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), p.type != ParticleCatalog.GITZAP ? 1 : 2, p.loc.Z );
 							QuakeManager.SetQuake ( 0.1f );
 							targ.slow = Character.HIT_SLOW;						
-						} else if ( p.type == 135 || p.type == 138 ) {
+						} else if ( p.type == ParticleCatalog.SPINE_SPIKE || p.type == ParticleCatalog.FLESH_SPIKE ) {
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "chunk" );										
 							targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), owner, p.loc.Z );							
@@ -978,7 +978,7 @@ namespace CharlieWin.particles
 							owner.slow  = 0.2f;
 							targ.slow = 0.2f;							
 							QuakeManager.SetQuake ( 0.2f );							
-						} else if ( p.type == 110 ) {
+						} else if ( p.type == ParticleCatalog.GITICE ) {
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");					
 							for ( int b = 0; b < 3; b ++ )
 							{
@@ -989,14 +989,14 @@ namespace CharlieWin.particles
 							targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), 10, p.loc.Z );
 							QuakeManager.SetQuake ( 0.1f );
 							targ.slow = Character.HIT_SLOW;						
-						} else if ( p.type == 16 || p.type == 44 || p.type == 111 || p.type == 142 || p.type == 141 || p.type == 58 || p.type == 96 ) {
+						} else if ( p.type == ParticleCatalog.VOX || p.type == ParticleCatalog.POISON_VOX || p.type == ParticleCatalog.FIRE_VOX || p.type == ParticleCatalog.LEECH_VOX || p.type == ParticleCatalog.ICE_VOX || p.type == ParticleCatalog.CYCLONE || p.type == ParticleCatalog.POISON_CYCLONE ) {
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");	
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "chunk" );							
-							if ( p.type == 44 || p.type == 96 ) {
+							if ( p.type == ParticleCatalog.POISON_VOX || p.type == ParticleCatalog.POISON_CYCLONE ) {
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), 3, p.loc.Z );							
-							} else if ( p.type == 111 ) {
+							} else if ( p.type == ParticleCatalog.FIRE_VOX ) {
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), 1, p.loc.Z );							
-							} else if ( p.type == 141 ) {
+							} else if ( p.type == ParticleCatalog.ICE_VOX ) {
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), 10, p.loc.Z );							
 							} else {
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), 0, p.loc.Z );							
@@ -1010,19 +1010,19 @@ namespace CharlieWin.particles
 							}
 							bType = HitManager.BLOOD_SMALL;
 							targ.slow = 0.2f;							
-						} else if ( p.type == 14 || p.type == 53 ) { 
+						} else if ( p.type == ParticleCatalog.SAW || p.type == ParticleCatalog.ACID_SAW ) { 
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");		
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "chunk" );										
 							KnockIntoAir ( targ, p, tX * 0.5f, Rand.GetRandomFloat( 1000, 1500 ) );
 							bType = HitManager.BLOOD_MED;							
-							if  ( p.type == 14 ) {
+							if  ( p.type == ParticleCatalog.SAW ) {
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), 5, p.loc.Z );							
 							} else {
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), 4, p.loc.Z );							
 							}
 							QuakeManager.SetQuake ( 0.1f );
 							targ.slow = Character.HIT_SLOW;											
-						} else if ( p.type == 20 ) {
+						} else if ( p.type == ParticleCatalog.FIRESKULL ) {
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");	
 							for ( int b = 0; b < 3; b ++ )
 							{
@@ -1033,7 +1033,7 @@ namespace CharlieWin.particles
 							targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), owner, p.loc.Z );
 							QuakeManager.SetQuake ( 0.1f );
 							targ.slow = Character.HIT_SLOW;									
-						} else if ( p.type == 72 || p.type == 140 || p.type == 114 ) {
+						} else if ( p.type == ParticleCatalog.SOUL_SKULL || p.type == ParticleCatalog.ONE_SKULL || p.type == ParticleCatalog.MORTIKILL ) {
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");	
 							for ( int b = 0; b < 3; b ++ )
 							{
@@ -1044,7 +1044,7 @@ namespace CharlieWin.particles
 							targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), owner, p.loc.Z );
 							QuakeManager.SetQuake ( 0.1f );
 							targ.slow = Character.HIT_SLOW;											
-						} else if ( p.type == 13 || p.type == 54 || p.type == 116 ) {
+						} else if ( p.type == ParticleCatalog.GARBAGE || p.type == ParticleCatalog.BLADE_GARBAGE || p.type == ParticleCatalog.POISON_BLADE ) {
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "chunk" );										
 							if ( TryExe ( owner, targ, false ) == false ) {
@@ -1053,15 +1053,15 @@ namespace CharlieWin.particles
 							bType = HitManager.BLOOD_SMALL;
 							targ.slow = 0.2f;							
 							
-							if  ( p.type == 54 ) {
+							if  ( p.type == ParticleCatalog.BLADE_GARBAGE ) {
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), 5, p.loc.Z );							
-							} else if ( p.type == 116 ) {
+							} else if ( p.type == ParticleCatalog.POISON_BLADE ) {
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), 3, p.loc.Z );							
 							} else {
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit ), 0, p.loc.Z );							
 							}								
 							QuakeManager.SetQuake ( 0.1f );							
-						} else if ( p.type == 5 ) {
+						} else if ( p.type == ParticleCatalog.WEAPON ) {
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");
 							sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "chunk" );	
 							// Negative flags on a type-5 particle are reset to 0, and no damage is
@@ -1167,14 +1167,14 @@ namespace CharlieWin.particles
 							}
 							targ.slow = 0.15f;
 							switch ( p.type ) {
-							case 75: // asterisk (melt face gun)
+							case ParticleCatalog.SEWAGE: // asterisk (melt face gun)
 								sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");												
 								if ( targ.ID < Character.PLAYER_MAX ) {
 									KnockIntoAir ( targ, p, -1500, 300  );
 								}
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit), 4, p.loc.Z );
 							break;
-							case 77: // bauble ( void gun )
+							case ParticleCatalog.STEAM: // bauble ( void gun )
 								sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");												
 								sfx.Sound.PlaySpre ( 12 );
 								if ( targ.ID < Character.PLAYER_MAX ) {
@@ -1182,19 +1182,19 @@ namespace CharlieWin.particles
 								}
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit), 0, p.loc.Z );
 							break;
-							case 59: // minispine lazer
+							case ParticleCatalog.ACID_SPIT: // minispine lazer
 								sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");											
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit), 4, p.loc.Z );
 								break;
-							case 124:
+							case ParticleCatalog.ICE_SPIT:
 								sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");											
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit), 10, p.loc.Z );							
 								break;
-							case 81: // spmt trumpet attack
+							case ParticleCatalog.BIRD_SPIT: // spmt trumpet attack
 								sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "hit");
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit), 4, p.loc.Z );												
 								break;
-							case 71: // larva bite
+							case ParticleCatalog.WEB: // larva bite
                                 sfx.Sound.PlaySnd(sfx.Sound.Category.FX, "crush");
 								sfx.Sound.PlaySnd ( sfx.Sound.Category.FX, "chunk" );									
 								targ.Damage ( HitVal.GetVal ( p, owner, targ, crit), 0, p.loc.Z );
@@ -1676,92 +1676,92 @@ namespace CharlieWin.particles
 						// Several particle types apply their debuff 3 or 5 times in a row.
 						Game1.map.recentHitFrame = 0.25f;
 						switch ( p.type ) {
-						case 59: 
+						case ParticleCatalog.ACID_SPIT: 
 							targ.Debuff ( 4, 5, owner.ID, owner.stats.GetAwesomeAttack () ); break;
-						case 124:
+						case ParticleCatalog.ICE_SPIT:
 							targ.Debuff ( 15, 5, owner.ID, owner.stats.GetAwesomeAttack () ); break;
-						case 81: 
+						case ParticleCatalog.BIRD_SPIT: 
 							targ.Debuff ( 4, 5, owner.ID, owner.stats.GetAwesomeAttack () ); break;
-						case 77:
+						case ParticleCatalog.STEAM:
 							targ.ethereal = true; break;
-						case 75: 
+						case ParticleCatalog.SEWAGE: 
                             targ.Debuff(4, 50, owner.ID, owner.stats.GetAwesomeAttack()); 
 							targ.ethereal = true; break;
-						case 44:
+						case ParticleCatalog.POISON_VOX:
 							for ( int n = 0; n < 5; n ++ )
 							{
 								targ.Debuff ( 3, 5, owner.ID, owner.stats.GetAwesomeAttack () );
 							} 
 							break;
-						case 142:
+						case ParticleCatalog.LEECH_VOX:
 							if ( p.owner > -1 && p.owner < Character.PLAYER_MAX ) {
 								Game1.pMan.AddParticle ( ParticleCatalog.DEFERRED, owner.loc, new Vector3 (), 
 									owner.stats.GetAwesomeMagic (), 0, 0, owner.ID );								
 							} break;
-						case 111:
+						case ParticleCatalog.FIRE_VOX:
 							for ( int n = 0; n < 5; n ++ )
 							{
 								targ.Debuff ( 1, 5, owner.ID, owner.stats.GetAwesomeAttack () );
 						} break;
-						case 141:
+						case ParticleCatalog.ICE_VOX:
 							for ( int n = 0; n < 5; n ++ )
 							{
 								targ.Debuff ( 15, 5, owner.ID, owner.stats.GetAwesomeAttack () );
 							} 
 							break;
-						case 53: 
+						case ParticleCatalog.ACID_SAW: 
 							for ( int n = 0; n < 5; n ++ )
 							{
 								targ.Debuff ( 4, 5, owner.ID, owner.stats.GetAwesomeAttack () );
 							}
 							break;
-						case 5: 
+						case ParticleCatalog.WEAPON: 
 							targ.Debuff ( Game1.weapons.catalog [ p.flags ].GetAttackType (), Game1.weapons.catalog [ p.flags ].attackSpecialVal, owner.ID, owner.stats.GetAwesomeAttack () );		
 							if ( p.owner > -1 && p.owner < Character.PLAYER_MAX && 
 								p.flags != 40 && Game1.character [ p.owner ].stats.relics.GetAcidWeapons () ) {
 								targ.Debuff ( 4, 5, owner.ID, owner.stats.GetAwesomeAttack () );							
 							}		break;
-						case 58: targ.Debuff ( 13, 5, owner.ID, owner.stats.GetAwesomeMagic () );		break;
-						case 96: 
+						case ParticleCatalog.CYCLONE: targ.Debuff ( 13, 5, owner.ID, owner.stats.GetAwesomeMagic () );		break;
+						case ParticleCatalog.POISON_CYCLONE: 
 							targ.Debuff ( 13, 5, owner.ID, owner.stats.GetAwesomeMagic () );			
 							for ( int n = 0; n < 3; n ++ )
 							{
 								targ.Debuff ( 3, 5, owner.ID, owner.stats.GetAwesomeMagic () );
 							}
 							break;
-						case 14: 
-						case 54: 
-						case 121:
-						case 123:
+						case ParticleCatalog.SAW: 
+						case ParticleCatalog.BLADE_GARBAGE: 
+						case ParticleCatalog.CROSSBOW:
+						case ParticleCatalog.NAIL:
 						for ( int n = 0; n < 3; n ++ )
 						{
 								targ.Debuff ( 12, 5, owner.ID, owner.stats.GetAwesomeAttack () ); 
 						}
 							break;
-						case 116: 
+						case ParticleCatalog.POISON_BLADE: 
 							for ( int n = 0; n < 3; n ++ )
 							{
 								targ.Debuff ( 3, 5, owner.ID, owner.stats.GetAwesomeAttack () );
 							}
 							break;
-						case 50: for ( int n = 0; n < 3; n ++ )
+						case ParticleCatalog.GITZAP: for ( int n = 0; n < 3; n ++ )
 							{
 							targ.Debuff ( 2, 5, owner.ID, owner.stats.GetAwesomeAttack () ); // shock
 							}
 							break;
-						case 90:
+						case ParticleCatalog.ACID_RAIN_ZAP:
 							for ( int n = 0; n < 3; n ++ )
 							{
 								targ.Debuff ( 2, 5, owner.ID, owner.stats.GetAwesomeAttack () ); // shock
 							} 
 							break;
-						case 15:
+						case ParticleCatalog.GITFLAME:
 							for ( int n = 0; n < 3; n ++ )
 							{
 								targ.Debuff ( 1, 5, owner.ID, owner.stats.GetAwesomeAttack () );
 							} 
 							break;
-						case 110: for ( int n = 0; n < 3; n ++ )
+						case ParticleCatalog.GITICE: for ( int n = 0; n < 3; n ++ )
 							{
 								targ.Debuff ( 15, 5, owner.ID, owner.stats.GetAwesomeAttack () );
 							}
@@ -1770,7 +1770,7 @@ namespace CharlieWin.particles
 							// Basic attacks debuff with the weapon in use. Akimbo mode uses the
 							// second weapon, and an empty hand falls back to the wearer-based
 							// Debuff. Indices of 2048 and above get no debuff.
-							if ( p.type == 2 && p.flags == 6 ) {
+							if ( p.type == ParticleCatalog.HIT && p.flags == 6 ) {
 								if ( Game1.character [ p.owner ].GetCanAkimbo () == true 
 									&& Game1.character [ p.owner ].weapMode == Weaponmode.AKIMBO && Game1.character [ p.owner ].weapon2 > -1 ) {
 									if ( owner.weapon2 > -1 && owner.weapon2 < 2048) {
@@ -1783,7 +1783,7 @@ namespace CharlieWin.particles
 								} else if ( owner.weapon < 2048) {
 									Debuff ( targ, owner, crit );
 								}
-							} else if ( p.type == 2 && p.flags == 24 ) {
+							} else if ( p.type == ParticleCatalog.HIT && p.flags == 24 ) {
 								targ.Debuff ( 2, 5, owner.ID, pd ); // electro
 							} else if ( owner.weapon < 2048) {
 								if ( owner.weapon > -1 ) {
@@ -1793,15 +1793,15 @@ namespace CharlieWin.particles
 								}
 							}
 							break;
-						case 16:
+						case ParticleCatalog.VOX:
 							break;
-						case 24: case 25: case 26:
+						case ParticleCatalog.BULLET: case ParticleCatalog.MINIBULLET: case ParticleCatalog.EVILBULLET:
 							break;
-						case 28:
+						case ParticleCatalog.ROCKET:
 							break;
-						case 69:
+						case ParticleCatalog.SHOTTY_BULLET:
 							break;
-						case 71:
+						case ParticleCatalog.WEB:
 							break;
 						}
 
@@ -2184,7 +2184,7 @@ namespace CharlieWin.particles
 								if ( Game1.pMan.particle [ i ].exists == false ) {
 									continue;								
 								}
-								if ( Game1.pMan.particle [ i ].type != 5 ) {
+								if ( Game1.pMan.particle [ i ].type != ParticleCatalog.WEAPON ) {
 									continue;								
 								}
 								Vector3 d = Game1.pMan.particle [ i ].loc - targ.loc;
@@ -2333,10 +2333,10 @@ namespace CharlieWin.particles
 			} else {
 				// Thrown shock, electro and catalog weapon 58 treat bosses as normal, so they can
 				// still be launched.
-				if ( p.type == 2 && ( p.flags == 46 || p.flags == 24 )) {
+				if ( p.type == ParticleCatalog.HIT && ( p.flags == 46 || p.flags == 24 )) {
 					bossy = false;
 				}
-				if ( p.type == 5 && p.flags == 58 ) {
+				if ( p.type == ParticleCatalog.WEAPON && p.flags == 58 ) {
 					bossy = false;					
 				}
 				// A frozen grounded target below 1/5 hp shatters instead of flying.
@@ -2570,7 +2570,7 @@ namespace CharlieWin.particles
 			}
 
 			switch ( p.type ) {
-			case 87:
+			case ParticleCatalog.ICE_SMASH:
 				rX = 300;
 				rY = 200;
 				mFrame = 20;
@@ -2578,7 +2578,7 @@ namespace CharlieWin.particles
 				lightning = true;
 				fire = false;
 				break;	
-			case 31: // poison guy explode
+			case ParticleCatalog.ZAP: // poison guy explode
 				rX = 300;
 				rY = 200;
 				mFrame = 20;
@@ -2586,13 +2586,13 @@ namespace CharlieWin.particles
 				poison = true;
 				fire = false;
 				break;		
-			case 79: // appearlimp
+			case ParticleCatalog.METEOR: // appearlimp
 				rX = 600;
 				rY = 400;
 				mFrame = 20;
 				dMult = owner.stats.GetAwesomeAttack () * 40;
 				break;
-			case 108: // shotgun monster
+			case ParticleCatalog.COMET: // shotgun monster
 				rX = 750;
 				rY = 500;
 				mFrame = 20;
@@ -2600,18 +2600,18 @@ namespace CharlieWin.particles
 				lightning = true;
 				fire = false;
 				break;				
-			case 2:
+			case ParticleCatalog.HIT:
 				if ( p.flags == 88 ) {
 					dMult = owner.stats.GetBluntAttack () * 5;
 					rX = 200;
 					rY = 150;
 				}
 				break;
-			case 5:
+			case ParticleCatalog.WEAPON:
 				dMult = owner.stats.GetAwesomeAttack () * Game1.weapons.catalog [ p.flags ].damage;
 				break;
-			case 128:
-			case 129:
+			case ParticleCatalog.GAS:
+			case ParticleCatalog.FACE:
 				frost = true;
 					// Frost bursts replace their particle and effect with one chosen from the
 					// owner's clothing. The last matching attribute wins, and type 128 reads a
@@ -2630,7 +2630,7 @@ namespace CharlieWin.particles
 						if ( owner.stats.clothes [ j ].attribs.attribSpecial [ k ].power <= 0 ) {
 							continue;						
 						}
-						if ( p.type == 128 ) {
+						if ( p.type == ParticleCatalog.GAS ) {
 							switch ( owner.stats.clothes [ j ].attribs.attribSpecial [ k ].type ) {
 							case 1:
 								t = 21;
@@ -2858,24 +2858,24 @@ namespace CharlieWin.particles
 				return false;
 			default: 
 				switch ( p.type ) {
-				case 28:
+				case ParticleCatalog.ROCKET:
 					splode = true;
 					break;
-				case 69:
+				case ParticleCatalog.SHOTTY_BULLET:
 					splode = true;
 					break;
-				case 16:
+				case ParticleCatalog.VOX:
 					if ( targ.hp < targ.GetMaxHP () / 8 ) {
 						splode = true;			
 					}
 					break;
-				case 79:
-				case 108:
+				case ParticleCatalog.METEOR:
+				case ParticleCatalog.COMET:
 					if ( targ.hp < targ.GetMaxHP () / 4 ) {
 						splode = true;			
 					}
 					break;
-				case 5:
+				case ParticleCatalog.WEAPON:
 					int fl = Game1.weapons.catalog [ p.flags ].flags;
 					switch ( fl ) {
 						case 3:	// shotgun
@@ -2888,7 +2888,7 @@ namespace CharlieWin.particles
 				}	
 				// In highway mode any owned non-weapon hit on a non-player sets hp to 0 and asks
 				// for a splode.
-				if ( Game1.map.specialModeMgr.IsHighway () == true && targ.ID >= Character.PLAYER_MAX && p.type != 5 ) {
+				if ( Game1.map.specialModeMgr.IsHighway () == true && targ.ID >= Character.PLAYER_MAX && p.type != ParticleCatalog.WEAPON ) {
 					targ.hp = 0;
 					splode = true;							
 				}	

@@ -57,7 +57,7 @@ namespace CharlieWin.particles.particles
 				// Only particles within 1500 units in X are considered, each with a 50% chance per
 				// frame; particles thrust by another owner are left alone unless grounded.
 				if (Game1.pMan.particle[c].exists && Game1.pMan.particle[c].loc.X>p.loc.X-1500 && Game1.pMan.particle[c].loc.X<p.loc.X+1500 &&
-					(Game1.pMan.particle[c].type==ParticleCatalog.WEAPON || Game1.pMan.particle[c].type==9) && //Blood?
+					(Game1.pMan.particle[c].type==ParticleCatalog.WEAPON || Game1.pMan.particle[c].type==ParticleCatalog.SMOKE_SMASH) && //Blood?
 					(Game1.pMan.particle[c].owner==p.owner || Game1.pMan.particle[c].owner==-1 || Game1.pMan.particle[c].grounded) && //Not someone's thrust blood.
 					Rand.CoinToss(0.5f))
 				{
@@ -66,7 +66,7 @@ namespace CharlieWin.particles.particles
 
 					// Fewer than ten smoke puffs are pulled per frame; type 9 particles are always
 					// pulled.
-					if (puffThrowThreshold<10 || Game1.pMan.particle[c].type==9)
+					if (puffThrowThreshold<10 || Game1.pMan.particle[c].type==ParticleCatalog.SMOKE_SMASH)
 					{
 						Microsoft.Xna.Framework.Vector3 target=p.loc;
 

@@ -51,15 +51,15 @@ namespace CharlieWin.particles.particles
                 // already owned by this owner, or grounded. A coin toss leaves about half of them
                 // out each update.
                 if (!Game1.pMan.particle[i].exists || Game1.pMan.particle[i].loc.X <= p.loc.X - 1500 || Game1.pMan.particle[i].loc.X >= p.loc.X + 1500
-                    || (Game1.pMan.particle[i].type != 5 && Game1.pMan.particle[i].type != 57) || (Game1.pMan.particle[i].owner != p.owner && Game1.pMan.particle[i].owner != -1 && !Game1.pMan.particle[i].grounded) || !Rand.CoinToss(0.5f))
+                    || (Game1.pMan.particle[i].type != ParticleCatalog.WEAPON && Game1.pMan.particle[i].type != ParticleCatalog.ACID_CLOUD) || (Game1.pMan.particle[i].owner != p.owner && Game1.pMan.particle[i].owner != -1 && !Game1.pMan.particle[i].grounded) || !Rand.CoinToss(0.5f))
                     continue;
 
-                if (Game1.pMan.particle[i].type == 5)
+                if (Game1.pMan.particle[i].type == ParticleCatalog.WEAPON)
                     ++moteCount;
 
                 // Type 5 motes are capped, and once the shared count reaches 10 no more are
                 // pulled. Type 57 debris is always pulled.
-                if (moteCount < 10 || Game1.pMan.particle[i].type == 57)
+                if (moteCount < 10 || Game1.pMan.particle[i].type == ParticleCatalog.ACID_CLOUD)
                 {
                     Vector3 target = p.loc;
 

@@ -39,7 +39,7 @@ namespace CharlieWin.particles.particles
             for(int i = 0; i < Game1.pMan.particle.Length; i++)
             {
                 if ((Game1.pMan.particle[i].exists) &&
-                    Game1.pMan.particle[i].type == 5)
+                    Game1.pMan.particle[i].type == ParticleCatalog.WEAPON)
                 { 
                     numInWorld++;
 

@@ -45,7 +45,7 @@ public class HitPoint
 		Vector3 testLoc = p.loc;
 		// Type-2 attacks sweep X from owner to particle, so a fast swing cannot pass over a thin
 		// object.
-		if (p.type == 2)
+		if (p.type == ParticleCatalog.HIT)
 		{
 			for (int i = 0; i <= steps; i++)
 			{
@@ -173,7 +173,7 @@ public class HitPoint
 		}
 		// A type-2 flag-0 hit always lands on the target the owner is grabbing, when the grab is
 		// mutual.
-		if (owner.grabbing == targ.ID && targ.grabbedBy == owner.ID && p.type == 2 && p.flags == 0)
+		if (owner.grabbing == targ.ID && targ.grabbedBy == owner.ID && p.type == ParticleCatalog.HIT && p.flags == 0)
 		{
 			return true;
 		}
@@ -201,25 +201,25 @@ public class HitPoint
 		}
 		switch (p.type)
 		{
-		case 135:
-		case 138:
+		case ParticleCatalog.SPINE_SPIKE:
+		case ParticleCatalog.FLESH_SPIKE:
 			rangeY += 30f;
 			rangeX += 80f;
 			break;
-		case 16:
-		case 44:
-		case 111:
-		case 141:
-		case 142:
+		case ParticleCatalog.VOX:
+		case ParticleCatalog.POISON_VOX:
+		case ParticleCatalog.FIRE_VOX:
+		case ParticleCatalog.ICE_VOX:
+		case ParticleCatalog.LEECH_VOX:
 			// For these types the Y range grows as frame drops below 0.5 and shrinks above it. At
 			// frame 0 it adds 40.
 			rangeY += (0.5f - p.frame) * 80f;
 			break;
-		case 14:
-		case 53:
+		case ParticleCatalog.SAW:
+		case ParticleCatalog.ACID_SAW:
 			rangeY += 30f;
 			break;
-		case 2:
+		case ParticleCatalog.HIT:
 			switch (p.flags)
 			{
 			case 3:
@@ -267,16 +267,16 @@ public class HitPoint
 		Vector3 testLoc = p.loc;
 		// These projectile types skip a downed target that is in a hit or fall animation or is
 		// being held.
-		bool ignoreDowned = targ.hp < 0f && (p.type == 24 || p.type == 58 || p.type == 96 || p.type == 25 || p.type == 69 || p.type == 28) && ((targ.cAnim.animName == "jhit" || targ.cAnim.animName == "jmid" || targ.cAnim.animName == "jfall" || targ.cAnim.animName == "carhit" || targ.cAnim.animName == "hit") || targ.grabbedBy > -1);
+		bool ignoreDowned = targ.hp < 0f && (p.type == ParticleCatalog.BULLET || p.type == ParticleCatalog.CYCLONE || p.type == ParticleCatalog.POISON_CYCLONE || p.type == ParticleCatalog.MINIBULLET || p.type == ParticleCatalog.SHOTTY_BULLET || p.type == ParticleCatalog.ROCKET) && ((targ.cAnim.animName == "jhit" || targ.cAnim.animName == "jmid" || targ.cAnim.animName == "jfall" || targ.cAnim.animName == "carhit" || targ.cAnim.animName == "hit") || targ.grabbedBy > -1);
 		if (ignoreDowned)
 		{
 			return false;
 		}
-		if (p.type == 2 && p.flags == 24 && owner.buffs.electroShield && targ.team == owner.team)
+		if (p.type == ParticleCatalog.HIT && p.flags == 24 && owner.buffs.electroShield && targ.team == owner.team)
 		{
 			return false;
 		}
-		if (p.type == 17 || p.type == 100)
+		if (p.type == ParticleCatalog.BAALFIRE || p.type == ParticleCatalog.SAFETY_PIN_SHIELD)
 		{
 			if ((targ.cAnim.animName == "jhit" || targ.cAnim.animName == "jmid" || targ.cAnim.animName == "jfall" || targ.cAnim.animName == "carhit") || targ.cAnim.animName == "hit")
 			{
@@ -284,7 +284,7 @@ public class HitPoint
 			}
 			// A type-17 hit moving up at 500 or more uses an enlarged box (+180 X, +120 Y) and no
 			// sweep.
-			if (p.type == 17 && p.traj.Z >= 500f)
+			if (p.type == ParticleCatalog.BAALFIRE && p.traj.Z >= 500f)
 			{
 				if (testLoc.X > loc.X - rangeX - 180f && testLoc.Y > loc.Y - rangeY - 120f && testLoc.X < loc.X + rangeX + 180f && testLoc.Y < loc.Y + rangeY + 120f && testLoc.Z > loc.Z && testLoc.Z < loc.Z + rangeZ)
 				{
@@ -302,7 +302,7 @@ public class HitPoint
 				}
 			}
 		}
-		if (p.type == 2 && p.flags == 46)
+		if (p.type == ParticleCatalog.HIT && p.flags == 46)
 		{
 			if (!owner.charUpdate.thrown)
 			{
@@ -314,13 +314,13 @@ public class HitPoint
 				return false;
 			}
 		}
-		bool thrownHit = p.type == 2 && (p.flags == 22 || p.flags == 105 || p.flags == 46);
+		bool thrownHit = p.type == ParticleCatalog.HIT && (p.flags == 22 || p.flags == 105 || p.flags == 46);
 		// In a network session, thrown hits ignore remote characters.
 		if (thrownHit && NetSession.IsActive() && targ.charUpdate.IsRemoteCharacter())
 		{
 			return false;
 		}
-		if ((p.type == 2 && (p.flags == 18 || p.flags == 22 || p.flags == 105 || p.flags == 46 || p.flags == 82 || p.flags == 81 || (p.flags == 24 && owner.buffs.electroShield)) || p.type == 14 || p.type == 53 || p.type == 15 || p.type == 110 || p.type == 50 || p.type == 90 || p.type == 5 || p.type == 16 || p.type == 44 || p.type == 111 || p.type == 142 || p.type == 141 || p.type == 13 || p.type == 58 || p.type == 96 || p.type == 54) || p.type == 116)
+		if ((p.type == ParticleCatalog.HIT && (p.flags == 18 || p.flags == 22 || p.flags == 105 || p.flags == 46 || p.flags == 82 || p.flags == 81 || (p.flags == 24 && owner.buffs.electroShield)) || p.type == ParticleCatalog.SAW || p.type == ParticleCatalog.ACID_SAW || p.type == ParticleCatalog.GITFLAME || p.type == ParticleCatalog.GITICE || p.type == ParticleCatalog.GITZAP || p.type == ParticleCatalog.ACID_RAIN_ZAP || p.type == ParticleCatalog.WEAPON || p.type == ParticleCatalog.VOX || p.type == ParticleCatalog.POISON_VOX || p.type == ParticleCatalog.FIRE_VOX || p.type == ParticleCatalog.LEECH_VOX || p.type == ParticleCatalog.ICE_VOX || p.type == ParticleCatalog.GARBAGE || p.type == ParticleCatalog.CYCLONE || p.type == ParticleCatalog.POISON_CYCLONE || p.type == ParticleCatalog.BLADE_GARBAGE) || p.type == ParticleCatalog.POISON_BLADE)
 		{
 			// These attacks skip targets already reeling, dying or held, except during a grab
 			// stomp. This stops repeated hits from one blow.
@@ -333,7 +333,7 @@ public class HitPoint
 			{
 				return true;
 			}
-			if (p.type == 2 && p.flags == 18)
+			if (p.type == ParticleCatalog.HIT && p.flags == 18)
 			{
 				float reach = p.loc.X - owner.loc.X;
 				// Flag 18 also reaches forward by twice the owner-to-particle distance, on the +X
@@ -346,7 +346,7 @@ public class HitPoint
 		}
 		// For these types the sweep applies only early in their life, while frame is above the
 		// given threshold.
-		bool sweep = (p.type == 2 && p.flags != 18 && p.flags != 22 && p.flags != 46) || (p.type == 5 && p.frame > 999.8f && owner.ID < 4) || (p.type == 24 && p.frame > 0.8f) || (p.type == 121 && p.frame > 4.8f) || (p.type == 123 && p.frame > 4.8f) || (p.type == 95 && p.frame > 0.3f) || (p.type == 72 && p.frame > 4.85f) || (p.type == 69 && p.frame > 0.8f) || (p.type == 25 && p.frame > 0.8f) || (p.type == 28 && p.frame > 0.75f);
+		bool sweep = (p.type == ParticleCatalog.HIT && p.flags != 18 && p.flags != 22 && p.flags != 46) || (p.type == ParticleCatalog.WEAPON && p.frame > 999.8f && owner.ID < 4) || (p.type == ParticleCatalog.BULLET && p.frame > 0.8f) || (p.type == ParticleCatalog.CROSSBOW && p.frame > 4.8f) || (p.type == ParticleCatalog.NAIL && p.frame > 4.8f) || (p.type == ParticleCatalog.FLAMETHROWER && p.frame > 0.3f) || (p.type == ParticleCatalog.SOUL_SKULL && p.frame > 4.85f) || (p.type == ParticleCatalog.SHOTTY_BULLET && p.frame > 0.8f) || (p.type == ParticleCatalog.MINIBULLET && p.frame > 0.8f) || (p.type == ParticleCatalog.ROCKET && p.frame > 0.75f);
 		if (sweep)
 		{
 			for (int k = 0; k <= steps; k++)

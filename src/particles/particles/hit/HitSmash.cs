@@ -25,12 +25,12 @@ namespace CharlieWin.particles.particles.hit {
                 }
                 // Any particle type outside this list gives the attacker a 0.2 hitstop; the listed
                 // types hit props without slowing their owner.
-                if (p.type != 5 && p.type != 13 && p.type != 54 && p.type != 14 && p.type != 53 && p.type != 15 && p.type != 110 && p.type != 50 && p.type != 90 && p.type != 66 && p.type != 16 && p.type != 44 && p.type != 111 && p.type != 142 && p.type != 141 && p.type != 24 && p.type != 121 && p.type != 123 && p.type != 28 && p.type != 25 && p.type != 95 && p.type != 69) {
+                if (p.type != ParticleCatalog.WEAPON && p.type != ParticleCatalog.GARBAGE && p.type != ParticleCatalog.BLADE_GARBAGE && p.type != ParticleCatalog.SAW && p.type != ParticleCatalog.ACID_SAW && p.type != ParticleCatalog.GITFLAME && p.type != ParticleCatalog.GITICE && p.type != ParticleCatalog.GITZAP && p.type != ParticleCatalog.ACID_RAIN_ZAP && p.type != ParticleCatalog.GIT_ACID_ZAP && p.type != ParticleCatalog.VOX && p.type != ParticleCatalog.POISON_VOX && p.type != ParticleCatalog.FIRE_VOX && p.type != ParticleCatalog.LEECH_VOX && p.type != ParticleCatalog.ICE_VOX && p.type != ParticleCatalog.BULLET && p.type != ParticleCatalog.CROSSBOW && p.type != ParticleCatalog.NAIL && p.type != ParticleCatalog.ROCKET && p.type != ParticleCatalog.MINIBULLET && p.type != ParticleCatalog.FLAMETHROWER && p.type != ParticleCatalog.SHOTTY_BULLET) {
                     owner.slow = 0.2f;
                 }
                 // A character thrown into a damaged prop takes five times the thrower's blunt
                 // attack, but bosses, minibosses, elites and liftable kinds 7 and 8 are exempt.
-                if (p.type == 2 && p.flags == 46 && owner.charUpdate.thrownBy > -1 && s.hp < 100f && Game1.sMan.catalog.smash[s.def].liftable != 8 && Game1.sMan.catalog.smash[s.def].liftable != 7 && !owner.boss && !owner.miniboss && !owner.elite) {
+                if (p.type == ParticleCatalog.HIT && p.flags == 46 && owner.charUpdate.thrownBy > -1 && s.hp < 100f && Game1.sMan.catalog.smash[s.def].liftable != 8 && Game1.sMan.catalog.smash[s.def].liftable != 7 && !owner.boss && !owner.miniboss && !owner.elite) {
                     owner.Damage(Game1.character[owner.charUpdate.thrownBy].stats.GetBluntAttack() * 5f, owner.charUpdate.thrownBy, owner.loc.Z + 50f);
                 }
                 s.hitFrame = 0.1f;
@@ -49,7 +49,7 @@ namespace CharlieWin.particles.particles.hit {
                     }
                     else {
                         switch (p.type) {
-                            case 5:
+                            case ParticleCatalog.WEAPON:
                                 // Setting hp to -1 makes the Destroy check further down remove the
                                 // prop in this same pass.
                                 switch (Game1.weapons.catalog[p.flags].flags) {
@@ -76,7 +76,7 @@ namespace CharlieWin.particles.particles.hit {
                                         break;
                                 }
                                 break;
-                            case 2:
+                            case ParticleCatalog.HIT:
                                 // Landing clears the thrown flag on the particle's owner so the
                                 // throw damage above does not keep applying.
                                 if (p.flags == 46 && Game1.character[p.owner].charUpdate.thrown) {
@@ -109,7 +109,7 @@ namespace CharlieWin.particles.particles.hit {
                     }
                     
                 }
-                else if (p.type == 2 && p.flags == 46 && (Game1.sMan.catalog.smash[s.def].liftable == 8 || Game1.sMan.catalog.smash[s.def].liftable == 7)) {
+                else if (p.type == ParticleCatalog.HIT && p.flags == 46 && (Game1.sMan.catalog.smash[s.def].liftable == 8 || Game1.sMan.catalog.smash[s.def].liftable == 7)) {
                     result = false;
                     carry = true;
                     owner.slow = 0f;
@@ -127,7 +127,7 @@ namespace CharlieWin.particles.particles.hit {
                 if (carry) {
                     if (Game1.sMan.catalog.smash[s.def].liftable == 4) {
                         result = true;
-                        if (p.type == 5 && p.flags == 40) {
+                        if (p.type == ParticleCatalog.WEAPON && p.flags == 40) {
                             p.flags = -1;
                         }
                     }
