@@ -48,7 +48,7 @@ namespace CharlieWin.map.specialModes.mode
                 int harpoonCount=0;
                 for(int a=0; a<Game1.pMan.particle.Length; a++)
                 {
-                    if(Game1.pMan.particle[a].exists && Game1.pMan.particle[a].type==5)
+                    if(Game1.pMan.particle[a].exists && Game1.pMan.particle[a].type==ParticleCatalog.WEAPON)
                         harpoonCount++;
                 }
                 // Keeps at most three speargun pickups (particle type 5) alive at once.

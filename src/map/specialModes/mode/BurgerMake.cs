@@ -206,7 +206,7 @@ namespace CharlieWin.map.specialModes.mode
             if (this.mode != 3) return;
 
             // Only particles of type 5 count as ingredients. Their flags carry the weapon id.
-            if (p.type != 5) return;
+            if (p.type != ParticleCatalog.WEAPON) return;
 
             // The required order is bun, tomatoes, onions, lettuce, meat, bun. Any wrong
             // ingredient resets progress to 0.

@@ -73,7 +73,7 @@ namespace CharlieWin.map.specialModes.mode {
                     for (int i = 0; i < Game1.pMan.particle.Length; i++) {
                         // Type-129 particles are clamped to x ≥ 600. During the ease-back the
                         // camera is pulled toward them by up to 2·sin(...), capped at 1.
-                        if (Game1.pMan.particle[i].exists && Game1.pMan.particle[i].type == 129) {
+                        if (Game1.pMan.particle[i].exists && Game1.pMan.particle[i].type == ParticleCatalog.FACE) {
                             if (Game1.pMan.particle[i].loc.X < 600) {
                                 Game1.pMan.particle[i].loc.X = 600;
                             }

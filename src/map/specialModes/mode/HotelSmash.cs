@@ -363,7 +363,7 @@ namespace CharlieWin.map.specialModes.mode
 
                 for (int i = 0; i < Game1.pMan.particle.Length; ++i)
                 {
-                    if (Game1.pMan.particle[i].exists && Game1.pMan.particle[i].type == 5)
+                    if (Game1.pMan.particle[i].exists && Game1.pMan.particle[i].type == ParticleCatalog.WEAPON)
                     {
                         int type = Game1.pMan.particle[i].flags;
                         if (type == TV_WEAP)
@@ -675,7 +675,7 @@ namespace CharlieWin.map.specialModes.mode
             {
                 for (int i = 0; i < Game1.pMan.particle.Length; ++i)
                 {
-                    if (Game1.pMan.particle[i].exists && Game1.pMan.particle[i].type == 5)
+                    if (Game1.pMan.particle[i].exists && Game1.pMan.particle[i].type == ParticleCatalog.WEAPON)
                     {
                         int type = Game1.pMan.particle[i].flags;
                         if (type == TV_WEAP)

@@ -368,8 +368,8 @@ namespace CharlieWin.map.specialModes.mode
                 {
                     switch(Game1.pMan.particle[a].type)
                     {
-                        case 9:
-                        case 10:
+                        case ParticleCatalog.SMOKE_SMASH:
+                        case ParticleCatalog.SMASH_BIT:
                             break;
 
                         default:
@@ -510,7 +510,7 @@ namespace CharlieWin.map.specialModes.mode
             for(int a=0;a<Game1.pMan.particle.Length;a++)
             {
                 if(Game1.pMan.particle[a].exists==true &&
-                    Game1.pMan.particle[a].type==5 &&
+                    Game1.pMan.particle[a].type==ParticleCatalog.WEAPON &&
                     Game1.pMan.particle[a].grounded==true)
                 {
                     Game1.pMan.particle[a].grounded=false;

@@ -304,7 +304,7 @@ namespace CharlieWin.map.specialModes.mode
 			{
 				for (int p = 0; p < Game1.pMan.particle.Length; p++)
 				{
-					if (Game1.pMan.particle[p].exists && Game1.pMan.particle[p].type == 10)
+					if (Game1.pMan.particle[p].exists && Game1.pMan.particle[p].type == ParticleCatalog.SMASH_BIT)
 					{
 						if (Game1.pMan.particle[p].traj.Z < 10f)
 						{

@@ -502,7 +502,7 @@ namespace CharlieWin.map.specialModes.mode
 				// Starts at 4, as the player loop does, although particle indices are not
 				// characters. Only thrown weapons (type 5) with an owner reach the group's strip.
 				for (int j = 4; j < Game1.pMan.particle.Length; j++) {
-					if ((Game1.pMan.particle[j].exists && Game1.pMan.particle[j].loc.X > 3500f && Game1.pMan.particle[j].loc.X < 3700f && Game1.pMan.particle[j].loc.Z > 100f && Game1.pMan.particle[j].loc.Z < 700f) && Game1.pMan.particle[j].type == 5 && Game1.pMan.particle[j].owner > -1) {
+					if ((Game1.pMan.particle[j].exists && Game1.pMan.particle[j].loc.X > 3500f && Game1.pMan.particle[j].loc.X < 3700f && Game1.pMan.particle[j].loc.Z > 100f && Game1.pMan.particle[j].loc.Z < 700f) && Game1.pMan.particle[j].type == ParticleCatalog.WEAPON && Game1.pMan.particle[j].owner > -1) {
 						QuakeManager.SetQuake(0.5f);
 						for (int k = 0; k < 4; k++) {
 							if (Game1.character[k].exists) {

@@ -171,7 +171,7 @@ namespace CharlieWin.map.specialModes.mode
             // above Z 1000.
             for (int i = 0; i < Game1.pMan.particle.Length; i++)
             {
-                if (Game1.pMan.particle[i].exists && Game1.pMan.particle[i].type == 5 && Game1.pMan.particle[i].owner == -1)
+                if (Game1.pMan.particle[i].exists && Game1.pMan.particle[i].type == ParticleCatalog.WEAPON && Game1.pMan.particle[i].owner == -1)
                 {
                     Game1.pMan.particle[i].rDir *= 0.9f;
                     Game1.pMan.particle[i].traj.X *= 0.9f;
