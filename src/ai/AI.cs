@@ -894,7 +894,7 @@ namespace CharlieWin.ai {
 			for ( int i = 0; i < Game1.pMan.totalParticles; i++ ) {
 				if ( !Game1.pMan.particle[i].exists ) continue;
 				Particle particle = Game1.pMan.particle[i];
-				if ( particle.type != 5 ) continue;
+				if ( particle.type != ParticleCatalog.WEAPON ) continue;
 				if ( !Game1.weapons.IsBat( particle.flags ) ) continue;
 				Vector2 screenLoc = ScrollManager.GetScreenLoc( particle.loc );
 				// Only items whose screen X is strictly inside the screen count. The Y position on
@@ -917,7 +917,7 @@ namespace CharlieWin.ai {
 			for ( int i = 0; i < Game1.pMan.totalParticles; i++ ) {
 				if ( !Game1.pMan.particle[i].exists ) continue;
 				Particle particle = Game1.pMan.particle[i];
-				if ( particle.type != 5 ) continue;
+				if ( particle.type != ParticleCatalog.WEAPON ) continue;
 				if ( !Game1.weapons.IsCrate( particle.flags ) ) continue;
 				Vector2 screenLoc = ScrollManager.GetScreenLoc( particle.loc );
 				if ( screenLoc.X > 0 && screenLoc.X < ScrollManager.screenSize.X ) {
@@ -956,7 +956,7 @@ namespace CharlieWin.ai {
 			for ( int i = 0; i < Game1.pMan.totalParticles; i++ ) {
 				if ( !Game1.pMan.particle[i].exists ) continue;
 				Particle particle = Game1.pMan.particle[i];
-				if ( particle.type != 5 ) continue;
+				if ( particle.type != ParticleCatalog.WEAPON ) continue;
 				if ( !Game1.weapons.IsChainsaw( particle.flags ) ) continue;
 				Vector2 screenLoc = ScrollManager.GetScreenLoc( particle.loc );
 				if ( screenLoc.X > 0 && screenLoc.X < ScrollManager.screenSize.X ) {
@@ -975,7 +975,7 @@ namespace CharlieWin.ai {
 			for ( int i = 0; i < Game1.pMan.totalParticles; i++ ) {
 				if ( !Game1.pMan.particle[i].exists ) continue;
 				Particle particle = Game1.pMan.particle[i];
-				if ( particle.type != 5 ) continue;
+				if ( particle.type != ParticleCatalog.WEAPON ) continue;
 				if ( !Game1.weapons.IsGun( particle.flags ) ) continue;
 				Vector2 screenLoc = ScrollManager.GetScreenLoc( particle.loc );
 				if ( screenLoc.X > 0 && screenLoc.X < ScrollManager.screenSize.X ) {
@@ -994,7 +994,7 @@ namespace CharlieWin.ai {
 			for ( int i = 0; i < Game1.pMan.totalParticles; i++ ) {
 				if ( !Game1.pMan.particle[i].exists ) continue;
 				Particle particle = Game1.pMan.particle[i];
-				if ( particle.type != 5 ) continue;
+				if ( particle.type != ParticleCatalog.WEAPON ) continue;
 				// "Any gun" here covers pistols, SMGs, shotguns and flamethrowers only. Assault
 				// rifles, grenade launchers and RPGs are left out.
 				if ( 

@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
+using CharlieWin.particles;
 
 namespace CharlieWin.draw
 {
@@ -59,19 +60,19 @@ namespace CharlieWin.draw
                     continue;
                 switch (Game1.pMan.particle[a].type)
                 {
-                    case 21:
+                    case ParticleCatalog.FIRE_SMASH:
                         // Only the first quarter of the particle's frame spawns blurlets, and then
                         // 40% of the time, so a particle marks the map briefly.
                         if (Game1.pMan.particle[a].frame < 0.25f && Rand.CoinToss(0.4f))
                             AddBlurlet(MapEdit.ScrollManager.GetScreenLoc(Game1.pMan.particle[a].loc, 1), Rand.GetRandomVec2(-0.1f, 0.1f, -0.1f, 0.1f) * 0.5f, new Vector2(1f, 1f) * 40f, 0f, 1);
                         break;
-                    case 1:
-                    case 15:
+                    case ParticleCatalog.FIRE:
+                    case ParticleCatalog.GITFLAME:
                         if (Game1.pMan.particle[a].frame < 0.25f && Rand.CoinToss(0.4f))
                             AddBlurlet(MapEdit.ScrollManager.GetScreenLoc(Game1.pMan.particle[a].loc, 1), Rand.GetRandomVec2(-0.1f, 0.1f, -0.1f, 0.1f) * 1f, new Vector2(1f, 1f) * 40f, 0f, 1);
                         break;
-                    case 16:
-                    case 44:
+                    case ParticleCatalog.VOX:
+                    case ParticleCatalog.POISON_VOX:
                         // Size shrinks as frame rises, e.g. frame 0.25 gives 75 pixels and frame 1
                         // gives zero.
                         if (Rand.CoinToss(0.4f))

@@ -164,11 +164,11 @@ namespace CharlieWin.player.squiddlus
 
                 switch (Game1.pMan.particle[i].type)
                 {
-                    case 5:
+                    case ParticleCatalog.WEAPON:
                         if (Game1.pMan.particle[i].flags > -1)
                             string.Concat(Game1.weapons.catalog[Game1.pMan.particle[i].flags].name);
                         break;
-                    case 94:
+                    case ParticleCatalog.SNAPPABLE:
                         break2Idx = Game1.pMan.particle[i].flags;
                         break;
                 }
