@@ -807,7 +807,7 @@ namespace CharlieWin.netplay
                                 Game1.map.transMgr.DoBlackTrans(mapNameToLoad, true, 2f);
                                 break;
                             case DATA_WORLD_MAP_INIT:
-                                int owner = NetPacker.ReadByte(reader);
+                                int owner = NetPacker.ReadSByte(reader);
                                 Game1.menu.owner = owner;
                                 GameStateManager.gameState = GameStateManager.GAMESTATE_MENU;
                                 Game1.menu.curLev = Menu.LEVEL_WORLD_MAP;
@@ -859,7 +859,7 @@ namespace CharlieWin.netplay
                                 int client = NetPacker.ReadByte(reader);
                                 if (IsCharIdx(client) &&
                                     charIn.charTeamup.state == CharTeamup.STATE_OFF &&
-                                    Game1.character[client].state == CharTeamup.STATE_OFF)
+                                    Game1.character[client].charTeamup.state == CharTeamup.STATE_OFF)
                                 {
                                     CharTeamup.needsSendHostInit = true;
                                     CharTeamup.needsSendHostOther = charIn.ID;
@@ -1168,7 +1168,7 @@ namespace CharlieWin.netplay
                                                 }
                                                 Character otherChar = Game1.gamerPlayerMap.GetRemotePlayerGamer(otherBuddy.Id);
 
-                                                if (item.Key == otherChar.ID)
+                                                if (otherChar != null && item.Key == otherChar.ID)
                                                 {
                                                     foreach (Loot loot in item.Value)
                                                     {
@@ -1202,7 +1202,7 @@ namespace CharlieWin.netplay
                                 {
                                     NetPacker.WriteByte(writer, DATA_WORLD_MAP_INIT);
                                     NetPacker.WriteSByte(writer, Game1.menu.owner);
-                                    willSend = false;
+                                    willSend = true;
                                 }
                                 if (Game1.worldMap.needsSendData)
                                 {
@@ -1309,28 +1309,30 @@ namespace CharlieWin.netplay
                                 sendTotal = UpdateSendtotal(sendTotal);
 
 
-                                bandwidthTracker[remoteChar.ID].latestByteCount = writer.Length;
+                                if (remoteChar != null)
+                                    bandwidthTracker[remoteChar.ID].latestByteCount = writer.Length;
                                 lng.SendData(writer, willSend ? SendDataOptions.Reliable : SendDataOptions.InOrder, remote);
 
 
-                                switch (bandwidthTracker[remoteChar.ID].currentSpeed)
-                                {
-                                    case BandwidthTracker.SPEED_60:
-                                        netInterval = 7000;
-                                        break;
-                                    case BandwidthTracker.SPEED_90:
-                                        netInterval = 9600;
-                                        break;
-                                    case BandwidthTracker.SPEED_120:
-                                        netInterval = 12800;
-                                        break;
-                                    case BandwidthTracker.SPEED_180:
-                                        netInterval = 19200;
-                                        break;
-                                    case BandwidthTracker.SPEED_250:
-                                        netInterval = 256000;
-                                        break;
-                                }
+                                if (remoteChar != null)
+                                    switch (bandwidthTracker[remoteChar.ID].currentSpeed)
+                                    {
+                                        case BandwidthTracker.SPEED_60:
+                                            netInterval = 7000;
+                                            break;
+                                        case BandwidthTracker.SPEED_90:
+                                            netInterval = 9600;
+                                            break;
+                                        case BandwidthTracker.SPEED_120:
+                                            netInterval = 12800;
+                                            break;
+                                        case BandwidthTracker.SPEED_180:
+                                            netInterval = 19200;
+                                            break;
+                                        case BandwidthTracker.SPEED_250:
+                                            netInterval = 256000;
+                                            break;
+                                    }
 
                                 writeFrame += (float)sendTotal / netInterval;
 

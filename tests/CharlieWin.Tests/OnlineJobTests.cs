@@ -369,17 +369,9 @@ namespace CharlieWin.Tests
         [Fact]
         public void HostTakesTheClientsDropAndConfirmsItsPickup()
         {
-            Select(Menu.LEVEL_MULTIPLAYER_CUSTOM, MultiplayerCustom.CREATE_PUBLIC_MATCH);
-            game.WaitFor(() => NetSession.IsHost() && Game1.menu.transMode == Menu.TRANS_NONE, 30);
-            NetworkSession client = OtherCopyJoins();
+            NetworkSession client = HostAndPlay();
             try
             {
-                game.WaitFor(() => { client.Update(); return Game1.gamerPlayerMap.charID.Count(c => c.active && !c.local) == 1; }, 10);
-                game.Press("space");
-                game.Press("space");
-                Send(client, 0, NetGame.DATA_PLAYER_UPDATE, Player.PLAYERSTATE_SELECTEDCHARACTER, 1, 0);
-                Play(client, () => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING);
-
                 Loot item = null;
                 byte[] confirmed = null;
                 game.Do(() =>
@@ -409,6 +401,44 @@ namespace CharlieWin.Tests
                     }
                     return got && !Game1.lootMgr.loot[slot].exists;
                 });
+            }
+            finally
+            {
+                client.Dispose();
+            }
+        }
+
+        // This game hosts a public game, the other copy joins it, its player picks a hero, and both
+        // play.
+        NetworkSession HostAndPlay()
+        {
+            Select(Menu.LEVEL_MULTIPLAYER_CUSTOM, MultiplayerCustom.CREATE_PUBLIC_MATCH);
+            game.WaitFor(() => NetSession.IsHost() && Game1.menu.transMode == Menu.TRANS_NONE, 30);
+            NetworkSession client = OtherCopyJoins();
+            game.WaitFor(() => { client.Update(); return Game1.gamerPlayerMap.charID.Count(c => c.active && !c.local) == 1; }, 10);
+            game.Press("space");
+            game.Press("space");
+            Send(client, 0, NetGame.DATA_PLAYER_UPDATE, Player.PLAYERSTATE_SELECTEDCHARACTER, 1, 0);
+            Play(client, () => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING);
+            return client;
+        }
+
+        // Team-up, as the host: the client's ask to team up with this game's hero starts it for
+        // both, though the hero is in the air when it comes.
+        [Fact]
+        public void HostTeamsUpWithTheClientWhoAsks()
+        {
+            NetworkSession client = HostAndPlay();
+            try
+            {
+                CharlieWin.character.Character hero = Game1.gamerPlayerMap.GetPlayerGamer(Game1.player.GetMainPlayer());
+                CharlieWin.character.Character other = Game1.gamerPlayerMap.GetRemotePlayerGamer(client.LocalGamers[0].Id);
+                game.Press("space");
+                game.WaitFor(() => hero.state == CharlieWin.character.Character.STATE_AIR, 5);
+                Send(client, 0, NetGame.DATA_CLIENT_TEAMUP, (byte)hero.ID);
+                Play(client, () => other.charTeamup.state != CharlieWin.character.CharTeamup.STATE_OFF);
+                Assert.True(hero.charTeamup.host);
+                Assert.NotEqual(CharlieWin.character.CharTeamup.STATE_OFF, hero.charTeamup.state);
             }
             finally
             {
@@ -478,8 +508,10 @@ namespace CharlieWin.Tests
                 Play(host, () => GameStateManager.gameState == GameStateManager.GAMESTATE_PLAYING && Game1.map.GetMapName() == "street");
                 Assert.Equal("street", Game1.worldMap.latestMap);
 
-                Send(host, 0, NetGame.DATA_TRANS_WORLD_MAP, 0, NetGame.DATA_WORLD_MAP_INIT, 0);
+                // This time the owner is -1, nobody's: everyone has control.
+                Send(host, 0, NetGame.DATA_TRANS_WORLD_MAP, 0, NetGame.DATA_WORLD_MAP_INIT, 0xff);
                 Play(host, onWorldMap);
+                Assert.Equal(-1, Game1.menu.owner);
                 game.Press("i");
                 game.WaitFor(() => Game1.menu.curLev == Menu.LEVEL_DITCH_WORLD_MAP && Game1.menu.transMode == Menu.TRANS_NONE, 10);
                 game.Press("space");
