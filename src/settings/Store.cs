@@ -354,8 +354,8 @@ namespace CharlieWin.settings
 
         /// <summary>
         /// A missing file is not a failure. Defaults are applied and then written with create set.
-        /// Any exception while opening or parsing sets failedRead, and the next Update reports it
-        /// and queues a reread.
+        /// Any exception while opening or parsing applies the defaults and sets failedRead, and
+        /// the next Update reports it and queues a reread.
         /// </summary>
         public void Read(int type)
         {
@@ -405,6 +405,7 @@ namespace CharlieWin.settings
             catch { }
             if (!playSuccessRead)
             {
+                ResetFromType(type);
                 failedRead[type] = true;
             }
             if (rewrite)

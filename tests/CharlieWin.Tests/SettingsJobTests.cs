@@ -388,7 +388,8 @@ namespace CharlieWin.Tests
 
         // Saving: in trial no storage device is given, so the settings save is not loaded; with
         // the game marked paid (by this test) the device comes and a save written reads back the
-        // same. A save that can't be read raises the storage message, which Back clears.
+        // same. A save that can't be read raises the storage message, which Back clears, and
+        // leaves the defaults.
         [Fact]
         public void SavesLoadOnlyWhenPaidAndReadBackTheSame()
         {
@@ -437,6 +438,12 @@ namespace CharlieWin.Tests
                 File.WriteAllBytes(SaveFile("game.sav"), new byte[] { 1, 2 });
                 game.Do(() => store.Read(Store.STORE_GAME));
                 game.WaitFor(() => Game1.menu.messageMgr.GetActive(), 5);
+                // One damaged at its end marker: none of what was read before it is kept, the
+                // defaults are.
+                first[^1] = (byte)'x';
+                File.WriteAllBytes(SaveFile("game.sav"), first);
+                game.Do(() => store.Read(Store.STORE_GAME));
+                Assert.Equal(0, main.score_damage);
                 game.Wait(2.5);
                 game.Press("Escape");
                 game.WaitFor(() => !Game1.menu.messageMgr.GetActive(), 5);
