@@ -4,6 +4,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using CharlieWin.chars.script;
 using MapEdit.map;
+using MonsterEdit.monsters;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using SheetEdit.TextureSheet;
@@ -152,6 +153,22 @@ namespace CharlieWin.Tests
             Assert.Equal(Map.COL_NONE, read.col[1, 0]);
             Assert.Equal(new[] { "wait 1", "", "spawn imp" }, read.script[..3]);
             Assert.All(read.script[3..], line => Assert.Equal("", line));
+        }
+
+        // Monster defs (monster/data/master.zmx): a new one, saved before its char def or
+        // texture is picked, reads back.
+        [Fact]
+        public void NewMonsterDefWrittenIsReadBack()
+        {
+            string path = Path.Combine(dir, "master.zmx");
+            using (BinaryWriter writer = new BinaryWriter(File.Create(path)))
+                new MonsterDef().Write(writer);
+            using (BinaryReader reader = new BinaryReader(File.OpenRead(path)))
+            {
+                MonsterDef read = new MonsterDef(reader, new Dictionary<string, XTexture>());
+                Assert.Equal(("New", "", ""), (read.name, read.charDef, read.texture));
+                Assert.Equal(100, read.mhp);
+            }
         }
     }
 }

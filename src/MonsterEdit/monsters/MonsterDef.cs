@@ -137,6 +137,8 @@ namespace MonsterEdit.monsters {
 
         public MonsterDef() {
             name = "New";
+            charDef = "";
+            texture = "";
 
             level = 1;
             mhp = 100;
