@@ -446,6 +446,38 @@ namespace CharlieWin.Tests
             }
         }
 
+        // World map, as the host: the client's exit takes this game to the world map, and its init,
+        // with the owner, reaches the client though the link drops what is not sent reliably.
+        [Fact]
+        public void HostTakesTheClientToTheWorldMapOverALossyLink()
+        {
+            NetworkSession client = HostAndPlay();
+            try
+            {
+                int hero = Game1.gamerPlayerMap.GetRemotePlayerGamer(client.LocalGamers[0].Id).ID;
+                client.SimulatedPacketLoss = 1;
+                Send(client, 0, NetGame.DATA_TRANS_WORLD_MAP, (byte)hero);
+                PacketReader reader = new PacketReader();
+                bool got = false;
+                Play(client, () =>
+                {
+                    while (client.LocalGamers[0].IsDataAvailable)
+                    {
+                        client.LocalGamers[0].ReceiveData(reader, out NetworkGamer sender);
+                        byte[] data = ((MemoryStream)reader.BaseStream).ToArray();
+                        for (int i = 0; i + 1 < data.Length && !got; i++)
+                            got = data[i] == NetGame.DATA_WORLD_MAP_INIT && data[i + 1] == hero;
+                    }
+                    return got;
+                });
+                Assert.Equal(Menu.LEVEL_WORLD_MAP, Game1.menu.curLev);
+            }
+            finally
+            {
+                client.Dispose();
+            }
+        }
+
         // Map change, as the client, and the score post online: the host's map change takes this game to the
         // same map, and the map's score post stops at the trial gate until the game is paid.
         [Fact]
