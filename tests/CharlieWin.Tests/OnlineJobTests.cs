@@ -158,6 +158,22 @@ namespace CharlieWin.Tests
             }, 40);
         }
 
+        // Takes in what the other copy has been sent: true if a packet has the bytes asked for at
+        // some place.
+        static bool Received(NetworkSession other, Func<byte[], int, bool> at)
+        {
+            PacketReader reader = new PacketReader();
+            bool got = false;
+            while (other.LocalGamers[0].IsDataAvailable)
+            {
+                other.LocalGamers[0].ReceiveData(reader, out NetworkGamer sender);
+                byte[] data = ((MemoryStream)reader.BaseStream).ToArray();
+                for (int i = 0; i < data.Length && !got; i++)
+                    got = at(data, i);
+            }
+            return got;
+        }
+
         static string HudMessage()
         {
             IList list = (IList)typeof(NetSession).GetField("netHUDMessages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -388,17 +404,11 @@ namespace CharlieWin.Tests
 
                 int hero = Game1.gamerPlayerMap.GetRemotePlayerGamer(client.LocalGamers[0].Id).ID;
                 Send(client, 0, NetGame.DATA_PICKUP_REQUEST, (byte)slot);
-                PacketReader reader = new PacketReader();
                 bool got = false;
                 Play(client, () =>
                 {
-                    while (client.LocalGamers[0].IsDataAvailable)
-                    {
-                        client.LocalGamers[0].ReceiveData(reader, out NetworkGamer sender);
-                        byte[] data = ((MemoryStream)reader.BaseStream).ToArray();
-                        for (int i = 0; i + 2 + confirmed.Length <= data.Length && !got; i++)
-                            got = data[i] == NetGame.DATA_PICKUP_CONFIRMATION && data[i + 1] == hero && data.Skip(i + 2).Take(confirmed.Length).SequenceEqual(confirmed);
-                    }
+                    got = got || Received(client, (data, i) => i + 2 + confirmed.Length <= data.Length
+                        && data[i] == NetGame.DATA_PICKUP_CONFIRMATION && data[i + 1] == hero && data.Skip(i + 2).Take(confirmed.Length).SequenceEqual(confirmed));
                     return got && !Game1.lootMgr.loot[slot].exists;
                 });
             }
@@ -457,19 +467,7 @@ namespace CharlieWin.Tests
                 int hero = Game1.gamerPlayerMap.GetRemotePlayerGamer(client.LocalGamers[0].Id).ID;
                 client.SimulatedPacketLoss = 1;
                 Send(client, 0, NetGame.DATA_TRANS_WORLD_MAP, (byte)hero);
-                PacketReader reader = new PacketReader();
-                bool got = false;
-                Play(client, () =>
-                {
-                    while (client.LocalGamers[0].IsDataAvailable)
-                    {
-                        client.LocalGamers[0].ReceiveData(reader, out NetworkGamer sender);
-                        byte[] data = ((MemoryStream)reader.BaseStream).ToArray();
-                        for (int i = 0; i + 1 < data.Length && !got; i++)
-                            got = data[i] == NetGame.DATA_WORLD_MAP_INIT && data[i + 1] == hero;
-                    }
-                    return got;
-                });
+                Play(client, () => Received(client, (data, i) => i + 1 < data.Length && data[i] == NetGame.DATA_WORLD_MAP_INIT && data[i + 1] == hero));
                 Assert.Equal(Menu.LEVEL_WORLD_MAP, Game1.menu.curLev);
             }
             finally
